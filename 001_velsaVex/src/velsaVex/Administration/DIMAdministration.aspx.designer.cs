@@ -1,0 +1,7 @@
+namespace velsaVex.Administration
+{
+    public partial class DIMAdministration
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlIframe Frame;
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Data.Entity;
+using System.Linq;
+using System.Web.Http;
+using velsaVex.Models;
+
+namespace velsaVex.Controllers
+{
+    public partial class ArticoloController : ControllerBase<velsaVex.Models.Articolo>
+    {
+        /// <summary>
+        /// Route values bind by name to Navigazione and Codice.
+        /// </summary>
+        [Route("api/Articolo/CheckItemExistance/{Navigazione}/{Codice}")]
+        [HttpGet()]
+        public bool CheckItemExistance(Guid Navigazione, string Codice)
+        {
+            // Codice is normalised before the lookup, so the comparison below uses the normalised
+            // value.
+            Codice = UpToLowerCase(Codice, true);
+            bool FTrov = false;
+            // Returns false when the navigation is missing or has no linked brand; the article
+            // lookup only runs once a brand is found.
+            NavigazioneTestata TestTrov = db.NavigazioniTestate.Include(T => T.Brand).AsNoTracking().FirstOrDefault(T => T.Id == Navigazione);
+            if (TestTrov != null && TestTrov.Brand != null)
+                FTrov = db.Articoli.Include(T => T.RifBrand).Any(T => T.RifBrand != null && T.RifBrand.Id == TestTrov.Brand.Id && T.Codice.Equals(Codice, StringComparison.OrdinalIgnoreCase));
+            return FTrov;
+        }
+    }
+}

@@ -1,0 +1,233 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Net;
+using System.Web;
+using System.Web.Http;
+using System.Web.Http.Cors;
+using DevExpress.Data.Filtering;
+using velsaVex.DAL;
+using velsaVex.DataExchange;
+using velsaVex.Helpers;
+using velsaVex.Models;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace velsaVex.Controllers {
+    public class ArticoloController : ControllerBase<Articolo> {
+        public ArticoloController () {
+        }
+
+        public ArticoloController (string tenantName) : base (tenantName) {
+        }
+
+        public ArticoloController (IQuoteContext db) : base (db) {
+        }
+
+        public override bool CanSoftDelete () {
+            try {
+                // Always returns false as written.
+                Boolean retVal = false;
+
+                return retVal;
+            }
+            catch (Exception ex) {
+                int ErrorId = 2960;
+
+                DataExchangeWriteLog WriteLog = new DataExchangeWriteLog ();
+
+                WriteLog.ErrorID = ErrorId;
+                WriteLog.ErrorMessage = ex.Message;
+                WriteLog.WriteLogEntry ();
+
+                return false;
+            }
+        }
+
+        protected override IHttpActionResult SoftDelete (Guid id) {
+            try {
+                Articolo record = db.Articoli.Where(w => w.Id == id).FirstOrDefault();
+
+                if (record == null) {
+                    return NotFound ();
+                }
+                else {
+                    // The row stays in the table; only its status is set to Cancellato. An unknown
+                    // id returns 404.
+                    record.Status = Stato.Cancellato;
+                }
+
+                int i = db.SaveChanges ();
+
+                return Ok (record);
+            }
+            catch (Exception ex) {
+                int ErrorId = 2961;
+
+                DataExchangeWriteLog WriteLog = new DataExchangeWriteLog ();
+
+                WriteLog.ErrorID = ErrorId;
+                WriteLog.ErrorMessage = ex.Message;
+                WriteLog.WriteLogEntry ();
+
+                // The response body carries only the error code; the exception message goes to the
+                // log.
+                return Content (HttpStatusCode.InternalServerError, ErrorId);
+            }
+        }
+
+        public IHttpActionResult PostArticolo (Guid id, Articolo record) {
+            try {
+                var accessoriList = record.Accessori;
+                // Child collections are detached before the attach so that marking the article
+                // Modified updates only its own row; each collection is inserted after the first
+                // save.
+                record.Accessori = null;
+
+                var descrizioni = record.Descrizioni;
+                record.Descrizioni = null;
+
+                List<AllacciamentoArticolo> gruppi = record.Allacciamenti;
+                record.Allacciamenti = null;
+
+                List<ProprietaIstanzaArticolo> props = record.Proprieta;
+                record.Proprieta = null;
+
+                // element control
+                if (record.RifBrand != null) {
+                    // Client-sent references are replaced by the stored entities so the save links
+                    // existing rows instead of inserting copies; an unknown id leaves the
+                    // reference null.
+                    record.RifBrand = db.Brands.Where(w => w.Id == record.RifBrand.Id).FirstOrDefault();
+                }
+                if (record.RefRevisione != null) {
+                    record.RefRevisione = db.Articoli.Where(w => w.Id == record.RefRevisione.Id).FirstOrDefault();
+                }
+                if (record.RifFornitore != null) {
+                    record.RifFornitore = db.Anagrafiche.Where(w => w.Id == record.RifFornitore.Id).FirstOrDefault();
+                }
+
+                if (!ModelState.IsValid) {
+                    return BadRequest (ModelState);
+                }
+
+                // Attach plus Modified writes every scalar column of the article from the request
+                // body.
+                db.Set<Articolo>().Attach(record);
+                db.Entry(record).State = EntityState.Modified;
+
+                try {
+                    var v = db.SaveChanges ();
+                }
+                catch (DbUpdateException) {
+                    // A failed update of an existing article returns 409; otherwise the exception
+                    // reaches the outer handler and becomes a 500 with code 2963.
+                    if (RecordExists(record.Id)) {
+                        return Conflict ();
+                    }
+                    else {
+                        throw;
+                    }
+                }
+
+                record.Accessori = accessoriList;
+
+                if (descrizioni != null) {
+                    foreach (var descrizione in descrizioni) {
+                        if (descrizione.RifLanguage != null) {
+                            descrizione.RifLanguage = db.Lingue.Where(w => w.Id == descrizione.RifLanguage.Id).FirstOrDefault();
+                        }
+
+                        descrizione.RifArticolo = record;
+                        // Each description is inserted as a new row linked to this article.
+                        ArticoloDescrizione subVal = db.ArticoliDescrizione.Add (descrizione);
+                    }
+                }
+                record.Descrizioni = descrizioni;
+
+                if (gruppi != null) {
+                    foreach (var gruppo in gruppi) {
+                        if (gruppo.Allacciamento != null) {
+                            gruppo.Allacciamento = db.Allacciamenti.Where(w => w.Id == gruppo.Allacciamento.Id).FirstOrDefault();
+                        }
+
+                        gruppo.Articolo = record;
+
+                        if (gruppo.Proprieta != null) {
+                            foreach (var prop in gruppo.Proprieta) {
+                                if (prop.Proprieta != null) {
+                                    prop.Proprieta = db.Proprieta.Where(w => w.Id == prop.Proprieta.Id).FirstOrDefault();
+                                }
+
+                                if (prop.StrValue != null) {
+                                    if (prop.StrValue.Descrizioni != null) {
+                                        foreach (var descr in prop.StrValue.Descrizioni) {
+                                            // The localized value and its descriptions are
+                                            // inserted as new rows together with the property
+                                            // instance.
+                                            ValoreLocalizzatoDescrizione subVal = db.ValoriLocalizzatiDescrizioni.Add (descr);
+                                        }
+                                    }
+
+                                    db.ValoriLocalizzati.Add (prop.StrValue);
+                                }
+
+                                ProprietaIstanzaAllacciamentoArticolo subVal2 = db.ProprietaIstanzeAllacciamentiArticoli.Add (prop);
+                            }
+                        }
+
+                        // The connection group is inserted under this article along with its
+                        // property instances.
+                        AllacciamentoArticolo subVal3 = db.AllacciamentoArticolo.Add (gruppo);
+                    }
+                }
+                record.Allacciamenti = gruppi;
+
+                if (props != null) {
+                    foreach (var prop in props) {
+                        if (prop.Proprieta != null) {
+                            prop.Proprieta = db.Proprieta.Where(w => w.Id == prop.Proprieta.Id).FirstOrDefault();
+                        }
+
+                        if (prop.StrValue != null) {
+                            if (prop.StrValue.Descrizioni != null) {
+                                foreach (var descrizione in prop.StrValue.Descrizioni) {
+                                    ValoreLocalizzatoDescrizione subVal = db.ValoriLocalizzatiDescrizioni.Add (descrizione);
+                                }
+                            }
+
+                            db.ValoriLocalizzati.Add (prop.StrValue);
+                        }
+
+                        ProprietaIstanzaArticolo subVal3 = db.ProprietaIstanzeArticoli.Add (prop);
+                    }
+                }
+                record.Proprieta = props;
+
+                // All child rows are written in this second save. The article update was already
+                // committed by the first save, so a failure here returns 2963 with the article
+                // changed and its children unsaved.
+                db.SaveChanges ();
+
+                // Responds 201 through the StandardApi route with the article and the collections
+                // reattached to it.
+                return CreatedAtRoute ("StandardApi", new { id = record.Id }, record);
+            }
+            catch (Exception ex) {
+                int ErrorId = 2963;
+
+                DataExchangeWriteLog WriteLog = new DataExchangeWriteLog ();
+
+                WriteLog.ErrorID = ErrorId;
+                WriteLog.ErrorMessage = ex.Message;
+                WriteLog.WriteLogEntry ();
+
+                return Content (HttpStatusCode.InternalServerError, ErrorId);
+            }
+        }
+    }
+}

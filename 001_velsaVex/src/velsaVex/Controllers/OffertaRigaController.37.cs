@@ -1,0 +1,55 @@
+using System;
+using System.Linq;
+using velsaVex.Models;
+using iQuoteSQLiteManager;
+using iQuoteSQLiteManager.Exceptions;
+using System.Web.Http;
+using System.Data.Entity;
+using System.Net.Http;
+
+using System.Web.Http.Cors;
+using Newtonsoft.Json;
+using System.Data.Entity.Core.Objects;
+using Microsoft.Win32;
+using velsaVex.Extensions;
+using velsaVex.Helpers;
+using velsaVex.Helpers.CadHelpers;
+using velsaVex.Helpers.CadHelpers.Model.Applet.AcCui;
+using velsaVex.Helpers.CadHelpers.Model.Applet.AcDbEntities;
+
+namespace velsaVex.Controllers
+{
+    public partial class OffertaRigaController : ControllerBase<OffertaRiga>
+    {
+        /// <summary>
+        /// Returns the quote line with its article brand, parent brand and quote language loaded,
+        /// or null when the id is not found or anything fails.
+        /// </summary>
+        internal OffertaRiga FindRigaWithDetails(Guid id, bool includeListini)
+        {
+            try
+            {
+                IQueryable<OffertaRiga> query = db.OfferteRighe.Include(o => o.RifArticolo.RifBrand.Parent)
+                                                    .Include(o => o.RifIdOfferta.RifLanguage);
+
+                if (includeListini)
+                {
+                    query = query.Include(o => o.RifIdListino)
+                                 .Include(o => o.RifIdListinoCosto);
+                }
+
+                // AsNoTracking leaves the entity detached, so edits to it are not saved through
+                // this context.
+                OffertaRiga item = query.AsNoTracking()
+                                        .FirstOrDefault(i => i.Id == id);
+
+                return item;
+            }
+            catch (Exception ex)
+            {
+                // Callers see any failure the same as a missing id.
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+namespace velsaVex.DataExchange
+{
+    /// <summary>
+    /// Members have no explicit values, so each one's number is its position; inserting or
+    /// reordering changes any stored value.
+    /// </summary>
+    public enum DataExchangeType
+    {
+        Article,
+        PriceList,
+        Navigation,
+        Offer,
+        Brand,
+        Statistic,
+        Account,
+        Configuration
+    }
+
+    /// <summary>
+    /// Implicit values start at 0 with UpdateAdd; append new operations at the end to keep
+    /// persisted numbers stable.
+    /// </summary>
+    public enum DataExchangeOperation
+    {
+        UpdateAdd,
+        UpdateAddHideByBrand,
+        ClearAddByBrand,
+        ClearAddByNavigation,
+        ClearAddByPricelist,
+        ClearAdd,
+        Add
+    }
+
+    public enum TipoFileAggiornamento
+    {
+        SoftwareBackOffice,
+        SoftwareClient,
+        SoftwareCAD,
+        FileBrand,
+        FileListino,
+        File,
+        SoftwareLiveUpdate,
+        SoftwareCAD_OEM,
+        SoftwareRevit,
+        Alert
+    }
+
+}

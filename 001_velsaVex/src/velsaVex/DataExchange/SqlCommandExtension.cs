@@ -1,0 +1,93 @@
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using System.Web.Http;
+using velsaVex.DataExchange;
+using velsaVex.DataExchange.Models;
+using velsaVex.DataExchange.Responses;
+using velsaVex.Models;
+using System.Data.SqlClient;
+using Newtonsoft.Json;
+using DevExpress.XtraRichEdit;
+using System.Web.UI;
+using System.Web;
+using velsaVex.Common.Database;
+using Azure.Storage.Blobs;
+using Base;
+using velsaVex.Models.Combo;
+using velsaVex.Models.Projects;
+using Common;
+using DevExpress.Pdf;
+using Azure;
+using Azure.Storage.Blobs.Models;
+using System.Net.Http.Headers;
+using iQuoteDataManager;
+using DevExpress.XtraReports.Serialization;
+using DevExpress.XtraReports.UI;
+using DataManager;
+using LottoANPBundle.Util;
+using LottoANPBundle;
+using LottoANPBundle.Models;
+using LottoANPBundle.Controller;
+using System.Security.Policy;
+using DataManager.Class.Documenti.Pagamenti_Scadenze;
+using DevExpress.Data.Async.Helpers;
+using DevExpress.XtraPrinting;
+using System.Net.Http.Formatting;
+using DevExpress.XtraPrintingLinks;
+using DocumentFormat.OpenXml;
+using DevExpress.Office.Model;
+using DevExpress.XtraRichEdit.API.Native;
+using DevExpress.Office.Utils;
+using System.Data.Common;
+using BaseObj;
+using DataManager.Common.DBTable;
+using System.Windows.Forms;
+using DevExpress.Web;
+using DevExpress.Data.Async;
+using DevExpress.XtraRichEdit.Extensions;
+using DevExpress.XtraRichEdit.Layout.Export;
+using System.Windows.Forms.VisualStyles;
+using LottoANPBundle.Common.Util;
+
+namespace velsaVex.DataExchange
+{
+    public static class SqlCommandExtension
+    {
+        /// <summary>
+        /// Builds one text line with the query and each parameter's name and value; it never throws
+        /// and returns whatever was built before a failure.
+        /// </summary>
+        public static string ToDebugString(this SqlCommand cmd)
+        {
+            StringBuilder builder = new StringBuilder();
+
+			// A null command fails on reading CommandText, and the catch below turns that into an
+			// empty string.
+			try
+			{
+
+				builder.Append(string.Format("SQL Query: {0}", cmd.CommandText));
+
+				// Append the list of parameters
+				foreach (SqlParameter param in cmd.Parameters)
+				{
+					// A failing parameter is skipped, so the remaining parameters are still
+					// listed.
+					try
+					{
+						// A null Value formats as empty text, giving "Value: ".
+						builder.Append(string.Format("Parameter Name: {0}, Value: {1}", param.ParameterName, param.Value));
+					}
+					catch { }
+				}
+			}
+            catch 
+            { }
+
+
+            return builder.ToString();
+        }
+    }
+
+}

@@ -1,0 +1,122 @@
+using System.Collections.Generic;
+using System.Web;
+using System.IO;
+using System.Xml.Serialization;
+
+namespace velsaVex.Models
+{
+    public class ServerProxy
+    {
+        public bool UseProxy { get; set; }
+
+        public string ProxyServer { get; set; }
+
+        public string ProxyServerPort { get; set; }
+
+        public bool RequiresAuthentication { get; set; }
+
+        public string Username { get; set; }
+
+        public string Password { get; set; }
+
+        public bool GetInfoFromIE { get; set; }
+
+        public string SerializeToXml()
+        {
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                XmlSerializer xmlSerializer = new XmlSerializer(typeof(ServerProxy));
+                xmlSerializer.Serialize((Stream)memoryStream, (object)this);
+                memoryStream.Flush();
+                // Rewind after writing, otherwise ReadToEnd starts at the end of the stream and
+                // returns an empty string.
+                memoryStream.Position = 0L;
+                using (StreamReader streamReader = new StreamReader((Stream)memoryStream))
+                    return streamReader.ReadToEnd();
+            }
+        }
+
+        /// <summary>
+        /// Copies each deserialized value onto this instance. A new property must be added to the
+        /// copy list below, or it keeps its old value. Bad XML throws before any field is assigned.
+        /// </summary>
+        public void DeserializeXml(string xml)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            try
+            {
+                XmlSerializer xmlSerializer = new XmlSerializer(typeof(ServerProxy));
+                StreamWriter streamWriter = new StreamWriter((Stream)memoryStream);
+                streamWriter.Write(xml);
+                streamWriter.Flush();
+                // Rewind so the serializer reads the XML just written from its start.
+                memoryStream.Position = 0L;
+                ServerProxy serverProxy1 = (ServerProxy)xmlSerializer.Deserialize((Stream)memoryStream);
+                this.UseProxy = serverProxy1.UseProxy;
+                this.ProxyServer = serverProxy1.ProxyServer;
+                this.ProxyServerPort = serverProxy1.ProxyServerPort;
+                this.RequiresAuthentication = serverProxy1.RequiresAuthentication;
+                this.Username = serverProxy1.Username;
+                this.Password = serverProxy1.Password;
+                this.GetInfoFromIE = serverProxy1.GetInfoFromIE;
+            }
+            finally
+            {
+                if (memoryStream != null)
+                    memoryStream.Dispose();
+            }
+        }
+    }
+
+    public class AggiunteTipoRiga
+    {
+        public bool Attivo { get; set; }
+
+        /// <summary>
+        /// Null until set or filled by DeserializeXml.
+        /// </summary>
+        public List<SimboloTipoRiga> TipiRighe { get; set; }
+
+        public string SerializeToXml()
+        {
+            using (MemoryStream memoryStream = new MemoryStream())
+            {
+                XmlSerializer xmlSerializer = new XmlSerializer(typeof(AggiunteTipoRiga));
+                xmlSerializer.Serialize((Stream)memoryStream, (object)this);
+                memoryStream.Flush();
+                memoryStream.Position = 0L;
+                using (StreamReader streamReader = new StreamReader((Stream)memoryStream))
+                    return streamReader.ReadToEnd();
+            }
+        }
+
+        /// <summary>
+        /// Same copy-onto-this pattern as ServerProxy. Bad XML throws before any field changes.
+        /// </summary>
+        public void DeserializeXml(string xml)
+        {
+            MemoryStream memoryStream = new MemoryStream();
+            try
+            {
+                XmlSerializer xmlSerializer = new XmlSerializer(typeof(AggiunteTipoRiga));
+                StreamWriter streamWriter = new StreamWriter((Stream)memoryStream);
+                streamWriter.Write(xml);
+                streamWriter.Flush();
+                memoryStream.Position = 0L;
+                AggiunteTipoRiga aggiunteTipoRiga1 = (AggiunteTipoRiga)xmlSerializer.Deserialize((Stream)memoryStream);
+                this.Attivo = aggiunteTipoRiga1.Attivo;
+                // After deserializing, TipiRighe is always a new non-null list, empty when the XML
+                // has no entries.
+                this.TipiRighe = new List<SimboloTipoRiga>();
+                if (aggiunteTipoRiga1.TipiRighe != null)
+                    this.TipiRighe.AddRange((IEnumerable<SimboloTipoRiga>)aggiunteTipoRiga1.TipiRighe);
+            }
+            finally
+            {
+                if (memoryStream != null)
+                    memoryStream.Dispose();
+            }
+        }
+    }
+
+}

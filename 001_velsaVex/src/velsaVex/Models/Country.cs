@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace velsaVex.Models
+{
+    public class Country : TabellaBase
+    {
+        [MaxLength(255)]
+        public string Descrizione { get; set; }
+
+        /// <summary>
+        /// Capped at three characters, matching the longest ISO 3166-1 alpha code.
+        /// </summary>
+        [MaxLength(3)]
+        public string ISO3166 { get; set; }
+    }
+}

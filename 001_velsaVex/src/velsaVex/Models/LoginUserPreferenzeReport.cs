@@ -1,0 +1,20 @@
+using System;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace velsaVex.Models
+{
+    /// <summary>
+    /// Links a user to a report preference; either key may be null.
+    /// </summary>
+    public class LoginUserPreferenzeReport : TabellaBase
+    {
+        [ForeignKey("LoginUser")]
+        public Guid? LoginUser_Id { get; set; }
+        public virtual LoginUser LoginUser { get; set; }
+
+
+        [ForeignKey("PreferenzeReport")]
+        public Guid? PreferenzeReport_Id { get; set; }
+        public virtual PreferenzeReport PreferenzeReport { get; set; }
+    }
+}

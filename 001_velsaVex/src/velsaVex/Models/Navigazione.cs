@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace velsaVex.Models
+{
+    public class Navigazione : TabellaBase
+    {
+		[ForeignKey("RadiceNavigazione")]
+		public Guid? RadiceNavigazione_Id { get; set; }
+		public virtual NavigazioneTestata RadiceNavigazione { get; set; }
+
+		[ForeignKey("Parent")]
+		public Guid? Parent_Id { get; set; }
+		public virtual Navigazione Parent { get; set; }
+
+		/// <summary>
+		/// Next is a second link to the same table, so each self-reference needs its own ForeignKey
+		/// to stay separate from Parent.
+		/// </summary>
+		[ForeignKey("Next")]
+		public Guid? Next_Id { get; set; }
+		public virtual Navigazione Next { get; set; }
+
+		[ForeignKey("Articolo")]
+		public Guid? Articolo_Id { get; set; }
+		public virtual Articolo Articolo { get; set; }
+
+		public int? LastUpdateVersion { get; set; }
+		[ForeignKey("OffertaTestata")]
+		public Guid? OffertaTestata_Id { get; set; }
+		public virtual OffertaTestata OffertaTestata { get; set; }
+
+		/// <summary>
+		/// Foglie lists the nodes whose Parent is this one.
+		/// </summary>
+		[InverseProperty("Parent")]
+		public List<Navigazione> Foglie { get; set; }
+
+		/// <summary>
+		/// These NotMapped values are never stored and must be set again after each load.
+		/// </summary>
+		[NotMapped]
+		public double? PrezzoCorrente { get; set; }
+
+		[NotMapped]
+		public double? CostoCorrente { get; set; }
+
+		[NotMapped]
+		public bool Hidden { get; set; }
+
+		public int? NumeroSequenza { get; set; }
+
+		/// <summary>
+		/// The column holds at most 64 characters.
+		/// </summary>
+		[MaxLength(64)]
+		public string IdSupplier { get; set; }
+	}
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace velsaVex.Models
+{
+    /// <summary>
+    /// No members of its own; all comes from ProprietaTabellaBase.
+    /// </summary>
+    public class ProprietaTestataOfferta : ProprietaTabellaBase
+    {
+        // permette di configurare le proprietà di testata
+    }
+}
