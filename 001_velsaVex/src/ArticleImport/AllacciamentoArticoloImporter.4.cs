@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex;
 using velsaVex.DataExchange;
 using velsaVex.Models;

@@ -7,7 +7,6 @@ using System.Data;
 using iQuoteResources;
 using velsaVex.Models;
 using velsaVex.DAL;
-using velsaVex.Functions;
 using velsaVex.DataExchange;
 using System.Data.Entity;
 

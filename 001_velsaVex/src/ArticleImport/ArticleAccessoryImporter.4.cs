@@ -10,9 +10,7 @@ namespace ArticleImport
     using System.Web.Script.Serialization;
     using iQuoteResources;
     using velsaVex.DataExchange;
-    using velsaVex.Managers;
     using velsaVex.Models;
-    using velsaVex.Repository.Core;
     using System.Net.Http;
 
     internal partial class ArticleAccessoryImporter : DataExchangeBaseController

@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using System.Transactions;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
-using velsaVex.Debugger;
 using velsaVex.Models;
 
 namespace ArticleImport

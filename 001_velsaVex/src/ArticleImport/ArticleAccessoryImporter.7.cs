@@ -1,4 +1,3 @@
-using velsaVex.AppCode;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Models.Resources;
 using System;
 using System.Collections.Generic;
 using System.Data;

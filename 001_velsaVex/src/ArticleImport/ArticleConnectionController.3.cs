@@ -7,8 +7,6 @@ using System.Security.Cryptography;
 using iQuoteResources;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.UIModels.DataExchange;
-using velsaVex.Web.Manager.IO;
 using System.Collections.Concurrent;
 
 namespace ArticleImport

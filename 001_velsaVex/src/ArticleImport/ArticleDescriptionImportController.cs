@@ -6,7 +6,6 @@ namespace ArticleImport {
     using System.Web;
     using System.Web.Http;
     using velsaVex.DataExchange.Lapis;
-    using velsaVex.Models.Settings;
 
     internal class ArticleDescriptionImportController : velsaVex.DataExchange.DataExchangeBaseController
     {

@@ -2,7 +2,6 @@ using velsaVex.Controllers;
 using velsaVex.DataExchange;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Models.DTO;
 using System;
 using System.Data;
 using System.Data.Entity;

@@ -1,14 +1,8 @@
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
-using velsaVex.HelperClasses;
 using velsaVex.Models;
 using iQuoteResources;
-using iQuoteSQLiteManager.Enums;
-using iQuoteSQLiteManager.Interfaces;
-using iQuoteSQLiteManager.Managers;
-using iQuoteSQLiteManager.Services.Models;
-using iQuoteSQLiteManager.Services.Models.DataExchange.Backoffice;
 using System;
 using System.Collections.Generic;
 using System.Data;

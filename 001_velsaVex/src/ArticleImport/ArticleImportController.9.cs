@@ -1,7 +1,6 @@
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.ViewModel;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

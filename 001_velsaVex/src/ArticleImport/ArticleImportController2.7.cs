@@ -5,7 +5,6 @@ using System.Linq;
 using System.IO;
 using System.Data.SqlClient;
 using velsaVex.Models;
-using velsaVex.General;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Data.Entity.Infrastructure;

@@ -10,7 +10,6 @@ namespace ArticleImport
     using velsaVex.Models;
     using velsaVex.DAL;
     
-    using velsaVex.ViewModels;
     using velsaVex.DataExchange;
     using System.Linq.Expressions;
     using System.Data.Entity;

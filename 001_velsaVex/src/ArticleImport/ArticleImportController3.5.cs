@@ -13,9 +13,6 @@ using velsaVex.DataExchange;
 using velsaVex.DataExchange.Lapis;
 using System.Security.Policy;
 using System.Security.Cryptography;
-using velsaVex.Models.Wizard;
-using velsaVex.Models.Progetti;
-using velsaVex.Models.Configuration;
 
 
 

@@ -1,5 +1,4 @@
 using velsaVex.DataExchange;
-using velsaVex.DataExchange.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
 using System;

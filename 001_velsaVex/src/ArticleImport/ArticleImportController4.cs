@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
-using velsaVex.DataExchange.Models;
-using velsaVex.Ext;
-using iQuoteSQLiteManager.Interfaces;
-using iQuoteSQLiteManager.Repositories;
 using Newtonsoft.Json;
 
 namespace ArticleImport

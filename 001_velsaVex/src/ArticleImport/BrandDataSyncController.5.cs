@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using velsaVex.ConfiguratoreEconomico.CommonDb;
 using velsaVex.DataExchange;
 using velsaVex.Models;
 using iQuoteSQLiteManager;

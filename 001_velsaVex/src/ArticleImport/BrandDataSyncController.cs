@@ -7,7 +7,6 @@ using System.Linq;
 using velsaVex.DataExchange;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Utilities;
 
 namespace ArticleImport
 {

@@ -1,10 +1,7 @@
 using DocumentFormat.OpenXml.Drawing;
-using iQuote.BackofficeV2.WebForms.DevEx.Controllers;
-using iQuote.BackofficeV2.WebForms.DevEx.DataExchange.DataExchangeModel;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using iQuoteResources.Resources.DBL;
 using iQuoteSQLiteManager;
 using System;
 using System.Collections.Generic;

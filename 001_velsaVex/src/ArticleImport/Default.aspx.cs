@@ -7,7 +7,6 @@ using System.Data;
 using System.IO.Compression;
 using System.Web.Hosting;
 using System.ComponentModel;
-using iQuoteManager;
 using iQuoteResources;
 using Newtonsoft.Json;
 using velsaVex.Account;

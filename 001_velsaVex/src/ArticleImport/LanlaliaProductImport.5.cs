@@ -1,9 +1,6 @@
 using DevExpress.Data.Helpers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
-using velsaVex.Helpers;
-using velsaVex.Helpers.DevExpress.DAL;
-using velsaVex.Helpers.DevExpress.DAL.DbContext;
 using velsaVex.Models;
 using System;
 using System.Data.Entity;

@@ -8,14 +8,10 @@ using System.Net.Http.Formatting;
 using System.Xml.Serialization;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.DataExchange.DataExchangeInterface;
 using velsaVex.DataExchange;
 using velsaVex.DataExchange.Lanlalia;
-using System.Web.Http.Cors;
 using System.Data.Entity.Validation;
-using ErrorHandler;
 using iQuoteSQLiteManager;
-using velsaVex.Services.Export;
 
 
 namespace ArticleImport

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.Parameters;
-using iQuote.Business.Enumerable;
-using iQuote.Business.Entity;
 using iQuoteReport.Structure;
 using iQuoteReport.Report;
 using System.Drawing.Printing;

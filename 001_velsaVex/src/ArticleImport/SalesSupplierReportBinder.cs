@@ -1,14 +1,12 @@
 using System;
 using System.ComponentModel;
 using DevExpress.XtraReports.UI;
-using velsaVex.Module.ServerUtils;
 using iQuoteReport.Report;
 using iQuoteReport.Structure;
 using System.Data;
 using System.Linq;
 using velsaVex.Models;
 using Newtonsoft.Json;
-using velsaVex.RptControl.Utils;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Xml.XPath;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using iQuoteResources;
-using iQuoteManager;
 
 namespace iQuoteReport
 {

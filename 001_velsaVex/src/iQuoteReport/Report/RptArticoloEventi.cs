@@ -1,5 +1,4 @@
 using DevExpress.XtraReports.UI;
-using velsaVex.Globals;
 using velsaVex.Helper;
 using velsaVex.Models;
 using iQuoteReport.Structure;

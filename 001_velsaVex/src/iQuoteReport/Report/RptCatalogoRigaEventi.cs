@@ -7,7 +7,6 @@ using System.Drawing;
 using DevExpress.XtraReports.UI;
 using System.Xml.XPath;
 using velsaVex.Models;
-using velsaVex.Clienti;
 using System.Collections.Generic;
 using iQuoteReport.Structure;
 

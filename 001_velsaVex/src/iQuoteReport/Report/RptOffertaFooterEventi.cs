@@ -1,5 +1,3 @@
-using velsaVex.EndPointAPP;
-using velsaVex.EndPointAPP.Servizi;
 using velsaVex.Models;
 using iQuoteReport.Structure;
 using System;

@@ -1,7 +1,6 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using velsaVex;
-using velsaVex.Model;
 using iQuoteReport.Structure;
 using System;
 using System.ComponentModel;

@@ -1,6 +1,5 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using velsaVex.DMT.Import;
 using velsaVex.Helper;
 using velsaVex.Models;
 using System;
@@ -8,7 +7,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Printing;
 using System.Linq;
-using static iQuoteResources.Resources.ResourceManagers;
 
 namespace iQuoteReport.Report
 {

@@ -7,12 +7,10 @@ using System.Drawing;
 using System.Linq;
 using DevExpress.Drawing;
 using DevExpress.XtraReports.UI;
-using velsaVex.Structure;
 using iQuoteReport.Structure;
 using iQuoteResources;
 using System.Collections.Generic;
 using velsaVex.Helper;
-using iQuoteSQLite.Model;
 using iQuoteSQLiteManager;
 using velsaVex.Models;
 

@@ -8,7 +8,6 @@ using System.IO;
 using System.Linq;
 using System.Web;
 using System.Data.Entity;
-using velsaVex.Models.Interface;
 using System.Linq.Expressions;
 using DevExpress.XtraPrinting;
 using ArticleImport;

@@ -1,5 +1,4 @@
 using ArticleImport;
-using iQuoteResources.Object.LabelManager;
 using System;
 using System.IO;
 using System.Runtime.Serialization;

@@ -9,9 +9,6 @@ using DevExpress.XtraRichEdit;
 using velsaVex.Controllers;
 using velsaVex.Models;
 using Resources;
-using Resources.Administration;
-using Resources.Commercial;
-using Resources.HelpTexts;
 
 namespace velsaVex.Administration
 {

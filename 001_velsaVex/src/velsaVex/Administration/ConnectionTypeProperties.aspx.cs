@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using velsaVex.Controllers;
 using velsaVex.Models;
-using velsaVex.Providers;
 using iQuoteResources;
 using System.Data.SqlClient;
 using System.Data;

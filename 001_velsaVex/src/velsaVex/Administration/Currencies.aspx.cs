@@ -2,7 +2,6 @@ namespace velsaVex.Administration
 {
     using DevExpress.Web;
     using velsaVex.Controllers;
-    using velsaVex.Data;
     using velsaVex.Enums;
     using velsaVex.Models;
     using System;

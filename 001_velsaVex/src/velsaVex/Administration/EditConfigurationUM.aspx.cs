@@ -1,7 +1,6 @@
 using DevExpress.Web;
 using velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.Controllers;
-using velsaVex.Helpers;
 using velsaVex.Models;
 using System;
 using System.Collections.Generic;
@@ -10,7 +9,6 @@ using System.Web;
 using System.Web.Http.Results;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using velsaVex.Localization;
 
 namespace velsaVex.Administration
 {

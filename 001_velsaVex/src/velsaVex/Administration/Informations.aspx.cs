@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex.Models;
 using velsaVex.Controllers;
 using DevExpress.Web;

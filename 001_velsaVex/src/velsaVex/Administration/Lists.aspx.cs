@@ -1,7 +1,6 @@
 namespace velsaVex.Administration
 {
     using DevExpress.Web;
-    using velsaVex.ClassLibrary;
     using velsaVex.Controllers;
     using velsaVex.Enums;
     using velsaVex.Models;

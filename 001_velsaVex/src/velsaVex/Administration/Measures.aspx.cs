@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.UI;
 using DevExpress.Web;
 using velsaVex.Controllers;
-using velsaVex.Modules.Lingue;
 using velsaVex.Enums;
 
 namespace velsaVex.Administration

@@ -11,7 +11,6 @@ using velsaVex.Controllers;
 using DevExpress.Export;
 using DevExpress.XtraPrinting;
 using System.Data;
-using velsaVex.StaticClasses;
 using DevExpress.Pdf.Native;
 using System.Net.Http;
 using DevExpress.Data.Linq.Helpers;

@@ -1,4 +1,3 @@
-using velsaVex.Common;
 using velsaVex.DAL;
 using velsaVex.Models;
 using System;

@@ -5,7 +5,6 @@ using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Enums;
 using velsaVex.Models;
-using iQuoteResources.Custom;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

@@ -9,7 +9,6 @@ namespace velsaVex.BLL
     using System.Globalization;
     using velsaVex.Controllers;
     using velsaVex.Models;
-    using velsaVex.SQLiteManager;
     using System.Linq;
     using System.Drawing;
     using velsaVex.Enums;

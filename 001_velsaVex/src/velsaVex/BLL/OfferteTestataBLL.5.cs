@@ -1,9 +1,6 @@
 using velsaVex.Controllers;
-using velsaVex.Database;
 using velsaVex.Enums;
-using velsaVex.IRepositories;
 using velsaVex.Models;
-using velsaVex.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

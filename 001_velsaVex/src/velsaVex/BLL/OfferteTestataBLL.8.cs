@@ -4,27 +4,8 @@ using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Enums;
 using velsaVex.Handlers;
-using velsaVex.Helpers;
 using velsaVex.Models;
-using velsaVex.Models.BackOffice;
-using velsaVex.Models.PromotionDTO.Bundle;
-using velsaVex.Models.PromotionDTO.Private;
-using velsaVex.Models.PromotionDTO.Public;
-using velsaVex.Models.PromotionDTO.Admin;
-using velsaVex.PriceManagement.Models.Options;
-using velsaVex.PriceManagement.Models.Options.Admin;
-using velsaVex.PriceManagement.Models.Price;
-using velsaVex.PriceManagement.Models.Price.Admin;
-using velsaVex.PriceManagement.Services.Options;
-using velsaVex.PriceManagement.Services.Price;
-using velsaVex.PromotionManagement;
-using velsaVex.Report;
-using velsaVex.Report.OffertaTestata;
 
-using iQuoteResources.DTO.Offer;
-using iQuoteResources.DTO.ViewOffer.Admin;
-using iQuoteResources.DTO.ViewOffer.Portal;
-using iQuoteResources.DTO.ViewOffer.Template;
 
 using System;
 using System.Collections.Generic;

@@ -21,7 +21,6 @@ using System.Globalization;
 using System.Xml.Linq;
 using System.Diagnostics.Contracts;
 using DevExpress.Data.Extensions;
-using velsaVex.General;
 using System.Xml.XPath;
 
 namespace velsaVex.BLL

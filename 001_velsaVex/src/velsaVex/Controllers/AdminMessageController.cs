@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using velsaVex.Attributes;
 using velsaVex.Models;
 using System.Web.Http;
 using velsaVex.Clients;
 using velsaVex.DataExchange;
 using System.Threading.Tasks;
 using velsaVex.Enums;
-using velsaVex.Functions;
 
 
 

@@ -2,7 +2,6 @@ using DevExpress.Utils;
 using DevExpress.Xpo;
 using DevExpress.XtraReports.Wizard;
 using iQuote;
-using velsaVex.DataAccessLayer;
 using velsaVex.Models;
 using System;
 using System.Data;

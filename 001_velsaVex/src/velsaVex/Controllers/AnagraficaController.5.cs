@@ -7,7 +7,6 @@ using System.Linq.Expressions;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.Description;
 using velsaVex.Models;
 using velsaVex.DataExchange;

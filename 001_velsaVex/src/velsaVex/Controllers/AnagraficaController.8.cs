@@ -1,6 +1,5 @@
 using velsaVex.DataExchange;
 using velsaVex.DAL;
-using velsaVex.Helpers;
 using velsaVex.Models;
 using System.Data.Entity;
 using System;

@@ -1,6 +1,5 @@
 using System.Net.Http;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex.DAL;
 using velsaVex.Models;
 

@@ -2,7 +2,6 @@ using ArticleImport;
 using velsaVex.Controllers;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
-using velsaVex.Helpers;
 using velsaVex.Models;
 using iQuoteSQLiteManager;
 using System;

@@ -8,10 +8,8 @@ using System.Data.SqlClient;
 using Newtonsoft.Json;
 using velsaVex.Models;
 using velsaVex.Controllers;
-using velsaVex.Security;
 using velsaVex.Enums;
 using DevExpress.XtraReports.Wizard;
-using static iQuoteSQLiteManager.SQLiteQueries;
 
 namespace velsaVex.Controllers
 {

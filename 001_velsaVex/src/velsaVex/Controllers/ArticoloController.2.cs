@@ -4,10 +4,8 @@ using System.Linq;
 using System.Web.Http;
 using System.Web.Http.Description;
 using System.Data;
-using System.Linq.Dynamic;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Base;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
 using System.Web;
@@ -17,8 +15,6 @@ using System.Linq.Expressions;
 using System.Net;
 using System.Data.Entity.Infrastructure;
 using System.Net.Http;
-using velsaVex.Kernel.Model;
-using static velsaVex.Models.RptQryTableSpecs;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace velsaVex.Controllers

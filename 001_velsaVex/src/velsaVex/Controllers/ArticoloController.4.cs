@@ -10,9 +10,7 @@ using velsaVex.Models;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using Newtonsoft.Json;
-using velsaVex.LibraryManager;
 using velsaVex.Enums;
-using velsaVex.Helpers;
 
 namespace velsaVex.Controllers
 {

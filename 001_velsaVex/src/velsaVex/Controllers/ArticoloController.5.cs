@@ -1,5 +1,4 @@
 using velsaVex.Models;
-using velsaVex.ModelsAdd.Dashboard;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

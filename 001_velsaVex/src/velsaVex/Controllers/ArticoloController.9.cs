@@ -1,9 +1,5 @@
-using velsaVex.Database;
 using velsaVex.Models;
-using velsaVex.Models.Custom;
-using iQuoteServices.Helpers;
 using Newtonsoft.Json.Linq;
-using NLog;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using velsaVex.DataExchange;
-using velsaVex.Manager;
 using velsaVex.Models;
-using velsaVex.Utilities;
 using System;
 using System.Data.Entity;
 using System.Linq;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Policy;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex.Enums;
 using velsaVex.Models;
 

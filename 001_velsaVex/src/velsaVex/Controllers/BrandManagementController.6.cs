@@ -5,8 +5,6 @@ using System.Web;
 using System.Data.Entity;
 using velsaVex.Models;
 using velsaVex.DataExchange;
-using iQuoteTools;
-using velsaVex.Common;
 using System.Net.Http;
 
 namespace velsaVex.Controllers

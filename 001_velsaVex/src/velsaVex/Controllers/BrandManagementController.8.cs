@@ -1,5 +1,4 @@
 using velsaVex.Models;
-using velsaVex.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -7,7 +6,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
-using static velsaVex.Enums.Logger;
 
 namespace velsaVex.Controllers
 {

@@ -5,7 +5,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using velsaVex.Models;
-using velsaVex.Models.DevExpress;
 using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using System.Data.SqlClient;

@@ -6,7 +6,6 @@ using System.Net;
 using System.Web;
 using System.Web.Http;
 using velsaVex.Models;
-using velsaVex.Util;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 

@@ -13,7 +13,6 @@ using velsaVex.Models;
 using Newtonsoft.Json;
 using HttpGetAttribute = System.Web.Http.HttpGetAttribute;
 using HttpPostAttribute = System.Web.Http.HttpPostAttribute;
-using velsaVex.Clients.Types;
 using Azure;
 
 namespace velsaVex.Controllers

@@ -1,8 +1,6 @@
 using DevExpress.Data.Parameters;
 using DevExpress.Utils.CommonDialogs.Internal;
-using velsaVex.Helpers;
 using velsaVex.Models;
-using velsaVex.Models.SqlLiteInfo;
 using System;
 using System.Linq;
 using System.Security.Cryptography;

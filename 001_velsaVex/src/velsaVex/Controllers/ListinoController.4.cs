@@ -6,7 +6,6 @@ using velsaVex.Models;
 using System.Data.Entity.Core.Objects;
 using System.Data;
 using System.Data.Entity;
-using velsaVex.Classes;
 using velsaVex.DataExchange;
 
 namespace velsaVex.Controllers

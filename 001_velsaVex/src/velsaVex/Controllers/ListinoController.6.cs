@@ -9,11 +9,9 @@ using System.Linq.Expressions;
 using System.Web;
 using System.Web.Http;
 using velsaVex.DAL;
-using velsaVex.Attributes;
 using velsaVex.Models;
 using velsaVex.DataExchange;
 using DevExpress.Xpo;
-using System.Web.Http.Cors;
 
 namespace velsaVex.Controllers
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
 using System.Web.Http.Description;
-using System.Web.Http.OData;
-using System.Web.Http.OData.Query;
 using velsaVex.Models;
 using velsaVex.DataExchange;
 using System.Configuration;

@@ -5,12 +5,10 @@ using System.Data.Entity.Infrastructure;
 using System.Globalization;
 using System.Linq;
 using System.Net;
-using velsaVex.Capability;
 using velsaVex.DataExchange;
 using velsaVex.Models;
 using System.Web;
 using System.Web.Http;
-using velsaVex.Dictionaries;
 
 namespace velsaVex.Controllers
 {

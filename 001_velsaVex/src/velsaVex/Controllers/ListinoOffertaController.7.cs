@@ -7,7 +7,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using System.Web.ModelBinding;
-using velsaVex.Common;
 using velsaVex.Models;
 using HttpPostAttribute = System.Web.Http.HttpPostAttribute;
 using RoutePrefixAttribute = System.Web.Http.RoutePrefixAttribute;

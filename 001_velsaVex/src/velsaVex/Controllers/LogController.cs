@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using velsaVex.Constants;
 using velsaVex.DAL;
 using velsaVex.Models;
 using velsaVex.DataExchange;

@@ -1,6 +1,4 @@
-using velsaVex.Constants;
 using velsaVex.DAL;
-using velsaVex.Handlers.Abstract;
 using velsaVex.Models;
 using System;
 using System.Collections.Generic;

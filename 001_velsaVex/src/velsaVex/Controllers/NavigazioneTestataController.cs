@@ -9,7 +9,6 @@ namespace velsaVex.Controllers
     using System.Data.Entity;
     using System.Data.Entity.Infrastructure;
     using velsaVex;
-    using velsaVex.Attributes;
     using velsaVex.DAL;
     using velsaVex.DataExchange;
     using velsaVex.Models;

@@ -7,7 +7,6 @@ using System.Web;
 using velsaVex.DataExchange;
 using iQuoteResources;
 using velsaVex.Models;
-using velsaVex.Services;
 using System.Net.Http.Headers;
 using System.Net.Http;
 using System.Data.Entity;
@@ -17,7 +16,6 @@ using System.Security.Policy;
 using System.Data;
 using System.ComponentModel.DataAnnotations;
 
-using velsaVex.Utilities;
 using System.Runtime.Serialization.Json;
 
 namespace velsaVex.Controllers

@@ -1,12 +1,7 @@
 using DevExpress.XtraRichEdit.API.Native;
-using velsaVex.Common;
-using velsaVex.Common.Sconti;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
-using velsaVex.Interfaces;
-using velsaVex.Managers;
 using velsaVex.Models;
-using velsaVex.Utility;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

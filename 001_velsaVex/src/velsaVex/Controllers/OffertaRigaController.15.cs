@@ -11,11 +11,6 @@ using Newtonsoft.Json;
 using velsaVex.DataExchange;
 using System.Data.Entity.Migrations;
 using iQuoteSQLiteManager;
-using velsaVex.ClassiAusiliari;
-using static velsaVex.Controllers.ModelliController;
-using static velsaVex.Strutture.Global;
-using velsaVex.Strutture;
-using velsaVex.ClassiAusiliari.Pdm;
 
 namespace velsaVex.Controllers
 {

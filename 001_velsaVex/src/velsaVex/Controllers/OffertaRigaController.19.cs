@@ -13,7 +13,6 @@ using System.Web.Configuration;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Drawing.Imaging;
-using iQuoteResources.Shared.Cryptography;
 using velsaVex.Helper;
 using velsaVex.DataExchange;
 using velsaVex.Enums;

@@ -1,4 +1,3 @@
-using velsaVex.Code;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
 using velsaVex.Models;

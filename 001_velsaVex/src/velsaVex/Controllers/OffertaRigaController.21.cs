@@ -1,6 +1,5 @@
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using iQuoteResources.Enums;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

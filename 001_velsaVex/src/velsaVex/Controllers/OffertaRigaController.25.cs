@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
 using velsaVex;
-using velsaVex.Util;
 using velsaVex.Models;
 
 namespace velsaVex.Controllers

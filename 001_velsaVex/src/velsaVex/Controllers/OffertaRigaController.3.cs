@@ -9,8 +9,6 @@ using System.Net;
 using System.Web.Http;
 using System.Web.Http.Description;
 using System.Web.Http.Results;
-using velsaVex.Models.QueryResults;
-using velsaVex.Shared;
 using Newtonsoft.Json.Linq;
 
 namespace velsaVex.Controllers

@@ -12,7 +12,6 @@ using velsaVex.Models;
 using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Data.Entity.Core.Objects;
-using System.Web.Http.Cors;
 
 namespace velsaVex.Controllers
 {

@@ -2,20 +2,13 @@ using System;
 using System.Linq;
 using velsaVex.Models;
 using iQuoteSQLiteManager;
-using iQuoteSQLiteManager.Exceptions;
 using System.Web.Http;
 using System.Data.Entity;
 using System.Net.Http;
 
-using System.Web.Http.Cors;
 using Newtonsoft.Json;
 using System.Data.Entity.Core.Objects;
 using Microsoft.Win32;
-using velsaVex.Extensions;
-using velsaVex.Helpers;
-using velsaVex.Helpers.CadHelpers;
-using velsaVex.Helpers.CadHelpers.Model.Applet.AcCui;
-using velsaVex.Helpers.CadHelpers.Model.Applet.AcDbEntities;
 
 namespace velsaVex.Controllers
 {

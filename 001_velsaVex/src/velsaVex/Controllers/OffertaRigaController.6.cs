@@ -3,7 +3,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Unity;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -12,7 +11,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.Description;
 #endregion
 

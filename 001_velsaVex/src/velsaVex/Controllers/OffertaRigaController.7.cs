@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Net;
 using System.Data.Entity;
 using System.Data.Entity.Validation;
@@ -11,7 +10,6 @@ using System.Security.Cryptography;
 using velsaVex.Models;
 using System.Web.Http.Description;
 using velsaVex.DataExchange;
-using static velsaVex.Funzioni;
 using Azure.Core;
 
 namespace velsaVex.Controllers

@@ -2,7 +2,6 @@ using DevExpress.DashboardWeb.Native;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
 using velsaVex.Models;
-using velsaVex.Services;
 using iQuoteSQLiteManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,8 +13,6 @@ using System.Net;
 using System.Web.Http;
 using System.Web.Http.Description;
 using System.Web.UI.WebControls;
-using static velsaVex.Models.Query;
-using static velsaVex.Services.ExchangeRateService;
 
 namespace velsaVex.Controllers
 {

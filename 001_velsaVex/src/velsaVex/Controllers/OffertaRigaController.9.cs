@@ -4,8 +4,6 @@ using System.Linq;
 using System.Web.Http;
 using System.Data.Entity;
 using velsaVex.Models;
-using velsaVex.Filters;
-using System.Web.Http.Cors;
 using velsaVex.DataExchange;
 
 namespace velsaVex.Controllers

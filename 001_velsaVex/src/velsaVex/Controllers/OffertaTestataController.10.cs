@@ -1,9 +1,6 @@
 using velsaVex.DataExchange;
-using velsaVex.Authentications;
 using velsaVex.Enums;
-using velsaVex.Helpers;
 using velsaVex.Models;
-using velsaVex.Service;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

@@ -1,7 +1,6 @@
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Models.Messages;
 using System;
 using System.Collections.Generic;
 using System.Data;

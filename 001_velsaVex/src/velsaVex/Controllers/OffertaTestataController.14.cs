@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using velsaVex.Business;
 using velsaVex.Models;
 using velsaVex.Helper;
 using velsaVex.DataExchange;

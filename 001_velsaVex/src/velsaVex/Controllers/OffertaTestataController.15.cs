@@ -11,17 +11,11 @@ using System.Web.DynamicData;
 using System.Web.Http;
 using System.Web.UI.WebControls;
 using DevExpress.DataProcessing;
-using ExViewModel;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
-using velsaVex.DocumentoManager;
 using velsaVex.Helper;
-using velsaVex.LogManager;
 using velsaVex.Models;
-using velsaVex.ReportManager;
-using velsaVex.Utils;
-using velsaVex.ViewModels;
 
 
 namespace velsaVex.Controllers

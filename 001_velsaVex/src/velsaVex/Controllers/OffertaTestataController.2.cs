@@ -1,6 +1,3 @@
-using Microsoft.AspNet.Identity;
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -19,17 +16,9 @@ using System.Runtime.InteropServices;
 using System.Configuration;
 using velsaVex.DataExchange;
 using DevExpress.Utils.Extensions;
-using velsaVex.Helpers;
 using System.Data.Entity.Core;
-using velsaVex.ApplicationConfigs;
-using Microsoft.Owin.Security.OAuth;
 using iQuoteResources;
-using velsaVex.PrezzoLib.UnitaMisura;
-using velsaVex.PrezzoLib.CalcoloPrezzo;
-using velsaVex.Localizers;
 
-using velsaVex.Caching;
-using velsaVex.Jobs;
 using DevExpress.Data.Analysis;
 
 namespace velsaVex.Controllers

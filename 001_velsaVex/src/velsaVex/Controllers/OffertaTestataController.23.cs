@@ -1,4 +1,3 @@
-using velsaVex.Data;
 using velsaVex.Models;
 using System;
 using System.Data.Entity;

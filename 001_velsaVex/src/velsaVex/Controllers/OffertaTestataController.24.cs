@@ -8,9 +8,7 @@ using System.Data.Entity;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using velsaVex.Models;
-using velsaVex.Models.Web;
 using velsaVex.DataExchange;
-using velsaVex.Utility;
 
 namespace velsaVex.Controllers
 {

@@ -6,10 +6,7 @@ using System.Data.Entity;
 using System.Net.Http;
 using velsaVex.Models;
 using Newtonsoft.Json.Linq;
-using velsaVex.Controllers.DataTable;
 using velsaVex.DataExchange;
-using ExpressionGenerator;
-using LinqKit;
 
 namespace velsaVex.Controllers
 {

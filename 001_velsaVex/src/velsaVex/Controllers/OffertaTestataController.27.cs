@@ -2,12 +2,9 @@ using DevExpress.Xpo.DB.Helpers;
 using DevExpress.XtraPrinting.Native;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using DocumentFormat.OpenXml.Spreadsheet;
-using iQuote.Models;
-using velsaVex.Azure_Function;
 using velsaVex.DataExchange;
 using velsaVex.Helper;
 using velsaVex.Models;
-using velsaVex.Validator;
 using iQuoteResources.Resources;
 using iQuoteSQLiteManager;
 using Newtonsoft.Json;
@@ -18,7 +15,6 @@ using System.Data.Entity;
 using System.Data.SqlTypes;
 using System.Linq;
 using System.Web.UI.WebControls;
-using static velsaVex.Helper.Permessi;
 
 namespace velsaVex.Controllers
 {

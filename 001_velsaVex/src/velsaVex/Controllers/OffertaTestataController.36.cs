@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
-using static velsaVex.ControllerClientiServer;
 
 namespace velsaVex.Controllers;
 

@@ -8,28 +8,13 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using System.Web.Http.Description;
-using velsaVex.ApplicationBusinessLogic.Services;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.NuoviProdotti.BusinessLogic;
-using velsaVex.Validators;
 using Newtonsoft.Json;
-using velsaVex.Report;
-using velsaVex.Class;
-using velsaVex.Report.Classi;
 using DocumentFormat.OpenXml.Bibliography;
-using velsaVex.Report.Helpers;
 using velsaVex.Controllers;
-using velsaVex.Helpers;
-using velsaVex.Helpers.Filter;
-using velsaVex.Helpers.Filter.Models;
 using DocumentFormat.OpenXml.Spreadsheet;
-using velsaVex.Controllers.MultiThread;
-using velsaVex.Services;
-using velsaVex.IPVende.BusinessLogic;
-using velsaVex.Controllers.IPVende;
 using System.Transactions;
-using velsaVex.IPVende.Helpers;
 
 namespace velsaVex.Controllers
 {

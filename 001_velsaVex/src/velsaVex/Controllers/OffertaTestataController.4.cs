@@ -4,11 +4,9 @@ using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex.Models;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations;
-using velsaVex.Lingue;
 
 namespace velsaVex.Controllers
 {

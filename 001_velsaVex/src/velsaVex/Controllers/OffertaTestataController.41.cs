@@ -1,6 +1,5 @@
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Sources.Costanti;
 using System;
 using System.Data.Entity;
 using System.Linq;

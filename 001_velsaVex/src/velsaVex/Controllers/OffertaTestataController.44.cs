@@ -1,14 +1,6 @@
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Print;
-using velsaVex.Translations;
-using velsaVex.Web;
 using iQuoteResources;
-using iQuoteResources.Helpers;
-using iQuoteResources.Managers.Helpers;
-using iQuoteResources.Managers.SQLite;
-using iQuoteResources.Models;
-using iQuoteResources.SystemHelpers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
-using velsaVex.Authentication;
 using velsaVex.DataExchange;
 using velsaVex.Models;
 

@@ -1,9 +1,7 @@
 #region using
 
-using iQuoteAzureCore.AzureBlobStorage;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Classes;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Web.Http;
 using System.Web.Http.Description;
 using velsaVex.Models;
-using velsaVex.Models.Qry;
-using velsaVex.Services;
 using System.Web;
 using System.Net.NetworkInformation;
 using DevExpress.Xpo;

@@ -11,11 +11,7 @@ using velsaVex.Models;
 using System.IO;
 using System.Data.Entity.SqlServer;
 using System.Data.Entity;
-using Frames._BaseClasses.BackOffice.Web.UI;
-using velsaVex.Frameworks.DataExchange.BackOffice.AllacciamentiGenerali;
 using velsaVex.DataExchange;
-using velsaVex.Authentication;
-using velsaVex.Tools;
 using System.Net.Http;
 
 

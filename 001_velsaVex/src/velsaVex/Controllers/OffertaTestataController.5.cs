@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex.Models;
 using iQuoteResources;
 using velsaVex.DataExchange;

@@ -8,10 +8,7 @@ namespace velsaVex.Controllers
     using System.Web;
     using System.Web.Http;
     using velsaVex.DataExchange;
-    using velsaVex.DataSourceResponse;
-    using velsaVex.ExpressionUtilities;
     using velsaVex.Models;
-    using velsaVex.Utilities;
     using velsaVex.Enums;
 
     public partial class OffertaTestataController : ControllerBase<OffertaTestata>

@@ -8,11 +8,9 @@ using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Web;
-using AzureHelper;
 using System.Web.Http;
 using iQuoteResources;
 using System.Data.Entity;
-using LinqKit;
 
 namespace velsaVex.Controllers
 {

@@ -1,10 +1,7 @@
 using DevExpress.Web;
 using DevExpress.XtraReports.UI;
-using velsaVex.App;
-using velsaVex.CoreSD;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using velsaVex.Reports;
 using Newtonsoft.Json;
 using System;
 using System.Data.Entity;

@@ -2,18 +2,9 @@ using DevExpress.Data.Entity.Helpers;
 using DevExpress.Data.Linq;
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.Web;
-using iQuote.GenericSaveSyncAzure;
 using velsaVex.Clients;
 using velsaVex.DataExchange;
-using velsaVex.Facade;
 using velsaVex.Models;
-using velsaVex.ModelsView;
-using velsaVex.Pdf;
-using velsaVex.Utility;
-using velsaVex.Utility.Cryptography;
-using velsaVex.Utility.ErrorHandlers;
-using velsaVex.Utility.Main;
-using velsaVex.Utility.NugetPublicPackage.velsaVex.Utility.Main;
 using iQuoteResources;
 using Newtonsoft.Json;
 using System;
@@ -34,7 +25,6 @@ using System.Web.Http.Results;
 using System.Web.UI.WebControls;
 using System.Xml.Serialization;
 using System.Xml.Xsl;
-using static velsaVex.Utility.Main.RecentActivitiesTracker;
 using PermissionAction = velsaVex.Utility.Main.Users.PermissionAction;
 
 namespace velsaVex.Controllers

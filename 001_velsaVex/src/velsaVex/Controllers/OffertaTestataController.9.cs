@@ -8,7 +8,6 @@ using velsaVex.Models;
 using System.Web.Http;
 using velsaVex.DataExchange;
 using System.Data.Entity;
-using velsaVex.Indicators;
 
 namespace velsaVex.Controllers
 {

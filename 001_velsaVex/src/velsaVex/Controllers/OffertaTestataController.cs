@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using System.Web.Http;
 using velsaVex.Models;
-using iQuoteWebApiManager.Utility;
 using DevExpress.Xpo;
-using velsaVex.MWC.XPO;
-using velsaVex.NewCommessaCore;
 using System.Transactions;
 using System.Collections.Generic;
 using System.Web.Http.Results;
@@ -16,8 +13,6 @@ using velsaVex.DataExchange;
 using System.Data.SqlClient;
 using System.Data.Entity;
 using velsaVex.DAL;
-using static iQuoteWebApiManager.Integrations.ExcelIntegration.ExcelAction;
-using iQuoteWebApiManager.Integrations.ExcelIntegration;
 
 namespace velsaVex.Controllers
 {

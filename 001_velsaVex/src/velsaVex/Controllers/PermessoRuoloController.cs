@@ -5,8 +5,6 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Web.Http;
-using velsaVex.Interfaces;
-using velsaVex.Utility;
 using System.Collections.Generic;
 using System.Data.Entity;
 

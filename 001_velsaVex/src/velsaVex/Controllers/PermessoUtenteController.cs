@@ -1,4 +1,3 @@
-using velsaVex.Attributes;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;

@@ -1,6 +1,4 @@
 using velsaVex.DAL;
-using iQuote.Configurator.WebAPISupport;
-using velsaVex.APIHelper;
 using velsaVex.DataExchange;
 using velsaVex.Models;
 using System;

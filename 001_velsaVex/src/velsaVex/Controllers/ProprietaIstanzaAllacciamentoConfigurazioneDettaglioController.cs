@@ -10,7 +10,6 @@ using System.Web.Http.Description;
 using velsaVex.DAL;
 using velsaVex.Models;
 using velsaVex.DataExchange;
-using velsaVex.Enumerators;
 
 namespace velsaVex.Controllers
 {

@@ -5,13 +5,11 @@ using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.Description;
 using System.Net;
 using velsaVex.Models;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
-using velsaVex.Utilitites;
 
 namespace velsaVex.Controllers
 {

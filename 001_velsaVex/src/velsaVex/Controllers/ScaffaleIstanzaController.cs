@@ -2,7 +2,6 @@ using System;
 using System.Data.Entity;
 using System.Linq;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using velsaVex.Models;
 using velsaVex.DAL;
 using System.Data.Entity.Infrastructure;

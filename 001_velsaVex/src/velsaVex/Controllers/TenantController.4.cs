@@ -5,7 +5,6 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Reflection;
-using velsaVex.Managers;
 using velsaVex.Models;
 
 namespace velsaVex.Controllers

@@ -9,7 +9,6 @@ using velsaVex.Models;
 using velsaVex.DAL;
 using System.Web.Http.Description;
 using System.Data.Entity;
-using System.Web.Http.Cors;
 
 namespace velsaVex.Controllers
 {

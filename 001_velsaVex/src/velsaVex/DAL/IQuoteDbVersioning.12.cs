@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.Sql;
 using System.Data.SqlClient;
 using System.IO;
-using velsaVex.BusinessLogic.classes;
 using velsaVex.DataExchange;
 using iQuoteResources;
 

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Data.SqlClient;
 using velsaVex.DataExchange;
-using velsaVex.HelpersProvider;
 namespace velsaVex.DAL
 {
     public partial class IQuoteDbVersioning : IDisposable

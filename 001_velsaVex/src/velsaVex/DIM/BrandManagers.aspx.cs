@@ -17,7 +17,6 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
-using static velsaVex.Administration.PriceList;
 
 namespace velsaVex.DIM
 {

@@ -10,7 +10,6 @@ using Newtonsoft.Json.Linq;
 using System.Web;
 using System.Web.Http;
 using System.Web.UI;
-using velsaVex.Utility;
 using DevExpress.Xpo;
 using System.Drawing;
 using velsaVex.Controllers;

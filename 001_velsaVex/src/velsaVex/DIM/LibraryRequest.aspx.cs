@@ -8,7 +8,6 @@ using velsaVex.DAL;
 using velsaVex.Enums;
 using velsaVex.Models;
 using velsaVex.DAL;
-using velsaVex.DataVisualization;
 using velsaVex.Models;
 using iQuoteResources;
 using iQuoteSQLiteManager;
@@ -30,7 +29,6 @@ using System.Web;
 using System.Web.Configuration;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using static velsaVex.Administration.LogIn;
 
 namespace velsaVex.DIM
 {

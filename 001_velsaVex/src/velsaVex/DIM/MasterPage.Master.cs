@@ -4,7 +4,6 @@ using velsaVex.BLL;
 using velsaVex.Controllers;
 using velsaVex.Enums;
 using velsaVex.Models;
-using velsaVex.V2.Controllers;
 using System;
 using System.Collections.Generic;
 using System.Configuration;

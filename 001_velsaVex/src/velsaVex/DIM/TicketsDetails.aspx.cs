@@ -4,8 +4,6 @@ using DevExpress.XtraRichEdit.API.Word;
 using velsaVex.Administration;
 using velsaVex.BLL;
 using velsaVex.Controllers;
-using velsaVex.DAL.Constants;
-using velsaVex.DIM.Services;
 using velsaVex.Enums;
 using velsaVex.Models;
 using System;
@@ -20,7 +18,6 @@ using System.Web.Http;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using static velsaVex.DAL.Constants.SessionConstantsLogin;
 
 namespace velsaVex.DIM
 {

@@ -13,7 +13,6 @@ namespace velsaVex.DIM
     using DevExpress.Web;
     using velsaVex.Administration;
     using velsaVex.BLL;
-    using velsaVex.Config.Token;
     using velsaVex.Controllers;
     using velsaVex.Enums;
     using velsaVex.Models;

@@ -8,7 +8,6 @@ using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using static velsaVex.Helper.CommonHelper;
 
 namespace velsaVex.DataExchange
 {

@@ -1,13 +1,5 @@
 using DevExpress.Data.Linq;
 using DevExpress.XtraReports.UI;
-using velsaVex.DataActions;
-using velsaVex.DatabaseConnections;
-using velsaVex.DatabaseConnections.Model;
-using velsaVex.HTMLExcels;
-using velsaVex.Interfaces;
-using velsaVex.LegacyUI;
-using velsaVex.LegacyUI.iQuote;
-using iQuoteData.Constants;
 using iQuoteResources;
 using iQuoteSQLiteManager;
 using Newtonsoft.Json;
@@ -19,7 +11,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using static System.Net.Mime.MediaTypeNames;
-using static iQuoteResources.enums;
 using EventLog = System.Diagnostics.EventLog;
 using ErrorEventArgs = Newtonsoft.Json.Serialization.ErrorEventArgs;
 

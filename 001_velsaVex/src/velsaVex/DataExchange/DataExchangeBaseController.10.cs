@@ -1,5 +1,4 @@
 using DevExpress.Utils.Extensions;
-using velsaVex.Catalog;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Helper;

@@ -15,7 +15,6 @@ using System.Net.Http.Headers;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using velsaVex.DAL;
-using static velsaVex.Const;
 using iQuoteResources;
 using DevExpress.Data.Filtering;
 using Newtonsoft.Json;

@@ -1,8 +1,6 @@
 using ArticleImport;
-using DataExchangeExcel;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;

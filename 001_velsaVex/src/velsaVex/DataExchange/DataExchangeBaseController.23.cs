@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using velsaVex.Models;
 using velsaVex.DAL;
 using System.Data.Entity;
-using velsaVex.AuthenticationManagement;
 
 namespace velsaVex.DataExchange
 {

@@ -1,6 +1,5 @@
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Utility.Attribute;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

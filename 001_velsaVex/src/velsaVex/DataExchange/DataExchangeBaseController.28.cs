@@ -6,7 +6,6 @@ using velsaVex.Models;
 using velsaVex.DAL;
 using System.Net.Http;
 using System.Web.Http;
-using iQuoteResources.Globalization;
 
 namespace velsaVex.DataExchange
 {

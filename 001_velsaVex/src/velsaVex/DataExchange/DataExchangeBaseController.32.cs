@@ -7,7 +7,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.Cors;
 
 namespace velsaVex.DataExchange
 {

@@ -10,7 +10,6 @@ using velsaVex.DAL;
 using System.Transactions;
 using System.Data.Entity;
 using iQuoteResources;
-using velsaVex.Helpers;
 using DevExpress.Xpo.Logger;
 using DevExpress.Data.Helpers;
 using DevExpress.Data.Browsing;

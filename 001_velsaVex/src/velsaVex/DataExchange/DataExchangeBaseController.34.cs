@@ -1,9 +1,7 @@
 using ArticleImport;
 using velsaVex.Controllers;
-using velsaVex.Controllers.API;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Util;
 using System;
 using System.Collections.Generic;
 using System.Data;

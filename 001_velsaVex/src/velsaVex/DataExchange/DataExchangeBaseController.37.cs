@@ -6,7 +6,6 @@ using System.Web;
 using System.Web.Http;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Utility;
 using Newtonsoft.Json;
 
 namespace velsaVex.DataExchange

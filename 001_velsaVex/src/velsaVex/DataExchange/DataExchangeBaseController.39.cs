@@ -1,20 +1,15 @@
 using System;
 using velsaVex.Models;
-using iQuoteClientBackoffice;
 using System.Linq;
-using iQp.Utils;
 using System.Net.Configuration;
 using System.Net.Http;
-using iQuote._Constants;
 using System.Web.Http;
 using System.Net.Http.Headers;
 using System.Web;
 using System.Collections.Generic;
 using System.Xml.XPath;
 using DevExpress.XtraReports.UI;
-using iQuoteClientResurces;
 using Newtonsoft.Json.Linq;
-using iQuote._Costanti;
 using System.Data.Entity;
 using System.Text.RegularExpressions;
 

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Web.Http;
 using iQuoteSQLiteManager;
 using velsaVex.Models;
-using System.Web.Http.Cors;
 using System.Threading.Tasks;
 using velsaVex.Clients;
 using velsaVex.DAL;

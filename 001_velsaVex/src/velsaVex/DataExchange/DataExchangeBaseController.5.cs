@@ -17,7 +17,6 @@ using System.Net.Http.Formatting;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Web.Http.Results;
 using System.Web.SessionState;
 using System.Xml;

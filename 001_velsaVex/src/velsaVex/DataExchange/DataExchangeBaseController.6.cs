@@ -12,21 +12,16 @@ using velsaVex.Models;
 using velsaVex.DAL;
 using System.Data.Entity;
 using System.IO;
-using velsaVex.Controllers.Security;
 using velsaVex.Helper;
 using System.Data.Entity.Core.Objects;
 using System.Data.SqlClient;
 using System.Data;
 using System.Net.Http.Headers;
 using System.Net.Mail;
-using LibreriaManager.Filtri2017N1;
-using LavoraMaker;
 using System.Data.Entity.Validation;
 using System.Web;
 using System.Data.Entity.Infrastructure;
 using System.Security.Cryptography;
-using velsaVex.Controllers.Specifiche;
-using LibreriaManager;
 using System.Configuration;
 
 namespace velsaVex.DataExchange

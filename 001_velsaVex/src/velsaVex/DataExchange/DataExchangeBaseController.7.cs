@@ -7,11 +7,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using velsaVex.Config;
-using velsaVex.Repositories;
 using velsaVex.DAL;
-using velsaVex.Utils.Extensions;
-using velsaVex.Utils;
 using velsaVex.BLL;
 using velsaVex.Enums;
 

@@ -2,7 +2,6 @@ using DevExpress.XtraReports.Native.Data;
 using velsaVex.DAL;
 using velsaVex.Enums;
 using velsaVex.Models;
-using velsaVex.Support;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -11,7 +10,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Policy;
 using System.Web.Http;
-using System.Web.Http.Cors;
 
 namespace velsaVex.DataExchange
 {

@@ -1,4 +1,3 @@
-using iQuoteResources.Entity.SqliteModel;
 using System;
 using System.Collections.Generic;
 using System.Data.OleDb;

@@ -1,8 +1,6 @@
 using DevExpress.Web.Internal;
 using velsaVex.Enums;
-using velsaVex.Helpers;
 using velsaVex.Models;
-using velsaVex.Utility;
 using iQuoteSQLiteManager;
 using Newtonsoft.Json;
 using System;

@@ -1,5 +1,4 @@
 using velsaVex.DAL;
-using velsaVex.Models.GestioneTabelle;
 using iQuoteResources;
 using System;
 using System.Collections;

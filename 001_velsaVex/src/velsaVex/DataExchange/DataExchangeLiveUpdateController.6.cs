@@ -1,6 +1,4 @@
 using velsaVex.DAL;
-using velsaVex.db;
-using velsaVex.Helper.iQuoteWebLogic;
 using velsaVex.Helper;
 using velsaVex.Clients;
 using System;

@@ -1,9 +1,6 @@
 using ArticleImport;
 using velsaVex.Clients;
-using velsaVex.Clients.Models;
-using velsaVex.Common.DevExpress;
 using velsaVex.DAL;
-using velsaVex.Engineeres;
 using velsaVex.Enums;
 using velsaVex.Models;
 using velsaVex.Resources;

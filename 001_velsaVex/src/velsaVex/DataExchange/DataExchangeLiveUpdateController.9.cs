@@ -1,8 +1,6 @@
 using velsaVex.Clients;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.DataExchange.DTO;
-using velsaVex.DataExchange.util;
 using velsaVex.Models;
 using iQuoteResources;
 using System;

@@ -8,7 +8,6 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Web.UI;
 using velsaVex.DAL;
-using velsaVex.Dto;
 using velsaVex.Helper;
 using velsaVex.Models;
 using static velsaVex.Controllers.ThreadManagerController.ThreadInfo;

@@ -1,11 +1,7 @@
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Enums;
-using velsaVex.EpmExport;
 using velsaVex.Models;
-using velsaVex.Models.PrzIntegration;
-using velsaVex.Models.Razionalizzazione;
-using velsaVex.Providers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -16,7 +12,6 @@ using System.Linq;
 using System.Net.Http.Headers;
 using System.Threading.Tasks;
 using System.Web.Http;
-using static velsaVex.Enums.ApiceDettagli;
 
 
 namespace velsaVex.DataExchange

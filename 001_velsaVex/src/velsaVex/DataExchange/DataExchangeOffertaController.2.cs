@@ -3,23 +3,14 @@ using System.Data.Entity;
 using System.Data.Entity.Validation;
 using System.Linq;
 using System.Web.Http;
-using iQuote.Common;
-using velsaVex.Constants;
 using velsaVex.DAL;
 using velsaVex.Models;
 using System;
 using System.IO;
-using velsaVex.DCQ.V1;
 using velsaVex.Controllers;
-using velsaVex.CadConverter;
 using System.Data.Entity.Infrastructure;
 using Newtonsoft.Json;
-using velsaVex.CADHandle;
-using velsaVex.Tools;
-using velsaVex.Caching.Implementations.Azure;
-using velsaVex.Caching.Core;
 using DevExpress.Web;
-using velsaVex.Tools.Extensions;
 
 namespace velsaVex.DataExchange
 {

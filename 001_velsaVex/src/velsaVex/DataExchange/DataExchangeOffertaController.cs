@@ -1,13 +1,8 @@
 using Azure.Storage.Blobs;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.Exports;
 using velsaVex.Helper;
 using velsaVex.Models;
-using velsaVex.Models.DataExchange;
-using velsaVex.Models.ViewModels;
-using velsaVex.Observables;
-using velsaVex.ReportBuilder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -16,7 +16,6 @@ using System.Runtime.ConstrainedExecution;
 using DevExpress.Data.Helpers;
 using System.Data.Entity.SqlServer;
 using velsaVex.Controllers;
-using velsaVex.Common;
 using System.Web.UI.WebControls;
 
 namespace velsaVex.DataExchange

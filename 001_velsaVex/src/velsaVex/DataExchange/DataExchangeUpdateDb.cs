@@ -7,7 +7,6 @@ using System.Threading;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Models.Extended;
 
 namespace velsaVex.DataExchange
 {

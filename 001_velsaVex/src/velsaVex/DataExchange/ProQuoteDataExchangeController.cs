@@ -6,16 +6,10 @@ using System.Web.Http;
 using System.Xml;
 using Newtonsoft.Json.Linq;
 using velsaVex.Models;
-using velsaVex.config;
 using System.Data;
-using velsaVex.Controllers.API.Azure;
-using velsaVex.Controllers.API.DataExchange;
 using System.Data.Entity;
 using System.Net.Http.Headers;
-using velsaVex.Controllers.API.Report;
-using velsaVex.Controllers.API.Mail;
 using System.Data.SqlClient;
-using velsaVex.Proprietario;
 
 namespace velsaVex.DataExchange
 {

@@ -12,22 +12,12 @@ using DocumentFormat.OpenXml.Wordprocessing;
 using Newtonsoft.Json;
 using System.ComponentModel.Design.Serialization;
 using System.Data.Entity;
-using velsaVex.Controllers.API;
-using velsaVex.Models.BackOffice.Backups;
-using iQuoteResources.API.Models;
-using velsaVex.Models.BackOffice.Workflows;
-using velsaVex.Models.BackOffice.Prezziari;
-using velsaVex.Models.BackOffice.Offerte;
-using iQuoteResources.Filters;
 using System.Net.Http;
-using iQuoteResources.API.Backups;
 using System.Web.UI;
 using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
-using velsaVex.Models.BackOffice.Listini;
 using System.Xml.Serialization;
 using System.Net.Http.Headers;
-using Azure.Storage.Common;
 using Label = velsaVex.Models.Label;
 
 namespace velsaVex.DataExchange

@@ -3,14 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using velsaVex.DataAccess.iQ8;
-using velsaVex.HangFire.DataExchange;
-using velsaVex.HangFire.DataExchange.Core;
-using velsaVex.Integration;
-using velsaVex.Integration.Sytavio;
-using velsaVex.Integration.Sytavio.Models;
 using velsaVex.Models;
-using velsaVex.Utils;
 
 namespace velsaVex.DataExchange
 {

@@ -1,9 +1,6 @@
 using DevExpress.Web.Internal;
-using velsaVex.BAL;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.Helpers;
-using velsaVex.Managers;
 using velsaVex.Models;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using velsaVex.BLL;
-using velsaVex.Structure;
 using iQuoteResources;
 using System;
 

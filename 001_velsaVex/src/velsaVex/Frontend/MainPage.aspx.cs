@@ -34,10 +34,8 @@ using System.Data;
 using EntityState = System.Data.Entity.EntityState;
 using velsaVex.BLL;
 using velsaVex.DAL;
-using velsaVex.Licensing;
 using System.IO.Compression;
 using DevExpress.Web.ASPxHtmlEditor;
-using velsaVex.Threading;
 using ArticleImport;
 
 namespace velsaVex.Frontend {

@@ -3,7 +3,6 @@ using velsaVex.Controllers;
 using velsaVex.Helper;
 using velsaVex.Models;
 using velsaVex.Resources;
-using velsaVex.UserControls;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +12,6 @@ using System.Web.UI.WebControls;
 using DevExpress.Web;
 using DevExpress.Data;
 using System.Windows.Forms;
-using velsaVex.Enum;
 
 namespace velsaVex.Frontend
 {

@@ -9,7 +9,6 @@ using System.Web.UI.WebControls;
 using System.Configuration;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.iQuoteResources;
 using velsaVex.Models;
 using DevExpress.Web;
 

@@ -21,7 +21,6 @@ using velsaVex.DAL;
 using System.Web.Http;
 using System.Net.Http;
 using Azure.Core;
-using iQuoteDocumenti;
 using DocumentFormat.OpenXml.Wordprocessing;
 using DevExpress.Data.PivotGrid;
 using static velsaVex.Frontend.Offer;

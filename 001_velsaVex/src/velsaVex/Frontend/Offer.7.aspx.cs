@@ -1,8 +1,5 @@
 using velsaVex.Controllers;
 using velsaVex.Models;
-using velsaVex.Utility;
-using velsaVex.WebClient;
-using velsaVex.WebClient.Models.JSONOutput;
 using System;
 using System.Collections.Generic;
 using System.Linq;

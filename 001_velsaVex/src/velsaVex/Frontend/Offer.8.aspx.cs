@@ -3,7 +3,6 @@ using DevExpress.XtraReports.UI;
 using velsaVex.BLL;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.Helpers;
 using velsaVex.Models;
 using iQuoteResources;
 using System;
@@ -25,7 +24,6 @@ using System.Data.Entity.Validation;
 using DevExpress.Web.Internal;
 using DevExpress.XtraPrinting;
 using DevExpress.Pdf;
-using iQuote.BG;
 using WebBackColor = System.Drawing.Color;
 
 namespace velsaVex.Frontend

@@ -1,4 +1,3 @@
-using velsaVex.Classes;
 using velsaVex.Controllers;
 using iQuoteCommon;
 using iQuoteCommon.Model;

@@ -1,7 +1,5 @@
 using velsaVex.DAL;
 using velsaVex.Enums;
-using velsaVex.ExtensionMethods;
-using iQuoteResources.Localization;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

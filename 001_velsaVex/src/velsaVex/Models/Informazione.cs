@@ -1,8 +1,6 @@
 using DevExpress.Data;
 using DevExpress.Data.Filtering;
 using DevExpress.Utils.Design;
-using iQuote.Framework.Abstraction.Core;
-using iQuote.Valori;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;

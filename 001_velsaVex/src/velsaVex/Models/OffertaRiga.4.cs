@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using ArticleImport;
 using velsaVex.Enums;
-using iQuoteResources.LocalizedEnums;
 
 namespace velsaVex.Models
 {

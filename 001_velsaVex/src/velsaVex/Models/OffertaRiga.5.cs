@@ -1,15 +1,7 @@
-using iQuote.Models;
-using velsaVex.DatabaseUtils;
-using velsaVex.DevexpressCore;
-using velsaVex.DevexpressCore.Grid;
-using velsaVex.Helpers;
-using velsaVex.ModelStatics;
-using velsaVex.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web;
-using velsaVex.ModelMappings;
 
 namespace velsaVex.Models
 {

@@ -1,16 +1,12 @@
 using DevExpress.Xpo;
-using iQuoteResources.Localizzazioni;
 using iQuoteSQLiteManager;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Web;
-using static iQuoteSQLiteManager.DBManager;
 using System.IO;
 using System.Drawing;
-using static iQuoteResources.Localizzazioni.Localization;
-using static velsaVex.Common.Web;
 using Newtonsoft.Json;
 using DevExpress.XtraReports.Web.Extensions;
 

@@ -1,8 +1,3 @@
-using velsaVex.MessagesManager;
-using Model.Repositories;
-using Model.Utils.Constants;
-using Model.Utils.IO;
-using Model.Utils.Resources;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;

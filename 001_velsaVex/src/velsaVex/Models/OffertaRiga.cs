@@ -1,18 +1,6 @@
 using DevExpress.XtraReports.UI;
 using DocumentFormat.OpenXml.Packaging;
-using velsaVex.Configuration;
-using velsaVex.CustomActions;
-using velsaVex.Datasets;
 using velsaVex.Enums;
-using velsaVex.Extensions;
-using velsaVex.Helpers;
-using velsaVex.Helpers.EncoderHelpers;
-using velsaVex.Helpers.QueryHelpers;
-using velsaVex.Helpers.RevisioneHelpers;
-using velsaVex.Helpers.SecurityHelpers;
-using velsaVex.Models.Impostazioni;
-using velsaVex.Models.SQLite;
-using velsaVex.Reports;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -25,7 +13,6 @@ using System.Drawing;
 
 using System.Net.Http;
 
-using static velsaVex.Models.ResultDataModel;
 
 namespace velsaVex.Models
 {

@@ -1,7 +1,5 @@
 using velsaVex.DAL;
 using velsaVex.Enums;
-using velsaVex.ExtensionMethods;
-using iQuoteResources.Localization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;

@@ -1,5 +1,4 @@
 using velsaVex.Enums;
-using velsaVex.UtilityClasses;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

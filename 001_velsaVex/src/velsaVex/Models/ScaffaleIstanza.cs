@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity;
 using System.Linq;
 using System.Web;
-using static velsaVex.Controllers.EntityController;
 
 namespace velsaVex.Models
 {

@@ -3,7 +3,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity;
 using System.Web;
-using static velsaVex.Controllers.EntityController;
 
 namespace velsaVex.Models
 {

@@ -1,5 +1,3 @@
-using velsaVex.Common;
-using velsaVex.UtilityClasses;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

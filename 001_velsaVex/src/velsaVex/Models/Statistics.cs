@@ -1,4 +1,3 @@
-using velsaVex.Utils;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Data.Entity;
 using System.Data.Entity.Migrations;
-using velsaVex.View_models;
 using velsaVex.Controllers;
 using System.Transactions;
 using System;

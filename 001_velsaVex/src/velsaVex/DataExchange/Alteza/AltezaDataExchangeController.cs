@@ -2,7 +2,6 @@ using DevExpress.Data.Filtering.Helpers;
 using velsaVex.Controllers;
 using velsaVex.DataExchange;
 using velsaVex.DAL;
-using velsaVex.Migrations;
 using velsaVex.Models;
 using iQuoteResources.Resources;
 using System;
@@ -16,8 +15,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Web;
 using System.Web.Configuration;
-using static velsaVex.Controllers.DataExchange.OrarioBaseController;
-using static velsaVex.Controllers.DataExchangeAutoController;
 
 namespace velsaVex.DataExchange.Alteza
 {

@@ -1,9 +1,6 @@
 using DevExpress.Data.Linq;
-using velsaVex.AppManager;
-using velsaVex.AppManager.CngResource;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.DataExchange.Bosch;
 using velsaVex.Models;
 using iQuoteResources;
 using System;

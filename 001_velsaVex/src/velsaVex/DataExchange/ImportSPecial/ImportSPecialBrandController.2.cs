@@ -1,8 +1,6 @@
 using DocumentFormat.OpenXml.Office2013.Excel;
 using velsaVex.DAL;
-using velsaVex.ExportImport;
 using velsaVex.Models;
-using velsaVex.Utility;
 using System;
 using System.Collections.Generic;
 using System.Data;

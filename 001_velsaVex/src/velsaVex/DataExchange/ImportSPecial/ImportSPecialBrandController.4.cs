@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using System.Data;
 using System.Net.Http;
 using System.Web.Http;
-using System.Web.Http.Cors;
 using System.Data.Entity;
 using System.Collections.Generic;
 using velsaVex.Models;
@@ -14,14 +13,10 @@ using System.Data.SqlClient;
 using velsaVex.DAL;
 using velsaVex.Controllers;
 using System.Web.Http.Results;
-using velsaVex.App_GlobalResources;
 using DevExpress.XtraRichEdit.Layout;
 using DevExpress.Xpo.Logger.Transport;
-using velsaVex.Controllers.DataExchange.ImportSpecial;
 using System.Drawing.Drawing2D;
 using DevExpress.XtraReports.Native.Data;
-using velsaVex.TrueLogicService;
-using static velsaVex.TrueLogicService.clsTL;
 using System.Runtime.Remoting.Contexts;
 
 namespace velsaVex.DataExchange.ImportSPecial

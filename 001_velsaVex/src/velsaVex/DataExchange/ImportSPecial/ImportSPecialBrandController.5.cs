@@ -2,7 +2,6 @@ namespace velsaVex.DataExchange.ImportSPecial
 {
     using DevExpress.Utils.MVVM;
     using DocumentFormat.OpenXml.Math;
-    using velsaVex.API_Exchange.ExportData.Models;
     using velsaVex.DAL;
     using velsaVex.Models;
     using iQuoteResources;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System;
 using velsaVex.Models;
-using velsaVex.Classi;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity;
 using DocumentFormat.OpenXml.Spreadsheet;

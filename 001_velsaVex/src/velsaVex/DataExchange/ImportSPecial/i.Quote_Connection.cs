@@ -1,6 +1,5 @@
 using DevExpress.Data.Async.Helpers;
 using velsaVex.DAL;
-using velsaVex.DataExchange.ImportSPecial.FilterData;
 using velsaVex.Models;
 using iQuoteResources;
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Http;
-using System.Web.Http.Cors;
 
 using velsaVex.Models;
 using iQuoteResources;

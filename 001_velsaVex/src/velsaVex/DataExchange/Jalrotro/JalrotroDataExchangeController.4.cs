@@ -3,7 +3,6 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using velsaVex.BLL;
 using velsaVex.DAL;
-using velsaVex.Helpers;
 using velsaVex.Models;
 using System;
 using System.Collections.Generic;

@@ -8,10 +8,7 @@ using velsaVex.Models;
 using System.Data.Entity;
 using velsaVex.Controllers;
 using System.Drawing;
-using velsaVex.Controllers.ExcelDataReader;
-using velsaVex.Data;
 using velsaVex.Resources;
-using velsaVex.DataExchange.Export;
 using ArticleImport;
 
 namespace velsaVex.DataExchange.Jalrotro

@@ -5,7 +5,6 @@ using velsaVex.DataExchange.KCL;
 using velsaVex.DataExchange.KCL.Models;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.Models.Rest.Response.Articolo;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;

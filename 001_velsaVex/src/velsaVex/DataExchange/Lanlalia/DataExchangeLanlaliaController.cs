@@ -3,12 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
 using DevExpress.Pdf.Native;
-using velsaVex.Lib;
-using velsaVex.Lib.Controllers.DAL;
-using velsaVex.Lib.Controllers.DataMaster;
-using velsaVex.Lib.JsonFile;
-using velsaVex.Lib.SQLite;
-using velsaVex.Lib.XmlFile;
 using velsaVex.Models;
 
 namespace velsaVex.DataExchange.Lanlalia

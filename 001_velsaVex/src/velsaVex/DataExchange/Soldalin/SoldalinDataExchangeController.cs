@@ -1,8 +1,6 @@
-using velsaVex.Areas.DataAccess.Controllers;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
-using velsaVex.NAV;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,8 +1,6 @@
 #region
-using velsaVex.Controllers.DataExchange;
 using velsaVex.DataExchange;
 using velsaVex.DAL;
-using velsaVex.DevExpressHelpers;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -10,8 +8,6 @@ using System.Data.Entity;
 using System.Linq;
 using velsaVex.Models;
 using velsaVex.Controllers;
-using velsaVex.DataExchange.Exceptions;
-using velsaVex.DataExchange.MySolidVariant; 
 using System.Net.Http.Headers;
 using DevExpress.Utils.Extensions;
 #endregion

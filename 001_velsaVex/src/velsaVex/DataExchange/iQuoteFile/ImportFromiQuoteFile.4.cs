@@ -1,8 +1,6 @@
-using velsaVex.Common;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
-using iQuoteResources.Global;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,14 +1,6 @@
-using velsaVex.Configuration;
-using velsaVex.ConstantValues;
-using velsaVex.ConstantValues.GlossarioConstants;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
-using iQuoteResources.ExceptionHandling.Classes.Bases;
-using iQuoteResources.ExceptionHandling.Classes.BusinessExceptions;
-using iQuoteResources.ExceptionHandling.LogSystem;
-using iQuoteResources.Generic.Infrastructure.LogSystem;
-using iQuoteResources.GenericConstants.DataExchangeEnums;
 using Newtonsoft.Json;
 using System;
 using System.CodeDom.Compiler;

@@ -1,11 +1,7 @@
 using DevExpress.XtraReports.UI;
 using velsaVex.Controllers;
 using velsaVex.DAL;
-using velsaVex.DataExchange.iQuoteFile.Models;
-using velsaVex.DataExchange.iQuoteFile.VModels;
 using velsaVex.Models;
-using velsaVex.Reports;
-using velsaVex.Support;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -16,16 +12,11 @@ using System.Web;
 using System.Web.Http;
 
 using System.Data.Entity;
-using velsaVex.Hubs;
-using velsaVex.DataExchange.iQuoteFile.Models.EXCEL;
 using DocumentFormat.OpenXml.Drawing;
 using DevExpress.DocumentView;
 using System.Security.Principal;
-using velsaVex.DataExchange.Services;
 using System.Linq.Expressions;
 using System.Data.Entity.Migrations;
-using velsaVex.Support.Extensions;
-using velsaVex.Support.Exceptions;
 
 namespace velsaVex.DataExchange.iQuoteFile
 {
