@@ -55,7 +55,7 @@ namespace iQuoteLibraryImport
             String header = "";
             // Row count comes from the last row's index, but rows are fetched by position; when
             // blank rows are left out of the XML the two differ and trailing rows can be skipped.
-            uint totalSheetRows = sheetData.LastChild.RowIndex.Value;
+            uint totalSheetRows = ((Row)sheetData.LastChild).RowIndex.Value;
 
             var firstRow = (Row)sheetData.ElementAt(0);
             int totalHeaderColumns = 0;

@@ -9,7 +9,7 @@ namespace iQuoteLibraryImport
 {
     public partial class frmProQuoteOfferExport : Form
     {
-        public Allacciamento GetIQAllacciamentoFromPQRifId(long rifId)
+        public static Allacciamento GetIQAllacciamentoFromPQRifId(List<Allacciamento> ListAllacciamento, long rifId)
         {
             // Each case returns the first matching record in ListAllacciamento, or null when none
             // matches. Any code outside 1 to 25 also ends in null.
@@ -140,16 +140,16 @@ namespace iQuoteLibraryImport
                 // throws at run time. The catch below turns that into a null result.
                 switch (tipo)
                 {
-                    case ValueTypes.Data:
+                    case ValueTypes.TypeDate:
                         returnValue.DateValue = (DateTime?)obj;
                         break;
-                    case ValueTypes.Double:
+                    case ValueTypes.TypeDouble:
                         returnValue.DblValue = (double?)obj;
                         break;
-                    case ValueTypes.Int:
+                    case ValueTypes.TypeInt:
                         returnValue.IntValue = (int?)obj;
                         break;
-                    case ValueTypes.String:
+                    case ValueTypes.TypeString:
                         returnValue.StrValue = new ValoreLocalizzato { DescrizioneBase = (string)obj };
                         break;
                     // Any other value type keeps only the row link and the type set above, with no
@@ -170,7 +170,7 @@ namespace iQuoteLibraryImport
 
 
         }
-        public void SetValuesOnProprietaIstanzaAllacciamentoArticolo(ProprietaIstanzaAllacciamentoArticolo piaa, string StrValue = null, double? DblValue = null, DateTime? DateValue = null, bool? BoolValue = null)
+        public static void SetValuesOnProprietaIstanzaAllacciamentoArticolo(ProprietaIstanzaAllacciamentoArticolo piaa, string StrValue = null, double? DblValue = null, DateTime? DateValue = null, bool? BoolValue = null)
         {
             // Nothing is written when the property or its Proprieta definition is missing.
             if (piaa == null || (piaa != null && piaa.Proprieta == null))
@@ -178,7 +178,7 @@ namespace iQuoteLibraryImport
 
             // Each call creates a new localized value with a new Id rather than editing the
             // existing one.
-            if (piaa.ValueType == ValueTypes.String)
+            if (piaa.ValueType == ValueTypes.TypeString)
             {
                 ValoreLocalizzato tmpVal = new ValoreLocalizzato()
                 {
@@ -190,7 +190,7 @@ namespace iQuoteLibraryImport
             }
             // Only the string and double types are written. For any other ValueType the call
             // leaves the property unchanged.
-            if (piaa.ValueType == ValueTypes.Double)
+            if (piaa.ValueType == ValueTypes.TypeDouble)
                 piaa.DblValue = DblValue;
         }
         public Anagrafica GetFornitoreFromPQ(string FornitorePQ, List<Anagrafica> Fornitori)

@@ -7,15 +7,10 @@ using System.IO;
 using System.Windows.Forms;
 using System.Text;
 using velsaVex.Models;
-using velsaVex.Models.ExtensionMethods;
-using velsaVex.Modules;
 using System.Collections.Concurrent;
 using System.Linq;
-using velsaVex.Helpers.DocumentGenerationHelpers;
-using velsaVex.Main;
 using velsaVex;
 using System.IO.Packaging;
-using velsaVex.Log;
 using EmbeddedResources;
 
 namespace iQuoteLibraryImport

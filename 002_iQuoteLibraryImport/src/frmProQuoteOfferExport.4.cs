@@ -1,7 +1,6 @@
 using EmbeddedResources;
 using velsaVex.Enums;
 using velsaVex.Models;
-using iQuoteLibraryImport.Helper;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -82,13 +81,13 @@ namespace iQuoteLibraryImport
                                 {
                                     var allaccRigaOffIQuote = new
                                     {
-                                        Allacciamento = GetIQAllacciamentoFromPQRifId(allacc.OfferId)
+                                        Allacciamento = GetIQAllacciamentoFromPQRifId(ListAllacciamento, allacc.OfferId)
                                     };
                                     // Attaches the property definitions of the connection type
                                     // before the instances are built from them below.
                                     allaccRigaOffIQuote.Allacciamento.Type.Proprieta =
                                         ListProprietaTipoAllacciamento
-                                            .Where(x => x.ParentId == allaccRigaOffIQuote.Allacciamento.Type.Id)
+                                            .Where(x => x.TipoAllacciamento.Id == allaccRigaOffIQuote.Allacciamento.Type.Id)
                                             .ToList();
                                     // The internal and external entries of one connection share
                                     // this group id, which ties the pair together.
@@ -136,7 +135,7 @@ namespace iQuoteLibraryImport
                                     // codice equals -1.
                                     GetRigheRec(ot, dt, offRow, -1, LayoutId, LayoutGruppo, ListaRighe, ref numeroriga, idOffer);
                                 }
-                                else if (offRow.Tipo == RowType.Accessorio)
+                                else if (offRow.Tipo == RowType.Accessory)
                                 {
                                     // An accessory passes its own codice, so the rows listed under
                                     // it are those whose complex-line reference equals that
@@ -259,7 +258,7 @@ namespace iQuoteLibraryImport
                 case "A":
                     return RowType.Modello;
                 case "B":
-                    return RowType.Articolo;
+                    return RowType.Item;
                 case "C":
                     return RowType.Testo;
                 case "D":
@@ -267,11 +266,11 @@ namespace iQuoteLibraryImport
                 case "E":
                     return RowType.Sottotitolo;
                 case "F":
-                    return RowType.Accessorio;
+                    return RowType.Accessory;
                 case "G":
-                    return RowType.Accessorio;
+                    return RowType.Accessory;
                 case "H":
-                    return RowType.Nota;
+                    return RowType.Note;
                 case "I":
                     return RowType.Separatore;
                 case "L":
@@ -279,7 +278,7 @@ namespace iQuoteLibraryImport
                 case "M":
                     return RowType.Maggiorazione;
                 case "N":
-                    return RowType.Accessorio;
+                    return RowType.Accessory;
                 case "O":
                     return RowType.Opzione;
                 case "P":

@@ -14,9 +14,6 @@ namespace iQuoteLibraryImport
 {
     public partial class frmProQuoteOfferExport : Form
     {
-        private ValuteList currencyList;
-        private string logSource;
-
         /// <summary>
         /// Every record filled here is typed as a customer. Any failure reading a column is logged
         /// against the row's identifying column, and the method returns false.

@@ -1,6 +1,4 @@
 using velsaVex.DataExchange;
-using velsaVex.DataExchange.Export;
-using velsaVex.DataExchange.Utils;
 using velsaVex.Models;
 using System;
 using System.Collections.Generic;

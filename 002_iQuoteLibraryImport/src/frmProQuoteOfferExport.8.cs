@@ -1,13 +1,7 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Spreadsheet;
-using velsaVex.Enumerators;
-using velsaVex.Legacy.Dal;
-using velsaVex.SystemMetadata;
-using iQuoteLibraries;
-using iQuoteLibraries.BusinessRules.ProQuote;
 using System.ComponentModel;
 using System.Windows.Forms;
-using static iQuoteLibraries.ExportImportEntityDisplayWithCustomOptions;
 
 namespace iQuoteLibraryImport
 {

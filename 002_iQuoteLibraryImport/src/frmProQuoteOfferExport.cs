@@ -7,13 +7,11 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using DevExpress.Spreadsheet.Charts;
 using DocumentFormat.OpenXml;
 using EmbeddedResources;
 using velsaVex.Models;
 using SpreadsheetDocument = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument;
 using Table = DocumentFormat.OpenXml.Spreadsheet.Table;
-using iQuote = velsaVex.Appoggio;
 
 namespace iQuoteLibraryImport
 {

@@ -317,7 +317,7 @@ namespace iQuoteLibraryImport
 
                                                 // LongValueTwo of the parsed record is the source
                                                 // reference used to look up the connection type.
-                                                allacciamento.Allacciamento = GetIQAllacciamentoFromPQRifId(allaccModel.LongValueTwo);
+                                                allacciamento.Allacciamento = frmProQuoteOfferExport.GetIQAllacciamentoFromPQRifId(ListAllacciamento, allaccModel.LongValueTwo);
                                                 // When no match is found, the Id stays null and the
                                                 // connection is dropped by the null check below, so
                                                 // it never reaches the exchange.
@@ -329,7 +329,7 @@ namespace iQuoteLibraryImport
                                                     // ToList never returns null, so the null check below
                                                     // always passes. A type with no properties ends up
                                                     // with an empty Proprieta list.
-                                                    var item = ListProprietaTipoAllacciamento.Where(i => i.Id_Allacciamento == allacciamento.Allacciamento.Id).ToList();
+                                                    var item = ListProprietaTipoAllacciamento.Where(i => i.TipoAllacciamento.Id == allacciamento.Allacciamento.Type.Id).ToList();
 
                                                     if (item != null)
                                                     {
@@ -386,7 +386,7 @@ namespace iQuoteLibraryImport
 
                                                                 // The two trailing nulls are the remaining value
                                                                 // kinds, which this import never fills.
-                                                                this.SetValuesOnProprietaIstanzaAllacciamentoArticolo(proprietaIstanzatoArticolo, valueStr, valueDouble, null, null);
+                                                                frmProQuoteOfferExport.SetValuesOnProprietaIstanzaAllacciamentoArticolo(proprietaIstanzatoArticolo, valueStr, valueDouble, null, null);
 
                                                                 allacciamento.Proprieta.Add(proprietaIstanzatoArticolo);
                                                             }

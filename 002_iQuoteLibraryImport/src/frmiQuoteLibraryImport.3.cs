@@ -45,7 +45,7 @@ namespace iQuoteLibraryImport
                     var article = new Articolo
                     {
                         Id = articleId,
-                        Status = Stato.Active,
+                        Status = Stato.Attivo,
                         Type = TipoArticolo.Articolo,
                         LastUpdateVersion = 1
                     };
@@ -59,7 +59,7 @@ namespace iQuoteLibraryImport
                             RifArticolo = article,
                             RifArticolo_Id = article.Id,
                             LastUpdateVersion = 1,
-                            Status = Stato.Active,
+                            Status = Stato.Attivo,
                             RifLanguage = FindLingua(1L),
                             RifLanguage_Id = FindLingua(1L).Id,
                             DescrizBreve = ToStringOrNull(dataRow[
@@ -78,7 +78,7 @@ namespace iQuoteLibraryImport
                                 RifArticolo = article,
                                 RifArticolo_Id = article.Id,
                                 LastUpdateVersion = 1,
-                                Status = Stato.Active,
+                                Status = Stato.Attivo,
                                 RifLanguage = FindLingua(language.LanguageId),
                                 RifLanguage_Id = FindLingua(language.LanguageId).Id,
                                 DescrizBreve = ToStringOrNull(dataRow[

@@ -202,7 +202,7 @@ namespace iQuoteLibraryImport {
 
             // The new supplier is added to the shared list, so later calls with the same name
             // reuse it instead of creating a second supplier.
-            Anagrafica newPQ = new Anagrafica() { Id = Guid.NewGuid(), Type = TipoAnagrafica.Fornitore, Status = Stato.Active, Ragionesociale = FornitorePQ };
+            Anagrafica newPQ = new Anagrafica() { Id = Guid.NewGuid(), Type = TipoAnagrafica.Fornitore, Status = Stato.Attivo, Ragionesociale = FornitorePQ };
             Fornitori.Add(newPQ);
             return newPQ;
         }

@@ -54,6 +54,8 @@ namespace iQuoteLibraryImport
             internal bool MatchesAllacciamentoCodice13(velsaVex.Models.Allacciamento allacciamento) => allacciamento.Codice == EmbeddedResources.StringResources.GetString(41365);
             internal bool MatchesAllacciamentoCodice14(velsaVex.Models.Allacciamento allacciamento) => allacciamento.Codice == EmbeddedResources.StringResources.GetString(41372);
             internal bool MatchesAllacciamentoCodice15(velsaVex.Models.Allacciamento allacciamento) => allacciamento.Codice == EmbeddedResources.StringResources.GetString(41381);
+            internal bool HasNext(velsaVex.Models.Navigazione navigazione) => navigazione.Next != null;
+            internal Guid GetNextId(velsaVex.Models.Navigazione navigazione) => navigazione.Next.Id;
         }
 
         System.Windows.Forms.Label LogLabel;

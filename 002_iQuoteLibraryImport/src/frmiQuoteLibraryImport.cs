@@ -29,24 +29,6 @@ namespace iQuoteLibraryImport
 		public List<Proprieta> ListProprieta;
 
 		private IContainer components;
-		private TextBox FilePathTextBox;
-		private Label FilePathLabel;
-		private ProgressBar ImportProgressBar;
-		private Button ImportButton;
-		private Label DataSourceLabel;
-		private TextBox DataSourceTextBox;
-		private Label PathLabel;
-		private TextBox ServiceTextBox;
-		private TextBox PasswordTextBox;
-		private Label PasswordLabel;
-		private TextBox ServerTextBox;
-		private Label ServerLabel;
-		private CheckBox OverwriteCheckBox;
-		private CheckBox ExtraOptionCheckBox;
-		private Button BrowseButton;
-		private Button BrowseSecondFileButton;
-		private TextBox LogTextBox;
-		private Label LogLabel;
 
 		public frmiQuoteLibraryImport()
 		{

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace ArticleImport
 {
-	internal class AccessoryLinkImportController : DataExchangeBaseController
+	internal partial class AccessoryLinkImportController : DataExchangeBaseController
     {
         private Dictionary<string, List<string>> descriptionColumns = new Dictionary<string, List<string>>();
         private Dictionary<string, string> documentPaths = new Dictionary<string, string>();

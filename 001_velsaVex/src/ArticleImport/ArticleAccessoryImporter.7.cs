@@ -15,7 +15,7 @@ using System.Web.Http;
 
 namespace ArticleImport
 {
-    internal class ArticleAccessoryImporter : DataExchangeBaseController
+    internal partial class ArticleAccessoryImporter : DataExchangeBaseController
     {
         /// <summary>
         /// Builds one level of the navigation tree from rows the caller has already narrowed, then

@@ -1,11 +1,8 @@
-using DevExpress.Data.Browsing.Design;
 using DevExpress.Web.Internal;
-using DevExpress.Xpo.DB.Helpers;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
-using iQuoteResources.Resources;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ namespace ArticleImport {
     using System.Web.Http;
     using velsaVex.DataExchange.Lapis;
 
-    internal class ArticleDescriptionImportController : velsaVex.DataExchange.DataExchangeBaseController
+    internal partial class ArticleDescriptionImportController : velsaVex.DataExchange.DataExchangeBaseController
     {
         private Dictionary<string, List<string>> descriptionColumns = new Dictionary<string, List<string>>();
         internal ArticleDescriptionImportController()

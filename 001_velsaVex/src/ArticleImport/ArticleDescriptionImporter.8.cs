@@ -5,6 +5,11 @@ namespace ArticleImport
 {
     internal partial class ArticleDescriptionImporter : velsaVex.DataExchange.DataExchangeBaseController
     {
+        private sealed class KeyValueEntry
+        {
+            public System.Collections.Generic.KeyValuePair<string, string> Pair;
+        }
+
         private sealed class FileEntry
         {
             public string FileName;

@@ -118,7 +118,7 @@ namespace ArticleImport
 
         internal int ImportNavigation(
            DataTable dataTable,
-           DorbeRaContext dorbeRaContext,
+           IQuoteContext dorbeRaContext,
            Brand brand,
            Guid? appHomeId)
         {

@@ -13,7 +13,7 @@ namespace ArticleImport
     /// Maps configuration sections to the product properties they cover, and reads descriptions and
     /// prices from supplier table rows.
     /// </summary>
-    class ArticleImportController3 : DataExchangeBaseController
+    partial class ArticleImportController3 : DataExchangeBaseController
     {
         /// <summary>
         /// Keyed by section name; each list holds the property names that section covers.

@@ -12,7 +12,7 @@ using System.Web.Http.Results;
 
 namespace ArticleImport
 {
-    class ArticleAccessoryImporter : velsaVex.DataExchange.DataExchangeBaseController
+    partial class ArticleAccessoryImporter : velsaVex.DataExchange.DataExchangeBaseController
     {
         internal ArticleAccessoryImporter()
         {

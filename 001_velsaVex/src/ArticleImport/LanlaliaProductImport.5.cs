@@ -1,4 +1,3 @@
-using DevExpress.Data.Helpers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;

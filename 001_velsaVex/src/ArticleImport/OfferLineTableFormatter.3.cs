@@ -9,12 +9,6 @@ namespace ArticleImport
     {
         #region Field/Properties
 
-        /// <summary>
-        /// Chooses which setting controls the type label: HasDescTipoAcc when true, HasDescTipo
-        /// when false.
-        /// </summary>
-        private bool accessoryMode;
-        private RptOffertaSubRighe1 offerRowsReport;
         public RptOffertaSubRighe1 SubRowsReport { get { return offerRowsReport; } }
 
         #endregion

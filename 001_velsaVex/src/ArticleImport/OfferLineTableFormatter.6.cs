@@ -8,12 +8,6 @@ namespace ArticleImport {
 	using iQuoteReport.Structure;
 
 	internal partial class OfferLineTableFormatter : RptBaseEventi, IDisposable {
-		/// <summary>
-		/// Chooses the accessory versions of the short-description, technical-data and sale-price
-		/// settings.
-		/// </summary>
-		private bool accessoryMode;
-		private RptOffertaSubRighe1 offerRowsReport;
 
 		/// <summary>
 		/// Hides or shows a sub-report panel. A hidden panel is also moved to the origin and given

@@ -2,26 +2,13 @@ using System;
 using System.Drawing;
 using DevExpress.XtraReports.UI;
 using velsaVex.Models;
-using iQuoteReport.BusinessDll;
-using iQuoteReport.DataBase;
-using iQuoteReport.DataBase.LINQBase;
-using iQuoteReport.ModelsSearch;
-using iQuoteReport.Offerta;
-using iQuoteReport.Properties;
 using iQuoteReport.Report;
 using iQuoteReport.Structure;
-using iQuoteReport.SubReport;
-using iQuoteReport.XtraReports.UI;
 
 namespace ArticleImport
 {
     internal partial class OfferLineTableFormatter : RptBaseEventi, IDisposable
     {
-        /// <summary>
-        /// When true, the accessory settings (…Acc) are used. Brand and discounted price have no
-        /// accessory variant and are the same in both modes.
-        /// </summary>
-        private bool accessoryMode;
 
         /// <summary>
         /// Recursively applies the offer font, translated labels from Tag, and visibility and
@@ -100,7 +87,7 @@ namespace ArticleImport
                 switch (x.Name)
                 {
                     case "Dettaglio_Legenda_Table":
-                        ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowBrand"].Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle == BrandFieldStyle.Hidden ? false : true;
+                        ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowBrand"].Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle == Utils.BrandFieldStyle.Nessuno ? false : true;
                         ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowPrezzoVendita"].Visible = accessoryMode ? _reportUtils.prt.SettingsOfferta.HasPrezzoVenditaAccWithRights : _reportUtils.prt.SettingsOfferta.HasPrezzoVenditaWithRights;
                         ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowPrezzoScontato"].Visible = _reportUtils.prt.SettingsOfferta.HasPrezzoConScontoWithRights;
                         if (accessoryMode)
@@ -137,8 +124,8 @@ namespace ArticleImport
                         break;
                     case "Dettaglio_Brand":
                     case "Brand":
-                        // Any BrandFieldStyle other than Hidden shows the brand.
-                        x.Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle == BrandFieldStyle.Hidden ? false : true;
+                        // Any BrandFieldStyle other than Nessuno shows the brand.
+                        x.Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle == Utils.BrandFieldStyle.Nessuno ? false : true;
                         break;
                     case "Dettaglio_PrezzoVendita":
                     case "PrezzoVendita":
@@ -157,7 +144,7 @@ namespace ArticleImport
                     case "Dettaglio_FornitorheBrand":
                     case "FornitorheBrand":
                         // The combined cell shows when either the supplier or the brand is shown.
-                        x.Visible = (accessoryMode ? _reportUtils.prt.SettingsOfferta.HasFornitoreAcc : _reportUtils.prt.SettingsOfferta.HasFornitore) || _reportUtils.prt.SettingsOfferta.BrandFieldStyle != BrandFieldStyle.Hidden;
+                        x.Visible = (accessoryMode ? _reportUtils.prt.SettingsOfferta.HasFornitoreAcc : _reportUtils.prt.SettingsOfferta.HasFornitore) || _reportUtils.prt.SettingsOfferta.BrandFieldStyle != Utils.BrandFieldStyle.Nessuno;
                         break;
                     case "Dettaglio_Note":
                     case "Note":

@@ -6,7 +6,7 @@ namespace ArticleImport
     using DevExpress.XtraReports;
     using DevExpress.XtraReports.UI;
 
-    internal partial class OfferLineTableFormatter : dorbeRaReport.Report.RptBaseEventi, IDisposable
+    internal partial class OfferLineTableFormatter : iQuoteReport.Report.RptBaseEventi, IDisposable
     {
         #region IDisposable Members
 
@@ -341,7 +341,7 @@ namespace ArticleImport
                 // Dispose don't see them. This also covers failures inside offerRowsReport.Dispose
                 // itself. After a logged failure the layout may be only partly detached and not
                 // disposed.
-                dorbeRaReport.Structure.WriteLog oWriteLog = new dorbeRaReport.Structure.WriteLog();
+                iQuoteReport.Structure.WriteLog oWriteLog = new iQuoteReport.Structure.WriteLog();
                 oWriteLog.WriteToLog(StringTable.GetParameterName(1204067), "", caughtException, 1, true);
             }
         }

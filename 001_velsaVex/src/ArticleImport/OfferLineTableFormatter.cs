@@ -1,7 +1,6 @@
 namespace ArticleImport
 {
     using DevExpress.XtraPrinting;
-    using DevExpress.XtraPrinting.BarCode;
     using DevExpress.XtraReports.UI;
 
     internal partial class OfferLineTableFormatter : iQuoteReport.Report.RptBaseEventi, System.IDisposable

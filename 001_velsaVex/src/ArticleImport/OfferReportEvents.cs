@@ -1044,7 +1044,7 @@ namespace ArticleImport
             // descTotCli and Panel_ImmagineAccordo are alternatives. This one is dropped when page
             // information goes in the page position, and the other when it goes in the footer.
             // Both are dropped while the document still has no pages.
-            if (this.reportOfferta.PrintingSystem.Document.PageCount == 0 || _reportUtils.prt.SettingsOfferta.PageInformationLocation == Utils.PanelInfoPosition.PageInformationPosition)
+            if (this.reportOfferta.PrintingSystem.Document.PageCount == 0 || _reportUtils.prt.SettingsOfferta.PageInformationLocation == Utils.PanelInfoPosition.Header)
             {
                 e.Cancel = true; //Inutile la stampa nel footer di report 
             }

@@ -8,7 +8,6 @@ using DevExpress.XtraReports.UI;
 using iQuoteReport.Structure;
 using iQuoteReport.Report;
 using velsaVex.Models;
-using DevExpress.DataProcessing;
 using System.Web.UI;
 namespace ArticleImport
 {

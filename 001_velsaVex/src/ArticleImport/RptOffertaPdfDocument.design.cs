@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 namespace ArticleImport {
     internal partial class OfferLineTableFormatter : iQuoteReport.Report.RptBaseEventi, System.IDisposable {
-        private bool accessoryMode;
 
         /// <summary>
         /// BeforePrint handler shared by many controls; the control's name picks the formatting

@@ -515,7 +515,7 @@ namespace ArticleImport
             // the ReportSource; the binder works on whatever layout the report holds at that
             // moment.
             this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221138), (XtraReport) supplierReport);
-            new SalesSupplierReportBinder((XtraReport) supplierReport, this._reportUtils);
+            new SalesSupplierReportBinder(supplierReport, this._reportUtils);
             subreport.ReportSource = (XtraReport) supplierReport;
           }
           else
@@ -567,7 +567,7 @@ namespace ArticleImport
             DataSource = (object) extraCosts
           };
           this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221198), (XtraReport) extraCostsReport);
-          new SalesCostReportBinder((XtraReport) extraCostsReport, this._reportUtils);
+          new SalesCostReportBinder(extraCostsReport, this._reportUtils);
           subreport.ReportSource = (XtraReport) extraCostsReport;
         }
         else
@@ -682,7 +682,7 @@ namespace ArticleImport
       {
         XRTableCell cell = (XRTableCell) sender;
         // A new helper is built on every print of this cell.
-        ReportUtilities reportUtilities = new ReportUtilities(this._reportUtils, (Utils.AnomaliesParameters) null);
+        ReportUtilities reportUtilities = new ReportUtilities(this._reportUtils, (OffertaTestata) null);
         List<ConfigurazioneUnitaMisuraItem> defaultUnits = reportUtilities.RetrieveUnitaMisuraDefault();
         if (defaultUnits != null && defaultUnits.Count > 0)
         {
@@ -1020,7 +1020,7 @@ namespace ArticleImport
           DataSource = (object) dataSource.Offerta.Listini
         };
         this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221468), (XtraReport) priceListReport);
-        new PriceListFormatter((XtraReport) priceListReport, this._reportUtils);
+        new PriceListFormatter(priceListReport, this._reportUtils);
         subreport.ReportSource = (XtraReport) priceListReport;
       }
       catch (Exception ex)
@@ -1043,7 +1043,7 @@ namespace ArticleImport
             DataSource = (object) this.GroupRowsByZone(dataSource.Offerta)
           };
           this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1215478), (XtraReport) subRowsReport);
-          new SalesSubRowsFormatter((XtraReport) subRowsReport, this._reportUtils);
+          new SalesSubRowsFormatter(subRowsReport, this._reportUtils);
           subreport.ReportSource = (XtraReport) subRowsReport;
         }
         else
@@ -1072,7 +1072,7 @@ namespace ArticleImport
           DataSource = (object) this.GroupRowsByZone(dataSource.Offerta)
         };
         this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221535), (XtraReport) zoneTotalsReport);
-        new SalesTotalsReportBinder((XtraReport) zoneTotalsReport, this._reportUtils);
+        new SalesTotalsReportBinder(zoneTotalsReport, this._reportUtils);
         subreport.ReportSource = (XtraReport) zoneTotalsReport;
       }
       catch (Exception ex)

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Xml.XPath;
 using static System.Net.Mime.MediaTypeNames;
-using static iQuoteReport.Report.RptEvasione;
 using iQuoteResources;
 
 namespace ArticleImport

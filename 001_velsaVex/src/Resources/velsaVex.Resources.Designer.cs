@@ -2,7 +2,7 @@ namespace Resources {
     using System;
     
     
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
         
         /// <summary>
         ///   Looks up a localized string similar to Offer validity.

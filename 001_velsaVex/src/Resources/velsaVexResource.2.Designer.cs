@@ -2,7 +2,7 @@ namespace Resources {
     using System;
     
     
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
 
         public static string ListOfBrandManagers {
             get {

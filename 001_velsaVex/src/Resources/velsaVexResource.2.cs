@@ -1,5 +1,5 @@
 namespace Resources {
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
 
         /// <summary>
         /// Every property in this part of the class has the same shape: a static, read-only string

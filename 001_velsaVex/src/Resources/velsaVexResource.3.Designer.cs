@@ -3,7 +3,7 @@ namespace Resources
     using System;
     
     
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
         
         public static string Password {
             get {

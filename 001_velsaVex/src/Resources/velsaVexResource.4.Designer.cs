@@ -1,7 +1,7 @@
 namespace Resources {
     
     
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
         
         public static string SaleCurrency {
             get {

@@ -1,5 +1,5 @@
 namespace Resources {
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
         
         public static string Confirm {
             get {

@@ -8,7 +8,7 @@ namespace Resources {
     // with the /str option, or rebuild your VS project.
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "18.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    public partial class velsaVexResource {
+    internal partial class velsaVexResource {
         
         /// <summary>
         /// This is built on the first ResourceManager read. The getter stores it only while the

@@ -1,6 +1,6 @@
 using ArticleImport;
 using iQuoteReport.Structure;
-using iQuoteReport.Structure.Utils;
+using static iQuoteReport.Structure.Utils;
 using System;
 using System.Runtime.Serialization;
 using System.Text;

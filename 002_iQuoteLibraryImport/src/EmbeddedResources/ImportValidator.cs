@@ -169,7 +169,7 @@ namespace EmbeddedResources {
                 // Group-type articles are left out, so several descriptions in the same language
                 // are allowed for a group. Entries missing an article or a language were already
                 // reported above and would fail the key lookup.
-                var descriptionGroups = context.Exchange.ArticoloDescrizione.Lista.Where(description => (description.RifArticolo != null) && (description.RifArticolo.Type != TipoArticolo.Gruppo) && (description.RifLanguage != null)).GroupBy(entry => new CodeShortDescriptionPair<string, string>(entry.RifArticolo.Codice, entry.RifLanguage.DescrizioneBreve), entry => entry);
+                var descriptionGroups = context.Exchange.ArticoloDescrizione.Lista.Where(description => (description.RifArticolo != null) && (description.RifArticolo.Type != TipoArticolo.Gruppo) && (description.RifLanguage != null)).GroupBy(entry => new { entry.RifArticolo.Codice, entry.RifLanguage.DescrizioneBreve }, entry => entry);
                 if (descriptionGroups != null)
                   {
                     if (descriptionGroups.Where(group => group.Count() > 1).Any())
@@ -241,7 +241,7 @@ namespace EmbeddedResources {
                   }
                 // Both keys are upper-cased, so "abc"/"List" and "ABC"/"LIST" are counted as the
                 // same price row. The other duplicate checks compare case-sensitively.
-                var prezzoGroups = context.Exchange.PrezzoListino.Lista.Where(prezzo => (prezzo.Articolo != null) && (prezzo.Listino != null)).GroupBy(entry => new CodeDescriptionPair<string, string>(entry.Articolo.Codice.ToUpper(), entry.Listino.Descrizione.ToUpper()), entry => entry);
+                var prezzoGroups = context.Exchange.PrezzoListino.Lista.Where(prezzo => (prezzo.Articolo != null) && (prezzo.Listino != null)).GroupBy(entry => new { Codice = entry.Articolo.Codice.ToUpper(), Descrizione = entry.Listino.Descrizione.ToUpper() }, entry => entry);
                 if (prezzoGroups != null)
                   {
                     if (prezzoGroups.Where(group => group.Count() > 1).Any())
@@ -325,7 +325,7 @@ namespace EmbeddedResources {
                   }
                 // The pair (article code, accessory code) must be unique. The same two articles in
                 // reverse order form a different key.
-                var legameGroups = context.Exchange.ArticoloLegameAccessorio.Lista.Where(legame => (legame.RifArticolo != null) && (legame.RifAccessorio != null)).GroupBy(entry => new CodeAccessoryPair<string, string>(entry.RifArticolo.Codice, entry.RifAccessorio.Codice), entry => entry);
+                var legameGroups = context.Exchange.ArticoloLegameAccessorio.Lista.Where(legame => (legame.RifArticolo != null) && (legame.RifAccessorio != null)).GroupBy(entry => new { entry.RifArticolo.Codice, AccessoryCode = entry.RifAccessorio.Codice }, entry => entry);
                 if (legameGroups != null)
                   {
                     if (legameGroups.Where(group => group.Count() > 1).Any())
@@ -383,7 +383,7 @@ namespace EmbeddedResources {
                   }
                 // Each property may be set only once per article. The key is the article code plus
                 // the property's internal name.
-                var istanzaGroups = context.Exchange.ProprietaIstanzaArticolo.Lista.Where(istanza => (istanza.Articolo != null) && (istanza.Proprieta != null)).GroupBy(entry => new CodeInternalNamePair<string, string>(entry.Articolo.Codice, entry.Proprieta.InternalName), entry => entry);
+                var istanzaGroups = context.Exchange.ProprietaIstanzaArticolo.Lista.Where(istanza => (istanza.Articolo != null) && (istanza.Proprieta != null)).GroupBy(entry => new { entry.Articolo.Codice, entry.Proprieta.InternalName }, entry => entry);
                 if (istanzaGroups != null)
                   {
                     if (istanzaGroups.Where(group => group.Count() > 1).Any())

@@ -1,4 +1,3 @@
-using DevExpress.Pdf.Native;
 using DevExpress.Utils;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
@@ -189,7 +188,7 @@ namespace iQuoteReport.Report
                 // The offer-code setting decides whether the CRM id or the internal code is
                 // printed as the quote number.
                 RichText.Rtf = RichText.Rtf.Replace("{{CUSTOM_NUMERO_OFFERTA}}",
-                    _reportUtils.ReportPreferences.SettingsOfferta.OfferCodeField == TipoCampoStampaOfferta.CRMId ? offertaDaUsare.CrmId ?? "" : offertaDaUsare.Codice ?? "");
+                    _reportUtils.ReportPreferences.SettingsOfferta.OfferCodeField == Structure.Utils.CodeFieldName.CrmId ? offertaDaUsare.CrmId ?? "" : offertaDaUsare.Codice ?? "");
                 RichText.Rtf = RichText.Rtf.Replace("{{CUSTOM_COMMERCIALE}}", commerciale ?? "");
                 // For these terms the order is reversed: the quote's own text wins when it is not
                 // empty, and the localized description is used only otherwise.

@@ -131,7 +131,7 @@ namespace iQuoteReport.Report
 
                     // The current row must be an RptOffertaDataSource. Any other type makes the
                     // cast throw, which is logged, and the tags in the text stay unreplaced.
-                    Offerta offerta = ((RptOffertaDataSource)richText.Report.GetCurrentRow()).Offerta;
+                    velsaVex.Models.OffertaTestata offerta = ((RptOffertaDataSource)richText.Report.GetCurrentRow()).Offerta;
 					ReplaceRtfTags(richText, offerta);
 				}
 			}

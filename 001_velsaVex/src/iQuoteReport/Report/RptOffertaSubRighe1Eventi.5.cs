@@ -355,7 +355,7 @@ namespace iQuoteReport.Report
                     _reportUtils.OverrideReportLayout("RPTOFFERTAPDFDOCUMENT.REPX", rpt);
                     // The event class subscribes itself to the report in its constructor; the
                     // variable is not used afterwards.
-                    RptOffertaPdfDocumentEventi rptEvent = new RptOffertaPdfDocumentEventi(rpt, _reportUtils, riga.FilePdfByte);
+                    RptOffertaPdfDocumentEventi rptEvent = new RptOffertaPdfDocumentEventi(rpt, _reportUtils, riga.FilePdfByte, false);
                     subreport.ReportSource = rpt;
                 }
                 else subreport.Visible = false;
@@ -512,7 +512,7 @@ namespace iQuoteReport.Report
                 switch (ctr.Name)
                 {
                     case "TableInformazioniProdotto":
-                        ((DevExpress.XtraReports.UI.XRTable)ctr).Rows["Riga2BisInformazioni"].Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle != PrtBrandFieldStyle.None;
+                        ((DevExpress.XtraReports.UI.XRTable)ctr).Rows["Riga2BisInformazioni"].Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle != Structure.Utils.BrandFieldStyle.Nessuno;
                         ((DevExpress.XtraReports.UI.XRTable)ctr).Rows["Riga4Informazioni"].Visible = _isSubReportAccessories ? _reportUtils.prt.SettingsOfferta.HasPrezzoVenditaAccWithRights : _reportUtils.prt.SettingsOfferta.HasPrezzoVenditaWithRights;
                         ((DevExpress.XtraReports.UI.XRTable)ctr).Rows["Riga5Informazioni"].Visible = this._reportUtils.prt.SettingsOfferta.HasPrezzoConScontoWithRights;
                         if (!_isSubReportAccessories)
@@ -543,7 +543,7 @@ namespace iQuoteReport.Report
                         break;
                     case "CellaBrandEtichetta":
                     case "CellaBrand":
-                        ctr.Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle != PrtBrandFieldStyle.None;
+                        ctr.Visible = _reportUtils.prt.SettingsOfferta.BrandFieldStyle != Structure.Utils.BrandFieldStyle.Nessuno;
                         break;
                     case "CellaPriceListEstichetta":
                     case "CellaPriceList":
@@ -561,7 +561,7 @@ namespace iQuoteReport.Report
                     case "RowBrand":
                         // The brand row stays visible if either the supplier or the brand is
                         // printed.
-                        ctr.Visible = (_isSubReportAccessories ? _reportUtils.prt.SettingsOfferta.HasFornitoreAcc : _reportUtils.prt.SettingsOfferta.HasFornitore) || _reportUtils.prt.SettingsOfferta.BrandFieldStyle != PrtBrandFieldStyle.None;
+                        ctr.Visible = (_isSubReportAccessories ? _reportUtils.prt.SettingsOfferta.HasFornitoreAcc : _reportUtils.prt.SettingsOfferta.HasFornitore) || _reportUtils.prt.SettingsOfferta.BrandFieldStyle != Structure.Utils.BrandFieldStyle.Nessuno;
                         break;
                     case "RowTech1":
                     case "RowTech2":

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using DevExpress.XtraReports.UI;
 using iQuoteReport.Structure;
-using DevExpress.XtraReports.UserDesigner;
 using System.Web;
 
 

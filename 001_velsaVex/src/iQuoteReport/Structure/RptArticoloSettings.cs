@@ -1,4 +1,4 @@
-using iQuoteReport.Utils;
+using static iQuoteReport.Structure.Utils;
 using iQuoteSQLiteManager;
 using System;
 using System.IO;

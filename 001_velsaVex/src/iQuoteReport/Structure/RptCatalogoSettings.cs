@@ -4,7 +4,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
-using static iQuoteReport.Utils;
+using static iQuoteReport.Structure.Utils;
 
 namespace iQuoteReport.Structure
 {
@@ -37,7 +37,7 @@ namespace iQuoteReport.Structure
             PdfImageQuality = PdfImageQuality.Medium;
 
             PdfTagPosition = TextAlign.Nessuno;
-            PdfTagRotation = TextRotation.deg0;
+            PdfTagRotation = TextRotation.Degrees0;
             PdfTagColor = Functions.Colors.BlackSmoke;
             PdfTagFont = Constants.System.DEFAULT_FONT;
             PdfTagFontHeight = 10;

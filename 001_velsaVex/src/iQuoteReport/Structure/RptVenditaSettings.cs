@@ -1,4 +1,4 @@
-using iQuoteReport.Utils;
+using static iQuoteReport.Structure.Utils;
 using System;
 using System.IO;
 using System.Linq;
@@ -66,8 +66,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _ColoreLineaHex.</summary>
         /// <returns>Returns the _ColoreLineaHex.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_LinesColor")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_LinesColor")]
+        [LocalizedCategory("RPT_CatLayout")]
         public string ColoreLineaHex
         {
             get { return this._ColoreLineaHex; }
@@ -76,8 +76,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _ColoreSfondoTitoliHex.</summary>
         /// <returns>Returns the _ColoreSfondoTitoliHex.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
-        [ResourceStrings.LocalizedDisplayName("RPT_TitlesBackColor")]
+        [LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_TitlesBackColor")]
         public string ColoreSfondoTitoliHex
         {
             get { return this._ColoreSfondoTitoliHex; }
@@ -86,8 +86,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasModello.</summary>
         /// <returns>Returns the _HasModello.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_Model")]
-        [ResourceStrings.LocalizedCategory("RPT_CatItemProperties")]
+        [LocalizedDisplayName("RPT_Model")]
+        [LocalizedCategory("RPT_CatItemProperties")]
         public bool HasModello
         {
             get { return this._HasModello; }
@@ -96,8 +96,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasCodice.</summary>
         /// <returns>Returns the _HasCodice.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_Code")]
-        [ResourceStrings.LocalizedCategory("RPT_CatItemProperties")]
+        [LocalizedDisplayName("RPT_Code")]
+        [LocalizedCategory("RPT_CatItemProperties")]
         public bool HasCodice
         {
             get { return this._HasCodice; }
@@ -106,8 +106,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasPnc.</summary>
         /// <returns>Returns the _HasPnc.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_PncAlias")]
-        [ResourceStrings.LocalizedCategory("RPT_CatItemProperties")]
+        [LocalizedDisplayName("RPT_PncAlias")]
+        [LocalizedCategory("RPT_CatItemProperties")]
         public bool HasPnc
         {
             get { return this._HasPnc; }
@@ -116,8 +116,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _UseUpperCaseDesc.</summary>
         /// <returns>Returns the _UseUpperCaseDesc.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_UpperCaseDesc")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_UpperCaseDesc")]
+        [LocalizedCategory("RPT_CatLayout")]
         public bool UseUpperCaseDesc
         {
             get { return this._UseUpperCaseDesc; }
@@ -126,8 +126,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _GestioneTestiLunghi.</summary>
         /// <returns>Returns the _GestioneTestiLunghi.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_ManageLongTexts")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_ManageLongTexts")]
+        [LocalizedCategory("RPT_CatLayout")]
         public LongTextStyle GestioneTestiLunghi
         {
             get { return this._GestioneTestiLunghi; }
@@ -136,8 +136,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _Font.</summary>
         /// <returns>Returns the _Font.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("WIN_Font")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("WIN_Font")]
+        [LocalizedCategory("RPT_CatLayout")]
         public string Font
         {
             get { return this._Font; }
@@ -146,8 +146,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasForceDDMMYYYYDateFormat.</summary>
         /// <returns>Returns the _HasForceDDMMYYYYDateFormat.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_ForceToDDMMYYYYDateFormat")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_ForceToDDMMYYYYDateFormat")]
+        [LocalizedCategory("RPT_CatLayout")]
         public bool HasForceDDMMYYYYDateFormat
         {
             get { return this._HasForceDDMMYYYYDateFormat; }
@@ -156,8 +156,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasSupplierSummary.</summary>
         /// <returns>Returns the _HasSupplierSummary.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("STAT_SupplierSummary")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("STAT_SupplierSummary")]
+        [LocalizedCategory("RPT_CatLayout")]
         public bool HasSupplierSummary
         {
             get { return this._HasSupplierSummary; }
@@ -166,8 +166,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _OfferCodeField.</summary>
         /// <returns>Returns the _OfferCodeField.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("WIN_OfferCodeField")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("WIN_OfferCodeField")]
+        [LocalizedCategory("RPT_CatLayout")]
         public CodeFieldName OfferCodeField
         {
             get { return this._OfferCodeField; }
@@ -176,8 +176,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _PdfImageQuality.</summary>
         /// <returns>Returns the _PdfImageQuality.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("WIN_PdfImageQuality")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("WIN_PdfImageQuality")]
+        [LocalizedCategory("RPT_CatLayout")]
         public PdfImageQuality PdfImageQuality
         {
             get { return this._PdfImageQuality; }
@@ -186,8 +186,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasTotalPosition.</summary>
         /// <returns>Returns the _HasTotalPosition.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_PositionTotal")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_PositionTotal")]
+        [LocalizedCategory("RPT_CatLayout")]
         public bool HasTotalPosition
         {
             get { return this._HasTotalPosition; }
@@ -196,8 +196,8 @@ namespace iQuoteReport.Structure
         /// <summary>Gets or sets the _HasCostMargin.</summary>
         /// <returns>Returns the _HasCostMargin.</returns>
         [DataMember]
-        [ResourceStrings.LocalizedDisplayName("RPT_CostMargin")]
-        [ResourceStrings.LocalizedCategory("RPT_CatLayout")]
+        [LocalizedDisplayName("RPT_CostMargin")]
+        [LocalizedCategory("RPT_CatLayout")]
         public bool HasCostMargin
         {
             get { return this._HasCostMargin; }

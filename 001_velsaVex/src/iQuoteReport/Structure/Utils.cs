@@ -22,6 +22,11 @@ namespace iQuoteReport.Structure
             set { _Culture = value; }
         }
         public PreferenzeReportTemp ReportPreferences;
+        public PreferenzeReportTemp prt
+        {
+            get { return ReportPreferences; }
+            set { ReportPreferences = value; }
+        }
         public string FormatString;
         public List<ValoreLocalizzato> Etichette;
         public List<Lingua> LingueDefault;
@@ -477,7 +482,9 @@ namespace iQuoteReport.Structure
         public enum TOSPosition
         {
             Top = 0,
-            Bottom = 1
+            Bottom = 1,
+            Pdf = 2,
+            None = 3
         }
         public enum PanelInfoPosition { 
             Header = 0,

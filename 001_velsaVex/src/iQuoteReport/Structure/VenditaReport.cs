@@ -100,7 +100,7 @@ namespace iQuoteReport.Structure
                             _Report.ExportOptions.PrintPreview.DefaultDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
 
                             // Qualità delle immagini del PDF
-                            _Report.ExportOptions.Pdf.ImageQuality = prt.SettingsVendita.PdfImageQuality;
+                            _Report.ExportOptions.Pdf.ImageQuality = (DevExpress.XtraPrinting.PdfJpegImageQuality)prt.SettingsVendita.PdfImageQuality;
                         }
                     }
                 }
@@ -110,7 +110,7 @@ namespace iQuoteReport.Structure
 
                 // Created only for what its constructor does to the report. The instance itself is
                 // discarded.
-                new ResourceStrings.SalesReportEventBinder(_Report, _RUtils);
+                new ArticleImport.SalesReportEventBinder(_Report, _RUtils);
             }
             catch (Exception ex)
             {

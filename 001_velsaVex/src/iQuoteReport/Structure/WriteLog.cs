@@ -13,7 +13,7 @@ namespace iQuoteReport.Structure
         /// Only ErrorID and a message are written. An exception's message replaces ErrorString.
         /// ErrorID must parse as an int, or this throws FormatException.
         /// </summary>
-        public void WriteToLog(string ErrorID, string ErrorString, Exception ex, int Level, bool ShowMessageBox)
+        public void WriteToLog(string ErrorID, string ErrorString, Exception ex, int Level = 1, bool ShowMessageBox = false)
         {
             if (ex == null)
             {

@@ -29,7 +29,7 @@ namespace velsaVex.Account
 
             try
             {
-                Context.Response.Redirect("~/login.aspx"); 
+                Context.Response.Redirect("~/DIM/Login.aspx"); 
 
             }
             catch (System.Threading.ThreadAbortException) { }

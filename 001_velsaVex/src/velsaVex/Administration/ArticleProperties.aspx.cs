@@ -1,4 +1,3 @@
-using DevExpress.Data.Filtering;
 using DevExpress.Web;
 using velsaVex.Controllers;
 using velsaVex.Enums;

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using DevExpress.Web;
-using DevExpress.XtraRichEdit;
 using velsaVex.Controllers;
 using velsaVex.Models;
 using Resources;

@@ -1,5 +1,4 @@
 using DevExpress.Drawing;
-using DevExpress.Data;
 using DevExpress.Web;
 using System;
 using System.Collections.Generic;

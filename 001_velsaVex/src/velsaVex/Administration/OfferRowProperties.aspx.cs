@@ -8,12 +8,9 @@ using velsaVex.Models;
 using System.Web.Http;
 using DevExpress.Web;
 using velsaVex.Controllers;
-using DevExpress.Export;
 using DevExpress.XtraPrinting;
 using System.Data;
-using DevExpress.Pdf.Native;
 using System.Net.Http;
-using DevExpress.Data.Linq.Helpers;
 using System.Configuration;
 
 namespace velsaVex.Administration {

@@ -13,9 +13,6 @@ namespace velsaVex.BLL
     using System.Drawing;
     using velsaVex.Enums;
 
-    [DataObject]
-
-
     public partial class OfferteTestataBLL
     {
 

@@ -14,7 +14,6 @@ using System.Xml.Linq;
 
 namespace velsaVex.BLL
 {
-  [System.ComponentModel.DataObject]
   public partial class OfferteTestataBLL
   {
     /// <summary>

@@ -113,9 +113,9 @@ namespace velsaVex.Clients
 			return opp;
 		}
 		
-		public async Task<Account> GetAccount(string token, string AccountId)
+		public async Task<DataExchange.Account> GetAccount(string token, string AccountId)
 		{
-			Account opp;
+			DataExchange.Account opp;
 			try
 			{
 				var values = new[]
@@ -132,7 +132,7 @@ namespace velsaVex.Clients
 					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 					var response = await client.GetAsync(requestUri);
 					var responseString = response.EnsureSuccessStatusCode();
-					opp = (await response.Content.ReadAsAsync<Account>());
+					opp = (await response.Content.ReadAsAsync<DataExchange.Account>());
 				}
 			}
 			catch (Exception e)
@@ -574,7 +574,7 @@ namespace velsaVex.Clients
             return null;
         }
 
-		internal async Task<List<Account>> QueryAccounts(string accessToken, string jobId, string batchId, string query)
+		internal async Task<List<DataExchange.Account>> QueryAccounts(string accessToken, string jobId, string batchId, string query)
 		{
 			try
 			{
@@ -595,7 +595,7 @@ namespace velsaVex.Clients
 				using (var httpClient = new HttpClient())
 				{
 					httpResponseMessage = await httpClient.SendAsync(httpRequestMessage);
-					var responseString = await httpResponseMessage.Content.ReadAsAsync<List<Account>>();
+					var responseString = await httpResponseMessage.Content.ReadAsAsync<List<DataExchange.Account>>();
 					return responseString;
 				}
 			}

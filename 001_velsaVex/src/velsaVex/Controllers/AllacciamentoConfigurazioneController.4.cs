@@ -23,7 +23,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                Dictionary<string, string> propValues = ControllerBase<AllacciamentoConfigurazione>.GetRequestPropValues();
+                Dictionary<string, string> propValues = ControllerBase<AllacciamentoConfigurazione>.ReadAuthHeaders();
                 string workgroup = propValues["X-geoCall-WORKGROUP"];
                 Workgroup currentWG = db.Workgroups.FirstOrDefault(g => g.Tenant.Id == db.CurrentTenant.Id && g.Descrizione.Equals(workgroup, StringComparison.OrdinalIgnoreCase));
                 if (currentWG == null) return null;

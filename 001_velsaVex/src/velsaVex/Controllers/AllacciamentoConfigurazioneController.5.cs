@@ -15,7 +15,7 @@ using System.Web.Http.Description;
 
 namespace velsaVex.Controllers
 {
-    public class AllacciamentoConfigurazioneController : ControllerBase<AllacciamentoConfigurazione>
+    public partial class AllacciamentoConfigurazioneController : ControllerBase<AllacciamentoConfigurazione>
     {
         [HttpGet, Route("api/allacciamentoconfigurazione/DeleteAllacciamentoConfigurazione/{id}")]
         [ResponseType(typeof(bool))]

@@ -40,7 +40,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var contextParameters = GetContextParameters();
+                var contextParameters = ReadAuthHeaders();
                 var loginNameContext = contextParameters[ResourceStrings.StringTable.GetParameterName(25028)];
                 var workGroupNameContext = contextParameters[ResourceStrings.StringTable.GetParameterName(26334)];
 

@@ -13,7 +13,7 @@ namespace velsaVex.Controllers
     /// Web API controller for articles. Library files are shared within a brand, so a removal
     /// checks the other articles of that brand first.
     /// </summary>
-    public class ArticoloController : ControllerBase<Articolo>
+    public partial class ArticoloController : ControllerBase<Articolo>
     {
         /// <summary>
         /// Remove file from library when no other article of the same brand uses it

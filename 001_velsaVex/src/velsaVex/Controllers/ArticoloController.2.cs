@@ -35,7 +35,7 @@ namespace velsaVex.Controllers
                     return BadRequest(ModelState);
                 }
 
-                Dictionary<string, string> requestParameters = GetRequestParameters();
+                Dictionary<string, string> requestParameters = ReadAuthHeaders();
 
                 string workgroupName = requestParameters[ResourceStrings.StringTable.GetParameterName(26334)];
 

@@ -11,7 +11,7 @@ namespace velsaVex.Controllers
   /// Web API endpoints that read catalogue articles. Lookup failures are returned as null rather
   /// than as an HTTP error.
   /// </summary>
-  public class ArticoloController : ControllerBase<Articolo>
+  public partial class ArticoloController : ControllerBase<Articolo>
   {
     [Route("api/Articolo/GetArticoloConDescrizioni/{ArticoloId}/{LinguaId}/{UserId}")]
     [HttpGet]

@@ -22,7 +22,7 @@ namespace velsaVex.Controllers
             {
                 // The code is decoded before any comparison, so the checks below see the decoded
                 // value.
-                Codice = decoder(Codice, true);
+                Codice = DecodeCodiceArticolo(Codice, true);
                 
                 // Empty ids are rejected before any query runs.
                 if (ArticoloId == Guid.Empty || NavigazioneTestataId == Guid.Empty)

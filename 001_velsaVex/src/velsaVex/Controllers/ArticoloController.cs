@@ -16,7 +16,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace velsaVex.Controllers {
-    public class ArticoloController : ControllerBase<Articolo> {
+    public partial class ArticoloController : ControllerBase<Articolo> {
         public ArticoloController () {
         }
 

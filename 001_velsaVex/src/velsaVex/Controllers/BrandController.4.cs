@@ -6,7 +6,7 @@ using System.Threading;
 using System.Web;
 using System.Web.Http;
 using System.Data.Entity;
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace velsaVex.Controllers
 {
-    public class BrandManagementController : ControllerBase<BrandManagement>
+    public partial class BrandManagementController : ControllerBase<BrandManagement>
     {
         /// <summary>
         /// Returns the first manager of a sub-brand of _brand who covers country "IT" and manages a

@@ -19,7 +19,7 @@ using System.Linq.Expressions;
 
 namespace velsaVex.Controllers
 {
-    public class BrandManagementController : ControllerBase<BrandManagement>
+    public partial class BrandManagementController : ControllerBase<BrandManagement>
     {
         /// <summary>
         /// Returns null when the manager manages no brand, but an empty list when brands exist and

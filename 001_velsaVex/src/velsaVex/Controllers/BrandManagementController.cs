@@ -18,7 +18,7 @@ namespace velsaVex.Controllers
     /// Web API endpoints that create and update a brand-to-manager assignment. Failures are logged
     /// and returned as HTTP 500 with error code 3015 for create and 3016 for update.
     /// </summary>
-    public class BrandManagementController : ControllerBase<BrandManagement>
+    public partial class BrandManagementController : ControllerBase<BrandManagement>
     {
         public BrandManagementController() : base() { }
         public BrandManagementController(string tenantName) : base(tenantName) { }

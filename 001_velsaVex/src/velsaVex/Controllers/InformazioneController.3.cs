@@ -19,7 +19,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var dictQueryParams = GetQueryParameters();
+                var dictQueryParams = ReadAuthHeaders();
                 //Recupero il workgroup
                 var wgrp = db.Workgroups.FirstOrDefault(t => t.Tenant.Id == db.CurrentTenant.Id && t.Descrizione.Equals(dictQueryParams["Settore"], StringComparison.OrdinalIgnoreCase));
                 //controllo se ho trovato il workgroup

@@ -6,7 +6,7 @@ using System.Web.Http;
 
 namespace velsaVex.Controllers
 {
-    public class LoginController : ControllerBase<LoginUser>
+    public partial class LoginController : ControllerBase<LoginUser>
     {
         #region Constructors
         public LoginController() : base()

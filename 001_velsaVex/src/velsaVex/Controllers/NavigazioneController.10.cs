@@ -7,7 +7,7 @@ namespace velsaVex.Controllers
 {
     using Models;
 
-    public class NavigazioneController : ControllerBase<Navigazione>
+    public partial class NavigazioneController : ControllerBase<Navigazione>
     {
         /// <summary>
         /// Levels are appended tenant first, then workgroup, then user, without removing

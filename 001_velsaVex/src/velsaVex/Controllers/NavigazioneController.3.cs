@@ -11,7 +11,7 @@ using System.Web.Http.Description;
 
 namespace velsaVex.Controllers
 {
-    public class NavigazioneController : ControllerBase<Navigazione>
+    public partial class NavigazioneController : ControllerBase<Navigazione>
     {
         /// <summary>
         /// Inserito un nuovo elemento nella navigazione del configuratore: se si sta inserendo nella radice del 

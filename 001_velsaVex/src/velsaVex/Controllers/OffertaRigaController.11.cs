@@ -12,7 +12,7 @@ using System.Web.Http;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaRigaController : ControllerBase<OffertaRiga>
+    public partial class OffertaRigaController : ControllerBase<OffertaRiga>
     {
         #region Allacciamenti
         [HttpPost]

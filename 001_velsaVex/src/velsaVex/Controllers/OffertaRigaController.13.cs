@@ -10,7 +10,7 @@ using System.Web.Http.Description;
 namespace velsaVex.Controllers
 {
     /// <seealso cref="velsaVex.Controllers.ControllerBase&lt;velsaVex.Models.OffertaRiga&gt;" />
-    public class OffertaRigaController : ControllerBase<OffertaRiga>
+    public partial class OffertaRigaController : ControllerBase<OffertaRiga>
     {
         [HttpGet]
         [Route("api/OffertaRiga/FillRowWithAccessoriCompatibili/{ArticoloId}/{LinguaId}/{ListinoCostoId}/{ListinoVenditaId}")]

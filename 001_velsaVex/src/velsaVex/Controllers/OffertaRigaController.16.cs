@@ -9,7 +9,7 @@ using velsaVex.Models;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaRigaController : ControllerBase<OffertaRiga>
+    public partial class OffertaRigaController : ControllerBase<OffertaRiga>
     {
         [HttpPost]
         [Route("api/OffertaRiga/PutElementLight/")]

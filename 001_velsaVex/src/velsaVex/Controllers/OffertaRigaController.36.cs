@@ -14,7 +14,7 @@ using System.Web.UI;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaRigaController : ControllerBase<OffertaRiga>
+    public partial class OffertaRigaController : ControllerBase<OffertaRiga>
     {
 
         #region Gestione Dati Riga Offerta

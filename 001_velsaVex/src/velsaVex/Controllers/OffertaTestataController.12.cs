@@ -151,7 +151,7 @@ namespace velsaVex.Controllers
                     {
                         // Totals are recalculated only when lines were removed and the caller
                         // asked for it, and only after the new numbering has been saved.
-                        RecalculateTotals(model.Id, false, true);
+                        SyncOfferte(model.Id, false, true);
                     }
 
                 }

@@ -12,7 +12,7 @@ using velsaVex.Enums;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaTestataController : ControllerBase<OffertaTestata>
+    public partial class OffertaTestataController : ControllerBase<OffertaTestata>
     {
         #region AlternativeScopeGetApi
 

@@ -19,7 +19,7 @@ namespace velsaVex.Controllers
 
             try
             {
-                Dictionary<string, string> requestValues = GetRequestValues();
+                Dictionary<string, string> requestValues = ReadAuthHeaders();
                 string userReceiving = requestValues[ResourceStrings.StringTable.GetParameterName(26334)];
                 string userCreating = requestValues[ResourceStrings.StringTable.GetParameterName(25028)];
 

@@ -809,7 +809,7 @@ namespace velsaVex.Controllers
                     try
                     {
                         var ret = db.SaveChanges();
-                        RecalculateTotals(record.Id, false, true);
+                        SyncOfferte(record.Id, false, true);
 
                         if (record.Status == Stato.Preferito)
                         {

@@ -6,7 +6,7 @@ using System.Web.Http;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaTestataController : ControllerBase<OffertaTestata>
+    public partial class OffertaTestataController : ControllerBase<OffertaTestata>
     {
         [HttpPost]
         [Route("api/OffertaTestata/GetOffertaPerCatalogo")]

@@ -10,7 +10,7 @@ using System.Web.Http.Results;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaTestataController : ControllerBase<OffertaTestata>
+    public partial class OffertaTestataController : ControllerBase<OffertaTestata>
     {
         /// <summary>
         /// Rescales the list and purchase prices of every row of the offer by lRapportoNew / the

@@ -1306,7 +1306,7 @@ namespace velsaVex.Controllers
 
 
           OffertaTestataController otc= new OffertaTestataController(db.CurrentTenant?.Descrizione);
-          otc.RecalculateTotals(OffertaTestataId, false, true);
+          otc.SyncOfferte(OffertaTestataId, false, true);
 
           if (ThreadId.HasValue)
           {

@@ -70,7 +70,7 @@ namespace velsaVex.Controllers
             }
             else
             {
-                RecalculateTotals(offerta.Id, false, true);
+                SyncOfferte(offerta.Id, false, true);
             }
 
             return offerta.Id;

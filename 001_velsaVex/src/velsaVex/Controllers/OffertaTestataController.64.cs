@@ -224,7 +224,7 @@ namespace velsaVex.Controllers
                 if (changeValutaListini)
                 {
                     this.ConvertOfferRowPrices(offertaCorrente, currencyCL);
-                    this.RecalculateTotals(new Guid?(offertaCorrente.Id), false, true);
+                    this.SyncOfferte(new Guid?(offertaCorrente.Id), false, true);
                 }
 
                 return true;

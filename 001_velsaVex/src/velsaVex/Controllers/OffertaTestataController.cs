@@ -16,7 +16,7 @@ using velsaVex.DAL;
 
 namespace velsaVex.Controllers
 {
-    public class OffertaTestataController : ControllerBase<OffertaTestata>
+    public partial class OffertaTestataController : ControllerBase<OffertaTestata>
     {
         /// <summary>
         /// False by default, so quotes are cancelled rather than erased unless this is switched on.

@@ -12,7 +12,7 @@ using System.Web.Http;
 
 namespace velsaVex.Controllers
 {
-    public class ThreadManagerController: ControllerBase<ThreadManagerController.ThreadInfo>
+    public partial class ThreadManagerController: ControllerBase<ThreadManagerController.ThreadInfo>
     {
         public ThreadManagerController(): base()
         {
@@ -769,6 +769,7 @@ namespace velsaVex.Controllers
                 CaricaInformazioniAggiornamento,
                 CheckFile,
                 CheckFileForGalrotroStation,
+                CheckFileForVodafoneStation,
                 Reindex,
                 CreazioneRigheDaCodiciArticoloInternal,
                 CreazioneRigheDaCodiciArticoloInternalNew,
@@ -820,6 +821,7 @@ namespace velsaVex.Controllers
                 [ThreadMethods.CaricaInformazioniAggiornamento] = 50*60,
                 [ThreadMethods.CheckFile] = 90*60,
                 [ThreadMethods.CheckFileForGalrotroStation] = 90*60,
+                [ThreadMethods.CheckFileForVodafoneStation] = 90*60,
                 [ThreadMethods.Reindex] = 30*60,
                 [ThreadMethods.CreazioneRigheDaCodiciArticoloInternal] = 60*60,
                 [ThreadMethods.CreazioneRigheDaCodiciArticoloInternalNew] = 60*60,

@@ -8,7 +8,7 @@ namespace velsaVex.DAL
     /// <summary>
     /// Handle backoffice database versioning
     /// </summary>
-    public partial class DorbeRaDbVersioning : IDisposable
+    public partial class IQuoteDbVersioning : IDisposable
     {
         /// <summary>
         /// Runs the scripts that bring the backoffice database up to version 96

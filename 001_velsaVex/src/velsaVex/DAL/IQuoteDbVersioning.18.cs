@@ -5,7 +5,7 @@ using iQuoteSQLiteManager;
 using System.Data.SqlClient;
 using iQuoteResources;
 using System.Web;
-using static ResourceStrings.StringTable;
+using static ArticleImport.StringTable;
 
 namespace velsaVex.DAL
 {

@@ -12,7 +12,6 @@ using System.Data.OleDb;
 using System.IO;
 using System.Linq;
 using System.Web;
-using static DevExpress.Utils.Drawing.Helpers.NativeMethods;
 
 namespace velsaVex.DAL
 {

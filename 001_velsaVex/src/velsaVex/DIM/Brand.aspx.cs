@@ -44,7 +44,7 @@ namespace velsaVex.DIM
                     {
                             
                         FormsAuthentication.SetAuthCookie(U.LogName, false);
-                        Session["LoginUserCorrente"] = U;
+                        Session["LoggedUser"] = U;
                         Session["IDLoginUserCorrente"] = U.Id;
                         Session["CambioPassword"] = U.CambioPassword;
 
@@ -63,11 +63,11 @@ namespace velsaVex.DIM
 
         protected void Page_Init(object sender, EventArgs e)
         {
-            if (Session["LoginUserCorrente"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["LoginUserCorrente"] is LoginUser)
+                if (Session["LoggedUser"] is LoginUser)
                 {
-                    LoginUser loginUser = (LoginUser)Session["LoginUserCorrente"];
+                    LoginUser loginUser = (LoginUser)Session["LoggedUser"];
 
                     LicenseUserController LUC = new LicenseUserController();
                     List<LicenseUser> LusersLite = LUC.GetUserLicenseUsers(loginUser.Id);
@@ -124,9 +124,9 @@ namespace velsaVex.DIM
                 return;
             }
 
-            if (Session["LoginUserCorrente"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                LoginUser LU1 = (LoginUser)Session["LoginUserCorrente"];
+                LoginUser LU1 = (LoginUser)Session["LoggedUser"];
 
                 UserAnagraficaWorkgroupController UAWG_Controller = new UserAnagraficaWorkgroupController();
                 UserAnagraficaWorkgroup UserAnag = UAWG_Controller.FindWorkgroupById(LU1.Id);

@@ -39,7 +39,7 @@ namespace velsaVex.DIM
 
         protected void Page_Init(object sender, EventArgs e)
         {
-            if (!(Session["LogUserFullData"] is LoginUser) || ((LoginUser)Session["LogUserFullData"]).Tipo != Enums.TipoUser.SuperUser)
+            if (!(Session["LoggedUser"] is LoginUser) || ((LoginUser)Session["LoggedUser"]).Tipo != Enums.TipoUser.SuperUser)
             {
                 Response.Redirect("~/Login.aspx?ReturnUrl=%2fbackoffice%2fListinoPromo%2fPromoProductList.aspx");
             }

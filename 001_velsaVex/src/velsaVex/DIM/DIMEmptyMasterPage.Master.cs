@@ -1,4 +1,3 @@
-using DevExpress.DashboardWeb;
 using DevExpress.Web;
 using DevExpress.XtraReports.UI;
 using velsaVex.Controllers;

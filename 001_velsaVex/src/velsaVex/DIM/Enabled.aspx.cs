@@ -399,12 +399,12 @@ namespace velsaVex.DIM
 
         protected void GridPendingRequests_DataBound(Object sender, EventArgs e)
         {
-            if (!(Session["CurrentUser"] is LoginUser))
+            if (!(Session["LoggedUser"] is LoginUser))
             {
                 return;
             }
 
-            LoginUser loginUser = (LoginUser)Session["CurrentUser"];
+            LoginUser loginUser = (LoginUser)Session["LoggedUser"];
             if (sender is ASPxGridView)
             {
                 bool isVisible = false;

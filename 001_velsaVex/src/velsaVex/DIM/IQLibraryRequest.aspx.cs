@@ -38,7 +38,7 @@ namespace velsaVex.DIM
                     if (logger != null)
                     {
                         FormsAuthentication.SetAuthCookie(logger.LogName, false);
-                        Session["user"] = logger;
+                        Session["LoggedUser"] = logger;
                         Session["userid"] = logger.Id;
                         Session["changepwdaflogin"] = logger.CambioPassword;
                         Page.MasterPageFile = @"~/DIM/DIMEmptyMasterPage.master";
@@ -54,11 +54,11 @@ namespace velsaVex.DIM
         protected void Page_Init(object sender, EventArgs e)
         {
             LoginUser logger = null;
-            if (Session["user"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["user"] is LoginUser)
+                if (Session["LoggedUser"] is LoginUser)
                 {
-                    logger = (LoginUser)Session["user"];
+                    logger = (LoginUser)Session["LoggedUser"];
                     LicenseUserController lc = new LicenseUserController();
                     List<LicenseUser> licenses = lc.GetUserLicenseUsers(logger.Id);
                     if (licenses == null || (licenses != null && licenses.Count == 0))
@@ -115,9 +115,9 @@ namespace velsaVex.DIM
                 brandGrid.Settings.SuppressOuterGridLines = true;
 
                 //filtri
-                if (Session["user"] != null)
+                if (Session["LoggedUser"] != null)
                 {
-                    if (Session["user"] is LoginUser)
+                    if (Session["LoggedUser"] is LoginUser)
                     {
                         Session["filter_toReq"] = true;
                     }
@@ -388,14 +388,14 @@ namespace velsaVex.DIM
                 if (string.IsNullOrEmpty(cmdn))
                     return;
 
-                if (Session["user"] == null)
+                if (Session["LoggedUser"] == null)
                 {
                     Session["requested_brandid"] = cmdn;
                     Response.Redirect(string.Format(@"{0}/login.aspx", ConfigurationManager.AppSettings["baseurl"]));
                 }
                 else
                 {
-                    LoginUser logger = (LoginUser)Session["user"];
+                    LoginUser logger = (LoginUser)Session["LoggedUser"];
                     askBrandRequest(cmdn.ToString(), logger);
                 }
             }

@@ -1,7 +1,6 @@
 using ArticleImport;
 using DevExpress.Xpo;
 using DevExpress.XtraPrinting;
-using DevExpress.XtraPrinting.DataNodes;
 using velsaVex.BLL;
 using velsaVex.Controllers;
 using velsaVex.DAL;
@@ -107,7 +106,7 @@ namespace velsaVex.DIM
                     if (user != null)
                     {
                         System.Web.Security.FormsAuthentication.SetAuthCookie(user.LogName, false);
-                        Session["user"] = user;
+                        Session["LoggedUser"] = user;
                         Session["UserId"] = user.Id;
                         Session["PasswordChanged"] = user.CambioPassword;
                         this.Page.MasterPageFile = "~/DIM/DIMEmpty.Master";
@@ -122,7 +121,7 @@ namespace velsaVex.DIM
         protected void Page_Init(object sender, EventArgs e)
         {
             LoginUser loginUser = null;
-            var userObj = Session["user"] as LoginUser;
+            var userObj = Session["LoggedUser"] as LoginUser;
             if (userObj != null)
             {
                 loginUser = userObj;
@@ -175,7 +174,7 @@ namespace velsaVex.DIM
             }
 
             // Bottone Request visibile/cliccabile solo se loggato
-            bool isLogged = Session["user"] != null;
+            bool isLogged = Session["LoggedUser"] != null;
             btnRequest.Visible = isLogged;
             chkPending.Visible = isLogged;
             chkRefused.Visible = isLogged;
@@ -223,7 +222,7 @@ namespace velsaVex.DIM
         protected void BtnRequest_Click(object sender, EventArgs e)
         {
             // Se non c’è user loggato → redirect
-            if (Session["user"] == null)
+            if (Session["LoggedUser"] == null)
             {
                 Response.Redirect(ConfigurationManager.AppSettings["SiteBackoffice"] + "/Login.aspx?iQuoteRedirect=true");
                 return;
@@ -242,7 +241,7 @@ namespace velsaVex.DIM
                 return;
             }
 
-            var user = (LoginUser)Session["user"];
+            var user = (LoginUser)Session["LoggedUser"];
             var successBrand = new List<string>();
             var failedBrand = new List<string>();
 
@@ -790,7 +789,7 @@ namespace velsaVex.DIM
         }
         private bool showDownloadLink(OfferteTestataBLL.BrandState? Stato, string rifBrand)
         {
-            if (IsValidLicense && Stato != null && Session["user"] != null)
+            if (IsValidLicense && Stato != null && Session["LoggedUser"] != null)
             {
                 if (!IsFreeFile(rifBrand) && (Stato == OfferteTestataBLL.BrandState.NonAncoraRichiesto || Stato == OfferteTestataBLL.BrandState.Rifiutato || Stato == OfferteTestataBLL.BrandState.FreeDaScaricare))
                 {

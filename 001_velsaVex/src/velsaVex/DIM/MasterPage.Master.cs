@@ -1,5 +1,4 @@
 using DevExpress.Web;
-using DevExpress.Web.ASPxHtmlEditor.Internal;
 using velsaVex.BLL;
 using velsaVex.Controllers;
 using velsaVex.Enums;

@@ -124,7 +124,7 @@ namespace velsaVex.DIM
             Form.DefaultButton = this.ButtonOK.UniqueID;
 
 
-            if (Session["LoginUser"] == null)
+            if (Session["LoggedUser"] == null)
             {
                 if (Request.QueryString["SessionGuid"] != null)
                 {
@@ -183,9 +183,9 @@ namespace velsaVex.DIM
                             velsaVex.Models.RichiestaBrand vgRequest = vgRequestController.GetRequestById(vgSession);
                             if(vgRequest != null && vgRequest.RifBrand != null)
                             {
-                                if (Session["LoginUser"] != null)
+                                if (Session["LoggedUser"] != null)
                                 {
-                                    if (((velsaVex.Models.LoginUser)Session["LoginUser"]).Id != vgRequest.RifManager.Id)
+                                    if (((velsaVex.Models.LoginUser)Session["LoggedUser"]).Id != vgRequest.RifManager.Id)
                                     {
                                         Response.Redirect(ConfigurationManager.AppSettings["DefaultWebRootPath"] + Enums.ApplicationPages.DefaultPath.ToString() + velsaVex.Enums.ApplicationPages.Login.ToString());
                                     }
@@ -214,11 +214,11 @@ namespace velsaVex.DIM
                                     }
                                     else
                                     {
-                                        if (Session["LoginUser"] != null)
+                                        if (Session["LoggedUser"] != null)
                                         {
                                             if (vgRequest != null)
                                             {
-                                                velsaVex.Models.LoginUser vgLoginUser = (velsaVex.Models.LoginUser)Session["LoginUser"];
+                                                velsaVex.Models.LoginUser vgLoginUser = (velsaVex.Models.LoginUser)Session["LoggedUser"];
                                                 if (vgRequest.RifManager != null)
                                                 {
                                                     if (vgRequest.RifManager.Id == vgLoginUser.Id)
@@ -294,9 +294,9 @@ namespace velsaVex.DIM
             velsaVex.Controllers.RichiestaBrandController vgRequestController = new Controllers.RichiestaBrandController();
             velsaVex.Models.RichiestaBrand vgRequest = vgRequestController.GetRequestById(vgRecordId ?? Guid.Empty);
 
-            if(Session["LoginUser"] != null && vgRequest != null)
+            if(Session["LoggedUser"] != null && vgRequest != null)
             {
-                velsaVex.Models.LoginUser vgLoginUser = (velsaVex.Models.LoginUser)Session["LoginUser"];
+                velsaVex.Models.LoginUser vgLoginUser = (velsaVex.Models.LoginUser)Session["LoggedUser"];
 
                 if ((vgRequest.RifManager != null && vgRequest.RifManager.Id == vgLoginUser.Id)
                 ||  vgLoginUser.Tipo == TipoUser.BrandManagerApice || vgLoginUser.Tipo == TipoUser.BrandManagerAdministrator)
@@ -409,7 +409,7 @@ namespace velsaVex.DIM
         protected void ListsDataSource_Selecting(object sender, ObjectDataSourceSelectingEventArgs e)
         {
 
-            if (!(Session["LoginUser"] is LoginUser))
+            if (!(Session["LoggedUser"] is LoginUser))
             {
                 return;
             }
@@ -421,7 +421,7 @@ namespace velsaVex.DIM
             }
 
 
-            e.InputParameters["currentUserId"] = ((LoginUser)Session["LoginUser"]).Id;
+            e.InputParameters["currentUserId"] = ((LoginUser)Session["LoggedUser"]).Id;
             e.InputParameters["languageCode"] = System.Globalization.CultureInfo.CurrentCulture.Name;
 
         }
@@ -483,9 +483,9 @@ namespace velsaVex.DIM
                 velsaVex.Models.RichiestaBrand vgRichiesta = GetEditedObject(IdEditedObject.Value);
 
                 velsaVex.Models.LoginUser vgLoginUser = null;
-                if (Session["LoginUser"] != null)
+                if (Session["LoggedUser"] != null)
                 {
-                    vgLoginUser = (velsaVex.Models.LoginUser)Session["LoginUser"];
+                    vgLoginUser = (velsaVex.Models.LoginUser)Session["LoggedUser"];
                 }
                 else
                 {
@@ -645,9 +645,9 @@ namespace velsaVex.DIM
                         List<ListinoWithGrantRevoke> vgTenantsTemp = new List<ListinoWithGrantRevoke>();
                         List<Listino> vgListinoMgtAccountTemp = null;
 
-                        if (Session["LoginUser"] is LoginUser)
+                        if (Session["LoggedUser"] is LoginUser)
                         {
-                            LoginUser vgLoginUser = (LoginUser)Session["LoginUser"];
+                            LoginUser vgLoginUser = (LoginUser)Session["LoggedUser"];
                             if (vgLoginUser.Tipo == TipoUser.BrandManager)
                             {
                                 vgListinoMgtAccountTemp = vgListinoMgtMgt.GetDistinctListini(vgLoginUser.Id, vgSystemGroupId);
@@ -1210,12 +1210,12 @@ namespace velsaVex.DIM
 
         protected void GridPendingRequests_DataBound(object sender, EventArgs e)
         {
-            if (!(Session["LoginUser"] is LoginUser))
+            if (!(Session["LoggedUser"] is LoginUser))
             {
                 return;
             }
 
-            LoginUser vgLoginUser = (LoginUser)Session["LoginUser"];
+            LoginUser vgLoginUser = (LoginUser)Session["LoggedUser"];
 
             //nascondi la colonna in caso di Brand Manager e di Brand che non è Brand Manager Apice o Administrator
 

@@ -10,7 +10,6 @@ namespace velsaVex.DIM {
     using velsaVex;
     using velsaVex.Models;
     using DevExpress.Web.ASPxTreeList;
-    using DevExpress.Data.Filtering;
     using DevExpress.XtraReports.UI;
     using velsaVex.Enums;
     using velsaVex.Controllers;
@@ -79,10 +78,10 @@ namespace velsaVex.DIM {
         
         protected void Page_Load(object sender, System.EventArgs e) {
             this.Response.Redirect("Default.aspx");
-            if ((Session["User"] != null)) {
-                if ((Session["User"] is velsaVex.Models.LoginUser)) {
-                    if ((((velsaVex.Models.LoginUser)(Session["User"])).Tipo.GetValueOrDefault() != velsaVex.Enums.TipoUser.BrandManagerApice)) {
-                        if ((((velsaVex.Models.LoginUser)(Session["User"])).Tipo.GetValueOrDefault() != velsaVex.Enums.TipoUser.BrandManagerAdministrator)) {
+            if ((Session["LoggedUser"] != null)) {
+                if ((Session["LoggedUser"] is velsaVex.Models.LoginUser)) {
+                    if ((((velsaVex.Models.LoginUser)(Session["LoggedUser"])).Tipo.GetValueOrDefault() != velsaVex.Enums.TipoUser.BrandManagerApice)) {
+                        if ((((velsaVex.Models.LoginUser)(Session["LoggedUser"])).Tipo.GetValueOrDefault() != velsaVex.Enums.TipoUser.BrandManagerAdministrator)) {
                             this.Response.Redirect("AccessDenied.aspx");
                         }
                     }
@@ -312,7 +311,7 @@ namespace velsaVex.DIM {
         // in piu inserimento personalizzato dei parametri per la chiamata al controller.
         protected void ListsDataSource_Selecting(object sender, System.Web.UI.WebControls.ObjectDataSourceSelectingEventArgs e) {
             if (((string.IsNullOrEmpty(this.IdEditedObject.Value) 
-                        || (string.IsNullOrEmpty(this.IdEditedObject2.Value) || !(this.Session["User"] is velsaVex.Models.LoginUser)))))
+                        || (string.IsNullOrEmpty(this.IdEditedObject2.Value) || !(this.Session["LoggedUser"] is velsaVex.Models.LoginUser)))))
             {
                 e.Cancel = true;
             }
@@ -322,7 +321,7 @@ namespace velsaVex.DIM {
             if ((!string.IsNullOrEmpty(this.IdEditedObject2.Value))) {
                 e.InputParameters["BrandId"] = new System.Guid(this.IdEditedObject2.Value);
             }
-            e.InputParameters["LoginUserId"] = ((velsaVex.Models.LoginUser)(Session["User"])).Id;
+            e.InputParameters["LoginUserId"] = ((velsaVex.Models.LoginUser)(Session["LoggedUser"])).Id;
         }
         
         // gestione eventi click bottone cancel della gestione popup listini
@@ -498,9 +497,9 @@ namespace velsaVex.DIM {
                             BrandController primaryBrand = new BrandController();
                             LoginController loginController = new LoginController();
                             LoginUser loginUserLogged = null;
-                            if ((Session["User"] != null)) {
-                                if ((Session["User"] is LoginUser)) {
-                                    loginUserLogged = ((LoginUser)(Session["User"]));
+                            if ((Session["LoggedUser"] != null)) {
+                                if ((Session["LoggedUser"] is LoginUser)) {
+                                    loginUserLogged = ((LoginUser)(Session["LoggedUser"]));
                                 }
                             }
                             Brand editedBrand = primaryBrand.FindBrandById(brandId);

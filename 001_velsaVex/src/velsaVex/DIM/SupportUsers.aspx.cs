@@ -162,7 +162,7 @@ namespace velsaVex.DIM
                     DbObject.CambioPassword = true;
                     DbObject.LogPwd = CustomerLogger.GenerateRandomString();
                     DbObject.Tipo = TipoUser.TicketUser;
-                    DbObject.Parent = (Models.LoginUser)Session["LoginUserObject"];
+                    DbObject.Parent = (Models.LoginUser)Session["LoggedUser"];
                     DbObject.DataCreazione = DateTime.UtcNow;
                     var Res = Db.PostLoginUser(Guid.Empty, DbObject);
                     if(DbObject.Id!=Guid.Empty)
@@ -408,7 +408,7 @@ namespace velsaVex.DIM
                     if (LoginUserObject != null)
                     {
                         FormsAuthentication.SetAuthCookie(LoginUserObject.LogName, false);
-                        Session["LoginUserObject"] = LoginUserObject;
+                        Session["LoggedUser"] = LoginUserObject;
                         Session["UserId"] = LoginUserObject.Id;
                         Session["WindowsUser"] = LoginUserObject.CambioPassword;
                         Page.MasterPageFile = "DIMEmptyMasterPage.master";
@@ -425,11 +425,11 @@ namespace velsaVex.DIM
 
         public bool IsHelpDeskActive()
         {
-            if (Session["LoginUserObject"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["LoginUserObject"] is Models.LoginUser)
+                if (Session["LoggedUser"] is Models.LoginUser)
                 {
-                    Models.LoginUser LoginUserObject = (Models.LoginUser)Session["LoginUserObject"];
+                    Models.LoginUser LoginUserObject = (Models.LoginUser)Session["LoggedUser"];
                     if (LoginUserObject.Tipo == TipoUser.SuperUser)
                     {
                         return true;

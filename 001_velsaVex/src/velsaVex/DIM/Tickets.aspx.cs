@@ -97,11 +97,11 @@ namespace velsaVex.DIM
             }
 
             // Colonna Azienda visibile solo per superuser
-            if (Session["LoginUser"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["LoginUser"] is LoginUser)
+                if (Session["LoggedUser"] is LoginUser)
                 {
-                    if (((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
+                    if (((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
                     {
                         GridTickets.Columns["Azienda______"].Visible = true;
                     }
@@ -127,9 +127,9 @@ namespace velsaVex.DIM
         public void ButtonOK_Click(object sender, EventArgs e)
         {
 
-            // Verifica che la variabile Session["LoginUser"] sia settata
-            if (Session["LoginUser"] == null ||
-                (Session["LoginUser"] != null && !(Session["LoginUser"] is LoginUser)))
+            // Verifica che la variabile Session["LoggedUser"] sia settata
+            if (Session["LoggedUser"] == null ||
+                (Session["LoggedUser"] != null && !(Session["LoggedUser"] is LoginUser)))
             {
                 ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
                     "alert('" + Resources.velsaVexResource.SaveError + "');", true);
@@ -167,11 +167,11 @@ namespace velsaVex.DIM
                 int TipoIndex = Int32.Parse(this.ComboboxTipo.SelectedItem.Value.ToString());
                 newObject.Tipo = (velsaVex.Models.TicketType)TipoIndex;
 
-                if (Session["LoginUser"] != null)
+                if (Session["LoggedUser"] != null)
                 {
-                    if (Session["LoginUser"] is LoginUser)
+                    if (Session["LoggedUser"] is LoginUser)
                     {
-                        if (((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
+                        if (((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
                         {
                             // Stato
                             int StateIndex = Int32.Parse(ComboboxStato.SelectedItem.Value.ToString());
@@ -183,21 +183,21 @@ namespace velsaVex.DIM
                         {
                             // Stato
                             newObject.Stato = velsaVex.Models.TicketState.Open;
-                            newObject.RifUtenteCreazione = (LoginUser)Session["LoginUser"];
+                            newObject.RifUtenteCreazione = (LoginUser)Session["LoggedUser"];
                         }
                     }
                     else
                     {
                         // Stato
                         newObject.Stato = velsaVex.Models.TicketState.Open;
-                        newObject.RifUtenteCreazione = (LoginUser)Session["LoginUser"];
+                        newObject.RifUtenteCreazione = (LoginUser)Session["LoggedUser"];
                     }
                 }
                 else
                 {
                     // Stato
                     newObject.Stato = velsaVex.Models.TicketState.Open;
-                    newObject.RifUtenteCreazione = (LoginUser)Session["LoginUser"];
+                    newObject.RifUtenteCreazione = (LoginUser)Session["LoggedUser"];
                 }
 
                 // NTT
@@ -255,9 +255,9 @@ namespace velsaVex.DIM
                     this.AddUploadedFiles(newObject.Id);
 
                     // Invio mail al created
-                    if (Session["LoginUser"] is LoginUser)
+                    if (Session["LoggedUser"] is LoginUser)
                     {
-                        if (((LoginUser)Session["LoginUser"]).Tipo != velsaVex.Enums.TipoUser.SuperUser)
+                        if (((LoginUser)Session["LoggedUser"]).Tipo != velsaVex.Enums.TipoUser.SuperUser)
                         {
                             bool invioMailnew = this.SendNewTicketMail(newObject, newObjectDetail, false);
                         }
@@ -296,11 +296,11 @@ namespace velsaVex.DIM
 
                 bool invioMail = false;
 
-                if (Session["LoginUser"] != null)
+                if (Session["LoggedUser"] != null)
                 {
-                    if (Session["LoginUser"] is LoginUser)
+                    if (Session["LoggedUser"] is LoginUser)
                     {
-                        if (((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
+                        if (((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
                         {
                             // Stato
                             int StateIndex = Int32.Parse(ComboboxStato.SelectedItem.Value.ToString());
@@ -313,18 +313,18 @@ namespace velsaVex.DIM
                 }
 
 
-                editedObject.RifUtenteModifica = (LoginUser)Session["LoginUser"];
+                editedObject.RifUtenteModifica = (LoginUser)Session["LoggedUser"];
 
                 if (editedObject.PhoneTicket == -1)
                 {
                     editedObject.PhoneTicket = CreateRandomTicketNumber();
-                    if (Session["LoginUser"] != null)
+                    if (Session["LoggedUser"] != null)
                     {
-                        if (Session["LoginUser"] is LoginUser)
+                        if (Session["LoggedUser"] is LoginUser)
                         {
-                            if (((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.Customer ||
-                                ((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.TicketUser ||
-                                ((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.CustomerAdministrator)
+                            if (((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.Customer ||
+                                ((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.TicketUser ||
+                                ((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.CustomerAdministrator)
                             {
                                 // Stato
                                 editedObject.Stato = velsaVex.Models.TicketState.Open;
@@ -360,7 +360,7 @@ namespace velsaVex.DIM
                         }
 
                         dobject.Content = this.MemoFirstSupportTicketDetail.Text;
-                        dobject.RifUtenteModifica = (LoginUser)Session["LoginUser"];
+                        dobject.RifUtenteModifica = (LoginUser)Session["LoggedUser"];
                         dobject.DataModifica = DateTime.UtcNow;
                         var dres = dcontroller.PutSupportTicketDetail(dobject.Id, dobject);
                     }
@@ -424,9 +424,9 @@ namespace velsaVex.DIM
                             // NUMERO TICKET
                             if (editedTicket.PhoneTicket == -1)
                             {
-                                if (Session["LoginUser"] is LoginUser)
+                                if (Session["LoggedUser"] is LoginUser)
                                 {
-                                    if (((LoginUser)Session["LoginUser"]).Tipo != velsaVex.Enums.TipoUser.SuperUser)
+                                    if (((LoginUser)Session["LoggedUser"]).Tipo != velsaVex.Enums.TipoUser.SuperUser)
                                     {
                                         this.SetReadOnly();
                                     }
@@ -471,11 +471,11 @@ namespace velsaVex.DIM
 
 
                             // IF SUPERVISOR THEN DISPLAY STATE COMBOBOX
-                            if (Session["LoginUser"] != null)
+                            if (Session["LoggedUser"] != null)
                             {
-                                if (Session["LoginUser"] is LoginUser)
+                                if (Session["LoggedUser"] is LoginUser)
                                 {
-                                    if (((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
+                                    if (((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
                                     {
                                         this.ComboboxStato.SelectedIndex = (int)editedTicket.Stato;
 
@@ -578,11 +578,11 @@ namespace velsaVex.DIM
 
 
             // Se Session LoginUser esiste e super user imposta i controlli Combobox di stato e utente
-            if (Session["LoginUser"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["LoginUser"] is LoginUser)
+                if (Session["LoggedUser"] is LoginUser)
                 {
-                    if (((LoginUser)Session["LoginUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
+                    if (((LoginUser)Session["LoggedUser"]).Tipo == velsaVex.Enums.TipoUser.SuperUser)
                     {
                         this.ComboboxUsers.DataBind();
                         this.ComboboxUsers.SelectedIndex = 0;
@@ -899,7 +899,7 @@ namespace velsaVex.DIM
                         System.Web.Security.FormsAuthentication.SetAuthCookie(loginUser.LogName, false);
 
                         // Assegna la LoginUser alla Session
-                        Session["LoginUser"] = loginUser;
+                        Session["LoggedUser"] = loginUser;
                         // Memorizza l'id dell'utente connesso
                         Session["IdUtente"] = loginUser.Id;
                         // Imposta se la password dell'utenza deve essere cambiata
@@ -919,11 +919,11 @@ namespace velsaVex.DIM
 
         public bool IsHelpDeskActive()
         {
-            if (Session["LoginUser"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["LoginUser"] is LoginUser)
+                if (Session["LoggedUser"] is LoginUser)
                 {
-                    LoginUser loginUser = (LoginUser)Session["LoginUser"];
+                    LoginUser loginUser = (LoginUser)Session["LoggedUser"];
 
                     if (loginUser.Tipo == velsaVex.Enums.TipoUser.SuperUser)
                     {
@@ -1275,13 +1275,13 @@ namespace velsaVex.DIM
 
                     ticket.Stato = velsaVex.Models.TicketState.Fixed;
                     ticket.DataModifica = DateTime.UtcNow;
-                    ticket.RifUtenteModifica = (LoginUser)Session["LoginUser"];
+                    ticket.RifUtenteModifica = (LoginUser)Session["LoggedUser"];
 
                     // Salva il messasggio 
                     SupportTicketDetail editedDetail = new SupportTicketDetail();
                     editedDetail.RifSupportTicket = ticket;
-                    editedDetail.RifUtenteCreazione = (LoginUser)Session["LoginUser"];
-                    editedDetail.RifUtenteModifica = (LoginUser)Session["LoginUser"];
+                    editedDetail.RifUtenteCreazione = (LoginUser)Session["LoggedUser"];
+                    editedDetail.RifUtenteModifica = (LoginUser)Session["LoggedUser"];
                     editedDetail.DataCreazione = DateTime.UtcNow;
                     editedDetail.DataModifica = DateTime.UtcNow;
                     editedDetail.Content = this.CloseTicketMessageMemo.Text;

@@ -1,6 +1,4 @@
 using ArticleImport;
-using DevExpress.Data.Extensions;
-using DevExpress.XtraRichEdit.API.Word;
 using velsaVex.Administration;
 using velsaVex.BLL;
 using velsaVex.Controllers;

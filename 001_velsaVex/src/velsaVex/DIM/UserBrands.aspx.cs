@@ -820,9 +820,9 @@ namespace velsaVex.DIM
         {
             if (this.Master != null)
             {
-                if (this.Master is velsaVex.MasterPage)
+                if (this.Master is velsaVex.DIM.MasterPage)
                 {
-                    ((velsaVex.MasterPage)this.Master).LoadRequestsCounters();
+                    ((velsaVex.DIM.MasterPage)this.Master).LoadRequestsCounters();
                 }
             }
         }

@@ -1,4 +1,3 @@
-using DevExpress.Data.Linq;
 using DevExpress.XtraReports.UI;
 using iQuoteResources;
 using iQuoteSQLiteManager;

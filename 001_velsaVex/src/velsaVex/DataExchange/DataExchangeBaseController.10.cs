@@ -1,9 +1,7 @@
-using DevExpress.Utils.Extensions;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Helper;
 using velsaVex.Models;
-using iQuoteResources.Resources;
 using System;
 using System.Data.Entity;
 using System.IO;
@@ -189,7 +187,7 @@ namespace velsaVex.DataExchange
                 // below is always written.
                 if (ThreadId != null)
                 {
-                    new DataExchangeWriteLog(ThreadId: ThreadId.Value, ProcessName: null, InBackground: true)
+                    new DataExchangeWriteLog(IdJob: ThreadId.Value, username: null, isJob: true)
                     {
                         ProcessName = "",
                         ErrorID = (int)ErrorId.DataExchangeException,
@@ -221,7 +219,7 @@ namespace velsaVex.DataExchange
             {
                 if (ThreadId != null)
                 {
-                    new DataExchangeWriteLog(ThreadId: ThreadId.Value, ProcessName: null, InBackground: true)
+                    new DataExchangeWriteLog(IdJob: ThreadId.Value, username: null, isJob: true)
                     {
                         ProcessName = "",
                         ErrorID = (int)ErrorId.DataExchangeException,

@@ -16,7 +16,6 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using velsaVex.DAL;
 using iQuoteResources;
-using DevExpress.Data.Filtering;
 using Newtonsoft.Json;
 using ArticleImport;
 

@@ -16,9 +16,8 @@ using Brand = velsaVex.Models.Brand;
 
 namespace velsaVex.DataExchange
 {
-    public class DataExchangeBaseController : ApiController
+    public partial class DataExchangeBaseController : ApiController
     {
-		protected string LibPath;
 
 		/// <summary>
 		/// Funzione di importazione dati

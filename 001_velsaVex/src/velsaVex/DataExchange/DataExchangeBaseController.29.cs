@@ -1,4 +1,3 @@
-using DevExpress.Pdf;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;

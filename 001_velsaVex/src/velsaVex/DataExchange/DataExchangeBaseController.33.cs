@@ -10,9 +10,6 @@ using velsaVex.DAL;
 using System.Transactions;
 using System.Data.Entity;
 using iQuoteResources;
-using DevExpress.Xpo.Logger;
-using DevExpress.Data.Helpers;
-using DevExpress.Data.Browsing;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity.Validation;
 

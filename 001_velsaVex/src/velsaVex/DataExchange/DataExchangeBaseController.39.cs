@@ -21,7 +21,7 @@ namespace velsaVex.DataExchange
         /// Looks the key up by exact match. Changes are only tracked on the context, and nothing is
         /// stored until the caller saves it.
         /// </summary>
-        private static void UpsertPreference(string cpref_Chiave, string cpref_Valore, ref iQuoteEntities iqEntity)
+        private static void UpsertPreference(string cpref_Chiave, string cpref_Valore, ref DAL.IQuoteContext iqEntity)
         {
             // If the key occurs more than once, only the first row found is updated.
             PreferenzeUtente wPref =

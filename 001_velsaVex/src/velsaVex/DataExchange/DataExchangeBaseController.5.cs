@@ -26,10 +26,8 @@ using Formatting = Newtonsoft.Json.Formatting;
 
 namespace velsaVex.DataExchange
 {
-    public class DataExchangeBaseController : ApiController
+    public partial class DataExchangeBaseController : ApiController
     {
-        public string NomeBrandPadre;
-        protected string LibPath;
 
         /// <summary>
         /// Rebuilds the list for every child brand of the named parent, sharing one context. A

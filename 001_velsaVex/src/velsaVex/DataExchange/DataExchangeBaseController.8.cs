@@ -1,4 +1,3 @@
-using DevExpress.XtraReports.Native.Data;
 using velsaVex.DAL;
 using velsaVex.Enums;
 using velsaVex.Models;

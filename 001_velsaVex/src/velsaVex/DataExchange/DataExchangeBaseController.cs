@@ -31,6 +31,8 @@ namespace velsaVex.DataExchange
 
 
         protected DataExchange CurrentExchange;
+        /// <summary>Older name of CurrentExchange.</summary>
+        protected internal DataExchange de { get => CurrentExchange; set => CurrentExchange = value; }
 
         public string NomeBrandPadre;
 

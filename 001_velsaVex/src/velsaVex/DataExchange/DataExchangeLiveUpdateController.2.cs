@@ -184,7 +184,7 @@ namespace velsaVex.DataExchange
         /// <returns></returns>
         internal async Task<List<FileAggiornamento>> GetFileAggiornamenti(string versioneChiamante, Guid? idLog, IQuoteContext ctx)
         {
-            DataExchangeWriteLog dataExchangeWriteLog = new DataExchangeWriteLog(ctx);
+            DataExchangeWriteLog dataExchangeWriteLog = new DataExchangeWriteLog();
             var fileAggiornamenti = new List<FileAggiornamento>();
             try
             {

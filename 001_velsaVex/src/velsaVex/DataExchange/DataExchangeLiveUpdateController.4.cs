@@ -1,4 +1,3 @@
-using DevExpress.Data.Helpers;
 using DevExpress.Xpo;
 using velsaVex.Controllers;
 using velsaVex.DAL;
@@ -17,7 +16,6 @@ using System.Web.Http;
 
 namespace velsaVex.DataExchange    {
 	public partial class DataExchangeLiveUpdateController : DataExchangeBaseController    {
-		private const int MaxQueueSize = 10;
 
 		private void AddCadUpdates(ref List<FileAggiornamento> archivioFile, int clientLicenses, PreferenzeUtente preferences, string tenant, List<FileHashTable> ListaFileHashTable, List<Aggiornamenti> UpdateFolder, int idSoftware)    {
 			int i = 0;

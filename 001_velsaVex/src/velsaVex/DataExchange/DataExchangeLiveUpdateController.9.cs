@@ -15,7 +15,7 @@ using System.Web;
 
 namespace velsaVex.DataExchange
 {
-    public class DataExchangeLiveUpdateController : DataExchangeBaseController
+    public partial class DataExchangeLiveUpdateController : DataExchangeBaseController
     {
         /// <summary>
         /// Effettua una richiesta per verificare la disponibilità degli aggiornamenti considerando

@@ -1,5 +1,3 @@
-using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Native;
 using DevExpress.XtraReports.UI;
 using velsaVex.Controllers;
 using velsaVex.DAL;

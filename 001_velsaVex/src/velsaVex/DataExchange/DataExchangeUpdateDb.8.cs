@@ -18,7 +18,7 @@ using velsaVex.DAL;
 
 namespace velsaVex.DataExchange
 {
-	public class DataExchangeUpdateDb : DataExchangeBaseController
+	public partial class DataExchangeUpdateDb : DataExchangeBaseController
 	{
 		private int SynchronizeCatalog(Guid? threadId, bool onlyTipi, IQuoteContext ctx)
 		{

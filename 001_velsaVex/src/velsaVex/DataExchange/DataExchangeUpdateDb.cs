@@ -20,7 +20,7 @@ namespace velsaVex.DataExchange
             return UpdateDbCore(ThreadId, FileName, brand, FromImport);
         }
 
-        internal Boolean UpdateDB32(Guid? ThreadId, string FileName, string brand = "", bool FromImport = false, DorbeRaContext db = null)
+        internal Boolean UpdateDB32(Guid? ThreadId, string FileName, string brand = "", bool FromImport = false, IQuoteContext db = null)
         {
             // Only a context created here is disposed in the finally; a context passed in by the
             // caller stays open for it.
@@ -30,7 +30,7 @@ namespace velsaVex.DataExchange
             {
                 if (db == null)
                 {
-                    db = new DorbeRaContext(ThreadId);
+                    db = new IQuoteContext(ThreadId);
                 }
                 new DataExchangeWriteLog { ProcessName = "UpdateDB", ErrorMessage = brand, LivelloLogMessaggio = velsaVex.Enums.LivelloLog.VeryHigh }.WriteLogEntry();
 
@@ -110,7 +110,7 @@ namespace velsaVex.DataExchange
                         // the pattern is "T1_*", and files containing "G1.xml", including this
                         // one, are kept. A brand with a parent uses the folder of its
                         // LibraryFolder.
-                        List<string> files = Directory.GetFiles($"{DorbeRaContext.LibPath}{Path.DirectorySeparatorChar}{ExportBackofficeController.ExportFolder}{Path.DirectorySeparatorChar}{(brandEntity.Parent == null ? brandEntity.Descrizione : Path.GetDirectoryName(brandEntity.LibraryFolder))}{Path.DirectorySeparatorChar}Valvivo", textToSearch, SearchOption.TopDirectoryOnly).Where(x => !x.Contains(guid)).ToList();
+                        List<string> files = Directory.GetFiles($"{IQuoteContext.LibPath}{Path.DirectorySeparatorChar}{ExportBackofficeController.ExportFolder}{Path.DirectorySeparatorChar}{(brandEntity.Parent == null ? brandEntity.Descrizione : Path.GetDirectoryName(brandEntity.LibraryFolder))}{Path.DirectorySeparatorChar}Valvivo", textToSearch, SearchOption.TopDirectoryOnly).Where(x => !x.Contains(guid)).ToList();
                         if (truncateAll)
                         {
                             // After an article file, .blocked files of the batch are left on disk.
@@ -191,7 +191,7 @@ namespace velsaVex.DataExchange
             return true;
         }
 
-        internal Boolean UpdateDbCore(Guid? threadId, string fileName, string brand = "", bool fromImport = false, DorbeRaContext db = null)
+        internal Boolean UpdateDbCore(Guid? threadId, string fileName, string brand = "", bool fromImport = false, IQuoteContext db = null)
         {
             // Only a context created here is disposed in the finally; a context passed in by the
             // caller stays open for it.
@@ -201,7 +201,7 @@ namespace velsaVex.DataExchange
             {
                 if (db == null)
                 {
-                    db = new DorbeRaContext(threadId);
+                    db = new IQuoteContext(threadId);
                 }
                 new DataExchangeWriteLog { ProcessName = "UpdateDB", ErrorMessage = brand, LivelloLogMessaggio = velsaVex.Enums.LivelloLog.VeryHigh }.WriteLogEntry();
 
@@ -263,7 +263,7 @@ namespace velsaVex.DataExchange
                         string lastPart = nameParts.Last();
                         // A brand with a parent uses the folder of its LibraryFolder rather than
                         // its own description.
-                        string folder = $"{DorbeRaContext.LibPath}{Path.DirectorySeparatorChar}{ExportBackofficeController.ExportFolder}{Path.DirectorySeparatorChar}{(brandEntity.Parent == null ? brandEntity.Descrizione : Path.GetDirectoryName(brandEntity.LibraryFolder))}{Path.DirectorySeparatorChar}Valvivo";
+                        string folder = $"{IQuoteContext.LibPath}{Path.DirectorySeparatorChar}{ExportBackofficeController.ExportFolder}{Path.DirectorySeparatorChar}{(brandEntity.Parent == null ? brandEntity.Descrizione : Path.GetDirectoryName(brandEntity.LibraryFolder))}{Path.DirectorySeparatorChar}Valvivo";
                         // Files sharing the first name part belong to one batch. For "T1_B_G1.xml"
                         // the pattern is "T1_*", and files containing "G1.xml", including this
                         // one, are kept.

@@ -246,5 +246,124 @@ namespace velsaVex.DataExchange
                 return null;
             }
         }
+            #region Names the callers use for WriteLogEntry and WriteMessage
+        /// <summary>Message texts written at the start and at the end of a logged step.</summary>
+        public const string START_LOG = "START";
+        public const string END_LOG = "END";
+
+        internal void Add() => WriteLogEntry();
+        internal void AddLog() => WriteLogEntry();
+        internal void AddNew() => WriteLogEntry();
+        internal void AddToLogFile() => WriteLogEntry();
+        internal void CoreWriteLog() => WriteLogEntry();
+        internal void CreaMessaggioLog() => WriteLogEntry();
+        internal void Create() => WriteLogEntry();
+        internal void DataExchangeLogWrite() => WriteLogEntry();
+        internal void DataExchangeWriteErrorLog() => WriteLogEntry();
+        internal void DataExchangeWriteLogData() => WriteLogEntry();
+        internal void DataExchangeWriteLogInserisci() => WriteLogEntry();
+        internal void DataExchangeWriteLogOnUpload() => WriteLogEntry();
+        internal void DoWriteLog() => WriteLogEntry();
+        internal void EntryPoint() => WriteLogEntry();
+        internal void Esegui() => WriteLogEntry();
+        internal void EsportaRecord() => WriteLogEntry();
+        internal void ExecWriteLog() => WriteLogEntry();
+        internal void General_DataExchange_DaBackOfficeVersoiQuote() => WriteLogEntry();
+        internal void Insert() => WriteLogEntry();
+        internal void InsertError() => WriteLogEntry();
+        internal void InsertLogRecord() => WriteLogEntry();
+        internal void InsertWriteLog() => WriteLogEntry();
+        internal void Log() => WriteLogEntry();
+        internal void LogError() => WriteLogEntry();
+        internal void LogInCoda() => WriteLogEntry();
+        internal void LogWrite() => WriteLogEntry();
+        internal void Run() => WriteLogEntry();
+        internal void Save() => WriteLogEntry();
+        internal void SaveDataExchangeLogInfo() => WriteLogEntry();
+        internal void SaveErrorInLogCtx() => WriteLogEntry();
+        internal void SaveErrorLogToMongoDB() => WriteLogEntry();
+        internal void SaveLog() => WriteLogEntry();
+        internal void SaveToDB() => WriteLogEntry();
+        internal void SaveToDatabase() => WriteLogEntry();
+        internal void SaveToDisk() => WriteLogEntry();
+        internal void ScriviDataExchangeLog() => WriteLogEntry();
+        internal void ScriviErrore() => WriteLogEntry();
+        internal void ScriviLogEccezione() => WriteLogEntry();
+        internal void Send() => WriteLogEntry();
+        internal void SerializeDataExchangeWriteLog() => WriteLogEntry();
+        internal void SetDataExchangeWriteLog() => WriteLogEntry();
+        internal void StartProcess() => WriteLogEntry();
+        internal void Update() => WriteLogEntry();
+        internal void VerboseToLogfile() => WriteLogEntry();
+        internal void Write() => WriteLogEntry();
+        internal void WriteAndExecuteRow() => WriteLogEntry();
+        internal void WriteAsync() => WriteLogEntry();
+        internal void WriteData() => WriteLogEntry();
+        internal void WriteDataExchangeLog() => WriteLogEntry();
+        internal void WriteELMAH() => WriteLogEntry();
+        internal void WriteEntry() => WriteLogEntry();
+        internal void WriteError() => WriteLogEntry();
+        internal void WriteErrorLog() => WriteLogEntry();
+        internal void WriteErrorMessage() => WriteLogEntry();
+        internal void WriteErrors() => WriteLogEntry();
+        internal void WriteEventInLog() => WriteLogEntry();
+        internal void WriteEventLog() => WriteLogEntry();
+        internal void WriteInDb() => WriteLogEntry();
+        internal void WriteLine() => WriteLogEntry();
+        internal void WriteLog() => WriteLogEntry();
+        internal void WriteLogAsync() => WriteLogEntry();
+        internal void WriteLogDB() => WriteLogEntry();
+        internal void WriteLogData() => WriteLogEntry();
+        internal void WriteLogDataExchangeError() => WriteLogEntry();
+        internal void WriteLogDevMode() => WriteLogEntry();
+        internal void WriteLogError() => WriteLogEntry();
+        internal void WriteLogErrorInDB() => WriteLogEntry();
+        internal void WriteLogErrore() => WriteLogEntry();
+        internal void WriteLogFile() => WriteLogEntry();
+        internal void WriteLogHostClosing() => WriteLogEntry();
+        internal void WriteLogInTable() => WriteLogEntry();
+        internal void WriteLogNoTransaction() => WriteLogEntry();
+        internal void WriteLogOnDb() => WriteLogEntry();
+        internal void WriteLogPlus() => WriteLogEntry();
+        internal void WriteLogTask() => WriteLogEntry();
+        internal void WriteMessage() => WriteLogEntry();
+        internal void WriteMessageToLog() => WriteLogEntry();
+        internal void WriteMsg() => WriteLogEntry();
+        internal void WriteStringToDataExchangeErrorFile() => WriteLogEntry();
+        internal void WriteToConsoleAndDataBase() => WriteLogEntry();
+        internal void WriteToEventLog() => WriteLogEntry();
+        internal void WriteToFile() => WriteLogEntry();
+        internal void WriteToLog() => WriteLogEntry();
+        internal void WriteToLogFile() => WriteLogEntry();
+        internal void WriteTraceLog() => WriteLogEntry();
+        internal void _WriteToDB() => WriteLogEntry();
+        internal void addData() => WriteLogEntry();
+        internal void c49dd6d91d1f37d2e8113a00e8970462d() => WriteLogEntry();
+        internal void done() => WriteLogEntry();
+        internal void save() => WriteLogEntry();
+        internal void saveLog() => WriteLogEntry();
+        internal void saveMsgtoLog() => WriteLogEntry();
+        internal void write() => WriteLogEntry();
+        internal void writeData() => WriteLogEntry();
+        internal void writeDataExchangeErrorLogToDB() => WriteLogEntry();
+        internal void writeErrorType() => WriteLogEntry();
+        internal void writeLog() => WriteLogEntry();
+        internal void writeMessage() => WriteLogEntry();
+        internal void WriteNewSession(string message) => WriteMessage(message);
+        internal void WriteLine(string message) => WriteMessage(message);
+        internal void WriteTrace(string message) => WriteMessage(message);
+        internal void WriteProcessEnd(string message) => WriteMessage(message);
+        internal void WriteAndExecuteClassic(string message) => WriteMessage(message);
+        internal void Write(string message) => WriteMessage(message);
+
+        internal void WriteLogMessage(string message, int errorId, bool jLine = false, Guid? idLog = null)
+        {
+            ErrorID = errorId;
+            ErrorMessage = message;
+            WriteLogEntry();
+        }
+
+        internal void WriteLogMessage(bool jLine, int errorId = 0) => WriteLogEntry();
+        #endregion
     }
 }

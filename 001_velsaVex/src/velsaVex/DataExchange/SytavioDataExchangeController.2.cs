@@ -18,7 +18,6 @@ using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Messaging;
 using System.Xml.Serialization;
 using System.Net.Http.Headers;
-using Label = velsaVex.Models.Label;
 
 namespace velsaVex.DataExchange
 {

@@ -21,7 +21,7 @@ namespace velsaVex.DataExchange
         {
             if (brand == null || context == null)
             {
-                DataExchangeWriteLog log = new DataExchangeWriteLog(threadId, null, leggiBodyJson: true);
+                DataExchangeWriteLog log = new DataExchangeWriteLog(threadId, null, isJob: true);
                 log.ProcessName = "DataExchangeLogger.UpdateAllacciamenti";
                 log.ErrorID = (int)DataExchangeError.BrandCouldNotBeFound;
                 log.ErrorMessage = "UpdateAllacciamenti - Metodo chiamato con parametri null - brand null? " + (brand == null) + "  -  context null? " + (context == null);
@@ -165,7 +165,7 @@ namespace velsaVex.DataExchange
                     }
                     catch (Exception rowEx)
                     {
-                        DataExchangeWriteLog log = new DataExchangeWriteLog(threadId, null, leggiBodyJson: true);
+                        DataExchangeWriteLog log = new DataExchangeWriteLog(threadId, null, isJob: true);
                         log.ProcessName = "DataExchangeLogger.UpdateAllacciamenti";
                         log.ErrorID = (int)DataExchangeError.UpdateAllacciamentiRow;
                         // iRow is incremented at the start of the row, so it gives the 1-based

@@ -8,6 +8,8 @@ namespace velsaVex.Enums
         DranedexServer = 1,
         CustomerServer = 2,
         CustomerMicroserver = 3,
-        DranedexCloudServer = 4
+        DranedexCloudServer = 4,
+        ApiceServer = DranedexServer,
+        ApiceCloudServer = DranedexCloudServer
     }
 }

@@ -1,4 +1,3 @@
-using DevExpress.WebUtils;
 using velsaVex.Controllers;
 using velsaVex.Helper;
 using velsaVex.Models;
@@ -10,7 +9,6 @@ using System.Web;
 using System.Web.UI.WebControls;
 
 using DevExpress.Web;
-using DevExpress.Data;
 using System.Windows.Forms;
 
 namespace velsaVex.Frontend

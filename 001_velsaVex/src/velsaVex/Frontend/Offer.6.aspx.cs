@@ -22,17 +22,13 @@ using System.Web.Http;
 using System.Net.Http;
 using Azure.Core;
 using DocumentFormat.OpenXml.Wordprocessing;
-using DevExpress.Data.PivotGrid;
 using static velsaVex.Frontend.Offer;
-using DevExpress.Utils.Export;
 
 
 namespace velsaVex.Frontend
 {
     public partial class Offer : System.Web.UI.Page
     {
-        protected DevExpress.Web.ASPxComboBox ComboboxLingua;
-        protected System.Web.UI.WebControls.ObjectDataSource ObjectDataSource2;
         /// <summary>
         /// Converts a property value from its own unit (Um) into the final unit (UmFinale) in
         /// place, as value / Um.RapportoUnita * UmFinale.RapportoUnita. For example, 2500 with Um

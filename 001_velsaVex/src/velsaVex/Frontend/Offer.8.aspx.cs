@@ -16,14 +16,12 @@ using System.Web.Http;
 using System.Web.Http.Results;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
-using DevExpress.Data.Linq.Helpers;
 using System.Web.UI.WebControls;
 using System.Runtime.Remoting.Messaging;
 using Newtonsoft.Json;
 using System.Data.Entity.Validation;
 using DevExpress.Web.Internal;
 using DevExpress.XtraPrinting;
-using DevExpress.Pdf;
 using WebBackColor = System.Drawing.Color;
 
 namespace velsaVex.Frontend

@@ -105,7 +105,7 @@ namespace velsaVex.Helper
         /// <summary>
         /// Returns null both when no unit has this id and when the lookup throws.
         /// </summary>
-        public UnitaMisura GetUnitaMisuraFromId(Guid idMisura, string tenantName)
+        public UnitaMisura GetUnitaMisuraFromId(Guid? idMisura, string tenantName)
         {
             try
             {

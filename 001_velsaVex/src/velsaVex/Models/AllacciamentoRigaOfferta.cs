@@ -50,7 +50,7 @@ namespace velsaVex.Models
             cloned.Id = Guid.NewGuid();
 
             //la simbologia di un allacciamento è per ogni materiale
-            if (this.InternoEsterno == InternoEsterno.DescrizioneEsso)
+            if (this.InternoEsterno == InternoEsterno.Esterno)
                 cloned.Simbolo = null;
 
             //clono le proprieta

@@ -1,6 +1,4 @@
 using velsaVex.Controllers;
-using iQuoteCommon;
-using iQuoteCommon.Model;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -105,10 +103,10 @@ namespace velsaVex.Models
                 var GroupedAllacciamenti = or.Allacciamenti.GroupBy(x => x.IdGruppo);
                 foreach (var item in GroupedAllacciamenti)
                 {
-                    AllacciamentoRigaOfferta RigaAllacciamento = item.FirstOrDefault(x => x.InternoEsterno == iQuoteCommon.Model.InternoEsterno.Esterno);
+                    AllacciamentoRigaOfferta RigaAllacciamento = item.FirstOrDefault(x => x.InternoEsterno == InternoEsterno.Esterno);
                     if (RigaAllacciamento == null)
                     {
-                        RigaAllacciamento = item.FirstOrDefault(x => x.InternoEsterno == iQuoteCommon.Model.InternoEsterno.Interno);
+                        RigaAllacciamento = item.FirstOrDefault(x => x.InternoEsterno == InternoEsterno.Interno);
                     }
                     AllacciamentoArticolo a = new AllacciamentoArticolo()
                     {

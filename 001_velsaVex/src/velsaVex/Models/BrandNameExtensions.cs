@@ -11,7 +11,7 @@ namespace velsaVex.Models
         /// Matching ignores case. Null or unlisted descriptions return Unknown rather than
         /// throwing.
         /// </summary>
-        public static BrandName FromBrandDescription(string brandDescription)
+        public static BrandName FromBrandDescription(this string brandDescription)
         {
             var brandNameValue = brandDescription?.ToLower();
             switch (brandNameValue)

@@ -38,7 +38,7 @@ namespace velsaVex.Models {
 					var detail = new Detail() {
 						Brand = r.Brand.FromBrandDescription(),
 						Code = r.Code,
-						Mirror = r.Mirror ?? 0,
+						Mirror = r.Mirror ?? false,
 						Quantity = r.Quantity,
 						QuantitySpecified = true,
 						RotationX = r.Rotation?[0] ?? 0,

@@ -1,6 +1,3 @@
-using DevExpress.Data;
-using DevExpress.Data.Filtering;
-using DevExpress.Utils.Design;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;

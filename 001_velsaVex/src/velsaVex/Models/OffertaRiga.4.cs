@@ -376,7 +376,7 @@ namespace velsaVex.Models
             ImportoUnitario = (ImportoUnitario ?? 0) + (ImportoUnitario ?? 0) * (MaggiorazioneArticoloSpeciale ?? 0) / 100;
 
             // gestione del costo o del prezzo
-            if (CalcType == CalculationType.CostPricelist_Standard || CalcType == CalculationType.PricelistCost_Standard)
+            if (CalcType == CalculationType.CostPricelist_Standard || CalcType == CalculationType.SellPricelist_Standard)
             {
                 // MaggiorazioneArticoloSpeciale was already applied as a surcharge, so 100 with 10
                 // became 110. Standard mode then chains the percentages by multiplying, not
@@ -609,8 +609,8 @@ namespace velsaVex.Models
                 return;
             }
 
-            // Loads direct children only, ordered by OrdinamentoId rather than by the Next chain.
-            var lista = RifIdOfferta.Righe.Where(x => x.Parent != null && x.Parent.Id == Id).OrderBy(x => x.OrdinamentoId).AsQueryable();
+            // Loads direct children only, ordered by NumeroRiga rather than by the Next chain.
+            var lista = RifIdOfferta.Righe.Where(x => x.Parent != null && x.Parent.Id == Id).OrderBy(x => x.NumeroRiga).AsQueryable();
             Childrens = lista.ToList();
         }
         #endregion

@@ -106,8 +106,8 @@ namespace velsaVex.Models
 						{
 							// Both sides are sorted by InternoEsterno then Codice and compared
 							// pairwise, so the stored order does not matter.
-							var MyAllacciamenti = Allacciamenti.OrderBy(p => p.InternoEsterno).ThenBy(p => p.Codice).ToList();
-							var CompareAllacciamenti = CompareItem.Allacciamenti.OrderBy(p => p.InternoEsterno).ThenBy(p => p.Codice).ToList();
+							var MyAllacciamenti = Allacciamenti.OrderBy(p => p.InternoEsterno).ThenBy(p => p.Allacciamento?.Codice).ToList();
+							var CompareAllacciamenti = CompareItem.Allacciamenti.OrderBy(p => p.InternoEsterno).ThenBy(p => p.Allacciamento?.Codice).ToList();
 
 							if (MyAllacciamenti.Count() == CompareAllacciamenti.Count())
 							{
@@ -241,8 +241,8 @@ namespace velsaVex.Models
 				{
 					if (this.AllacciamentoWithPowerSupply.Proprieta != null)
 					{
-						var current1 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.Codice == "0370566").FirstOrDefault();
-						var current2 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.Codice == "0370568").FirstOrDefault();
+						var current1 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.InternalName == "0370566").FirstOrDefault();
+						var current2 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.InternalName == "0370568").FirstOrDefault();
 
 						// The two property values are joined with " ~ ", for example "400" and
 						// "50" give "400 ~ 50". If only the second is present, the result starts
@@ -277,8 +277,8 @@ namespace velsaVex.Models
 				{
 					if (this.AllacciamentoWithPowerSupply.Proprieta != null)
 					{
-						var current1 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.Codice == "0370566").FirstOrDefault();
-						var current2 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.Codice == "0370568").FirstOrDefault();
+						var current1 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.InternalName == "0370566").FirstOrDefault();
+						var current2 = this.AllacciamentoWithPowerSupply.Proprieta.Where(p => p.Proprieta.InternalName == "0370568").FirstOrDefault();
 
 						// Starts from an empty string, so this returns "" rather than null when
 						// neither property has a unit.
@@ -323,7 +323,7 @@ namespace velsaVex.Models
 				{
 					// Takes the first connection in group "0370567" whose own code is one of the
 					// three listed. Any later matches are ignored.
-					var VoltageAllacciamenti = this.Allacciamenti.Where(p => p.Allacciamento.RifGruppoAllacciamento.Codice == "0370567").ToList();
+					var VoltageAllacciamenti = this.Allacciamenti.Where(p => p.Allacciamento.Type.Codice == "0370567").ToList();
 					if (VoltageAllacciamenti != null)
 					{
 						if (VoltageAllacciamenti.Count > 0)

@@ -8,7 +8,6 @@ using System.Web;
 using System.IO;
 using System.Drawing;
 using Newtonsoft.Json;
-using DevExpress.XtraReports.Web.Extensions;
 
 namespace velsaVex.Models
 {
@@ -560,7 +559,7 @@ namespace velsaVex.Models
                                 // The first symbol whose RowType string equals the row type's name
                                 // wins. If none matches, the label keeps whatever value it already
                                 // had.
-                                SimboloTipoRiga SimboloType = aggiunteTipoRiga.TipiRighe.FirstOrDefault(X => X.RowType == this.TipoRigaGenerico.ToString());
+                                SimboloTipoRiga SimboloType = aggiunteTipoRiga.TipiRighe.FirstOrDefault(X => X.TipoRiga.ToString() == this.TipoRigaGenerico.ToString());
                                 if (SimboloType != null)
                                 {
                                     string tmpModello = this.Modello;
@@ -586,7 +585,7 @@ namespace velsaVex.Models
                             }
                             else
                             {
-                                SimboloTipoRiga SimboloType = aggiunteTipoRiga.TipiRighe.FirstOrDefault(X => X.RowType == this.TipoRigaGenerico.ToString());
+                                SimboloTipoRiga SimboloType = aggiunteTipoRiga.TipiRighe.FirstOrDefault(X => X.TipoRiga.ToString() == this.TipoRigaGenerico.ToString());
                                 if (SimboloType != null)
                                 {
                                     string tmpModello = this.Codice;
@@ -942,7 +941,7 @@ namespace velsaVex.Models
         {
             get
             {
-                string conversionKey = Utils.UC_Peso_KEY;
+                string conversionKey = StringsResource.Peso;
                 // When the line has no offer, null is passed as the unit configuration.
                 return UnitaMisura.GetUnitConversion(conversionKey, RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
             }
@@ -994,7 +993,7 @@ namespace velsaVex.Models
         {
             get
             {
-                string conversionKey = Utils.UC_Volume_KEY;
+                string conversionKey = StringsResource.VolumeImballo;
                 var um = UnitaMisura.GetUnitConversion(conversionKey, RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
                 return um;
             }
@@ -1046,7 +1045,7 @@ namespace velsaVex.Models
         {
             get
             {
-                string conversionKey = Utils.UC_Larghezza_KEY;
+                string conversionKey = StringsResource.LarghezzaProfonditaAltezza;
                 return UnitaMisura.GetUnitConversion(conversionKey, RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
             }
         }

@@ -1,9 +1,7 @@
-using DevExpress.Data.Filtering.Helpers;
 using velsaVex.Controllers;
 using velsaVex.DataExchange;
 using velsaVex.DAL;
 using velsaVex.Models;
-using iQuoteResources.Resources;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -1,4 +1,3 @@
-using DevExpress.Data.Linq;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;

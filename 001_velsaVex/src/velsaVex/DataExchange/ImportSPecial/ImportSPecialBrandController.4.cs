@@ -1,4 +1,3 @@
-using DevExpress.Data;
 using System;
 using System.Xml.Serialization;
 using System.Data;
@@ -13,10 +12,7 @@ using System.Data.SqlClient;
 using velsaVex.DAL;
 using velsaVex.Controllers;
 using System.Web.Http.Results;
-using DevExpress.XtraRichEdit.Layout;
-using DevExpress.Xpo.Logger.Transport;
 using System.Drawing.Drawing2D;
-using DevExpress.XtraReports.Native.Data;
 using System.Runtime.Remoting.Contexts;
 
 namespace velsaVex.DataExchange.ImportSPecial

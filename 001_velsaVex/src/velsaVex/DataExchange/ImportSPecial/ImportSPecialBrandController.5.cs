@@ -1,6 +1,5 @@
 namespace velsaVex.DataExchange.ImportSPecial
 {
-    using DevExpress.Utils.MVVM;
     using DocumentFormat.OpenXml.Math;
     using velsaVex.DAL;
     using velsaVex.Models;
@@ -23,14 +22,8 @@ namespace velsaVex.DataExchange.ImportSPecial
     /// navigation tree of sections. Uses the shared `de` data exchange lists as the staging area
     /// for rows to be synced.
     /// </summary>
-    internal class ImportSPecialBrandController : DataExchangeBaseController
+    internal partial class ImportSPecialBrandController : DataExchangeBaseController
     {
-        /// <summary>
-        /// Maps a column suffix used in "Lev{n}Desc{suffix}" headers to the language short codes
-        /// that receive that description. One spreadsheet column can feed several languages.
-        /// </summary>
-        private Dictionary<string, List<string>> lingueSPecial;
-
         /// <summary>
         /// Compares the stored connection properties of one product connection with the freshly
         /// read list. Returns true when anything changed. Changed or removed rows get version

@@ -10,7 +10,7 @@ using velsaVex.Models;
 
 namespace velsaVex.DataExchange.ImportSPecial
 {
-    class ImportSPecialBrandController : DataExchangeBaseController
+    partial class ImportSPecialBrandController : DataExchangeBaseController
     {
         /// <summary>
         /// This maps a column suffix to its cultures. The empty suffix stands for English.

@@ -1,4 +1,3 @@
-using DevExpress.Data.Async.Helpers;
 using velsaVex.DAL;
 using velsaVex.Models;
 using iQuoteResources;

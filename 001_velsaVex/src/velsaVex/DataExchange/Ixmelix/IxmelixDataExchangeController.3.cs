@@ -16,7 +16,7 @@ namespace velsaVex.DataExchange.Ixmelix
     /// Builds the brand's navigation tree in the exchange lists rather than in the context. The
     /// lists are CurrentExchange.NavigazioneTestata, Navigazione, Articolo and ArticoloDescrizione.
     /// </summary>
-    public class IxmelixDataExchangeController : DataExchangeBaseController
+    public partial class IxmelixDataExchangeController : DataExchangeBaseController
     {
         /// <summary>
         /// Returns 0 on success and 2 when brand or db is null or any error was counted. Most log

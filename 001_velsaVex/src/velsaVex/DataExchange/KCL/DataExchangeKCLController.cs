@@ -1,5 +1,3 @@
-using DevExpress.XtraExport.Helpers;
-using iQuote;
 using velsaVex.Controllers;
 using velsaVex.DataExchange.KCL;
 using velsaVex.DataExchange.KCL.Models;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Xml.Serialization;
-using DevExpress.Pdf.Native;
 using velsaVex.Models;
 
 namespace velsaVex.DataExchange.Lanlalia

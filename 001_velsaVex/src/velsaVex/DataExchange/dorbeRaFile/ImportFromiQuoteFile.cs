@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 
-namespace velsaVex.DataExchange.dorbeRaFile
+namespace velsaVex.DataExchange.iQuoteFile
 {
     public partial class ImportFromiQuoteFile : DataExchangeBaseController
     {
@@ -30,7 +30,7 @@ namespace velsaVex.DataExchange.dorbeRaFile
                 if (string.IsNullOrEmpty(immagine.PathComune)) { continue; }
                 if (immagine.PathComune.StartsWith(@"\\media") || immagine.PathComune.StartsWith("//media"))
                 {
-                    var fileSave = Path.Combine(DAL.DorbeRaContext.LibPath, storageFolder, brand.Descrizione, ArticleImport.CustomerLogger.GetSafeFileName(immagine.PathComune));
+                    var fileSave = Path.Combine(DAL.IQuoteContext.LibPath, storageFolder, brand.Descrizione, ArticleImport.CustomerLogger.GetSafeFileName(immagine.PathComune));
                     var info = Directory.CreateDirectory(Path.GetDirectoryName(fileSave));
                     ArticleImport.CustomerLogger.DownloadFileWithRetry(immagine.PathComune, fileSave, tmpDeletedFiles, dataExchangeLogID);
                     try
@@ -135,7 +135,7 @@ namespace velsaVex.DataExchange.dorbeRaFile
                         {
                             safeName = string.Format(ArticleImport.StringTable.GetParameterName(1028376), dr.Field<string>("Documento"));
                         }
-                        var docFolder = Path.Combine(DAL.DorbeRaContext.LibPath, storageFolder, brand.Descrizione);
+                        var docFolder = Path.Combine(DAL.IQuoteContext.LibPath, storageFolder, brand.Descrizione);
                         safeDocName = Path.Combine(docFolder, row.PathEstensione1cond, safeName);
                         if (!IsInsideFolder(docFolder, safeDocName))
                         {
@@ -291,7 +291,7 @@ namespace velsaVex.DataExchange.dorbeRaFile
                 }
                 if (path.StartsWith(@"\\media") || path.StartsWith("//media"))
                 {
-                    var safeFileName = Path.Combine(DAL.DorbeRaContext.LibPath, storageFolder, brand.Descrizione, ArticleImport.CustomerLogger.GetSafeFileName(path));
+                    var safeFileName = Path.Combine(DAL.IQuoteContext.LibPath, storageFolder, brand.Descrizione, ArticleImport.CustomerLogger.GetSafeFileName(path));
                     var info = Directory.CreateDirectory(Path.GetDirectoryName(safeFileName));
                     ArticleImport.CustomerLogger.DownloadFileWithRetry(path, safeFileName, tmpDeletedFiles, dataExchangeLogID);
                 }
@@ -397,7 +397,7 @@ namespace velsaVex.DataExchange.dorbeRaFile
         {
             try
             {
-                var files = System.IO.Directory.EnumerateFiles(Path.Combine(DorbeRaContext.LibPath, storageFolder, item2), "*.*", SearchOption.AllDirectories).Except(tmpDeletedFiles);
+                var files = System.IO.Directory.EnumerateFiles(Path.Combine(IQuoteContext.LibPath, storageFolder, item2), "*.*", SearchOption.AllDirectories).Except(tmpDeletedFiles);
                 foreach (var f in files) { System.IO.File.Delete(f); }
             }
             catch (Exception ex)

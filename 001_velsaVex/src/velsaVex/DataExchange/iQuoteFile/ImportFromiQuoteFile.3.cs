@@ -9,11 +9,10 @@ using System.Linq;
 using velsaVex.Models;
 using velsaVex.Controllers;
 using System.Net.Http.Headers;
-using DevExpress.Utils.Extensions;
 #endregion
 namespace velsaVex.DataExchange.iQuoteFile
 {
-    public class ImportFromiQuoteFile : DataExchangeBaseController
+    public partial class ImportFromiQuoteFile : DataExchangeBaseController
     {
         /// <summary>
         /// Builds the navigation for CurrentExchange.Brand in two passes over the same rows. The

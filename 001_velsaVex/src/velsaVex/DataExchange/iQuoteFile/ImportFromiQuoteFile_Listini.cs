@@ -13,7 +13,6 @@ using System.Web.Http;
 
 using System.Data.Entity;
 using DocumentFormat.OpenXml.Drawing;
-using DevExpress.DocumentView;
 using System.Security.Principal;
 using System.Linq.Expressions;
 using System.Data.Entity.Migrations;
@@ -30,7 +29,7 @@ namespace velsaVex.DataExchange.iQuoteFile
         /// contextPrezziLinee and also queued in dataExchange. They take the list's
         /// LastUpdateVersion, not the brand's.
         /// </summary>
-        private void CancelPricesForList(velsaVex.Models.Listino listino, ref velsaVex.Models.DataExchange dataExchange, velsaVex.DAL.IQuoteContext contextPrezziLinee)
+        private void CancelPricesForList(velsaVex.Models.Listino listino, ref velsaVex.DataExchange.DataExchange dataExchange, velsaVex.DAL.IQuoteContext contextPrezziLinee)
         {
             // Setta a Cancellato tutti i prezzi del listino
             foreach (velsaVex.Models.PrezzoListino prezzoListino in contextPrezziLinee.PrezziListini.Where(pl => pl.Listino_Id == listino.Id).ToList())
@@ -42,7 +41,7 @@ namespace velsaVex.DataExchange.iQuoteFile
             }
         }
 
-        private bool ImportPriceRows(DataRow[] rows, velsaVex.Models.Listino listino, ref velsaVex.Models.DataExchange dataExchange, Dictionary<String, velsaVex.Models.Articolo> articoli, ref bool adIdCounterInTransaction, Guid? threadId, velsaVex.DAL.IQuoteContext contextPrezziLinee)
+        private bool ImportPriceRows(DataRow[] rows, velsaVex.Models.Listino listino, ref velsaVex.DataExchange.DataExchange dataExchange, Dictionary<String, velsaVex.Models.Articolo> articoli, ref bool adIdCounterInTransaction, Guid? threadId, velsaVex.DAL.IQuoteContext contextPrezziLinee)
         {
            
             try
@@ -119,7 +118,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                     // the import.
                     if (articolo == null)
                     {
-                        new DataExchangeWriteLog(threadId, isSignalR: false)
+                        new DataExchangeWriteLog(threadId, isJob: false)
                         {
                             ProcessName = "Importazione Listino " + listino.Descrizione,
                             ErrorMessage = "Importazione Listino - Non è stata trovato l'articolo con codice " + codice + " tra gli articoli già importati."
@@ -128,7 +127,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                         //Send Signalr Message when thread exists
                         if (threadId.HasValue)
                         {
-                            new DataExchangeWriteLog(threadId, isSignalR: true)
+                            new DataExchangeWriteLog(threadId, isJob: true)
                             {
                                 ProcessName = "Importazione Listino " + listino.Descrizione,
                                 ErrorMessage = "Importazione Listino - Non è stata trovato l'articolo con codice " + codice + " tra gli articoli già importati."
@@ -244,7 +243,7 @@ namespace velsaVex.DataExchange.iQuoteFile
             catch (Exception ex)
             {
                 // The local log is always written, even when no thread is tracked.
-                new DataExchangeWriteLog(threadId, isSignalR: false)
+                new DataExchangeWriteLog(threadId, isJob: false)
                 {
                     ProcessName = "Importazione Listino " + listino.Descrizione,
                     ErrorMessage = "Importazione Listino " + listino.Descrizione + " - Errore per generico errore: " + ex.Message
@@ -254,7 +253,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                 {
                     // Live messages go out only when a thread is tracked; 5495 is the error ID
                     // these messages carry.
-                    new DataExchangeWriteLog(threadId, isSignalR: true)
+                    new DataExchangeWriteLog(threadId, isJob: true)
                     {
                         ProcessName = "Importazione Listino " + listino.Descrizione,
                         ErrorID = 5495,
