@@ -239,12 +239,11 @@ namespace iQuoteLibraryImport
                         offerta.DefCommerciale = ExtractSecondPart(ToNullableString(row["USERFIELD18"]));
                         string aper_plain_text = ToNullableString(row["HEADTEXT"]);
                         string chius_plain_text = ToNullableString(row["FOOTTEXT"]);
-                        // Header and footer texts are wrapped in RCDATA and stored as ASCII bytes,
-                        // so characters outside ASCII become "?".
+                        // Header and footer texts are wrapped in RCDATA.
                         aper_plain_text = "<RCDATA>" + aper_plain_text + "</RCDATA>";
                         chius_plain_text = "<RCDATA>" + chius_plain_text + "</RCDATA>";
-                        offerta.TestoApertura = Encoding.ASCII.GetBytes(aper_plain_text);
-                        offerta.TestoChiusura = Encoding.ASCII.GetBytes(chius_plain_text);
+                        offerta.TestoApertura = aper_plain_text;
+                        offerta.TestoChiusura = chius_plain_text;
                         offerta.AliquotaIva = ToNullableDouble(row["TAXPERC"]);
                         offerta.Scontovendita1 = ToNullableDouble(row["GLOBALDISC1"]);
                         offerta.Scontovendita2 = ToNullableDouble(row["GLOBALDISC2"]);

@@ -227,8 +227,8 @@ namespace iQuoteLibraryImport
 		}
 
 		/// <summary>
-		/// The price lists are chosen by matching the article's brand description to a header list
-		/// code; the first match wins. When there is no article, brand or match, the line's current
+		/// The price lists are chosen by matching the article's brand description to the brand of a
+		/// header list; the first match wins. When there is no article, brand or match, the line's current
 		/// price lists are left as they are.
 		/// </summary>
 		private void AssignListini(ref OffertaRiga riga, OffertaTestata testata)
@@ -242,7 +242,7 @@ namespace iQuoteLibraryImport
 					{
 						string brand = riga.RifArticolo.RifBrand.Descrizione;
 						
-						var listino = testata.Listini.FirstOrDefault(predicate: no => no.Codice == brand);
+						var listino = testata.Listini.FirstOrDefault(predicate: no => no.Brand == brand);
 
 						if (listino != null)
 						{

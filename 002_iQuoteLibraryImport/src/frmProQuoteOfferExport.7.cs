@@ -156,7 +156,7 @@ namespace iQuoteLibraryImport
             de.PermessoUtenteOfferta.Lista = ot.PermessiUtente;
             de.OffertaRiga.Lista = ot.Righe;
             // COUNTRY
-            if (ot.RifCountry != null) de.Country.Lista.Add(ot.RifCountry);
+            if (ot.CountryFrom != null) de.Country.Lista.Add(ot.CountryFrom);
             // CONFIG UNITA MISURA
             if (ot.RifConfigurazioneUnitaMisura != null) de.ConfigurazioneUnitaMisura.Lista.Add(ot.RifConfigurazioneUnitaMisura);
             if (ot.Righe != null)

@@ -140,7 +140,7 @@ namespace iQuoteLibraryImport {
         }
 
         /// <summary>
-        /// Returns false for a missing price list or one whose Codice already exists in Listini. A
+        /// Returns false for a missing price list or one whose Descrizione already exists in Listini. A
         /// null Listini counts as empty, so the price list is added.
         /// </summary>
         public bool CheckIfPriceListToAdd(List<Listino> Listini, Listino Listino, string LogFileName, long pqID) {
@@ -149,9 +149,9 @@ namespace iQuoteLibraryImport {
             }
 
             if (Listini != null) {
-                // Matching uses Codice only, while the log line shows the description and the
-                // quote id for the reader.
-                if (Listini.Where(x => x.Codice == Listino.Codice).Any()) {
+                // Matching uses Descrizione only; the log line also shows the quote id for the
+                // reader.
+                if (Listini.Where(x => x.Descrizione == Listino.Descrizione).Any()) {
                     string textLog = string.Format(Resources.Messaggio_Listino_Price_Quote, Listino.Descrizione, pqID);
                     ImportValidator.AppendLog(LogFileName, textLog, false);
                     return false;

@@ -26,8 +26,6 @@ namespace DevExpress.Web
         public string ClientInstanceName { get; set; }
         public string HeaderText { get; set; }
         public bool Modal { get; set; }
-        public bool AllowDragging { get; set; }
-        public bool CloseOnEscape { get; set; }
         public PopupHorizontalAlign PopupHorizontalAlign { get; set; }
         public PopupVerticalAlign PopupVerticalAlign { get; set; }
         public bool ShowOnPageLoad { get { return (bool)(ViewState["Show"] ?? false); } set { ViewState["Show"] = value; } }
@@ -80,7 +78,6 @@ namespace DevExpress.Web
         public ASPxPageControl() : base(HtmlTextWriterTag.Div) { }
         public List<TabPage> TabPages { get { return Controls.OfType<TabPage>().ToList(); } }
         public int ActiveTabIndex { get { return (int)(ViewState["Tab"] ?? 0); } set { ViewState["Tab"] = value; } }
-        public TabPage ActiveTabPage { get { return ActiveTabIndex >= 0 && ActiveTabIndex < TabPages.Count ? TabPages[ActiveTabIndex] : null; } }
     }
 
     public class CallbackEventArgs : EventArgs
@@ -169,7 +166,6 @@ namespace DevExpress.Web
         public long ContentLength { get { return file == null ? 0 : file.ContentLength; } }
         public string ContentType { get { return file?.ContentType; } }
         public bool IsValid { get { return file != null && file.ContentLength > 0; } }
-        public Stream FileContent { get { return file?.InputStream; } }
         public byte[] FileBytes
         {
             get
@@ -195,7 +191,6 @@ namespace DevExpress.Web
 
     public class UploadControlValidationSettings
     {
-        public long MaxFileSize { get; set; }
         public string[] AllowedFileExtensions { get; set; }
     }
 
@@ -208,9 +203,6 @@ namespace DevExpress.Web
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public UploadControlValidationSettings ValidationSettings { get; } = new UploadControlValidationSettings();
         public string ClientInstanceName { get; set; }
-        public bool ShowUploadButton { get; set; }
-        public bool ShowProgressPanel { get; set; }
-        public UploadControlUploadMode UploadMode { get; set; }
         public UploadAdvancedModeSettings AdvancedModeSettings { get; } = new UploadAdvancedModeSettings();
         public bool MultiFileSelection { get; set; }
         public event EventHandler<FileUploadCompleteEventArgs> FileUploadComplete;
@@ -251,10 +243,7 @@ namespace DevExpress.Web
     public class UploadAdvancedModeSettings
     {
         public string TemporaryFolder { get; set; }
-        public bool EnableMultiSelect { get; set; }
     }
-
-    public enum UploadControlUploadMode { Standard, Advanced, Auto }
 
     /// <summary>Loading indicator: renders nothing.</summary>
     public class ASPxLoadingPanel : WebControl
@@ -275,8 +264,8 @@ namespace DevExpress.Web
     /// <summary>Culture helper.</summary>
     public static class DXCultureInfo
     {
-        public static System.Globalization.CultureInfo CurrentCulture { get { return System.Globalization.CultureInfo.CurrentCulture; } }
-        public static System.Globalization.CultureInfo CurrentUICulture { get { return System.Globalization.CultureInfo.CurrentUICulture; } }
+        /// <summary>Request key naming the chosen UI culture (the key the pages' culture switch reads).</summary>
+        public const string UICultureNameKey = "language";
     }
 }
 

@@ -15,22 +15,9 @@ namespace DevExpress.Web
         public string Click { get; set; }
         public string ValueChanged { get; set; }
         public string SelectedIndexChanged { get; set; }
-        public string CallbackComplete { get; set; }
-        public string EndCallback { get; set; }
-        public string KeyPress { get; set; }
-        public string KeyDown { get; set; }
-        public string LostFocus { get; set; }
-        public string GotFocus { get; set; }
-        public string TextChanged { get; set; }
         public string CheckedChanged { get; set; }
         public string FileUploadComplete { get; set; }
         public string FilesUploadComplete { get; set; }
-        public string Shown { get; set; }
-        public string Closing { get; set; }
-        public string RowClick { get; set; }
-        public string RowDblClick { get; set; }
-        public string SelectionChanged { get; set; }
-        public string ItemClick { get; set; }
         public string ButtonClick { get; set; }
     }
 
@@ -47,21 +34,12 @@ namespace DevExpress.Web
         public SpriteProperties SpriteProperties { get; } = new SpriteProperties();
     }
 
-    public class ValidationSettings
-    {
-        public bool RequiredField { get; set; }
-        public string ErrorText { get; set; }
-        public string ValidationGroup { get; set; }
-    }
-
     /// <summary>Text input (&lt;input type=text&gt;).</summary>
     [ValidationProperty("Text")]
     public class ASPxTextBox : TextBox
     {
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ClientSideEvents ClientSideEvents { get; } = new ClientSideEvents();
-        [PersistenceMode(PersistenceMode.InnerProperty)]
-        public ValidationSettings ValidationSettings { get; } = new ValidationSettings();
         public string ClientInstanceName { get; set; }
         public string NullText { get; set; }
         public bool Password { get { return TextMode == TextBoxMode.Password; } set { TextMode = value ? TextBoxMode.Password : TextBoxMode.SingleLine; } }
@@ -84,11 +62,6 @@ namespace DevExpress.Web
         public ASPxMemo() { TextMode = TextBoxMode.MultiLine; }
     }
 
-    public class EditButton
-    {
-        public string Text { get; set; }
-    }
-
     public class ButtonEditClickEventArgs : EventArgs
     {
         public ButtonEditClickEventArgs(int buttonIndex) { ButtonIndex = buttonIndex; }
@@ -99,7 +72,6 @@ namespace DevExpress.Web
     public class ASPxButtonEdit : ASPxTextBox, IPostBackEventHandler
     {
         public event EventHandler<ButtonEditClickEventArgs> ButtonClick;
-        public List<EditButton> Buttons { get; } = new List<EditButton>();
         protected override void Render(HtmlTextWriter writer)
         {
             base.Render(writer);
@@ -115,7 +87,6 @@ namespace DevExpress.Web
     public class ASPxDateEdit : ASPxButtonEdit
     {
         public ASPxDateEdit() { TextMode = TextBoxMode.Date; }
-        public string EditFormatString { get; set; }
         public DateTime Date
         {
             get { DateTime d; return DateTime.TryParse(Text, out d) ? d : DateTime.MinValue; }
@@ -126,8 +97,6 @@ namespace DevExpress.Web
             get { DateTime d; return DateTime.TryParse(Text, out d) ? (object)d : null; }
             set { Text = value == null ? "" : Convert.ToDateTime(value).ToString("yyyy-MM-dd"); }
         }
-        public DateTime MinDate { get; set; }
-        public DateTime MaxDate { get; set; }
     }
 
     /// <summary>Number input (&lt;input type=number&gt;).</summary>
@@ -153,7 +122,6 @@ namespace DevExpress.Web
         public object Value { get { return Text; } set { Text = value == null ? null : Convert.ToString(value); } }
         public bool ClientVisible { get; set; } = true;
         public string ClientInstanceName { get; set; }
-        public bool EncodeHtml { get; set; } = true;
     }
 
     /// <summary>Check box (&lt;input type=checkbox&gt;).</summary>
@@ -167,7 +135,6 @@ namespace DevExpress.Web
         public bool ClientEnabled { get { return Enabled; } set { Enabled = value; } }
         public bool ClientVisible { get; set; } = true;
         public ImageProperties CheckedImage { get; } = new ImageProperties();
-        public ImageProperties UncheckedImage { get; } = new ImageProperties();
     }
 
     /// <summary>Push button (&lt;input type=submit&gt;).</summary>
@@ -182,7 +149,6 @@ namespace DevExpress.Web
         public string Theme { get; set; }
         /// <summary>Toggle state of a button of a group (kept across postbacks).</summary>
         public bool Checked { get { return (bool)(ViewState["Checked"] ?? false); } set { ViewState["Checked"] = value; } }
-        public string GroupName { get; set; }
     }
 
     /// <summary>Image (&lt;img&gt;).</summary>
@@ -213,7 +179,6 @@ namespace DevExpress.Web
         public ListEditItem Add(string text, object value) { var i = new ListEditItem(text, value); Add(i); return i; }
         public ListEditItem Add(string text) { var i = new ListEditItem(text); Add(i); return i; }
         public ListEditItem FindByValue(object value) { return Find(i => Equals(Convert.ToString(i.Value), Convert.ToString(value))); }
-        public ListEditItem FindByText(string text) { return Find(i => i.Text == text); }
         public int IndexOfValue(object value) { return FindIndex(i => Equals(Convert.ToString(i.Value), Convert.ToString(value))); }
         public void AddRange(IEnumerable<string> texts) { foreach (var t in texts) Add(t); }
     }
@@ -341,7 +306,6 @@ namespace DevExpress.Web
     {
         public DropDownStyle DropDownStyle { get; set; }
         public IncrementalFilteringMode IncrementalFilteringMode { get; set; }
-        public bool EnableCallbackMode { get; set; }
     }
 
     public enum DropDownStyle { DropDownList, DropDown }

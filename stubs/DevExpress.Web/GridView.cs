@@ -90,11 +90,6 @@ namespace DevExpress.Web
         internal GridViewSelection(ASPxGridView grid) { this.grid = grid; }
         internal HashSet<string> Keys { get { return grid.SelectedKeys; } }
         public void SelectRowByKey(object key) { Keys.Add(Convert.ToString(key)); }
-        public void UnselectRowByKey(object key) { Keys.Remove(Convert.ToString(key)); }
-        public void SelectRow(int visibleIndex) { SelectRowByKey(grid.GetRowKey(visibleIndex)); }
-        public void UnselectAll() { Keys.Clear(); }
-        public bool IsRowSelected(int visibleIndex) { return Keys.Contains(Convert.ToString(grid.GetRowKey(visibleIndex))); }
-        public int Count { get { return Keys.Count; } }
     }
 
     public class GridViewDetailRows
@@ -104,33 +99,16 @@ namespace DevExpress.Web
         public void ExpandRow(int visibleIndex) { grid.ExpandedKeys.Add(Convert.ToString(grid.GetRowKey(visibleIndex))); }
         public void CollapseRow(int visibleIndex) { grid.ExpandedKeys.Remove(Convert.ToString(grid.GetRowKey(visibleIndex))); }
         public void ExpandRowByKey(object key) { grid.ExpandedKeys.Add(Convert.ToString(key)); }
-        public void CollapseAllRows() { grid.ExpandedKeys.Clear(); }
-        public bool IsVisible(int visibleIndex) { return grid.IsRowExpanded(visibleIndex); }
     }
 
     public class ASPxGridViewBehaviorSettings
     {
         public bool AllowGroup { get; set; }
-        public bool AllowSort { get; set; } = true;
-        public bool AllowFocusedRow { get; set; }
-        public bool AllowSelectByRowClick { get; set; }
-        public bool AllowDragDrop { get; set; }
-        public bool AutoExpandAllGroups { get; set; }
-        public bool ConfirmDelete { get; set; }
     }
 
     public class ASPxGridViewSettings
     {
         public bool ShowTitlePanel { get; set; }
-        public bool ShowGroupPanel { get; set; }
-        public bool ShowFilterRow { get; set; }
-        public bool ShowFooter { get; set; }
-    }
-
-    public class ASPxGridViewDetailSettings
-    {
-        public bool ShowDetailRow { get; set; }
-        public bool AllowOnlyOneMasterRowExpanded { get; set; }
     }
 
     public class ASPxGridViewTemplates
@@ -181,7 +159,6 @@ namespace DevExpress.Web
     {
         public ASPxGridViewDetailRowButtonEventArgs(int visibleIndex) { VisibleIndex = visibleIndex; }
         public int VisibleIndex { get; }
-        public DefaultBoolean ButtonState { get; set; }
     }
 
     public enum DefaultBoolean { Default, True, False }
@@ -215,16 +192,12 @@ namespace DevExpress.Web
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public ASPxGridViewSettings Settings { get; } = new ASPxGridViewSettings();
         [PersistenceMode(PersistenceMode.InnerProperty)]
-        public ASPxGridViewDetailSettings SettingsDetail { get; } = new ASPxGridViewDetailSettings();
-        [PersistenceMode(PersistenceMode.InnerProperty)]
         public ASPxGridViewTemplates Templates { get; } = new ASPxGridViewTemplates();
         public string ClientInstanceName { get; set; }
         public object DataSource { get; set; }
         public string DataSourceID { get; set; }
         public string KeyFieldName { get; set; }
         public bool AutoGenerateColumns { get; set; } = true;
-        public bool EnableRowsCache { get; set; }
-        public bool EnableCallBacks { get; set; }
         public string Theme { get; set; }
         public string SearchPanelFilter { get; set; }
         public GridViewSelection Selection { get { return new GridViewSelection(this); } }
@@ -252,7 +225,6 @@ namespace DevExpress.Web
             var f = (column as GridViewDataColumn)?.FieldName;
             if (f != null && !GroupFields.Contains(f)) GroupFields.Add(f);
         }
-        public void UnGroup(GridViewColumn column) { GroupFields.Remove((column as GridViewDataColumn)?.FieldName); }
 
         public override void DataBind()
         {
@@ -322,8 +294,6 @@ namespace DevExpress.Web
         public void CollapseDetailRow(int visibleIndex) { DetailRows.CollapseRow(visibleIndex); }
 
         public Control FindGroupRowTemplateControl(int visibleIndex, string id) { return FindControl("r" + visibleIndex)?.FindControl(id); }
-        public Control FindRowCellTemplateControl(int visibleIndex, GridViewDataColumn column, string id) { return FindControl("r" + visibleIndex)?.FindControl(id); }
-        public Control FindDetailRowTemplateControl(int visibleIndex, string id) { return FindControl("d" + visibleIndex)?.FindControl(id); }
 
         /// <summary>The layout is the list of visible column keys, one per line.</summary>
         public string SaveClientLayout() { return string.Join("\n", Columns.Where(c => c.Visible).Select(c => c.Key)); }
@@ -400,6 +370,8 @@ namespace DevExpress.Web
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            // Rows of a data source control are there before postback events, so template controls can raise theirs.
+            if (rows.Count == 0 && !string.IsNullOrEmpty(DataSourceID)) DataBind();
             if (Page != null && Page.IsPostBack)
             {
                 var posted = Page.Request.Form[UniqueID + "$sel"];

@@ -160,7 +160,6 @@ namespace DevExpress.Web.ASPxTreeList
         }
 
         public void ExpandAll() { foreach (var n in All()) { n.Expanded = true; if (n.Key != null) Expanded.Add(n.Key); } }
-        public void CollapseAll() { foreach (var n in All()) n.Expanded = false; Expanded.Clear(); }
         public TreeListNode FindNodeByKeyValue(string key) { return All().FirstOrDefault(n => n.Key == key); }
 
         protected override void OnPreRender(EventArgs e)

@@ -6,15 +6,13 @@ using System.ComponentModel;
 namespace DevExpress.Drawing
 {
     [Flags]
-    public enum DXFontStyle { Regular = 0, Bold = 1, Italic = 2, Underline = 4, Strikeout = 8 }
+    public enum DXFontStyle { Regular = 0, Bold = 1, Italic = 2 }
 
-    public enum DXGraphicsUnit { World, Display, Pixel, Point, Inch, Document, Millimeter }
+    public enum DXGraphicsUnit { Point = 3 }
 
     public class DXFontAdditionalProperty
     {
-        public DXFontAdditionalProperty(string name, object value) { Name = name; Value = value; }
-        public string Name { get; }
-        public object Value { get; }
+        public DXFontAdditionalProperty(string name, object value) { }
     }
 
     /// <summary>A font description; converts to System.Drawing.Font for text measuring.</summary>
@@ -22,14 +20,12 @@ namespace DevExpress.Drawing
     {
         public DXFont(string name, float size, DXFontStyle style = DXFontStyle.Regular, DXGraphicsUnit unit = DXGraphicsUnit.Point, DXFontAdditionalProperty[] properties = null)
         {
-            Name = name; Size = size; Style = style; Unit = unit;
+            Name = name; Size = size; Style = style;
         }
         public string Name { get; }
         public float Size { get; }
         public DXFontStyle Style { get; }
-        public DXGraphicsUnit Unit { get; }
         public bool Bold => (Style & DXFontStyle.Bold) != 0;
-        public bool Italic => (Style & DXFontStyle.Italic) != 0;
         /// <summary>Line spacing in pixels at 96 dpi.</summary>
         public int Height => (int)Math.Ceiling(Size * 96 / 72 * 1.15f);
 
@@ -52,7 +48,7 @@ namespace DevExpress.Drawing
 
 namespace DevExpress.Drawing.Printing
 {
-    public enum DXPaperKind { Custom = 0, Letter = 1, A3 = 8, A4 = 9 }
+    public enum DXPaperKind { Letter = 1, A3 = 8, A4 = 9 }
 }
 
 namespace DevExpress.Utils

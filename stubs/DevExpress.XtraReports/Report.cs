@@ -32,7 +32,7 @@ namespace DevExpress.XtraReports.UI
     {
         public ParameterCollection Parameters { get; } = new ParameterCollection();
         public ExportOptions ExportOptions { get; } = new ExportOptions();
-        public PrintingSystemBase PrintingSystem { get; internal set; } = new PrintingSystem();
+        public PrintingSystem PrintingSystem { get; internal set; } = new PrintingSystem();
         public DXMargins Margins { get; set; } = new DXMargins(100, 100, 100, 100);
         public DXPaperKind PaperKind { get; set; } = DXPaperKind.Letter;
         public int PageWidth { get; set; } = 850;

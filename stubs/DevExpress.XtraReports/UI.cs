@@ -15,19 +15,16 @@ namespace DevExpress.XtraReports.UI
 {
     public delegate void BeforePrintEventHandler(object sender, CancelEventArgs e);
 
-    public enum PrintOnPages { AllPages, NotWithReportHeader, NotWithReportFooter, NotWithReportHeaderAndReportFooter }
+    public enum PrintOnPages { AllPages, NotWithReportHeader }
 
-    public enum ReportUnit { HundredthsOfAnInch, TenthsOfAMillimeter, Pixels }
+    public enum ReportUnit { HundredthsOfAnInch, TenthsOfAMillimeter }
 
     public class StylePriority
     {
         public bool UseBackColor { get; set; } = true;
         public bool UseBorderColor { get; set; } = true;
         public bool UseBorders { get; set; } = true;
-        public bool UseBorderWidth { get; set; } = true;
         public bool UseFont { get; set; } = true;
-        public bool UseForeColor { get; set; } = true;
-        public bool UsePadding { get; set; } = true;
         public bool UseTextAlignment { get; set; } = true;
     }
 
@@ -66,10 +63,7 @@ namespace DevExpress.XtraReports.UI
         public XRControl this[string name] => items.FirstOrDefault(c => c.Name == name);
         public void Add(XRControl control) { control.Parent = owner; items.Add(control); }
         public void AddRange(XRControl[] controls) { foreach (var c in controls) Add(c); }
-        public void Remove(XRControl control) { if (items.Remove(control)) control.Parent = null; }
         public void Clear() { foreach (var c in items) c.Parent = null; items.Clear(); }
-        public bool Contains(XRControl control) => items.Contains(control);
-        public int IndexOf(XRControl control) => items.IndexOf(control);
         public IEnumerator GetEnumerator() => items.GetEnumerator();
     }
 
@@ -78,7 +72,6 @@ namespace DevExpress.XtraReports.UI
         public XRTableRowCollection(XRTable owner) : base(owner) { }
         public new XRTableRow this[int index] => (XRTableRow)base[index];
         public new XRTableRow this[string name] => (XRTableRow)base[name];
-        public XRTableRow FirstRow => Count > 0 ? this[0] : null;
         public XRTableRow LastRow => Count > 0 ? this[Count - 1] : null;
         public new IEnumerator<XRTableRow> GetEnumerator() { foreach (XRTableRow r in (XRControlCollection)this) yield return r; }
     }
@@ -106,13 +99,11 @@ namespace DevExpress.XtraReports.UI
         public Color BackColor { get; set; } = Color.Transparent;
         public Color BorderColor { get; set; } = Color.Black;
         public BorderSide Borders { get; set; }
-        public float BorderWidth { get; set; } = 1;
         public PaddingInfo Padding { get; set; }
         public TextAlignment TextAlignment { get; set; }
         public string TextFormatString { get; set; }
         public bool WordWrap { get; set; } = true;
         public bool Multiline { get; set; }
-        public bool CanGrow { get; set; } = true;
         public bool CanShrink { get; set; }
         public bool KeepTogether { get; set; }
         public double Weight { get; set; } = 1;
@@ -127,8 +118,6 @@ namespace DevExpress.XtraReports.UI
         public float WidthF { get => SizeF.Width; set => SizeF = new SizeF(value, SizeF.Height); }
         public float HeightF { get => SizeF.Height; set => SizeF = new SizeF(SizeF.Width, value); }
         public float LeftF { get => LocationFloat.X; set => LocationFloat = new PointFloat(value, LocationFloat.Y); }
-        public float TopF { get => LocationFloat.Y; set => LocationFloat = new PointFloat(LocationFloat.X, value); }
-        public RectangleF BoundsF { get => new RectangleF(LocationF, SizeF); set { LocationF = value.Location; SizeF = value.Size; } }
 
         public event BeforePrintEventHandler BeforePrint;
         public event EventHandler AfterPrint;
@@ -221,7 +210,6 @@ namespace DevExpress.XtraReports.UI
     {
         public XRTableCellCollection Cells => (XRTableCellCollection)Controls;
         internal override XRControlCollection CreateControls() => new XRTableCellCollection(this);
-        public XRTable Table => Parent as XRTable;
     }
 
     public class XRTable : XRControl
@@ -345,7 +333,6 @@ namespace DevExpress.XtraReports.UI
         public Band() { SubBands = new SubBandCollection(this); }
         public SubBandCollection SubBands { get; }
         public PrintOnPages PrintOn { get; set; }
-        public bool PageBreakBefore { get; set; }
 
         internal override IEnumerable<XRControl> ChildControls() => Controls.Cast<XRControl>().Concat(SubBands);
 
@@ -366,8 +353,6 @@ namespace DevExpress.XtraReports.UI
     public class PageFooterBand : Band { }
     public class ReportHeaderBand : Band { }
     public class ReportFooterBand : Band { }
-    public class GroupHeaderBand : Band { }
-    public class GroupFooterBand : Band { }
 
     public class XtraReportBase : Band
     {

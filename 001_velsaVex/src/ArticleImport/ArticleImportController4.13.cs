@@ -11,14 +11,6 @@ namespace ArticleImport
     /// </summary>
     internal partial class ArticleImportController4 : velsaVex.DataExchange.DataExchangeBaseController
     {
-        /// <summary>False when no exchange was handed over; otherwise the step is logged.</summary>
-        internal bool PrepareImport(string sheetName, IQuoteContext context, Guid? processId)
-        {
-            if (CurrentExchange == null)
-                return false;
-            return CreateLogFile(CurrentExchange.Type, sheetName, 0);
-        }
-
         internal int ImportArticles2(DataTable table, IQuoteContext context, Brand brand, Guid? processId) => ImportArticles(table, context, brand, processId);
 
         internal int ImportBrandArticles2(DataTable articlesTable, DataTable linksTable, IQuoteContext context, Brand brand, Guid? processId) => ImportBrandArticles(articlesTable, linksTable, context, brand, processId);

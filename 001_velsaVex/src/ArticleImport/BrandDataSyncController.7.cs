@@ -3,9 +3,11 @@ using System.Collections;
 using System.Data.Entity;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
+using velsaVex.Helper;
 using velsaVex.Models;
 
 namespace ArticleImport
@@ -13,7 +15,7 @@ namespace ArticleImport
     internal partial class BrandDataSyncController : DataExchangeBaseController
     {
         /// <summary>
-        /// Loads an exchange file written by WriteXmlPartial into the database through the context:
+        /// Loads an exchange file written by WriteXmlPartial or WriteXml into the database through the context:
         /// every record of every list is added, or its stored row overwritten when the id exists.
         /// The file is found by name (without extension) under LibPath, newest first. Returns
         /// false, after logging, when the file is missing or anything fails. Like UpdateDbCore, an
@@ -35,8 +37,17 @@ namespace ArticleImport
                 if (path == null)
                     throw new FileNotFoundException(fileName);
 
+                // Every entry of the archive is one exchange (a table each, or the whole exchange);
+                // they are read back and joined.
                 CurrentExchange = new velsaVex.DataExchange.DataExchange();
-                CurrentExchange.ReadXmlPartial(path, false, "", threadId);
+                string folder = Path.Combine(Path.GetTempPath(), "TryImport" + Guid.NewGuid().ToString("N"));
+                var serializer = new JsonSerializer { PreserveReferencesHandling = PreserveReferencesHandling.Objects, NullValueHandling = NullValueHandling.Ignore };
+                foreach (string entry in ZipUtils.ExtractAllNames(path, null, folder, true, false))
+                {
+                    using (var reader = new JsonTextReader(File.OpenText(entry)))
+                        CurrentExchange.UnionWith(serializer.Deserialize<velsaVex.DataExchange.DataExchange>(reader));
+                }
+                Directory.Delete(folder, true);
 
                 foreach (var field in typeof(velsaVex.DataExchange.DataExchange).GetFields())
                 {

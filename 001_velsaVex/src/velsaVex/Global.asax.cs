@@ -18,6 +18,7 @@ namespace velsaVex
         {
             // IQuoteInitializer drops and recreates the database: it stays unregistered.
             Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(Server.MapPath("~/App_Data/IQuoteSchema.sql"));
             GlobalConfiguration.Configure(Register);
         }
 

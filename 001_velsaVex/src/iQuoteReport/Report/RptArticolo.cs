@@ -14,16 +14,13 @@ namespace iQuoteReport.Report
             var detail = new DetailBand { Name = "Detail" };
             Bands.AddRange(new Band[] { detail });
             detail.SubBands.AddRange(new SubBand[] {
-                new SubBand { Name = "BarcodeSubreport" },
+                Band(new SubBand { Name = "BarcodeSubreport" }, new XRLabel { Name = "Etichetta_QRCodeMG2987Label" }, new XRLabel { Name = "Etichetta_QRCodeMG1903Label" }, new XRLabel { Name = "EtichettaCodiceLabel" }),
             });
             detail.Controls.AddRange(new XRControl[] {
                 new XRSubreport { Name = "S_AccessoriList" },
-                new XRTable { Name = "T_TabArticoloDettaglio" },
+                Table("T_TabArticoloDettaglio", Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell()), Row(new XRTableCell(), new XRTableCell())),
                 new XRPictureBox { Name = "LogoArticoloPicture" },
                 new XRPictureBox { Name = "LogoBrandPicture" },
-                new XRLabel { Name = "Etichetta_QRCodeMG2987Label" },
-                new XRLabel { Name = "Etichetta_QRCodeMG1903Label" },
-                new XRLabel { Name = "EtichettaCodiceLabel" },
                 Bound(new XRLabel { Name = "Codice" }, "[Articolo.Codice]"),
                 Bound(new XRLabel { Name = "DescrizBreve" }, "[Articolo.DescrizBreve]"),
             });

@@ -16,9 +16,20 @@ namespace iQuoteReport.Report
 
         protected static XRTable Table(params XRTableRow[] rows)
         {
-            var table = new XRTable();
+            return Table(null, rows);
+        }
+
+        protected static XRTable Table(string name, params XRTableRow[] rows)
+        {
+            var table = new XRTable { Name = name };
             table.Rows.AddRange(rows);
             return table;
+        }
+
+        protected static SubBand Band(SubBand band, params XRControl[] controls)
+        {
+            band.Controls.AddRange(controls);
+            return band;
         }
 
         protected static XRTableRow Row(params XRTableCell[] cells)

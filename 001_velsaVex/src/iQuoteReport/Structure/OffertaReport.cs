@@ -51,7 +51,7 @@ namespace iQuoteReport.Structure
             }
             catch (Exception ex)
             {
-                new WriteLog().WriteToLog("1151683", "", ex, 1, true);
+                new WriteLog().WriteToLog("OffertaReport.LoadRpt", "", ex, 1, true);
             }
         }
 
@@ -96,7 +96,7 @@ namespace iQuoteReport.Structure
             }
             catch (Exception ex)
             {
-                new WriteLog().WriteToLog("1151684", "", ex, 1, true);
+                new WriteLog().WriteToLog("OffertaReport.LoadDataSource", "", ex, 1, true);
             }
         }
 
@@ -113,7 +113,7 @@ namespace iQuoteReport.Structure
             }
             catch (Exception ex)
             {
-                new WriteLog().WriteToLog("1151685", "", ex, 1, true);
+                new WriteLog().WriteToLog("OffertaReport.SavePDF", "", ex, 1, true);
             }
             return null;
         }

@@ -11,7 +11,7 @@ namespace iQuoteReport.Structure
 
         /// <summary>
         /// Only ErrorID and a message are written. An exception's message replaces ErrorString.
-        /// ErrorID must parse as an int, or this throws FormatException.
+        /// Callers also pass descriptive text as ErrorID; such an entry is written with id 0.
         /// </summary>
         public void WriteToLog(string ErrorID, string ErrorString, Exception ex, int Level = 1, bool ShowMessageBox = false)
         {
@@ -19,14 +19,14 @@ namespace iQuoteReport.Structure
             {
                 velsaVex.DataExchange.DataExchangeWriteLog dxWriteLog = new velsaVex.DataExchange.DataExchangeWriteLog();
                 dxWriteLog.ErrorMessage = ErrorString;
-                dxWriteLog.ErrorID = int.Parse(ErrorID);
+                int.TryParse(ErrorID, out dxWriteLog.ErrorID);
                 dxWriteLog.WriteLogEntry();
             }
             else
             {
                 velsaVex.DataExchange.DataExchangeWriteLog dxWriteLog = new velsaVex.DataExchange.DataExchangeWriteLog();
                 dxWriteLog.ErrorMessage = ex.Message;
-                dxWriteLog.ErrorID = int.Parse(ErrorID);
+                int.TryParse(ErrorID, out dxWriteLog.ErrorID);
                 dxWriteLog.WriteLogEntry();
             }
         }

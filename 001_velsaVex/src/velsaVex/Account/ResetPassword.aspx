@@ -10,9 +10,9 @@
 <form id="form1" runat="server">
 <dx:ASPxRoundPanel ID="ASPxRoundPanel1" runat="server" />
 <dx:ASPxTextBox ID="Token" runat="server" />
-<dx:ASPxTextBox ID="NewPassword" runat="server" />
+<dx:ASPxTextBox ID="NewPassword" runat="server" Password="true" />
 <dx:ASPxLabel ID="lbMessagePassword" runat="server" />
-<dx:ASPxTextBox ID="ConfirmPassword" runat="server" />
+<dx:ASPxTextBox ID="ConfirmPassword" runat="server" Password="true" />
 <asp:Button ID="ConfirmPasswordBtn" runat="server" OnClick="ConfirmPasswordBtn_Click" Text="ConfirmPasswordBtn" />
 </form>
 </body>

@@ -9,6 +9,7 @@
 <asp:HiddenField ID="IdEditedObject" runat="server" />
 <asp:HiddenField ID="SessionId" runat="server" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl" runat="server" />
 <dx:ASPxTextBox ID="MessageTitle" runat="server" />
 <asp:Label ID="Label1" runat="server" />
 <dxhe:ASPxHtmlEditor ID="MessageDetail2" runat="server" />

@@ -17,7 +17,7 @@ namespace velsaVex.Administration
     using System.Web.UI.WebControls;
     using Resources;
 
-    public class Currencies : ClassLibrary.BaseClass
+    public class Currencies : BaseClass
     {
         public bool IsPageRefresh;
 

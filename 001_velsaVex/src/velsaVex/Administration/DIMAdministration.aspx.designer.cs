@@ -2,6 +2,6 @@ namespace velsaVex.Administration
 {
     public partial class DIMAdministration
     {
-        protected global::System.Web.UI.HtmlControls.HtmlIframe Frame;
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl Frame;
     }
 }

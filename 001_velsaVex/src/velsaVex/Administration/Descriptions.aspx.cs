@@ -1,4 +1,4 @@
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.Controllers;
 using velsaVex.Models;
 using System;

@@ -1,5 +1,5 @@
 using DevExpress.Web;
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.Controllers;
 using velsaVex.Models;
 using System;

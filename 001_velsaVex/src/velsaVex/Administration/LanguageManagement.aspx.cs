@@ -337,7 +337,7 @@ namespace velsaVex.Administration
                 IQuoteContext ctx = new IQuoteContext();
                 ctx.ReadPreferenzeServer();
                 LoadPreferenze();
-                LoginUser user = (LoginUser)Session["Utente"];
+                LoginUser user = (LoginUser)Session["LoggedUser"];
                 if (user != null)
                 {
                     JobController ctrJobServer = new JobController(new IQuoteContext(), user.LogName);

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" MasterPageFile="~/Administration/MasterPage.Master" AutoEventWireup="true" Inherits="velsaVex.Administration.LicenseUser" %>
+<%@ Page Language="C#" MasterPageFile="~/Administration/MasterPage.Master" AutoEventWireup="true" Inherits="velsaVex.Administration.LicenseUserPage" %>
 <%@ Register TagPrefix="dx" Namespace="DevExpress.Web" Assembly="DevExpress.Web" %>
 <%@ Register TagPrefix="dxtl" Namespace="DevExpress.Web.ASPxTreeList" Assembly="DevExpress.Web" %>
 <%@ Register TagPrefix="dxhe" Namespace="DevExpress.Web.ASPxHtmlEditor" Assembly="DevExpress.Web" %>
@@ -7,6 +7,7 @@
 <dx:ASPxGridView ID="GridLicenses" runat="server" OnHtmlRowPrepared="GridLicenses_HtmlRowPrepared" OnLoad="GridLicenses_Load" />
 <asp:HiddenField ID="IdEditedObject" runat="server" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl" runat="server" />
 <asp:Label ID="LabelPriorityMessage" runat="server" />
 <dx:ASPxMemo ID="MemoContent" runat="server" />
 <asp:Button ID="ButtonOK" runat="server" OnClick="ButtonOK_Click" Text="ButtonOK" />

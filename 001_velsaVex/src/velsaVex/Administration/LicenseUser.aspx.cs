@@ -7,7 +7,7 @@ using System.Web.UI.WebControls;
 
 namespace velsaVex.Administration
 {
-    public class LicenseUser : BaseClass
+    public class LicenseUserPage : BaseClass
     {
         public bool IsPageRefresh = false;
 

@@ -8,7 +8,7 @@
 <dx:ASPxCheckBox ID="CheckBoxUseDefaultMail" runat="server" />
 <dx:ASPxCheckBox ID="CheckBoxUseCredenzialiDiDefault" runat="server" />
 <dx:ASPxTextBox ID="TextBoxUtente" runat="server" />
-<dx:ASPxTextBox ID="TextBoxPassword" runat="server" />
+<dx:ASPxTextBox ID="TextBoxPassword" runat="server" Password="true" />
 <dx:ASPxTextBox ID="TextBoxSMTP" runat="server" />
 <dx:ASPxTextBox ID="TextBoxPort" runat="server" />
 <dx:ASPxCheckBox ID="TextBoxSSL" runat="server" />
@@ -28,6 +28,7 @@
 <asp:Button ID="ButtonSave" runat="server" OnClick="ButtonSave_Click" Text="ButtonSave" />
 <asp:Button ID="ButtonCancel" runat="server" OnClick="ButtonCancel_Click" Text="ButtonCancel" />
 <dx:ASPxPopupControl ID="PopupWindowNewAttachment" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl1" runat="server" />
 <asp:Label ID="Label2" runat="server" />
 <dx:ASPxUploadControl ID="UploadControl" runat="server" OnFileUploadComplete="UploadControl_FileUploadComplete" OnLoad="UploadControl_Load" />
 <asp:Label ID="LabelFilesToUpload" runat="server" />

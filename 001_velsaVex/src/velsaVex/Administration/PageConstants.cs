@@ -36,6 +36,12 @@ namespace velsaVex.Administration
         public const string Gruppi = "Gruppi";
     }
 
+    public static class Constants
+    {
+        /// <summary>The logged-in user, as DIM/Login.aspx sets it.</summary>
+        public const string LOGIN_USER = Models.Constant.LOGINUSER;
+    }
+
     public static class velsaVexStrings
     {
         /// <summary>Same key the master page keeps the server type under.</summary>
@@ -56,5 +62,18 @@ namespace velsaVex.Models
         public const string TENANT = "TenantName";
         public const string WORKGROUP_ID = "LoggedUserWorkOnId";
         public const string NUMBERZERO = "0";
+    }
+}
+
+namespace iQuoteObjectManager.Constants
+{
+    /// <summary>Session and view state keys of the catalogue pages.</summary>
+    public static class Constants
+    {
+        public const string GUID_SESSION = "GUID_SESSION";
+        public const string LAST_GUID_SESSION = "LAST_GUID_SESSION";
+        /// <summary>Same key the master page keeps the server type under.</summary>
+        public const string SERVER_TYPE = "TipoServer";
+        public const string API_SERVER_CLOUD = "API_SERVER_CLOUD";
     }
 }

@@ -10,7 +10,7 @@
 <dx:ASPxTextBox ID="TextBoxProxyServerPort" runat="server" />
 <dx:ASPxCheckBox ID="CheckBoxRequiresAuthentication" runat="server" />
 <dx:ASPxTextBox ID="TextBoxUsername" runat="server" />
-<dx:ASPxTextBox ID="TextBoxPassword" runat="server" />
+<dx:ASPxTextBox ID="TextBoxPassword" runat="server" Password="true" />
 <dx:ASPxButton ID="ButtonSave" runat="server" OnClick="ButtonSave_Click" Text="ButtonSave" />
 <asp:Button ID="ButtonCancel" runat="server" Text="ButtonCancel" OnClick="ButtonCancel_Click" />
 </asp:Content>

@@ -7,7 +7,7 @@ using System.Web.Http;
 using DevExpress.Web;
 using velsaVex.Models;
 using velsaVex.Controllers;
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 
 namespace velsaVex.Administration
 {

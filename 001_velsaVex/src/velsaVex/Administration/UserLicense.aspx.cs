@@ -6,7 +6,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using DevExpress.Web;
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Enums;

@@ -5,14 +5,14 @@
 <%@ Register TagPrefix="dxrv" Namespace="DevExpress.XtraReports.Web" Assembly="DevExpress.Web" %>
 <asp:Content ID="MainContentContent" ContentPlaceHolderID="MainContent" runat="server">
 <asp:Label ID="LabelErroreInvioMail" runat="server" />
-<dx:ASPxGridView ID="GridUtenti" runat="server" KeyFieldName="Id" AutoGenerateColumns="false">
+<dx:ASPxGridView ID="GridUtenti" runat="server" DataSourceID="LoginUsersDataSource" KeyFieldName="Id" AutoGenerateColumns="false">
 <Columns>
 <dx:GridViewDataTextColumn FieldName="LogName" />
 <dx:GridViewDataTextColumn FieldName="Nome" />
 <dx:GridViewDataTextColumn FieldName="Cognome" />
 <dx:GridViewDataTextColumn FieldName="Email" />
-<dx:GridViewDataTextColumn Name="CentriDiCosto" FieldName="CentriDiCosto" />
-<dx:GridViewDataTextColumn Name="Gruppi" FieldName="Gruppi" />
+<dx:GridViewDataTextColumn Name="CentriDiCosto" Caption="CentriDiCosto" />
+<dx:GridViewDataTextColumn Name="Gruppi" Caption="Gruppi" />
 </Columns>
 </dx:ASPxGridView>
 <asp:HiddenField ID="IdEditedObject" runat="server" />
@@ -32,7 +32,7 @@
 <asp:Button ID="ButtonOK" runat="server" OnClick="ButtonOK_Click" Text="ButtonOK" />
 <asp:Button ID="Cancel" runat="server" OnClick="Cancel_Click" Text="Cancel" />
 <dx:ASPxGridView ID="GridPermissions" runat="server" OnHtmlRowCreated="GridPermissions_HtmlRowCreated" />
-<asp:ObjectDataSource ID="LoginUsersDataSource" runat="server" />
+<asp:ObjectDataSource ID="LoginUsersDataSource" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="GetLoginUsers" />
 <asp:ObjectDataSource ID="PermissionsDataSource" runat="server" OnSelecting="PermissionsDataSource_Selecting" />
 <asp:ObjectDataSource ID="DataSourceClientOffersLayout" runat="server" />
 <asp:ObjectDataSource ID="DataSourceClientRowsLayout" runat="server" />

@@ -688,6 +688,7 @@ CREATE TABLE [OfferteTestata] (
     [RifLanguage_Id] uniqueidentifier,
     [Valuta_Id] uniqueidentifier,
     [ValutaCambio] float,
+    [RifCountry_Id] uniqueidentifier,
     [CountryFrom_Id] uniqueidentifier,
     [AnaCliente_Id] uniqueidentifier,
     [AnaClienteIndirizzo_Id] uniqueidentifier,

@@ -1,4 +1,3 @@
-using DevExpress.Pdf;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -15,12 +14,10 @@ using velsaVex.Models;
 using velsaVex.DAL;
 using velsaVex.Controllers;
 using velsaVex.Frontend;
-using DevExpress.Utils.Extensions;
 using System.Linq.Expressions;
 using System.Globalization;
 using System.Xml.Linq;
 using System.Diagnostics.Contracts;
-using DevExpress.Data.Extensions;
 using System.Xml.XPath;
 
 namespace velsaVex.BLL

@@ -1,5 +1,3 @@
-using DevExpress.Xpo.DB.Helpers;
-using DevExpress.XtraRichEdit.Model;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;

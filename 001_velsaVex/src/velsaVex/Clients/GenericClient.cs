@@ -23,7 +23,7 @@ namespace velsaVex.Clients
 	public class GenericClient : BaseClient<TabellaBase>
 	{
 		public GenericClient(string LogName, string Password)
-		: base(LogName, Password) { }
+		: base("", LogName, Password) { }
 
 		public GenericClient(string LogName, string Password, string Url, String Prefix)
 		  : base("", LogName, Password, Url, Prefix)

@@ -8,7 +8,7 @@ namespace velsaVex.DataExchange
     /// The CRM's data of one opportunity or quote, as the offer reads it: customer, its main
     /// address and the opportunity.
     /// </summary>
-    public class SalesForceData
+    public class SalesForceData : TabellaBase
     {
         public Anagrafica anagrafica { get; set; }
         public AnagraficaIndirizzo anagraficaIndirizzo { get; set; }

@@ -1,6 +1,7 @@
 using velsaVex.Models;
 using System;
 using System.Collections.Generic;
+using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace velsaVex.Clients

@@ -96,8 +96,8 @@ namespace velsaVex.Controllers
                 // The rows are loaded with ToList before filtering because Entity Framework cannot
                 // translate string.Split to SQL. Only the major part is matched, and the first
                 // match is taken in no fixed order.
-                var tempBackoff = (from c in db.StoricoAggiornamenti where c.TipoAggiornamento == (int)TipoAggiornamento.Backoffice select c).ToList<Aggiornamenti>().Where(x => x.Versione.Split('.')[0] == backofficeVersion).FirstOrDefault();
-                var tempClient = (from c in db.StoricoAggiornamenti where c.TipoAggiornamento == (int)TipoAggiornamento.Client select c).ToList<Aggiornamenti>().Where(x => x.Versione.Split('.')[0] == clientVersion).FirstOrDefault();
+                var tempBackoff = (from c in db.StoricoAggiornamenti where c.TipoAggiornamento == TipoAggiornamento.Backoffice select c).ToList<Aggiornamenti>().Where(x => x.Versione.Split('.')[0] == backofficeVersion).FirstOrDefault();
+                var tempClient = (from c in db.StoricoAggiornamenti where c.TipoAggiornamento == TipoAggiornamento.Client select c).ToList<Aggiornamenti>().Where(x => x.Versione.Split('.')[0] == clientVersion).FirstOrDefault();
                 // Database updates must match the full version string, not only the major part.
                 var tempDataBase = (from c in db.StoricoAggiornamenti where c.Versione == dataBaseVersion && c.TipoAggiornamento == (int)TipoAggiornamento.DataBase select c).FirstOrDefault<Aggiornamenti>();
 

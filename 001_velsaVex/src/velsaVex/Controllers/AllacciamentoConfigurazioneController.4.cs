@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
                 // e data l'offerta ritorna una lista con tutte le configurazioni di allacciamenti possibili
                 var detailsOfferSelected = db.OfferteRighe
                                             .AsNoTracking()
-                                            .Where(o => o.RifIdOfferta.Id == OffertaId && o.RifArticolo != null && o.Status != (Int32)Models.Stato.Cancellato)
+                                            .Where(o => o.RifIdOfferta.Id == OffertaId && o.RifArticolo != null && o.Status != Models.Stato.Cancellato)
                                             .Select(r => r.RifArticolo.Id).Distinct().ToList();
 
                 IQueryable<AllacciamentoConfigurazione> result = db.AllacciamentoConfigurazioni.AsNoTracking()

@@ -1,7 +1,3 @@
-using DevExpress.Utils;
-using DevExpress.Xpo;
-using DevExpress.XtraReports.Wizard;
-using iQuote;
 using velsaVex.Models;
 using System;
 using System.Data;

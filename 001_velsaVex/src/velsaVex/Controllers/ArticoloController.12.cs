@@ -94,10 +94,10 @@ namespace velsaVex.Controllers
                                     {
                                         if (item.RifAccessorio != null && !string.IsNullOrEmpty(item.RifAccessorio.Filedwg))
                                         {
-                                            // Accessories are paired by CodArticolo, and the first
+                                            // Accessories are paired by Codice, and the first
                                             // match wins. Only the source accessory's file name is
                                             // checked, not the target's.
-                                            var accessorioTarget = target.Accessori.Where(q => q.RifAccessorio.CodArticolo == item.RifAccessorio.CodArticolo).FirstOrDefault()?.RifAccessorio;
+                                            var accessorioTarget = target.Accessori.Where(q => q.RifAccessorio.Codice == item.RifAccessorio.Codice).FirstOrDefault()?.RifAccessorio;
                                             if (accessorioTarget != null)
                                             {
                                                 CopyCadBlocks(item.RifAccessorio, accessorioTarget);
@@ -140,7 +140,7 @@ namespace velsaVex.Controllers
                                     {
                                         if (!string.IsNullOrEmpty(item.RifAccessorio.FileRfa))
                                         {
-                                            var accessorioTarget = target.Accessori.Where(q => q.RifAccessorio.CodArticolo == item.RifAccessorio.CodArticolo).FirstOrDefault()?.RifAccessorio;
+                                            var accessorioTarget = target.Accessori.Where(q => q.RifAccessorio.Codice == item.RifAccessorio.Codice).FirstOrDefault()?.RifAccessorio;
                                             if (accessorioTarget != null)
                                             {
                                                 CopyRevitFamily(item.RifAccessorio, accessorioTarget);
@@ -252,7 +252,7 @@ namespace velsaVex.Controllers
                                         {
                                             if (!string.IsNullOrEmpty(item.RifAccessorio.Filephoto))
                                             {
-                                                var accessorioTarget = target.Accessori.Where(q => q.RifAccessorio.CodArticolo == item.RifAccessorio.CodArticolo).FirstOrDefault()?.RifAccessorio;
+                                                var accessorioTarget = target.Accessori.Where(q => q.RifAccessorio.Codice == item.RifAccessorio.Codice).FirstOrDefault()?.RifAccessorio;
                                                 if (accessorioTarget != null)
                                                 {
                                                     CopyPicture(item.RifAccessorio, accessorioTarget);

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 using velsaVex.Models;
 using velsaVex.Controllers;
 using velsaVex.Enums;
-using DevExpress.XtraReports.Wizard;
 
 namespace velsaVex.Controllers
 {

@@ -42,7 +42,7 @@ namespace velsaVex.Controllers
                 // The list is replaced so that it holds just the one description for the requested
                 // language.
                 allacciamento.Allacciamento.Descrizioni = new List<AllacciamentoDescrizione>();
-                allacciamento.Allacciamento.Descrizioni.Add(new AllacciamentoDescrizioneController(db.CurrentTenant?.Descrizione).GetDescrizioneByLingua(allacciamento.Allacciamento.Id, LinguaId));
+                allacciamento.Allacciamento.Descrizioni.Add(new AllacciamentoDescrizioneController(db.CurrentTenant?.Descrizione).FindDescriptionInDefaultContext(allacciamento.Allacciamento.Id, LinguaId, false));
               }
             }
           }

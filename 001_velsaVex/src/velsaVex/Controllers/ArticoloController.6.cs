@@ -133,7 +133,7 @@ namespace velsaVex.Controllers
                                                         // property definition itself. The one attached to
                                                         // the article's property value is handled separately
                                                         // below.
-                                                        var currDizDesc = ValoreLocalizzatoDescrizioneController.GetDescrizioneFromValoreLocalizzatoId(currPropDef.Proprieta.StrValue.Id, IdLingua, false, false, db);
+                                                        var currDizDesc = ValoreLocalizzatoDescrizioneController.FindDescrizione(currPropDef.Proprieta.StrValue.Id, IdLingua, false, false, db);
                                                         if (currDizDesc != null)
                                                             currPropDef.Proprieta.StrValue.Descrizioni = new List<ValoreLocalizzatoDescrizione> { currDizDesc };
 
@@ -146,7 +146,7 @@ namespace velsaVex.Controllers
                                                     // This is the dictionary value chosen for this
                                                     // article's property, which can differ from the
                                                     // definition's value above.
-                                                    var currDizDesc = ValoreLocalizzatoDescrizioneController.GetDescrizioneFromValoreLocalizzatoId(currPropDef.StrValue.Id, IdLingua, false, false, db);
+                                                    var currDizDesc = ValoreLocalizzatoDescrizioneController.FindDescrizione(currPropDef.StrValue.Id, IdLingua, false, false, db);
                                                     if (currDizDesc != null)
                                                         currPropDef.StrValue.Descrizioni = new List<ValoreLocalizzatoDescrizione> { currDizDesc };
                                                 }

@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using System.Net;
 using System.Web;
 using System.Web.Http;
-using DevExpress.Data.Filtering;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;

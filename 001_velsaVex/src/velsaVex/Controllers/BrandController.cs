@@ -26,7 +26,7 @@ namespace velsaVex.Controllers
                 var retVal = new List<Brand>();
                 var listini = db.Brands.Include(l => l.Parent).AsQueryable();
 
-                var workgroup_descrizione = ReadAuthHeaders()[Resources.WorkgroupKey];
+                var workgroup_descrizione = ReadAuthHeaders()[ResourceStrings.StringTable.GetParameterName(26334)];
                 var currentWorkgroup = db.Workgroups.FirstOrDefault(w => w.Tenant.Id == db.CurrentTenant.Id && w.Descrizione.Equals(workgroup_descrizione, StringComparison.OrdinalIgnoreCase));
                 // The workgroup name from the auth header is matched case-insensitively, and only
                 // within the current tenant. With no match, the result is null rather than an

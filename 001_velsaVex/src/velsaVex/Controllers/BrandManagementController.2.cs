@@ -42,7 +42,7 @@ namespace velsaVex.Controllers
                 var _objects = db.BrandManagements
                     .Include(x => x.RifManager)
                     .Include(x => x.RifBrand)
-                    .Where(x => x.RifBrand != null && x.RifManager != null && x.RifBrand.Id == idBrand && x.RifManager.Status != (int)Stato.Cancellato)
+                    .Where(x => x.RifBrand != null && x.RifManager != null && x.RifBrand.Id == idBrand && x.RifManager.Status != Stato.Cancellato)
                     .ToList();
 
                 // if we have some record related to the brand we are checking, there is at least a manager already assigned.
@@ -62,7 +62,7 @@ namespace velsaVex.Controllers
                             {
                                 // Each manager costs one country query plus one price-list query,
                                 // so the cost grows with the number of brand management records.
-                                var managedCountries = countryController.getUserCountries(_objectBrandManager.RifManager.Id);
+                                var managedCountries = countryController.GetCountriesByManager(_objectBrandManager.RifManager.Id);
                                 if(managedCountries != null)
                                 {
                                     // A manager with a null or empty country list never matches
@@ -77,7 +77,7 @@ namespace velsaVex.Controllers
                                             // qualifies. Managing the country alone is not enough,
                                             // so a record failing this check is skipped and the
                                             // loop tries the next one.
-                                            if (db.ListiniManagements.Where(x => x.RifListino != null && x.RifListino.RifIdBrand != null && x.RifListino.RifIdBrand.Id == _objectBrandManager.RifBrand.Id && x.RifListino.Status != (int)Stato.Cancellato && x.RifManager != null && x.RifManager.Id == _objectBrandManager.RifManager.Id).Any())
+                                            if (db.ListiniManagements.Where(x => x.RifListino != null && x.RifListino.RifIdBrand != null && x.RifListino.RifIdBrand.Id == _objectBrandManager.RifBrand.Id && x.RifListino.Status != Stato.Cancellato && x.RifManager != null && x.RifManager.Id == _objectBrandManager.RifManager.Id).Any())
                                             {
                                                 // The first matching record wins, so with several
                                                 // qualifying managers the one returned depends on

@@ -46,9 +46,9 @@ namespace velsaVex.Controllers
                     {
                         foreach (var _u in _m_users)
                         {
-                            // One GetMyCountries call and one price-list query per distinct
+                            // One GetCountriesByManager call and one price-list query per distinct
                             // manager, so the cost grows with the number of sub-brand managers.
-                            var _myCountries = controllerCountry.GetMyCountries(_u.Id);
+                            var _myCountries = controllerCountry.GetCountriesByManager(_u.Id);
                             if (_myCountries != null)
                             {
                                 if (_myCountries.Count > 0)

@@ -35,7 +35,7 @@ namespace velsaVex.Controllers
 			{					
 				// When several administrator rows match, FirstOrDefault picks one with no ordering
 				// guaranteed.
-				var m = this.db.BrandManagements.Include(x => x.RifManager).Where(x => x.RifBrand != null && x.RifBrand.Id == brand.Id && x.RifManager != null && x.RifManager.Tipo == (int)TipoUser.BrandManagerAdministrator).FirstOrDefault();
+				var m = this.db.BrandManagements.Include(x => x.RifManager).Where(x => x.RifBrand != null && x.RifBrand.Id == brand.Id && x.RifManager != null && x.RifManager.Tipo == TipoUser.BrandManagerAdministrator).FirstOrDefault();
 				if (m != null)
 				{
 					if (m.RifManager != null)

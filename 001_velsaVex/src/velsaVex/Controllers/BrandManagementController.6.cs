@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
 							{
 								// A brand counts only if it has at least one price list not in the
 								// Cancellato status. This runs one query per assignment.
-								if (db.Listini.Where(p => p.RifIdBrand != null && p.RifIdBrand.Id == myObj.RifBrand.Id && p.Status != (int)velsaVex.Models.Stato.Cancellato).Any())
+								if (db.Listini.Where(p => p.RifIdBrand != null && p.RifIdBrand.Id == myObj.RifBrand.Id && p.Status != velsaVex.Models.Stato.Cancellato).Any())
 								{
 
 									if (myObj.RifBrand.Parent != null)

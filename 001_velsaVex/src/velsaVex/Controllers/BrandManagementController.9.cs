@@ -5,16 +5,8 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using velsaVex.Models;
-using DevExpress.Xpo;
-using DevExpress.Xpo.DB;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;
-using DevExpress.Data;
-using DevExpress.Data.Filtering;
-using DevExpress.Data.Linq;
-using DevExpress.Data.Linq.Helpers;
-using DevExpress.XtraPrinting;
-using DevExpress.XtraReports;
 using System.Linq.Expressions;
 
 namespace velsaVex.Controllers
@@ -43,7 +35,7 @@ namespace velsaVex.Controllers
                 // Lists on child brands of the managed brand are tried first; lists on the brand
                 // itself are read only when no child list matches.
                 var ListiniObj = db.Listini.Include(t => t.RifIdBrand).Include(e => e.Valuta)
-                                           .Where(t => t.RifIdBrand != null && t.RifIdBrand.Parent != null && t.RifIdBrand.Parent.Id == item.RifBrand.Id && (int)t.TipoListino != (int)TipoListino.ScontoSuCludes && (t.Status != (int?)Stato.Cancellato))
+                                           .Where(t => t.RifIdBrand != null && t.RifIdBrand.Parent != null && t.RifIdBrand.Parent.Id == item.RifBrand.Id && (int)t.TipoListino != (int)TipoListino.ScontoSuCludes && (t.Status != Stato.Cancellato))
                                            .AsNoTracking().ToList();
 
                 if (ListiniObj == null || (ListiniObj != null && ListiniObj.Count == 0))
@@ -51,7 +43,7 @@ namespace velsaVex.Controllers
                     // This fallback only matches a top-level brand, because it requires Parent to
                     // be null.
                     ListiniObj = db.Listini.Include(t => t.RifIdBrand).Include(e => e.Valuta)
-                                           .Where(t => t.RifIdBrand != null && t.RifIdBrand.Parent == null && t.RifIdBrand.Id == item.RifBrand.Id && (int)t.TipoListino != (int)TipoListino.ScontoSuCludes && (t.Status != (int?)Stato.Cancellato))
+                                           .Where(t => t.RifIdBrand != null && t.RifIdBrand.Parent == null && t.RifIdBrand.Id == item.RifBrand.Id && (int)t.TipoListino != (int)TipoListino.ScontoSuCludes && (t.Status != Stato.Cancellato))
                                            .AsNoTracking().ToList();
                 }
 

@@ -1,5 +1,3 @@
-using DevExpress.XtraRichEdit.Import.Html;
-using DevExpress.XtraReports.UI;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
@@ -75,7 +73,7 @@ namespace velsaVex.Controllers
                     }
                 }
                 var updatedRows = db.SaveChanges();
-                return CreatedAtRoute(velsaVexConstants.DefaultApiControllerRouteName, new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

@@ -66,7 +66,7 @@ namespace velsaVex.Controllers
 
                 db.SaveChanges();
 
-                return CreatedAtRoute(RouteName, new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

@@ -84,7 +84,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                return CreatedAtRoute(CommonData.RouteTableApi, new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

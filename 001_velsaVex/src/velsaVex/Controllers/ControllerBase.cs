@@ -5,9 +5,15 @@ using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Net;
+using System.Net.Http;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using System.Web.Http;
+using System.Web.Http.Controllers;
+using System.Web.Http.Routing;
+using velsaVex.Clients.Util;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
@@ -193,6 +199,47 @@ namespace velsaVex.Controllers
         protected virtual IQueryable<T> EntityIncludesThenIncludes(IQueryable<T> query)
         {
             return query;
+        }
+
+        /// <summary>
+        /// The records the SQL query queryString (with its values parms) selects, or all records
+        /// when there is none, loaded with the paths of includes.
+        /// </summary>
+        [NonAction]
+        public virtual IQueryable<T> GetByQueryParam(QueryParam param)
+        {
+            IQueryable<T> query = GetByIncludeExpressions(db.Set<T>(), param?.includes);
+            if (!string.IsNullOrEmpty(param?.queryString))
+            {
+                var id = typeof(T).GetProperty("Id");
+                List<Guid> ids = db.Set<T>().SqlQuery(param.queryString, param.parms ?? new object[0]).AsNoTracking()
+                    .ToList().Select(e => (Guid)id.GetValue(e)).ToList();
+                var e = Expression.Parameter(typeof(T), "e");
+                var contains = Expression.Call(typeof(Enumerable), "Contains", new[] { typeof(Guid) }, Expression.Constant(ids), Expression.Property(e, "Id"));
+                query = query.Where(Expression.Lambda<Func<T, bool>>(contains, e));
+            }
+            return query;
+        }
+
+        /// <summary>
+        /// POST api/{controller}/{function} (a last segment that is no id) answers with the
+        /// records GetByQueryParam gives for the QueryParam in the body.
+        /// </summary>
+        public override Task<HttpResponseMessage> ExecuteAsync(HttpControllerContext controllerContext, CancellationToken cancellationToken)
+        {
+            object function;
+            IHttpRoute defaultApi;
+            if (controllerContext.Request.Method == HttpMethod.Post
+                && controllerContext.Configuration.Routes.TryGetValue("DefaultApi", out defaultApi)
+                && controllerContext.RouteData.Route == defaultApi
+                && controllerContext.RouteData.Values.TryGetValue("id", out function)
+                && function is string name && !Guid.TryParse(name, out Guid _))
+            {
+                Initialize(controllerContext);
+                QueryParam param = controllerContext.Request.Content.ReadAsAsync<QueryParam>(Configuration.Formatters, cancellationToken).Result;
+                return Task.FromResult(Request.CreateResponse(HttpStatusCode.OK, GetByQueryParam(param).ToList()));
+            }
+            return base.ExecuteAsync(controllerContext, cancellationToken);
         }
 
         protected static Expression<Func<T, bool>> ById(Guid id)

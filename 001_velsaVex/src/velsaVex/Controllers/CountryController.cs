@@ -1,4 +1,3 @@
-using DevExpress.Data.ODataLinq.Helpers;
 using velsaVex.DataExchange;
 using velsaVex.Models;
 using System;

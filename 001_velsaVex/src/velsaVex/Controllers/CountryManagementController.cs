@@ -63,7 +63,7 @@ namespace velsaVex.Controllers
 
                 db.SaveChanges();
 
-                return CreatedAtRoute(RouteName, new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
                     .Include(item => item.Tenant)
                     .Include(item => item.Descrizione)
                     .Where(item =>
-                        (item.Type == (int)tipoInformazione) &&
+                        (item.Type == tipoInformazione) &&
                         (
 
                             (item.Workgroup == null && item.Tenant == null) || (

@@ -4,7 +4,6 @@ using System.Data.Entity;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using DevExpress.XtraReports.Export;
 using velsaVex.Models;
 using velsaVex.DataExchange;
 using iQuoteSQLiteManager;
@@ -69,13 +68,13 @@ namespace velsaVex.Controllers
                             {
                                 ValoreLocalizzatoDescrizioneController vDesCtr = new ValoreLocalizzatoDescrizioneController(this.db.CurrentTenant?.Descrizione);
                                 foreach (var item in valLocalizzatoToDel.Descrizioni)
-                                    vDesCtr.DeleteValoreLocalizzatoDescrizione(item.Id);
+                                    vDesCtr.DeleteDescrizione(item.Id);
                             }
                         }
                         // The localized value is removed after its descriptions, even when it has
                         // none.
                         ValoreLocalizzatoController vCtr = new ValoreLocalizzatoController(this.db.CurrentTenant?.Descrizione);
-                        vCtr.DeleteValoreLocalizzato(valLocalizzatoToDel.Id);
+                        vCtr.DeleteQuietly(valLocalizzatoToDel.Id);
                     }
                     return true;
                 }

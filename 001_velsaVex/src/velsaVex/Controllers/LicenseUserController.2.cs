@@ -1,5 +1,3 @@
-using DevExpress.Utils.Extensions;
-using DevExpress.XtraPrinting.Native;
 using System;
 using System.Data.Entity;
 using System.Linq;
@@ -29,7 +27,7 @@ namespace velsaVex.Controllers
                 UserName = ValoriConfigurazione[DataExchangeBaseController.AppConfigKeys.UserName];
                 var Password = ValoriConfigurazione[DataExchangeBaseController.AppConfigKeys.Password];
                 LoginUser CurrentUser = null;
-                CurrentUser = db.LoginUsers.Include(u => u.Parent).Where(a => a.LogName == UserName).Where(f => f.Status != (int)Stato.Cancellato).AsEnumerable().Where(q => q.LogPwd == Password).FirstOrDefault();
+                CurrentUser = db.LoginUsers.Include(u => u.Parent).Where(a => a.LogName == UserName).Where(f => f.Status != Stato.Cancellato).AsEnumerable().Where(q => q.LogPwd == Password).FirstOrDefault();
                 String FilePath = "";
                 try
                 {

@@ -1,5 +1,3 @@
-using DevExpress.Data.Parameters;
-using DevExpress.Utils.CommonDialogs.Internal;
 using velsaVex.Models;
 using System;
 using System.Linq;

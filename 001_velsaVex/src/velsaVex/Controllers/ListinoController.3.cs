@@ -43,7 +43,7 @@ namespace velsaVex.Controllers
                     return db.PrezziListini.Include(p => p.Articolo)
                                                .Where(p => ((p.Listino.Id == ListinoId) &&
                                                             (RadiceNavigazione.Any(n => n.Articolo.Id == p.Articolo.Id) || RadiceNavigazione.Any(n => n.Articolo.Accessori.Any(a => a.RifAccessorio.Id == p.Articolo.Id)))) &&
-                                                            p.Status != (int)Stato.Cancellato)
+                                                            p.Status != Stato.Cancellato)
                                                .AsNoTracking<PrezzoListino>();
                     #endregion
                 }

@@ -23,8 +23,8 @@ namespace velsaVex.Controllers
             try
             {
 
-                Dictionary<string, string> requestHeaders = getRequestHeaders();
-                string WorkgroupName = requestHeaders[GlobalCostant.HEADER_WORKGROUP_NAME];
+                Dictionary<string, string> requestHeaders = ReadAuthHeaders();
+                string WorkgroupName = requestHeaders[ResourceStrings.StringTable.GetParameterName(26334)];
                 var workgroup = db.Workgroups.FirstOrDefault(w => w.Tenant.Id == db.CurrentTenant.Id && w.Descrizione.Equals(WorkgroupName, StringComparison.OrdinalIgnoreCase));
                 if (workgroup == null) return null;
 

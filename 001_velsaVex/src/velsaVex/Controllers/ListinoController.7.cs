@@ -26,7 +26,7 @@ namespace velsaVex.Controllers
                     .Include(t => t.Listino.Valuta)
                     .Include(t => t.Listino.RifIdBrand.Parent)
                     .AsNoTracking()
-                    .Where(t => t.Tenant.Id == db.CurrentTenant.Id && t.Listino.Status != (int)Stato.Cancellato).ToList().Select(t => t.Listino).ToList();
+                    .Where(t => t.Tenant.Id == db.CurrentTenant.Id && t.Listino.Status != Stato.Cancellato).ToList().Select(t => t.Listino).ToList();
             }
             catch (Exception ex1)
             {

@@ -23,7 +23,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                string contestoTecnico = ControllerBase<Listino>.GetAppSettings()["ContestoTecnico"];
+                string contestoTecnico = ControllerBase<Listino>.ReadAuthHeaders()["ContestoTecnico"];
 
                 Workgroup workgroup = db.Workgroups.FirstOrDefault(w => w.Tenant.Id == db.CurrentTenant.Id && w.Descrizione.Equals(contestoTecnico, StringComparison.OrdinalIgnoreCase));
 
@@ -58,7 +58,7 @@ namespace velsaVex.Controllers
                 // Remove all null entries.
                 sValute.RemoveAll(v => v == null);
 
-                vc.CaricoListaValute(sValute, lstTenantValute);
+                vc.ApplyTenantValues(sValute, lstTenantValute);
 
                 return lstlListini.AsQueryable();
             }
@@ -79,7 +79,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                string contestoTecnico = ControllerBase<Listino>.GetAppSettings()["ContestoTecnico"];
+                string contestoTecnico = ControllerBase<Listino>.ReadAuthHeaders()["ContestoTecnico"];
 
                 Workgroup workgroup = db.Workgroups.FirstOrDefault(w => w.Tenant.Id == db.CurrentTenant.Id && w.Descrizione.Equals(contestoTecnico, StringComparison.OrdinalIgnoreCase));
 

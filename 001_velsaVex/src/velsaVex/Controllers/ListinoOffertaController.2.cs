@@ -113,9 +113,9 @@ namespace velsaVex.Controllers {
                                         // The old rate is stored on the incoming list so the
                                         // reverse conversion uses it; a missing rate counts as 1.
                                         ListinoNew.PreviousCambioValutaListino = ListinoOld?.CambioValutaListino ?? 1;
-                                        Riga.ImportoListino = ChangeCurrencyFromBackoffice(ListinoNew, Riga.ImportoListino ?? 0, false);
+                                        Riga.ImportoListino = ConvertFromListinoCurrency(ListinoNew, Riga.ImportoListino ?? 0, false);
                                     }
-                                    Riga.ImportoListino = ChangeCurrencyToBackoffice(ListinoNew, Riga.ImportoListino ?? 0, false);
+                                    Riga.ImportoListino = ConvertToListinoCurrency(ListinoNew, Riga.ImportoListino ?? 0, false);
                                 }
                             }
                             if (ListinoNew.ListinoCosto != null) {
@@ -124,9 +124,9 @@ namespace velsaVex.Controllers {
                                     // back with the old rate first.
                                     if (!CostoChanged) {
                                         ListinoNew.PreviousCambioValutaListinoCosto = ListinoOld?.CambioValutaListinoCosto ?? 1;
-                                        Riga.ImportoAcquisto = ChangeCurrencyFromBackoffice(ListinoNew, Riga.ImportoAcquisto ?? 0, true);
+                                        Riga.ImportoAcquisto = ConvertFromListinoCurrency(ListinoNew, Riga.ImportoAcquisto ?? 0, true);
                                     }
-                                    Riga.ImportoAcquisto = ChangeCurrencyToBackoffice(ListinoNew, Riga.ImportoAcquisto ?? 0, true);
+                                    Riga.ImportoAcquisto = ConvertToListinoCurrency(ListinoNew, Riga.ImportoAcquisto ?? 0, true);
                                 }
                             }
                             if (MargineAcquisto != null) {

@@ -26,7 +26,7 @@ namespace velsaVex.Controllers
                 // The quote's exchange rate comes in the route as an encoded string; it is decoded
                 // and parsed with the invariant culture, so "1.25" reads the same on every server
                 // locale.
-                var newOffertaValutaCambio = double.Parse(Decode(newOffertaValutaCambioStr, true), CultureInfo.InvariantCulture);
+                var newOffertaValutaCambio = double.Parse(TransformDecimalLocale(newOffertaValutaCambioStr, true), CultureInfo.InvariantCulture);
                 // A null or empty body returns null instead of a list, so no price list is saved
                 // and no row is recalculated.
                 if ((Listini == null) || (Listini.Count() == 0)) {
@@ -71,10 +71,10 @@ namespace velsaVex.Controllers
                         // matched list are converted against the tenant's rates.
                         using (var ivc = new ValutaController(db.CurrentTenant?.Descrizione)) {
                             if (matchingPriceList.Listino != null) {
-                                ivc.ConvertCurrencyLT(new List<Valuta> { matchingPriceList.Listino.Valuta }, valute);
+                                ivc.ApplyTenantValues(new List<Valuta> { matchingPriceList.Listino.Valuta }, valute);
                             }
                             if (matchingPriceList.ListinoCosto != null) {
-                                ivc.ConvertCurrencyLT(new List<Valuta> { matchingPriceList.ListinoCosto.Valuta }, valute);
+                                ivc.ApplyTenantValues(new List<Valuta> { matchingPriceList.ListinoCosto.Valuta }, valute);
                             }
                         }
                         var prezziListino = matchingPriceList.Listino != null ? db.PrezziListini.Include(k => k.Articolo).Where(p => p.Listino.Id == matchingPriceList.Listino.Id) : null;
@@ -97,7 +97,7 @@ namespace velsaVex.Controllers
                                         }
                                     }
                                 }
-                                newOffertaRiga.ImportoListino = ConvertCurrency(matchingPriceList, importoListino, false);
+                                newOffertaRiga.ImportoListino = ConvertFromListinoCurrency(matchingPriceList, importoListino, false);
                                 // The row keeps a list reference only when that list priced the
                                 // article; otherwise the reference is cleared and the converted
                                 // amount stays.
@@ -116,7 +116,7 @@ namespace velsaVex.Controllers
                                         }
                                     }
                                 }
-                                newOffertaRiga.ImportoListino = ConvertCurrency(matchingPriceList, importoListino, false);
+                                newOffertaRiga.ImportoListino = ConvertFromListinoCurrency(matchingPriceList, importoListino, false);
                                 newOffertaRiga.RifIdListino = newPrezzoListino != null ? matchingPriceList.Listino : null;
                             }
                             // The foreign key is kept in line with the navigation property so both
@@ -138,7 +138,7 @@ namespace velsaVex.Controllers
                                 // With the same list still linked, the amount is only converted
                                 // back and forth, with no new price lookup.
                                 var importoListino = ConvertToListinoCurrency(matchingPriceList, item.ImportoListino ?? 0, false);
-                                newOffertaRiga.ImportoListino = ConvertCurrency(matchingPriceList, importoListino, false);
+                                newOffertaRiga.ImportoListino = ConvertFromListinoCurrency(matchingPriceList, importoListino, false);
                             }
                         }
                         // listino di costo
@@ -156,7 +156,7 @@ namespace velsaVex.Controllers
                                         }
                                     }
                                 }
-                                newOffertaRiga.ImportoAcquisto = ConvertCurrency(matchingPriceList, importoAcquisto, true);
+                                newOffertaRiga.ImportoAcquisto = ConvertFromListinoCurrency(matchingPriceList, importoAcquisto, true);
                                 newOffertaRiga.RifIdListinoCosto = newPrezzoListino != null ? matchingPriceList.ListinoCosto : null;
                             }
                             else
@@ -172,7 +172,7 @@ namespace velsaVex.Controllers
                                         }
                                     }
                                 }
-                                newOffertaRiga.ImportoAcquisto = ConvertCurrency(matchingPriceList, importoAcquisto, true);
+                                newOffertaRiga.ImportoAcquisto = ConvertFromListinoCurrency(matchingPriceList, importoAcquisto, true);
                                 newOffertaRiga.RifIdListinoCosto = newPrezzoListino != null ? matchingPriceList.ListinoCosto : null;
                             }
                             newOffertaRiga.RifIdListinoCosto_Id = newOffertaRiga.RifIdListinoCosto?.Id;
@@ -190,7 +190,7 @@ namespace velsaVex.Controllers
                                 // This branch passes false to both conversions while the other
                                 // cost branches pass true.
                                 var importoAcquisto = ConvertToListinoCurrency(matchingPriceList, item.ImportoAcquisto ?? 0, false);
-                                newOffertaRiga.ImportoAcquisto = ConvertCurrency(matchingPriceList, importoAcquisto, false);
+                                newOffertaRiga.ImportoAcquisto = ConvertFromListinoCurrency(matchingPriceList, importoAcquisto, false);
                             }
                         }
                         // Discounts, surcharges and the calculation type always come from the

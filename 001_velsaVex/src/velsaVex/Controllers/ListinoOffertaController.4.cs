@@ -109,9 +109,9 @@ namespace velsaVex.Controllers
                     using (ValutaController ValC = new ValutaController(db.CurrentTenant?.Descrizione))
                     {
                         if (Lista.Listino != null)
-                            ValC.ConvertiValuta(new System.Collections.Generic.List<Models.Valuta>() { Lista.Listino.Valuta }, Valute);
+                            ValC.ApplyTenantValues(new System.Collections.Generic.List<Models.Valuta>() { Lista.Listino.Valuta }, Valute);
                         if (Lista.ListinoCosto != null)
-                            ValC.ConvertiValuta(new System.Collections.Generic.List<Models.Valuta>() { Lista.ListinoCosto.Valuta }, Valute);
+                            ValC.ApplyTenantValues(new System.Collections.Generic.List<Models.Valuta>() { Lista.ListinoCosto.Valuta }, Valute);
                     }
 
                     // These queries stay deferred, so each FirstOrDefault below runs its own
@@ -134,7 +134,7 @@ namespace velsaVex.Controllers
                     // the list price only when the article is found in the applied list.
                     if (Riga.RifIdListino == null)
                     {
-                        double Prezzo = GetPrezzoArticolo(Lista, Riga.ImportoListino.GetValueOrDefault(), false);
+                        double Prezzo = ConvertToListinoCurrency(Lista, Riga.ImportoListino.GetValueOrDefault(), false);
                         Models.PrezzoListino PrezzoArticolo = null;
                         if (Prezzi != null)
                         {
@@ -144,7 +144,7 @@ namespace velsaVex.Controllers
                                 Prezzo = PrezzoArticolo.Prezzo.GetValueOrDefault();
                         }
                         
-                        tmp.ImportoListino = GetPrezzoApplicato(Lista, Prezzo, false);
+                        tmp.ImportoListino = ConvertFromListinoCurrency(Lista, Prezzo, false);
                         // The row stays linked to the list only if the article was found in it;
                         // otherwise the link is cleared, so a list without this article leaves the
                         // row with no list.
@@ -155,7 +155,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        double Prezzo = GetPrezzoArticolo(Lista, Riga.ImportoListino.GetValueOrDefault(), false);
+                        double Prezzo = ConvertToListinoCurrency(Lista, Riga.ImportoListino.GetValueOrDefault(), false);
                         Models.PrezzoListino PrezzoArticolo = null;
                         if (Prezzi != null && Riga.RifArticolo != null)
                         {
@@ -170,7 +170,7 @@ namespace velsaVex.Controllers
                             }
                         }
                         
-                        tmp.ImportoListino = GetPrezzoApplicato(Lista, Prezzo, false);
+                        tmp.ImportoListino = ConvertFromListinoCurrency(Lista, Prezzo, false);
                         if (PrezzoArticolo != null)
                             tmp.RifIdListino = Lista.Listino;
                         else
@@ -181,7 +181,7 @@ namespace velsaVex.Controllers
                     // Cost side mirrors the sale side, using the cost list and ImportoAcquisto.
                     if (Riga.RifIdListinoCosto == null)
                     {
-                        double Prezzo = GetPrezzoArticolo(Lista, Riga.ImportoAcquisto.GetValueOrDefault(), true);
+                        double Prezzo = ConvertToListinoCurrency(Lista, Riga.ImportoAcquisto.GetValueOrDefault(), true);
                         Models.PrezzoListino PrezzoArticoloCosto = null;
                         if (PrezziCosto != null )
                         {
@@ -190,7 +190,7 @@ namespace velsaVex.Controllers
                             if (PrezzoArticoloCosto != null)
                                 Prezzo = PrezzoArticoloCosto.Prezzo.GetValueOrDefault();
                         }
-                        tmp.ImportoAcquisto = GetPrezzoApplicato(Lista, Prezzo, true);
+                        tmp.ImportoAcquisto = ConvertFromListinoCurrency(Lista, Prezzo, true);
                         if (PrezzoArticoloCosto != null)
                             tmp.RifIdListinoCosto = Lista.ListinoCosto;
                         else
@@ -198,7 +198,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        double Prezzo = GetPrezzoArticolo(Lista, Riga.ImportoAcquisto.GetValueOrDefault(), true);
+                        double Prezzo = ConvertToListinoCurrency(Lista, Riga.ImportoAcquisto.GetValueOrDefault(), true);
                         Models.PrezzoListino PrezzoArticoloCosto = null;
                         if (PrezziCosto != null)
                         {
@@ -215,7 +215,7 @@ namespace velsaVex.Controllers
                                 }
                             }
                         }
-                        tmp.ImportoAcquisto = GetPrezzoApplicato(Lista, Prezzo, true);
+                        tmp.ImportoAcquisto = ConvertFromListinoCurrency(Lista, Prezzo, true);
                         if (PrezzoArticoloCosto != null)
                             tmp.RifIdListinoCosto = Lista.ListinoCosto;
                         else

@@ -26,7 +26,7 @@ namespace velsaVex.Controllers
                 // The rate is parsed with the invariant culture after CleanNumber, so the decimal
                 // separator in the URL segment must be a dot; a non-numeric value throws and
                 // returns the 5032 error.
-                var cambio = double.Parse(CleanNumber(newOffertaValutaCambioStr, true), System.Globalization.CultureInfo.InvariantCulture);
+                var cambio = double.Parse(TransformDecimalLocale(newOffertaValutaCambioStr, true), System.Globalization.CultureInfo.InvariantCulture);
                 // The includes load the article, the quote with its price lists and currency, and
                 // each line's own lists, so the copies carry these graphs without lazy loading.
                 var offRighe = (from o in db.OfferteRighe

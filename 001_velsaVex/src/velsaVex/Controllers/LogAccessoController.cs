@@ -176,8 +176,8 @@ namespace velsaVex.Controllers
             try
             {
                 var keys = DataExchangeBaseController.GetSessionHeaders();
-                string lusername = keys[DataExchangeConfiguration.SAChiaviCodici.SAC_LOGUserName];
-                string lpwd = keys[DataExchangeConfiguration.SAChiaviCodici.SAC_LOGPassword];
+                string lusername = keys["UserName"];
+                string lpwd = keys["Password"];
 
                 LoginUser tmpLUser = null;
 

@@ -24,7 +24,7 @@ namespace velsaVex.Controllers
             try
             {
                 var headers = ControllerBase<Log>.ReadAuthHeaders();
-                string userName = headers[HeaderParametersConstants.LogName];
+                string userName = headers[ResourceStrings.StringTable.GetParameterName(25028)];
 
                 LoginUser loginUser = this.db.LoginUsers.FirstOrDefault(u => u.LogName.Equals(userName, StringComparison.OrdinalIgnoreCase));
                 

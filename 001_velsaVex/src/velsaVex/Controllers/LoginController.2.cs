@@ -140,7 +140,7 @@ namespace velsaVex.Controllers
                         {
                             foreach (var item in remPermessi)
                             {
-                                contr.Delete(item.Id);
+                                contr.DeletePermessoUtente(item.Id);
                             }
                         }
                     }

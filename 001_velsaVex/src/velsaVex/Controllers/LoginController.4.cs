@@ -22,7 +22,7 @@ namespace velsaVex.Controllers
 		{
 			try
 			{
-				var result = db.LoginUsers.Include("Parent").Where(x => x.Tipo == (int)TipoUser.BrandManagerAdministrator).ToList();
+				var result = db.LoginUsers.Include("Parent").Where(x => x.Tipo == TipoUser.BrandManagerAdministrator).ToList();
 				if (result != null)
 				{
 					if (result.Count > 0)
@@ -66,7 +66,7 @@ namespace velsaVex.Controllers
 		{
 			try
 			{				
-				List<LoginUser> result = db.LoginUsers.Where(x => x.Tipo == (int)TipoUser.Customer).ToList();
+				List<LoginUser> result = db.LoginUsers.Where(x => x.Tipo == TipoUser.Customer).ToList();
 				List<LicenseGroup> licenses = db.LicensesGroups.Include("RifUser").Where(x => x.RifUser != null).ToList();
 				if (licenses != null)
 				{
@@ -158,7 +158,7 @@ namespace velsaVex.Controllers
 			try
 			{
 				return (from x in db.LoginUsers
-						where x.Tipo == (int)TipoUser.Customer || x.Tipo == (int)TipoUser.SuperUser || x.Tipo == (int)TipoUser.TicketUser || x.Tipo == (int)TipoUser.CustomerAdministrator
+						where x.Tipo == TipoUser.Customer || x.Tipo == TipoUser.SuperUser || x.Tipo == TipoUser.TicketUser || x.Tipo == TipoUser.CustomerAdministrator
 						select x).ToList<LoginUser>();
 			}
 			catch (Exception ex)
@@ -179,7 +179,7 @@ namespace velsaVex.Controllers
 			try
 			{
 				return (from x in db.LoginUsers
-						where x.Tipo == (int)TipoUser.SuperUser
+						where x.Tipo == TipoUser.SuperUser
 						select x).FirstOrDefault<LoginUser>();
 			}
 			catch (Exception ex)
@@ -199,7 +199,7 @@ namespace velsaVex.Controllers
 		{
 			try
 			{
-				return db.LoginUsers.Include("Parent").Where(x => x.Parent !=null && x.Parent.Id == id && (x.Parent.Tipo == (int)TipoUser.Customer || x.Parent.Tipo == (int)TipoUser.CustomerAdministrator) && (x.Tipo == (int)TipoUser.TicketUser)).ToList();
+				return db.LoginUsers.Include("Parent").Where(x => x.Parent !=null && x.Parent.Id == id && (x.Parent.Tipo == TipoUser.Customer || x.Parent.Tipo == TipoUser.CustomerAdministrator) && (x.Tipo == TipoUser.TicketUser)).ToList();
 			}
 			catch (Exception ex)
 			{

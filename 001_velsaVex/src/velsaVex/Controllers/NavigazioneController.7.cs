@@ -66,7 +66,7 @@ namespace velsaVex.Controllers {
 						
 							foreach (Navigazione nav in lista)
 							{
-								nav.Articolo.Descrizioni = ArticoloDescrizioneController.GetDescriptions(nav.Articolo.Id, idLingua, true, db, false);
+								nav.Articolo.Descrizioni = ArticoloDescrizioneController.GetByArticoloAndLanguage(nav.Articolo.Id, idLingua, true, db, false);
 								nav.Articolo.RifBrand = BrandArticolo;
 							} // foreach
 						}

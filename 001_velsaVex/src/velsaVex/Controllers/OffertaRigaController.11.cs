@@ -1,4 +1,3 @@
-using DevExpress.XtraRichEdit.API.Native;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
 using velsaVex.Models;

@@ -124,7 +124,7 @@ namespace velsaVex.Controllers
                     if (record.RifIdOfferta != null)
                     {
                         OffertaTestataController c = new OffertaTestataController(db.CurrentTenant?.Descrizione);
-                        c._UpdateAllTotals(record.RifIdOfferta.Id, false, true);
+                        c.SyncOfferte(record.RifIdOfferta.Id, false, true);
                     }
                 }
                 catch (DbUpdateConcurrencyException)

@@ -538,7 +538,7 @@ namespace velsaVex.Controllers
 						// Loading the header through its controller with both flags set refreshes
 						// the quote header totals after the line changed.
 						var controllerTestata = new OffertaTestataController(db.CurrentTenant?.Descrizione);
-						controllerTestata.Get(model.RifIdOfferta.Id, true, true);
+						controllerTestata.SyncOfferte(model.RifIdOfferta.Id, true, true);
 					}
 				}
 				catch (DbUpdateConcurrencyException)

@@ -261,7 +261,7 @@ namespace velsaVex.Controllers
 
                     // The recalculation runs after SaveChanges, so it works from the values just
                     // stored.
-                    tstCtrl.Calcola(root.Id, false, true);
+                    tstCtrl.SyncOfferte(root.Id, false, true);
 
                     Righe = toclone;
                 }

@@ -65,7 +65,7 @@ namespace velsaVex.Controllers
                     // The quotient is set before CopiaRiga runs, so the copies are made from the
                     // reduced quantity.
                     offertaRigaDaAggiornare.Quantita = quotient;
-                    offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id && d.Status != (int)Stato.Cancellato).ToList();
+                    offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id && d.Status != Stato.Cancellato).ToList();
 
                     var dataToDelete = new List<OffertaRiga>();
 
@@ -99,7 +99,7 @@ namespace velsaVex.Controllers
                             // longer returns the rows just marked Cancellato.
                             int saveChangesID = this.db.SaveChanges();
 
-                            offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id && d.Status != (int)Stato.Cancellato).ToList();
+                            offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id && d.Status != Stato.Cancellato).ToList();
                         }
                     }
 
@@ -172,7 +172,7 @@ namespace velsaVex.Controllers
 
                                                 int saveChangesID = this.db.SaveChanges();
 
-                                                firstCollection.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == firstCollection.Id && d.Status != (int)Stato.Cancellato).ToList();
+                                                firstCollection.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == firstCollection.Id && d.Status != Stato.Cancellato).ToList();
                                             }
                                         }
 
@@ -238,7 +238,7 @@ namespace velsaVex.Controllers
 
                                                     int saveChangesID = this.db.SaveChanges();
 
-                                                    firstCollection.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == firstCollection.Id && d.Status != (int)Stato.Cancellato).ToList();
+                                                    firstCollection.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == firstCollection.Id && d.Status != Stato.Cancellato).ToList();
 
                                                 }
                                             }

@@ -7,7 +7,6 @@ using System.Web.Http;
 using System.Web.Http.Description;
 using velsaVex.Models;
 using velsaVex.DataExchange;
-using DevExpress.Data;
 using System.Web.Http.Results;
 using System.Web.UI;
 

@@ -85,7 +85,7 @@ namespace velsaVex.Controllers
 
                 int result = db.SaveChanges();
                 OffertaTestataController offCtrl = new OffertaTestataController(db.CurrentTenant?.Descrizione);
-                offCtrl.UpdateTotali(RifOffertaTestataId, false, true);
+                offCtrl.SyncOfferte(RifOffertaTestataId, false, true);
                 return Ok(ret);                
             }
             catch (Exception)

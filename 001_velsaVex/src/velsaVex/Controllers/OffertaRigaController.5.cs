@@ -1,5 +1,3 @@
-using DevExpress.Utils.Extensions;
-using DevExpress.Utils.Svg;
 using System;
 using System.Net;
 using System.Web;

@@ -1,6 +1,4 @@
 #region Imports
-using DevExpress.Xpo;
-using DevExpress.Xpo.DB;
 using velsaVex.DataExchange;
 using velsaVex.Models;
 using System;
@@ -189,9 +187,9 @@ namespace velsaVex.Controllers
                         m = db.SaveChanges();
                     }
 
-                    ctaC.RecuperaTestataOfferta(OffertaInizialeId, true, true);
+                    ctaC.SyncOfferte(OffertaInizialeId, true, true);
                 }
-                ctaC.RecuperaTestataOfferta(eModificato.RifIdOfferta.Id, false, true);
+                ctaC.SyncOfferte(eModificato.RifIdOfferta.Id, false, true);
                 ctaC = null;
 
                 return Ok(eModificato);

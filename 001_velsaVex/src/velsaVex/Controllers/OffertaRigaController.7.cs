@@ -229,7 +229,7 @@ namespace velsaVex.Controllers
 
                             //Aggiorno il conto delle righe dell'originale
 
-                            offTestataController.AggiornaConto(TestataOriginale.Id, true, true);
+                            offTestataController.SyncOfferte(TestataOriginale.Id, true, true);
                         }
 
 
@@ -263,7 +263,7 @@ namespace velsaVex.Controllers
 
 
 
-                        offTestataController.AggiornaConto(RigaOfferta.RifIdOfferta.Id, false, true);
+                        offTestataController.SyncOfferte(RigaOfferta.RifIdOfferta.Id, false, true);
 
                     offTestataController = null; 
 

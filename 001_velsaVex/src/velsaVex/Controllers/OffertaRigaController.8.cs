@@ -1,4 +1,3 @@
-using DevExpress.DashboardWeb.Native;
 using velsaVex.DataExchange;
 using velsaVex.Enums;
 using velsaVex.Models;

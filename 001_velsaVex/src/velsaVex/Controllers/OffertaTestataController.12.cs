@@ -35,7 +35,7 @@ namespace velsaVex.Controllers
                 IQueryable<OffertaRiga> result = db.OfferteRighe
                     .Include(riga => riga.RifIdOfferta)
                     .Include(riga => riga.Next)
-                    .Where(riga => riga.Status == (int)Stato.Cancellato && riga.RifIdOfferta != null && riga.RifIdOfferta.Id == OffertaTestataId);
+                    .Where(riga => riga.Status == Stato.Cancellato && riga.RifIdOfferta != null && riga.RifIdOfferta.Id == OffertaTestataId);
                 if (result != null)
                 {
                     if (result.Count() > 0)
@@ -72,7 +72,7 @@ namespace velsaVex.Controllers
 
 
                 // chiudo eventuali collegamenti CAD BOM provenienti dal CAD Handle
-                IQueryable<Models.CadHandleRigaOfferta> collegamenti = db.CadHandlesRigaOfferta.Where(ChRo => ChRo.Status == (int)Stato.Cancellato && ChRo.RigaOfferta != null && ChRo.RigaOfferta.RifIdOfferta.Id == OffertaTestataId);
+                IQueryable<Models.CadHandleRigaOfferta> collegamenti = db.CadHandlesRigaOfferta.Where(ChRo => ChRo.Status == Stato.Cancellato && ChRo.RigaOfferta != null && ChRo.RigaOfferta.RifIdOfferta.Id == OffertaTestataId);
                 if (collegamenti != null)
                 {
                     if (collegamenti.Count() > 0)
@@ -84,7 +84,7 @@ namespace velsaVex.Controllers
                         }
                     }
                 }
-                IQueryable<Models.CadHandleAllacciamento> collegamentiA = db.CadHandlesAllacciamento.Where(ChA => ChA.Status == (int)Stato.Cancellato && ChA.AllacciamentoRigaOfferta.RigaOfferta != null && ChA.AllacciamentoRigaOfferta.RigaOfferta.RifIdOfferta != null && ChA.AllacciamentoRigaOfferta.RigaOfferta.RifIdOfferta.Id == OffertaTestataId);
+                IQueryable<Models.CadHandleAllacciamento> collegamentiA = db.CadHandlesAllacciamento.Where(ChA => ChA.Status == Stato.Cancellato && ChA.AllacciamentoRigaOfferta.RigaOfferta != null && ChA.AllacciamentoRigaOfferta.RigaOfferta.RifIdOfferta != null && ChA.AllacciamentoRigaOfferta.RigaOfferta.RifIdOfferta.Id == OffertaTestataId);
                 if (collegamentiA != null)
                 {
                     if (collegamentiA.Count() > 0)
@@ -127,7 +127,7 @@ namespace velsaVex.Controllers
                         .Include(riga => riga.RifIdOfferta)
                         .Include(riga => riga.Parent)
                         .Include(riga => riga.Next)
-                        .Where(riga => riga.Status != (int)Stato.Cancellato && riga.RifIdOfferta != null && riga.RifIdOfferta.Id == OffertaTestataId);
+                        .Where(riga => riga.Status != Stato.Cancellato && riga.RifIdOfferta != null && riga.RifIdOfferta.Id == OffertaTestataId);
                     // This tests the query of deleted lines, not resultOfferta; that query still
                     // has rows at this point, so the reread lines are assigned.
                     if (result != null)

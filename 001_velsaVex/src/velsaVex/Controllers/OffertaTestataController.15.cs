@@ -10,7 +10,6 @@ using System.Web;
 using System.Web.DynamicData;
 using System.Web.Http;
 using System.Web.UI.WebControls;
-using DevExpress.DataProcessing;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;

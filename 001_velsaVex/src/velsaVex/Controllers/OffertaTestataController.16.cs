@@ -81,8 +81,8 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var Workgroup = this.Descriptions[NamesOfTables.Workgroup];
-                var User = this.Descriptions[NamesOfTables.LoginUsers];
+                var Workgroup = ReadAuthHeaders()[velsaVex.Enums.NamesOfTables.Workgroup];
+                var User = ReadAuthHeaders()[velsaVex.Enums.NamesOfTables.LoginUsers];
 
                 var WorkgroupEntity = db.Workgroups.Where(x => x.Tenant.Id == db.CurrentTenant.Id && x.Descrizione.Equals(Workgroup, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                 var LoginUser = db.LoginUsers.Where(x => x.LogName.Equals(User, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();

@@ -22,7 +22,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                Dictionary<String, String> headers = ControllerBase<OffertaTestata>.LoggingHeaders();
+                Dictionary<String, String> headers = ControllerBase<OffertaTestata>.ReadAuthHeaders();
                 // A request without a Tenant header throws KeyNotFoundException here, which the
                 // catch turns into an empty list.
                 String Descrizione = headers["Tenant"];
@@ -46,7 +46,7 @@ namespace velsaVex.Controllers
 
                 // The local guid list is translated into an SQL IN clause, so an empty list
                 // returns no rows.
-                return db.OfferteTestata.Where(o => o.Status == (int?)Stato.Template && o.ArchivedCheckout == null && workgroupGuids.Contains(o.Id)).ToList();
+                return db.OfferteTestata.Where(o => o.Status == Stato.Template && o.ArchivedCheckout == null && workgroupGuids.Contains(o.Id)).ToList();
             }
             catch (Exception ex)
             {

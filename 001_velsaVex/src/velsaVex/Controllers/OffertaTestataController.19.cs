@@ -18,12 +18,12 @@ namespace velsaVex.Controllers
             {
                 int returnValue = 0;
 
-                var profilo = GetUtenteLoginApiProfile();
+                var profilo = ReadAuthHeaders();
 
                 var model = db.OfferteTestata.FirstOrDefault(x => x.Id == OffertaTestataId);
                 if (model != null)
                 {
-                    var other = db.OfferteTestata.Where(x => !String.IsNullOrEmpty(x.Codice) && x.Codice.ToUpper() == NuovoCodice.ToUpper() && x.Status == (int)Stato.Cancellato);
+                    var other = db.OfferteTestata.Where(x => !String.IsNullOrEmpty(x.Codice) && x.Codice.ToUpper() == NuovoCodice.ToUpper() && x.Status == Stato.Cancellato);
                     if (other != null && other.Count() > 0)
                     {
                         var newCode = $"{other.First().Codice} {1}";
@@ -67,7 +67,7 @@ namespace velsaVex.Controllers
                         {
                             if (IsPrivate)
                             {
-                                o.RifUtenteCreazione = db.LoginUsers.FirstOrDefault(x => x.LogName.Equals(profilo[wrHelper.LoginUser_LogName], StringComparison.OrdinalIgnoreCase));
+                                o.RifUtenteCreazione = db.LoginUsers.FirstOrDefault(x => x.LogName.Equals(profilo[ResourceStrings.StringTable.GetParameterName(25028)], StringComparison.OrdinalIgnoreCase));
                             }
                             else
                             {

@@ -15,11 +15,9 @@ using DocumentFormat.OpenXml.Office2010.Excel;
 using System.Runtime.InteropServices;
 using System.Configuration;
 using velsaVex.DataExchange;
-using DevExpress.Utils.Extensions;
 using System.Data.Entity.Core;
 using iQuoteResources;
 
-using DevExpress.Data.Analysis;
 
 namespace velsaVex.Controllers
 {

@@ -56,7 +56,7 @@ namespace velsaVex.Controllers
                                 // Accessories depend on the header language and on the line's cost
                                 // and sale price lists, either of which may be null.
                                 or.RifArticolo.Accessori = oRCTL.FillRowWithAccessoriCompatibili(or.RifArticolo.Id, o_.RifLanguage.Id, or.RifIdListinoCosto?.Id, or.RifIdListino?.Id)?.ToList();
-                                or.RifArticolo.Descrizioni = arDCTL.GetDescrizioniArticolo(or.RifArticolo.Id, o_.RifLanguage.Id, false);
+                                or.RifArticolo.Descrizioni = ArticoloDescrizioneController.GetByArticoloAndLanguage(or.RifArticolo.Id, o_.RifLanguage.Id, false, db, true);
                                 or.RifArticolo.Allacciamenti = aaCTL.GetAllacciamenti(or.RifArticolo?.Id);
 
                                 if (or.RifArticolo.Allacciamenti != null)

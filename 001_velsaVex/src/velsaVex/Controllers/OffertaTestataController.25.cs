@@ -53,7 +53,7 @@ namespace velsaVex.Controllers
                 {
                     return null;
                 }
-                var checkAnagrafica = db.Anagrafiche.Any(aa => aa.Id == buffer.AnaCliente_Id && aa.Type == 2);
+                var checkAnagrafica = db.Anagrafiche.Any(aa => aa.Id == buffer.AnaCliente_Id && aa.Type == (TipoAnagrafica)2);
                 if (checkAnagrafica)
                 {
                     itm = itm
@@ -136,7 +136,7 @@ namespace velsaVex.Controllers
                     // Enumerating myDataend runs the query again. The same context tracks the
                     // entities, so these are the same line instances already set on Righe, and the
                     // handles and connections added here show up there.
-                    myDataend.ForEach(e =>
+                    myDataend.ToList().ForEach(e =>
                     {
                         var ch = checkRigaData.FirstOrDefault(g => g.Key == e.Id);
                         if (ch != null)

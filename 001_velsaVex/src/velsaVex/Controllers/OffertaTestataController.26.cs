@@ -1,17 +1,13 @@
-using DevExpress.Data.Filtering;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Http;
 using velsaVex.Models;
-using DevExpress.Data;
 using iQuoteResources;
-using DevExpress.XtraReports.UI;
 using System.Runtime.InteropServices;
 using System.Security.Policy;
 using iQuoteSQLiteManager;
-using DevExpress.XtraRichEdit.API.Native;
 using System.Web.Hosting;
 using System.Text.RegularExpressions;
 using Azure.Core;

@@ -1,11 +1,8 @@
-using DevExpress.Xpo.DB.Helpers;
-using DevExpress.XtraPrinting.Native;
 using DocumentFormat.OpenXml.Office2010.Excel;
 using DocumentFormat.OpenXml.Spreadsheet;
 using velsaVex.DataExchange;
 using velsaVex.Helper;
 using velsaVex.Models;
-using iQuoteResources.Resources;
 using iQuoteSQLiteManager;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -136,7 +133,7 @@ namespace velsaVex.Controllers
                         if (options.TipoCad == TipoCad.Dwg)
                         {
                             righe = db.OfferteRighe.Include(o => o.DescrizBreve_Informazione.Descrizione.Descrizioni.Select(d => d.Lingua))
-                                                   .Where(oo => oo.Status != (int)Stato.Cancellato &&
+                                                   .Where(oo => oo.Status != Stato.Cancellato &&
                                                                 oo.RifIdOfferta.Id == options.OfferId &&
                                                                 oo.Tipo == RowType.Area &&
                                                                 oo.FileDwgProgetto.Equals(options.CadFile, StringComparison.OrdinalIgnoreCase))
@@ -145,7 +142,7 @@ namespace velsaVex.Controllers
                         else
                         {
                             righe = db.OfferteRighe.Include(o => o.DescrizBreve_Informazione.Descrizione.Descrizioni.Select(d => d.Lingua))
-                                                   .Where(oo => oo.Status != (int)Stato.Cancellato &&
+                                                   .Where(oo => oo.Status != Stato.Cancellato &&
                                                                 oo.RifIdOfferta.Id == options.OfferId &&
                                                                 oo.Tipo == RowType.Area &&
                                                                 oo.FileRvtProgetto.Equals(options.CadFile, StringComparison.OrdinalIgnoreCase))
@@ -156,7 +153,7 @@ namespace velsaVex.Controllers
                     else
                     {
                         righe = db.OfferteRighe.Include(o => o.DescrizBreve_Informazione.Descrizione.Descrizioni.Select(d => d.Lingua))
-                                               .Where(oo => oo.Status != (int)Stato.Cancellato &&
+                                               .Where(oo => oo.Status != Stato.Cancellato &&
                                                             oo.RifIdOfferta.Id == options.OfferId &&
                                                             oo.Tipo == RowType.Area)
                                                .ToList();
@@ -201,7 +198,7 @@ namespace velsaVex.Controllers
                                         // The connection's description list is replaced by one
                                         // entry in the offer's language. Any other descriptions
                                         // already on it are dropped.
-                                        all.Allacciamento.Descrizioni = new List<AllacciamentoDescrizione>() { allacciamentoDescrizioneController.GetAllacciamentoDescrizioneDB(all.Allacciamento.Id, langId, options.WithRowTracking) };
+                                        all.Allacciamento.Descrizioni = new List<AllacciamentoDescrizione>() { allacciamentoDescrizioneController.FindDescriptionInDefaultContext(all.Allacciamento.Id, langId, options.WithRowTracking) };
                                     }
                                 }
                             }

@@ -7,10 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Web.Http;
-using DevExpress.Xpo.DB;
 using Newtonsoft.Json;
-using DevExpress.Data.ODataLinq.Helpers;
-using DevExpress.XtraPrinting.Native;
 using System.Web.Http.Results;
 using System.Web.UI.WebControls;
 using System.Security.Policy;
@@ -18,7 +15,6 @@ using System.Web.UI;
 using iQuoteResources;
 using System.Data;
 using System.Data.Entity;
-using Excel = DevExpress.Export.Xl;
 
 namespace velsaVex.Controllers
 {

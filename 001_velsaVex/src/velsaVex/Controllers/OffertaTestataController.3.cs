@@ -83,7 +83,7 @@ namespace velsaVex.Controllers
 
                 DrawingFileName = ControllerBase<OffertaTestata>.TranslateNullTokens(DrawingFileName, true);
 
-                var offertaTestata = db.OfferteTestata.Include(c => c.Workgroup).Include(c => c.Allegati).FirstOrDefault(o => o.Id == OffertaTestataId && o.Status != (int)Stato.Cancellato);
+                var offertaTestata = db.OfferteTestata.Include(c => c.Workgroup).Include(c => c.Allegati).FirstOrDefault(o => o.Id == OffertaTestataId && o.Status != Stato.Cancellato);
 
                 if (offertaTestata != null)
                 {

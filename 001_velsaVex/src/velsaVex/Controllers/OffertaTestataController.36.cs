@@ -61,7 +61,7 @@ public partial class OffertaTestataController : ControllerBase<OffertaTestata>
             {
                 // Refreshes the offer currency from oValute before its RapportoUnita is read
                 // below.
-                currValute.CaricaAggiornaValute(new List<Valuta>() { exist.RifIdOfferta.Valuta }, oValute);
+                currValute.ApplyTenantValues(new List<Valuta>() { exist.RifIdOfferta.Valuta }, oValute);
             }
 
             // When the caller passes no rate, it defaults to the offer currency's own

@@ -58,7 +58,7 @@ namespace velsaVex.Controllers
                 }
 
                 // A null LinguaID matches only entries whose language is also null.
-                var descrizioneLocalizzata = t.Descrizione.Descrizioni.Where(x => x.LinguaID == LinguaID).Select(y => y.Descrizione);
+                var descrizioneLocalizzata = t.Descrizione.Descrizioni.Where(x => x.Lingua_Id == LinguaID).Select(y => y.Descrizione);
                 String desc = "";
 
                 if (descrizioneLocalizzata != null && descrizioneLocalizzata.Count() > 0)

@@ -1,4 +1,3 @@
-using DevExpress.Data;
 using velsaVex.DAL;
 using velsaVex.Models;
 using System;

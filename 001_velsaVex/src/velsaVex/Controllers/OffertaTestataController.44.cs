@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Http;
-using Translations = velsaVex.Translations.Translations;
 
 namespace velsaVex.Controllers
 {

@@ -80,11 +80,11 @@ namespace velsaVex.Controllers
                                         {
                                             if (LO?.Listino != null)
                                             {
-                                                VC.CalcolaTassoConversione(new List<Valuta>() { LO.Listino.Valuta }, ValutaConversioni);
+                                                VC.ApplyTenantValues(new List<Valuta>() { LO.Listino.Valuta }, ValutaConversioni);
                                             }
                                             if (LO?.ListinoCosto != null)
                                             {
-                                                VC.CalcolaTassoConversione(new List<Valuta>() { LO.ListinoCosto.Valuta }, ValutaConversioni);
+                                                VC.ApplyTenantValues(new List<Valuta>() { LO.ListinoCosto.Valuta }, ValutaConversioni);
                                             }
                                         }
 

@@ -14,8 +14,8 @@ namespace velsaVex.Controllers
         {
             // Rows count only if neither the row nor its offer is cancelled. Price lists count if
             // their offer is not cancelled. Union drops repeated types.
-            var calcList = db.OfferteRighe.Where(x => x.Status != (int)Stato.Cancellato && x.RifIdOfferta.Status != (int)Stato.Cancellato).Select(x => (int)x.CalcType).Distinct()
-                                        .Union(db.ListiniOfferte.Where(x => x.Offerta.Status != (int)Stato.Cancellato).Select(x => (int)x.CalcType).Distinct()).ToList();
+            var calcList = db.OfferteRighe.Where(x => x.Status != Stato.Cancellato && x.RifIdOfferta.Status != Stato.Cancellato).Select(x => (int)x.CalcType).Distinct()
+                                        .Union(db.ListiniOfferte.Where(x => x.Offerta.Status != Stato.Cancellato).Select(x => (int)x.CalcType).Distinct()).ToList();
 
             // The result keeps the caller's order, and Intersect removes any duplicates.
             return calctypesTranslators.Intersect(calcList).ToList();

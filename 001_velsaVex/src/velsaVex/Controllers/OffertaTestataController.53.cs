@@ -72,7 +72,7 @@ namespace velsaVex.Controllers
 
                         using (MediaController mediaController = new MediaController())
                         {
-                            bool result = mediaController.DownloadFileFromAzure(
+                            bool result = mediaController.DownloadFile(
                                 fileInfos,
                                 Path.Combine(directory, a.Offerta.Id.ToString(), a.Filename), db?.CurrentTenant?.Descrizione
                             );

@@ -1,7 +1,3 @@
-using DevExpress.Data.Entity.Helpers;
-using DevExpress.Data.Linq;
-using DevExpress.Data.Linq.Helpers;
-using DevExpress.Web;
 using velsaVex.Clients;
 using velsaVex.DataExchange;
 using velsaVex.Models;
@@ -25,7 +21,6 @@ using System.Web.Http.Results;
 using System.Web.UI.WebControls;
 using System.Xml.Serialization;
 using System.Xml.Xsl;
-using PermissionAction = velsaVex.Utility.Main.Users.PermissionAction;
 
 namespace velsaVex.Controllers
 {

@@ -78,7 +78,7 @@ namespace velsaVex.Controllers
                 Valuta crmValuta = offertaCorrente.Valuta;
                 using (ValutaController valutaController = new ValutaController(db.CurrentTenant?.Descrizione))
                 {
-                    valutaController.SetTenantInfoInEntities(new List<Valuta>() { crmValuta }, defaultValute);
+                    valutaController.ApplyTenantValues(new List<Valuta>() { crmValuta }, defaultValute);
                 }
                 currencyCL = crmValuta.RapportoUnita;
 
@@ -178,7 +178,7 @@ namespace velsaVex.Controllers
                     offertaCorrente.Valuta = db.Valute.FirstOrDefault(v => v.Sigla.Equals(offerTest.opportunity.CurrencyIsoCode, StringComparison.OrdinalIgnoreCase));
                     using (ValutaController valutaController = new ValutaController(db.CurrentTenant?.Descrizione))
                     {
-                        valutaController.SetTenantInfoInEntities(new List<Valuta>() { offertaCorrente.Valuta }, defaultValute);
+                        valutaController.ApplyTenantValues(new List<Valuta>() { offertaCorrente.Valuta }, defaultValute);
                     }
 
                     if (crmValuta.Id != offertaCorrente.Valuta.Id)

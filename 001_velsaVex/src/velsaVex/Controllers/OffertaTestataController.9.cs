@@ -19,7 +19,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var requestOverrides = GetRequestOverrides();
+                var requestOverrides = ReadAuthHeaders();
                 string workgroupName;
                 if (requestOverrides != null && requestOverrides.ContainsKey(ResourceStrings.StringTable.GetParameterName(26334)))
                     workgroupName = requestOverrides[ResourceStrings.StringTable.GetParameterName(26334)];

@@ -10,12 +10,11 @@ namespace velsaVex.Controllers
     public partial class OffertaTestataController : ControllerBase<OffertaTestata>
     {
         /// <summary>
-        /// Creates a new offer of the user: a copy of ProgettoDaDuplicareId (header, price lists and
-        /// rows) when given, else an empty offer in the default language with a temporary
-        /// customer. The code is PrefissoCodice followed by the next number of that prefix. With
-        /// autoCheckOut the user checks the new offer out; a template copy (FromTemplate or
-        /// isTemplateCopy) keeps NomeTemplateDuplicato as description. With Scope the offer is
-        /// placed in the navigation of that scope.
+        /// Creates a new offer of the user: a copy of the header and price lists of
+        /// ProgettoDaDuplicareId when given, else an empty offer in the default language with a
+        /// temporary customer. The code is PrefissoCodice followed by the next number of that
+        /// prefix. With autoCheckOut the user checks the new offer out; a template copy
+        /// (FromTemplate or isTemplateCopy) keeps NomeTemplateDuplicato as description.
         /// </summary>
         internal OffertaTestata CreateOffer(Guid UserId, string PrefissoCodice, Guid? ProgettoDaDuplicareId, bool autoCheckOut, bool isTemplateCopy, bool FromTemplate, string NomeTemplateDuplicato, Guid? AnaClienteId, bool sync, string CRMId, AccessScope? Scope)
         {
@@ -88,33 +87,23 @@ namespace velsaVex.Controllers
                 }
             }
 
+            RigaCheckout riga = null;
             if (autoCheckOut)
             {
                 Checkout checkout = new Checkout { Data = DateTime.Now, Descrizione = "", Stato = Stato.Attivo, Utente = utente };
                 db.Checkouts.Add(checkout);
-                RigaCheckout riga = new RigaCheckout { CheckoutId = checkout, Chiave = offerta.Id, Tabella = NamesOfTables.OffertaTestata };
+                riga = new RigaCheckout { CheckoutId = checkout, Tabella = NamesOfTables.OffertaTestata };
                 db.RigheCheckout.Add(riga);
                 offerta.CurrentCheckout = riga;
             }
 
             db.SaveChanges();
 
-            if (sorgente != null)
+            if (riga != null)
             {
-                List<Guid> righe = db.OfferteRighe.Where(r => r.RifIdOfferta.Id == sorgente.Id && r.Parent == null).Select(r => r.Id).ToList();
-                if (righe.Count > 0)
-                {
-                    using (OffertaRigaController righeController = new OffertaRigaController(db))
-                    {
-                        righeController.CopiaRighe(UserId, righe, null, offerta.Id, 1, false, null, false);
-                        righeController.db = null;
-                    }
-                }
-            }
-
-            if (Scope.HasValue && db.CurrentTenant != null && offerta.Workgroup != null)
-            {
-                ApplyNavigationScope(offerta.Id, db.CurrentTenant.Id, offerta.Workgroup.Id, UserId, Scope.Value, AnaClienteId);
+                // The offer's id exists only once it is saved.
+                riga.Chiave = offerta.Id;
+                db.SaveChanges();
             }
 
             if (sync)

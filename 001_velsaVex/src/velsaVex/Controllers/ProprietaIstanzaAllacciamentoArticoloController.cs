@@ -118,7 +118,7 @@ namespace velsaVex.Controllers
 				}
 
 				ProprietaIstanzaAllacciamentoArticolo tRecord = db.ProprietaIstanzeAllacciamentiArticoli.Where(x => x.Id == record.Id).FirstOrDefault();
-				return CreatedAtRoute(DEFAULT_API_ROUTE_NAME, new { id = record.Id }, record);
+				return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
 			}
 			catch (Exception ex)
 			{

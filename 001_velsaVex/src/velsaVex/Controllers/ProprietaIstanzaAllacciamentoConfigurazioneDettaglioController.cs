@@ -132,7 +132,7 @@ namespace velsaVex.Controllers
 
                 var currentProprietaIstanzaAllacciamentoConfigurazioneDettaglio = db.ProprietaIstanzeAllacciamentiConfigurazioniDettaglio.Where(x => x.Id == record.Id).FirstOrDefault();
 
-                return CreatedAtRoute(RouteNames.DefaultApi, new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

@@ -109,7 +109,7 @@ namespace velsaVex.Controllers
 
                 db.SaveChanges();
 
-                return CreatedAtRoute(RouteNames.DefaultApi, new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

@@ -1,4 +1,3 @@
-using DevExpress.Xpo.DB.Helpers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;

@@ -65,5 +65,24 @@ namespace velsaVex.Controllers
         internal static void BrandWriteCopy(string brandLabel) => UnregisterBrandImport(brandLabel);
 
         internal Guid CreateAndRunThread(string tenantName, string MethodName, object typeAssembly, params object[] parameters) => StartBackgroundMethod(tenantName, MethodName, typeAssembly, parameters);
+        internal Guid NewThread(string tenantName, string MethodName, object typeAssembly, params object[] parameters) => StartBackgroundMethod(tenantName, MethodName, typeAssembly, parameters);
+    }
+}
+
+namespace velsaVex.Controllers
+{
+    /// <summary>Texts of the thread manager's log entries.</summary>
+    internal static class lang
+    {
+        /// <summary>{0}: method name, {1}: thread id.</summary>
+        internal const string INTL_GENERIC_THR = "Thread {0} ({1})";
+        internal const string INTL_UNKNOWN = "unknown";
+        /// <summary>{0}: threads still running.</summary>
+        internal const string INTL_THREAD_COUNT = "Running threads: {0}";
+        /// <summary>{0}: method name.</summary>
+        internal const string INTL_INIT_THR = "Thread {0} could not be started";
+        internal const string INTL_THREAD_END = "Thread {0} ({1}) ended";
+        internal const string INTL_THREAD_REMOVE = "Thread {0} ({1}) removed";
+        internal const string INTL_THREAD_KILL = "Thread {0} ({1}) killed";
     }
 }

@@ -37,7 +37,7 @@ namespace velsaVex.DAL
         }
         static string libPath;
         public static string AlternativeLibraryPath = Setting("AlternativeLibraryPath");
-        public static UsoPercorsoAlternativo UseAlternativePath = (UsoPercorsoAlternativo)int.Parse(Setting("UseAlternativePath", "-1"));
+        public static UsoPercorsoAlternativo UseAlternativePath = (UsoPercorsoAlternativo)Enum.Parse(typeof(UsoPercorsoAlternativo), Setting("UseAlternativePath", "Spento"));
         public static TipoServer TipoServer = (TipoServer)Enum.Parse(typeof(TipoServer), Setting("TipoServer", "CustomerServer"));
         public static string Disk = Setting("Disk", "C");
         public static int ParallelDownload = int.Parse(Setting("ParallelDownload", "1"));
@@ -54,20 +54,6 @@ namespace velsaVex.DAL
         public static string Salt = Setting("Salt");
         public static ServerProxy ProxyInfo = new ServerProxy();
         public static List<UnitaMisura> UnitaMisuraProgramma;
-
-        /// <summary>
-        /// Versione dello schema letta da IQuoteDbVersioning.
-        /// </summary>
-        public static long DbVersion
-        {
-            get
-            {
-                using (IQuoteDbVersioning versioning = new IQuoteDbVersioning())
-                {
-                    return versioning.Version;
-                }
-            }
-        }
 
         /// <summary>
         /// Id del tenant di nome TENANTIQUOTENAME.
@@ -144,6 +130,20 @@ namespace velsaVex.DAL
         public bool SetStrongPassword { get { LeggiPreferenze(); return setStrongPassword; } }
         public AggiunteTipoRiga AggiunteTipoRiga { get { LeggiPreferenze(); return aggiunteTipoRiga; } }
 
+        /// <summary>
+        /// Preferenza del tenant corrente (chiave ForcePositionLabelInReport, "True"/"False").
+        /// </summary>
+        public bool ForcePositionLabelInReport
+        {
+            get
+            {
+                Guid? tenantId = CurrentTenant?.Id;
+                string valore = PreferenzeUtenti.Where(x => x.Chiave == "ForcePositionLabelInReport" && x.Tenant_Id == tenantId && x.Utente_Id == null)
+                    .Select(x => x.Valore).FirstOrDefault();
+                return valore != null && Convert.ToBoolean(valore);
+            }
+        }
+
         void LeggiPreferenze()
         {
             if (!preferenzeLette)
@@ -197,7 +197,7 @@ namespace velsaVex.DAL
             }
             if (preferenze.TryGetValue("USEALTERNATIVELIBRARYPATH", out value) && !string.IsNullOrEmpty(value))
             {
-                UseAlternativePath = (UsoPercorsoAlternativo)int.Parse(value);
+                UseAlternativePath = (UsoPercorsoAlternativo)Enum.Parse(typeof(UsoPercorsoAlternativo), value);
             }
             if (preferenze.TryGetValue("ALLOWJOBQUEUE", out value))
             {

@@ -19,7 +19,7 @@ using ArticleImport;
 
 namespace velsaVex.DIM
 {
-    public class Brand : BaseClass
+    public class BrandPage : BaseClass
     {
         protected ASPxTextBox searchTxt;
         protected Button searchBtn2;

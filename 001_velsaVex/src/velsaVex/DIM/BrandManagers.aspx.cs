@@ -1,7 +1,7 @@
 using ArticleImport;
 using DevExpress.Web;
 using DevExpress.Web.Internal;
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.Controllers;
 using velsaVex.Enums;
 using velsaVex.Models;

@@ -1,6 +1,6 @@
 using ArticleImport;
 using DevExpress.Web;
-using velsaVex.BLL.OfferteTestataBLL;
+using static velsaVex.BLL.OfferteTestataBLL;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Enums;

@@ -276,11 +276,11 @@ namespace velsaVex.DIM
         {
             if (!string.IsNullOrWhiteSpace(txtUser.Text))
             {
-                Response.Redirect($"{"/DIM/ForgetPassword.aspx"}?email={HttpUtility.UrlEncode(txtUser.Text)}");
+                Response.Redirect($"{"/Account/ResetPasswordRequest.aspx"}?UserName={HttpUtility.UrlEncode(txtUser.Text)}");
             }
             else
             {
-                Response.Redirect("/DIM/ForgetPassword.aspx");
+                Response.Redirect("/Account/ResetPasswordRequest.aspx");
             }
         }
     }

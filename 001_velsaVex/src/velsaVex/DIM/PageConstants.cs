@@ -54,3 +54,31 @@ namespace velsaVex.DIM
         public const string LoginUserTag = AppConfig.SessContLogin;
     }
 }
+
+namespace velsaVex.DIM
+{
+    public static class velsaVexUtility
+    {
+        /// <summary>Session key of the database the statistics read.</summary>
+        public const string KeyEnumDatabaseConnected = "EnumDatabaseConnected";
+    }
+
+    /// <summary>Folder formats of ticket attachments.</summary>
+    public static class Configurations
+    {
+        /// <summary>{0} the private attachment folder, {1} the ticket id.</summary>
+        public const string TicketAttachmentPrivatePath = @"{0}\Tickets\{1}";
+        /// <summary>{0} the library folder.</summary>
+        public const string TicketAttachmentTemporaryPath = @"{0}\Tickets\Temp";
+    }
+}
+
+namespace velsaVex.Enums
+{
+    /// <summary>Pages the request pages send the user back to.</summary>
+    public enum ApplicationPages
+    {
+        DefaultPath,
+        Login
+    }
+}

@@ -13,7 +13,7 @@ namespace velsaVex.DIM {
     using DevExpress.XtraReports.UI;
     using velsaVex.Enums;
     using velsaVex.Controllers;
-    using velsaVex.BLL.OfferteTestataBLL;
+    using static velsaVex.BLL.OfferteTestataBLL;
 
     public class SBMCustomerList : velsaVex.Administration.BaseClass {
         

@@ -11,6 +11,7 @@
 <dx:ASPxGridView ID="GridUtenti" runat="server" />
 <asp:HiddenField ID="IdEditedObject" runat="server" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl" runat="server" />
 <asp:Label ID="CurrentIDLabel" runat="server" />
 <asp:Label ID="LabelLogName" runat="server" />
 <dx:ASPxTextBox ID="TextBoxLogName" runat="server" />

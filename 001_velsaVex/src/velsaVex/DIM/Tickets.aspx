@@ -15,6 +15,7 @@
 <asp:HiddenField ID="IdEditedObject" runat="server" />
 <asp:HiddenField ID="SessionId" runat="server" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl" runat="server" />
 <asp:Label ID="LabelTicketString" runat="server" />
 <asp:Label ID="LabelTicketNumber" runat="server" />
 <asp:Label ID="LabelTextCreateDate" runat="server" />

@@ -30,12 +30,14 @@
 <asp:HiddenField ID="IdEditedObject" runat="server" />
 <asp:HiddenField ID="SessionId" runat="server" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl" runat="server" />
 <asp:Label ID="LabelPriorityMessage" runat="server" />
 <dx:ASPxMemo ID="MemoContent" runat="server" />
 <asp:Button ID="ButtonOK" runat="server" OnClick="ButtonOK_Click" Text="ButtonOK" />
 <asp:Button ID="Cancel" runat="server" OnClick="Cancel_Click" Text="Cancel" />
 </dx:ASPxPopupControl>
 <dx:ASPxPopupControl ID="PopupWindowNewAttachment" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl1" runat="server" />
 <asp:Label ID="Label2" runat="server" />
 <dx:ASPxUploadControl ID="UploadControl" runat="server" OnFileUploadComplete="UploadControl_FileUploadComplete" OnLoad="UploadControl_Load" />
 <asp:Label ID="LabelFilesToUpload" runat="server" />

@@ -45,7 +45,7 @@ namespace velsaVex.DIM
                         // Set Session.               
                         System.Web.Security.FormsAuthentication.SetAuthCookie(loginuser.LogName, false);
 
-                        Session["LoginUser"] = loginuser;
+                        Session["LoggedUser"] = loginuser;
                         Session["AppUserId"] = loginuser.Id;
                         Session["ChangePassword"] = loginuser.CambioPassword;
                         this.Page.MasterPageFile = "/DIM/DIMEmptyMasterPage.master";
@@ -75,11 +75,11 @@ namespace velsaVex.DIM
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (Session["LoginUser"] != null)
+            if (Session["LoggedUser"] != null)
             {
-                if (Session["LoginUser"] is LoginUser)
+                if (Session["LoggedUser"] is LoginUser)
                 {
-                    LoginUser logUser = (LoginUser)Session["LoginUser"];
+                    LoginUser logUser = (LoginUser)Session["LoggedUser"];
 
                     if (logUser != null)
                     {

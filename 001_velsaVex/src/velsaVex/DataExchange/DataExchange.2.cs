@@ -346,7 +346,7 @@ namespace velsaVex.DataExchange
 
             var known = referenceLookup == null
                 ? ""
-                : "Riferimenti registrati per " + refId + ": [" + string.Join(", ", referenceLookup.FindReferences(refId)) + "]. ";
+                : "Riferimenti registrati per " + refId + ": [" + string.Join(", ", referenceLookup.FindLogEntries(refId)) + "]. ";
 
             if (target == null)
                 return "Riferimento " + refId + " non trovato nel file. " + known;
@@ -366,7 +366,7 @@ namespace velsaVex.DataExchange
             if (referenceLookup != null)
             {
                 // Containers are listed only when no non-empty reference is registered for refId.
-                if (!referenceLookup.FindReferences(refId).Any(s => !string.IsNullOrEmpty(s)))
+                if (!referenceLookup.FindLogEntries(refId).Any(s => !string.IsNullOrEmpty(s)))
                 {
                     var parentIds = new List<string>();
                     JToken parent = target.Parent;

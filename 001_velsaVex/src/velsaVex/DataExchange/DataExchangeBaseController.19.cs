@@ -106,7 +106,7 @@ namespace velsaVex.DataExchange
                                          "",
                                          "",
                                          "",
-                                         jobID: jobID);
+                                         idThread: jobID);
                     // Cleared only after a successful write. After a failure it still holds the
                     // partial exchange.
                     CurrentExchange = null;

@@ -72,7 +72,7 @@ namespace velsaVex.DataExchange
                 }
 
                 // Procedo a caricare le configurazioni del Brand
-                if ((result |= win.ImportJalrotroData(dsPriceFile.Tables[0], db, h)) == 2)
+                if ((result |= win.ImportJalrotroData(dsPriceFile.Tables[0], Brand, db, h)) == 2)
                 {
                     throw new Exception("Errore durante il recupero delle informazioni dei Listini");
                 }

@@ -34,7 +34,7 @@ namespace velsaVex.DataExchange
 
         internal DataTable LoadDataTable(string path)
         {
-            var x = EnumerateStrings(path);
+            var x = ReadLines(path, Encoding.UTF8);
             DataTable table = new DataTable(System.IO.Path.GetFileNameWithoutExtension(path));
             try
             {
@@ -327,7 +327,7 @@ namespace velsaVex.DataExchange
                         RowNumber = -1
                     }.WriteLogEntry();
 
-                    WriteFileAndLog(newCmds, LogExceptionChain);
+                    WriteFileAndLog(newCmds, DelegateCache.Instance.LogExceptionChain);
                 }
 
                 // cmds entries are treated as file paths. The cleanup root is two levels up from
@@ -405,7 +405,7 @@ namespace velsaVex.DataExchange
                         RowNumber = -1
                     }.WriteLogEntry();
 
-                    WriteFileAndLog(newCmds, LogExceptionChainWithIds);
+                    WriteFileAndLog(newCmds, DelegateCache.Instance.LogExceptionChainWithIds);
 
                 }
 

@@ -12,8 +12,10 @@ namespace velsaVex.DataExchange
 {
     public partial class DataExchangeBaseController : ApiController
     {
-        private sealed partial class DelegateCache
+        protected internal sealed partial class DelegateCache
         {
+            internal static readonly DelegateCache Instance = new DelegateCache();
+
             internal string[] GetValuesFromEntry(KeyValuePair<string, string[]> entry)
             {
                 return entry.Value;

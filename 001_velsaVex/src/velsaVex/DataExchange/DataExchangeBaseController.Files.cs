@@ -30,6 +30,24 @@ namespace velsaVex.DataExchange
         internal List<string> DownloadFilesGruppoLibreria(IQuoteContext db, Brand brand, string filter) => GetBrandSourceFiles(db, brand, filter);
         internal List<string> GetExchangeFiles(IQuoteContext db, Brand brand, string filter) => GetBrandSourceFiles(db, brand, filter);
         internal List<string> GetListOfFilesToDelete(IQuoteContext db, Brand brand, string filter) => GetBrandSourceFiles(db, brand, filter);
+        internal List<string> GetExcelUpdated(IQuoteContext db, Brand brand, string filter) => GetBrandSourceFiles(db, brand, filter);
+
+        /// <summary>A table file of the brand's library folder: LibPath\Library\(library folder)\(name)(extension).</summary>
+        internal string BuildLibraryPath(string name, string extension, string libraryFolder)
+        {
+            return Path.Combine(LibPath, ResourceStrings.StringTable.GetParameterName(926575), libraryFolder, name + extension);
+        }
+
+        /// <summary>
+        /// Keeps a copy of the files handled by an import in LibPath\Storico\(name).zip; the files
+        /// themselves stay where they are.
+        /// </summary>
+        internal void CreaFileZipStorico(List<string> files, string name)
+        {
+            string folder = Path.Combine(LibPath, "Storico");
+            Directory.CreateDirectory(folder);
+            velsaVex.Helper.ZipUtils.ZipCryptedFiles(Path.Combine(folder, name + ".zip"), null, files, null, false, true);
+        }
 
         /// <summary>The newest file with the extension in the folder, or null.</summary>
         internal string GetFileUtente(string folder, Guid? processId, string extension)
@@ -51,6 +69,8 @@ namespace velsaVex.DataExchange
             return true;
         }
 
+        internal bool CopyFile(string source, string destination, Guid? processId) => SpostaNelFileSystem(source, destination, processId);
+
         /// <summary>
         /// Writes the start of a load to the exchange log (and the process log): type, brand,
         /// version.
@@ -61,11 +81,43 @@ namespace velsaVex.DataExchange
             return true;
         }
 
+        /// <summary>
+        /// Start of one sheet's import into the exchange: false when no exchange was handed over;
+        /// otherwise the step is logged.
+        /// </summary>
+        internal bool PrepareImport(string sheetName, IQuoteContext context, Guid? processId)
+        {
+            if (CurrentExchange == null)
+                return false;
+            return CreateLogFile(CurrentExchange.Type, sheetName, 0);
+        }
+
+        internal bool ValidateArticoliTabelle(string sheetName, IQuoteContext context, Guid? processId) => PrepareImport(sheetName, context, processId);
+        internal bool ValidaFile(string sheetName, IQuoteContext context, Guid? processId) => PrepareImport(sheetName, context, processId);
+        internal bool CanImport(string sheetName, IQuoteContext context, Guid? processId) => PrepareImport(sheetName, context, processId);
+
         internal bool CheckDuplicato(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
         internal bool CheckExchangeUpdated(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
         internal bool SetIdEBEmpty(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
+        internal bool DownloadLogInAdd(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
+        internal bool WriteFileInfo(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
+        internal bool UpdateJobInfo(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
+        internal bool LoadDataExchange(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
+
+        /// <summary>A navigation exchange starts from the languages (TryImportLanguages).</summary>
+        internal bool CreaMediaSet(IQuoteContext db) => TryImportLanguages(db);
+        internal bool WriteNavigazioneToXml(IQuoteContext db) => TryImportLanguages(db);
+        internal bool InitNavigation(IQuoteContext db) => TryImportLanguages(db);
+        internal bool PrepareNavigationData(IQuoteContext db) => TryImportLanguages(db);
+        internal bool ClearAllNavigation(IQuoteContext db) => TryImportLanguages(db);
 
         internal void SpostaVersionMarker(string file, IQuoteContext context) => RecordFileHash(file, context);
         internal void SetFileDownloaded(string file, IQuoteContext context) => RecordFileHash(file, context);
+        internal void SqLite2Excel(string file, IQuoteContext context) => RecordFileHash(file, context);
+        internal void ProcessExportFile(string file, IQuoteContext context) => RecordFileHash(file, context);
+        internal void RegisterExchangeFile(string file, IQuoteContext context) => RecordFileHash(file, context);
+        internal void SaveBlobFile(string file, IQuoteContext context) => RecordFileHash(file, context);
+        internal void MoveAndAddXmlFile(string file, IQuoteContext context) => RecordFileHash(file, context);
+        internal void ChecksForDependenciesBeforeFileMove(string file, IQuoteContext context) => RecordFileHash(file, context);
     }
 }

@@ -33,6 +33,8 @@ namespace velsaVex.DataExchange
         protected DataExchange CurrentExchange;
         /// <summary>Older name of CurrentExchange.</summary>
         protected internal DataExchange de { get => CurrentExchange; set => CurrentExchange = value; }
+        /// <summary>Another name of CurrentExchange.</summary>
+        protected internal DataExchange CachedData { get => CurrentExchange; set => CurrentExchange = value; }
 
         public string NomeBrandPadre;
 

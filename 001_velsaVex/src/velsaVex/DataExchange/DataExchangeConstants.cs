@@ -55,3 +55,42 @@ namespace velsaVex.DataExchange
         public const string ERR_0062 = "Error importing the exchange file of ";
     }
 }
+
+namespace velsaVex.DataExchange
+{
+    /// <summary>
+    /// Tokens of the exchange for values a URL segment or text field can't carry as they are
+    /// (TranslateSpecialValues): the empty string, null, and the line breaks and tab written as
+    /// escapes.
+    /// </summary>
+    public static class DataConfiguration
+    {
+        public const string EmptyString = "empty";
+        public const string NullString = velsaVex.Controllers.ConstStrings.NullString;
+        public const string CRLFResearch = "\\r\\n";
+        public const string CRLFInternal = "\r\n";
+        public const string TABResearch = "\\t";
+        public const string TABInternal = "\t";
+        public const string LFResearch = "\\n";
+        public const string LFInternal = "\n";
+        public const string CRResearch = "\\r";
+        public const string CRInternal = "\r";
+    }
+}
+
+namespace velsaVex.DataExchange
+{
+    /// <summary>Names of the article tag import (ArticleImportController4.ImportArticleTags).</summary>
+    public static class DataExchangeTag
+    {
+        /// <summary>The tag column of the articles sheet; without it no tags are imported.</summary>
+        public const string ART_TAG = "Tag";
+        public const string ELAB_START = "Tag import started";
+        public const string ELAB_END = "Tag import ended";
+        /// <summary>The tag list, appended to IQuoteContext.Disk.</summary>
+        public const string FILE_TO_USE = ":\\Temp\\Tags.csv";
+        public const char SEPARATOR = ';';
+        /// <summary>When true the lookup key leaves out field 12.</summary>
+        public const bool ForceZeroCode = false;
+    }
+}

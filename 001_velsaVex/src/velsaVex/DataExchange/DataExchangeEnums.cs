@@ -13,7 +13,9 @@ namespace velsaVex.DataExchange
         Brand,
         Statistic,
         Account,
-        Configuration
+        Configuration,
+        full,
+        CategoryCentroRicambio
     }
 
     /// <summary>

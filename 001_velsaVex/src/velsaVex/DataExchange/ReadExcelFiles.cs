@@ -45,6 +45,7 @@ namespace velsaVex.DataExchange
         public DataSet GetDatiArticolo(string NameFile, bool readOnly) => ReadSpreadsheet(NameFile, readOnly);
         public DataSet readAllFIleExcel(string NameFile, bool readOnly) => ReadSpreadsheet(NameFile, readOnly);
         public DataSet TransformFromExcel(string NameFile, bool readOnly) => ReadSpreadsheet(NameFile, readOnly);
+        public DataSet ReadCSV(string NameFile, bool readOnly) => ColumnReadInCSV(NameFile);
 
         /// <summary>
         /// One table named after the file. Values are split on ';'; a line with fewer values than
@@ -88,7 +89,7 @@ namespace velsaVex.DataExchange
                         continue;
 
                     SheetData sheetData = ((WorksheetPart)workbookPart.GetPartById(sh.Id.Value)).Worksheet.GetFirstChild<SheetData>();
-                    foreach (Row old in sheetData.Elements<Row>().Where(r => r.RowIndex != null && r.RowIndex.Value > 1).ToList())
+                    foreach (Row old in sheetData.Elements<Row>().Skip(1).ToList())
                         old.Remove();
 
                     uint rowIndex = 2;

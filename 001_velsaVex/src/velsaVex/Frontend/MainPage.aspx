@@ -33,9 +33,9 @@
 <dx:ASPxTextBox ID="TextBoxNameEditLayoutWindow" runat="server" />
 </dx:ASPxPopupControl>
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
-<dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" />
-<dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" />
-<dx:ASPxTextBox ID="RepeatedNewPasswordTextBox" runat="server" />
+<dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" Password="true" />
+<dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" Password="true" />
+<dx:ASPxTextBox ID="RepeatedNewPasswordTextBox" runat="server" Password="true" />
 <asp:Button ID="RefreshOffers" runat="server" Text="RefreshOffers" OnClick="RefreshOffers_Click" />
 <asp:Button ID="ButtonLogout" runat="server" Text="ButtonLogout" OnClick="ButtonLogout_Click" />
 <asp:Button ID="ButtonOK" runat="server" Text="ButtonOK" OnClick="ButtonOK_Click" />

@@ -8,8 +8,6 @@
 <head runat="server"><title>velsaVex</title></head>
 <body>
 <form id="form1" runat="server">
-<dx:ASPxComboBox ID="ComboboxLingua" runat="server" OnLoad="ComboboxLingua_Load" />
-<asp:ObjectDataSource ID="ObjectDataSource2" runat="server" />
 <asp:Button ID="DoNothing" runat="server" Text="DoNothing" />
 <dx:ASPxComboBox ID="ComboboxLingua" runat="server" OnLoad="ComboboxLingua_Load" />
 <asp:Button ID="RefreshOfferRows" runat="server" OnClick="RefreshOfferRows_Click" Text="RefreshOfferRows" />
@@ -45,9 +43,10 @@
 </Columns>
 </dx:ASPxGridView>
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
-<dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" />
-<dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" />
-<dx:ASPxTextBox ID="RepeatedNewPasswordTextBox" runat="server" />
+<dx:PopupControlContentControl ID="PopupControlContentControl" runat="server" />
+<dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" Password="true" />
+<dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" Password="true" />
+<dx:ASPxTextBox ID="RepeatedNewPasswordTextBox" runat="server" Password="true" />
 <asp:Button ID="ButtonOK" runat="server" OnClick="ButtonOK_Click" Text="ButtonOK" />
 </dx:ASPxPopupControl>
 <dx:ASPxPopupControl ID="LayoutNameWindow" runat="server">
@@ -62,6 +61,7 @@
 <asp:Button ID="EditLayoutWindowCancelButton" runat="server" OnClick="EditLayoutWindowCancelButton_Click" Text="EditLayoutWindowCancelButton" />
 </dx:ASPxPopupControl>
 <dx:ASPxPopupControl ID="ASPxTemplateChooser" runat="server">
+<dx:PopupControlContentControl ID="PopupControlContentControl1" runat="server" />
 <dx:ASPxComboBox ID="TemplateSelectionCombo" runat="server" />
 <dx:ASPxDateEdit ID="ASPxDateToPrint" runat="server" OnButtonClick="ASPxDateToPrint_ButtonClick" />
 <dx:ASPxButton ID="OkTemplate" runat="server" OnClick="OkTemplate_Click" Text="OkTemplate" />

@@ -15,9 +15,9 @@
 <asp:ObjectDataSource ID="ObjectDataSource1" runat="server" />
 <dx:ASPxGridView ID="GridListaOfferte" runat="server" OnDataBound="GridListaOfferte_DataBound" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
-<dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" />
-<dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" />
-<dx:ASPxTextBox ID="RepeatedNewPasswordTextBox" runat="server" />
+<dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" Password="true" />
+<dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" Password="true" />
+<dx:ASPxTextBox ID="RepeatedNewPasswordTextBox" runat="server" Password="true" />
 <asp:Button ID="ButtonLogout" runat="server" Text="ButtonLogout" OnClick="ButtonLogout_Click" />
 <asp:Button ID="ButtonOK" runat="server" Text="ButtonOK" OnClick="ButtonOK_Click" />
 </dx:ASPxPopupControl>

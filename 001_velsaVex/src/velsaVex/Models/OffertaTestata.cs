@@ -55,6 +55,10 @@ namespace velsaVex.Models
             get { return Valuta?.Sigla; }
         }
 
+        [ForeignKey("RifCountry")]
+        public Guid? RifCountry_Id { get; set; }
+        public virtual Country RifCountry { get; set; }
+
         [ForeignKey("CountryFrom")]
         public Guid? CountryFrom_Id { get; set; }
         public virtual Country CountryFrom { get; set; }
@@ -245,6 +249,12 @@ namespace velsaVex.Models
 
         [InverseProperty("RifIdOfferta")]
         public virtual List<OffertaRiga> Righe { get; set; }
+
+        /// <summary>
+        /// Righe di primo livello, riempite da LoadChildrens (ognuna con i propri figli).
+        /// </summary>
+        [NotMapped]
+        public List<OffertaRiga> Childrens { get; set; }
         [InverseProperty("Offerta")]
         public virtual List<ListinoOfferta> Listini { get; set; }
         [InverseProperty("Offerta")]
@@ -494,17 +504,58 @@ namespace velsaVex.Models
         #endregion row chain
 
         /// <summary>
-        /// Carica i figli diretti di ogni riga (vedi OffertaRiga.LoadChildrens).
+        /// Carica i figli diretti di ogni riga (vedi OffertaRiga.LoadChildrens) e in Childrens le
+        /// righe di primo livello, ordinate come i figli (per NumeroRiga).
         /// </summary>
         public void LoadChildrens()
         {
-            if (Righe != null)
+            if (Righe == null)
             {
-                foreach (OffertaRiga riga in Righe)
-                {
-                    riga.LoadChildrens();
-                }
+                Childrens = null;
+                return;
             }
+            foreach (OffertaRiga riga in Righe)
+            {
+                riga.LoadChildrens();
+            }
+            Childrens = RigheRadice.OrderBy(r => r.NumeroRiga).ToList();
+        }
+
+        /// <summary>
+        /// Copia con un nuovo Id e copie dei costi aggiuntivi; con cloneRighe anche le righe
+        /// (OffertaRiga.Clone) con Parent e Next rimappati sulle copie. Le altre liste restano
+        /// condivise con l'originale.
+        /// </summary>
+        public OffertaTestata Clone(bool cloneRighe)
+        {
+            OffertaTestata copia = (OffertaTestata)MemberwiseClone();
+            copia.Id = Guid.NewGuid();
+            copia.CostiAggiuntivi = CostiAggiuntivi?.Select(c =>
+            {
+                CostoAggiuntivo costo = c.Clone();
+                costo.Offerta = copia;
+                return costo;
+            }).ToList();
+            if (cloneRighe && Righe != null)
+            {
+                Dictionary<OffertaRiga, OffertaRiga> copie = Righe.ToDictionary(r => r, r => r.Clone(copia, true));
+                foreach (KeyValuePair<OffertaRiga, OffertaRiga> coppia in copie)
+                {
+                    OffertaRiga collegata;
+                    if (coppia.Key.Parent != null && copie.TryGetValue(coppia.Key.Parent, out collegata))
+                    {
+                        coppia.Value.Parent = collegata;
+                        coppia.Value.Parent_Id = collegata.Id;
+                    }
+                    if (coppia.Key.Next != null && copie.TryGetValue(coppia.Key.Next, out collegata))
+                    {
+                        coppia.Value.Next = collegata;
+                        coppia.Value.Next_Id = collegata.Id;
+                    }
+                }
+                copia.Righe = copie.Values.ToList();
+            }
+            return copia;
         }
 
         /// <summary>

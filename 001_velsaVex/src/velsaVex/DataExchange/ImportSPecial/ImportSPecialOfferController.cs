@@ -249,8 +249,8 @@ namespace velsaVex.DataExchange.ImportSPecial
                         string offerNames = ResourceStrings.StringTable.GetParameterName(1041209) + offerRecord.Field<string>(ResourceStrings.StringTable.GetParameterName(16803)) + ResourceStrings.StringTable.GetParameterName(1042795);
                         string closeName = ResourceStrings.StringTable.GetParameterName(1041209) + offerRecord.Field<string>(ResourceStrings.StringTable.GetParameterName(6431)) + ResourceStrings.StringTable.GetParameterName(1042795);
 
-                        offer.TestoApertura = System.Text.Encoding.ASCII.GetBytes(offerNames);
-                        offer.TestoChiusura = System.Text.Encoding.ASCII.GetBytes(closeName);
+                        offer.TestoApertura = offerNames;
+                        offer.TestoChiusura = closeName;
 
                         offer.Oggetto = offerName;
 
@@ -310,12 +310,12 @@ namespace velsaVex.DataExchange.ImportSPecial
                         {
                             List<WorkgroupTenantListino> filteredWorkgroupTenantListino = workgroupTenantListino.Where(x => x.TenantListino.Listino.RifIdBrand.Descrizione.Equals(offerInformationRow.Field<string>(ResourceStrings.StringTable.GetParameterName(1236805)), StringComparison.OrdinalIgnoreCase)).ToList();
 
-                            Listino listino = filteredWorkgroupTenantListino.FirstOrDefault(x => x.TenantListino.Listino.TipoListino == Models.TipoListino.Listino && x.TenantListino.Listino.Descrizione.Equals(offerInformationRow.Field<string>(ResourceStrings.StringTable.GetParameterName(1236850)), StringComparison.OrdinalIgnoreCase))?.TenantListino?.Listino;
+                            Listino listino = filteredWorkgroupTenantListino.FirstOrDefault(x => x.TenantListino.Listino.TipoListino == Models.TipoListino.Prezzo && x.TenantListino.Listino.Descrizione.Equals(offerInformationRow.Field<string>(ResourceStrings.StringTable.GetParameterName(1236850)), StringComparison.OrdinalIgnoreCase))?.TenantListino?.Listino;
 
                             Listino CostListino = filteredWorkgroupTenantListino.FirstOrDefault(x => x.TenantListino.Listino.TipoListino == Models.TipoListino.Costo && x.TenantListino.Listino.Descrizione.Equals(offerInformationRow.Field<string>(ResourceStrings.StringTable.GetParameterName(1236887)), StringComparison.OrdinalIgnoreCase))?.TenantListino?.Listino;
 
                             ListinoOfferta offerPriceList = new ListinoOfferta();
-                            if (listino != null && listino.TipoListino == Models.TipoListino.Listino)
+                            if (listino != null && listino.TipoListino == Models.TipoListino.Prezzo)
                             {
                                 offerPriceList.Listino = listino;
                             }

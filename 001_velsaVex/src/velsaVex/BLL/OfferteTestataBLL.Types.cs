@@ -1,0 +1,197 @@
+using System;
+using System.Collections.Generic;
+using velsaVex.Enums;
+using velsaVex.Models;
+
+namespace velsaVex.BLL
+{
+    /// <summary>
+    /// Values and rows the pages' data sources hand over.
+    /// </summary>
+    public partial class OfferteTestataBLL
+    {
+        /// <summary>
+        /// Which kind of object a description belongs to.
+        /// </summary>
+        public enum TipoDescrizione
+        {
+            Proprieta,
+            ValoreLocalizzato,
+            TipoAllacciamento,
+            Navigazione,
+            DescrizioneBreve,
+            DescrizioneLunga,
+            SchedaTecnica,
+            ValoreLocalizzatoInformazione
+        }
+
+        /// <summary>
+        /// State of a brand's library for a customer.
+        /// </summary>
+        public enum BrandState
+        {
+            NonAncoraRichiesto,
+            Richiedibile,
+            Requestable,
+            Pending,
+            UnderRequest,
+            Accettato,
+            Rifiutato,
+            FreeDaScaricare,
+            FreeScaricato,
+            SenzaListini,
+            Cancellato
+        }
+
+        /// <summary>
+        /// State of a user's access to a brand.
+        /// </summary>
+        public enum BrandStateUser
+        {
+            NonAttivo,
+            Attivo,
+            Pending
+        }
+
+        /// <summary>
+        /// Which finished jobs a job list shows.
+        /// </summary>
+        public enum TerminatedJobs
+        {
+            LastDay,
+            Last10Days,
+            All
+        }
+
+        public class BrandWithState
+        {
+            public Guid Id { get; set; }
+            public BrandState Stato { get; set; }
+            public string Descrizione { get; set; }
+            public Brand RifBrand { get; set; }
+            public bool IsGroupBrand { get; set; }
+        }
+
+        public class ListinoSerializable
+        {
+            public Guid Id { get; set; }
+            public string Descrizione { get; set; }
+            public string RifDescrizioneBrand { get; set; }
+            public string Class { get; set; }
+            public string Valuta { get; set; }
+            public string TipoListino { get; set; }
+            public string DataValidita { get; set; }
+        }
+
+        public class ListinoWithGrantRevoke
+        {
+            public ListinoSerializable Listino { get; set; }
+            public bool Grant { get; set; }
+            public Guid? WorkgroupTenantListinoId { get; set; }
+            public Guid WorkgroupId { get; set; }
+        }
+
+        public class JobTypeSerializable
+        {
+            public string JobName { get; set; }
+            public bool Hidden { get; set; }
+        }
+
+        public class JobParameterSerializable
+        {
+            public double? DblValue { get; set; }
+            public string InternalName { get; set; }
+            public int? IntValue { get; set; }
+            public int? Order { get; set; }
+            public string StrValue { get; set; }
+            public ValueTypes ValueType { get; set; }
+        }
+
+        public class JobSerializable
+        {
+            public Guid Id { get; set; }
+            public Guid? RifUtenteCreazioneId { get; set; }
+            public string RifUtenteCreazioneNomeCognome { get; set; }
+            public DateTime DataCreazione { get; set; }
+            public DateTime? ExecutionDate { get; set; }
+            public JobStatus? JobStatus { get; set; }
+            public int? Priority { get; set; }
+            public int? ReturnCode { get; set; }
+            public bool? Requeued { get; set; }
+            public double? ThreadProgress { get; set; }
+            public JobTypeSerializable JobType { get; set; }
+            public List<JobParameterSerializable> Parameters { get; set; }
+            public string ParametersString { get; set; }
+        }
+
+        public class CampoAggiunte
+        {
+            public string Text { get; set; }
+            public int Value { get; set; }
+        }
+
+        public class WorkgroupTree
+        {
+            public Guid Id { get; set; }
+            public Guid? Parent { get; set; }
+            public string Descrizione { get; set; }
+        }
+
+        public class ModuloLicenza
+        {
+            public TipoSoftware TipoModulo { get; set; }
+            public bool Grant { get; set; }
+        }
+
+        public class CountrySerializable
+        {
+            public Guid Id { get; set; }
+            public string Descrizione { get; set; }
+            public bool Grant { get; set; }
+            public Guid? CountryManagementId { get; set; }
+        }
+
+        public class BrandManagementSerializable
+        {
+            public Guid BrandId { get; set; }
+            public Guid? BrandManagementId { get; set; }
+            public bool Grant { get; set; }
+            public bool IsDefault { get; set; }
+            public string DescrizioneBrand { get; set; }
+            public string DescrizioneParentBrand { get; set; }
+        }
+
+        public class PermessoWithGrantRevoke
+        {
+            public Guid Id { get; set; }
+            public Permesso Permesso { get; set; }
+            public bool Grant { get; set; }
+        }
+
+        public class RichiestaBrandWithAnagrafica
+        {
+            public Guid Id { get; set; }
+            public DateTime? Data_Richiesta { get; set; }
+            public Brand RifBrand { get; set; }
+            public LoginUser RifManager { get; set; }
+            public LoginUser RifUser { get; set; }
+            public StatoRichiesta? Stato { get; set; }
+            public Anagrafica RifAnagrafica { get; set; }
+            public string RagioneSocialeToShow { get; set; }
+            public string NazioneToShow { get; set; }
+            public string CittaToShow { get; set; }
+            public string IndirizzoToShow { get; set; }
+            public string ProvinciaToShow { get; set; }
+        }
+
+        public class ConfigurazioneUnitaMisuraItemWrapper
+        {
+            public string Id { get; set; }
+            public string PropertyName { get; set; }
+            public string UMName { get; set; }
+            public Guid IdGrandezza { get; set; }
+            public ConfigurazioneUnitaMisuraItem ConfUM { get; set; }
+            public TipoLivello Level { get; set; }
+        }
+    }
+}

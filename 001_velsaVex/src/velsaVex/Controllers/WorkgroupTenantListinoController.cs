@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
+using System.Net;
+using System.Web.Http;
+using velsaVex.DAL;
+using velsaVex.DataExchange;
+using velsaVex.Models;
+
+namespace velsaVex.Controllers
+{
+    /// <summary>
+    /// WorkgroupTenantListinoController - REST API per CRUD di WorkgroupTenantListino
+    /// </summary>
+    public class WorkgroupTenantListinoController : ControllerBase<WorkgroupTenantListino>
+    {
+        #region Constructor
+
+        public WorkgroupTenantListinoController() : base() { }
+
+        public WorkgroupTenantListinoController(String tenantName) : base(tenantName) { }
+
+        public WorkgroupTenantListinoController(IQuoteContext db) : base(db) { }
+
+        #endregion
+
+        #region API Actions Override
+
+        public IHttpActionResult PostWorkgroupTenantListino(Guid id, WorkgroupTenantListino record)
+        {
+            try
+            {
+                return _PostRecord(record);
+            }
+            catch (Exception ex)
+            {
+                new DataExchangeWriteLog() { ErrorID = 7261, ErrorMessage = ex.Message }.WriteLogEntry();
+                return Content(HttpStatusCode.InternalServerError, 7261);
+            }
+        }
+
+        #endregion
+
+        #region Helper
+
+        /// <summary>
+        /// The link of the workgroup to the tenant's price list listinoId; null when there is none.
+        /// </summary>
+        internal WorkgroupTenantListino FindByWorkgroupAndListino(Guid workgroupId, Guid listinoId)
+        {
+            return db.WorkgroupsTenantListini.Include(w => w.TenantListino.Listino)
+                .FirstOrDefault(w => w.Workgroup_Id == workgroupId && w.TenantListino.Listino_Id == listinoId);
+        }
+
+        /// <summary>
+        /// The links of the workgroup to the price lists of the brand.
+        /// </summary>
+        internal List<WorkgroupTenantListino> GetByBrandAndWorkgroup(Guid brandId, Guid workgroupId)
+        {
+            return db.WorkgroupsTenantListini.Include(w => w.TenantListino.Listino.RifIdBrand).Include(w => w.Workgroup)
+                .Where(w => w.Workgroup_Id == workgroupId && w.TenantListino.Listino.RifIdBrand.Id == brandId).ToList();
+        }
+
+        /// <summary>
+        /// Brand and price list of every price list linked to the workgroup.
+        /// </summary>
+        internal List<(Guid IdBrand, Guid IdListino)> GetBrandAssociatedBy_WKGId(Guid workgroupId)
+        {
+            return db.WorkgroupsTenantListini.Where(w => w.Workgroup_Id == workgroupId && w.TenantListino.Listino.RifIdBrand != null)
+                .Select(w => new { IdBrand = w.TenantListino.Listino.RifIdBrand.Id, IdListino = w.TenantListino.Listino.Id })
+                .ToList().Select(x => (x.IdBrand, x.IdListino)).ToList();
+        }
+
+        #endregion
+    }
+}

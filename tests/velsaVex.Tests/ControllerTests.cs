@@ -1,0 +1,201 @@
+using System;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Web.Http;
+using System.Web.Http.Results;
+using Newtonsoft.Json;
+using velsaVex.Controllers;
+using velsaVex.DAL;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>Web API controllers on IQuoteContext over a fresh SQLite file.</summary>
+    public class ControllerTests
+    {
+        static string SchemaScript([CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+        }
+
+        static void FreshDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexCtl-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            IQuoteContext.LibPath = dir;
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+        }
+
+        /// <summary>An in-memory host with the routes the application registers.</summary>
+        static HttpClient Host()
+        {
+            var config = new HttpConfiguration();
+            config.MapHttpAttributeRoutes();
+            config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{id}", new { id = RouteParameter.Optional });
+            config.Formatters.JsonFormatter.SerializerSettings.PreserveReferencesHandling = PreserveReferencesHandling.Objects;
+            config.Formatters.JsonFormatter.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
+            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
+            config.EnsureInitialized();
+            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/") };
+        }
+
+        static StringContent Json(object value)
+        {
+            return new StringContent(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json");
+        }
+
+        [Fact]
+        public void LinguaCreateListGetUpdateDeleteThroughTheController()
+        {
+            FreshDatabase();
+            Guid id;
+            using (var controller = new LinguaController(new IQuoteContext()))
+            {
+                var created = Assert.IsType<CreatedAtRouteNegotiatedContentResult<Lingua>>(
+                    controller.PostLingua(Guid.Empty, new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040 }));
+                Assert.Equal("DefaultApi", created.RouteName);
+                id = created.Content.Id;
+                Assert.NotEqual(Guid.Empty, id);
+                Assert.Equal(id, (Guid)created.RouteValues["id"]);
+            }
+            using (var controller = new LinguaController(new IQuoteContext()))
+            {
+                Assert.Single(controller.GetRecords().ToList(), l => l.Id == id);
+                var letta = Assert.IsType<OkNegotiatedContentResult<Lingua>>(controller.GetRecord(id)).Content;
+                Assert.Equal("Italiano", letta.Descrizione);
+
+                var modifica = new Lingua { Id = id, Descrizione = "Italiano (IT)", DescrizioneBreve = "IT", Lcid = 1040 };
+                var aggiornata = Assert.IsType<OkNegotiatedContentResult<Lingua>>(controller.PutLingua(id, modifica)).Content;
+                Assert.Equal("Italiano (IT)", aggiornata.Descrizione);
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal("Italiano (IT)", db.Lingue.Single(l => l.Id == id).Descrizione);
+            }
+            using (var controller = new LinguaController(new IQuoteContext()))
+            {
+                Assert.IsType<OkNegotiatedContentResult<Lingua>>(controller.DeleteRecord(id));
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.False(db.Lingue.Any(l => l.Id == id));
+            }
+        }
+
+        [Fact]
+        public void LinguaWithAWrongIdIsNotFound()
+        {
+            FreshDatabase();
+            Guid missing = Guid.NewGuid();
+            using (var controller = new LinguaController(new IQuoteContext()))
+            {
+                Assert.IsType<NotFoundResult>(controller.GetRecord(missing));
+                Assert.IsType<NotFoundResult>(controller.DeleteRecord(missing));
+                Assert.IsType<NotFoundResult>(controller.PutLingua(missing, new Lingua { Id = missing, Descrizione = "x" }));
+            }
+        }
+
+        [Fact]
+        public void LinguaOverTheRoutes()
+        {
+            FreshDatabase();
+            using (HttpClient client = Host())
+            {
+                HttpResponseMessage post = client.PostAsync("api/Lingua/" + Guid.Empty, Json(new Lingua { Descrizione = "English", DescrizioneBreve = "EN", Lcid = 1033 })).Result;
+                Assert.Equal(HttpStatusCode.Created, post.StatusCode);
+                string idText = post.Headers.Location.AbsolutePath.Split('/').Last();
+                Guid id = Guid.Parse(idText);
+
+                HttpResponseMessage list = client.GetAsync("api/Lingua").Result;
+                Assert.Equal(HttpStatusCode.OK, list.StatusCode);
+                Assert.Contains("English", list.Content.ReadAsStringAsync().Result);
+
+                HttpResponseMessage get = client.GetAsync("api/Lingua/" + id).Result;
+                Assert.Equal(HttpStatusCode.OK, get.StatusCode);
+
+                HttpResponseMessage put = client.PutAsync("api/Lingua/" + id, Json(new Lingua { Id = id, Descrizione = "English (US)", DescrizioneBreve = "EN", Lcid = 1033 })).Result;
+                Assert.Equal(HttpStatusCode.OK, put.StatusCode);
+                Assert.Contains("English (US)", put.Content.ReadAsStringAsync().Result);
+
+                Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("api/Lingua/" + Guid.NewGuid()).Result.StatusCode);
+
+                Assert.Equal(HttpStatusCode.OK, client.DeleteAsync("api/Lingua/" + id).Result.StatusCode);
+                Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("api/Lingua/" + id).Result.StatusCode);
+            }
+        }
+
+        [Fact]
+        public void QueryByFunctionReturnsTheRecordsTheSqlSelects()
+        {
+            FreshDatabase();
+            using (var db = new IQuoteContext())
+            {
+                db.Lingue.Add(new Lingua { Descrizione = "English", DescrizioneBreve = "EN", Lcid = 1033 });
+                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040 });
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                var query = new { queryString = "SELECT * FROM Lingue WHERE Lcid = {0}", parms = new object[] { 1040 } };
+                HttpResponseMessage post = client.PostAsync("api/Lingua/ByLcid", Json(query)).Result;
+                Assert.Equal(HttpStatusCode.OK, post.StatusCode);
+                Lingua[] found = JsonConvert.DeserializeObject<Lingua[]>(post.Content.ReadAsStringAsync().Result);
+                Assert.Equal("Italiano", Assert.Single(found).Descrizione);
+            }
+        }
+
+        [Fact]
+        public void OffertaTestataPostedThroughItsControllerIsCreated()
+        {
+            FreshDatabase();
+            using (HttpClient client = Host())
+            {
+                HttpResponseMessage post = client.PostAsync("api/OffertaTestata/" + Guid.Empty, Json(new OffertaTestata { Codice = "Q-1", Descrizione = "Offerta" })).Result;
+                Assert.Equal(HttpStatusCode.Created, post.StatusCode);
+                Guid id = Guid.Parse(post.Headers.Location.AbsolutePath.Split('/').Last());
+                using (var db = new IQuoteContext())
+                {
+                    OffertaTestata offerta = db.OfferteTestata.Single(o => o.Id == id);
+                    Assert.Equal("Q-1", offerta.Codice);
+                    Assert.NotNull(offerta.DataModifica);
+                }
+            }
+        }
+
+        [Fact]
+        public void CreaNuovaOffertaNumbersTheCodeAfterThePrefixAndChecksItOut()
+        {
+            FreshDatabase();
+            Guid userId;
+            using (var db = new IQuoteContext())
+            {
+                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true });
+                var user = new LoginUser { LogName = "mario" };
+                db.LoginUsers.Add(user);
+                db.OfferteTestata.Add(new OffertaTestata { Codice = "PR1", DataCreazione = DateTime.Now });
+                db.SaveChanges();
+                userId = user.Id;
+            }
+            using (HttpClient client = Host())
+            {
+                HttpResponseMessage get = client.GetAsync($"api/OffertaTestata/CreaNuovaOfferta/{userId}/PR/null/true/false/null").Result;
+                Assert.Equal(HttpStatusCode.OK, get.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                OffertaTestata nuova = db.OfferteTestata.Include(o => o.CurrentCheckout.CheckoutId.Utente).Single(o => o.Codice != "PR1");
+                Assert.Equal("PR2", nuova.Codice);
+                Assert.Equal(userId, nuova.CurrentCheckout.CheckoutId.Utente.Id);
+                Assert.Equal(nuova.Id, nuova.CurrentCheckout.Chiave);
+            }
+        }
+    }
+}

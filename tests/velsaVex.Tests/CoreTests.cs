@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using velsaVex.DAL;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>IQuoteContext on a fresh SQLite file and the offer header's computing methods.</summary>
+    public class CoreTests
+    {
+        static string SchemaScript([CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+        }
+
+        /// <summary>Points |DataDirectory| at a new empty folder and creates the tables there.</summary>
+        static void FreshDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexCore-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+        }
+
+        static OffertaRiga Riga(RowType tipo, double importoTotale, long numero)
+        {
+            return new OffertaRiga { Id = Guid.NewGuid(), Tipo = tipo, ImportoTotale = importoTotale, NumeroRiga = numero, DataCreazione = DateTime.Now };
+        }
+
+        /// <summary>
+        /// A row built without OffertaRiga's constructor, which parses a hidden GUID
+        /// (StringTable 929834) and throws here; the header's rules under test do not use it.
+        /// </summary>
+        static OffertaRiga RigaSenzaCostruttore(RowType tipo, double importoTotale, long numero)
+        {
+            var riga = (OffertaRiga)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(OffertaRiga));
+            riga.Id = Guid.NewGuid();
+            riga.Tipo = tipo;
+            riga.ImportoTotale = importoTotale;
+            riga.NumeroRiga = numero;
+            return riga;
+        }
+
+        [Fact(Skip = "Blocked: OffertaRiga() builds its base unit id from a hidden string (StringTable 929834), whose neutral token is not a GUID, so no row can be created here.")]
+        public void OfferSavedWithTwoRowsGivesItsTotalBack()
+        {
+            FreshDatabase();
+            Guid id;
+            using (var db = new IQuoteContext())
+            {
+                var offerta = new OffertaTestata { Codice = "Q1", DataCreazione = DateTime.Now, Righe = new List<OffertaRiga>() };
+                offerta.Righe.Add(Riga(RowType.Item, 120.5, 1));
+                offerta.Righe.Add(Riga(RowType.Item, 79.5, 2));
+                db.OfferteTestata.Add(offerta);
+                db.SaveChanges();
+                id = offerta.Id;
+            }
+            using (var db = new IQuoteContext())
+            {
+                OffertaTestata letta = db.OfferteTestata.Include(o => o.Righe).Single(o => o.Id == id);
+                Assert.Equal(2, letta.Righe.Count);
+                Assert.Equal(200.0, letta.GetTotaleImportoVendita(), 6);
+            }
+        }
+
+        [Fact]
+        public void SchemaIsAppliedOnlyToANewDatabase()
+        {
+            FreshDatabase();
+            using (var db = new IQuoteContext())
+            {
+                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", ValoreDefault = true });
+                db.SaveChanges();
+            }
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(1, db.Lingue.Count());
+            }
+        }
+
+        [Fact]
+        public void SaleTotalLeavesOutOptionalRowsAndCountsChildrenOnce()
+        {
+            var offerta = new OffertaTestata { Righe = new List<OffertaRiga>() };
+            var articolo = RigaSenzaCostruttore(RowType.Item, 100, 1);
+            var opzionale = RigaSenzaCostruttore(RowType.Item_Optional, 50, 2);
+            var accessorio = RigaSenzaCostruttore(RowType.Accessory, 10, 3);
+            accessorio.Parent = articolo;
+            accessorio.Parent_Id = articolo.Id;
+            foreach (var r in new[] { articolo, opzionale, accessorio })
+            {
+                r.RifIdOfferta = offerta;
+                offerta.Righe.Add(r);
+            }
+            offerta.LoadChildrens();
+
+            Assert.Equal(110.0, offerta.GetTotaleImportoVendita(), 6);
+        }
+
+        [Fact]
+        public void HeaderDiscountsCascade()
+        {
+            var offerta = new OffertaTestata { Scontovendita1 = 10, Scontovendita2 = 5 };
+            Assert.Equal(14.5, offerta.GetScontoTotale(), 6);
+
+            offerta.Righe = new List<OffertaRiga> { RigaSenzaCostruttore(RowType.Item, 2000, 1) };
+            offerta.ScontoCassa = 10;
+            offerta.AliquotaIva = 22;
+            Assert.Equal(1710.0, offerta.GetTotaleScontato(), 6);
+            Assert.Equal(1700.0, offerta.GetTotaleSenzaIva(), 6);
+            Assert.Equal(374.0, offerta.GetIva(true), 6);
+        }
+
+        [Fact]
+        public void RenumberingFollowsTheNextChainAndNumbersArticlesPerZone()
+        {
+            var offerta = new OffertaTestata { Righe = new List<OffertaRiga>(), AutoNum = AutoNum.PerZona, AutoNumZone = AutoNum.Totale, AutoNumStartFrom = 1, AutoNumZonaStartFrom = 1 };
+            var zona1 = RigaSenzaCostruttore(RowType.Area, 0, 0);
+            var zona2 = RigaSenzaCostruttore(RowType.Area, 0, 0);
+            zona2.Next = zona1;
+            var a = RigaSenzaCostruttore(RowType.Item, 1, 0);
+            var b = RigaSenzaCostruttore(RowType.Item, 1, 0);
+            var c = RigaSenzaCostruttore(RowType.Item, 1, 0);
+            a.Parent = zona1; b.Parent = zona1; b.Next = a;
+            c.Parent = zona2;
+            offerta.Righe.AddRange(new[] { c, b, zona2, a, zona1 });
+
+            offerta.OrdinaRighePerNumeroRiga(null);
+
+            Assert.Equal(new[] { zona1, a, b, zona2, c }, offerta.Righe);
+            Assert.Equal(new long?[] { 1, 2, 3, 4, 5 }, offerta.Righe.Select(r => r.NumeroRiga));
+            Assert.Equal(new[] { "1", "1", "2", "2", "1" }, offerta.Righe.Select(r => r.PosizioneValore));
+        }
+    }
+}

@@ -1,0 +1,220 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using velsaVex.DAL;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>
+    /// The data exchange jobs: the brand catalogue import (ImportData) and the special offer import.
+    /// The job classes are reached by name, as the thread manager reaches them, so this file builds
+    /// whether or not they are in the build yet; a job that is not there fails its test.
+    /// </summary>
+    public class DataExchangeTests
+    {
+        static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
+
+        static Type JobType(string name) => typeof(IQuoteContext).Assembly.GetType(name, true);
+
+        static object Call(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, args);
+
+        static string SchemaScript([CallerFilePath] string here = "") =>
+            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+
+        /// <summary>A new library folder (IQuoteContext.LibPath) and a new database in it.</summary>
+        static string FreshLibrary(bool withDatabase)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexDx-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            IQuoteContext.LibPath = dir;
+            if (withDatabase)
+            {
+                AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+                Database.SetInitializer<IQuoteContext>(null);
+                IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            }
+            return dir;
+        }
+
+        #region Brand catalogue import (GET api/DataExchange/ImportData/{BrandName})
+
+        /// <summary>The article columns of the brand's price list sheet (ArticleImportController4).</summary>
+        static readonly int[] ArticleColumns = { 6454, 22077, 15319, 1036760, 970244, 970255, 970266, 970279, 970292, 970357, 970382, 970407, 970434, 1036787, 1036810, 929386 };
+
+        static void AddSheet(WorkbookPart wb, Sheets sheets, string name, string[] header, string[][] rows)
+        {
+            var part = wb.AddNewPart<WorksheetPart>();
+            var data = new SheetData();
+            foreach (var values in new[] { header }.Concat(rows))
+            {
+                var row = new Row();
+                foreach (string v in values)
+                    row.Append(new Cell { DataType = CellValues.InlineString, InlineString = new InlineString(new Text(v)) });
+                data.Append(row);
+            }
+            part.Worksheet = new Worksheet(data);
+            sheets.Append(new Sheet { Id = wb.GetIdOfPart(part), SheetId = (uint)sheets.Count() + 1, Name = name });
+        }
+
+        /// <summary>The supplier's workbook as the brand delivers it, in the brand's DataExchange folder.</summary>
+        static void BrandWorkbook(string lib, string brand, int[] columns, params string[] codes)
+        {
+            string folder = Path.Combine(lib, "PrivateAttachments", "DataExchange", brand);
+            Directory.CreateDirectory(folder);
+            string[] header = columns.Select(T).ToArray();
+            string[][] rows = codes.Select(c => columns.Select(col => col == 6454 ? c : col == 22077 ? "Fornitore" : col == 15319 ? "Modello " + c : col == 1036760 ? "1" : "10").ToArray()).ToArray();
+            using (var doc = SpreadsheetDocument.Create(Path.Combine(folder, "Listino.xlsx"), SpreadsheetDocumentType.Workbook))
+            {
+                var wb = doc.AddWorkbookPart();
+                wb.Workbook = new Workbook();
+                var sheets = wb.Workbook.AppendChild(new Sheets());
+                AddSheet(wb, sheets, T(985874), header, rows);
+                AddSheet(wb, sheets, "Articoli", header, rows);
+                AddSheet(wb, sheets, "Sheet1", header, rows);
+                wb.Workbook.Save();
+            }
+        }
+
+        /// <summary>Starts the ImportData thread as the route does and waits until the thread manager reports it finished.</summary>
+        static void RunImportData(string brandName)
+        {
+            var manager = Activator.CreateInstance(JobType("velsaVex.Controllers.ThreadManagerController"));
+            var controller = Activator.CreateInstance(JobType("velsaVex.DataExchange.DataExchangeBaseController"));
+            var id = (Guid)Call(manager, "StartBackgroundMethod", null, "ImportData", controller, new object[] { brandName });
+            Assert.NotEqual(Guid.Empty, id);
+            for (int i = 0; i < 600; i++)
+            {
+                object info = Call(manager, "GetThread", id);
+                if (info != null && (bool)info.GetType().GetProperty("Finito").GetValue(info))
+                {
+                    Assert.Equal(100d, (double)info.GetType().GetProperty("ProgressMain").GetValue(info));
+                    return;
+                }
+                Thread.Sleep(100);
+            }
+            throw new TimeoutException("ImportData did not finish");
+        }
+
+        static Guid AddBrand(string name)
+        {
+            var id = Guid.NewGuid();
+            using (var db = new IQuoteContext())
+            {
+                db.Brands.Add(new Brand { Id = id, Descrizione = name, LastUpdateVersion = 0 });
+                db.SaveChanges();
+            }
+            return id;
+        }
+
+        [Fact]
+        public void ImportDataJobLoadsTheArticlesOfTheBrandWorkbook()
+        {
+            string lib = FreshLibrary(true);
+            string brand = T(990922);
+            Guid brandId = AddBrand(brand);
+            BrandWorkbook(lib, brand, ArticleColumns, "ART-1", "ART-2");
+
+            RunImportData(brand);
+
+            using (var db = new IQuoteContext())
+            {
+                var codes = db.Articoli.Where(a => a.RifBrand_Id == brandId).Select(a => a.Codice).OrderBy(c => c).ToList();
+                Assert.Equal(new[] { "ART-1", "ART-2" }, codes);
+            }
+        }
+
+        [Fact]
+        public void ImportDataJobRefusesAWorkbookWithAMissingColumn()
+        {
+            string lib = FreshLibrary(true);
+            string brand = T(990922);
+            Guid brandId = AddBrand(brand);
+            // The model column (15319) is left out.
+            BrandWorkbook(lib, brand, ArticleColumns.Where(c => c != 15319).ToArray(), "ART-1");
+
+            RunImportData(brand);
+
+            using (var db = new IQuoteContext())
+                Assert.Empty(db.Articoli.Where(a => a.RifBrand_Id == brandId).ToList());
+        }
+
+        #endregion
+
+        #region Special offer import (api/ImportSPecialOffer)
+
+        static void Sql(string file, params string[] commands)
+        {
+            using (var cn = new SQLiteConnection("Data Source=" + file))
+            {
+                cn.Open();
+                foreach (string sql in commands)
+                    using (var cmd = new SQLiteCommand(sql, cn))
+                        cmd.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>The special offer's SQLite file as the offer program writes it: its sale terms and its user.</summary>
+        static string SpecialOfferFile(string lib, string name, bool withTerms)
+        {
+            string folder = Path.Combine(lib, T(990523));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, name + T(1040961));
+            var sql = new List<string>
+            {
+                $"create table \"{T(1040999)}\" (\"{T(1041071)}\" text)",
+                $"insert into \"{T(1040999)}\" values ('AG01')",
+            };
+            if (withTerms)
+            {
+                sql.Add($"create table \"{T(1040972)}\" (\"{T(917953)}\" integer, \"{T(1041032)}\" text)");
+                sql.Add($"insert into \"{T(1040972)}\" values (3, 'Pagamento'), (7, 'Consegna')");
+            }
+            Sql(file, sql.ToArray());
+            return file;
+        }
+
+        static List<string[]> SaleTerms(string name)
+        {
+            var controller = Activator.CreateInstance(JobType("velsaVex.DataExchange.ImportSPecial.ImportSPecialOfferController"));
+            return (List<string[]>)Call(controller, "GetListSaleTerms", name);
+        }
+
+        [Fact]
+        public void SpecialOfferSaleTermsAreReadFromTheSQLiteFile()
+        {
+            string lib = FreshLibrary(false);
+            string file = SpecialOfferFile(lib, "OFF1", true);
+
+            List<string[]> terms = SaleTerms("OFF1");
+
+            Assert.Equal(2, terms.Count);
+            Assert.Equal(new[] { "3", "Pagamento", "AG01" }, terms[0]);
+            Assert.Equal(new[] { "7", "Consegna", "AG01" }, terms[1]);
+            // The file is taken out of the library once read.
+            Assert.False(File.Exists(file));
+        }
+
+        [Fact]
+        public void SpecialOfferFileWithoutTermsGivesNoList()
+        {
+            string lib = FreshLibrary(false);
+            SpecialOfferFile(lib, "OFF2", false);
+
+            Assert.Null(SaleTerms("OFF2"));
+        }
+
+        #endregion
+    }
+}

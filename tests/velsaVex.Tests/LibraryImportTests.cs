@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using EmbeddedResources;
+using iQuoteLibraryImport;
+using velsaVex.DataExchange;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>The library import tool's own code (002), as far as it runs without the ProQuote server.</summary>
+    public class LibraryImportTests : IDisposable
+    {
+        readonly string folder = Path.Combine(Path.GetTempPath(), "libimport-" + Guid.NewGuid().ToString("N"));
+
+        public LibraryImportTests()
+        {
+            Directory.CreateDirectory(folder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(folder, true);
+        }
+
+        string NewArchive(string name)
+        {
+            var path = Path.Combine(folder, name);
+            using (var zip = ZipFile.Open(path, ZipArchiveMode.Create))
+            {
+                using (var writer = new StreamWriter(zip.CreateEntry("offer.json").Open()))
+                {
+                    writer.Write("{}");
+                }
+            }
+            return path;
+        }
+
+        static string[] Entries(string archive)
+        {
+            using (var zip = ZipFile.OpenRead(archive))
+            {
+                return zip.Entries.Select(e => e.FullName).OrderBy(n => n).ToArray();
+            }
+        }
+
+        string NewFile(params string[] parts)
+        {
+            var path = Path.Combine(new[] { folder }.Concat(parts).ToArray());
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllText(path, path);
+            return path;
+        }
+
+        [Fact]
+        public void TheFormsListsLoadFromTheToolsFolder()
+        {
+            Assert.NotNull(LingueList.FromXmlAuto());
+            Assert.NotNull(ValuteList.FromXmlAuto());
+            Assert.NotNull(AllacciamentoList.FromXmlAuto());
+            Assert.NotNull(TipiAllacciamentoList.FromXmlAuto());
+            Assert.NotNull(ProprietaList.FromXmlAuto());
+            Assert.NotNull(ProprietaTipoAllacciamentoList.FromXmlAuto());
+        }
+
+        [Fact]
+        public void WithoutAServerQueriesReportTheirFailure()
+        {
+            var sql = new AxSql(null);
+            Assert.Null(sql.getTable("select 1"));
+            Assert.NotEqual("", sql.execQuery(new SqlCommand("update t set a = 1")));
+        }
+
+        [Fact]
+        public void OfferAttachmentsAreAddedToTheExchangeFile()
+        {
+            var archive = NewArchive("offer.viq");
+            NewFile("attachments", "a.txt");
+            NewFile("attachments", "b.txt");
+            NewFile("attachments", "sub", "c.txt");
+
+            ImportValidator.AddDirectoryToArchive(archive, Path.Combine(folder, "attachments"));
+
+            var folderName = StringResources.GetString(14167);
+            Assert.Equal(new[] { folderName + "/a.txt", folderName + "/b.txt", "offer.json" }, Entries(archive));
+        }
+
+        [Fact]
+        public void AMissingAttachmentsFolderLeavesTheFileAsItWas()
+        {
+            var archive = NewArchive("offer.viq");
+            var before = File.ReadAllBytes(archive);
+
+            ImportValidator.AddDirectoryToArchive(archive, Path.Combine(folder, "none"));
+
+            Assert.Equal(before, File.ReadAllBytes(archive));
+        }
+
+        [Fact]
+        public void TechnicalFilesGoUnderTheFolderOfTheirLanguage()
+        {
+            var archive = NewArchive("Category.json");
+            var fileName = StringResources.GetString(14226);
+            NewFile("technics", StringResources.GetString(14252), fileName);
+            NewFile("technics", "XX", fileName);
+            NewFile("technics", "Category", fileName);
+
+            ImportValidator.AddFilesToArchiveByMode(archive, Path.Combine(folder, "technics"), 2);
+
+            var prefix = StringResources.GetString(14233);
+            Assert.Equal(new[]
+            {
+                prefix + StringResources.GetString(14412) + "/" + fileName,
+                prefix + "XX/" + fileName,
+                "offer.json"
+            }, Entries(archive));
+        }
+
+        [Fact]
+        public void PicturesAndDrawingsGoUnderTheirOwnFolders()
+        {
+            var archive = NewArchive("Category.json");
+            NewFile("pictures", "p.jpg");
+            NewFile("drawings", "d.dwg");
+
+            ImportValidator.AddFilesToArchiveByMode(archive, Path.Combine(folder, "pictures"), 0);
+            ImportValidator.AddFilesToArchiveByMode(archive, Path.Combine(folder, "drawings"), 1);
+
+            Assert.Equal(new[]
+            {
+                StringResources.GetString(14186) + "/p.jpg",
+                StringResources.GetString(14205) + "/d.dwg",
+                "offer.json"
+            }, Entries(archive));
+        }
+
+        static velsaVex.DataExchange.DataExchange Exchange(params Articolo[] articles)
+        {
+            var exchange = new velsaVex.DataExchange.DataExchange(DataExchangeType.Tartufo_Json);
+            exchange.Articolo.Lista.AddRange(articles);
+            return exchange;
+        }
+
+        [Fact]
+        public void ACategoryWithDistinctCodesPassesValidation()
+        {
+            var log = Path.Combine(folder, "import.log");
+            var exchange = Exchange(new Articolo { Codice = "A1", Type = TipoArticolo.Articolo },
+                                    new Articolo { Codice = "A2", Type = TipoArticolo.Articolo });
+
+            Assert.True(ImportValidator.ValidateExchangeContents(exchange, log));
+            Assert.False(File.Exists(log));
+        }
+
+        [Fact]
+        public void RepeatedOrMissingArticleCodesFailValidationAndAreLogged()
+        {
+            var log = Path.Combine(folder, "import.log");
+            Assert.False(ImportValidator.ValidateExchangeContents(
+                Exchange(new Articolo { Codice = "A1", Type = TipoArticolo.Articolo },
+                         new Articolo { Codice = "A1", Type = TipoArticolo.Articolo }), log));
+            Assert.True(new FileInfo(log).Length > 0);
+
+            File.Delete(log);
+            Assert.False(ImportValidator.ValidateExchangeContents(
+                Exchange(new Articolo { Codice = "", Type = TipoArticolo.Articolo }), log));
+            Assert.True(new FileInfo(log).Length > 0);
+        }
+
+        [Fact]
+        public void ConnectionListsAreMappedOntoTheirTypesAndProperties()
+        {
+            var tipoId = Guid.NewGuid();
+            var proprietaId = Guid.NewGuid();
+            var tipi = new List<TipoAllacciamento>();
+            var proprieta = new List<Proprieta>();
+            var allacciamenti = new List<Allacciamento>();
+            var links = new List<ProprietaTipoAllacciamento>();
+
+            ImportValidator.MapImportedEntities(tipi, proprieta, allacciamenti, links,
+                new AllacciamentoList { Allacciamento = new[] { new AllacciamentoListAllacciamento { Id = Guid.NewGuid().ToString(), Codice = "C1", Type_Id = tipoId.ToString() } } },
+                new TipiAllacciamentoList { TipoAllacciamento = new[] { new TipiAllacciamentoListTipoAllacciamento { Id = tipoId.ToString(), Codice = "T1" } } },
+                new ProprietaList { Proprieta = new[] { new ProprietaListProprieta { Id = proprietaId.ToString(), InternalName = "P1" } } },
+                new ProprietaTipoAllacciamentoList { ProprietaTipoAllacciamento = new[] { new ProprietaTipoAllacciamentoListProprietaTipoAllacciamento { Id = Guid.NewGuid().ToString(), Proprieta_Id = proprietaId.ToString(), TipoAllacciamento_Id = tipoId.ToString() } } });
+
+            Assert.Same(tipi.Single(), allacciamenti.Single().Type);
+            Assert.Same(proprieta.Single(), links.Single().Proprieta);
+            Assert.Same(tipi.Single(), links.Single().TipoAllacciamento);
+        }
+
+        [Fact]
+        public void NothingIsMappedWhenOneListIsEmpty()
+        {
+            var tipi = new List<TipoAllacciamento>();
+            ImportValidator.MapImportedEntities(tipi, new List<Proprieta>(), new List<Allacciamento>(), new List<ProprietaTipoAllacciamento>(),
+                new AllacciamentoList(), new TipiAllacciamentoList { TipoAllacciamento = new[] { new TipiAllacciamentoListTipoAllacciamento { Id = Guid.NewGuid().ToString() } } },
+                new ProprietaList(), new ProprietaTipoAllacciamentoList());
+            Assert.Empty(tipi);
+        }
+    }
+}

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using iQuoteReport;
+using iQuoteReport.Structure;
+using velsaVex.DAL;
+using velsaVex.Helper;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>The report jobs: offer print preview, sales analysis, article sheet, users list.</summary>
+    public class ReportTests
+    {
+        public ReportTests()
+        {
+            // The reports log their errors under the library folder.
+            if (IQuoteContext.LibPath == null)
+                IQuoteContext.LibPath = Path.GetTempPath();
+        }
+
+        /// <summary>The text lines a PDF shows (the strings its content streams print).</summary>
+        static string PdfText(byte[] pdf)
+        {
+            string raw = Encoding.GetEncoding(28591).GetString(pdf);
+            return string.Join("\n", Regex.Matches(raw, @"\(((?:\\.|[^\\)])*)\) Tj").Cast<Match>()
+                .Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1")));
+        }
+
+        static OffertaTestata OfferWithTwoRows()
+        {
+            var offer = new OffertaTestata { Id = Guid.NewGuid(), Codice = "OFF-4711", Righe = new List<OffertaRiga>() };
+            foreach (var code in new[] { "ART-A100", "ART-B200" })
+                offer.Righe.Add(new OffertaRiga { Id = Guid.NewGuid(), Codice = code, Tipo = RowType.Item, Quantita = 1, RifIdOfferta = offer });
+            return offer;
+        }
+
+        static PreferenzeReport Preferences(TipoReport tipo, string xml) =>
+            new PreferenzeReport { Codice = "Standard", TipoReport = tipo, XmlParse = xml, LoginUser = new LoginUser { Id = Guid.NewGuid() } };
+
+        [Fact]
+        public void OfferPrintPreviewShowsTheOfferCodeAndTheRowCodes()
+        {
+            var utils = new Utils();
+            // Autoscale measures text on the screen, which a test run has not got.
+            var preferences = Preferences(TipoReport.Offerta, new RptOffertaSettings { AutoscaleEnabled = false }.WriteXmlDb());
+            var report = new ReportUtilities(utils).CreateReportWeb(preferences, OfferWithTwoRows(), true, false, false, DateTime.Today);
+
+            Assert.NotNull(report);
+            report.CreateDocument(true);
+            var pdf = new MemoryStream();
+            report.ExportToPdf(pdf);
+            string text = PdfText(pdf.ToArray());
+
+            Assert.Contains("OFF-4711", text);
+            Assert.Contains("ART-A100", text);
+            Assert.Contains("ART-B200", text);
+        }
+
+        [Fact]
+        public void OfferNumberCanJoinTheCodeRevisionAndCrmId()
+        {
+            var offer = OfferWithTwoRows();
+            offer.RevSequenza = 3;
+            offer.CrmId = "CRM9";
+            var settings = new RptOffertaSettings { AutoscaleEnabled = false, OfferCodeField = Utils.CodeFieldName.CodiceECrmId };
+            var report = new ReportUtilities(new Utils()).CreateReportWeb(Preferences(TipoReport.Offerta, settings.WriteXmlDb()), offer, true, false, false, DateTime.Today);
+
+            var pdf = new MemoryStream();
+            report.ExportToPdf(pdf);
+
+            Assert.Contains("OFF-4711-03/CRM9", PdfText(pdf.ToArray()));
+        }
+
+        [Fact]
+        public void OnlyOfferPreferencesMakeAnOfferPrint()
+        {
+            var report = new ReportUtilities(new Utils()).CreateReportWeb(Preferences(TipoReport.AnalisiVendita, new RptOffertaSettings().WriteXmlDb()), OfferWithTwoRows(), true, false, false, DateTime.Today);
+
+            Assert.Null(report);
+        }
+
+        [Fact]
+        public void SalesAnalysisSavesAPdfWithTheOfferCode()
+        {
+            var sales = new VenditaReport(new Utils());
+            sales.LoadDataSource(OfferWithTwoRows(), "note", Preferences(TipoReport.AnalisiVendita, new RptVenditaSettings().WriteXmlDb()));
+
+            byte[] pdf = sales.SavePDF();
+
+            Assert.NotNull(pdf);
+            Assert.Contains("OFF-4711", PdfText(pdf));
+        }
+
+        [Fact]
+        public void ArticleSheetSavesAPdfFileWithTheArticleCode()
+        {
+            var sheet = new ArticoloReport(new Utils());
+            sheet.LoadDataSource(new Articolo { Id = Guid.NewGuid(), Codice = "ART-C300" }, "note", Preferences(TipoReport.Articolo, new RptArticoloSettings().WriteXmlDb()));
+            string file = Path.GetTempFileName();
+
+            Assert.True(sheet.SavePDF(file));
+            Assert.Contains("ART-C300", PdfText(File.ReadAllBytes(file)));
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void UsersPrintPreviewListsEveryUser()
+        {
+            var users = new List<LoginUser>
+            {
+                new LoginUser { Id = Guid.NewGuid(), Nome = "Anna", Cognome = "Rossi" },
+                new LoginUser { Id = Guid.NewGuid(), Nome = "Luca", Cognome = "Bianchi" },
+            };
+            var report = new ReportUtilities(new Utils()).CreateReportWebUsers(users);
+
+            report.CreateDocument(true);
+            var pdf = new MemoryStream();
+            report.ExportToPdf(pdf);
+            string text = PdfText(pdf.ToArray());
+
+            Assert.Contains("Rossi", text);
+            Assert.Contains("Bianchi", text);
+        }
+    }
+}
