@@ -35,11 +35,11 @@ namespace velsaVex.Administration {
         protected Button ButtonOK;
 
         protected void Page_Load(object sender, EventArgs e) {
-            if (Session[Models.Constant.LOGINUSER] == null) {
+            if (Session[GetParameterName(1170352)] == null) {
                 LoginRedirect();
             }
             else {
-                LoginUser loginuser = (LoginUser)Session[Models.Constant.LOGINUSER];
+                LoginUser loginuser = (LoginUser)Session[GetParameterName(1170352)];
                 if ((loginuser.Nome != null && loginuser.Nome != "") || (loginuser.Cognome != null && loginuser.Cognome != "")) {
                     this.UserNameLabel.Visible = true;
                     this.UserNameLabel.Text = string.Format(GetParameterName(917813), loginuser.Nome, loginuser.Cognome);
@@ -221,7 +221,7 @@ namespace velsaVex.Administration {
         }
 
         protected void ButtonLogout_Click(object sender, EventArgs e) {
-            Session[Models.Constant.LOGINUSER] = null;
+            Session[GetParameterName(1170352)] = null;
             Session["LogoGestionale"] = null;
             Session[GetParameterName(1175347)] = null;
 
@@ -335,7 +335,7 @@ namespace velsaVex.Administration {
 
         protected void ButtonOK_Click(object sender, EventArgs e) {
             if (AddEditWindow.ShowOnPageLoad) {
-                if (Session[Models.Constant.LOGINUSER] != null) {
+                if (Session[GetParameterName(1170352)] != null) {
                     if (Session["ShowPopupChangePassword"] != null) {
                         if (!IsNewPasswordValid()) {
                             return;
@@ -343,9 +343,9 @@ namespace velsaVex.Administration {
 
                         //gestione nuova password                
                         LoginUser luser = null;
-                        if (Session[Models.Constant.LOGINUSER] != null) {
-                            if (Session[Models.Constant.LOGINUSER] is LoginUser) {
-                                luser = (LoginUser)Session[Models.Constant.LOGINUSER];
+                        if (Session[GetParameterName(1170352)] != null) {
+                            if (Session[GetParameterName(1170352)] is LoginUser) {
+                                luser = (LoginUser)Session[GetParameterName(1170352)];
                             }
                             else {
                                 return;
@@ -398,9 +398,9 @@ namespace velsaVex.Administration {
         public bool IsNewPasswordValid() {
             //controllo campi
             LoginUser luser;
-            if (Session[Models.Constant.LOGINUSER] != null) {
-                if (Session[Models.Constant.LOGINUSER] is LoginUser) {
-                    luser = (LoginUser)Session[Models.Constant.LOGINUSER];
+            if (Session[GetParameterName(1170352)] != null) {
+                if (Session[GetParameterName(1170352)] is LoginUser) {
+                    luser = (LoginUser)Session[GetParameterName(1170352)];
                 }
                 else {
                     return false;

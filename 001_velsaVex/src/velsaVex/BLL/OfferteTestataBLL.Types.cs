@@ -89,6 +89,7 @@ namespace velsaVex.BLL
             public bool Grant { get; set; }
             public Guid? WorkgroupTenantListinoId { get; set; }
             public Guid WorkgroupId { get; set; }
+            public bool IsGrouped { get; set; }
         }
 
         public class JobTypeSerializable
@@ -184,6 +185,19 @@ namespace velsaVex.BLL
             public string ProvinciaToShow { get; set; }
         }
 
+        public class Attachment
+        {
+            public string Description { get; set; }
+            public string Link { get; set; }
+        }
+
+        public class ListinoWrapper
+        {
+            public Guid Id { get; set; }
+            public string Descrizione { get; set; }
+            public string DescrizioneBrand { get; set; }
+        }
+
         public class ConfigurazioneUnitaMisuraItemWrapper
         {
             public string Id { get; set; }
@@ -192,6 +206,17 @@ namespace velsaVex.BLL
             public Guid IdGrandezza { get; set; }
             public ConfigurazioneUnitaMisuraItem ConfUM { get; set; }
             public TipoLivello Level { get; set; }
+        }
+    }
+
+    /// <summary>
+    /// Light copies of price lists for the pages' data sources.
+    /// </summary>
+    public static class ListinoWrapperExtensions
+    {
+        public static OfferteTestataBLL.ListinoWrapper ToListinoWrapperLight(this Listino listino)
+        {
+            return new OfferteTestataBLL.ListinoWrapper { Id = listino.Id, Descrizione = listino.Descrizione, DescrizioneBrand = listino.RifIdBrand?.Descrizione };
         }
     }
 }

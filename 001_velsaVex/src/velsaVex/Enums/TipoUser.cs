@@ -12,6 +12,8 @@ namespace velsaVex.Enums
         TicketUser,
         BrandManagerAdministrator,
         CustomerAdministrator,
-        Invisible
+        Invisible,
+        /// <summary>The name other callers use for BrandManagerDranedex.</summary>
+        BrandManagerApice = BrandManagerDranedex
     }
 }

@@ -21,7 +21,7 @@ namespace velsaVex.Models
         public string Descrizione { get; set; }
         public string Oggetto { get; set; }
         public string Annotazioni { get; set; }
-        public int RevSequenza { get; set; }
+        public int? RevSequenza { get; set; }
         public int? VersionNumber { get; set; }
         public DateTime DataCreazione { get; set; }
         public DateTime? DataModifica { get; set; }
@@ -30,6 +30,10 @@ namespace velsaVex.Models
         /// <summary>Id comune a tutte le versioni della stessa offerta.</summary>
         public Guid? MasterId { get; set; }
         public string Filedwg { get; set; }
+        /// <summary>Offerta importata da ProQuote.</summary>
+        public bool FromPQ { get; set; }
+        public string Destinazione { get; set; }
+        public string DestCountryIsoCode { get; set; }
         public string TestoApertura { get; set; }
         public string TestoChiusura { get; set; }
 
@@ -78,6 +82,7 @@ namespace velsaVex.Models
         public Guid? RifConfigurazioneUnitaMisura_Id { get; set; }
         public virtual ConfigurazioneUnitaMisura RifConfigurazioneUnitaMisura { get; set; }
 
+        public StatoOfferta? StatoOfferta { get; set; }
         public string StatoOffertaDescr { get; set; }
         [ForeignKey("StatoOffertaDescr_Informazione")]
         public Guid? StatoOffertaDescr_Informazione_Id { get; set; }
@@ -222,6 +227,7 @@ namespace velsaVex.Models
         public double? Scontovendita1 { get; set; }
         public double? Scontovendita2 { get; set; }
         public double? Scontovendita3 { get; set; }
+        public double? Maggiorazione { get; set; }
         public double? ScontoCassa { get; set; }
         public double? AliquotaIva { get; set; }
 
