@@ -149,7 +149,7 @@ namespace velsaVex.Tests
             }
         }
 
-        [Fact(Skip = "Blocked: PostOffertaTestata (OffertaTestataController.3.cs) is not in the build yet.")]
+        [Fact(Skip = "Blocked: OffertaTestataController.3.cs (PostOffertaTestata) also holds GetOffertaFromDrawing, which needs CustomerLogger.GetUserPermissions and GetOffertaTestata (.31 -> LoadOffertaTestata .32).")]
         public void OffertaTestataPostedThroughItsControllerIsCreated()
         {
             FreshDatabase();
@@ -167,7 +167,7 @@ namespace velsaVex.Tests
             }
         }
 
-        [Fact(Skip = "Blocked: SyncOfferte (OffertaTestataController.42.cs) needs OffertaTestata.CalcolaCostiAggiuntivi, which is not written yet.")]
+        [Fact]
         public void CreaNuovaOffertaNumbersTheCodeAfterThePrefixAndChecksItOut()
         {
             FreshDatabase();
@@ -193,6 +193,23 @@ namespace velsaVex.Tests
                 Assert.Equal(userId, nuova.CurrentCheckout.CheckoutId.Utente.Id);
                 Assert.Equal(nuova.Id, nuova.CurrentCheckout.Chiave);
             }
+        }
+
+        [Fact]
+        public void AdditionalCostsWithAFormulaAreWorkedOutFromTheOfferTotals()
+        {
+            var offerta = new OffertaTestata { Importo = 1000, ImportoCosto = 600 };
+            var trasporto = new CostoAggiuntivo { Descrizione = "Trasporto", FormulaCosto = "@Offerta.ImportoCosto * 2 / 100", FormulaVendita = "@Offerta.Importo * 3 / 100" };
+            var montaggio = new CostoAggiuntivo { Descrizione = "Montaggio", Costo = 80, Vendita = 120 };
+            offerta.CostiAggiuntivi = new System.Collections.Generic.List<CostoAggiuntivo> { trasporto, montaggio };
+
+            offerta.CalcolaCostiAggiuntivi();
+
+            Assert.Equal(12, trasporto.Costo);
+            Assert.Equal(30, trasporto.Vendita);
+            Assert.Equal(80, montaggio.Costo);
+            Assert.Equal(120, montaggio.Vendita);
+            Assert.Equal(1000, offerta.Importo);
         }
     }
 }

@@ -86,6 +86,29 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void OfferWithoutRevisionKeepsImportFieldsInTheDatabase()
+        {
+            FreshDatabase();
+            Guid id;
+            using (var db = new IQuoteContext())
+            {
+                var offerta = new OffertaTestata { Codice = "PQ1", DataCreazione = DateTime.Now, RevSequenza = null, FromPQ = true, Maggiorazione = 3.5, StatoOfferta = StatoOfferta.ChiusaPositiva, DestCountryIsoCode = "IT" };
+                db.OfferteTestata.Add(offerta);
+                db.SaveChanges();
+                id = offerta.Id;
+            }
+            using (var db = new IQuoteContext())
+            {
+                OffertaTestata letta = db.OfferteTestata.Single(o => o.Id == id);
+                Assert.Null(letta.RevSequenza);
+                Assert.True(letta.FromPQ);
+                Assert.Equal(3.5, letta.Maggiorazione);
+                Assert.Equal(StatoOfferta.ChiusaPositiva, letta.StatoOfferta);
+                Assert.Equal("IT", letta.DestCountryIsoCode);
+            }
+        }
+
+        [Fact]
         public void SaleTotalLeavesOutOptionalRowsAndCountsChildrenOnce()
         {
             var offerta = new OffertaTestata { Righe = new List<OffertaRiga>() };

@@ -24,6 +24,7 @@ namespace velsaVex.Tests
     public class WebHostFixture : IDisposable
     {
         readonly Process host;
+        readonly string copy;
         public readonly string BaseUrl;
         public readonly string UserName = "pagetest" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly string Password = "Pw-" + Guid.NewGuid().ToString("N").Substring(0, 10);
@@ -46,14 +47,30 @@ namespace velsaVex.Tests
         {
             string root = RepoRoot();
             string app = Path.Combine(root, "001_velsaVex", "src", "velsaVex");
+            // VELSAVEX_WEB_BIN: serve the pages with the assemblies of another build (a private copy of the
+            // project): run-web.sh, the markup and that bin are copied into a temporary tree and started from there.
+            string bin = Environment.GetEnvironmentVariable("VELSAVEX_WEB_BIN");
+            if (!string.IsNullOrEmpty(bin))
+            {
+                copy = Path.Combine(Path.GetTempPath(), "velsavex-pages-" + Guid.NewGuid().ToString("N"));
+                string copyApp = Path.Combine(copy, "001_velsaVex", "src", "velsaVex");
+                foreach (string file in Directory.GetFiles(app, "*", SearchOption.AllDirectories))
+                {
+                    string rel = file.Substring(app.Length + 1);
+                    if (rel.StartsWith("bin") || rel.StartsWith("obj") || rel.EndsWith(".cs") || rel.EndsWith(".sqlite")) continue;
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(copyApp, rel)));
+                    File.Copy(file, Path.Combine(copyApp, rel));
+                }
+                Directory.CreateDirectory(Path.Combine(copyApp, "bin"));
+                foreach (string file in Directory.GetFiles(bin))
+                    File.Copy(file, Path.Combine(copyApp, "bin", Path.GetFileName(file)));
+                File.Copy(Path.Combine(root, "run-web.sh"), Path.Combine(copy, "run-web.sh"));
+                root = copy;
+                app = copyApp;
+            }
             AppDomain.CurrentDomain.SetData("DataDirectory", Path.Combine(app, "App_Data"));
             Database.SetInitializer<IQuoteContext>(null);
             IQuoteContext.CreateSchemaIfNew(Path.Combine(app, "App_Data", "IQuoteSchema.sql"));
-            using (var db = new IQuoteContext())
-            {
-                db.LoginUsers.Add(new LoginUser { Id = Guid.NewGuid(), LogName = UserName, LogPwd = Password, Nome = "Page", Cognome = "Test", Tipo = TipoUser.SuperUser, Status = Stato.Attivo });
-                db.SaveChanges();
-            }
 
             int port = FreePort();
             BaseUrl = "http://127.0.0.1:" + port + "/";
@@ -82,6 +99,23 @@ namespace velsaVex.Tests
             }
         }
 
+        bool stored;
+
+        /// <summary>Stores the administrator (once) through the model, which keeps the password encrypted.</summary>
+        public void StoreUser()
+        {
+            lock (this)
+            {
+                if (stored) return;
+                using (var db = new IQuoteContext())
+                {
+                    db.LoginUsers.Add(new LoginUser { Id = Guid.NewGuid(), LogName = UserName, LogPwd = Password, Nome = "Page", Cognome = "Test", Tipo = TipoUser.SuperUser, Status = Stato.Attivo });
+                    db.SaveChanges();
+                }
+                stored = true;
+            }
+        }
+
         /// <summary>A browser: keeps cookies, does not follow redirects.</summary>
         public Browser NewBrowser()
         {
@@ -93,6 +127,7 @@ namespace velsaVex.Tests
             // run-web.sh stops nginx and the FastCGI server on SIGTERM.
             Process.Start("kill", "-TERM " + host.Id).WaitForExit();
             host.WaitForExit(20000);
+            if (copy != null) Directory.Delete(copy, true);
         }
     }
 
@@ -140,6 +175,7 @@ namespace velsaVex.Tests
 
         HttpResponseMessage LogIn(Browser browser, string password)
         {
+            web.StoreUser();
             return PostBack(browser, "DIM/Login.aspx", new Dictionary<string, string> { { "txtUser", web.UserName }, { "txtPWD", password }, { "Button1", "Login" } });
         }
 
@@ -162,7 +198,10 @@ namespace velsaVex.Tests
             {
                 var answer = LogIn(browser, web.Password + "x");
                 Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
-                Assert.Contains("alert('" + Resources.velsaVexResource.InvalidCredentials + "')", answer.Content.ReadAsStringAsync().Result);
+                // The page's own message, read from the program's (internal) resource class.
+                string message = (string)typeof(velsaVex.Global).Assembly.GetType("Resources.velsaVexResource")
+                    .GetProperty("InvalidCredentials", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+                Assert.Contains("alert('" + message + "')", answer.Content.ReadAsStringAsync().Result);
                 Assert.False(browser.HasFormsCookie());
             }
         }

@@ -490,6 +490,13 @@ namespace iQuoteReport.Structure
             Header = 0,
             Footer = 1
         }
+        /// <summary>
+        /// The date a print shows, by the index of the date button that asks for it (PrintTemplateBLL.GetDataOfferta).
+        /// </summary>
+        public enum DataRichiesta
+        {
+            Offerta = 1
+        }
         public enum BrandFieldStyle
         {
             Nessuno = 0,

@@ -30,7 +30,7 @@ namespace velsaVex.Administration
     /// Lists background jobs from either the local job controller or the cloud job service, chosen
     /// by the query string, and caches each source's list in ViewState separately.
     /// </summary>
-    public class Jobs : Abstracts.BaseClass
+    public class Jobs : BaseClass
     {
         public bool IsPageRefresh = false;
         public bool ButtonOkClicked = false;
@@ -332,7 +332,7 @@ namespace velsaVex.Administration
             // An unknown user type or a missing value shows the alert and returns null.
             if (oPreferenza != null && !String.IsNullOrEmpty(oPreferenza.Valore) && oPreferenza.Valore.Contains(';'))
             {
-                TipoUser? UserType = await oLicenseUserController.GetUserTypeAsync(oPreferenza.Valore.Split(';')[0], oPreferenza.Valore.Split(';')[1]);
+                TipoUser? UserType = await oLicenseUserController.ValidateUser(oPreferenza.Valore.Split(';')[0], oPreferenza.Valore.Split(';')[1]);
                 if (!UserType.HasValue)
                 {
                     // Script blocks registered with the same type and key are emitted only once,

@@ -147,7 +147,7 @@ namespace velsaVex.Administration
             else
             {
                 var CLic = new LicenseUserController();
-                TipoUser? tipoUser = await CLic.GetUserTypeAsync(P.Valore.Split(';')[0], P.Valore.Split(';')[1]);
+                TipoUser? tipoUser = await CLic.ValidateUser(P.Valore.Split(';')[0], P.Valore.Split(';')[1]);
                 if (tipoUser == null)
                 {
                     Session["USERLOGGED"] = null;

@@ -162,11 +162,73 @@ namespace velsaVex.BLL
             public string DescrizioneParentBrand { get; set; }
         }
 
+        [Serializable]
         public class PermessoWithGrantRevoke
         {
             public Guid Id { get; set; }
-            public Permesso Permesso { get; set; }
+            public PermessoSerializable Permesso { get; set; }
             public bool Grant { get; set; }
+        }
+
+        /// <summary>A permission as the pages keep it in view state.</summary>
+        [Serializable]
+        public class PermessoSerializable
+        {
+            public Guid Id { get; set; }
+            public string Codice { get; set; }
+            public string Descrizione { get; set; }
+        }
+
+        public static PermessoSerializable ConvertToPermessoSerializable(Permesso permesso)
+        {
+            return new PermessoSerializable { Id = permesso.Id, Codice = permesso.Codice, Descrizione = permesso.Descrizione };
+        }
+
+        /// <summary>A row of a customer's brands list: one per user and brand.</summary>
+        public class LoginUsersAndBrands
+        {
+            public string Id { get; set; }
+            public Guid RifAnagraficaId { get; set; }
+            public string ParentId { get; set; }
+            public string BrandId2 { get; set; }
+            public string DescrizioneBrand { get; set; }
+            public string ParentBrand { get; set; }
+            public string ParentBrandId { get; set; }
+            public bool IsLoginUser { get; set; }
+            public bool EditButtonVisible { get; set; }
+            public BrandStateUser? StatoBrand { get; set; }
+            public string StatoBrandString { get; set; }
+            public string StatoBrand2String { get; set; }
+            public System.Drawing.Color BrandStateColor { get; set; }
+            public Guid? RichiestaAccettataId { get; set; }
+            public Guid? RichiestaPendingId { get; set; }
+            public string RequestOwner { get; set; }
+            public string CognomeNomeRifManagerPending { get; set; }
+            public DateTime? DataRichiestaPending { get; set; }
+        }
+
+        /// <summary>A row of a customer's licences list: a licence group or one of its licences.</summary>
+        public class LicenseGroupAndUser
+        {
+            public Guid Id { get; set; }
+            public bool IsGroup { get; set; }
+            public StatoLicenza? Stato { get; set; }
+            public string DataScadenza { get; set; }
+            public string SerialNumber { get; set; }
+            public string TemporarySN { get; set; }
+            public string ScadenzaTemporarySN { get; set; }
+            public TipoSoftware? TipoApplicazione { get; set; }
+            public TipoLicenza? TipoLicenza { get; set; }
+            public string Note { get; set; }
+            public string Modules { get; set; }
+            public string LicenseGroupCognomeNomeRif { get; set; }
+            public string SerialNumberToShow { get; set; }
+            public string IsChiaveHardware { get; set; }
+            public string TipoLicenzaForDIM { get; set; }
+            public System.Drawing.Color StateColorForDIM { get; set; }
+            public string StateForDIM { get; set; }
+            public string DateToShowForDIM { get; set; }
+            public string NoteForDIM { get; set; }
         }
 
         public class RichiestaBrandWithAnagrafica

@@ -161,7 +161,7 @@ namespace velsaVex.Controllers
                             d = Math.Abs(cambiovaluta);
                     }
                     else if (item.PreviousCambioValutaListinoCosto > 0)
-                        d = item.PreviousCambioValutaListinoCosto.Value;
+                        d = item.PreviousCambioValutaListinoCosto;
                 }
                 else
                 {
@@ -173,7 +173,7 @@ namespace velsaVex.Controllers
                             d = Math.Abs(cambiovaluta);
                     }
                     else if (item.PreviousCambioValutaListino > 0)
-                        d = item.PreviousCambioValutaListino.Value;
+                        d = item.PreviousCambioValutaListino;
                 }
                 return value / d;
             }

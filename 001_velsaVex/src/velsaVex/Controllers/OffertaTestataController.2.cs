@@ -836,7 +836,7 @@ namespace velsaVex.Controllers
             }
             catch (Exception exc)
             {
-                var response = (new DataExchangeWriteLog() { ErrorID = 3197, ErrorMessage = exc.Message }).InsertLog();
+                (new DataExchangeWriteLog() { ErrorID = 3197, ErrorMessage = exc.Message }).InsertLogRecord();
                 return Content(HttpStatusCode.InternalServerError, 3197);
             }
         }

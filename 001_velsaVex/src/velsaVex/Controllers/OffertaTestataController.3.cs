@@ -87,10 +87,10 @@ namespace velsaVex.Controllers
 
                 if (offertaTestata != null)
                 {
-                    if (offertaTestata.Allegati.Any(c => c.FileName.ToUpper() == DrawingFileName.ToUpper()))
+                    if (offertaTestata.Allegati.Any(c => c.Filename.ToUpper() == DrawingFileName.ToUpper()))
                     {
                         var permissionsDictionary = CustomerLogger.GetUserPermissions(offertaTestata.Id, UserId, repoPathUrl, db);
-                        if (permissionsDictionary.ContainsKey("TipoPermessoDrawing") && (TipoPermesso)permissionsDictionary["TipoPermessoDrawing"] == TipoPermesso.Consentito)
+                        if (permissionsDictionary.ContainsKey("TipoPermessoDrawing") && (TipoPermesso)permissionsDictionary["TipoPermessoDrawing"] == TipoPermesso.Grant)
                         {
                             if (IncludeRows)
                             {

@@ -58,9 +58,9 @@ namespace velsaVex.Controllers
 						if (ParentId.HasValue)
                         {
 							List<OffertaRiga> Childrens = new List<OffertaRiga>();
-							// Walks down from the parent row and collects its root rows into
+							// Walks down from the parent row and collects its descendants into
 							// Childrens, passed by ref so the helper can fill the list.
-							GetRadiciAreaParentNew(ParentId.Value,ref Childrens);
+							LoadChildRows(ParentId.Value,ref Childrens);
 
 							var _Parent = db.OfferteRighe.Include(t => t.DescrizBreve_Informazione.Descrizione)
 								.Where(r => r.Id == ParentId)

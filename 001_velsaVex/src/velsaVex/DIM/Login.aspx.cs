@@ -112,6 +112,8 @@ namespace velsaVex.DIM
 
 
                         Session["LoggedUser"] = result;
+                        // The back office master page reads the logged user under this id.
+                        Session[StringTable.GetParameterName(1170352)] = result;
                         Session["LoggedUserName"] = result.LogName;
                         Session["LoggedUserWorkOnId"] = result.Id;
                         Session["TenantName"] = IQuoteContext.TENANTIQUOTENAME;

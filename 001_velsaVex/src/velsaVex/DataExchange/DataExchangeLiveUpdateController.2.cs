@@ -44,6 +44,8 @@ namespace velsaVex.DataExchange
             }
         }
 
+        internal Guid start(string CodeLingua, string LoginName, string versioneChiamante) => AvviaScaricaInfoAggiornamenti(CodeLingua, LoginName, versioneChiamante);
+
         internal Guid AvviaScaricaInfoAggiornamenti(string CodeLingua, string LoginName, string versioneChiamante = "")
         {
             var ctx = new IQuoteContext();

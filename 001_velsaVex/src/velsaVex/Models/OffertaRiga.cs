@@ -262,6 +262,11 @@ namespace velsaVex.Models
         public long? NumeroRiga { get => numeroRigaValue; set => numeroRigaValue = value; }
 
         /// <summary>
+        /// Ordine di inserimento della riga, usato per ordinare le righe con lo stesso numero
+        /// </summary>
+        public int OrdineInserimento { get; set; }
+
+        /// <summary>
         /// Codice articolo inerente alla riga corrente
         /// </summary>
 		[MaxLength(50)]

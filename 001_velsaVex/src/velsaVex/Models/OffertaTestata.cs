@@ -8,7 +8,7 @@ namespace velsaVex.Models
     /// <summary>
     /// Testata dell'offerta: dati generali, cliente, listini, condizioni (Def*) e righe.
     /// </summary>
-    public class OffertaTestata : CheckoutEnabledTable
+    public partial class OffertaTestata : CheckoutEnabledTable
     {
         public OffertaTestata() : base()
         {
@@ -34,6 +34,7 @@ namespace velsaVex.Models
         public bool FromPQ { get; set; }
         public string Destinazione { get; set; }
         public string DestCountryIsoCode { get; set; }
+        public byte? CadTypeOperation { get; set; }
         public string TestoApertura { get; set; }
         public string TestoChiusura { get; set; }
 
