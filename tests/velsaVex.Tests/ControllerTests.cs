@@ -211,5 +211,95 @@ namespace velsaVex.Tests
             Assert.Equal(120, montaggio.Vendita);
             Assert.Equal(1000, offerta.Importo);
         }
+
+        /// <summary>Calls an internal member of a controller, as the pages of the application do.</summary>
+        static T Internal<T>(object target, string name, params object[] args)
+        {
+            return (T)target.GetType().GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).Invoke(target, args);
+        }
+
+        [Fact]
+        public void BrandRequestsAreCountedForTheirManagerAndForTheCentralBrandManager()
+        {
+            FreshDatabase();
+            var manager = new LoginUser { LogName = "manager", Tipo = velsaVex.Enums.TipoUser.BrandManager };
+            var other = new LoginUser { LogName = "other", Tipo = velsaVex.Enums.TipoUser.BrandManager };
+            var customer = new LoginUser { LogName = "customer", Tipo = velsaVex.Enums.TipoUser.Customer };
+            var brand = new Brand { Descrizione = "B1" };
+            using (var db = new IQuoteContext())
+            {
+                db.LoginUsers.Add(manager);
+                db.LoginUsers.Add(other);
+                db.LoginUsers.Add(customer);
+                db.Brands.Add(brand);
+                db.SaveChanges();
+            }
+            using (var controller = new RichiestaBrandController(new IQuoteContext()))
+            {
+                // The page hands over users and brand read elsewhere; the request links them by key.
+                controller.PostRichiestaBrand(Guid.Empty, new RichiestaBrand { RifUser = customer, RifBrand = brand, RifManager = manager, Data_Richiesta = DateTime.UtcNow });
+                controller.PostRichiestaBrand(Guid.Empty, new RichiestaBrand { RifUser = customer, RifBrand = brand, RifManager = manager, Stato = velsaVex.Enums.StatoRichiesta.Rifiutato });
+                controller.PostRichiestaBrand(Guid.Empty, new RichiestaBrand { RifUser = customer, RifBrand = brand, RifManager = other });
+            }
+            using (var controller = new RichiestaBrandController(new IQuoteContext()))
+            {
+                Assert.Equal(1, Internal<int>(controller, "CountUnansweredRequests", manager.Id, manager.Tipo));
+                Assert.Equal(1, Internal<int>(controller, "CountRefusedRequests", manager.Id, manager.Tipo));
+                Assert.Equal(0, Internal<int>(controller, "CountAcceptedRequests", manager.Id, manager.Tipo));
+                Assert.Equal(2, Internal<int>(controller, "CountUnansweredRequests", Guid.NewGuid(), velsaVex.Enums.TipoUser.BrandManagerApice));
+                var waiting = Internal<System.Collections.Generic.List<RichiestaBrand>>(controller, "GetRequestsByBrandAndUser", brand.Id, customer.Id, true);
+                Assert.Equal(2, waiting.Count);
+                Assert.All(waiting, r => Assert.Null(r.Stato));
+                Assert.Equal(3, Internal<System.Collections.Generic.List<RichiestaBrand>>(controller, "GetRequestsByBrandAndUser", brand.Id, customer.Id, false).Count);
+            }
+        }
+
+        [Fact]
+        public void ServerPreferenceIsFoundByItsKeyAndWorkgroupOnesAreNot()
+        {
+            FreshDatabase();
+            var workgroup = new Workgroup { Descrizione = "W1" };
+            using (var db = new IQuoteContext())
+            {
+                db.Workgroups.Add(workgroup);
+                db.SaveChanges();
+            }
+            using (var controller = new PreferenzeUtenteController(new IQuoteContext()))
+            {
+                controller.PostPreferenzeUtente(Guid.Empty, new PreferenzeUtente { Chiave = "QRMCOMSRV", Valore = "server;dir" });
+                controller.PostPreferenzeUtente(Guid.Empty, new PreferenzeUtente { Chiave = "DISABLEPICTURE", Valore = "True", Workgroup = new Workgroup { Id = workgroup.Id } });
+            }
+            using (var controller = new PreferenzeUtenteController(new IQuoteContext()))
+            {
+                Assert.Equal("server;dir", Internal<PreferenzeUtente>(controller, "GetPreferenzaByChiave", "QRMCOMSRV").Valore);
+                Assert.Null(Internal<PreferenzeUtente>(controller, "GetPreferenzaByChiave", "DISABLEPICTURE"));
+                Assert.Single(Internal<System.Collections.Generic.List<PreferenzeUtente>>(controller, "GetOrphanPreferenze"));
+                Assert.Equal("DISABLEPICTURE", Assert.Single(Internal<System.Collections.Generic.List<PreferenzeUtente>>(controller, "GetPreferenzeByWorkgroupId", workgroup.Id)).Chiave);
+            }
+        }
+
+        [Fact]
+        public void UnitOfMeasureIsSavedWithItsQuantityAndFoundById()
+        {
+            FreshDatabase();
+            Guid grandezzaId;
+            using (var controller = new GrandezzaController(new IQuoteContext()))
+            {
+                grandezzaId = Assert.IsType<CreatedAtRouteNegotiatedContentResult<Grandezza>>(
+                    controller.PostGrandezza(Guid.Empty, new Grandezza { Descrizione = "Lunghezza" })).Content.Id;
+            }
+            Guid umId;
+            using (var controller = new UnitaMisuraController(new IQuoteContext()))
+            {
+                umId = Assert.IsType<CreatedAtRouteNegotiatedContentResult<UnitaMisura>>(controller.PostUnitaMisura(Guid.Empty,
+                    new UnitaMisura { Sigla = "mm", Descrizione = "Millimetri", RapportoUnita = 0.001, Grandezza = new Grandezza { Id = grandezzaId } })).Content.Id;
+            }
+            using (var controller = new UnitaMisuraController(new IQuoteContext()))
+            {
+                var um = Internal<UnitaMisura>(controller, "GetById", umId);
+                Assert.Equal("mm", um.Sigla);
+                Assert.Equal(grandezzaId, um.Grandezza_Id);
+            }
+        }
     }
 }

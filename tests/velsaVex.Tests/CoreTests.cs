@@ -86,6 +86,30 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void LiveUpdateColumnsAndUpdatePermissionAreStored()
+        {
+            FreshDatabase();
+            Guid userId;
+            using (var db = new IQuoteContext())
+            {
+                var user = new LoginUser { LogName = "u1" };
+                var blocca = new Permesso { Codice = "LU", DisabilitaAggiornamenti = true };
+                db.PermessiUtenti.Add(new PermessoUtente { Permesso = blocca, Utente = user, AccessoConsentito = false });
+                db.FileHashTable.Add(new FileHashTable { FileName = "a.dll", FileHash = "H", LiveUpdateRelativePath = "bin/a.dll", FileType = "CAD", FileExtension = 2 });
+                db.SaveChanges();
+                userId = user.Id;
+            }
+            using (var db = new IQuoteContext())
+            {
+                var utente = db.LoginUsers.Include(a => a.Permessi.Select(p => p.Permesso)).Single(a => a.Id == userId);
+                Assert.NotNull(utente.Permessi.Where(a => !a.AccessoConsentito).FirstOrDefault(a => a.Permesso.DisabilitaAggiornamenti));
+                FileHashTable file = db.FileHashTable.Single(f => f.LiveUpdateRelativePath == "bin/a.dll");
+                Assert.Equal("CAD", file.FileType);
+                Assert.Equal(2, file.FileExtension);
+            }
+        }
+
+        [Fact]
         public void OfferWithoutRevisionKeepsImportFieldsInTheDatabase()
         {
             FreshDatabase();

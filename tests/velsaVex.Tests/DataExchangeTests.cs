@@ -152,6 +152,77 @@ namespace velsaVex.Tests
 
         #endregion
 
+        #region Connection types of a brand export (TryImportConnectionTypes)
+
+        /// <summary>Collects the connection types of the database into a new exchange, as the export does.</summary>
+        static bool ExportConnectionTypes(out object exchange)
+        {
+            var controller = Activator.CreateInstance(JobType("velsaVex.DataExchange.DataExchangeBaseController"));
+            exchange = Activator.CreateInstance(JobType("velsaVex.DataExchange.DataExchange"));
+            controller.GetType().GetField("CurrentExchange", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(controller, exchange);
+            using (var db = new IQuoteContext())
+                return (bool)Call(controller, "TryImportConnectionTypes", db);
+        }
+
+        /// <summary>The rows the exchange holds for one table.</summary>
+        static IEnumerable<T> Rows<T>(object exchange, string table)
+        {
+            object element = exchange.GetType().GetField(table).GetValue(exchange);
+            return (IEnumerable<T>)element.GetType().GetField("Lista").GetValue(element);
+        }
+
+        static Proprieta ConnectionTypeWithProperty(Guid? unitId)
+        {
+            using (var db = new IQuoteContext())
+            {
+                var type = new TipoAllacciamento { Id = Guid.NewGuid(), Codice = "TA" };
+                var property = new Proprieta { Id = Guid.NewGuid(), InternalName = "Diametro", Um_Id = unitId };
+                db.TipiAllacciamenti.Add(type);
+                db.Proprieta.Add(property);
+                db.ValoriAmmissibiliProprieta.Add(new ValoreAmmissibileProprieta { Id = Guid.NewGuid(), Proprieta = property });
+                db.ProprietaTipiAllacciamenti.Add(new ProprietaTipoAllacciamento { Id = Guid.NewGuid(), TipoAllacciamento = type, Proprieta = property });
+                db.SaveChanges();
+                return property;
+            }
+        }
+
+        [Fact]
+        public void ConnectionTypeExportCarriesThePropertyWithItsUnitAndOptions()
+        {
+            FreshLibrary(true);
+            var unit = new UnitaMisura { Id = Guid.NewGuid(), Sigla = "mm", RapportoUnita = 1 };
+            using (var db = new IQuoteContext()) { db.UnitaMisura.Add(unit); db.SaveChanges(); }
+            Proprieta property = ConnectionTypeWithProperty(unit.Id);
+
+            Assert.True(ExportConnectionTypes(out object exchange));
+
+            Assert.Equal(property.Id, Rows<Proprieta>(exchange, "Proprieta").Single().Id);
+            Assert.Equal(unit.Id, Rows<UnitaMisura>(exchange, "UnitaMisura").Single().Id);
+            Assert.Equal(property.Id, Rows<ValoreAmmissibileProprieta>(exchange, "ValoreAmmissibileProprieta").Single().Proprieta_Id);
+        }
+
+        [Fact]
+        public void ConnectionTypeExportCarriesASharedPropertyOnce()
+        {
+            FreshLibrary(true);
+            Proprieta property = ConnectionTypeWithProperty(null);
+            using (var db = new IQuoteContext())
+            {
+                var second = new TipoAllacciamento { Id = Guid.NewGuid(), Codice = "TB" };
+                db.TipiAllacciamenti.Add(second);
+                db.ProprietaTipiAllacciamenti.Add(new ProprietaTipoAllacciamento { Id = Guid.NewGuid(), TipoAllacciamento = second, Proprieta_Id = property.Id });
+                db.SaveChanges();
+            }
+
+            Assert.True(ExportConnectionTypes(out object exchange));
+
+            Assert.Equal(2, Rows<TipoAllacciamento>(exchange, "TipoAllacciamento").Count());
+            Assert.Equal(2, Rows<ProprietaTipoAllacciamento>(exchange, "ProprietaTipoAllacciamento").Count());
+            Assert.Equal(property.Id, Rows<Proprieta>(exchange, "Proprieta").Single().Id);
+        }
+
+        #endregion
+
         #region Special offer import (api/ImportSPecialOffer)
 
         static void Sql(string file, params string[] commands)

@@ -219,8 +219,8 @@ namespace velsaVex.Administration
                 if (loginUser.Id != Guid.Empty)
                 {
                     PreferenzeUtenteController preferenzeUtenteController = new PreferenzeUtenteController();
-                    PreferenzeUtente preferenceMailBody = preferenzeUtenteController.GetPreferenzeUtenteByChiave(BKConstants.CAMBIO_PASSWORD_NEW_USER_MAIL_BODY);
-                    PreferenzeUtente preferenceMailCC = preferenzeUtenteController.GetPreferenzeUtenteByChiave(BKConstants.CAMBIO_PASSWORD_CC);
+                    PreferenzeUtente preferenceMailBody = preferenzeUtenteController.GetPreferenzaByChiave(BKConstants.CAMBIO_PASSWORD_NEW_USER_MAIL_BODY);
+                    PreferenzeUtente preferenceMailCC = preferenzeUtenteController.GetPreferenzaByChiave(BKConstants.CAMBIO_PASSWORD_CC);
                     // The default body comes from MessaggioNewUser. A non-empty stored body
                     // replaces it entirely, and its placeholders are filled from the new user and
                     // the base URL.

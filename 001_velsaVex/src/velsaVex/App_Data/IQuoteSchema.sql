@@ -36,6 +36,7 @@ CREATE TABLE [AllacciamentiRigheOfferte] (
     [Simbolo] nvarchar,
     [CurrentCheckout_Id] uniqueidentifier,
     [ArchivedCheckout_Id] uniqueidentifier,
+    [IdAllacciamentoArticoloIstanza] uniqueidentifier,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [AllacciamentiSimboliVisibility] (
@@ -364,6 +365,9 @@ CREATE TABLE [FileHashTable] (
     [FileName] nvarchar,
     [FileHash] nvarchar,
     [CommonFilesRequired] nvarchar,
+    [LiveUpdateRelativePath] nvarchar,
+    [FileType] nvarchar,
+    [FileExtension] int NOT NULL DEFAULT 0,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [Grandezze] (
@@ -503,6 +507,13 @@ CREATE TABLE [ListinoDescriziones] (
     [Lingua_Id] uniqueidentifier,
     [Descrizione] nvarchar,
     [LastUpdateVersion] int,
+    PRIMARY KEY ([Id])
+);
+CREATE TABLE [LoginStatistics] (
+    [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+    [RifUser_Id] uniqueidentifier,
+    [RifWorkgroup_Id] uniqueidentifier,
+    [DataAccesso] datetime NOT NULL,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [LogAccessi] (
@@ -674,6 +685,7 @@ CREATE TABLE [OfferteTestata] (
     [Descrizione] nvarchar,
     [Oggetto] nvarchar,
     [Annotazioni] nvarchar,
+    [LocationsParse] nvarchar,
     [RevSequenza] int,
     [VersionNumber] int,
     [DataCreazione] datetime NOT NULL,
@@ -791,6 +803,7 @@ CREATE TABLE [Permessi] (
     [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
     [Codice] nvarchar,
     [Descrizione] nvarchar,
+    [DisabilitaAggiornamenti] bit NOT NULL DEFAULT 0,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [PermessiRuoli] (
@@ -804,6 +817,7 @@ CREATE TABLE [PermessiUtenti] (
     [Permesso_Id] uniqueidentifier,
     [Utente_Id] uniqueidentifier,
     [Tenant_Id] uniqueidentifier,
+    [AccessoConsentito] bit NOT NULL DEFAULT 0,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [PermessiUtentiOfferte] (

@@ -88,7 +88,7 @@ namespace velsaVex.BLL
             public ListinoSerializable Listino { get; set; }
             public bool Grant { get; set; }
             public Guid? WorkgroupTenantListinoId { get; set; }
-            public Guid WorkgroupId { get; set; }
+            public Guid? WorkgroupId { get; set; }
             public bool IsGrouped { get; set; }
         }
 
@@ -149,13 +149,13 @@ namespace velsaVex.BLL
             public Guid Id { get; set; }
             public string Descrizione { get; set; }
             public bool Grant { get; set; }
-            public Guid? CountryManagementId { get; set; }
+            public Guid CountryManagementId { get; set; }
         }
 
         public class BrandManagementSerializable
         {
             public Guid BrandId { get; set; }
-            public Guid? BrandManagementId { get; set; }
+            public Guid BrandManagementId { get; set; }
             public bool Grant { get; set; }
             public bool IsDefault { get; set; }
             public string DescrizioneBrand { get; set; }

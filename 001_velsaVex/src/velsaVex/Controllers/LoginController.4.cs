@@ -108,7 +108,7 @@ namespace velsaVex.Controllers
 		{
 			try
 			{
-				return db.LoginUsers.Where(x => x.Tipo == (int)TipoUser.BrandManagerApice).FirstOrDefault();
+				return db.LoginUsers.Where(x => x.Tipo == TipoUser.BrandManagerApice).FirstOrDefault();
 			}
 			catch (Exception ex)
 			{

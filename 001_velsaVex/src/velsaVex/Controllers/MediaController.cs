@@ -134,6 +134,22 @@ namespace velsaVex.Controllers
         }
 
         /// <summary>
+        /// True when the file is stored under the tenant's attachment folder.
+        /// </summary>
+        [NonAction]
+        public bool FileExists(FileInformations file, string tenantName)
+        {
+            try
+            {
+                return File.Exists(FullFileName(file, tenantName));
+            }
+            catch (Exception ex)
+            {
+                return Logged(ex, 7109);
+            }
+        }
+
+        /// <summary>
         /// Deletes the file; true when it no longer exists.
         /// </summary>
         [NonAction]

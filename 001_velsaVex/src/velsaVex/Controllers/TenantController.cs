@@ -139,7 +139,7 @@ namespace velsaVex.Controllers
                 String ThreadStatusFileName = threadId.ToString() + ".zip";
                 // The job stops early if it is no longer running; the thrown exception reaches the
                 // catch, which completes the job with no file.
-                if (!IsThreadRunning(threadId, 70d))
+                if (!ThreadManagerController.IsRunning(threadId, 70d))
                 {
                     throw new Exception("Thread Aborted");
                 }

@@ -14,7 +14,7 @@ namespace velsaVex.Controllers
     /// ValoreLocalizzatoDescrizioneController - REST API per CRUD delle descrizioni per lingua dei
     /// valori localizzati
     /// </summary>
-    public class ValoreLocalizzatoDescrizioneController : ControllerBase<ValoreLocalizzatoDescrizione>
+    public partial class ValoreLocalizzatoDescrizioneController : ControllerBase<ValoreLocalizzatoDescrizione>
     {
         #region Constructor
 
@@ -136,6 +136,15 @@ namespace velsaVex.Controllers
         internal ValoreLocalizzatoDescrizione GetValoreLocalizzatoDescrizioneFromTenant(Guid valoreId, Guid? linguaId, bool tracking)
         {
             return FindDescrizione(valoreId, linguaId, tracking, true, db);
+        }
+
+        /// <summary>
+        /// Loads into the value its descriptions in the language (all of them when lingua is null).
+        /// </summary>
+        internal void LoadDescrizioni(ValoreLocalizzato valore, Lingua lingua)
+        {
+            Guid? linguaId = lingua?.Id;
+            valore.Descrizioni = db.ValoriLocalizzatiDescrizioni.Where(d => d.Valore_Id == valore.Id && (linguaId == null || d.Lingua_Id == linguaId)).ToList();
         }
 
         /// <summary>

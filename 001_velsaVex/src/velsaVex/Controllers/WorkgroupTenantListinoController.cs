@@ -63,6 +63,23 @@ namespace velsaVex.Controllers
         }
 
         /// <summary>
+        /// The link with its workgroup and price list; null when there is none.
+        /// </summary>
+        internal WorkgroupTenantListino GetById(Guid id)
+        {
+            return db.WorkgroupsTenantListini.Include(w => w.Workgroup).Include(w => w.TenantListino.Listino)
+                .FirstOrDefault(w => w.Id == id);
+        }
+
+        /// <summary>
+        /// True when the workgroup already has a price list of the brand.
+        /// </summary>
+        internal bool IsAssigned(Guid workgroupId, Guid brandId)
+        {
+            return db.WorkgroupsTenantListini.Any(w => w.Workgroup_Id == workgroupId && w.TenantListino.Listino.RifIdBrand.Id == brandId);
+        }
+
+        /// <summary>
         /// Brand and price list of every price list linked to the workgroup.
         /// </summary>
         internal List<(Guid IdBrand, Guid IdListino)> GetBrandAssociatedBy_WKGId(Guid workgroupId)

@@ -76,6 +76,7 @@ namespace velsaVex.DAL
         public DbSet<ProprietaAnagrafica> ProprietaAnagrafiche { get; set; }
         public DbSet<PermessoUtente> PermessiUtenti { get; set; }
         public DbSet<LogAccesso> LogAccessi { get; set; }
+        public DbSet<LoginStatistic> LoginStatistics { get; set; }
         public DbSet<LicenseUser> LicensesUsers { get; set; }
         public DbSet<Job> Jobs { get; set; }
         public DbSet<AnagraficaContatto> AnagraficheContatti { get; set; }
@@ -194,6 +195,7 @@ namespace velsaVex.DAL
             modelBuilder.Entity<ProprietaAnagrafica>().ToTable("ProprietaAnagrafiche");
             modelBuilder.Entity<PermessoUtente>().ToTable("PermessiUtenti");
             modelBuilder.Entity<LogAccesso>().ToTable("LogAccessi");
+            modelBuilder.Entity<LoginStatistic>().ToTable("LoginStatistics");
             modelBuilder.Entity<LicenseUser>().ToTable("LicensesUsers");
             modelBuilder.Entity<Job>().ToTable("Jobs");
             modelBuilder.Entity<AnagraficaContatto>().ToTable("AnagraficheContatti");

@@ -81,7 +81,7 @@ namespace velsaVex.DataExchange
                     .Include(x => x.Permessi.Select(z => z.Permesso))
                     .Where(x =>
                         x.LogName.Equals(pUserName, StringComparison.OrdinalIgnoreCase) &&
-                        x.Status != (int)Stato.Cancellato);
+                        x.Status != Stato.Cancellato);
 
                 if (!query.Any()) return null;
 

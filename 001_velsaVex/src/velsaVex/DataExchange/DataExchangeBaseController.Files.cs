@@ -110,14 +110,5 @@ namespace velsaVex.DataExchange
         internal bool InitNavigation(IQuoteContext db) => TryImportLanguages(db);
         internal bool PrepareNavigationData(IQuoteContext db) => TryImportLanguages(db);
         internal bool ClearAllNavigation(IQuoteContext db) => TryImportLanguages(db);
-
-        internal void SpostaVersionMarker(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void SetFileDownloaded(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void SqLite2Excel(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void ProcessExportFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void RegisterExchangeFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void SaveBlobFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void MoveAndAddXmlFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void ChecksForDependenciesBeforeFileMove(string file, IQuoteContext context) => RecordFileHash(file, context);
     }
 }

@@ -17,7 +17,6 @@ namespace velsaVex.DataExchange
         internal byte StringToByte(string value) => ParseByte(value);
 
         internal bool LoadTipiAllacciamento(DAL.IQuoteContext db) => TryImportConnectionTypes(db);
-        internal System.Data.DataTable GetDataTableFromPath(string path) => LoadDataTable(path);
 
         internal ValoreLocalizzato AddValoreLocalizzato(string defaultValue) => CreateValoreLocalizzato(defaultValue);
         internal ValoreLocalizzato ToLocalizedValue(string defaultValue) => CreateValoreLocalizzato(defaultValue);

@@ -23,7 +23,7 @@ namespace velsaVex.DataExchange
         /// <summary>
         /// PER AGGIORNAMENTO LANCIATO DALLA PROPRIA APPLICAZIONE
         /// </summary>
-        public async Task<FileAggiornamento> getFileAggiornamentoAsync(int? threadID, double threshold, bool isForced)
+        public async Task<FileAggiornamento> getFileAggiornamentoAsync(Guid? threadID, double threshold, bool isForced)
         {
             FileAggiornamento filesDaAggiornare = new FileAggiornamento();
 

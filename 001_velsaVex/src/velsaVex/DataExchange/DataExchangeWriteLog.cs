@@ -24,6 +24,9 @@ namespace velsaVex.DataExchange
         public string ErrorMessage;
         public int ErrorID;
         public string parameters;
+        // Fields of a live update request entry (AutoUpdate).
+        public string Server, Sede, Nazione, Mac, Azienda, Utente, Xecution, ListPNF, Files, WorkName;
+        public int CountTotal, CountOpCancellate, CountOpGiaEsistenti, CountOpInLibrerie, CountOpInseriteAggiornate;
         public LivelloLog LivelloLogMessaggio = LivelloLog.Normal;
         public DataExchangeWriteLog()
         {

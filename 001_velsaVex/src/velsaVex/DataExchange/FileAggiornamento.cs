@@ -28,6 +28,14 @@ namespace velsaVex.DataExchange
             ArchiviComuniRichiesti = new List<ArchivioComune>();
         }
 
+        public FileAggiornamento(string nomeFile, Brand marchio, List<string> hash, string versione) : this()
+        {
+            NomeFile = nomeFile;
+            this.marchio = marchio;
+            Hash = hash ?? Hash;
+            Versione = versione;
+        }
+
         public string NomeFile { get; set; }        
         public string Versione { get; set; }
         public List<FileAggiornamento> ElementiDaScaricare { get; set; }

@@ -24,6 +24,8 @@ namespace velsaVex.Enums
         Workgroup = 4,
         AllacciamentoDescrizione = 8,
         AllacciamentoSimbolo = 16,
-        AllacciamentoType = 32
+        AllacciamentoType = 32,
+        /// <summary>Everything (the default load option): all the flags above.</summary>
+        Full = Lingua | Tenant | Workgroup | AllacciamentoDescrizione | AllacciamentoSimbolo | AllacciamentoType
     }
 }

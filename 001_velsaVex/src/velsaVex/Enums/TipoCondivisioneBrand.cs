@@ -6,6 +6,9 @@ namespace velsaVex.Enums
         /// Free is 0, so brands share freely unless UnderRequest is set.
         /// </summary>
         Free,
-        UnderRequest
+        UnderRequest,
+        /// <summary>Names callers use for Free (freely downloadable).</summary>
+        FreeDownload = Free,
+        FreeScaricabile = Free
     }
 }

@@ -15,8 +15,16 @@ namespace velsaVex.Models
         [ForeignKey("Type")]
         public Guid? Type_Id { get; set; }
         public virtual TipoAllacciamento Type { get; set; }
+        /// <summary>The name callers use for Type_Id.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid? TipoAllacciamento_Id => Type_Id;
         [MaxLength(5)]
         public string Codice { get; set; }
+        /// <summary>Names callers use for Codice.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string CodiceAllacciamento => Codice;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string CodAllacciamento => Codice;
         [MaxLength(50)]
         public string Filelegenda { get; set; }
         [MaxLength(50)]

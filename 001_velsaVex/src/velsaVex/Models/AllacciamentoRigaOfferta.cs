@@ -34,8 +34,15 @@ namespace velsaVex.Models
         [MaxLength(260)]
         public string Simbolo { get; set; }
 
+        /// <summary>Id of the article connection (AllacciamentoArticolo) this connection was made from.</summary>
+        public Guid? IdAllacciamentoArticoloIstanza { get; set; }
+
         [InverseProperty("AllacciamentoRigaOfferta")]
         public List<CadHandleAllacciamento> CadHandles { get; set; }
+
+        /// <summary>The name callers use for CadHandles.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public List<CadHandleAllacciamento> CadHandleAllacciamento { get => CadHandles; set => CadHandles = value; }
 
         [InverseProperty("AllacciamentoRigaOfferta")]
         public List<ProprietaIstanzaAllacciamentoRigaOfferta> Proprieta { get; set; }

@@ -213,6 +213,14 @@ namespace velsaVex.Models
             set => _Codice = value;
         }
 
+        /// <summary>Names callers use for Codice.</summary>
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string CodArticolo => Codice;
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string CodiceArticolo => Codice;
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string Cod => Codice;
+
         /// <summary>
         /// Modello
         /// </summary>

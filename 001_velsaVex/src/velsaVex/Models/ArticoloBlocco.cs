@@ -16,6 +16,9 @@ namespace velsaVex.Models
         [ForeignKey("Articolo")]
         public Nullable<Guid> Articolo_Id { get; set; } // Nullable
         public virtual Articolo Articolo { get; set; }
+        /// <summary>The name callers use for Articolo_Id, as the Guid key they group by (empty when unset).</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid RifArticolo_Id => Articolo_Id ?? Guid.Empty;
 
         [MaxLength(255)]
         public string Filedwg { get; set; }

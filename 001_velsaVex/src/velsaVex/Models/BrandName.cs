@@ -6,5 +6,7 @@ namespace velsaVex.Models
         Unknown,
         SytavioProfessional,
         Dranetro,
+        /// <summary>The name callers use for Unknown: a brand not in this list (FromBrandDescription).</summary>
+        NotInList = Unknown,
     }
 }

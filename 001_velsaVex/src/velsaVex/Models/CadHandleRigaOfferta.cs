@@ -19,6 +19,9 @@ namespace velsaVex.Models
         [System.ComponentModel.DataAnnotations.Schema.Index(IsUnique = false)]
         [System.ComponentModel.DataAnnotations.MaxLength(255)]
         public string Handle { get; set; }
+        /// <summary>The name callers use for Handle.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Cad_Handle => Handle;
 
         [System.ComponentModel.DataAnnotations.MaxLength(255)]
         public string HandleArticolo { get; set; }

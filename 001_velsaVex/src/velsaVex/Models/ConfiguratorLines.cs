@@ -57,12 +57,16 @@ namespace velsaVex.Models
     public class XpModularLine
     {
         public string Name { get; set; }
+        /// <summary>As on the other configurator lines (DishWashingLine, SelfServiceLine).</summary>
+        public bool PlaceAccessoriesRelative { get; set; }
         public List<Detail> Details { get; set; }
     }
 
     public class ThermaLine
     {
         public string Name { get; set; }
+        /// <summary>As on the other configurator lines (DishWashingLine, SelfServiceLine).</summary>
+        public bool PlaceAccessoriesRelative { get; set; }
         public List<Detail> Details { get; set; }
     }
 

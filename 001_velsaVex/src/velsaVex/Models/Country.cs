@@ -12,5 +12,9 @@ namespace velsaVex.Models
         /// </summary>
         [MaxLength(3)]
         public string ISO3166 { get; set; }
+
+        /// <summary>The name callers use for the ISO 3166 code.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Codice => ISO3166;
     }
 }

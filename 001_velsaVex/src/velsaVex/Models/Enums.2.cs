@@ -24,7 +24,12 @@ namespace velsaVex.Models
         /// </summary>
         Revit = 1,
         /// <summary>non definito</summary>
-        Indefinito = 2
+        Indefinito = 2,
+        /// <summary>Names callers use for the DWG-file CAD (AutoCAD).</summary>
+        AutoCad = AutoCAD,
+        Dwg = AutoCAD,
+        Cad2D = AutoCAD,
+        Inventor = AutoCAD
     }
 
     /// <summary>tipo arrotondamento</summary>
@@ -287,7 +292,9 @@ namespace velsaVex.Models
         TypeDouble = 1,
         TypeInt = 2,
         TypeDate = 3,
-        TypeBool = 4
+        TypeBool = 4,
+        /// <summary>The name callers use for TypeString.</summary>
+        TypeStr = TypeString
     }
     /// <summary>tipo permesso</summary>
     public enum TipoPermesso : int

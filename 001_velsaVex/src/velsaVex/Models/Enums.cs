@@ -64,7 +64,9 @@ namespace velsaVex.Models
         /// <summary>
         /// Uncommented but explicit, so the value stays 3 even if members are reordered.
         /// </summary>
-        WorkGroup = 3
+        WorkGroup = 3,
+        /// <summary>The name callers use for Cliente (a customer account, as opposed to Temporaneo).</summary>
+        Account = Cliente
     }
 
     /// <summary>
@@ -78,6 +80,10 @@ namespace velsaVex.Models
         Costo = 1,
         // Listino Dummy
         Dummy = 2,
+        /// <summary>Names callers use: the sales (standard) list is Prezzo, the purchase list Costo.</summary>
+        Vendita = Prezzo,
+        Standard = Prezzo,
+        Acquisto = Costo,
     }
     /// <summary>Tipo report</summary>
     public enum TipoReport
@@ -175,6 +181,10 @@ namespace velsaVex.Models
         /// </summary>
         System = 0,
         Tenant = 1,
-        Workgroup = 2
+        Workgroup = 2,
+        /// <summary>Names callers use: the product-wide base level is System, the company level Tenant.</summary>
+        IQUOTE = System,
+        Base = System,
+        Azienda = Tenant
     }
 }

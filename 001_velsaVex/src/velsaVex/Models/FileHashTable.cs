@@ -18,5 +18,13 @@ namespace velsaVex.Models
         /// No MaxLength is set here, so Entity Framework maps this as unbounded text.
         /// </summary>
         public string CommonFilesRequired { get; set; }
+
+        /// <summary>Path of the file relative to the live update folder (read by the live update).</summary>
+        public string LiveUpdateRelativePath { get; set; }
+
+        [MaxLength(255)]
+        public string FileType { get; set; }
+
+        public int FileExtension { get; set; }
     }
 }

@@ -17,6 +17,8 @@ namespace velsaVex.Models
         public byte[] Content { get; set; }
         public long StartLength { get; set; }
         public long TotalLength { get; set; }
+        /// <summary>Full path where the file was found (set by the file lookups).</summary>
+        public string Location { get; set; }
 
         /// <summary>
         /// Order matters. Fixed-location categories are resolved first, then a cloud server returns

@@ -61,6 +61,12 @@ namespace velsaVex.Models
             }
         }
 
+        /// <summary>Names callers use for the language's short code (DescrizioneBreve).</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Sigla => DescrizioneBreve;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Codice => DescrizioneBreve;
+
         private int? _Lcid;
 
         public int? Lcid

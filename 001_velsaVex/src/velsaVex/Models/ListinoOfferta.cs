@@ -78,6 +78,10 @@ namespace velsaVex.Models
             }
         }
 
+        /// <summary>The name callers use for Brand (the brand's description).</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string BrandName => Brand;
+
         [NotMapped]
         public string BrandLabel
         {

@@ -16,5 +16,9 @@ namespace velsaVex.Models
         [ForeignKey("PreferenzeReport")]
         public Guid? PreferenzeReport_Id { get; set; }
         public virtual PreferenzeReport PreferenzeReport { get; set; }
+
+        /// <summary>Key of the chosen report preference (its PreferenzeReport.DataKey).</summary>
+        [NotMapped]
+        public Guid? DataKey => PreferenzeReport_Id;
     }
 }

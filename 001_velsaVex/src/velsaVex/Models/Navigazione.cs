@@ -14,6 +14,11 @@ namespace velsaVex.Models
 		[ForeignKey("Parent")]
 		public Guid? Parent_Id { get; set; }
 		public virtual Navigazione Parent { get; set; }
+		/// <summary>Names callers use for Parent_Id.</summary>
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Guid? ParentId => Parent_Id;
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Guid? RifNavigazionePadre => Parent_Id;
 
 		/// <summary>
 		/// Next is a second link to the same table, so each self-reference needs its own ForeignKey
@@ -22,6 +27,9 @@ namespace velsaVex.Models
 		[ForeignKey("Next")]
 		public Guid? Next_Id { get; set; }
 		public virtual Navigazione Next { get; set; }
+		/// <summary>The name callers use for Next_Id.</summary>
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Guid? NextId => Next_Id;
 
 		[ForeignKey("Articolo")]
 		public Guid? Articolo_Id { get; set; }

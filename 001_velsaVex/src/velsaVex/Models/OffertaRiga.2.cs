@@ -246,6 +246,9 @@ namespace velsaVex.Models
         public List<CadHandleRigaOfferta> CadHandles { get { return cadHandleRigheValue; } set { cadHandleRigheValue = value; } }
         [InverseProperty("RigaOfferta")]
         public List<AllacciamentoRigaOfferta> Allacciamenti { get { return allacciamentiRigheValue; } set { allacciamentiRigheValue = value; } }
+        /// <summary>The name callers use for Allacciamenti.</summary>
+        [NotMapped, JsonIgnore, XmlIgnore]
+        public List<AllacciamentoRigaOfferta> AllacciamentiRigaOfferta { get { return Allacciamenti; } set { Allacciamenti = value; } }
         [InverseProperty("RigaOfferta")]
         public List<ProprietaIstanzaRigaOfferta> Proprieta { get { return proprietaIstanzaRigheValue; } set { proprietaIstanzaRigheValue = value; } }
         [ForeignKey("Parent")]

@@ -21,6 +21,8 @@ namespace velsaVex.Models
         public string Descrizione { get; set; }
         public string Oggetto { get; set; }
         public string Annotazioni { get; set; }
+        /// <summary>Favourite locations as XML, as on OffertaRiga.</summary>
+        public string LocationsParse { get; set; }
         public int? RevSequenza { get; set; }
         public int? VersionNumber { get; set; }
         public DateTime DataCreazione { get; set; }

@@ -27,5 +27,7 @@ namespace velsaVex.Models
         /// </summary>
         [MaxLength(50)]
         public String Descrizione { get; set; }
+        /// <summary>A user denied this permission gets no software updates.</summary>
+        public bool DisabilitaAggiornamenti { get; set; }
     }
 }

@@ -23,6 +23,10 @@ namespace velsaVex.Models
                 this._permesso_Id = value;
             }
         }
+        /// <summary>The name callers use for Permesso_Id.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid? PermessoId => Permesso_Id;
+
         private Permesso _permesso;
 
         /// <summary>
@@ -90,6 +94,10 @@ namespace velsaVex.Models
                 this._permesso_Id = value;
             }
         }
+        /// <summary>The name callers use for Permesso_Id.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid? PermessoId => Permesso_Id;
+
         private Permesso _permesso;
 
         public virtual Permesso Permesso
@@ -166,6 +174,9 @@ namespace velsaVex.Models
                 _Tenant = value;
             }
         }
+
+        /// <summary>Whether this permission is granted (true) or denied (false) to the user.</summary>
+        public bool AccessoConsentito { get; set; }
 
     }
 }

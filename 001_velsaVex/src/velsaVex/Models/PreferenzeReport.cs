@@ -134,6 +134,10 @@ namespace velsaVex.Models
         public PreferenzeReport() { }
         #endregion
 
+        /// <summary>Key of the row in the layout lists: the Id as lowercase text.</summary>
+        [NotMapped]
+        public string DataKey => Id.ToString();
+
         [NotMapped]
         public string FormattedCode {
             get {

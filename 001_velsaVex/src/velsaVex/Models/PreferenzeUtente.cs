@@ -9,6 +9,9 @@ namespace velsaVex.Models
         {
 
         }
+        /// <summary>Chiave of the server's language preference.</summary>
+        public const string SERVER_LINGUE_PREFERENZA = "SERVER_LINGUE_PREFERENZA";
+
         [ForeignKey("Utente")]
         public Nullable<Guid> Utente_Id { get; set; }
         public virtual LoginUser Utente { get; set; }

@@ -25,5 +25,9 @@ namespace velsaVex.Models
         public LoginUser RifManager { get; set; }
 
         public StatoRichiesta? Stato { get; set; }
+
+        /// <summary>Null while the request is pending (no Stato), true when accepted, false otherwise.</summary>
+        [NotMapped]
+        public bool? Accettata => Stato == null ? (bool?)null : Stato == StatoRichiesta.Accettato;
     }
 }

@@ -16,6 +16,11 @@ namespace velsaVex.Models
 
         [MaxLength(255)]
         public string Filename { get; set; }
+        /// <summary>Names callers use for Filename when matching a drawing's file name.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string FullName => Filename;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string CadFileName => Filename;
         public long? FileSize { get; set; }
 
         /// <summary>

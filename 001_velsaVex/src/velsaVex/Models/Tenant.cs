@@ -38,6 +38,13 @@ namespace velsaVex.Models {
             set { _DataCancellazione = value; }
         }
         #endregion
+
+        /// <summary>
+        /// Nome del tenant, che è la sua descrizione in ogni lingua.
+        /// </summary>
+        public string GetNome(System.Globalization.CultureInfo culture) {
+            return Descrizione;
+        }
         #region costruttori
         public Tenant() { 
         }

@@ -1,0 +1,48 @@
+using System;
+using System.Web.Http;
+using velsaVex.DAL;
+using velsaVex.Models;
+
+namespace velsaVex.Controllers
+{
+    public class UnitaMisuraController : ControllerBase<UnitaMisura>
+    {
+        #region Construct
+
+        public UnitaMisuraController() : base() { }
+        public UnitaMisuraController(string tenantName) : base(tenantName) { }
+        public UnitaMisuraController(IQuoteContext db) : base(db) { }
+
+        #endregion
+
+        #region Members
+
+        // POST: api/UnitaMisura
+        public IHttpActionResult PostUnitaMisura(Guid id, UnitaMisura record)
+        {
+            // The quantity is picked on the page from another context: link it by key.
+            record.Grandezza_Id = record.Grandezza?.Id ?? record.Grandezza_Id;
+            record.Grandezza = null;
+            return _PostRecord(record);
+        }
+
+        // PUT: api/UnitaMisura
+        public IHttpActionResult PutUnitaMisura(Guid id, UnitaMisura record)
+        {
+            record.Grandezza_Id = record.Grandezza?.Id ?? record.Grandezza_Id;
+            return _PutRecord(id, record);
+        }
+
+        internal IHttpActionResult Delete(Guid id)
+        {
+            return DeleteRecord(id);
+        }
+
+        internal UnitaMisura GetById(Guid id)
+        {
+            return db.UnitaMisura.Find(id);
+        }
+
+        #endregion
+    }
+}
