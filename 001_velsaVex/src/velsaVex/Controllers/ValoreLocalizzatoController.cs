@@ -12,7 +12,7 @@ namespace velsaVex.Controllers
     /// <summary>
     /// ValoreLocalizzatoController - REST API per CRUD dei valori localizzati
     /// </summary>
-    public class ValoreLocalizzatoController : ControllerBase<ValoreLocalizzato>
+    public partial class ValoreLocalizzatoController : ControllerBase<ValoreLocalizzato>
     {
         #region Constructor
 
