@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
 using System.Web.Http;
 using velsaVex.DAL;
 using velsaVex.Models;
@@ -41,6 +44,12 @@ namespace velsaVex.Controllers
         internal UnitaMisura GetById(Guid id)
         {
             return db.UnitaMisura.Find(id);
+        }
+
+        // The list is kept beyond this context (IQuoteContext.UnitaMisuraProgramma), so the quantity is loaded with it.
+        internal List<UnitaMisura> GetAll()
+        {
+            return db.UnitaMisura.Include(u => u.Grandezza).ToList();
         }
 
         #endregion
