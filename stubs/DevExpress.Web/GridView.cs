@@ -220,10 +220,12 @@ namespace DevExpress.Web
         public int VisibleRowCount { get { return rows.Count; } }
         public int GroupCount { get { return GroupFields.Count; } }
 
-        public void GroupBy(GridViewColumn column)
+        /// <summary>Groups by the column's field and gives its group index.</summary>
+        public int GroupBy(GridViewColumn column)
         {
             var f = (column as GridViewDataColumn)?.FieldName;
             if (f != null && !GroupFields.Contains(f)) GroupFields.Add(f);
+            return GroupFields.IndexOf(f);
         }
 
         public override void DataBind()

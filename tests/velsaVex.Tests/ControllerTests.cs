@@ -149,7 +149,7 @@ namespace velsaVex.Tests
             }
         }
 
-        [Fact(Skip = "Blocked: OffertaTestataController.3.cs (PostOffertaTestata) also holds GetOffertaFromDrawing, which needs CustomerLogger.GetUserPermissions and GetOffertaTestata (.31 -> LoadOffertaTestata .32).")]
+        [Fact]
         public void OffertaTestataPostedThroughItsControllerIsCreated()
         {
             FreshDatabase();
@@ -210,6 +210,119 @@ namespace velsaVex.Tests
             Assert.Equal(80, montaggio.Costo);
             Assert.Equal(120, montaggio.Vendita);
             Assert.Equal(1000, offerta.Importo);
+        }
+
+        [Fact]
+        public void PutNavigazioneOverTheRoutesRelinksTheNode()
+        {
+            FreshDatabase();
+            var primo = new Navigazione();
+            var secondo = new Navigazione();
+            using (var db = new IQuoteContext())
+            {
+                db.Navigazioni.Add(primo);
+                db.Navigazioni.Add(secondo);
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                var modifica = new Navigazione { Id = primo.Id, IdSupplier = "S-9", NumeroSequenza = 5, Next_Id = secondo.Id, Next = new Navigazione { Id = secondo.Id } };
+                Assert.Equal(HttpStatusCode.NoContent, client.PutAsync("api/Navigazione/" + primo.Id, Json(modifica)).Result.StatusCode);
+                Guid missing = Guid.NewGuid();
+                Assert.Equal(HttpStatusCode.NotFound, client.PutAsync("api/Navigazione/" + missing, Json(new Navigazione { Id = missing })).Result.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                Navigazione letto = db.Navigazioni.Single(n => n.Id == primo.Id);
+                Assert.Equal("S-9", letto.IdSupplier);
+                Assert.Equal(5, letto.NumeroSequenza);
+                Assert.Equal(secondo.Id, letto.Next_Id);
+            }
+        }
+
+        [Fact]
+        public void InsertNewNavigazioneForPreferitiAddsSectionsInTheChainOfTheRoot()
+        {
+            FreshDatabase();
+            var radice = new NavigazioneTestata();
+            using (var db = new IQuoteContext())
+            {
+                db.NavigazioniTestate.Add(radice);
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                string route = $"api/Navigazione/InsertNewNavigazioneForPreferiti/{radice.Id}/{Guid.Empty}/0/";
+                Assert.Equal(HttpStatusCode.OK, client.PostAsync(route + $"SEZ1/false/{Guid.Empty}/{Guid.Empty}", Json(null)).Result.StatusCode);
+                Assert.Equal(HttpStatusCode.OK, client.PostAsync(route + $"SEZ2/false/{Guid.Empty}/{Guid.Empty}", Json(null)).Result.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                var nodi = db.Navigazioni.Include(n => n.Articolo).Where(n => n.RadiceNavigazione_Id == radice.Id).ToList();
+                Assert.Equal(2, nodi.Count);
+                Navigazione primo = nodi.Single(n => n.Articolo.Codice == "SEZ1");
+                Navigazione secondo = nodi.Single(n => n.Articolo.Codice == "SEZ2");
+                Assert.Equal(TipoArticolo.Sezione, primo.Articolo.Type);
+                Assert.Equal(secondo.Id, primo.Next_Id);
+                Assert.Null(secondo.Next_Id);
+            }
+        }
+
+        [Fact]
+        public void CheckItemExistanceLooksForTheCodeInTheBrandOfTheNavigation()
+        {
+            FreshDatabase();
+            var brand = new Brand { Descrizione = "B1" };
+            var altro = new Brand { Descrizione = "B2" };
+            var radice = new NavigazioneTestata { Brand = brand };
+            using (var db = new IQuoteContext())
+            {
+                db.NavigazioniTestate.Add(radice);
+                db.Articoli.Add(new Articolo { Codice = "ABC-1", RifBrand = brand });
+                db.Articoli.Add(new Articolo { Codice = "XYZ-2", RifBrand = altro });
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                Func<string, string> esiste = codice => client.GetAsync($"api/Articolo/CheckItemExistance/{radice.Id}/{codice}").Result.Content.ReadAsStringAsync().Result;
+                Assert.Equal("true", esiste("ABC-1"));
+                Assert.Equal("false", esiste("XYZ-2"));
+                Assert.Equal("false", esiste("null"));
+                Assert.Equal("false", client.GetAsync($"api/Articolo/CheckItemExistance/{Guid.NewGuid()}/ABC-1").Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        [Fact]
+        public void NavigazioneTestataRecordsOfAWorkgroupCarryOnlyItsPriceLists()
+        {
+            FreshDatabase();
+            var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
+            var workgroup = new Workgroup { Descrizione = "W1", Tenant = tenant };
+            var brand = new Brand { Descrizione = "B1" };
+            var concesso = new Listino { Descrizione = "Concesso", RifIdBrand = brand };
+            var escluso = new Listino { Descrizione = "Escluso", RifIdBrand = brand };
+            var radice = new NavigazioneTestata { Brand = brand };
+            using (var db = new IQuoteContext())
+            {
+                db.Workgroups.Add(workgroup);
+                db.Listini.Add(concesso);
+                db.Listini.Add(escluso);
+                db.NavigazioniTestate.Add(radice);
+                var tenantConcesso = new TenantListino { Tenant = tenant, Listino = concesso };
+                db.TenantsListini.Add(tenantConcesso);
+                db.TenantsListini.Add(new TenantListino { Tenant = tenant, Listino = escluso });
+                db.WorkgroupsTenantListini.Add(new WorkgroupTenantListino { Workgroup = workgroup, TenantListino = tenantConcesso });
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                HttpResponseMessage get = client.GetAsync("api/navigazionetestata/GetRecords/" + workgroup.Id).Result;
+                Assert.Equal(HttpStatusCode.OK, get.StatusCode);
+                string body = get.Content.ReadAsStringAsync().Result;
+                Assert.Contains(radice.Id.ToString(), body);
+                Assert.Contains("Concesso", body);
+                Assert.DoesNotContain("Escluso", body);
+            }
         }
 
         /// <summary>Calls an internal member of a controller, as the pages of the application do.</summary>

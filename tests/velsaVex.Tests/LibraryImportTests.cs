@@ -193,6 +193,20 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void ProQuoteConnectionCodesPickTheConnectionOfTheirTypology()
+        {
+            var first = new Allacciamento { ProQuoteIdTipologia = 1 };
+            var ninth = new Allacciamento { ProQuoteIdTipologia = 9 };
+            var byArticleCode = new Allacciamento { ConnessioneConCodiceArticolo = true, idTipoLegame = 6 };
+            var list = new List<Allacciamento> { ninth, byArticleCode, first };
+
+            Assert.Same(first, frmProQuoteOfferExport.GetIQAllacciamentoFromPQRifId(list, 1));
+            Assert.Same(ninth, frmProQuoteOfferExport.GetIQAllacciamentoFromPQRifId(list, 10));
+            Assert.Same(byArticleCode, frmProQuoteOfferExport.GetIQAllacciamentoFromPQRifId(list, 3));
+            Assert.Null(frmProQuoteOfferExport.GetIQAllacciamentoFromPQRifId(list, 26));
+        }
+
+        [Fact]
         public void NothingIsMappedWhenOneListIsEmpty()
         {
             var tipi = new List<TipoAllacciamento>();

@@ -7,8 +7,11 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Web.Http.Results;
 using iQuoteReport;
 using iQuoteReport.Structure;
+using velsaVex.BLL;
+using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Helper;
 using velsaVex.Models;
@@ -165,6 +168,123 @@ namespace velsaVex.Tests
             Assert.Equal("Totale offerta", utils.GetEtichetta("TOTALE", italian));
             Assert.Equal("Pagina", utils.GetEtichetta("PAGINA", italian));
             Assert.Equal(2, utils.Etichette.Count);
+        }
+
+        [Fact(Skip = "Blocked: the offer is loaded by OffertaTestataController.LoadOffertaTestata, whose query the SQLite EF6 provider refuses (NotSupportedException: APPLY joins are not supported); it logs 4245 and GetOffertaConRigheNew gets no offer.")]
+        public void PrintPreviewOfAStoredOfferHeaderShowsItsCode()
+        {
+            FreshDatabase();
+            Guid offerId;
+            using (var db = new IQuoteContext())
+            {
+                db.Tenants.Add(new Tenant { Descrizione = "Acme" });
+                db.OfferteTestata.Add(new OffertaTestata { Codice = "OFF-9001", RifLanguage = new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040 } });
+                db.SaveChanges();
+                offerId = db.OfferteTestata.Single().Id;
+            }
+
+            // The steps of PrintPreview.aspx: the offer for the print, the Standard preference, the report.
+            OffertaTestata offer = new PrintTemplateBLL().GetOffertaConRigheNew(offerId, Guid.NewGuid(), "Acme");
+            var preferences = Preferences(TipoReport.Offerta, new RptOffertaSettings { AutoscaleEnabled = false }.WriteXmlDb());
+            var report = new ReportUtilities(new Utils(), null).CreateReportWeb(preferences, offer, false, false, false, DateTime.Today);
+
+            report.CreateDocument(true);
+            var pdf = new MemoryStream();
+            report.ExportToPdf(pdf);
+            Assert.Contains("OFF-9001", PdfText(pdf.ToArray()));
+        }
+
+        static PreferenzeReport StoredLayout(string name, Guid? user)
+        {
+            using (var db = new IQuoteContext())
+            {
+                var layout = new PreferenzeReport { Codice = name, TipoReport = TipoReport.WebClientOfferLayout, XmlParse = "<layout/>", LoginUser_Id = user };
+                db.PreferenzeReports.Add(layout);
+                db.SaveChanges();
+                return layout;
+            }
+        }
+
+        [Fact]
+        public void OfferLayoutRenameIsCheckedThenSaved()
+        {
+            FreshDatabase();
+            Guid user = Guid.NewGuid();
+            var layout = StoredLayout("Mine", user);
+            layout.Codice = "Renamed";
+
+            using (var controller = new PreferenzeReportController())
+            {
+                Assert.True(controller.IsValidReportName(layout.Codice, user, layout.Id, TipoReport.WebClientOfferLayout));
+                Assert.IsType<OkNegotiatedContentResult<PreferenzeReport>>(controller.PutPreferenzeReport(layout.Id, layout));
+            }
+            using (var db = new IQuoteContext())
+                Assert.Equal("Renamed", db.PreferenzeReports.Single(p => p.Id == layout.Id).Codice);
+        }
+
+        [Fact]
+        public void NewPrivateLayoutOfAUserIsStored()
+        {
+            FreshDatabase();
+            Guid user;
+            using (var db = new IQuoteContext())
+            {
+                var anna = new LoginUser { LogName = "anna", Nome = "Anna", Cognome = "Rossi" };
+                db.LoginUsers.Add(anna);
+                db.SaveChanges();
+                user = anna.Id;
+            }
+            var layout = new PreferenzeReport { Codice = "Mine", XmlParse = "<layout/>", TipoReport = TipoReport.WebClientOfferLayout, LoginUser = new LoginController().FindLoginUserById(user) };
+
+            new PreferenzeReportController().PostPreferenzeReport(Guid.Empty, layout);
+
+            Assert.NotEqual(Guid.Empty, layout.Id);
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(user, db.PreferenzeReports.Single().LoginUser_Id);
+                Assert.Equal(1, db.LoginUsers.Count());
+            }
+        }
+
+        [Fact]
+        public void LayoutNameTakenByAPublicOrOwnLayoutOfTheTypeIsRefused()
+        {
+            FreshDatabase();
+            Guid user = Guid.NewGuid();
+            var own = StoredLayout("Own", user);
+            StoredLayout("Public", null);
+            StoredLayout("Colleague", Guid.NewGuid());
+
+            using (var controller = new PreferenzeReportController())
+            {
+                Assert.False(controller.IsValidReportName("own ", user, Guid.Empty, TipoReport.WebClientOfferLayout));
+                Assert.False(controller.IsValidReportName("Public", user, own.Id, TipoReport.WebClientOfferLayout));
+                Assert.False(controller.IsValidReportName(" ", user, own.Id, TipoReport.WebClientOfferLayout));
+                Assert.True(controller.IsValidReportName("Own", user, own.Id, TipoReport.WebClientOfferLayout));
+                Assert.True(controller.IsValidReportName("Colleague", user, Guid.Empty, TipoReport.WebClientOfferLayout));
+                Assert.True(controller.VerificaNamingLayout("Public", user, Guid.Empty, TipoReport.WebClientMainPageLayout));
+            }
+        }
+
+        [Fact]
+        public void OfferLayoutListShowsPublicAndOwnLayoutsAndToAnAdministratorThoseOfColleagues()
+        {
+            FreshDatabase();
+            Guid user = Guid.NewGuid(), workgroup = Guid.NewGuid();
+            StoredLayout("Public", null);
+            StoredLayout("Own", user);
+            StoredLayout("Colleague", Guid.NewGuid());
+            using (var db = new IQuoteContext())
+            {
+                db.PreferenzeReports.Add(new PreferenzeReport { Codice = "MainPage", TipoReport = TipoReport.WebClientMainPageLayout, XmlParse = "<layout/>" });
+                db.SaveChanges();
+            }
+
+            using (var controller = new PreferenzeReportController())
+            {
+                Assert.Equal(new[] { "Own", "Public" }, controller.GetPreferenzeReportsWebClientOfferComboBox(user, workgroup, false).Select(p => p.Codice));
+                Assert.Equal(new[] { "Colleague", "Own", "Public" }, controller.GetPreferenzeReportsWebClientOfferComboBox(user, workgroup, true).Select(p => p.Codice));
+            }
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
-using System.Reflection;
 using velsaVex.DAL;
 using Xunit;
 
@@ -56,8 +55,7 @@ namespace velsaVex.Tests
 
         static List<string[]> SaleTerms(string name)
         {
-            var controller = Activator.CreateInstance(JobType("velsaVex.DataExchange.ImportSPecial.ImportSPecialOfferController"));
-            return (List<string[]>)Call(controller, "GetListSaleTerms", name);
+            return new velsaVex.DataExchange.ImportSPecial.ImportSPecialOfferController().GetListSaleTerms(name);
         }
 
         [Fact]

@@ -15,6 +15,8 @@ namespace ArticleImport
 
         internal int CreaArticoliProduct01(DataTable articles, DataTable navigation, IQuoteContext context, Brand brand, Guid? importId) => ImportBrandNavigation(articles, navigation, context, brand, importId);
 
+        internal int ImportAccessoryLinks(DataTable articles, IQuoteContext context, Brand brand, Guid? threadId) => new ArticleImportController { de = CurrentExchange }.ImportAccessoryLinks(articles, brand, context, threadId);
+
         internal void CreaArticoliNazioni(DataTable articles, IQuoteContext context, Brand brand, Guid? importId, ref List<string> files) => ExportBrandPriceList(articles, context, brand, importId, ref files);
     }
 }

@@ -134,14 +134,14 @@ namespace ArticleImport
 					new DataExchangeWriteLog(guid, null, true)
 					{
 						ProcessName = "MigrationArticleLinkedBlock " + articolo.Codice,
-						ErrorID = new int?(5177),
+						ErrorID = 5177,
 						ErrorMessage = ex.Message
 					}.SaveErrorLogToMongoDB();
 				}
 				new DataExchangeWriteLog
 				{
 					ProcessName = "MigrationArticleLinkedBlock",
-					ErrorID = new int?(5177),
+					ErrorID = 5177,
 					ErrorMessage = ex.Message
 				}.SaveErrorLogToMongoDB();
 				// An exception ends the sync partway, so changes queued before it stay in the

@@ -178,7 +178,7 @@ namespace ArticleImport
                 var navigation = previousNavigation;
                 foreach (var group in groups.ToList())
                 {
-                    navigation = CreateNavigation(parentNavigation, navigation, header, group.FirstOrDefault(), version, context, level, ref errorCount);
+                    navigation = AddSectionNavigation(parentNavigation, navigation, header, group.FirstOrDefault(), version, context, level, ref errorCount);
 
                     if (navigation != null) exchange.Navigazione.Lista.Add(navigation);
                     List<DataRow> rows = null;
@@ -196,7 +196,7 @@ namespace ArticleImport
 
                     velsaVex.Models.Navigazione lastNavigation = null;
 
-                    lastNavigation = ImportNavigationArticles(rows, articles, exchange, navigation, version, header, ref errorCount);
+                    lastNavigation = BuildNavigationItems(rows, articles, exchange, navigation, version, header, ref errorCount);
 
                     if (level < 4)
                     {

@@ -86,7 +86,7 @@ namespace velsaVex.Administration
 
                 using (IQuoteContext ctx = new IQuoteContext())
                 {
-                    var lastJobTerm = ctx.Jobs.FirstOrDefault(x => x.JobType.JobName.Equals(JobType.TYPE_TERMINATE, StringComparison.OrdinalIgnoreCase) && x.JobStatus != (int)JobStatus.Terminate);
+                    var lastJobTerm = ctx.Jobs.FirstOrDefault(x => x.JobType.JobName.Equals(JobType.TYPE_TERMINATE, StringComparison.OrdinalIgnoreCase) && x.JobStatus != JobStatus.Terminate);
                     if (lastJobTerm != null)
                     {
                         ButtonSave.Visible = false;

@@ -1043,6 +1043,7 @@ CREATE TABLE [RichiesteBrand] (
     [Data_Richiesta] datetime,
     [RifManager_Id] uniqueidentifier,
     [Stato] int,
+    [Status] int,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [RigheCheckout] (
@@ -1212,5 +1213,30 @@ CREATE TABLE [WorkgroupsUtenti] (
     [LoginUser_Id] uniqueidentifier,
     [Workgroup_Id] uniqueidentifier,
     [Ruolo_Id] uniqueidentifier,
+    PRIMARY KEY ([Id])
+);
+CREATE TABLE [SupportTickets] (
+    [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+    [PhoneTicket] int NOT NULL,
+    [Subject] nvarchar,
+    [Stato] int,
+    [Tipo] int,
+    [Product] int,
+    [Priority] int,
+    [PriorityMessage] nvarchar,
+    [DataCreazione] datetime NOT NULL,
+    [RifUtenteCreazione_Id] uniqueidentifier,
+    [DataModifica] datetime,
+    [RifUtenteModifica_Id] uniqueidentifier,
+    PRIMARY KEY ([Id])
+);
+CREATE TABLE [SupportTicketDetails] (
+    [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+    [RifSupportTicket_Id] uniqueidentifier,
+    [Content] nvarchar,
+    [DataCreazione] datetime NOT NULL,
+    [RifUtenteCreazione_Id] uniqueidentifier,
+    [DataModifica] datetime,
+    [RifUtenteModifica_Id] uniqueidentifier,
     PRIMARY KEY ([Id])
 );

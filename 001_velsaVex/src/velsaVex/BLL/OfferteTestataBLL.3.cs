@@ -72,7 +72,8 @@ namespace velsaVex.BLL
                             Id = wgListino.TenantListino.Listino.Id,
                             Descrizione = wgListino.TenantListino.Listino.Descrizione,
                             RifDescrizioneBrand = wgListino.TenantListino.Listino.RifIdBrand.Descrizione,
-                            Class = wgListino.TenantListino.Listino.Class
+                            Class = wgListino.TenantListino.Listino.Class,
+                            TipoListinoInt = (int)wgListino.TenantListino.Listino.TipoListino
                         };
                         if (wgListino.TenantListino.Listino.Valuta != null)
                             liWrapper.Valuta = wgListino.TenantListino.Listino.Valuta.Sigla;
@@ -109,7 +110,8 @@ namespace velsaVex.BLL
                     {
                         Id = tenantlist.Id,
                         Descrizione = tenantlist.Descrizione,
-                        Class = tenantlist.Class
+                        Class = tenantlist.Class,
+                        TipoListinoInt = (int)tenantlist.TipoListino
                     };
                     if (tenantlist.Valuta != null)
                         liWrapper.Valuta = tenantlist.Valuta.Sigla;

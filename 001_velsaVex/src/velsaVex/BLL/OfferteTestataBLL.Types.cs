@@ -63,6 +63,40 @@ namespace velsaVex.BLL
             All
         }
 
+        public partial class AllacciamentoSimboloFile
+        {
+            public Lingua Lingua { get => language; set => language = value; }
+            public string Simbolo { get => symbolName; set => symbolName = value; }
+            public TipoLivello Level { get => levelType; set => levelType = value; }
+            /// <summary>File name of the symbol's image in the language's folder.</summary>
+            public string Immagine { get => symbolPath; set => symbolPath = value; }
+            /// <summary>File name of the symbol's block in the language's folder.</summary>
+            public string Blocco { get => symbolCode; set => symbolCode = value; }
+        }
+
+        /// <summary>A language as a page keeps it in its view state.</summary>
+        [Serializable]
+        public class SerializableLanguage
+        {
+            public Guid Id { get; set; }
+        }
+
+        /// <summary>A translation being edited on the descriptions page, kept in its view state until saved.</summary>
+        [Serializable]
+        public class LanguageDescription
+        {
+            public SerializableLanguage Language { get; set; }
+            public string Traduzione { get; set; }
+            public Guid ValoreLocalizzatoDescrizioneId { get; set; }
+        }
+
+        /// <summary>A language and whether it is selected, as the languages page lists them.</summary>
+        public class LinguaWithGrantRevoke
+        {
+            public Guid Id { get; set; }
+            public bool Grant { get; set; }
+        }
+
         public class BrandWithState
         {
             public Guid Id { get; set; }
@@ -70,6 +104,10 @@ namespace velsaVex.BLL
             public string Descrizione { get; set; }
             public Brand RifBrand { get; set; }
             public bool IsGroupBrand { get; set; }
+            /// <summary>True for a group brand, listed above the brands under it.</summary>
+            public bool IsFather { get; set; }
+            /// <summary>The library notes of the brand's settings.</summary>
+            public List<string> Note { get; set; }
         }
 
         public class ListinoSerializable
@@ -80,6 +118,8 @@ namespace velsaVex.BLL
             public string Class { get; set; }
             public string Valuta { get; set; }
             public string TipoListino { get; set; }
+            /// <summary>The list type as its number (TipoListino: 0 price, 1 cost).</summary>
+            public int TipoListinoInt { get; set; }
             public string DataValidita { get; set; }
         }
 

@@ -76,7 +76,7 @@ namespace velsaVex.BLL
             }
         }
 
-        public string GetSystemInformation2(string tenantName, Guid? WorkgroupId, CancellationToken cancellationToken)
+        public string GetSystemInformation2(string tenantName, Guid? WorkgroupId, CancellationToken token)
         {
             long size = 0;
 
@@ -115,7 +115,7 @@ namespace velsaVex.BLL
                             // Cancellation is checked only after each offer's folder is summed.
                             // The caller gets the literal "cancelled" instead of a size, so it
                             // must test for that string before showing the result.
-                            if (cancellationToken.IsCancellationRequested)
+                            if (token.IsCancellationRequested)
                                 return "cancelled";
                         }
                     }

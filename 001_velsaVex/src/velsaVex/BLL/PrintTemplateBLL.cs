@@ -1,6 +1,7 @@
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
+using velsaVex.Enums;
 using iQuoteReport;
 using static iQuoteReport.Structure.Utils;
 using System;

@@ -37,9 +37,9 @@ namespace velsaVex.Controllers
                             // point at it.
                             proprietaIstanzaAllacciamentoConfigurazioneDettaglioController.DeleteRecord(proprieta.Id);
 
-                            // Only properties storing a value object own a localized value; for
+                            // Only string properties own a localized value; for
                             // other types StrValue is not deleted.
-                            if (proprieta.ValueType == ProprietaTabellaValueType.StoreValueObject)
+                            if (proprieta.ValueType == ValueTypes.TypeString)
                             {
                                 valoreLocalizzatoController.DeleteRecord(proprieta.StrValue.Id);
                             }

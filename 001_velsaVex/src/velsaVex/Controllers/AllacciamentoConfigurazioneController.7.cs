@@ -112,7 +112,7 @@ namespace velsaVex.Controllers
                         foreach (ProprietaIstanzaAllacciamentoConfigurazioneDettaglio Proprieta in Dettaglio.Proprieta)
                         {
                             var deleteProp = ProprietaIstanzaAllacciamentoConfigurazioneDettaglioController.DeleteRecord(Proprieta.Id);
-                            if (Proprieta.ValueType == velsaVex.Models.ValueType.String) ValoreLocalizzatoController.DeleteRecord(Proprieta.StrValue.Id);
+                            if (Proprieta.ValueType == ValueTypes.TypeString) ValoreLocalizzatoController.DeleteRecord(Proprieta.StrValue.Id);
                         }
 
                         AllacciamentoConfigurazioneDettaglioController.DeleteRecord(Dettaglio.Id);

@@ -15,9 +15,9 @@ namespace velsaVex.Controllers
         [HttpGet()]
         public bool CheckItemExistance(Guid Navigazione, string Codice)
         {
-            // Codice is normalised before the lookup, so the comparison below uses the normalised
+            // Codice is read through the null token before the lookup, so the comparison below uses that
             // value.
-            Codice = UpToLowerCase(Codice, true);
+            Codice = TranslateNullTokens(Codice, true);
             bool FTrov = false;
             // Returns false when the navigation is missing or has no linked brand; the article
             // lookup only runs once a brand is found.

@@ -568,7 +568,7 @@ namespace velsaVex.Controllers
 
                     foreach (var removedItem in removed)
                     {
-                        aqc.DeleteWholeConfiguration(record.Id, removedItem, userRequested, workgroup);
+                        aqc.ManageAllacciamentoConfigurazione(record.Id, removedItem, userRequested, workgroup);
                         bool removeResult = entry.Entity.Allacciamenti.Remove(removedItem);
                     }
                 }

@@ -57,7 +57,7 @@ namespace velsaVex.Controllers
                         var allacciamentoController = new AllacciamentoArticoloController(db?.CurrentTenant?.Descrizione);
                         var configurazioneController = new AllacciamentoConfigurazioneController(db?.CurrentTenant?.Descrizione);
 
-                        configurazioneController.DeleteAllacciamentoByArticolo(item.Id, user, workgroup);
+                        configurazioneController.DeleteForArticolo(item.Id, user, workgroup);
 
 
                         foreach (var allacciamento in item.Allacciamenti)
@@ -181,7 +181,7 @@ namespace velsaVex.Controllers
                 {
                     var controller = new PrezzoListinoController(db?.CurrentTenant?.Descrizione);
                     foreach (var x in priceItems)
-                        controller.DeleteRecord(x.Id, true);
+                        controller.DeleteRecord(x.Id);
                 }
 
                 #endregion

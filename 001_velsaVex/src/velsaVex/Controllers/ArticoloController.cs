@@ -113,9 +113,10 @@ namespace velsaVex.Controllers {
                 }
 
                 // Attach plus Modified writes every scalar column of the article from the request
-                // body.
+                // body; a new article (callers post new sections and offer articles) is inserted.
+                bool esiste = RecordExists(record.Id);
                 db.Set<Articolo>().Attach(record);
-                db.Entry(record).State = EntityState.Modified;
+                db.Entry(record).State = esiste ? EntityState.Modified : EntityState.Added;
 
                 try {
                     var v = db.SaveChanges ();

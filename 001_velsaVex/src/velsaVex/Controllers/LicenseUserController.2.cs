@@ -37,7 +37,7 @@ namespace velsaVex.Controllers
                 catch (Exception ex)
                 {
                 }
-                var Output = FtpManagement.SplitFileD(FilePath);
+                var Output = FtpManagement.SplitPhraseParts(FilePath);
                 String MachineId = "";
                 velsaVex.Enums.ApplicazioneAvvio AppRequesting = velsaVex.Enums.ApplicazioneAvvio.iQuoteLiveUpdate;
                 int Versione = 0;

@@ -14,11 +14,11 @@ namespace velsaVex.Controllers
         #endregion
 
         /// <summary>
-        /// True when a licence with this serial number exists.
+        /// True when a licence has this serial number (hardware or software).
         /// </summary>
         private bool SN_Exists(string serialNumber)
         {
-            return db.LicensesUsers.Any(l => l.SerialNumber == serialNumber);
+            return db.LicensesUsers.Any(l => l.SerialNumber == serialNumber || l.TemporarySN == serialNumber);
         }
     }
 }

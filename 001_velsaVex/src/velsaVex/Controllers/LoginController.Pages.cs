@@ -40,6 +40,12 @@ namespace velsaVex.Controllers
             }
         }
 
+        /// <summary>The first active brand manager of the platform (BrandManagerDranedex); null when there is none.</summary>
+        internal LoginUser FindBrandManagerDranedex()
+        {
+            return db.LoginUsers.FirstOrDefault(u => u.Tipo == TipoUser.BrandManagerDranedex && u.Status != Stato.Cancellato);
+        }
+
         /// <summary>True when a user already has this login name.</summary>
         internal bool LoginNameExists(string logName)
         {

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -13,7 +15,7 @@ namespace velsaVex.Controllers
     /// Files of the library and of the attachments, addressed by FileInformations (category and
     /// name) and stored under the paths FileInformations.GetFullFileName gives for the tenant.
     /// </summary>
-    public class MediaController : ApiController
+    public partial class MediaController : ApiController
     {
         private static string FullFileName(FileInformations file, string tenantName)
         {
@@ -212,6 +214,70 @@ namespace velsaVex.Controllers
             {
                 return Logged(ex, 7106);
             }
+        }
+
+        /// <summary>
+        /// Where the stored file can be read: its full path on the local disk (the validity, in
+        /// minutes, matters only for addresses of a blob store).
+        /// </summary>
+        [NonAction]
+        public string GetFileUrl(FileInformations file, string tenantName, int validityMinutes)
+        {
+            return FullFileName(file, tenantName);
+        }
+
+        /// <summary>
+        /// Size in bytes of the stored file; 0 when it is missing.
+        /// </summary>
+        [NonAction]
+        public long GetFileSize(FileInformations file)
+        {
+            FileInfo info = new FileInfo(FullFileName(file, null));
+            return info.Exists ? info.Length : 0;
+        }
+
+        /// <summary>
+        /// MD5 of the stored file as upper-case hex without separators; empty when it is missing.
+        /// </summary>
+        [NonAction]
+        public string GetFileHash(FileInformations file)
+        {
+            string path = FullFileName(file, null);
+            if (!File.Exists(path))
+            {
+                return "";
+            }
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            using (var stream = File.OpenRead(path))
+            {
+                return BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", "");
+            }
+        }
+
+        /// <summary>
+        /// Sets TotalLength of every file, and its Hash when withHash is set.
+        /// </summary>
+        [NonAction]
+        public List<FileInformations> FillBlobLengths(List<FileInformations> files, bool withHash)
+        {
+            foreach (FileInformations file in files)
+            {
+                file.TotalLength = GetFileSize(file);
+                if (withHash)
+                {
+                    file.Hash = GetFileHash(file);
+                }
+            }
+            return files;
+        }
+
+        /// <summary>
+        /// For each file, whether it is stored.
+        /// </summary>
+        [NonAction]
+        public List<bool> GetApplicazioniWindows(List<FileInformations> files)
+        {
+            return files.Select(f => FileExists(f, null)).ToList();
         }
 
         /// <summary>

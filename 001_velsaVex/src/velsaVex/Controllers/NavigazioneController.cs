@@ -89,11 +89,12 @@ namespace velsaVex.Controllers
                     return BadRequest(ModelState);
                 }
 
-                // Attaching and then marking the node Modified makes SaveChanges issue an UPDATE
-                // of every mapped column, not an INSERT. Any field left empty in the payload
-                // overwrites the stored value.
+                // Attaching and then marking a stored node Modified makes SaveChanges issue an
+                // UPDATE of every mapped column; any field left empty in the payload overwrites the
+                // stored value. A new node (InsertNewNavigazioneForPreferiti posts them) is inserted.
+                bool esiste = RecordExists(record.Id);
                 var xRecord = db.Set<Navigazione>().Attach(record);
-                db.Entry(record).State = EntityState.Modified;
+                db.Entry(record).State = esiste ? EntityState.Modified : EntityState.Added;
                 try
                 {
                     int result = db.SaveChanges();

@@ -85,10 +85,10 @@ namespace velsaVex.Controllers
                     record.BaseUnit = db.UnitaMisura.Where(_ => _.Id == record.BaseUnit.Id).FirstOrDefault();
                     record.BaseUnit_Id = record.BaseUnit?.Id;
                 }
-                // Put is reached only after every reference holds a row from this context or null,
+                // EditOffertaRiga is reached only after every reference holds a row from this context or null,
                 // never a client-built object.
-                item = Put(id, record);
-                // Put returning null means no line matched id, reported as not-found rather than
+                item = EditOffertaRiga(id, record, null);
+                // EditOffertaRiga returning null means no line matched id, reported as not-found rather than
                 // as an error.
                 if (item == null) {
                     return NotFound();
@@ -98,7 +98,7 @@ namespace velsaVex.Controllers
             } catch (Exception ex) {
                 // Any failure, including in the lookups above, is logged under code 3113 with only
                 // the exception message, and the same code goes back in the 500 body.
-                _ = new DataExchangeWriteLog() { ErrorID = 3113, ErrorMessage = ex.Message }.Create();
+                new DataExchangeWriteLog() { ErrorID = 3113, ErrorMessage = ex.Message }.Create();
                 return Content(HttpStatusCode.InternalServerError, 3113);
             }
         }

@@ -3,6 +3,7 @@ using System.Data.Entity;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Http;
+using velsaVex.DataExchange;
 using velsaVex.Models;
 using System.Web;
 using Newtonsoft.Json;

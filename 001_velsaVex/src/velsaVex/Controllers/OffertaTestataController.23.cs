@@ -57,7 +57,7 @@ namespace velsaVex.Controllers
                                 // and sale price lists, either of which may be null.
                                 or.RifArticolo.Accessori = oRCTL.FillRowWithAccessoriCompatibili(or.RifArticolo.Id, o_.RifLanguage.Id, or.RifIdListinoCosto?.Id, or.RifIdListino?.Id)?.ToList();
                                 or.RifArticolo.Descrizioni = ArticoloDescrizioneController.GetByArticoloAndLanguage(or.RifArticolo.Id, o_.RifLanguage.Id, false, db, true);
-                                or.RifArticolo.Allacciamenti = aaCTL.GetAllacciamenti(or.RifArticolo?.Id);
+                                or.RifArticolo.Allacciamenti = aaCTL.GetByArticolo(or.RifArticolo?.Id);
 
                                 if (or.RifArticolo.Allacciamenti != null)
                                 {

@@ -38,28 +38,28 @@ namespace velsaVex.Controllers
 															.Include(r => r.RifLinguaDescrizioneBreve)
 															.Include(r => r.RifLinguaDescrizioneCompleta)
 															.Include(r => r.DescrizBreve_Informazione.Descrizione.Descrizioni.Select(d => d.Lingua))
-															.If(option.Rows_Includes.Next, IncludeNextLine)
+															.If(option.Rows_Includes.Next, DelegateCache.Instance.IncludeNextLine)
 
-															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), IncludeConnectionPropertyDescriptions)
-															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), IncludeConnectionPropertyUnits)
-															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), IncludeConnectionValues)
-															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoDescrizioni)
-															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoTypes)
-															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), IncludeCadHandles2)
+															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeConnectionPropertyDescriptions)
+															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeConnectionPropertyUnits)
+															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeConnectionValues)
+															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoDescrizioni)
+															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoTypes)
+															.If(option.Rows_Includes.Allacciamenti && string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeCadHandles2)
 
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoLanguages)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoTypesDirect)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoSymbols)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoTableValues)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoLanguages2)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoNestedValues)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentoValueLanguages)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentiGrandezze)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentiCadHandles)
-															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), IncludeAllacciamentiRigaOfferta)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoLanguages)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoTypesDirect)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoSymbols)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoTableValues)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoLanguages2)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoNestedValues)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentoValueLanguages)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentiGrandezze)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentiCadHandles)
+															.If(option.Rows_Includes.Allacciamenti && !string.IsNullOrEmpty(option.CadFile), DelegateCache.Instance.IncludeAllacciamentiRigaOfferta)
 
 
-															.If(option.Rows_Includes.LoadCadHandles, IncludeCadHandles);
+															.If(option.Rows_Includes.LoadCadHandles, DelegateCache.Instance.IncludeCadHandles);
 
 
 				// Rows are read without change tracking unless the caller asks for it, so edits to

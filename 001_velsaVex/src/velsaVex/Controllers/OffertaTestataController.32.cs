@@ -226,7 +226,7 @@ namespace velsaVex.Controllers
                     // per-connection lookup in the loop below then runs only on the old path.
                     if (useNew)
                     {
-                        SetRowsResources(offerta.Righe, languageId, inEditMode);
+                        AttachRowDescriptions(offerta.Righe, languageId, inEditMode);
                     }
 
                     // The description controller is created only when the old path needs it. It
@@ -245,7 +245,7 @@ namespace velsaVex.Controllers
                                     {
 
                                         //Cerco subito la descrione per lingua predefinita dell'offerta
-                                        rowAllacciamento.Allacciamento.Descrizioni = new List<AllacciamentoDescrizione> { controllerAllacciamentoDescrizione.GetAllacciamentoDescrBest(rowAllacciamento.Allacciamento.Id, languageId, inEditMode) };
+                                        rowAllacciamento.Allacciamento.Descrizioni = new List<AllacciamentoDescrizione> { controllerAllacciamentoDescrizione.FindDescriptionInDefaultContext(rowAllacciamento.Allacciamento.Id, languageId, inEditMode) };
                                     }
                                 }
                             }

@@ -39,8 +39,8 @@ namespace velsaVex.Controllers
                     .Include(o => o.AnaCliente.Indirizzi.Select(i => i.RifCountry))
                     .Include(o => o.RifConfigurazioneUnitaMisura)
                     .Include(o => o.AnaClienteIndirizzo.RifCountry)
-                    .Include(o => o.CurrentCheckout.Checkout.Utente)
-                    .Include(o => o.ArchivedCheckout.Checkout.Utente)
+                    .Include(o => o.CurrentCheckout.CheckoutId.Utente)
+                    .Include(o => o.ArchivedCheckout.CheckoutId.Utente)
                     .Include(o => o.Valuta)
                     .Include(o => o.Workgroup)
                     .Include(o => o.CostiAggiuntivi.Select(ca => ca.Descrizione_Informazione.Descrizione))
@@ -72,7 +72,7 @@ namespace velsaVex.Controllers
                 {
                     // Only runs when a quote was found; with no match the method skips this step
                     // and returns null.
-                    AggiungiInformazioniPermessi(result, true);
+                    ProcessPermissions(result, true);
                 }
                 return result;
             }

@@ -77,18 +77,18 @@ namespace velsaVex.Controllers
                                         if (String.IsNullOrWhiteSpace(descrBreveNew))
                                         {
                                             // Fallback order is requested language, then the
-                                            // server's absolute language, then Cst.Lingua.Default.
+                                            // server's absolute language, then RifLanguageEN.
                                             // Text and entry are both taken from the same
                                             // language, so the row never pairs one language's text
                                             // with another's id.
-                                            descrBreveNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == serverConfig.LinguaAssoluta?.Id)?.DescrizBreve;
-                                            nuovaDescrBreve = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == serverConfig.LinguaAssoluta?.Id);
+                                            descrBreveNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageDefault)?.DescrizBreve;
+                                            nuovaDescrBreve = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageDefault);
                                         }
 
                                         if (String.IsNullOrWhiteSpace(descrBreveNew))
                                         {
-                                            descrBreveNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == Cst.Lingua.Default)?.DescrizBreve;
-                                            nuovaDescrBreve = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == Cst.Lingua.Default);
+                                            descrBreveNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageEN)?.DescrizBreve;
+                                            nuovaDescrBreve = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageEN);
                                         }
 
                                         // verifico differenze Descrizione Breve
@@ -131,13 +131,13 @@ namespace velsaVex.Controllers
                                         // from a different language than the short text.
                                         if (String.IsNullOrWhiteSpace(descrCompletaNew))
                                         {
-                                            descrCompletaNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == serverConfig.LinguaAssoluta?.Id)?.DescrizCompleta;
-                                            nuovaDescrCompleta = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == serverConfig.LinguaAssoluta?.Id);
+                                            descrCompletaNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageDefault)?.DescrizCompleta;
+                                            nuovaDescrCompleta = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageDefault);
                                         }
                                         if (String.IsNullOrWhiteSpace(descrCompletaNew))
                                         {
-                                            descrCompletaNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == Cst.Lingua.Default)?.DescrizCompleta;
-                                            nuovaDescrCompleta = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == Cst.Lingua.Default);
+                                            descrCompletaNew = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageEN)?.DescrizCompleta;
+                                            nuovaDescrCompleta = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == RifLanguageEN);
                                         }
                                         // verifico differenze Descrizione Completa
                                         if (rigaOfferta.DescrizCompleta != descrCompletaNew)

@@ -78,19 +78,19 @@ namespace velsaVex.Controllers
                     .Include(x => x.Listini
                         .Select(z => z.ListinoCosto.RifIdBrand.Parent))
                     .FirstOrDefault(x => x.Id == OffertaId);
-                // A missing id yields null rather than an error, and PrepareOfferta is never
+                // A missing id yields null rather than an error, and ProcessPermissions is never
                 // called with null.
                 if (offerta != null)
                 {
                     // Runs after loading so that preparation sees every included navigation
                     // already populated.
-                    PrepareOfferta(offerta, true);
+                    ProcessPermissions(offerta, true);
                 }
                 return offerta;
             }
             catch (Exception ex)
             {
-                // Any failure, including in PrepareOfferta, is logged with code 3147 and only the
+                // Any failure, including in ProcessPermissions, is logged with code 3147 and only the
                 // exception message, without the stack trace.
                 new DataExchangeWriteLog
                 {

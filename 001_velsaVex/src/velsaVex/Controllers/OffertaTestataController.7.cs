@@ -42,7 +42,7 @@ namespace velsaVex.Controllers
 				{
 					verRefID = OffertaTestataRefId;
 				}
-				return GetOfferta(OffertaTestataId, UserId, false, null, "", true, false, tenantsValute, verRefID);
+				return GetOffertaTestata(OffertaTestataId, UserId, false, null, "", true, false, tenantsValute, verRefID);
 			}
 			catch(Exception e)
 			{
@@ -66,7 +66,7 @@ namespace velsaVex.Controllers
 			try
 			{
 				List<TenantValuta> tenantsValute = db.CurrentTenant == null ? new List<TenantValuta>() : db.TenantsValute.Include(x => x.Valuta).Where(x => x.Tenant.Id == db.CurrentTenant.Id).ToList();
-				return GetOfferta(OffertaTestataId, UserId, false, null, "", true, true, tenantsValute, null);
+				return GetOffertaTestata(OffertaTestataId, UserId, false, null, "", true, true, tenantsValute, null);
 			}
 			catch(Exception e)
 			{
@@ -113,7 +113,7 @@ namespace velsaVex.Controllers
 			try
 			{
 				List<TenantValuta> tenantsValute = db.CurrentTenant == null ? new List<TenantValuta>() : db.TenantsValute.Include(x => x.Valuta).Where(x => x.Tenant.Id == db.CurrentTenant.Id).ToList();
-				return GetOfferta(OffertaTestataId, UserId, false, ZonaId, "", true, false, tenantsValute, null);
+				return GetOffertaTestata(OffertaTestataId, UserId, false, ZonaId, "", true, false, tenantsValute, null);
 			}
 			catch(Exception e)
 			{
@@ -139,8 +139,8 @@ namespace velsaVex.Controllers
 			try
 			{
 				List<TenantValuta> tenantsValute = db.CurrentTenant == null ? new List<TenantValuta>() : db.TenantsValute.Include(x => x.Valuta).Where(x => x.Tenant.Id == db.CurrentTenant.Id).ToList();
-				FileDwg = ToBase64(FileDwg, true);
-				return GetOfferta(OffertaTestataId, UserId, false, RigaId, FileDwg, true, true, tenantsValute, null);
+				FileDwg = TranslateNullTokens(FileDwg, true);
+				return GetOffertaTestata(OffertaTestataId, UserId, false, RigaId, FileDwg, true, true, tenantsValute, null);
 			}
 			catch(Exception e)
 			{
@@ -164,7 +164,7 @@ namespace velsaVex.Controllers
 			try
 			{
 				List<TenantValuta> tenantsValute = db.CurrentTenant == null ? new List<TenantValuta>() : db.TenantsValute.Include(x => x.Valuta).Where(x => x.Tenant.Id == db.CurrentTenant.Id).ToList();
-				return GetOfferta(OffertaTestataId, UserId, true, null, "", true, false, tenantsValute, null);
+				return GetOffertaTestata(OffertaTestataId, UserId, true, null, "", true, false, tenantsValute, null);
 			}
 			catch(Exception e)
 			{

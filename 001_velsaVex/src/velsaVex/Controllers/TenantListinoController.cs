@@ -52,6 +52,15 @@ namespace velsaVex.Controllers
             return db.TenantsListini.FirstOrDefault(t => t.Tenant_Id == tenantId && t.Listino_Id == listinoId);
         }
 
+        /// <summary>
+        /// The brands of the price lists linked to the tenant, each once.
+        /// </summary>
+        internal List<Brand> GetBrandsByTenant(Guid tenantId)
+        {
+            return db.TenantsListini.Where(t => t.Tenant_Id == tenantId && t.Listino.RifIdBrand != null)
+                .Select(t => t.Listino.RifIdBrand).Distinct().ToList();
+        }
+
         #endregion
     }
 }

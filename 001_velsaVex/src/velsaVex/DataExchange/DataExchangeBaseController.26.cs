@@ -125,7 +125,7 @@ namespace velsaVex.DataExchange
             return sqlCommand;
         }
 
-        public bool UpdateDatabase(object obj, SqlCommand sqlCommand, Guid? ThreadId, Guid? tenantId = null)
+        public bool UpdateDatabase(object obj, SqlCommand sqlCommand, Guid? ThreadId = null, Guid? tenantId = null)
         {
             if (tenantId == null)
                 tenantId = IQuoteContext.TENANTIQUOTE;

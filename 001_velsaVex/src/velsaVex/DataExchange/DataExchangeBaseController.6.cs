@@ -435,7 +435,7 @@ namespace velsaVex.DataExchange
         [HttpPost]
         public IHttpActionResult GeneraZipFileAggiornamento([FromBody] List<string> Lista, string FileName)
         {
-            string schema = this.GetSessionHeaders()["schema"];
+            string schema = GetSessionHeaders()["schema"];
 
             velsaVex.Controllers.ThreadManagerController tm = new velsaVex.Controllers.ThreadManagerController(schema);
             Guid operationId = tm.StartBackgroundMethod(schema, velsaVex.Controllers.ThreadManagerController.ThreadInfo.ThreadMethods.GeneraZipFileAggiornamentoInternal.ToString(), this, new object[] { Lista, FileName });

@@ -13,6 +13,12 @@ namespace velsaVex.DataExchange
         internal const string DataExchangeLog_DELETE_ZIP_FILE = "Delete zip file";
         internal const string FileHashTable = "FileHashTable";
 
+        internal static class DataExchangeResources
+        {
+            /// <summary>Folder, under the library, of the brands' data mapping files (brand library folder\brand.txt).</summary>
+            internal const string DataMappingPath = "DataMapping";
+        }
+
         /// <summary>Texts of the job result mail sent by UpdateJobReturnCode; {0} is the job's first parameter.</summary>
         internal static class DataExchange
         {

@@ -10,18 +10,8 @@ namespace velsaVex.DataExchange
     /// </summary>
     public partial class DataExchangeBaseController
     {
-        internal System.Data.DataTable GetDataTableFromPath(string path) => LoadDataTable(path);
         internal string GetLanguageDescription(string folder, IQuoteContext db) => GetLanguageDescription2(folder, db);
         internal virtual void CheckFilePictures(List<string> listFrom, ref List<string> listTo, string BrandPath, Brand brand, ref List<string> filesMd5, Guid? idServer)
             => CopyLibraryFiles(listFrom, ref listTo, BrandPath, brand, ref filesMd5, idServer);
-
-        internal void SpostaVersionMarker(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void SetFileDownloaded(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void SqLite2Excel(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void ProcessExportFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void RegisterExchangeFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void SaveBlobFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void MoveAndAddXmlFile(string file, IQuoteContext context) => RecordFileHash(file, context);
-        internal void ChecksForDependenciesBeforeFileMove(string file, IQuoteContext context) => RecordFileHash(file, context);
     }
 }

@@ -16,6 +16,9 @@ namespace velsaVex.DataExchange
         internal double ConvertToDouble(string value) => ParseDouble(value);
         internal byte StringToByte(string value) => ParseByte(value);
 
+        /// <summary>The log the controller's steps are written to (Write(string)).</summary>
+        internal DataExchangeWriteLog WriteLog => new DataExchangeWriteLog();
+
         internal bool LoadTipiAllacciamento(DAL.IQuoteContext db) => TryImportConnectionTypes(db);
 
         internal ValoreLocalizzato AddValoreLocalizzato(string defaultValue) => CreateValoreLocalizzato(defaultValue);

@@ -15,7 +15,11 @@ namespace velsaVex.DataExchange
         Account,
         Configuration,
         full,
-        CategoryCentroRicambio
+        CategoryCentroRicambio,
+        /// <summary>A library category written by the library import tool.</summary>
+        Tartufo_Json,
+        /// <summary>The offer export's name for Offer.</summary>
+        OffertaTestata = Offer
     }
 
     /// <summary>

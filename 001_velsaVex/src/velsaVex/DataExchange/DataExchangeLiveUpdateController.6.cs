@@ -85,7 +85,7 @@ namespace velsaVex.DataExchange
 					}
 					catch (Exception ex) { }
 
-					var dictLocal = CreateDictFiles(Type, bAll);
+					var dictLocal = GetFileHashes(Type, bAll);
 					Dictionary<string, string> dictToScarica = new Dictionary<string, string>();
 
 					// Remote entries whose key and value pair has no equal local pair, as judged

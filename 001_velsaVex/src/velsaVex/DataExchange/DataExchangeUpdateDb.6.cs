@@ -321,7 +321,7 @@ namespace velsaVex.DataExchange
             System.Data.Entity.DbSet<Articolo> dbArticoli = context.Articoli;
             // Only articles of this brand with Type 1 are looked up. Other articles with a
             // matching id would be sent to the insert command.
-            IQueryable<Articolo> queryArticoliVeicoli = dbArticoli.Where(x => x.RifBrand.Id == CurrentExchange.Brand.Id && x.Type == 1);
+            IQueryable<Articolo> queryArticoliVeicoli = dbArticoli.Where(x => x.RifBrand.Id == CurrentExchange.Brand.Id && x.Type == (TipoArticolo)1);
             IDictionary<Guid, Guid> idArticoliVeicoli = queryArticoliVeicoli.Select(x => new { Id = x.Id }).ToDictionary(x => x.Id, x => x.Id);
             if (CurrentExchange.Articolo.Lista.Count > 0)
             {
@@ -395,7 +395,7 @@ namespace velsaVex.DataExchange
             System.Data.Entity.DbSet<ArticoloDescrizione> dbArticoliDescrizioni = context.ArticoliDescrizione;
             // Descriptions are matched through their article, using the same brand and Type 1 rule
             // as the articles above.
-            IQueryable<ArticoloDescrizione> queryArticoliDescrizioniVeicoli = dbArticoliDescrizioni.Where(x => x.RifArticolo.RifBrand.Id == CurrentExchange.Brand.Id && x.RifArticolo.Type == 1);
+            IQueryable<ArticoloDescrizione> queryArticoliDescrizioniVeicoli = dbArticoliDescrizioni.Where(x => x.RifArticolo.RifBrand.Id == CurrentExchange.Brand.Id && x.RifArticolo.Type == (TipoArticolo)1);
             IDictionary<Guid, Guid> idArticoliDescrizioniVeicoli = queryArticoliDescrizioniVeicoli.Select(x => new { Id = x.Id }).ToDictionary(x => x.Id, x => x.Id);
             if (CurrentExchange.ArticoloDescrizione.Lista.Count > 0)
             {

@@ -278,6 +278,7 @@ namespace velsaVex.DataExchange
         internal void InsertWriteLog() => WriteLogEntry();
         internal void Log() => WriteLogEntry();
         internal void LogError() => WriteLogEntry();
+        internal void LogException() => WriteLogEntry();
         internal void LogInCoda() => WriteLogEntry();
         internal void LogWrite() => WriteLogEntry();
         internal void Run() => WriteLogEntry();

@@ -10,6 +10,7 @@ namespace velsaVex.Enums
         AcadProfile,
         RevitProfile,
         AcadCuttingProfile,
-        RevitCuttingProfile
+        RevitCuttingProfile,
+        Root
     }
 }

@@ -9,6 +9,8 @@ namespace velsaVex.Enums
         UnderRequest,
         /// <summary>Names callers use for Free (freely downloadable).</summary>
         FreeDownload = Free,
-        FreeScaricabile = Free
+        FreeScaricabile = Free,
+        /// <summary>Not shared (brands the library import creates).</summary>
+        Nessuno = 2
     }
 }

@@ -64,6 +64,7 @@ namespace velsaVex.Enums
         OEM2027IT,
         OEM2027DE,
         OEM2027FR,
-        OEM2027ES
+        OEM2027ES,
+        MyCAD
     }
 }

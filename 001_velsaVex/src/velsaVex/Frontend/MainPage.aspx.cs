@@ -518,7 +518,7 @@ namespace velsaVex.Frontend {
 					try {
 						selectedId = new Guid(ComboboxLayouts.SelectedItem.Value.ToString());
 					} catch { }
-					List<PreferenzeReport> layouts = LayoutsDataSource.Select().Select(x => (PreferenzeReport)x).ToList();
+					List<PreferenzeReport> layouts = LayoutsDataSource.Select().Cast<object>().Select(x => (PreferenzeReport)x).ToList();
 					if (layouts != null) {
 						if (layouts.Count > 0) {
 							return layouts.Where(l => l.Id == selectedId).FirstOrDefault();
@@ -530,7 +530,7 @@ namespace velsaVex.Frontend {
 		}
 
 		public void ReloadAndSelectLayout(Guid LayoutToSelect, Boolean SetComboboxIndexOnRefresh = false) {
-			List<PreferenzeReport> layouts = LayoutsDataSource.Select().Select(x => (PreferenzeReport)x).ToList();
+			List<PreferenzeReport> layouts = LayoutsDataSource.Select().Cast<object>().Select(x => (PreferenzeReport)x).ToList();
 
 			Session["layoutId"] = LayoutToSelect;
 

@@ -25,6 +25,8 @@ namespace velsaVex.Models
         public string CodiceAllacciamento => Codice;
         [NotMapped, Newtonsoft.Json.JsonIgnore]
         public string CodAllacciamento => Codice;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string BricsCAD_Assets => Codice;
         [MaxLength(50)]
         public string Filelegenda { get; set; }
         [MaxLength(50)]
@@ -38,6 +40,13 @@ namespace velsaVex.Models
         [InverseProperty("RifId")]
         public List<AllacciamentoSimbolo> Simboli { get; set; }
         public RevitPropertyGroup? GroupType { get; set; }
+        /// <summary>How the offer export matches a ProQuote connection code to this connection.</summary>
+        [NotMapped]
+        public int? ProQuoteIdTipologia { get; set; }
+        [NotMapped]
+        public bool? ConnessioneConCodiceArticolo { get; set; }
+        [NotMapped]
+        public int? idTipoLegame { get; set; }
 
         [NotMapped()]
         public string Descrizione { get; set; }

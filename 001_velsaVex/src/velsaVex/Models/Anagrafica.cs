@@ -15,6 +15,9 @@ namespace velsaVex.Models
         public string Codice { get; set; }
         [MaxLength(255)]
         public string Ragionesociale { get; set; }
+        /// <summary>The name callers use for Ragionesociale.</summary>
+        [NotMapped, JsonIgnore]
+        public string Descrizione { get => Ragionesociale; set => Ragionesociale = value; }
         [MaxLength(20)]
         public string Partitaiva { get; set; }
         [MaxLength(20)]

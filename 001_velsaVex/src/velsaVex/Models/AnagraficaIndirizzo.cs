@@ -25,6 +25,9 @@ namespace velsaVex.Models
    
         [MaxLength(50)]
         public string Intestazione { get; set; }
+        /// <summary>The name callers use for Intestazione.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Descrizione { get => Intestazione; set => Intestazione = value; }
         
         [MaxLength(50)]
         public string Nominativo { get; set; }

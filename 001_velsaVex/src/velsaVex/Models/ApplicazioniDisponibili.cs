@@ -33,11 +33,34 @@ namespace velsaVex.Models
 
         public string Language {  get; set; }
 
+        public bool ApplicazioneWindows { get; set; }
+
+        public string CodiceMarca { get; set; }
+
+        public Guid IdBrand { get; set; }
+
+        public string NomeApplicazione { get; set; }
+
+        public string LastUpdateAvailble { get; set; }
+
+        /// <summary>
+        /// Message of a failed request, sent back in place of the list.
+        /// </summary>
+        public Info Info { get; set; }
+
         #endregion
 
         #region Collection
 
         #endregion
 
+    }
+
+    /// <summary>
+    /// Text that goes back to the caller with a result.
+    /// </summary>
+    public class Info
+    {
+        public string Affermazione { get; set; }
     }
 }

@@ -220,6 +220,13 @@ namespace velsaVex.Models
         public string CodiceArticolo => Codice;
         [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
         public string Cod => Codice;
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string ArticleCodeShort => Codice;
+        /// <summary>Key (the code, at most 50 characters) under which the importers join rows to articles.</summary>
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string IdJoin => Codice;
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string Path => Codice;
 
         /// <summary>
         /// Modello

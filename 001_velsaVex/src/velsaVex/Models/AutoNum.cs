@@ -10,6 +10,8 @@ namespace velsaVex.Models
         Totale = 1,
         Totale_PrefissoZona = 2,
         PerZona = -1,
-        PerZona_PrefissoZona = -2
+        PerZona_PrefissoZona = -2,
+        /// <summary>The offer export's name for numbering across the set with the zone prefix.</summary>
+        PrefissoEProgressivo = Totale_PrefissoZona
     }
 }

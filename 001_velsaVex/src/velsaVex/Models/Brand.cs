@@ -18,6 +18,10 @@ namespace velsaVex.Models
         [System.ComponentModel.DataAnnotations.MaxLength(104)]
         public string Descrizione { get; set; }
 
+        /// <summary>The name the exchange files give Descrizione.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string NomeBrandXml { get => Descrizione; set => Descrizione = value; }
+
         [System.ComponentModel.DataAnnotations.Schema.ForeignKey("Parent")]
         public Guid? Parent_Id { get; set; }
 
@@ -118,6 +122,14 @@ namespace velsaVex.Models
         /// </summary>
         [System.ComponentModel.DataAnnotations.Schema.NotMapped]
         public Image Picture { get; set; }
+
+        /// <summary>The name callers use for Descrizione.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Nome { get => Descrizione; set => Descrizione = value; }
+
+        /// <summary>The name callers use for Id, as text.</summary>
+        [System.ComponentModel.DataAnnotations.Schema.NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Guid { get => Id.ToString(); set => Id = System.Guid.Parse(value); }
     }
 
 }

@@ -29,7 +29,8 @@ namespace velsaVex.Models
         AutoCad = AutoCAD,
         Dwg = AutoCAD,
         Cad2D = AutoCAD,
-        Inventor = AutoCAD
+        Inventor = AutoCAD,
+        Articoli = 3
     }
 
     /// <summary>tipo arrotondamento</summary>
@@ -208,7 +209,11 @@ namespace velsaVex.Models
         /// <summary>
         /// accessory adding cost row (normally displayed inside default panel container (not accessories)
         /// </summary>
-        Accessory_AddingCost = 25
+        Accessory_AddingCost = 25,
+        /// <summary>Row kinds the offer export reads from ProQuote; an option is an optional item.</summary>
+        RigaComplessa, Modello, Testo, Titolo, Sottotitolo, Separatore, Sconto, Maggiorazione, Spesa, Trasporto, Servizio, Totale,
+        Opzione = Item_Optional,
+        WorkInHouse_Existing = 38, Materials_Existing = 39, MaterialResume_Existing = 40
 
 
     }
@@ -239,7 +244,7 @@ namespace velsaVex.Models
         System, Custom
     }
     /// <summary>Tipo articolo: normale od asterisco?</summary>
-    public enum TipoArticolo : int { Articolo, Sezione, Indefinito };
+    public enum TipoArticolo : int { Articolo, Sezione, Indefinito, Simple = Articolo, Gruppo = Sezione, Navigazione = Sezione, Prodotto = Articolo };
     /// <summary>iquote tipo accessorio</summary>
     public enum TipoAccessorio : int
     {
@@ -294,7 +299,15 @@ namespace velsaVex.Models
         TypeDate = 3,
         TypeBool = 4,
         /// <summary>The name callers use for TypeString.</summary>
-        TypeStr = TypeString
+        TypeStr = TypeString,
+        /// <summary>Kinds the library import gives connection properties (0 in its lists is List); Text and Html are its older names.</summary>
+        List = 5,
+        Value = 6,
+        Text = List,
+        Html = Value,
+        TypeValueLocalizzato,
+        TypeNull,
+        TypeFixedList
     }
     /// <summary>tipo permesso</summary>
     public enum TipoPermesso : int
@@ -348,7 +361,8 @@ namespace velsaVex.Models
         /// </summary>
         Custom = 1,
         SystemGroup = 2,
-        Invisible = 3
+        Invisible = 3,
+        Articoli = 4
     }
     /// <summary>
     /// FILTRO SULLA DATA

@@ -86,6 +86,9 @@ namespace velsaVex.Models
         /// <summary>Presente solo in fase di visualizzazione - dichiarato per retro-compatibilità con iQ1</summary>
         ProgettoRevitZone,
         /// <summary>Cartella</summary>
-        Cartella
+        Cartella,
+        /// <summary>No kind (the offer export's attachments)</summary>
+        Nessuno,
+        Attachment = Allegato
     }
 }

@@ -37,6 +37,10 @@ namespace velsaVex.Models
         Preferito = 14,
         /// <summary>Visibile Sempre</summary>
         Specchiato = 15,
+        /// <summary>States the library import tool reads from ProQuote codes; the last three are names it uses for existing states.</summary>
+        Invalido, ProntaPerInviare, Ripristinato, Rinominato, Confermato, TopOfferta, Ordinata, RioffertaAccettata, RiofferarConferma,
+        Lavorazione, Annullata, DaOrdinare, DaSpedire, FontePerduta, Persa, Sviluppo, Rilasciato, DaApprovare, Obsoleto, DaChiudere,
+        Convenzione, Proposto, Accettato, Sospesa = Sospeso, Revisionata = Revisionato, Eliminato = Cancellato,
     }
     /// <summary>
     /// stato offerta
@@ -48,7 +52,11 @@ namespace velsaVex.Models
         // Chiusa Positiva
         ChiusaPositiva = 1,
         // Chiusa Negativa
-        ChiusaNegativa = 2
+        ChiusaNegativa = 2,
+        /// <summary>Names the offer export uses: an offer in progress is open, a confirmed one closed positive.</summary>
+        InLavorazione = Aperta,
+        Confermata = ChiusaPositiva,
+        Bloccata = 3
     }
     /// <summary>
     /// tipo anagrafica
@@ -84,6 +92,11 @@ namespace velsaVex.Models
         Vendita = Prezzo,
         Standard = Prezzo,
         Acquisto = Costo,
+        CostoUnitario = Costo,
+        Prezzo_Netto = Prezzo,
+        /// <summary>Names callers use for the list that is not a price list (left out of the brand's lists).</summary>
+        Variazione = Dummy,
+        ScontoSuCludes = Dummy,
     }
     /// <summary>Tipo report</summary>
     public enum TipoReport
@@ -145,7 +158,11 @@ namespace velsaVex.Models
         /// <summary>
         /// secondario
         /// </summary>
-        Secondario = 1
+        Secondario = 1,
+        /// <summary>Names the offer export uses: the head office is the main address, a shipping one secondary.</summary>
+        Sede = Principale,
+        Spedizione = Secondario,
+        Distribuzione
     }
     /// <summary>tipo log</summary>
     public enum TipoLog : int

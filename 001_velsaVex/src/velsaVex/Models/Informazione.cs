@@ -34,6 +34,10 @@ namespace velsaVex.Models
             }
         }
 
+        /// <summary>The name the catalogue synchronisation gives Type.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public TipoInformazione? TipoInformazione { get => Type; set => Type = value; }
+
         private DateTime? _dataupdate;
 
         public DateTime? Dataupdate

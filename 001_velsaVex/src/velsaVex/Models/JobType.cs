@@ -8,6 +8,9 @@ namespace velsaVex.Models
         {
         }
 
+        /// <summary>Name of the job that stops the server (queued after a change of languages).</summary>
+        public const string TYPE_TERMINATE = "TYPE_TERMINATE";
+
         [MaxLength(255)]
         public string JobName { get; set; }
         /// <summary>

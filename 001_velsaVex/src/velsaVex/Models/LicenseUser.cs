@@ -23,6 +23,11 @@ namespace velsaVex.Models
         [MaxLength(15)]
         public string TemporarySN { get; set; }
         public DateTime? ScadenzaTemporarySN { get; set; }
+        /// <summary>The names callers use for SerialNumber (hardware key) and TemporarySN (software serial).</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string HardwareSerialNumber { get => SerialNumber; set => SerialNumber = value; }
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string SoftwareSerialNumber { get => TemporarySN; set => TemporarySN = value; }
         /// <summary>
         /// Nullable, so a seat can exist without belonging to a group.
         /// </summary>

@@ -66,6 +66,8 @@ namespace velsaVex.Models
         public string Sigla => DescrizioneBreve;
         [NotMapped, Newtonsoft.Json.JsonIgnore]
         public string Codice => DescrizioneBreve;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Lgcod => DescrizioneBreve;
 
         private int? _Lcid;
 

@@ -19,6 +19,8 @@ namespace velsaVex.Models
 		public Guid? ParentId => Parent_Id;
 		[NotMapped, Newtonsoft.Json.JsonIgnore]
 		public Guid? RifNavigazionePadre => Parent_Id;
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Guid? ParentNodeId => Parent_Id;
 
 		/// <summary>
 		/// Next is a second link to the same table, so each self-reference needs its own ForeignKey

@@ -34,6 +34,9 @@ namespace velsaVex.Models
         [MaxLength(255)]
         [System.ComponentModel.DataAnnotations.Schema.Index(IsUnique = true)]
         public string InternalName { get; set; }
+        /// <summary>The name callers use for InternalName.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Codice { get => InternalName; set => InternalName = value; }
 
         public UsoValoriAmmissibili UsoValoriAmmissibili { get; set; }
 
@@ -56,6 +59,9 @@ namespace velsaVex.Models
         public DateTime? DateValue { get; set; }
 
         public bool? System { get; set; }
+        /// <summary>The name callers use for System (a system property always applies).</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public bool ApplicaSempre { get => System == true; set => System = value; }
 
         [InverseProperty("Proprieta")]
         public List<ValoreAmmissibileProprieta> ValoriAmmissibiliProprieta { get; set; }
@@ -78,5 +84,15 @@ namespace velsaVex.Models
         [ForeignKey("TipoAllacciamento")]
         public Guid? TipoAllacciamento_Id { get; set; }
         public virtual TipoAllacciamento TipoAllacciamento { get; set; }
+
+        /// <summary>Names the importers use for TipoAllacciamento_Id and TipoAllacciamento.</summary>
+        [NotMapped, JsonIgnore]
+        public Guid? AllacciamentoTipo_Id { get => TipoAllacciamento_Id; set => TipoAllacciamento_Id = value; }
+        [NotMapped, JsonIgnore]
+        public Guid? AllacciamentoId { get => TipoAllacciamento_Id; set => TipoAllacciamento_Id = value; }
+        [NotMapped, JsonIgnore]
+        public Guid? Allacciamento_Id { get => TipoAllacciamento_Id; set => TipoAllacciamento_Id = value; }
+        [NotMapped, JsonIgnore]
+        public TipoAllacciamento Allacciamento { get => TipoAllacciamento; set => TipoAllacciamento = value; }
     }
 }

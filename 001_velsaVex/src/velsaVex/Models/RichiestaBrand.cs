@@ -26,6 +26,9 @@ namespace velsaVex.Models
 
         public StatoRichiesta? Stato { get; set; }
 
+        /// <summary>Record status (Cancellato for a deleted request); null for the requests made before it was kept.</summary>
+        public velsaVex.Models.Stato? Status { get; set; }
+
         /// <summary>Null while the request is pending (no Stato), true when accepted, false otherwise.</summary>
         [NotMapped]
         public bool? Accettata => Stato == null ? (bool?)null : Stato == StatoRichiesta.Accettato;

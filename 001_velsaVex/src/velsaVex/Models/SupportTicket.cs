@@ -83,6 +83,9 @@ namespace velsaVex.Models
         public string PriorityMessage { get; set; }
 
         public DateTime DataCreazione { get; set; }
+        /// <summary>The name callers use for DataCreazione.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public DateTime Data { get => DataCreazione; set => DataCreazione = value; }
         [ForeignKey("RifUtenteCreazione")]
         public Guid? RifUtenteCreazione_Id { get; set; }
         public virtual LoginUser RifUtenteCreazione { get; set; }

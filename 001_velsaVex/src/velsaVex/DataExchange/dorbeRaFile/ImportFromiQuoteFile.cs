@@ -431,6 +431,8 @@ namespace velsaVex.DataExchange.iQuoteFile
             return res;
         }
 
+        internal double ParsePrice(string txt, string table, string field, Guid? IDDataExchangeLog) => ParseDoubleOrLog(txt, table, field, IDDataExchangeLog);
+
         internal byte ParseByteOrLog(string txt, string table, string field, Guid? IDDataExchangeLog)
         {
             byte res = 0;

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using velsaVex.Controllers;
+using velsaVex.DAL;
+using velsaVex.Enums;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>Members the administration pages call, on IQuoteContext over a fresh SQLite file.</summary>
+    public class AdminTests
+    {
+        static string SchemaScript([CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+        }
+
+        static void FreshDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexAdm-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            IQuoteContext.LibPath = dir;
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+        }
+
+        [Fact]
+        public void HardwareKeyFromTheStoreIsGivenToTheGroupNotCopied()
+        {
+            FreshDatabase();
+            Guid groupId;
+            using (var db = new IQuoteContext())
+            {
+                var owner = new LoginUser { LogName = "cliente", Tipo = TipoUser.Customer };
+                db.LoginUsers.Add(owner);
+                db.LicensesUsers.Add(new LicenseUser { SerialNumber = "HW-0001" });
+                db.SaveChanges();
+                var group = new LicenseGroup { RifUser_Id = owner.Id, TipoLicenza = TipoLicenza.Rent, Stato = StatoLicenza.Attiva };
+                db.LicensesGroups.Add(group);
+                db.SaveChanges();
+                groupId = group.Id;
+            }
+
+            LicenseGroup pageGroup;
+            using (var groups = new LicenseGroupController(new IQuoteContext()))
+                pageGroup = groups.FindById(groupId);
+
+            using (var controller = new LicenseUserController(new IQuoteContext()))
+            {
+                Assert.Equal(1, controller.CountUnassignedLicenses());
+                string serial = controller.FindSerialNumberWithGroup();
+                Assert.Equal("HW-0001", serial);
+                Assert.False(controller.HasActiveLicense(groupId));
+
+                controller.PostLicenseUser(Guid.Empty, new LicenseUser
+                {
+                    SerialNumber = serial, GroupMembership = pageGroup, Stato = StatoLicenza.Attiva, DataScadenza = DateTime.UtcNow.AddDays(30)
+                });
+            }
+
+            using (var controller = new LicenseUserController(new IQuoteContext()))
+            {
+                Assert.Equal(0, controller.CountUnassignedLicenses());
+                Assert.Null(controller.FindSerialNumberWithGroup());
+                Assert.Equal(groupId, controller.FindLicenseUserBySerial("HW-0001").GroupMembership_Id);
+                Assert.True(controller.HasActiveLicense(groupId));
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(1, db.LicensesUsers.Count());
+                Assert.Equal(1, db.LicensesGroups.Count());
+            }
+        }
+
+        [Fact]
+        public void ExpiredLicenceIsNotActive()
+        {
+            FreshDatabase();
+            Guid groupId;
+            using (var db = new IQuoteContext())
+            {
+                var group = new LicenseGroup { Stato = StatoLicenza.Attiva };
+                db.LicensesGroups.Add(group);
+                db.SaveChanges();
+                groupId = group.Id;
+                db.LicensesUsers.Add(new LicenseUser { TemporarySN = "SW-1", GroupMembership_Id = groupId, Stato = StatoLicenza.Attiva, DataScadenza = DateTime.UtcNow.AddDays(-1) });
+                db.LicensesUsers.Add(new LicenseUser { TemporarySN = "SW-2", GroupMembership_Id = groupId, Stato = StatoLicenza.Bloccata });
+                db.SaveChanges();
+            }
+            using (var controller = new LicenseUserController(new IQuoteContext()))
+                Assert.False(controller.HasActiveLicense(groupId));
+        }
+
+        [Fact]
+        public void RolesAreNotOfferedTheUserOnlyPermissions()
+        {
+            FreshDatabase();
+            using (var db = new IQuoteContext())
+            {
+                db.Permessi.Add(new Permesso { Codice = "B", Descrizione = "Offerte" });
+                db.Permessi.Add(new Permesso { Codice = "A", Descrizione = "Aggiornamenti", DisabilitaAggiornamenti = true });
+                db.SaveChanges();
+            }
+            using (var controller = new PermessoController(new IQuoteContext()))
+            {
+                Assert.Equal(new[] { "A", "B" }, controller.GetFilteredPermessi(false).Select(p => p.Codice));
+                Assert.Equal(new[] { "B" }, controller.GetFilteredPermessi(true).Select(p => p.Codice));
+            }
+        }
+
+        [Fact]
+        public void InformationHiddenAndShownAgainForAWorkgroup()
+        {
+            FreshDatabase();
+            Guid infoId = Guid.NewGuid(), workgroupId = Guid.NewGuid();
+            using (var controller = new InformazioneVisibilityController(new IQuoteContext()))
+            {
+                Assert.True(controller.DeleteOrCreateRecord(infoId, false, workgroupId));
+                Assert.True(controller.DeleteOrCreateRecord(infoId, false, workgroupId));
+            }
+            using (var db = new IQuoteContext())
+                Assert.Equal(1, db.InformazioniVisibility.Count(v => v.Informazione_Id == infoId && v.Workgroup_Id == workgroupId));
+            using (var controller = new InformazioneVisibilityController(new IQuoteContext()))
+                Assert.True(controller.DeleteOrCreateRecord(infoId, true, workgroupId));
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, db.InformazioniVisibility.Count());
+        }
+
+        [Fact]
+        public void TicketAndFirstMessageAsTheTicketsPageSavesThem()
+        {
+            FreshDatabase();
+            LoginUser customer, other;
+            using (var db = new IQuoteContext())
+            {
+                customer = new LoginUser { LogName = "cliente", Tipo = TipoUser.Customer };
+                other = new LoginUser { LogName = "altro", Tipo = TipoUser.Customer };
+                db.LoginUsers.Add(customer);
+                db.LoginUsers.Add(other);
+                db.SaveChanges();
+            }
+
+            var ticket = new SupportTicket { Subject = "Listino non aggiornato", PhoneTicket = 12345, DataCreazione = DateTime.UtcNow, RifUtenteCreazione = customer, Stato = TicketState.Open };
+            using (var controller = new SupportTicketController())
+                controller.PostSupportTicket(Guid.Empty, ticket);
+            Assert.NotEqual(Guid.Empty, ticket.Id);
+            using (var details = new SupportTicketDetailController())
+            {
+                details.PostSupportTicketDetail(Guid.Empty, new SupportTicketDetail { Content = "primo", DataCreazione = DateTime.UtcNow, RifSupportTicket = ticket, RifUtenteCreazione = customer });
+                details.PostSupportTicketDetail(Guid.Empty, new SupportTicketDetail { Content = "risposta", DataCreazione = DateTime.UtcNow.AddMinutes(1), RifSupportTicket = ticket, RifUtenteCreazione = other });
+            }
+
+            using (var details = new SupportTicketDetailController())
+            {
+                Assert.Equal(2, details.CountDetailsForTicket(ticket.Id));
+                Assert.Equal("primo", details.GetFirstDetailForTicket(ticket.Id).Content);
+                Assert.Equal(new[] { true, false }, details.ListDetailsForTicket(ticket.Id, customer.Id).Select(d => d.CanEditInDIM));
+            }
+            using (var controller = new SupportTicketController())
+            {
+                Assert.True(controller.TicketNumberExists(12345));
+                Assert.False(controller.TicketNumberExists(54321));
+                Assert.Single(controller.GetUserTickets(customer, false));
+                Assert.Empty(controller.GetUserTickets(other, true));
+
+                ticket.Stato = TicketState.Fixed;
+                controller.PutSupportTicket(ticket.Id, ticket);
+                Assert.Empty(controller.GetUserTickets(customer, false));
+                Assert.Single(controller.GetUserTickets(customer, true));
+            }
+            using (var db = new IQuoteContext())
+                Assert.Equal(2, db.LoginUsers.Count());
+        }
+    }
+}
