@@ -45,5 +45,14 @@ namespace velsaVex.Controllers
             IQueryable<OffertaRiga> query = db.OfferteRighe.Include(r => r.RifArticolo.RifBrand).Where(r => r.Id == id);
             return (tracking ? query : query.AsNoTracking()).FirstOrDefault();
         }
+
+        /// <summary>
+        /// An article connection is copied onto an offer row unless it is cancelled (a null Stato
+        /// counts as not cancelled), the rule the offer copies article connections by.
+        /// </summary>
+        private bool IsAllacciamentoCopiabile(AllacciamentoArticolo allacciamento)
+        {
+            return allacciamento.Stato.GetValueOrDefault() != Stato.Cancellato;
+        }
     }
 }

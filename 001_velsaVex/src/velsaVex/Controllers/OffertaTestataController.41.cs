@@ -77,7 +77,7 @@ namespace velsaVex.Controllers
                                         if (String.IsNullOrWhiteSpace(descrBreveNew))
                                         {
                                             // Fallback order is requested language, then the
-                                            // server's absolute language, then RifLanguageEN.
+                                            // default language, then English.
                                             // Text and entry are both taken from the same
                                             // language, so the row never pairs one language's text
                                             // with another's id.
