@@ -4,6 +4,7 @@ using System.Data.SqlClient;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Windows.Forms;
 using EmbeddedResources;
 using iQuoteLibraryImport;
 using velsaVex.DataExchange;
@@ -54,6 +55,30 @@ namespace velsaVex.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, path);
             return path;
+        }
+
+        /// <summary>The start menu: each button opens its window (needs a display; .ci/run runs the tests under Xvfb).</summary>
+        [Fact]
+        public void EachButtonOfTheMainFormOpensItsWindow()
+        {
+            var opened = new List<Type>();
+            using (var main = new MainForm())
+            using (var timer = new Timer { Interval = 300 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != main).ToList())
+                    {
+                        opened.Add(f.GetType());
+                        f.Close();
+                    }
+                };
+                main.Show();
+                timer.Start();
+                foreach (string button in new[] { "importaExcel", "esportaExcel", "esportaProquote" })
+                    ((Button)main.Controls[button]).PerformClick();
+            }
+            Assert.Equal(new[] { typeof(frmiQuoteLibraryImport), typeof(frmExcelLibraryExport), typeof(frmProQuoteOfferExport) }, opened);
         }
 
         [Fact]
