@@ -177,5 +177,61 @@ namespace velsaVex.Tests
             using (var db = new IQuoteContext())
                 Assert.Equal(2, db.LoginUsers.Count());
         }
+
+        [Fact]
+        public void EnablingAllListsGivesEachWorkgroupOfTheTenantEachOfItsListsOnce()
+        {
+            FreshDatabase();
+            var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
+            var other = new Tenant { Descrizione = "Altro" };
+            var w1 = new Workgroup { Descrizione = "W1", Tenant = tenant };
+            var w2 = new Workgroup { Descrizione = "W2", Tenant = tenant };
+            var wOther = new Workgroup { Descrizione = "W3", Tenant = other };
+            var l1 = new Listino { Descrizione = "L1" };
+            var l2 = new Listino { Descrizione = "L2" };
+            using (var db = new IQuoteContext())
+            {
+                db.Workgroups.AddRange(new[] { w1, w2, wOther });
+                var t1 = new TenantListino { Tenant = tenant, Listino = l1 };
+                db.TenantsListini.Add(t1);
+                db.TenantsListini.Add(new TenantListino { Tenant = tenant, Listino = l2 });
+                db.WorkgroupsTenantListini.Add(new WorkgroupTenantListino { Workgroup = w1, TenantListino = t1 });
+                db.SaveChanges();
+            }
+
+            using (var controller = new WorkgroupTenantListinoController())
+            {
+                Assert.Equal(new[] { w1.Id }, controller.GetWorkgroupIdsByListino(l1.Id));
+                Assert.True(controller.SyncWorkgroupListini(new IQuoteContext().CurrentTenant));
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(4, db.WorkgroupsTenantListini.Count());
+                Assert.Equal(0, db.WorkgroupsTenantListini.Count(w => w.Workgroup_Id == wOther.Id));
+            }
+            using (var controller = new WorkgroupTenantListinoController())
+                Assert.Equal(new[] { w1.Id, w2.Id }.OrderBy(g => g), controller.GetWorkgroupIdsByListino(l2.Id).OrderBy(g => g));
+        }
+
+        [Fact]
+        public void QuantitiesAndConnectionPropertiesForTheDropDowns()
+        {
+            FreshDatabase();
+            var tipo = new TipoAllacciamento();
+            var altro = new TipoAllacciamento();
+            using (var db = new IQuoteContext())
+            {
+                db.Grandezze.Add(new Grandezza { Descrizione = "Pressione" });
+                db.Grandezze.Add(new Grandezza { Descrizione = "Lunghezza" });
+                db.ProprietaTipiAllacciamenti.Add(new ProprietaTipoAllacciamento { TipoAllacciamento = tipo, Proprieta = new Proprieta { InternalName = "DN" } });
+                db.ProprietaTipiAllacciamenti.Add(new ProprietaTipoAllacciamento { TipoAllacciamento = altro, Proprieta = new Proprieta { InternalName = "PN" } });
+                db.SaveChanges();
+            }
+
+            var bll = new velsaVex.BLL.OfferteTestataBLL();
+            Assert.Equal(new[] { "Non Utilizzato", "Lunghezza", "Pressione" }, bll.GetGrandezze().Select(g => g.Descrizione));
+            Assert.Equal(Guid.Empty, bll.GetGrandezze()[0].Id);
+            Assert.Equal(new[] { "DN" }, bll.GetProprietaTipoAllacciamento(tipo.Id).Select(p => p.Proprieta.InternalName));
+        }
     }
 }

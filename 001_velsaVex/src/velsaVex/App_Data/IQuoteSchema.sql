@@ -17,6 +17,8 @@ CREATE TABLE [Allacciamenti] (
     [Layer] nvarchar,
     [Bitmap] nvarchar,
     [GroupType] int,
+    [OnLine] bit,
+    [Nascosto] bit NOT NULL DEFAULT 0,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [AllacciamentiDescrizione] (
@@ -62,6 +64,7 @@ CREATE TABLE [AllacciamentoArticolo] (
     [Stato] int,
     [DeltaX] float,
     [DeltaY] float,
+    [visibile] nvarchar,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [AllacciamentoConfigurazioneDettagli] (
@@ -255,6 +258,7 @@ CREATE TABLE [ArticoliLegamiAccessori] (
     [Ordine] int,
     [TipoAccessorio] int,
     [FileRfaConfiguration] nvarchar,
+    [abilitato] nvarchar,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [ArticoliTag] (
@@ -289,6 +293,7 @@ CREATE TABLE [Brands] (
     [FiltroLingua] bit NOT NULL,
     [DisattivaFiltri] bit NOT NULL,
     [StatoBrand] int,
+    [Localizzato] bit,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [CadCustomShapes] (
@@ -1143,6 +1148,7 @@ CREATE TABLE [TenantsValute] (
 CREATE TABLE [TipiAllacciamenti] (
     [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
     [Codice] nvarchar,
+    [SuCatalogo] bit,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [TipiAllacciamentiDescrizioni] (

@@ -87,7 +87,7 @@ namespace velsaVex.BLL
                 {
                     WorkgroupController workgroupController = new WorkgroupController(tenantName);
 
-                    offers = offer_ctr.GetFullOfferInfo(WorkgroupId);
+                    offers = offer_ctr.GetOfferteByWorkgroup(WorkgroupId);
 
                     DirectoryInfo di = new DirectoryInfo(GetPrivateAttachmentPath(tenantName));
 

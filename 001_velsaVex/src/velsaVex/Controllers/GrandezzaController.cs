@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Web.Http;
 using velsaVex.DAL;
 using velsaVex.Models;
@@ -27,6 +29,14 @@ namespace velsaVex.Controllers
         public IHttpActionResult PutGrandezza(Guid id, Grandezza record)
         {
             return _PutRecord(id, record);
+        }
+
+        /// <summary>
+        /// The quantities ordered by description.
+        /// </summary>
+        internal List<Grandezza> GetSortedRecords()
+        {
+            return db.Grandezze.OrderBy(g => g.Descrizione).ToList();
         }
 
         /// <summary>

@@ -37,7 +37,7 @@ namespace velsaVex.Controllers
                 // The includes eager-load values, descriptions with languages, and units, so they
                 // come back in the same result.
                 return db.ProprietaIstanzeRigheOfferte
-                    .Include(p => p.Proprieta.ValoriAmmissibiliProprieta.Select(m => m.Descrizioni.Select(o => o.Lingua)))
+                    .Include(p => p.Proprieta.ValoriAmmissibiliProprieta.Select(m => m.StrValue.Descrizioni.Select(o => o.Lingua)))
                     .Include(p => p.Proprieta.StrValue.Descrizioni)
                     .Include(p => p.Proprieta.Descrizioni)
                     .Include(p => p.Proprieta.Um)

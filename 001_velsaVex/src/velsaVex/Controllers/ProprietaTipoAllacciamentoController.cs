@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Web.Http;
@@ -36,6 +37,15 @@ namespace velsaVex.Controllers
         public IHttpActionResult PutProprietaTipoAllacciamento(Guid id, ProprietaTipoAllacciamento record)
         {
             return _PutRecord(id, record);
+        }
+
+        /// <summary>
+        /// The properties of the connection type with their property and text value.
+        /// </summary>
+        internal List<ProprietaTipoAllacciamento> GetRecordsByTipo(Guid tipoAllacciamentoId)
+        {
+            return db.ProprietaTipiAllacciamenti.Include(p => p.Proprieta).Include(p => p.TipoAllacciamento).Include(p => p.StrValue)
+                .Where(p => p.TipoAllacciamento_Id == tipoAllacciamentoId).ToList();
         }
 
         internal bool ExistsForProprietaAndTipo(Guid proprietaId, Guid tipoAllacciamentoId)

@@ -13,7 +13,7 @@ namespace velsaVex.Controllers
     /// <summary>
     /// WorkgroupTenantListinoController - REST API per CRUD di WorkgroupTenantListino
     /// </summary>
-    public class WorkgroupTenantListinoController : ControllerBase<WorkgroupTenantListino>
+    public partial class WorkgroupTenantListinoController : ControllerBase<WorkgroupTenantListino>
     {
         #region Constructor
 
@@ -87,6 +87,44 @@ namespace velsaVex.Controllers
             return db.WorkgroupsTenantListini.Where(w => w.Workgroup_Id == workgroupId && w.TenantListino.Listino.RifIdBrand != null)
                 .Select(w => new { IdBrand = w.TenantListino.Listino.RifIdBrand.Id, IdListino = w.TenantListino.Listino.Id })
                 .ToList().Select(x => (x.IdBrand, x.IdListino)).ToList();
+        }
+
+        /// <summary>
+        /// The workgroups that have the price list.
+        /// </summary>
+        internal List<Guid> GetWorkgroupIdsByListino(Guid listinoId)
+        {
+            return db.WorkgroupsTenantListini.Where(w => w.Workgroup_Id != null && w.TenantListino.Listino_Id == listinoId)
+                .Select(w => w.Workgroup_Id.Value).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Gives every workgroup of the tenant every price list of the tenant it does not have yet.
+        /// </summary>
+        internal bool SyncWorkgroupListini(Tenant tenant)
+        {
+            try
+            {
+                List<Guid> workgroupIds = db.Workgroups.Where(w => w.Tenant_Id == tenant.Id).Select(w => w.Id).ToList();
+                List<Guid> tenantListinoIds = db.TenantsListini.Where(t => t.Tenant_Id == tenant.Id).Select(t => t.Id).ToList();
+                var links = new HashSet<(Guid?, Guid?)>(db.WorkgroupsTenantListini.Where(w => workgroupIds.Contains(w.Workgroup_Id.Value))
+                    .Select(w => new { w.Workgroup_Id, w.TenantListino_Id }).ToList().Select(w => (w.Workgroup_Id, w.TenantListino_Id)));
+                foreach (Guid workgroupId in workgroupIds)
+                {
+                    foreach (Guid tenantListinoId in tenantListinoIds)
+                    {
+                        if (!links.Contains((workgroupId, tenantListinoId)))
+                            db.WorkgroupsTenantListini.Add(new WorkgroupTenantListino { Workgroup_Id = workgroupId, TenantListino_Id = tenantListinoId });
+                    }
+                }
+                db.SaveChanges();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                new DataExchangeWriteLog() { ErrorID = 7262, ErrorMessage = ex.Message }.WriteLogEntry();
+                return false;
+            }
         }
 
         #endregion

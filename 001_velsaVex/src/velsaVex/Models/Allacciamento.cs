@@ -40,6 +40,10 @@ namespace velsaVex.Models
         [InverseProperty("RifId")]
         public List<AllacciamentoSimbolo> Simboli { get; set; }
         public RevitPropertyGroup? GroupType { get; set; }
+        /// <summary>Whether the connection is online; only online ones get a catalogue description.</summary>
+        public bool? OnLine { get; set; }
+        /// <summary>Hidden connections are left out of an offer's article connections.</summary>
+        public bool Nascosto { get; set; }
         /// <summary>How the offer export matches a ProQuote connection code to this connection.</summary>
         [NotMapped]
         public int? ProQuoteIdTipologia { get; set; }

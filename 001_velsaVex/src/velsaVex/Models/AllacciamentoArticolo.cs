@@ -20,6 +20,11 @@ namespace velsaVex.Models
         public Stato? Stato { get; set; }
         public double? DeltaX { get; set; }
         public double? DeltaY { get; set; }
+        /// <summary>Visibility code of the link: "1" and "2" are shown, any other value is hidden.</summary>
+        public string visibile { get; set; }
+        /// <summary>The name callers use for Allacciamento.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Allacciamento RifIdAllacciamentoNavigation => Allacciamento;
         /// <summary>
         /// Copies the link as a new record. The new Id makes it insert as its own row, while
         /// Allacciamento, Articolo and their ids still point at the same parents as the source.

@@ -40,6 +40,8 @@ namespace velsaVex.Models
 
         public int? Ordine { get; set; }
         public TipoAccessorio? TipoAccessorio { get; set; }
+        /// <summary>Enabled code of the link: only "1" is enabled.</summary>
+        public string abilitato { get; set; }
 
         /// <summary>
         /// Cache of the parsed XML, cleared whenever FileRfaConfiguration is assigned.

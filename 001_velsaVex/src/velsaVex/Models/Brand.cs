@@ -117,6 +117,9 @@ namespace velsaVex.Models
 
         public int? StatoBrand { get; set; }
 
+        /// <summary>Whether the brand is localized.</summary>
+        public bool? Localizzato { get; set; }
+
         /// <summary>
         /// This is an in-memory image only and is never saved with the row.
         /// </summary>

@@ -36,6 +36,14 @@ namespace velsaVex.Models
 		[ForeignKey("Articolo")]
 		public Guid? Articolo_Id { get; set; }
 		public virtual Articolo Articolo { get; set; }
+		/// <summary>The name callers use for Articolo_Id.</summary>
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Guid? ArticoloId { get => Articolo_Id; set => Articolo_Id = value; }
+		/// <summary>
+		/// The article's type, copied onto a node built without its Articolo (the tree of GetAlbero).
+		/// </summary>
+		[NotMapped]
+		public TipoArticolo Type { get; set; }
 
 		public int? LastUpdateVersion { get; set; }
 		[ForeignKey("OffertaTestata")]

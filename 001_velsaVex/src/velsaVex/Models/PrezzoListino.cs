@@ -12,10 +12,16 @@ namespace velsaVex.Models
 		[ForeignKey("Articolo")]
 		public Guid? Articolo_Id { get; set; }
 		public virtual Articolo Articolo { get; set; }
+		/// <summary>The name callers use for Articolo_Id; Guid.Empty when the price has no article.</summary>
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Guid RifArticoloId => Articolo_Id ?? Guid.Empty;
 		/// <summary>
 		/// Prezzo is nullable, so an article can appear in a list without a price.
 		/// </summary>
 		public Double? Prezzo { get; set; }
+		/// <summary>The name callers use for Prezzo.</summary>
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public Double? Price => Prezzo;
 
 		public int? LastUpdateVersion { get; set; }
 

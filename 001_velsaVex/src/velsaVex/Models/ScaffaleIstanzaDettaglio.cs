@@ -48,6 +48,12 @@ namespace velsaVex.Models
         [ForeignKey("Next")]
         public Guid? Next_Id { get; set; }
         public virtual ScaffaleIstanzaDettaglio Next { get; set; }
+        /// <summary>
+        /// The name callers use for Next_Id: the walk from the element without one back along the
+        /// chain, reversed, gives the order OrdinaElementiPerNext builds.
+        /// </summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid? IdPadre => Next_Id;
 
         /// <summary>
         /// Shallow copy that only gets a new Id. Next, RifScaffaleIstanza and their ids still point

@@ -21,6 +21,9 @@ namespace velsaVex.Models
 
 		#endregion
 
+		/// <summary>Whether connections of this type are shown in the catalogue.</summary>
+		public bool? SuCatalogo { get; set; }
+
 		#region Descrizioni
 
 		/// <summary>
