@@ -18,78 +18,7 @@ namespace velsaVex.DataExchange
 {
     public partial class DataExchangeBaseController : ApiController
     {
-        internal IEnumerable<string> ReadLines(string path, Encoding encoding)
-        {
-            // Iteration is lazy. The file opens on the first MoveNext and closes when enumeration
-            // ends or the enumerator is disposed.
-            using (System.IO.StreamReader sr = new System.IO.StreamReader(path, encoding))
-            {
-                String line;
-                while ((line = sr.ReadLine()) != null)
-                {
-                    yield return line;
-                }
-            }
-        }
 
-        internal DataTable LoadDataTable(string path)
-        {
-            var x = ReadLines(path, Encoding.UTF8);
-            DataTable table = new DataTable(System.IO.Path.GetFileNameWithoutExtension(path));
-            try
-            {
-                var firstRow = x.First();
-                var colNames = firstRow.Split('\t');
-
-                foreach (var c in colNames)
-                {
-                    var column = table.Columns.Add(c.TrimEnd(' '));
-                }
-                var rowsList = x.Skip(1).ToList();
-                for (int i = 0; i < rowsList.Count(); i++)
-                {
-                    try
-                    {
-                        var rowData = rowsList[i];
-                        var splt = rowData.Split('\t').ToList();
-                        // A record can span several physical lines. Keep appending the next line
-                        // while fields are missing, or while the count is exact and the next line
-                        // has no tab. The next line's first field joins the current last field
-                        // with a space, and its other fields follow. With 3 columns, "a\tb" then
-                        // "c\td" becomes "a", "b c", "d". Merged lines are consumed by advancing
-                        // i.
-                        while (i != rowsList.Count() - 1 && (splt.Count < table.Columns.Count ||
-                                                         (splt.Count == table.Columns.Count &&
-                                                          !rowsList[i + 1].Contains('\t'))))
-                        {
-                            i++;
-                            var newRowData = rowsList[i];
-                            var newSplt = newRowData.Split('\t').ToList();
-                            splt[splt.Count - 1] = splt[splt.Count - 1] + " " + newSplt[0];
-                            if (newSplt.Count > 1)
-                            {
-                                splt.AddRange(newSplt.Skip(1));
-                            }
-                        }
-                        // DataRowCollection.Add throws when there are more values than columns.
-                        // The inner catch then drops only this record, and loading continues with
-                        // the next one.
-                        table.Rows.Add(splt.ToArray());
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }
-            }
-            catch (Exception)
-            {
-                // Any failure here, such as an empty file making First() throw or duplicate column
-                // names, yields a table with no columns, named after the file. Callers get no
-                // exception.
-                table = new DataTable(System.IO.Path.GetFileNameWithoutExtension(path));
-            }
-            return table;
-        }
 
         internal string BuildFilePath(string fileName, string fileExtension, string dbTarget, string year)
         {
@@ -107,26 +36,6 @@ namespace velsaVex.DataExchange
             return Path.Combine(IQuoteContext.LibPath, "db", dbTarget, fileName + "." + fileExtension);
         }
 
-        private void OnAsyncWriteCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
-        {
-            // UserState must be a string, otherwise this cast throws.
-            string download = (string)e.UserState;
-
-            if (e.Cancelled)
-            {
-                System.Console.WriteLine("{0} : Download canceled.", download);
-            }
-
-            if (e.Error != null)
-            {
-                System.Console.WriteLine("{0} : Download failed: {1}",
-                    download, e.Error.ToString());
-            }
-            else
-            {
-                System.Console.WriteLine("Download completed.");
-            }
-        }
 
         internal bool CanReplaceRow(DataRow row, DataRow[] targetList, int rowNumber, string initials)
         {
