@@ -1,20 +1,14 @@
-using velsaVex.Helper;
-using System.Security.Cryptography;
-using ArticleImport;
-using velsaVex.Controllers;
-using velsaVex.DAL;
-using velsaVex.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Diagnostics;
-using System.Diagnostics.Eventing.Reader;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
-using System.Web;
 using System.Web.Http;
+using velsaVex.DAL;
+using velsaVex.Helper;
+using velsaVex.Models;
 
 namespace velsaVex.DataExchange
 {
