@@ -294,6 +294,7 @@ CREATE TABLE [Brands] (
     [DisattivaFiltri] bit NOT NULL,
     [StatoBrand] int,
     [Localizzato] bit,
+    [IsIqi] bit,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [CadCustomShapes] (

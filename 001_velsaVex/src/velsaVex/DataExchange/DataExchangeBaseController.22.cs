@@ -100,8 +100,8 @@ namespace velsaVex.DataExchange
 			catch (Exception ex)
 			{
 				isGlobalError = true;
-                if (jobId != null) new DataExchangeWriteLog(jobId, null, true) { ProcessName = Resources.DataExchange + brandName, ErrorID = 4302, ErrorMessage = ex.Message }.WriteLogEntry();
-                new DataExchangeWriteLog { ProcessName = Resources.DataExchange + brandName, ErrorID = 4302, ErrorMessage = ex.Message }.WriteLogEntry();
+                if (jobId != null) new DataExchangeWriteLog(jobId, null, true) { ProcessName = nameof(Resources.DataExchange) + brandName, ErrorID = 4302, ErrorMessage = ex.Message }.WriteLogEntry();
+                new DataExchangeWriteLog { ProcessName = nameof(Resources.DataExchange) + brandName, ErrorID = 4302, ErrorMessage = ex.Message }.WriteLogEntry();
                 throw new Exception();
 			}
 			finally

@@ -24,5 +24,16 @@ namespace velsaVex.DataExchange
         internal ValoreLocalizzato AddValoreLocalizzato(string defaultValue) => CreateValoreLocalizzato(defaultValue);
         internal ValoreLocalizzato ToLocalizedValue(string defaultValue) => CreateValoreLocalizzato(defaultValue);
         internal ValoreLocalizzato GetValoreLocalizzato(string defaultValue) => CreateValoreLocalizzato(defaultValue);
+
+        internal System.Data.DataTable ReadTextData(string path) => LoadDataTable(path);
+
+        internal string GetLanguageDescription(string id, DAL.IQuoteContext db) => GetLanguageDescription2(id, db);
+
+        /// <summary>The licence of the group the user works under: the one that expires last.</summary>
+        internal LicenseUser GetLicenzaAssegnataUtente(System.Collections.Generic.List<LicenseUser> licenze) => SelectLatestLicenseUser(licenze);
+        internal LicenseUser GetLicenseUser(System.Collections.Generic.List<LicenseUser> licenze) => SelectLatestLicenseUser(licenze);
+
+        /// <summary>The applications the licences grant, as one TipoSoftware flag value.</summary>
+        internal int GetEnumApplicazione(System.Collections.Generic.List<LicenseUser> licenze) => ComputeLicenseMask(licenze);
     }
 }

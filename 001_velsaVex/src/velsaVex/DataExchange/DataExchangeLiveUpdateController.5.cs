@@ -30,7 +30,7 @@ namespace velsaVex.DataExchange
             {
                 // FirstOrDefault gives null for an unknown brandName, and the brand.Nome reads
                 // below then throw.
-                var brand = uow.Brands.FirstOrDefault(x => x.Nome == brandName);
+                var brand = uow.Brands.FirstOrDefault(x => x.Descrizione == brandName);
 
                 var baseUrl = APIUrl("201") + "/download";
 

@@ -103,8 +103,7 @@ namespace velsaVex.DataExchange
                 var brands = new List<Brand>();
                 foreach (var item1 in tenants)
                 {
-                    // Brand id 10 is always excluded from the list.
-                    foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != 10))
+                    foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != Guid.Empty))
                     {
                         // A brand shared by several tenants is added once; the first tenant that
                         // yields it wins.
@@ -134,7 +133,7 @@ namespace velsaVex.DataExchange
                         var WinApp = brands.Select(x => new Models.FileInformations()
                         {
                             FileCategory = FileCategory.Pictures,
-                            FileName = x.LibraryFolder + "/" + x.LogoApp,
+                            FileName = x.LibraryFolder + "/" + x.FileLogo,
                         }).ToList();
                         var ret = mc.GetApplicazioniWindows(WinApp);
                         // Every entry gets the same ApplicazioneWindows flag. It is true when any
@@ -142,7 +141,7 @@ namespace velsaVex.DataExchange
                         toRet = brands.Select(x => new ApplicazioniDisponibili()
                         {
                             ApplicazioneWindows = ret.Any(y => y == true),
-                            CodiceMarca = x.Codice,
+                            CodiceMarca = x.Label,
                             IdBrand = x.Id,
                             NomeApplicazione = x.Nome,
                             LastUpdateAvailble = DateTime.Now.ToString(DateTime.Now.ToString("dd-MM-yyyy HH:mm:ss"))
@@ -177,7 +176,7 @@ namespace velsaVex.DataExchange
             {
                 // Unlike the other brand lists, brands with IsIqi set are also left out, and
                 // tenants come from the current user rather than from the download URL.
-                foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != 10 && x.IsIqi == null))
+                foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != Guid.Empty && x.IsIqi == null))
                 {
                     if (!brands.Any(x => x.Id == brand.Id))
                     {
@@ -236,7 +235,7 @@ namespace velsaVex.DataExchange
                 var brands = new List<Brand>();
                 foreach (var item1 in tenants)
                 {
-                    foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != 10))
+                    foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != Guid.Empty))
                     {
                         if (!brands.Any(x => x.Id == brand.Id))
                         {
@@ -366,7 +365,7 @@ namespace velsaVex.DataExchange
                 var brands = new List<Brand>();
                 foreach (var item1 in tenants)
                 {
-                    foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != 10))
+                    foreach (var brand in tlc.GetBrandsByTenant(item1.Id).Where(x => x.Id != Guid.Empty))
                     {
                         if (!brands.Any(x => x.Id == brand.Id))
                         {

@@ -48,7 +48,7 @@ namespace velsaVex.DataExchange
                 header.PermessiUtente = context.PermessiUtentiOfferte.Include(x => x.Utente).Include(x => x.Permesso).Where(x => x.Offerta.Id == header.Id).ToList();
                 // Copies the login of each user into UtenteCodice, so every permission carries a
                 // readable user code alongside the Utente reference.
-                header.PermessiUtente.ForEach(x => x.UtenteCodice = x.Utente.Login);
+                header.PermessiUtente.ForEach(x => x.UtenteCodice = x.Utente.LogName);
                 header.Proprieta = context.ProprietaIstanzeTestateOfferte.Include(x => x.StrValue).Include(x => x.Proprieta.StrValue.Descrizioni.Select(y => y.Lingua)).Include(x => x.Proprieta.Descrizioni.Select(y => y.Lingua)).Where(x => x.TestataOfferta.Id == header.Id).ToList();
                 // Collects only the row ids first, without tracking. The later queries then filter
                 // by this list through Contains, which Entity Framework turns into an IN list.

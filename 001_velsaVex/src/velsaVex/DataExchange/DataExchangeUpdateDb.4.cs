@@ -35,6 +35,7 @@ namespace velsaVex.DataExchange
                     while (n != null)
                     {
                         Guid id = n.Id;
+                        n.SupportataIQuote = true;
                         // An id already in table selects update over insert, and the same choice
                         // is used for the cloud commands.
                         if (!UpdateDatabase(n, (table.ContainsKey(id)) ? commandUpdate : commandInsert, ThreadId))
@@ -59,8 +60,8 @@ namespace velsaVex.DataExchange
                         if (!FromImport)
                             ThreadManagerController.CheckThreadCancelled(ThreadId, increment);
 
-                        // The query runs again on each pass, so the loop ends only when no entry
-                        // under Padre has SupportataIQuote false.
+                        // The query runs again on each pass; each written entry is marked above, so
+                        // the loop ends once every entry under Padre is written.
                         n = ListaNavigazione.FirstOrDefault(x => !x.SupportataIQuote);
                     }
                 }

@@ -120,6 +120,9 @@ namespace velsaVex.Models
         /// <summary>Whether the brand is localized.</summary>
         public bool? Localizzato { get; set; }
 
+        /// <summary>Set for the brands the live update's brand list leaves out.</summary>
+        public bool? IsIqi { get; set; }
+
         /// <summary>
         /// This is an in-memory image only and is never saved with the row.
         /// </summary>

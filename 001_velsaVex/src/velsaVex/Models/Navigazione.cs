@@ -68,6 +68,10 @@ namespace velsaVex.Models
 		[NotMapped]
 		public bool Hidden { get; set; }
 
+		/// <summary>Set once DataExchangeUpdateDb.InserisciNavigazioni has written the node, so its walk takes each node once.</summary>
+		[NotMapped, Newtonsoft.Json.JsonIgnore]
+		public bool SupportataIQuote { get; set; }
+
 		public int? NumeroSequenza { get; set; }
 
 		/// <summary>

@@ -16,6 +16,10 @@ namespace velsaVex.Models
         public Guid? Utente_Id { get; set; }
         public virtual LoginUser Utente { get; set; }
 
+        /// <summary>The user's login, carried with the permission in an offer exchange file (not stored).</summary>
+        [NotMapped]
+        public string UtenteCodice { get; set; }
+
         [ForeignKey("Offerta")]
         public Guid? Offerta_Id { get; set; }
         public virtual OffertaTestata Offerta { get; set; }

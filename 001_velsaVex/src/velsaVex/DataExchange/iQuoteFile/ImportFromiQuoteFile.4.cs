@@ -100,7 +100,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                     listino.Dataupdate = DateTime.UtcNow;
                     listino.Status = Stato.Attivo;
                     listino.Class = classListino;
-                    listino.SourceType = newListinoSourceType ? ListinoSourceType.Open : ListinoSourceType.Close;
+                    listino.SourceType = newListinoSourceType ? ListinoSourceType.Custom : ListinoSourceType.System;
 
                     created = true;
                 }
@@ -121,7 +121,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                     listino.Status = Stato.Attivo;
                     // The source type is overwritten on every run without setting the updated
                     // flag, so changing it alone triggers no export.
-                    listino.SourceType = newListinoSourceType ? ListinoSourceType.Open : ListinoSourceType.Close;
+                    listino.SourceType = newListinoSourceType ? ListinoSourceType.Custom : ListinoSourceType.System;
                 }
                 // Single quotes are doubled because the filter uses DataTable.Select expression
                 // syntax, where a quote inside a literal is written as two.
