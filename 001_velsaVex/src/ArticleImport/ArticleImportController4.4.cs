@@ -118,7 +118,7 @@ namespace ArticleImport
                                                     // format.
                                                     if (azzeraLista.ContainsKey(tg))
                                                     {
-                                                        var joinTag = CurrentExchange.Informazione.Lista.FirstOrDefault(x => x.IdJoin == tg);
+                                                        var joinTag = CurrentExchange.Informazione.Lista.FirstOrDefault(x => x.Id == azzeraLista[tg]);
                                                         var at = Lol.FirstOrDefault(x => x.InformazioneTag_Id == joinTag.Id);
                                                         if (at == null && joinTag != null)
                                                         {

@@ -85,8 +85,8 @@ namespace ArticleImport
           .Where(a => a.RifBrand_Id == brandCapture.brand.Id && (int) a.Type == 0)
           .AsNoTracking()
           .ToDictionary(
-            DelegateCache.articleKeySelector2 ?? (DelegateCache.articleKeySelector2 = new Func<Articolo, string>(DelegateCache.Selectors.ArticleKeyOf)),
-            DelegateCache.articleSelector ?? (DelegateCache.articleSelector = new Func<Articolo, Articolo>(DelegateCache.Selectors.ArticleOf)));
+            DelegateCache.articoloKeySelector ?? (DelegateCache.articoloKeySelector = new Func<Articolo, string>(DelegateCache.Selectors.GetArticoloKey)),
+            DelegateCache.articoloSelector ?? (DelegateCache.articoloSelector = new Func<Articolo, Articolo>(DelegateCache.Selectors.SelectArticolo)));
         // Every link type is loaded regardless of brand; a duplicate key here also aborts the
         // import before any row is processed.
         IDictionary<string, Allacciamento> allacciamentiMap = ((DbQuery<Allacciamento>) context.Allacciamenti)

@@ -56,10 +56,10 @@ namespace ArticleImport
                 if (internalValue.ToUpper() == "DISTRIBUTORI")
                     return null;
 
-                // Picks the first value of the default-value property that has any translation
-                // equal to the input, in any language. If texts are duplicated, the list order
+                // Picks the first allowed value of the default-value property that has any
+                // translation equal to the input, in any language. If texts are duplicated, the list order
                 // decides which one is returned.
-                var valLoc = CurrentExchange.ValoreLocalizzato.Lista.Where(x => x.Proprieta_Id == PropertyIds.DatiTecnici.ValoreProprietaPredefinito && x.Traduzioni.Any(y => y.Valore == internalValue)).FirstOrDefault();
+                var valLoc = CurrentExchange.ValoreAmmissibileProprieta.Lista.Where(x => x.Proprieta_Id == PropertyIds.DatiTecnici.ValoreProprietaPredefinito && x.StrValue != null && x.StrValue.Descrizioni.Any(y => y.Descrizione == internalValue)).Select(x => x.StrValue).FirstOrDefault();
                 return valLoc;
             };
             Func<string, double?> trovaValoreLocalizzatoDbl = (internalValue) =>
@@ -67,12 +67,12 @@ namespace ArticleImport
                 if (internalValue.ToUpper() == "DISTRIBUTORI")
                     return null;
 
-                var valLoc = CurrentExchange.ValoreLocalizzato.Lista.Where(x => x.Proprieta_Id == PropertyIds.DatiTecnici.ValoreProprietaPredefinito && x.Traduzioni.Any(y => y.Valore == internalValue)).FirstOrDefault();
+                var valLoc = CurrentExchange.ValoreAmmissibileProprieta.Lista.Where(x => x.Proprieta_Id == PropertyIds.DatiTecnici.ValoreProprietaPredefinito && x.StrValue != null && x.StrValue.Descrizioni.Any(y => y.Descrizione == internalValue)).Select(x => x.StrValue).FirstOrDefault();
                 // Throws NullReferenceException when no stored value has a translation matching
                 // the input. Callers catch it and treat the property as having no value. Dots
                 // become commas before parsing, so "2.5" reads as 2.5 only under a culture that
                 // uses the comma as decimal separator.
-                return Convert.ToDouble(valLoc.InternalName.Replace(".", ","));
+                return Convert.ToDouble(valLoc.DescrizioneBase.Replace(".", ","));
             };
 
             try

@@ -23,11 +23,11 @@ namespace ArticleImport
             {
                 // When context or its tenant is null, a null tenant description is passed.
                 var configurationController = new velsaVex.Controllers.AllacciamentoConfigurazioneController(context == null ? null : context.CurrentTenant?.Descrizione);
-                configurationController.cdd3bb29b4f1e772247e8b2f9db4b7155(articleLinks, null, null);
+                configurationController.DeleteForArticoli(articleLinks, null, null);
                 var articleLinkController = new velsaVex.Controllers.AllacciamentoArticoloController(context?.CurrentTenant?.Descrizione);
                 foreach (AllacciamentoArticolo articleLink in articleLinks)
                 {
-                    articleLinkController.c36cf4e0fb83be48cb247d89e7d40a19e(articleLink.Id);
+                    articleLinkController.DeleteWithProperties(articleLink.Id);
                 }
             }
             catch (Exception)

@@ -84,7 +84,7 @@ SqlTransaction mirrorTransaction,
                     .ToList(); }
                     #endregion
                     // The first row of the insert list, otherwise of the merge list, is only used
-                    // to ask CreateSqlCommand for the column names; after the empty check above it
+                    // to ask BuildSqlCommand for the column names; after the empty check above it
                     // is never null, so the early return cannot fire here.
                     string tableNameT = typeof(T).Name;T template = (insertList.Count > 0 ? insertList[0] : (mergeList.Count > 0 ? mergeList[0] : null));if (template == null) return;
                     if (insertList.Count > 0) {var columnsT = GetParameterNames(sourceConnection, template
@@ -128,7 +128,7 @@ SqlTransaction mirrorTransaction,
             } }
 
             /// <summary>
-            /// Column names come from the parameters of the command CreateSqlCommand builds for the
+            /// Column names come from the parameters of the command BuildSqlCommand builds for the
             /// entity, with the leading '@' stripped, so they must equal both the table columns and
             /// the property names of T.
             /// </summary>
@@ -138,7 +138,7 @@ SqlConnection sourceConnection,
             entity,
             bool
             forInsert)
-            {using (var command = CreateSqlCommand(entity,
+            {using (var command = BuildSqlCommand(entity,
             sourceConnection,
             forInsert)) {return command . Parameters.Cast<SqlParameter>
 

@@ -205,11 +205,11 @@ namespace ArticleImport
                             .Select(p => new { p.Id, p.LastUpdateVersion })
                             .ToDictionary(p => p.Id, p => p.LastUpdateVersion ?? 0);
                         var nrRemovedLegami = CurrentExchange.ArticoloLegameAccessorio.Lista.RemoveAll(p => p.RifArticolo.RifBrand_Id != brandId);
-                        // Legami are deduplicated on the (RifArticolo_Id, RifLegame_Id) pair,
+                        // Legami are deduplicated on the (RifArticolo_Id, RifAccessorio_Id) pair,
                         // keeping the first occurrence. Only the deduplicated list is synced,
                         // while the package list keeps its duplicates.
                         var newLegamiArticoliEsistenti = CurrentExchange.ArticoloLegameAccessorio.Lista
-                            .GroupBy(x => (x.RifArticolo_Id, x.RifLegame_Id))
+                            .GroupBy(x => (x.RifArticolo_Id, x.RifAccessorio_Id))
                             .Select(x => x.First())
                             .ToList();
                         // The count difference is the number of dropped duplicates. For example,
@@ -294,7 +294,7 @@ namespace ArticleImport
                             // This runs only when existing data is not being deleted. It targets
                             // blocks whose article is Type 0 and that are present in the package
                             // after the brand filter.
-                            var idArticoliDatoImportati = CurrentExchange.ArticoloBlocco.Lista.Where(p => p.Articolo.Type == 0).Select(p => p.RifArticolo_Id_Interno).ToList();
+                            var idArticoliDatoImportati = CurrentExchange.ArticoloBlocco.Lista.Where(p => p.Articolo.Type == 0).Select(p => p.RifArticolo_Id).ToList();
                             // This is skipped when the list is empty, because an empty IN () is
                             // not valid SQL. Each id is quoted into the IN list. The delete runs
                             // on the source connection, not through the context.

@@ -125,6 +125,7 @@ CREATE TABLE [Anagrafiche] (
     [Tenant_Id] uniqueidentifier,
     [OffertaTestataTemplate_Id] uniqueidentifier,
     [KeyAccountCode] nvarchar,
+    [RifBrand_Id] uniqueidentifier,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [AnagraficheBanche] (

@@ -247,6 +247,8 @@ namespace velsaVex.DataExchange
             Workgroup = new DataExchangeElement<Models.Workgroup>();
             WorkgroupTenantListino = new DataExchangeElement<Models.WorkgroupTenantListino>();
             WorkgroupUtente = new DataExchangeElement<Models.WorkgroupUtente>();
+            Aggiornamenti = new DataExchangeElement<Models.Aggiornamenti>();
+            StatisticItems = new DataExchangeElement<Models.StatisticItem>();
         }
 
         /// <summary>

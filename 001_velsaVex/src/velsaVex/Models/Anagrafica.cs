@@ -58,6 +58,9 @@ namespace velsaVex.Models
         }
         [MaxLength(255)]
         public string KeyAccountCode { get; set; }
+
+        /// <summary>Brand the record belongs to (a brand import syncs only records with one).</summary>
+        public Guid? RifBrand_Id { get; set; }
         [InverseProperty("Anagrafica")]
         public List<AnagraficaBanca> Banche { get; set; }
         [InverseProperty("Anagrafica")]

@@ -1,0 +1,157 @@
+using System;
+using System.Data;
+using System.Data.Entity;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using ArticleImport;
+using velsaVex.DAL;
+using velsaVex.DataExchange;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>
+    /// The article import step of the brand catalogue import (ArticleImportController4, as
+    /// ProcessBrandExchange2 runs it: the rows fill the exchange, the exchange file is written and
+    /// loaded into the database) and the brand data sync (BrandDataSyncController.SyncBrandData).
+    /// </summary>
+    public class ArticleImportTests
+    {
+        static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
+
+        static string SchemaScript([CallerFilePath] string here = "") =>
+            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+
+        /// <summary>A new library folder (IQuoteContext.LibPath) with a new database in it, and a brand of our own.</summary>
+        static Brand FreshBrand(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexAi-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            IQuoteContext.LibPath = dir;
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = name, LastUpdateVersion = 0 };
+            using (var db = new IQuoteContext())
+            {
+                db.Brands.Add(brand);
+                db.SaveChanges();
+            }
+            return brand;
+        }
+
+        /// <summary>The price list sheet "Articoli" of a brand workbook: code, supplier, model, status, group, sizes and files.</summary>
+        static DataTable ArticlesSheet(params string[] codes)
+        {
+            int[] columns = { 6454, 22077, 15319, 1036760, 4441, 970244, 970255, 970266, 970279, 970292, 970357, 970382, 970407, 970434, 1036787, 1036810, 929386 };
+            var table = new DataTable("Articoli");
+            foreach (int c in columns)
+                table.Columns.Add(T(c), typeof(string));
+            foreach (string code in codes)
+                table.Rows.Add(columns.Select(c => (object)(c == 6454 ? code : c == 22077 ? "Fornitore" : c == 15319 ? "Modello " + code
+                    : c == 1036760 || c == 4441 ? "" : c == 929386 ? code + ".dwg" : "10")).ToArray());
+            return table;
+        }
+
+        /// <summary>
+        /// Runs the article step as ProcessBrandExchange2 does: PrepareImport, ImportArticles, the
+        /// exchange written to the brand's import folder and loaded by BrandDataSyncController.TryImport.
+        /// </summary>
+        static int ImportArticles(Brand brand, DataTable sheet)
+        {
+            using (var db = new IQuoteContext())
+            {
+                var exchange = new DataExchange.DataExchange(DataExchangeType.Article);
+                var importer = new ArticleImportController4 { de = exchange };
+                Assert.True(importer.PrepareImport(T(989827), db, null));
+                int result = importer.ImportArticles(sheet, db, brand, null);
+
+                string name = brand.Descrizione + "#0#1";
+                string folder = Path.Combine(IQuoteContext.LibPath, "Import", brand.LibraryFolder);
+                Directory.CreateDirectory(folder);
+                exchange.WriteXmlPartial(Path.Combine(folder, name + ".xml"), false, "", "", "", null, null, null, null);
+                Assert.True(new BrandDataSyncController().TryImport(null, name, "", true, db));
+                return result;
+            }
+        }
+
+        static Articolo[] StoredArticles(Guid brandId)
+        {
+            using (var db = new IQuoteContext())
+                return db.Articoli.Where(a => a.RifBrand_Id == brandId).OrderBy(a => a.Codice).ToArray();
+        }
+
+        [Fact]
+        public void ArticleImportStoresTheArticlesOfTheSheet()
+        {
+            Brand brand = FreshBrand("Marca");
+
+            Assert.Equal(0, ImportArticles(brand, ArticlesSheet("A1", "A2")));
+
+            Articolo[] articles = StoredArticles(brand.Id);
+            Assert.Equal(new[] { "A1", "A2" }, articles.Select(a => a.Codice));
+            Assert.Equal("Modello A1", articles[0].Modello);
+            Assert.Equal("A2.dwg", articles[1].Filedwg);
+            Assert.All(articles, a => Assert.Equal(Stato.Attivo, a.Status));
+            Assert.All(articles, a => Assert.Equal(1, a.LastUpdateVersion));
+            // The supplier of the first row is created once and every article refers to it.
+            using (var db = new IQuoteContext())
+            {
+                Anagrafica supplier = db.Anagrafiche.Single(x => x.Ragionesociale == "Fornitore");
+                Assert.All(articles, a => Assert.Equal(supplier.Id, a.RifFornitore_Id));
+            }
+        }
+
+        [Fact]
+        public void ArticleImportReportsARowWithoutItsCodeAndKeepsTheOthers()
+        {
+            Brand brand = FreshBrand("MarcaSenzaCodice");
+            DataTable sheet = ArticlesSheet("B1", "B2");
+            sheet.Rows[1][T(6454)] = DBNull.Value;
+
+            Assert.Equal(2, ImportArticles(brand, sheet));
+
+            Assert.Equal(new[] { "B1" }, StoredArticles(brand.Id).Select(a => a.Codice));
+        }
+
+        [Fact]
+        public void ArticleImportMarksArticlesMissingFromTheSheetDeleted()
+        {
+            Brand brand = FreshBrand("MarcaAggiornata");
+            ImportArticles(brand, ArticlesSheet("C1", "C2"));
+
+            Assert.Equal(0, ImportArticles(brand, ArticlesSheet("C1")));
+
+            Articolo[] articles = StoredArticles(brand.Id);
+            Assert.Equal(Stato.Attivo, articles.Single(a => a.Codice == "C1").Status);
+            Assert.Equal(Stato.Cancellato, articles.Single(a => a.Codice == "C2").Status);
+        }
+
+        /// <summary>
+        /// The brand data sync (the FTP article import's last step) on a brand we made: it takes
+        /// the brand's package and writes it through SQL Server connections, which can't run
+        /// here; the test config names a closed port on this machine, so the sync stops there with
+        /// the connection error. A package without a brand is refused before any connection.
+        /// </summary>
+        [Fact]
+        public void BrandDataSyncTakesTheBrandsPackageToTheDatabaseServer()
+        {
+            Brand brand = FreshBrand("MarcaSync");
+            using (var db = new IQuoteContext())
+            {
+                var exchange = new DataExchange.DataExchange(DataExchangeType.Article);
+                var sync = new BrandDataSyncController { de = exchange };
+                var refused = Assert.Throws<Exception>(() => sync.SyncBrandData(null, false, db));
+                Assert.Equal("QUOTE_3D.Resources.Export.ImportFileWrongBrand", refused.Message);
+
+                exchange.Brand = brand;
+                exchange.Brands.Lista.Add(brand);
+                exchange.Articolo.Lista.Add(new Articolo { Id = Guid.NewGuid(), Codice = "S1", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo });
+                Assert.Throws<SqlException>(() => sync.SyncBrandData(null, false, db));
+            }
+        }
+    }
+}
