@@ -201,7 +201,7 @@ namespace ArticleImport
                         // values are empty.
                         string fileName = string.Format(StringTable.GetParameterName(968925), (object) priceList.Id, (object) (brand.LastUpdateVersion.HasValue ? new int?(brand.LastUpdateVersion.GetValueOrDefault() - 1) : new int?()), (object) brand.LastUpdateVersion);
                         string filePath = string.Format(StringTable.GetParameterName(968948), (object) velsaVex.DAL.IQuoteContext.LibPath, (object) brand.LibraryFolder, (object) fileName);
-                        this.CurrentExchange.WriteXml(filePath, false, "", "", priceListName, null, new Guid?(), false, (DataSet) null);
+                        this.CurrentExchange.WriteXml(filePath, false, "", "", priceListName, null, new Guid?(), false, (string) null);
                         exportedFiles.Add(filePath);
                     }
                 }

@@ -12,7 +12,8 @@ namespace velsaVex.DataExchange
     /// <summary>
     /// Members of the base class that the ArticleImport importers call: the library copy routines
     /// moved unchanged out of DataExchangeBaseController.13 (which can't build yet), and the key
-    /// and value selectors of the connection link import (ArticleImportController4.ImportBrandArticles).
+    /// and value selectors of the connection link import (ArticleImportController4.ImportBrandArticles)
+    /// and of the price list import (ArticleDescriptionImporter.ImportPriceLists).
     /// </summary>
     public partial class DataExchangeBaseController
     {
@@ -159,6 +160,11 @@ namespace velsaVex.DataExchange
             internal string RowCodeOf(DataRow row) => row.Field<string>(ResourceStrings.StringTable.GetParameterName(6454));
             internal string RowGroupKeyOf(IGrouping<string, DataRow> group) => group.Key;
             internal DataRow FirstRowOf(IGrouping<string, DataRow> group) => group.First();
+
+            /// <summary>Stored prices of a price list, one per article (ArticleDescriptionImporter.ImportPriceLists).</summary>
+            internal Guid GetPriceGroupKey(IGrouping<Guid, PrezzoListino> group) => group.Key;
+            internal PrezzoListino SelectGroupPrice(IGrouping<Guid, PrezzoListino> group) => group.First();
+            internal Guid GetPriceId(PrezzoListino price) => price.Id;
         }
     }
 }
