@@ -82,7 +82,7 @@ namespace ArticleImport
                             {
                                 if (properties.ContainsKey(StringTable.GetParameterName(1047084)))
                                 {
-                                    localizedValue = GetLocalizedValue(properties[StringTable.GetParameterName(1047084)]);
+                                    localizedValue = CreateValoreLocalizzato(properties[StringTable.GetParameterName(1047084)]);
                                 }
                             }
                             else if (name == StringTable.GetParameterName(971711))
@@ -95,7 +95,7 @@ namespace ArticleImport
                                         || (context.Code == StringTable.GetParameterName(929265))
                                     ) && properties.ContainsKey(StringTable.GetParameterName(1026654)))
                                 {
-                                    localizedValue = GetLocalizedValue(properties[StringTable.GetParameterName(1026654)]);
+                                    localizedValue = CreateValoreLocalizzato(properties[StringTable.GetParameterName(1026654)]);
                                 }
                             }
                             else if (name == StringTable.GetParameterName(971698))
@@ -130,7 +130,7 @@ namespace ArticleImport
                             {
                                 if (properties.ContainsKey(StringTable.GetParameterName(1047076)))
                                 {
-                                    localizedValue = GetLocalizedValue(properties[StringTable.GetParameterName(1047076)]);
+                                    localizedValue = CreateValoreLocalizzato(properties[StringTable.GetParameterName(1047076)]);
                                 }
                             }
                             else if (!(name == StringTable.GetParameterName(971562)

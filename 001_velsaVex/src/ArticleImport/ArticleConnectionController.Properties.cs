@@ -17,7 +17,7 @@ namespace ArticleImport
         /// </summary>
         private List<velsaVex.Models.ProprietaIstanzaAllacciamentoArticolo> BuildPropertyInstances(DataRow row, string allacciamentoKey, string[] lineValues)
         {
-            Allacciamento link = CurrentExchange.Allacciamento.Lista.FirstOrDefault(x => x.Id == allacciamentoKey);
+            Allacciamento link = CurrentExchange.Allacciamento.Lista.FirstOrDefault(x => x.Codice == allacciamentoKey);
 
             if (link == null)
                 return null;
@@ -69,17 +69,17 @@ namespace ArticleImport
                                     // LINE.TYP2.
                                     case "LINE.TYP": 
                                         if (allacciamentoKey == "AZZ0100730" || allacciamentoKey == "AZZ0100821" || allacciamentoKey == "AZZ0100830" || allacciamentoKey == "AZZ0100890")
-                                            localizedValue = c305aa2894d2082ee7eb2029a9e807e0f(lineValues[2]);
+                                            localizedValue = CreateValoreLocalizzato(lineValues[2]);
                                         break;
 
                                     case "LINE.TYP2":
                                         if (allacciamentoKey == "AZZ0100730" || allacciamentoKey == "AZZ0100821" || allacciamentoKey == "AZZ0100830" || allacciamentoKey == "AZZ0100890")
-                                            localizedValue = c305aa2894d2082ee7eb2029a9e807e0f(lineValues[3]);
+                                            localizedValue = CreateValoreLocalizzato(lineValues[3]);
                                         break;
 
                                     case "LINE.TYP3":
                                         if (allacciamentoKey == "AZZ0100730" || allacciamentoKey == "AZZ0100821" || allacciamentoKey == "AZZ0100830" || allacciamentoKey == "AZZ0100890")
-                                            localizedValue = c305aa2894d2082ee7eb2029a9e807e0f(lineValues[1]);
+                                            localizedValue = CreateValoreLocalizzato(lineValues[1]);
                                         break;
 
                                     // AZZ0100930 takes the reference from the Minimo column
@@ -93,7 +93,7 @@ namespace ArticleImport
 
                                     case "LINE.MAX":
                                         if (allacciamentoKey == "AZZ0100730" || allacciamentoKey == "AZZ0100821" || allacciamentoKey == "AZZ0100830" || allacciamentoKey == "AZZ0100890")
-                                            localizedValue = c305aa2894d2082ee7eb2029a9e807e0f(lineValues[0]);
+                                            localizedValue = CreateValoreLocalizzato(lineValues[0]);
                                         break;
 
                                     // Properties with any other internal name are skipped and get
