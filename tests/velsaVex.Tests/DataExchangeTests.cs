@@ -111,7 +111,7 @@ namespace velsaVex.Tests
             return id;
         }
 
-        [Fact(Skip = "Blocked: ImportData (DataExchangeBaseController.10) is not in the build; its dispatcher calls every brand pipeline, and ProcessBrandExchange2 needs ArticleImportController4.7, which names constants that exist nowhere (README).")]
+        [Fact(Skip = "Blocked: ImportData (DataExchangeBaseController.10) is not in the build: its dispatcher calls every brand pipeline, whose steps exist nowhere yet (README).")]
         public void ImportDataJobLoadsTheArticlesOfTheBrandWorkbook()
         {
             string lib = FreshLibrary(true);
@@ -128,7 +128,7 @@ namespace velsaVex.Tests
             }
         }
 
-        [Fact(Skip = "Blocked: ImportData (DataExchangeBaseController.10) is not in the build; its dispatcher calls every brand pipeline, and ProcessBrandExchange2 needs ArticleImportController4.7, which names constants that exist nowhere (README).")]
+        [Fact(Skip = "Blocked: ImportData (DataExchangeBaseController.10) is not in the build: its dispatcher calls every brand pipeline, whose steps exist nowhere yet (README).")]
         public void ImportDataJobRefusesAWorkbookWithAMissingColumn()
         {
             string lib = FreshLibrary(true);
