@@ -231,6 +231,10 @@ CREATE TABLE [ArticoliDescrizione] (
     [Status] int,
     [Dataupdate] datetime,
     [LastUpdateVersion] int,
+    [Note] nvarchar,
+    [TextExtra1] nvarchar,
+    [TextExtra2] nvarchar,
+    [TextExtra3] nvarchar,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [ArticoliDescrizioneOverridden] (
@@ -239,6 +243,10 @@ CREATE TABLE [ArticoliDescrizioneOverridden] (
     [OverriddenDescrizCompleta] nvarchar,
     [RifArticoloDescrizione_Id] uniqueidentifier,
     [Tenant_Id] uniqueidentifier,
+    [Note] nvarchar,
+    [TextExtra1] nvarchar,
+    [TextExtra2] nvarchar,
+    [TextExtra3] nvarchar,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [ArticoliLegamiAccessori] (
@@ -389,6 +397,7 @@ CREATE TABLE [Informazioni] (
     [Parent_Id] uniqueidentifier,
     [Tenant_Id] uniqueidentifier,
     [Workgroup_Id] uniqueidentifier,
+    [LinguaId] uniqueidentifier,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [InformazioniVisibility] (
@@ -588,6 +597,7 @@ CREATE TABLE [Navigazioni] (
     [OffertaTestata_Id] uniqueidentifier,
     [NumeroSequenza] int,
     [IdSupplier] nvarchar,
+    [Context] int,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [NavigazioniTestate] (
@@ -1244,5 +1254,6 @@ CREATE TABLE [SupportTicketDetails] (
     [RifUtenteCreazione_Id] uniqueidentifier,
     [DataModifica] datetime,
     [RifUtenteModifica_Id] uniqueidentifier,
+    [TicketDetailsTypeAttachment] nvarchar,
     PRIMARY KEY ([Id])
 );

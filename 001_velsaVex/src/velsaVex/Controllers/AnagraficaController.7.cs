@@ -91,7 +91,8 @@ namespace velsaVex.Controllers
                 if (Esito.Doppioni.Count > 0)
                 {
                     Esito.RichiedeDecisione = true;
-                    PendingImports[ThreadId] = new ImportRequest() { FileName = FileName, CurrentTenant = tenantName, Password = Password, WorkGroupId = WorkgroupId, UserId = UserId, Ambito = Ambito, modalitaTest = Interattivo, lstAccountId = Esito.Doppioni.Select(c => c.SfId).ToList(), Scadenza = DateTime.Now };
+                    PendingImports[ThreadId] = new ImportRequest() { FileName = FileName, CurrentTenant = tenantName, Password = Password, WorkGroupId = WorkgroupId, UserId = UserId, Ambito = Ambito, modalitaTest = Interattivo, lstAccountId = Esito.Doppioni.Select(c => c.AnagraficaFileId).ToList()
+, Scadenza = DateTime.Now };
                 }
 
                 ThreadManagerController.UpdateProgress(ThreadId, Esito);

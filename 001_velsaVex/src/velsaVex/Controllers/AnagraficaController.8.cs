@@ -35,7 +35,7 @@ namespace velsaVex.Controllers
                 return;
             }
 
-            using (var ContextIQuote = new IQuoteContext(false, 300, state.WorkgroupId, null))
+            using (var ContextIQuote = new IQuoteContext(false, 300, state.CurrentTenant, null))
             {
                 try
                 {
@@ -144,11 +144,11 @@ namespace velsaVex.Controllers
                         CodicefiscaleFile = anagrafica.Codicefiscale,
                         Candidati = candidati.Select(a => new AnagraficaEsistenteCandidata
                         {
-                            Id = a.Id,
-                            Codice = a.Codice,
-                            Ragionesociale = a.Ragionesociale,
-                            Partitaiva = a.Partitaiva,
-                            Codicefiscale = a.Codicefiscale,
+                            AnagraficaEsistenteId = a.Id,
+                            CodiceEsistente = a.Codice,
+                            RagionesocialeEsistente = a.Ragionesociale,
+                            PartitaivaEsistente = a.Partitaiva,
+                            CodicefiscaleEsistente = a.Codicefiscale,
                         }).ToList()
                     });
                     continue;
@@ -200,7 +200,7 @@ namespace velsaVex.Controllers
                 }
                 else
                 {
-                    OverwriteAnagrafica(context, esistente, anagrafica, bancheAnagrafica, contattiAnagrafica, indirizziAnagrafica, ambito,
+                    ReplaceAnagraficaGraph(context, esistente, anagrafica, bancheAnagrafica, contattiAnagrafica, indirizziAnagrafica, ambito,
                         categoriaAnagraficaId, scelta == DisposizioneDoppioneAnagrafica.SovrascriviEPromuovi);
                     esito.Aggiornate++;
                 }

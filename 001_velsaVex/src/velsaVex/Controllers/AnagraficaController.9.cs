@@ -109,6 +109,23 @@ namespace velsaVex.Controllers
             public bool TenantWide;
             public List<Guid> TenantIds;
             public DateTime ImportedAt;
+            // Set by the import when it stops for the user's decision on duplicates.
+            public string FileName;
+            public string CurrentTenant;
+            public string Password;
+            public Guid UserId;
+            public bool modalitaTest;
+            public List<Guid> lstAccountId;
+            public DateTime Scadenza;
+            // Names the resolution of the duplicates reads them under.
+            public Guid WorkGroupId { get => WorkgroupId; set => WorkgroupId = value; }
+            public string FileLocation => @"WorkingData\" + FileName;
+            public string CategoriaAnagraficaIdDownload => Password;
+            // In test mode nothing was imported, so the resolution goes through the whole file;
+            // otherwise only through the records held for a decision.
+            public bool SoloFasciaAdmin => modalitaTest;
+            public List<Guid> TenantAnagraficaIds => lstAccountId;
+            public Guid Categoriaanagrafica_Id => WorkgroupId;
         }
     }
 }

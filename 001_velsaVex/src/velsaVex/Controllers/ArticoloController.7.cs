@@ -78,7 +78,7 @@ namespace velsaVex.Controllers
                 navigazioneTestata = db.NavigazioniTestate.Include(x => x.Brand).Where(x => x.Id == NavigazioneTestataId).FirstOrDefault();
                 // The new code must be unused within the target library's brand; a duplicate ends
                 // the copy with an empty result before anything is written.
-                if (GetArticoloFromCodice(Codice, navigazioneTestata.Brand.Id) != null)
+                if (FindArticoloByCodeAndBrand(Codice, navigazioneTestata.Brand.Id) != null)
                 {
                     return Guid.Empty;
                 }
@@ -121,10 +121,10 @@ namespace velsaVex.Controllers
                 // These copies run only after the article has been saved. A failure in any of them
                 // reaches the outer catch and returns empty, even though the article and its
                 // navigation node are already stored.
-                CopyStructureFromOutside(NewArticolo, Articolo);
-                CopyTagFromOutside(NewArticolo, Articolo);
-                CopyScenariFromOutside(NewArticolo, Articolo);
-                CopyConfigurazioniFromOutside(NewArticolo, Articolo);
+                CopyDescriptionFiles(NewArticolo, Articolo);
+                CopyAccessoryCadBlocks(NewArticolo, Articolo);
+                CopyAccessoryRevitFamilies(NewArticolo, Articolo);
+                CopyAccessoryPictures(NewArticolo, Articolo);
                 return NewArticolo.Id;
             }
             catch (Exception Ex)

@@ -60,7 +60,7 @@ namespace velsaVex.Controllers
                 wlog.ErrorMessage = ex.Message;
 
                 // Write error to log table
-                var result = wlog.WriteLog();
+                wlog.WriteLog();
 
 
                 return "Operazione non riuscita: contattare l'assistenza.";
@@ -108,7 +108,7 @@ namespace velsaVex.Controllers
                 wlog.ErrorMessage = ex.Message;
 
                 // Write error to log table
-                var result = wlog.WriteLog();
+                wlog.WriteLog();
 
 
                 return InternalServerError();
@@ -121,12 +121,12 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var templates = GetTemplates();
+                var templates = ReadAuthHeaders();
                 string FilenameExportData = templates[Constants.EXPORTDATA];
 
                 Guid WorkGroupID = db.Workgroups.Where(q => q.Descrizione.Equals(FilenameExportData, StringComparison.OrdinalIgnoreCase) && q.Tenant.Id == this.db.CurrentTenant.Id).FirstOrDefault().Id;
 
-                Filename = CheckImportFilename(Filename, true);
+                Filename = TranslateNullTokens(Filename, true);
 
                 return (new ThreadManagerController(db.CurrentTenant?.Descrizione)).CreateAndRunThread(db.CurrentTenant?.Descrizione, ThreadManagerController.ThreadInfo.ThreadMethods.InternalImportaListino.ToString(), this, new object[] { AggiornaEsistenti, BrandId, Filename, WorkGroupID });
             }
@@ -138,7 +138,7 @@ namespace velsaVex.Controllers
                 wlog.ErrorMessage = ex.Message;
 
                 // Write error to log table
-                var result = wlog.WriteLog();
+                wlog.WriteLog();
 
                 return Guid.Empty;
             }

@@ -31,7 +31,7 @@ namespace velsaVex.Controllers
                 // Only properties with a loaded Proprieta that belong to this connection are read.
                 // Names not listed below are skipped. If a name appears more than once, the last
                 // value wins.
-                foreach (var proprietaColonna in allaciamentoProprieta.Where(x => x.Proprieta != null && x.IdAllacciamentoArticolo == articoloAllacciamento.Id))
+                foreach (var proprietaColonna in allaciamentoProprieta.Where(x => x.Proprieta != null && x.AllacciamentoArticolo_Id == articoloAllacciamento.Id))
                 {
                     switch (proprietaColonna.Proprieta.InternalName)
                     {
@@ -98,7 +98,7 @@ namespace velsaVex.Controllers
 
                 // One row per matching description, matched on both company and article id. A
                 // navigation node with no description adds no row.
-                foreach (var item in descrizioni.Where(x => x.Articolo.IdAzienda == navigazione.IdAzienda && x.Articolo.Id == navigazione.IdItem))
+                foreach (var item in descrizioni.Where(x => x.RifArticolo.RifBrand_Id == navigazione.RadiceNavigazione?.Brand_Id && x.RifArticolo.Id == navigazione.Articolo_Id))
                 {
                     var recordRow = table.NewRow();
                     recordRow["Brand.IdSupplier"] = navigazione.IdSupplier;
@@ -130,13 +130,13 @@ namespace velsaVex.Controllers
                 // shows that node's IdSupplier. Root nodes leave the Parent column unset.
                 if (navigazione.Parent != null)
                 {
-                    var parent = listNavigazione.FirstOrDefault(x => x.Id == navigazione.IdParent);
+                    var parent = listNavigazione.FirstOrDefault(x => x.Id == navigazione.Parent_Id);
                     recordRow["Parent"] = parent.IdSupplier;
                 }
 
                 // Only items of type Articolo export their code. Other types and nodes without an
                 // article get null.
-                recordRow["Articolo"] = navigazione.Articolo?.Type == ArticoloType.Articolo ? navigazione.Articolo?.Codice : null;
+                recordRow["Articolo"] = navigazione.Articolo?.Type == TipoArticolo.Articolo ? navigazione.Articolo?.Codice : null;
 
 
                 table.Rows.Add(recordRow);

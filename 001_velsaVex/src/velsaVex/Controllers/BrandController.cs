@@ -105,7 +105,7 @@ namespace velsaVex.Controllers
                         var vctrl = new ValutaController(db.CurrentTenant?.Descrizione);
                         var valute = new List<Valuta>();
 
-                        retVal.ForEach(r => valute.Add(r.Valuta));
+                        retVal.ForEach(r => r.Listini?.ForEach(l => valute.Add(l.Valuta)));
 
                         // Brands without a currency add null entries, which are removed before the
                         // tenant values are applied.

@@ -62,7 +62,7 @@ namespace velsaVex.Controllers
                 // tenant or workgroup entry keeps the database order.
                 if (!informativa.Where(i => i.Workgroup != null || i.Tenant != null).Any())
                 {
-                    informativa = informativa.OrderBy(item => item.Descrizione.ValoreDefault).ToList();
+                    informativa = informativa.OrderBy(item => item.Descrizione.DescrizioneBase).ToList();
                 }
 
                 if (convert)

@@ -64,7 +64,7 @@ namespace velsaVex.Controllers
 
                         // A quote with several matching cost lines is assigned the same value once
                         // per line; the last assignment is what gets saved.
-                        Costi.ForEach(x => x.Offerta.RifLanguage = x.Descrizione_Informazione.Descrizione);
+                        Costi.ForEach(x => x.Offerta.RifLanguage = x.Descrizione_Informazione.Descrizione.LinguaCorrente);
 
                         // The number of saved rows is not used; the branch returns true even when
                         // no cost line matched and nothing was written.
@@ -94,7 +94,7 @@ namespace velsaVex.Controllers
 
                         // The language goes onto the quote that owns the row, not onto the row;
                         // several rows of one quote write the same value repeatedly.
-                        Righe.ForEach(x => x.RifIdOfferta.RifLanguage = x.DescrizBreve_Informazione.Descrizione);
+                        Righe.ForEach(x => x.RifIdOfferta.RifLanguage = x.DescrizBreve_Informazione.Descrizione.LinguaCorrente);
 
                         // As with cost lines, true is returned whatever SaveChanges reports.
                         int esitoR = db.SaveChanges();
@@ -133,7 +133,7 @@ namespace velsaVex.Controllers
                         var OffertaT0 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefAlimentazione_Informazione.Descrizione);
                         var RifOfferta00 = OffertaT0.ToList();
 
-                        RifOfferta00.ForEach(x => x.RifLanguage = x.DefAlimentazione_Informazione.Descrizione);
+                        RifOfferta00.ForEach(x => x.RifLanguage = x.DefAlimentazione_Informazione.Descrizione.LinguaCorrente);
 
                         // The save count is not used; the result does not depend on how many
                         // quotes were changed.
@@ -148,7 +148,7 @@ namespace velsaVex.Controllers
                         var OffertaT1 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefConsegna_Informazione.Descrizione);
                         var RifOfferta1 = OffertaT1.ToList();
 
-                        RifOfferta1.ForEach(x => x.RifLanguage = x.DefConsegna_Informazione.Descrizione);
+                        RifOfferta1.ForEach(x => x.RifLanguage = x.DefConsegna_Informazione.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
 
@@ -160,7 +160,7 @@ namespace velsaVex.Controllers
                         var OffertaT2 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefConsulente_Informazione.Descrizione);
                         var RifOfferta2 = OffertaT2.ToList();
 
-                        RifOfferta2.ForEach(x => x.RifLanguage = x.DefConsulente_Informazione.Descrizione);
+                        RifOfferta2.ForEach(x => x.RifLanguage = x.DefConsulente_Informazione.Descrizione.LinguaCorrente);
 
                         int esito2 = db.SaveChanges();
 
@@ -172,7 +172,7 @@ namespace velsaVex.Controllers
                         var OffertaT3 = Offerte.Include(x => x.RifLanguage).Include(x => x.StatoOffertaDescr_Informazione.Descrizione);
                         var RifOfferta3 = OffertaT3.ToList();
 
-                        RifOfferta3.ForEach(x => x.RifLanguage = x.StatoOffertaDescr_Informazione.Descrizione);
+                        RifOfferta3.ForEach(x => x.RifLanguage = x.StatoOffertaDescr_Informazione.Descrizione.LinguaCorrente);
 
                         int esito3 = db.SaveChanges();
 
@@ -184,7 +184,7 @@ namespace velsaVex.Controllers
                         var OffertaT4 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefGaranzia_Informazione.Descrizione);
                         var RifOfferta4 = OffertaT4.ToList();
 
-                        RifOfferta4.ForEach(x => x.RifLanguage = x.DefGaranzia_Informazione.Descrizione);
+                        RifOfferta4.ForEach(x => x.RifLanguage = x.DefGaranzia_Informazione.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
                         break;
@@ -199,7 +199,7 @@ namespace velsaVex.Controllers
                         var OffertaT5 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefImballo_Informazione.Descrizione);
                         var RifOfferta5 = OffertaT5.ToList();
 
-                        RifOfferta5.ForEach(x => x.RifLanguage = x.DefImballo_Informazione.Descrizione);
+                        RifOfferta5.ForEach(x => x.RifLanguage = x.DefImballo_Informazione.Descrizione.LinguaCorrente);
 
                         int esito5 = db.SaveChanges();
                         break;
@@ -210,7 +210,7 @@ namespace velsaVex.Controllers
                         var OffertaT6 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefInstallazione_Informazione.Descrizione);
                         var RifOfferta6 = OffertaT6.ToList();
 
-                        RifOfferta6.ForEach(x => x.RifLanguage = x.DefInstallazione_Informazione.Descrizione);
+                        RifOfferta6.ForEach(x => x.RifLanguage = x.DefInstallazione_Informazione.Descrizione.LinguaCorrente);
 
                         int esito6 = db.SaveChanges();
                         break;
@@ -222,7 +222,7 @@ namespace velsaVex.Controllers
                         var OffertaT7 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefOneriBancari_Informazione.Descrizione);
                         var RifOfferta7 = OffertaT7.ToList();
 
-                        RifOfferta7.ForEach(x => x.RifLanguage = x.DefOneriBancari_Informazione.Descrizione);
+                        RifOfferta7.ForEach(x => x.RifLanguage = x.DefOneriBancari_Informazione.Descrizione.LinguaCorrente);
 
                         int esito7 = db.SaveChanges();
                         break;
@@ -234,7 +234,7 @@ namespace velsaVex.Controllers
                         var OffertaT8 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefOperatore_Informazione.Descrizione);
                         var RifOfferta8 = OffertaT8.ToList();
 
-                        RifOfferta8.ForEach(x => x.RifLanguage = x.DefOperatore_Informazione.Descrizione);
+                        RifOfferta8.ForEach(x => x.RifLanguage = x.DefOperatore_Informazione.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
                         break;
@@ -246,7 +246,7 @@ namespace velsaVex.Controllers
                         var OffertaT9 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPagamento_Informazione.Descrizione);
                         var RifOfferta9 = OffertaT9.ToList();
 
-                        RifOfferta9.ForEach(x => x.RifLanguage = x.DefPagamento_Informazione.Descrizione);
+                        RifOfferta9.ForEach(x => x.RifLanguage = x.DefPagamento_Informazione.Descrizione.LinguaCorrente);
 
                         int esito9 = db.SaveChanges();
 
@@ -259,7 +259,7 @@ namespace velsaVex.Controllers
                         var OffertaT10 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz1_Informazione.Descrizione);
                         var RifOfferta10 = OffertaT10.ToList();
 
-                        RifOfferta10.ForEach(x => x.RifLanguage = x.DefPersonalizz1_Informazione.Descrizione);
+                        RifOfferta10.ForEach(x => x.RifLanguage = x.DefPersonalizz1_Informazione.Descrizione.LinguaCorrente);
                         int esito10 = db.SaveChanges();
                         break;
 
@@ -271,7 +271,7 @@ namespace velsaVex.Controllers
                         var OffertaT11 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz2_Informazione.Descrizione);
                         var RifOfferta11 = OffertaT11.ToList();
 
-                        RifOfferta11.ForEach(x => x.RifLanguage = x.DefPersonalizz2_Informazione.Descrizione);
+                        RifOfferta11.ForEach(x => x.RifLanguage = x.DefPersonalizz2_Informazione.Descrizione.LinguaCorrente);
                         int esito11 = db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz3:
@@ -282,7 +282,7 @@ namespace velsaVex.Controllers
                         var OffertaT12 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz3_Informazione.Descrizione);
                         var RifOfferta12 = OffertaT12.ToList();
 
-                        RifOfferta12.ForEach(x => x.RifLanguage = x.DefPersonalizz3_Informazione.Descrizione);
+                        RifOfferta12.ForEach(x => x.RifLanguage = x.DefPersonalizz3_Informazione.Descrizione.LinguaCorrente);
                         int esito12 = db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz4:
@@ -294,7 +294,7 @@ namespace velsaVex.Controllers
                         var OffertaT13 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz4_Informazione.Descrizione);
                         var RifOfferta13 = OffertaT13.ToList();
 
-                        RifOfferta13.ForEach(x => x.RifLanguage = x.DefPersonalizz4_Informazione.Descrizione);
+                        RifOfferta13.ForEach(x => x.RifLanguage = x.DefPersonalizz4_Informazione.Descrizione.LinguaCorrente);
                         int esito13 = db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz1_Etichetta:
@@ -307,7 +307,7 @@ namespace velsaVex.Controllers
                         var OffertaT14 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz1_InfoEtichetta.Descrizione);
                         var RifOfferta14 = OffertaT14.ToList();
 
-                        RifOfferta14.ForEach(x => x.RifLanguage = x.DefPersonalizz1_InfoEtichetta.Descrizione);
+                        RifOfferta14.ForEach(x => x.RifLanguage = x.DefPersonalizz1_InfoEtichetta.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
                         break;
@@ -319,7 +319,7 @@ namespace velsaVex.Controllers
                         var OffertaT15 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz2_InfoEtichetta.Descrizione);
                         var RifOfferta15 = OffertaT15.ToList();
 
-                        RifOfferta15.ForEach(x => x.RifLanguage = x.DefPersonalizz2_InfoEtichetta.Descrizione);
+                        RifOfferta15.ForEach(x => x.RifLanguage = x.DefPersonalizz2_InfoEtichetta.Descrizione.LinguaCorrente);
 
                         int esito15 = db.SaveChanges();
                         break;
@@ -331,7 +331,7 @@ namespace velsaVex.Controllers
                         var OffertaT16 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz3_InfoEtichetta.Descrizione);
                         var RifOfferta16 = OffertaT16.ToList();
 
-                        RifOfferta16.ForEach(x => x.RifLanguage = x.DefPersonalizz3_InfoEtichetta.Descrizione);
+                        RifOfferta16.ForEach(x => x.RifLanguage = x.DefPersonalizz3_InfoEtichetta.Descrizione.LinguaCorrente);
 
                         int esito16 = db.SaveChanges();
                         break;
@@ -343,7 +343,7 @@ namespace velsaVex.Controllers
                         var OffertaT17 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPersonalizz4_InfoEtichetta.Descrizione);
                         var RifOfferta17 = OffertaT17.ToList();
 
-                        RifOfferta17.ForEach(x => x.RifLanguage = x.DefPersonalizz4_InfoEtichetta.Descrizione);
+                        RifOfferta17.ForEach(x => x.RifLanguage = x.DefPersonalizz4_InfoEtichetta.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
                         break;
@@ -355,7 +355,7 @@ namespace velsaVex.Controllers
                         var OffertaT18 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefPorto_Informazione.Descrizione);
                         var RifOfferta18 = OffertaT18.ToList();
 
-                        RifOfferta18.ForEach(x => x.RifLanguage = x.DefPorto_Informazione.Descrizione);
+                        RifOfferta18.ForEach(x => x.RifLanguage = x.DefPorto_Informazione.Descrizione.LinguaCorrente);
 
                         int esito18 = db.SaveChanges();
                         break;
@@ -367,7 +367,7 @@ namespace velsaVex.Controllers
                         var OffertaT19 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefResa_Informazione.Descrizione);
                         var RifOfferta19 = OffertaT19.ToList();
 
-                        RifOfferta19.ForEach(x => x.RifLanguage = x.DefResa_Informazione.Descrizione);
+                        RifOfferta19.ForEach(x => x.RifLanguage = x.DefResa_Informazione.Descrizione.LinguaCorrente);
 
                         int esito19 = db.SaveChanges();
                         break;
@@ -379,7 +379,7 @@ namespace velsaVex.Controllers
                         var OffertaT20 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefCommerciale_Informazione.Descrizione);
                         var RifOfferta20 = OffertaT20.ToList();
 
-                        RifOfferta20.ForEach(x => x.RifLanguage = x.DefCommerciale_Informazione.Descrizione);
+                        RifOfferta20.ForEach(x => x.RifLanguage = x.DefCommerciale_Informazione.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
                         break;
@@ -391,7 +391,7 @@ namespace velsaVex.Controllers
                         var OffertaT21 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefRicambistica_Informazione.Descrizione);
                         var RifOfferta21 = OffertaT21.ToList();
 
-                        RifOfferta21.ForEach(x => x.RifLanguage = x.DefRicambistica_Informazione.Descrizione);
+                        RifOfferta21.ForEach(x => x.RifLanguage = x.DefRicambistica_Informazione.Descrizione.LinguaCorrente);
 
                         int esito21 = db.SaveChanges();
                         break;
@@ -403,7 +403,7 @@ namespace velsaVex.Controllers
                         var OffertaT22 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefSupervisione_Informazione.Descrizione);
                         var RifOfferta22 = OffertaT22.ToList();
 
-                        RifOfferta22.ForEach(x => x.RifLanguage = x.DefSupervisione_Informazione.Descrizione);
+                        RifOfferta22.ForEach(x => x.RifLanguage = x.DefSupervisione_Informazione.Descrizione.LinguaCorrente);
 
                         db.SaveChanges();
                         break;
@@ -415,7 +415,7 @@ namespace velsaVex.Controllers
                         var OffertaT23 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefLavoroRichiesto_Informazione.Descrizione);
                         var RifOfferta23 = OffertaT23.ToList();
 
-                        RifOfferta23.ForEach(x => x.RifLanguage = x.DefLavoroRichiesto_Informazione.Descrizione);
+                        RifOfferta23.ForEach(x => x.RifLanguage = x.DefLavoroRichiesto_Informazione.Descrizione.LinguaCorrente);
 
                         int esito23 = db.SaveChanges();
                         break;
@@ -426,7 +426,7 @@ namespace velsaVex.Controllers
                         var OffertaT24 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefTipoPrezzo_Informazione.Descrizione);
                         var RifOfferta24 = OffertaT24.ToList();
 
-                        RifOfferta24.ForEach(x => x.RifLanguage = x.DefTipoPrezzo_Informazione.Descrizione);
+                        RifOfferta24.ForEach(x => x.RifLanguage = x.DefTipoPrezzo_Informazione.Descrizione.LinguaCorrente);
 
                         int esito24 = db.SaveChanges();
                         break;
@@ -437,7 +437,7 @@ namespace velsaVex.Controllers
                         var OffertaT25 = Offerte.Include(x => x.RifLanguage).Include(x => x.DefTrasporto_Informazione.Descrizione);
                         var RifOfferta25 = OffertaT25.ToList();
 
-                        RifOfferta25.ForEach(x => x.RifLanguage = x.DefTrasporto_Informazione.Descrizione);
+                        RifOfferta25.ForEach(x => x.RifLanguage = x.DefTrasporto_Informazione.Descrizione.LinguaCorrente);
 
                         int esito25 = db.SaveChanges();
                         break;
@@ -452,7 +452,7 @@ namespace velsaVex.Controllers
                         var OffertaT26 = Offerte.Include(x => x.RifLanguage).Include(x => x.Defvalidita_Informazione.Descrizione);
                         var RifOfferta26 = OffertaT26.ToList();
 
-                        RifOfferta26.ForEach(x => x.RifLanguage = x.Defvalidita_Informazione.Descrizione);
+                        RifOfferta26.ForEach(x => x.RifLanguage = x.Defvalidita_Informazione.Descrizione.LinguaCorrente);
 
                         int esito26 = db.SaveChanges();
                         break;

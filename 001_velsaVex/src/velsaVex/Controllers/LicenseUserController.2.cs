@@ -23,9 +23,9 @@ namespace velsaVex.Controllers
             try
             {
                 String UserName = null;
-                var ValoriConfigurazione = velsaVex.DataExchange.DataExchangeBaseController.ReadAppConfig();
-                UserName = ValoriConfigurazione[DataExchangeBaseController.AppConfigKeys.UserName];
-                var Password = ValoriConfigurazione[DataExchangeBaseController.AppConfigKeys.Password];
+                var ValoriConfigurazione = velsaVex.DataExchange.DataExchangeBaseController.GetSessionHeaders();
+                UserName = ValoriConfigurazione["UserName"];
+                var Password = ValoriConfigurazione["Password"];
                 LoginUser CurrentUser = null;
                 CurrentUser = db.LoginUsers.Include(u => u.Parent).Where(a => a.LogName == UserName).Where(f => f.Status != Stato.Cancellato).AsEnumerable().Where(q => q.LogPwd == Password).FirstOrDefault();
                 String FilePath = "";

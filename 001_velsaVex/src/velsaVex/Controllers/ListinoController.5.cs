@@ -36,7 +36,7 @@ namespace velsaVex.Controllers
                     .Include(wtl => wtl.Workgroup)
                     .Where(wtl => wtl.Workgroup.Id == workgroup.Id)
                     .Where(wtl => wtl.TenantListino.Listino.RifIdBrand.Id == BrandId)
-                    .Where(wtl => wtl.TenantListino.Listino.TipoListino != TipoListinoEnum.OFFERTA_COMMERCIALE)
+                    .Where(wtl => wtl.TenantListino.Listino.TipoListino != TipoListino.OFFERTA_COMMERCIALE)
                     .ToList()
                     .Select(wtl => wtl.TenantListino.Listino)
                     .ToList();
@@ -53,7 +53,7 @@ namespace velsaVex.Controllers
                 var Valute = ListiniWorkgroup.Select(l => l.Valuta)
                                              .ToList();
                 Valute.RemoveAll(v => v == null);
-                ValutaController.SetValutaType(Valute, TenantsValute);
+                ValutaController.ApplyTenantValues(Valute, TenantsValute);
 
                 return ListiniWorkgroup.AsQueryable();
             }

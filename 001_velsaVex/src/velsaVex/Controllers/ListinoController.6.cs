@@ -27,7 +27,7 @@ namespace velsaVex.Controllers
                 // Only the first id is exported. An empty list gives Guid.Empty, which matches
                 // nothing, so the catch returns an empty string.
                 Guid g = Listini.FirstOrDefault();
-                Listino listino = db.Listini.Include(x => x.Valuta).Include(x => x.Brand).Include(x => x.Albero).AsNoTracking().Include(x=>x.Parent).FirstOrDefault(x => x.Id.Equals(g));
+                Listino listino = db.Listini.Include(x => x.Valuta).Include(x => x.RifIdBrand).Include(x => x.Albero).AsNoTracking().Include(x=>x.Parent).FirstOrDefault(x => x.Id.Equals(g));
                 lxchange.Listino.Lista.Add(listino);
                 // Strips '<', '>' and ':' so the description can serve as the file name.
                 string d = listino.Descrizione.Replace("<", "").Replace(">", "").Replace(":", "");
@@ -52,7 +52,7 @@ namespace velsaVex.Controllers
                 // example, a requested width of 80 keeps an article of 90 with tolerance 5 and
                 // drops one of 70. The caller's list is changed in place, and any exception is
                 // logged and yields an empty list.
-                int removed = listPrezzi.RemoveAll(x => x.Articolo.Larghezza < obj.Larghezza || obj.Larghezza > x.Articolo.Larghezza + x.Articolo.TolleranzaLarghezza || x.Articolo.Profondita < obj.Profondita || obj.Profondita > x.Articolo.Profondita + x.Articolo.TolleranzaProfondita);
+                int removed = listPrezzi.RemoveAll(x => x.Articolo.Larghezza < obj.Larghezza || obj.Larghezza > x.Articolo.Larghezza + obj.TolleranzaLarghezza || x.Articolo.Profondita < obj.Profondita || obj.Profondita > x.Articolo.Profondita + obj.TolleranzaProfondita);
 
                 foreach (var item in listPrezzi)
                 {

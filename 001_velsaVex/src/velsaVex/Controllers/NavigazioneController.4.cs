@@ -112,7 +112,7 @@ namespace velsaVex.Controllers
                         if (navigazioneTestataCorrente.Id != navigazioneSelected.RadiceNavigazione.Id)
                         {
                             // Cambio Cella
-                            EditPathPreferitiUtilitySps(navigazioneSelected);
+                            AssignTestataToChildren(navigazioneSelected);
                         }
                         
                         #region Save Changes
@@ -191,7 +191,7 @@ namespace velsaVex.Controllers
                         if (navigazioneTestataCorrente.Id != navigazioneSelected.RadiceNavigazione.Id)
                         {
                             // Cambio Cella
-                            EditPathPreferitiUtilitySps(navigazioneSelected);
+                            AssignTestataToChildren(navigazioneSelected);
                         }
 
                         #region Save Changes
@@ -306,7 +306,7 @@ namespace velsaVex.Controllers
                         if (navigazioneTestataCorrente.Id != navigazioneSelected.RadiceNavigazione.Id)
                         {
                             // Cambio Cella
-                            EditPathPreferitiUtilitySps(navigazioneSelected);
+                            AssignTestataToChildren(navigazioneSelected);
                         }
 
                         #region Save Changes
@@ -386,7 +386,7 @@ namespace velsaVex.Controllers
                     if (NavigazioneTestataCorrente.Id != navigazioneSelected.RadiceNavigazione.Id)
                     {
                         // Cambio Cella
-                        EditPathPreferitiUtilitySps(navigazioneSelected);
+                        AssignTestataToChildren(navigazioneSelected);
                     }
 
                     #region Save Changes

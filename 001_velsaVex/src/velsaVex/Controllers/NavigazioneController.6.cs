@@ -178,7 +178,7 @@ namespace velsaVex.Controllers
                 List<Models.Navigazione> tmpNav = new List<Models.Navigazione>();
                 foreach (var smartMenu in firstListino)
                 {
-                    var t = GetChildrenFiltrato(ArticoliSelected, smartMenu, idLingua, Models.TipoArticolo.Articolo, filtro.FilterOnTag, filtro.TagList, MultiBrand);
+                    var t = LoadNavigazioniWithPrices(ArticoliSelected, smartMenu, idLingua, Models.TipoArticolo.Articolo, filtro.FilterOnTag, filtro.TagList, MultiBrand);
                     if (t != null)
                     {
                         tmpNav.AddRange(t);

@@ -27,8 +27,8 @@ namespace velsaVex.Controllers
                     // walked in memory without attaching these entities to the context.
                     List<Models.Navigazione> vecchiaNavigazione = db.Navigazioni.Include(x => x.Next).Include(x => x.Parent).Include(x => x.Articolo).AsNoTracking().Where(x => x.RadiceNavigazione.Id == Id).ToList();
                     NavigazioneController navigazioneController = new NavigazioneController(db.CurrentTenant?.Descrizione);
-                    Models.Navigazione firstNodes = navigazioneController.GetFirstNode(vecchiaNavigazione, null);
-                    navigazioneController.SetNodiVecchiNuovi(vecchiaNavigazione, null, firstNodes);
+                    Models.Navigazione firstNodes = navigazioneController.FindMatch(vecchiaNavigazione, null);
+                    navigazioneController.DeleteNavigazioneTree(vecchiaNavigazione, null, firstNodes);
                     var entityToDelete = db.NavigazioniTestate.Include(x => x.Brand.Listini).AsNoTracking().Where(x => x.Id == Id).FirstOrDefault();
                     // Only the brand's price lists are removed here; a missing header or brand
                     // skips this step without error.
@@ -40,7 +40,7 @@ namespace velsaVex.Controllers
                             ListinoController.DeleteListino2(listino);
                         }
                     }
-                    DeleteTreeNavigazione(Id);
+                    DeleteArticoliOfNavigazione(Id);
                     // Deletes the tree header itself; runs after the nodes and price lists so
                     // nothing still references it.
                     IHttpActionResult result = DeleteRecord(Id);

@@ -13,7 +13,7 @@ namespace velsaVex.Controllers
     /// <summary>
     /// SupportTicketDetailController - REST API per CRUD di SupportTicketDetail (the messages of a ticket)
     /// </summary>
-    public class SupportTicketDetailController : ControllerBase<SupportTicketDetail>
+    public partial class SupportTicketDetailController : ControllerBase<SupportTicketDetail>
     {
         #region Constructor
 

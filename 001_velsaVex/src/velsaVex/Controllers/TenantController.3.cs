@@ -40,7 +40,7 @@ namespace velsaVex.Controllers
 
         #endregion
 
-        private void ImportTenantArchive(Guid tenantId, string tenantName , string fileName , string password)
+        private void ImportTenantInternal(Guid tenantId, string tenantName , string fileName , string password)
         {
             #region dati locali
 

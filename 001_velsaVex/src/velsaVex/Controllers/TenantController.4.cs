@@ -41,13 +41,13 @@ namespace velsaVex.Controllers
                                     if (d is List<velsaVex.Models.OffertaRiga>)
                                     {
                                         var lista = d as List<velsaVex.Models.OffertaRiga>;
-                                        List<Guid> ids = lista.Select(c => c.Offerta).Distinct().ToList();
+                                        List<Guid> ids = lista.Select(c => c.RifIdOfferta.Id).Distinct().ToList();
                                         List<velsaVex.Models.OffertaRiga> appoList = new List<velsaVex.Models.OffertaRiga>();
 
                                         foreach (Guid id in ids)
                                         {
                                             List<velsaVex.Models.OffertaRiga> toAssgn = new List<velsaVex.Models.OffertaRiga>();
-                                            this.EliminaDuplicazioni<velsaVex.Models.OffertaRiga>(d as List<velsaVex.Models.OffertaRiga>, ref toAssgn, null, null, id);
+                                            this.CollectDescendantRighe(d as List<velsaVex.Models.OffertaRiga>, ref toAssgn, null, null, id);
                                             appoList.AddRange(toAssgn);
                                         }
                                         d = appoList;
@@ -72,7 +72,7 @@ namespace velsaVex.Controllers
                                                 var listaNav = fieldNav.GetValue(obj) as DataExchange.DataExchangeElement<velsaVex.Models.Navigazione>;
                                                 if (listaNav.Lista.Count > 0)
                                                 {
-                                                    List<velsaVex.Models.OffertaTestata> appoTestate = listaNav.Lista.Select(c => c.Testata).ToList();
+                                                    List<velsaVex.Models.OffertaTestata> appoTestate = listaNav.Lista.Select(c => c.OffertaTestata).ToList();
                                                     List<velsaVex.Models.OffertaTestata> offTestate = d as List<velsaVex.Models.OffertaTestata>;
                                                     List<Guid> ids = offTestate.Select(c => c.Id).ToList();
                                                     foreach (var item in appoTestate)
@@ -92,7 +92,7 @@ namespace velsaVex.Controllers
                                     if (prop.Equals("Navigazione", StringComparison.OrdinalIgnoreCase) && obj.Type != DataExchange.DataExchangeType.Offer)
                                     {
 
-                                        appo.UpdateChangedHistory(d as List<velsaVex.Models.Navigazione>, null, new Dictionary<Guid, Guid>(), insertCommand, updateCommand, null, null, CallerId, 0, false);
+                                        appo.UpdateNavigationHierarchy(d as List<velsaVex.Models.Navigazione>, null, new Dictionary<Guid, Guid>(), insertCommand, updateCommand, null, null, CallerId, 0, false);
                                     }
                                     else
                                     {
@@ -217,7 +217,7 @@ namespace velsaVex.Controllers
                                                                     {
                                                                         try
                                                                         {
-                                                                            appo.UpdateChangedHistory(obj2, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(obj2.GetType().Name))?.Item3);
+                                                                            appo.NewAggiornaDatabase(obj2, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(obj2.GetType().Name))?.Item3);
                                                                         }
                                                                         catch (Exception)
                                                                         {
@@ -240,7 +240,7 @@ namespace velsaVex.Controllers
                                                                     try
                                                                     {
 
-                                                                        appo.UpdateChangedHistory(obj2, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(obj2.GetType().Name))?.Item3);
+                                                                        appo.NewAggiornaDatabase(obj2, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(obj2.GetType().Name))?.Item3);
                                                                     }
                                                                     catch (Exception) { }
                                                                 }

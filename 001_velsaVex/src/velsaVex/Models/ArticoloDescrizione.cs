@@ -32,6 +32,12 @@ namespace velsaVex.Models
         public DateTime? Dataupdate { get; set; }
         public int? LastUpdateVersion { get; set; }
 
+        /// <summary>Note and extra texts of the description, which a tenant's override may replace.</summary>
+        public string Note { get; set; }
+        public string TextExtra1 { get; set; }
+        public string TextExtra2 { get; set; }
+        public string TextExtra3 { get; set; }
+
         /// <summary>
         /// Not persisted. Only the first entry is read by the override getters below, so a null or
         /// empty list gives null overrides.

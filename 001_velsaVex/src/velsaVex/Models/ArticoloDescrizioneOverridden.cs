@@ -34,5 +34,19 @@ namespace velsaVex.Models
 
         public virtual Tenant Tenant { get; set; }
         //------------------------------
+
+        /// <summary>Note and extra texts that replace the description's.</summary>
+        public string Note { get; set; }
+        public string TextExtra1 { get; set; }
+        public string TextExtra2 { get; set; }
+        public string TextExtra3 { get; set; }
+
+        /// <summary>Names the price list branch reads: the override texts, and the language of the description overridden.</summary>
+        [NotMapped]
+        public string DescrizBreve => OverriddenDescrizBreve;
+        [NotMapped]
+        public string DescrizCompleta => OverriddenDescrizCompleta;
+        [NotMapped]
+        public Lingua RifLanguage => RifArticoloDescrizione?.RifLanguage;
     }
 }

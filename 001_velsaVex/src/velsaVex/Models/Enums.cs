@@ -97,6 +97,9 @@ namespace velsaVex.Models
         /// <summary>Names callers use for the list that is not a price list (left out of the brand's lists).</summary>
         Variazione = Dummy,
         ScontoSuCludes = Dummy,
+        /// <summary>Names the catalogue uses: the official list is the price list; the commercial offer list is left out of the brand's lists like Dummy.</summary>
+        Ufficiale = Prezzo,
+        OFFERTA_COMMERCIALE = Dummy,
     }
     /// <summary>Tipo report</summary>
     public enum TipoReport

@@ -179,6 +179,11 @@ namespace velsaVex.Models
             }
         }
 
+        /// <summary>The entry's language (null: every language); ListInformazioni loads Lingua from LinguaId.</summary>
+        public Guid? LinguaId { get; set; }
+        [NotMapped]
+        public Lingua Lingua { get; set; }
+
         /// <summary>
         /// Returns the text of the first entry in Descrizioni with "&lt;br&gt;" removed.
         /// DescrizioneBase is used only when Descrizioni is null or empty. If the first entry has

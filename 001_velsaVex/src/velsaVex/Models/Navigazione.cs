@@ -75,5 +75,13 @@ namespace velsaVex.Models
 		/// </summary>
 		[MaxLength(64)]
 		public string IdSupplier { get; set; }
+
+		/// <summary>The node's context: a library reset clears the Advanced nodes that hold an article; null for the others.</summary>
+		public NavigazioneContext? Context { get; set; }
+	}
+
+	public enum NavigazioneContext : int
+	{
+		Advanced
 	}
 }

@@ -59,6 +59,13 @@ namespace velsaVex.Models
         [NotMapped]
         public int Type { get; set; }
 
+        /// <summary>Kind of the message's attachment: "PhoneCall" for a call of the phone system, whose Content holds new=;start=;end=.</summary>
+        public string TicketDetailsTypeAttachment { get; set; }
+
+        /// <summary>The name the ticket pages sort the messages by.</summary>
+        [NotMapped]
+        public DateTime InsertDate => DataCreazione;
+
         
     }
 
