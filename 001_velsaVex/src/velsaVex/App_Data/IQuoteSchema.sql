@@ -530,6 +530,23 @@ CREATE TABLE [LoginStatistics] (
     [DataAccesso] datetime NOT NULL,
     PRIMARY KEY ([Id])
 );
+CREATE TABLE [StatisticItems] (
+    [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+    [OfferCreateDate] datetime NOT NULL,
+    [OfferModDate] datetime NOT NULL,
+    [RowCreateDate] datetime NOT NULL,
+    [RowModDate] datetime NOT NULL,
+    [ServerId] uniqueidentifier NOT NULL,
+    [OfferMasterId] uniqueidentifier NOT NULL,
+    [BrandId] uniqueidentifier NOT NULL,
+    [ItemId] uniqueidentifier NOT NULL,
+    [CurrencyId] uniqueidentifier NOT NULL,
+    [CountryId] uniqueidentifier,
+    [ListPrice] float NOT NULL,
+    [UnitPrice] float NOT NULL,
+    [Quantity] int NOT NULL,
+    PRIMARY KEY ([Id])
+);
 CREATE TABLE [LogAccessi] (
     [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
     [RifLicenseUser_Id] uniqueidentifier,

@@ -77,6 +77,7 @@ namespace velsaVex.DAL
         public DbSet<PermessoUtente> PermessiUtenti { get; set; }
         public DbSet<LogAccesso> LogAccessi { get; set; }
         public DbSet<LoginStatistic> LoginStatistics { get; set; }
+        public DbSet<StatisticItem> StatisticItems { get; set; }
         public DbSet<LicenseUser> LicensesUsers { get; set; }
         public DbSet<Job> Jobs { get; set; }
         public DbSet<AnagraficaContatto> AnagraficheContatti { get; set; }
@@ -196,6 +197,7 @@ namespace velsaVex.DAL
             modelBuilder.Entity<PermessoUtente>().ToTable("PermessiUtenti");
             modelBuilder.Entity<LogAccesso>().ToTable("LogAccessi");
             modelBuilder.Entity<LoginStatistic>().ToTable("LoginStatistics");
+            modelBuilder.Entity<StatisticItem>().ToTable("StatisticItems");
             modelBuilder.Entity<LicenseUser>().ToTable("LicensesUsers");
             modelBuilder.Entity<Job>().ToTable("Jobs");
             modelBuilder.Entity<AnagraficaContatto>().ToTable("AnagraficheContatti");
