@@ -165,7 +165,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                return CreatedAtRoute("DefaultApiActions", new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {
