@@ -279,5 +279,49 @@ namespace velsaVex.Tests
                 Assert.False(db.SupportTicketDetails.Any());
             }
         }
+
+        [Fact]
+        public void TenantImportRunsInItsThreadAndReportsAMissingArchive()
+        {
+            FreshDatabase();
+            using (HttpClient client = Host())
+            {
+                Guid thread = Get<Guid>(client, "api/Tenant/ImportTenant/IQUOTE/archivio/null");
+                Assert.NotEqual(Guid.Empty, thread);
+                for (int i = 0; i < 600 && !ThreadManagerController.FindThread(thread).Finito; i++)
+                    System.Threading.Thread.Sleep(100);
+                ThreadManagerController.ThreadInfo info = ThreadManagerController.FindThread(thread);
+                Assert.True(info.Finito);
+                Assert.Null(info.Result);
+            }
+        }
+
+        [Fact]
+        public void StatisticItemsAreFilteredByCurrencyBrandAndDateWithTheirCodes()
+        {
+            FreshDatabase();
+            Guid euro, brand;
+            using (var db = new IQuoteContext())
+            {
+                var valuta = new Valuta { Sigla = "EUR", Descrizione = "Euro" };
+                var b = new Brand { Descrizione = "Fornitore" };
+                var articolo = new Articolo { Codice = "F-1", RifBrand = b };
+                db.Valute.Add(valuta);
+                db.Articoli.Add(articolo);
+                db.SaveChanges();
+                euro = valuta.Id;
+                brand = b.Id;
+                foreach (var giorno in new[] { 1, 20 })
+                    db.StatisticItems.Add(new StatisticItem { CurrencyId = euro, BrandId = brand, ItemId = articolo.Id, RowModDate = new DateTime(2025, 3, giorno), Quantity = giorno });
+                db.StatisticItems.Add(new StatisticItem { CurrencyId = Guid.NewGuid(), BrandId = brand, ItemId = articolo.Id, RowModDate = new DateTime(2025, 3, 5) });
+                db.SaveChanges();
+            }
+            var items = Assert.IsType<List<StatisticItem>>(new StatisticsBLL().GetStatitsticItems(Guid.Empty, euro, "IT", brand, null, new DateTime(2025, 3, 10), new DateTime(2025, 3, 31)));
+            StatisticItem item = Assert.Single(items);
+            Assert.Equal(20, item.Quantity);
+            Assert.Equal("F-1", item.ItemCode);
+            Assert.Equal("Fornitore", item.BrandName);
+            Assert.Equal("EUR", item.CurrencyCode);
+        }
     }
 }

@@ -211,9 +211,9 @@ namespace velsaVex.Controllers {
                 // changed and its children unsaved.
                 db.SaveChanges ();
 
-                // Responds 201 through the StandardApi route with the article and the collections
+                // Responds 201 through the DefaultApi route with the article and the collections
                 // reattached to it.
-                return CreatedAtRoute ("StandardApi", new { id = record.Id }, record);
+                return CreatedAtRoute ("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex) {
                 int ErrorId = 2963;
