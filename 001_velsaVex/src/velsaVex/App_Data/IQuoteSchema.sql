@@ -232,6 +232,10 @@ CREATE TABLE [ArticoliDescrizione] (
     [Status] int,
     [Dataupdate] datetime,
     [LastUpdateVersion] int,
+    [Note] nvarchar,
+    [TextExtra1] nvarchar,
+    [TextExtra2] nvarchar,
+    [TextExtra3] nvarchar,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [ArticoliDescrizioneOverridden] (
@@ -240,6 +244,10 @@ CREATE TABLE [ArticoliDescrizioneOverridden] (
     [OverriddenDescrizCompleta] nvarchar,
     [RifArticoloDescrizione_Id] uniqueidentifier,
     [Tenant_Id] uniqueidentifier,
+    [Note] nvarchar,
+    [TextExtra1] nvarchar,
+    [TextExtra2] nvarchar,
+    [TextExtra3] nvarchar,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [ArticoliLegamiAccessori] (
@@ -391,6 +399,7 @@ CREATE TABLE [Informazioni] (
     [Parent_Id] uniqueidentifier,
     [Tenant_Id] uniqueidentifier,
     [Workgroup_Id] uniqueidentifier,
+    [LinguaId] uniqueidentifier,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [InformazioniVisibility] (
@@ -523,6 +532,23 @@ CREATE TABLE [LoginStatistics] (
     [DataAccesso] datetime NOT NULL,
     PRIMARY KEY ([Id])
 );
+CREATE TABLE [StatisticItems] (
+    [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
+    [OfferCreateDate] datetime NOT NULL,
+    [OfferModDate] datetime NOT NULL,
+    [RowCreateDate] datetime NOT NULL,
+    [RowModDate] datetime NOT NULL,
+    [ServerId] uniqueidentifier NOT NULL,
+    [OfferMasterId] uniqueidentifier NOT NULL,
+    [BrandId] uniqueidentifier NOT NULL,
+    [ItemId] uniqueidentifier NOT NULL,
+    [CurrencyId] uniqueidentifier NOT NULL,
+    [CountryId] uniqueidentifier,
+    [ListPrice] float NOT NULL,
+    [UnitPrice] float NOT NULL,
+    [Quantity] int NOT NULL,
+    PRIMARY KEY ([Id])
+);
 CREATE TABLE [LogAccessi] (
     [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
     [RifLicenseUser_Id] uniqueidentifier,
@@ -590,6 +616,7 @@ CREATE TABLE [Navigazioni] (
     [OffertaTestata_Id] uniqueidentifier,
     [NumeroSequenza] int,
     [IdSupplier] nvarchar,
+    [Context] int,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [NavigazioniTestate] (
@@ -1246,5 +1273,6 @@ CREATE TABLE [SupportTicketDetails] (
     [RifUtenteCreazione_Id] uniqueidentifier,
     [DataModifica] datetime,
     [RifUtenteModifica_Id] uniqueidentifier,
+    [TicketDetailsTypeAttachment] nvarchar,
     PRIMARY KEY ([Id])
 );
