@@ -9,7 +9,7 @@ using velsaVex.Models;
 namespace velsaVex.DataExchange
 {
     /// <summary>Downloads packages from the FTP area of the group's central server into the library.</summary>
-    public class DataExchangeDownloadFilesController
+    public partial class DataExchangeDownloadFilesController
     {
         private readonly Guid? threadId;
 
