@@ -13,7 +13,7 @@ namespace velsaVex.Controllers
     /// <summary>
     /// ArticoloDescrizioneController - REST API per CRUD di ArticoloDescrizione
     /// </summary>
-    public class ArticoloDescrizioneController : ControllerBase<ArticoloDescrizione>
+    public partial class ArticoloDescrizioneController : ControllerBase<ArticoloDescrizione>
     {
         #region Constructor
 

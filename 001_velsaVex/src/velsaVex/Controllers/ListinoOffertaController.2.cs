@@ -66,8 +66,8 @@ namespace velsaVex.Controllers {
                         MargineAcquisto = Riga.MargineAcquisto;
                         // The header's current lists and the posted ones are matched by the
                         // article's brand, taking the first match for each.
-                        ListinoOfferta ListinoOld = Testata.Listini.FirstOrDefault(l => l.Brand.Id == RigaOriginal.RifArticolo.RifBrand.Id);
-                        ListinoOfferta ListinoNew = Listini.FirstOrDefault(l => l.Brand.Id == RigaOriginal.RifArticolo.RifBrand.Id);
+                        ListinoOfferta ListinoOld = Testata.Listini.FirstOrDefault(l => (l.Listino ?? l.ListinoCosto).RifIdBrand.Id == RigaOriginal.RifArticolo.RifBrand.Id);
+                        ListinoOfferta ListinoNew = Listini.FirstOrDefault(l => (l.Listino ?? l.ListinoCosto).RifIdBrand.Id == RigaOriginal.RifArticolo.RifBrand.Id);
                         if (ListinoNew != null) {
                             // A new price is fetched only when a sales list appears or is replaced
                             // by a different one; an unchanged list keeps the row's current price.

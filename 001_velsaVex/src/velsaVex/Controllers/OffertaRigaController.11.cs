@@ -46,13 +46,12 @@ namespace velsaVex.Controllers
                     aro.CadHandles = handleGroup.ToList();
                     // Clears the handle's back-reference to its link rows; the handles are now
                     // reached only through the link.
-                    aro.CadHandles?.ForEach(handle => handle.AllacciamentiRigheOfferte = null);
+                    aro.CadHandles?.ForEach(handle => handle.AllacciamentoRigaOfferta = null);
                 } 
                 #endregion
 
-                // The connection graph is already loaded by the Include calls above, so
-                // skipInclude avoids a second load of the same navigation data.
-                List<Allacciamento> allacciamentiList = Allacciamento.ResolveAllacciamento(safeAllacciamentiRigaOfferta.Select(a => a.Allacciamento).ToList(), LoadOptions.Full, db, skipInclude: true); 
+                // Descriptions of the connections are loaded in bulk and attached to them.
+                List<Allacciamento> allacciamentiList = Allacciamento.AttachDescrizioni(safeAllacciamentiRigaOfferta.Select(a => a.Allacciamento).ToList(), LoadOptions.Full, db); 
 
                 foreach (AllacciamentoRigaOfferta aro in safeAllacciamentiRigaOfferta)
                 {
@@ -114,15 +113,6 @@ namespace velsaVex.Controllers
                     });
                 }
                 #endregion
-
-                safeAllacciamentiRigaOfferta.ForEach(aro =>
-                {
-                    // Drops the quote line's symbols and clears LastDbCheckup on the loaded row,
-                    // so the returned quote lines don't carry that data back to the caller.
-                    aro.RigaOfferta.Symbols.RemoveAll(_ => true);
-                    aro.RigaOfferta.LastDbCheckup = null;
-
-                });
 
                 return safeAllacciamentiRigaOfferta.ToList();
 

@@ -57,14 +57,14 @@ namespace velsaVex.Controllers
                             }
 
                             //riordino gli allacciamenti per tipo e nome
-                            rigaFromJoin.Allacciamenti = rigaFromJoin.Allacciamenti.OrderBy(x => x.Allacciamento.InOut).ThenBy(x => x.Allacciamento.Nome).ToList();
+                            rigaFromJoin.Allacciamenti = rigaFromJoin.Allacciamenti.OrderBy(x => x.InternoEsterno).ThenBy(x => x.Allacciamento.Codice).ToList();
 
                             //aggiungo gli allacciamenti delle altre righe
                             foreach (OffertaRiga Riga in ListaRighe)
                             {
                                 if (rigaFromJoin.Id != Riga.Id)
                                 {
-                                    AggiungiAllacciamenti(rigaFromJoin, Riga);
+                                    MergeRigaOfferta(rigaFromJoin, Riga);
                                 }
                             }
 
@@ -85,7 +85,7 @@ namespace velsaVex.Controllers
                                             int i = 0;
                                             foreach (var child in riga.Childrens)
                                             {
-                                                AggiungiAllacciamenti(rigaFromJoin.Childrens[i], child);
+                                                MergeRigaOfferta(rigaFromJoin.Childrens[i], child);
 
                                                 // Extra accessory quantities are summed only when
                                                 // both children already have a positive value. For

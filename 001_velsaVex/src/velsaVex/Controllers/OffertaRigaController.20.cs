@@ -16,7 +16,7 @@ namespace velsaVex.Controllers
         /// is read before the try's null checks, and any exception is caught and logged with
         /// ErrorID 3179, never rethrown.
         /// </summary>
-        private void CopyArticleDataToOfferRow(OffertaRiga RigaOfferta, Guid? LoggedUserId = null)
+        internal void CopyArticleDataToOfferRow(OffertaRiga RigaOfferta, Guid? LoggedUserId = null)
         {
             try
             {

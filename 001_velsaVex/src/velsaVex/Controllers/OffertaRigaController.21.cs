@@ -30,13 +30,13 @@ namespace velsaVex.Controllers
                         if (RegistraComponenti)
                         {
                             CadHandlesDaEliminare.AddRange(offertaRigaRicevuto.CadHandles
-                            .Where(x => x.Tipo == TipoHndelRiga.Docmpt)
+                            .Where(x => x.HandleType == TipoCad.Revit)
                             .ToList());
                         }
                         if (RegistraAccessori)
                         {
                             CadHandlesDaEliminare.AddRange(offertaRigaRicevuto.CadHandles
-                                      .Where(x => x.Tipo == TipoHndelRiga.Docblk)
+                                      .Where(x => x.HandleType == TipoCad.AutoCAD)
                                       .ToList());
                         }
                     }
@@ -56,13 +56,13 @@ namespace velsaVex.Controllers
                         if (RegistraAccessori)
                         {
                             CadHandlesDaEliminareAll.AddRange(allacciamento.CadHandles
-                            .Where(x => x.Tipo == TipoHndelAll.Docblk)
+                            .Where(x => x.HandleType == TipoCad.AutoCAD)
                             .ToList());
                         }
                         if (RegistraComponenti)
                         {
                             CadHandlesDaEliminareAll.AddRange(allacciamento.CadHandles
-                            .Where(x => x.Tipo == TipoHndelAll.Docmpt)
+                            .Where(x => x.HandleType == TipoCad.Revit)
                             .ToList());
                         }
 

@@ -184,7 +184,7 @@ public partial class OffertaRigaController : ControllerBase<Models.OffertaRiga>
                     // for the current tenant, so it no longer finds this line among the references
                     // to the instance.
                     ScaffaleIstanzaController scaffaleIstanzaController = new ScaffaleIstanzaController(db.CurrentTenant?.Descrizione);
-                    scaffaleIstanzaController.DoControlIdIstanzaScaffaleDaEliminare(idScaffaleIstanza);
+                    scaffaleIstanzaController.DeleteWithDetails(idScaffaleIstanza);
                     }
 
                 esito = true;

@@ -287,16 +287,16 @@ namespace velsaVex.Controllers
 
                     if (offertaRigaDaAggiornare.Allacciamenti != null && offertaRigaDaAggiornare.Allacciamenti.Count > 0)
                     {
-                        // Connections are sorted by TipoInternoEsterno, then by description,
+                        // Connections are sorted by InternoEsterno, then by connection code,
                         // before they are distributed.
-                        offertaRigaDaAggiornare.Allacciamenti = offertaRigaDaAggiornare.Allacciamenti.OrderBy(d => d.TipoInternoEsterno).ThenBy(d => d.DescrizioneEstesa).ToList();
+                        offertaRigaDaAggiornare.Allacciamenti = offertaRigaDaAggiornare.Allacciamenti.OrderBy(d => d.InternoEsterno).ThenBy(d => d.Allacciamento.Codice).ToList();
                     }
 
                     if (eventDetails != null)
                     {
                         // In the event path, OrdinaColonnaUgale handles the distribution. Totals
                         // are recalculated afterwards to reflect its changes.
-                        OrdinaColonnaUgale(result, offertaRigaDaAggiornare, eventDetails, quantitaSQLite);
+                        ApplyEventDetailsAndQuantity(result, offertaRigaDaAggiornare, eventDetails, quantitaSQLite);
 
                         foreach (OffertaRiga offertaR in result)
                         {
@@ -336,7 +336,7 @@ namespace velsaVex.Controllers
                                         {
                                             // The connection quantities tied to this handle are
                                             // moved from the original to the copy.
-                                            UpdateQuantitaAllacciamenti(offertaR, offertaRigaDaAggiornare, offertaRigaDaAggiornare.CadHandles[order + 1].Handle);
+                                            TransferNamedCadHandles(offertaR, offertaRigaDaAggiornare, offertaRigaDaAggiornare.CadHandles[order + 1].Handle);
                                         }
 
                                         offertaRigaDaAggiornare.CadHandles.RemoveAt(order + 1);
@@ -364,7 +364,7 @@ namespace velsaVex.Controllers
 
                                                             if (offertaRigaDaAggiornare.Childrens[childOrder].Allacciamenti != null && offertaRigaDaAggiornare.Childrens[childOrder].Allacciamenti.Count > 0)
                                                             {
-                                                                UpdateQuantitaAllacciamenti(childOffertaR, offertaRigaDaAggiornare.Childrens[childOrder], offertaRigaDaAggiornare.Childrens[childOrder].CadHandles[order + 1].Handle);
+                                                                TransferNamedCadHandles(childOffertaR, offertaRigaDaAggiornare.Childrens[childOrder], offertaRigaDaAggiornare.Childrens[childOrder].CadHandles[order + 1].Handle);
                                                             }
 
                                                             offertaRigaDaAggiornare.Childrens[childOrder].CadHandles.RemoveAt(order + 1);

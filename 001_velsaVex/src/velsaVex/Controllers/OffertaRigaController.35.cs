@@ -47,8 +47,8 @@ namespace velsaVex.Controllers
                                 // Both lists are sorted by the same keys so that index ix names
                                 // the matching connection on each side. Riga's list is reordered
                                 // as a side effect.
-                                rigaTarget.Allacciamenti = rigaTarget.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Articolo).ToList();
-                                riga.Allacciamenti = riga.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Articolo).ToList();                                
+                                rigaTarget.Allacciamenti = rigaTarget.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Allacciamento?.Codice).ToList();
+                                riga.Allacciamenti = riga.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Allacciamento?.Codice).ToList();                                
                                 int ix = 0;
                                 foreach (var allacciamento in riga.Allacciamenti)
                                 {
@@ -98,7 +98,7 @@ namespace velsaVex.Controllers
                         {
                             // Only the target is sorted here, so the pairing follows riga's
                             // current connection order.
-                            rigaTarget.Allacciamenti = rigaTarget.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Articolo).ToList();
+                            rigaTarget.Allacciamenti = rigaTarget.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Allacciamento?.Codice).ToList();
                             int ix = 0;
                             foreach (var bcuAllacciamento in riga.Allacciamenti)
                             {
@@ -154,9 +154,9 @@ namespace velsaVex.Controllers
                 {
                     if (rigaTarget.Allacciamenti.Count > 0)
                     {
-                        rigaTarget.Allacciamenti = rigaTarget.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Articolo).ToList();
+                        rigaTarget.Allacciamenti = rigaTarget.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Allacciamento?.Codice).ToList();
                         // Reassigning riga.Allacciamenti changes the order the caller sees.
-                        riga.Allacciamenti = riga.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Articolo).ToList();
+                        riga.Allacciamenti = riga.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Allacciamento?.Codice).ToList();
                         int ix = 0;
                         foreach (var allacciamento in riga.Allacciamenti)
                         {
@@ -212,7 +212,7 @@ namespace velsaVex.Controllers
                             {
                                 if (d.Ent.Handle != null)
                                 {
-                                    newRiga.Allacciamenti = newRiga.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Articolo).ToList(); int ix = 0;
+                                    newRiga.Allacciamenti = newRiga.Allacciamenti.OrderBy(o => o.InternoEsterno).ThenBy(t => t.Allacciamento?.Codice).ToList(); int ix = 0;
                                     foreach (var allacciamento in riga.Allacciamenti)
                                     {
                                         if (newRiga.Allacciamenti[ix].CadHandles == null)

@@ -21,7 +21,7 @@ namespace velsaVex.Controllers
         {
             try
             {                
-                currentDwgFile = UpdateCurrentDwgFile(currentDwgFile, true);
+                currentDwgFile = TranslateNullTokens(currentDwgFile, true);
                 List<OffertaRiga> ret = new List<OffertaRiga>();
                 OffertaTestata offertaTestata = new OffertaTestata();
                 OffertaTestata lastModifiedHeader = new OffertaTestata();
@@ -63,9 +63,9 @@ namespace velsaVex.Controllers
                     {
                         a.Proprieta.ForEach(p => 
                         {
-                            p.StrValue.CopiaValore(UserId);
+                            p.StrValue.Clone();
                         });
-                        a.DeepClone(UserId, new PropertyBag() { { "RifRigaOrigine", null }, { "Parent", null }, { "Next", null }, { "type", a.Allacciamento.Type } }, false);
+                        a.Clone(false);
                     });
                 });
 

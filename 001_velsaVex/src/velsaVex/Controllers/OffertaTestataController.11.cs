@@ -45,23 +45,17 @@ namespace velsaVex.Controllers
                 int i = res.Count - 1;
                 while (i >= 0)
                 {
-                    if (res[i].TipoRigaGenerico == RowType.Area && !res.Where(o => o.IdArticolo != null
-                                            || (!o.TipoRigaGenerico.Equals(RowType.StringDescription) && !o.TipoRigaGenerico.Equals(RowType.TextDescription))).Any())
+                    if (res[i].TipoRigaGenerico == RowType.Area && !res.Where(o => o.RifArticolo_Id != null
+                                            || !o.TipoRigaGenerico.Equals(RowType.Note)).Any())
                     {
                         res.RemoveAt(i);
                     }
                     i--;
                 }
 
-                res.ForEach(o => { 
-                    o.percTotaleSinistra = o.PESO_PRODOTTO_PZ;
-                        o.percParzPremium = (double)o.SovraMetalli; 
-                        o.percParzPCarp = (double)(100.0 - o.SovraMetalli);
-                    }
-                    );
-                if (res.Any(o => o.IdArticolo != null
-                && o.Article != null
-                && ((o.JobId != null && o.JobId != dummyGuid) || !o.TipoRigaGenerico.Equals(RowType.Item))))  return Ok(res);
+                if (res.Any(o => o.RifArticolo_Id != null
+                && o.RifArticolo != null
+                && !o.TipoRigaGenerico.Equals(RowType.Item)))  return Ok(res);
                 
                 return Ok(new List<OffertaRiga>());
             }

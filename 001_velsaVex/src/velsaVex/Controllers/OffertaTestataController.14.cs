@@ -92,11 +92,11 @@ namespace velsaVex.Controllers
                 }
                
                 // The freshly loaded list replaces the header's row collection before sorting, so
-                // OrdinaRighe works on every row from the loader rather than on a partially loaded
+                // OrdinaRighePerNumeroRiga works on every row from the loader rather than on a partially loaded
                 // navigation property.
                 Offerta.Righe = Righe;
-                Offerta.OrdinaRighe(false, true);
-                // Persists whatever OrdinaRighe changed on the loaded header and rows in one
+                Offerta.OrdinaRighePerNumeroRiga(null);
+                // Persists whatever OrdinaRighePerNumeroRiga changed on the loaded header and rows in one
                 // SaveChanges call; nothing is written before this point, so an exception earlier
                 // leaves the stored quotation untouched.
                 db.SaveChanges();

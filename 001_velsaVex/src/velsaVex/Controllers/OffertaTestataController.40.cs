@@ -32,10 +32,10 @@ namespace velsaVex.Controllers
                     var allegati = db.Allegati.Where(x => x.OffertaAllegatoFolder != null && x.OffertaAllegatoFolder.Id == offerta.Id).ToList();
                     if (allegati != null && allegati.Count > 0)
                     {
-                        // Only attachments that have a SharePoint folder id are used. The file
-                        // deleted belongs to the first of them by ListOrderNumber, but the folder
+                        // Only attachments that have a folder offer are used. The file
+                        // deleted belongs to the first of them by DataCreazione, but the folder
                         // link is then cleared on every attachment of this version.
-                        var allegato = allegati.Where(x => !String.IsNullOrEmpty(x.SharePointFolderID)).OrderBy(x => x.ListOrderNumber).ToList();
+                        var allegato = allegati.Where(x => x.OffertaAllegatoFolder_Id != null).OrderBy(x => x.DataCreazione).ToList();
                         if (allegato != null)
                         {
                             if (allegato.Count > 0)

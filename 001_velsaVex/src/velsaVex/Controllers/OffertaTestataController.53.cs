@@ -82,7 +82,7 @@ namespace velsaVex.Controllers
 
 					if (Directory.Exists(directory))
 					{
-						Directory.GetFiles(directory).ForEach(f =>
+						Directory.GetFiles(directory).ToList().ForEach(f =>
 						{
 							// The entry is the name of the file's parent folder under
 							// "Attachments". Only files directly in the temp folder are listed,
@@ -131,13 +131,13 @@ namespace velsaVex.Controllers
 				default:
 					break;
 				case AccessScope.Global:
-					Navigazione navigazioneAbstractOperation = navigazioneController.Add(idNavigazione, default(Guid?), default(Guid?), idScheda, idAnagrafica);
+					Navigazione navigazioneAbstractOperation = navigazioneController.GetOrCreateNavigazione(idNavigazione, default(Guid?), default(Guid?), idScheda, idAnagrafica);
 					break;
 				case AccessScope.Workgroup:
-					Navigazione navigazioneOperationWorkGroup = navigazioneController.Add(idNavigazione, new Guid?(idWorkgroup), default(Guid?), idScheda, idAnagrafica);
+					Navigazione navigazioneOperationWorkGroup = navigazioneController.GetOrCreateNavigazione(idNavigazione, new Guid?(idWorkgroup), default(Guid?), idScheda, idAnagrafica);
 					break;
 				case AccessScope.User:
-					Navigazione navigazioneOperationUser = navigazioneController.Add(idNavigazione, new Guid?(idWorkgroup), new Guid?(idUser), idScheda, idAnagrafica);
+					Navigazione navigazioneOperationUser = navigazioneController.GetOrCreateNavigazione(idNavigazione, new Guid?(idWorkgroup), new Guid?(idUser), idScheda, idAnagrafica);
 					break;
 			}
 		}

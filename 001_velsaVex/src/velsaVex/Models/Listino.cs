@@ -9,7 +9,7 @@ using System.Web;
 
 namespace velsaVex.Models
 {
-    public class Listino : TabellaBase
+    public partial class Listino : TabellaBase
     {
         /// <summary>Descr</summary>
         [MaxLength(255)]
