@@ -37,10 +37,6 @@ namespace velsaVex.Controllers
                             .Include(x => x.ArchivedCheckout.CheckoutId.Utente)
                             .Include(x => x.AnaCliente)
                             .Include(x => x.AnaClienteIndirizzo)
-                            .Include(x => x.Proprieta.Select(y => y.Proprieta.ValoriAmmissibiliProprieta))
-                            .Include(x => x.Proprieta.Select(y => y.Proprieta.Descrizioni))
-                            .Include(x => x.Proprieta.Select(y => y.Proprieta.StrValue))
-                            .Include(x => x.Proprieta.Select(y => y.StrValue.Descrizioni))
                             .Include(x => x.RifLanguage)
                             .Include(x => x.AnaCliente)
                             .Include(x => x.PermessiUtente)
@@ -52,6 +48,7 @@ namespace velsaVex.Controllers
                         if (testataOfferta.Count() > 0)
                         {
                             var r = testataOfferta.First();
+                            r.Proprieta = CaricaProprietaTestata(r.Id);
                             if (r != null)
                             {
                                 // With showArchived every header in the chain is added, whatever

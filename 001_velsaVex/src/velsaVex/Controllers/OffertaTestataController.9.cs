@@ -36,10 +36,6 @@ namespace velsaVex.Controllers
                 var dataResult = db.OfferteTestata
                  .Include(x => x.AnaCliente.Indirizzi.Select(a => a.RifCountry))
                  .Include(x => x.AnaClienteIndirizzo.RifCountry)
-                 .Include(x => x.Proprieta.Select(p => p.Proprieta.ValoriAmmissibiliProprieta))
-                 .Include(x => x.Proprieta.Select(p => p.Proprieta.Descrizioni))
-                 .Include(x => x.Proprieta.Select(p => p.Proprieta.StrValue))
-                 .Include(x => x.Proprieta.Select(p => p.StrValue.Descrizioni))
                  .Include(x => x.RifLanguage)
                  .Include(x => x.AnaCliente)
                  .Include(x => x.RifConfigurazioneUnitaMisura)
@@ -57,6 +53,7 @@ namespace velsaVex.Controllers
 
                 if (offertaTestata == null)
                     return null;
+                offertaTestata.Proprieta = CaricaProprietaTestata(offertaTestata.Id);
 
                 data.Add(offertaTestata);
                 CollectRevisedOffers(offertaMax.Id, ref data, AllVersions);

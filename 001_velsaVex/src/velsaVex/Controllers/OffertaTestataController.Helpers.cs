@@ -99,6 +99,22 @@ namespace velsaVex.Controllers
         }
 
         /// <summary>
+        /// The property instances of offer idOfferta with their property (allowed values,
+        /// descriptions, value) and their value's descriptions, tracked. They take a query of
+        /// their own: on SQLite the offer's query cannot also join two collections below its
+        /// Proprieta collection (the EF6 provider has no APPLY join).
+        /// </summary>
+        private List<ProprietaIstanzaTestataOfferta> CaricaProprietaTestata(Guid idOfferta)
+        {
+            return db.ProprietaIstanzeTestateOfferte
+                .Include(p => p.Proprieta.ValoriAmmissibiliProprieta)
+                .Include(p => p.Proprieta.Descrizioni)
+                .Include(p => p.Proprieta.StrValue)
+                .Include(p => p.StrValue.Descrizioni)
+                .Where(p => p.TestataOfferta.Id == idOfferta).ToList();
+        }
+
+        /// <summary>
         /// Ratio of two currency units; 0 when the divisor is 0, which callers treat as no
         /// conversion.
         /// </summary>

@@ -1,0 +1,190 @@
+using System;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Web.Http;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using velsaVex.Controllers;
+using velsaVex.DAL;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>The offer header routes that need no offer row, over a fresh SQLite file.</summary>
+    public class OfferControllerTests
+    {
+        static string SchemaScript([CallerFilePath] string here = "")
+        {
+            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+        }
+
+        /// <summary>
+        /// A fresh database with the tenant, a workgroup W1 of it, the default language and user
+        /// mario in W1; returns mario's id.
+        /// </summary>
+        static Guid FreshDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexOffer-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            IQuoteContext.LibPath = dir;
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            using (var db = new IQuoteContext())
+            {
+                var workgroup = new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME } };
+                var user = new LoginUser { LogName = "mario" };
+                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true });
+                db.WorkgroupsUtenti.Add(new WorkgroupUtente { LoginUser = user, Workgroup = workgroup });
+                db.SaveChanges();
+                return user.Id;
+            }
+        }
+
+        /// <summary>An in-memory host with the application's routes, signed in as W1|mario.</summary>
+        static HttpClient Host()
+        {
+            var config = new HttpConfiguration();
+            Global.Register(config);
+            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
+            config.EnsureInitialized();
+            var client = new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/") };
+            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("W1|mario|x")));
+            return client;
+        }
+
+        /// <summary>A new offer of the user, made as the client makes it, checked out to the user.</summary>
+        static Guid NuovaOfferta(HttpClient client, Guid userId)
+        {
+            HttpResponseMessage get = client.GetAsync($"api/OffertaTestata/CreaNuovaOfferta/{userId}/PR/null/true/false/null").Result;
+            Assert.Equal(HttpStatusCode.OK, get.StatusCode);
+            return (Guid)JObject.Parse(get.Content.ReadAsStringAsync().Result)["Id"];
+        }
+
+        [Fact]
+        public void GetOfferWithDetailsLoadsTheNewOffer()
+        {
+            Guid userId = FreshDatabase();
+            using (HttpClient client = Host())
+            {
+                Guid id = NuovaOfferta(client, userId);
+                var opzioni = new StringContent(JsonConvert.SerializeObject(new { OfferId = id }), Encoding.UTF8, "application/json");
+                HttpResponseMessage post = client.PostAsync($"api/OffertaTestata/GetOfferWithDetails/{userId}", opzioni).Result;
+                Assert.Equal(HttpStatusCode.OK, post.StatusCode);
+                JObject offerta = JObject.Parse(post.Content.ReadAsStringAsync().Result);
+                Assert.Equal("PR1", (string)offerta["Codice"]);
+                Assert.Empty(offerta["Righe"]);
+            }
+        }
+
+        [Fact]
+        public void CheckinAsRevisionKeepsTheOldVersionChainedBehindTheOffer()
+        {
+            Guid userId = FreshDatabase();
+            Guid id;
+            using (HttpClient client = Host())
+            {
+                id = NuovaOfferta(client, userId);
+                Assert.Equal(HttpStatusCode.OK, client.GetAsync($"api/OffertaTestata/Checkin/{id}/{userId}/{Stato.Revisionato}").Result.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                OffertaTestata offerta = db.OfferteTestata.Single(o => o.Id == id);
+                OffertaTestata revisione = db.OfferteTestata.Include(o => o.ArchivedCheckout.CheckoutId).Single(o => o.Id != id);
+                Assert.Null(offerta.CurrentCheckout_Id);
+                Assert.Equal(1, offerta.VersionNumber);
+                Assert.Equal(1, offerta.RevSequenza);
+                Assert.Equal("PR1", revisione.Codice);
+                Assert.Equal(0, revisione.VersionNumber);
+                Assert.Equal(id, revisione.ArchivedCheckout.Chiave);
+                Assert.Equal(Stato.Revisionato, revisione.ArchivedCheckout.CheckoutId.Stato);
+                Assert.Equal(id, new OffertaTestataController(db).FindCheckedOutOffer(revisione.Id).Id);
+            }
+        }
+
+        [Fact]
+        public void CheckinIsRefusedToAUserWhoHasNotGotTheOfferCheckedOut()
+        {
+            Guid userId = FreshDatabase();
+            Guid altro;
+            using (var db = new IQuoteContext())
+            {
+                var user = db.LoginUsers.Add(new LoginUser { LogName = "luigi" });
+                db.SaveChanges();
+                altro = user.Id;
+            }
+            using (HttpClient client = Host())
+            {
+                Guid id = NuovaOfferta(client, userId);
+                Assert.Equal("null", client.GetAsync($"api/OffertaTestata/Checkin/{id}/{altro}/{Stato.Revisionato}").Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal("null", client.GetAsync($"api/OffertaTestata/AnnullaCheckout/{id}/{altro}").Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal(HttpStatusCode.OK, client.GetAsync($"api/OffertaTestata/AnnullaCheckout/{id}/{userId}").Result.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Null(db.OfferteTestata.Single().CurrentCheckout_Id);
+                Assert.Equal(0, db.RigheCheckout.Count());
+            }
+        }
+
+        [Fact]
+        public void DeletingARevisedOfferCancelsItsVersionsToo()
+        {
+            Guid userId = FreshDatabase();
+            using (HttpClient client = Host())
+            {
+                Guid id = NuovaOfferta(client, userId);
+                client.GetAsync($"api/OffertaTestata/Checkin/{id}/{userId}/{Stato.Revisionato}").Wait();
+                Assert.Equal(HttpStatusCode.OK, client.DeleteAsync($"api/OffertaTestata/{id}").Result.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(2, db.OfferteTestata.Count());
+                Assert.All(db.OfferteTestata.ToList(), o => Assert.Equal(Stato.Cancellato, o.Status));
+            }
+        }
+
+        [Fact]
+        public void GetOfferteConDettagliListsTheLiveOffersOfTheUsersWorkgroups()
+        {
+            Guid userId = FreshDatabase();
+            using (var db = new IQuoteContext())
+            {
+                db.OfferteTestata.Add(new OffertaTestata { Codice = "ALTRO", Status = Stato.Attivo, DataCreazione = DateTime.Now, Workgroup = new Workgroup { Descrizione = "W2" } });
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                Guid id = NuovaOfferta(client, userId);
+                client.GetAsync($"api/OffertaTestata/Checkin/{id}/{userId}/{Stato.Revisionato}").Wait();
+                var filtro = new StringContent(JsonConvert.SerializeObject(new OfferFilter { UserId = userId, GetAllResults = true }), Encoding.UTF8, "application/json");
+                JObject risposta = JObject.Parse(client.PostAsync("api/OffertaTestata/GetOfferteConDettagli", filtro).Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal(1, (int)risposta["OutTotalResults"]);
+                Assert.Equal(id, (Guid)risposta["OutOffers"][0]["Id"]);
+            }
+        }
+
+        [Fact]
+        public void AnOfferIdThatDoesNotExistIsAnsweredAsMissing()
+        {
+            Guid userId = FreshDatabase();
+            Guid missing = Guid.NewGuid();
+            using (HttpClient client = Host())
+            {
+                Assert.Equal(HttpStatusCode.NotFound, client.DeleteAsync($"api/OffertaTestata/{missing}").Result.StatusCode);
+                var opzioni = new StringContent(JsonConvert.SerializeObject(new { OfferId = missing }), Encoding.UTF8, "application/json");
+                HttpResponseMessage post = client.PostAsync($"api/OffertaTestata/GetOfferWithDetails/{userId}", opzioni).Result;
+                Assert.Equal(HttpStatusCode.InternalServerError, post.StatusCode);
+                Assert.Equal("5855", post.Content.ReadAsStringAsync().Result);
+                Assert.Equal("null", client.GetAsync($"api/OffertaTestata/Checkin/{missing}/{userId}/{Stato.Attivo}").Result.Content.ReadAsStringAsync().Result);
+            }
+        }
+    }
+}
