@@ -69,7 +69,7 @@ namespace DevExpress.Web
         public GridViewColumn this[string name] { get { return Find(c => c.Key == name || (c as GridViewDataColumn)?.FieldName == name || c.Caption == name); } }
     }
 
-    public class GridViewDataItemTemplateContainer : Control, IDataItemContainer
+    public class GridViewDataItemTemplateContainer : Control, IDataItemContainer, INamingContainer
     {
         public GridViewDataItemTemplateContainer(ASPxGridView grid, object dataItem, int visibleIndex, GridViewDataColumn column)
         { Grid = grid; DataItem = dataItem; VisibleIndex = visibleIndex; Column = column; }
@@ -326,6 +326,7 @@ namespace DevExpress.Web
             foreach (var c in columns) header.Cells.Add(new TableHeaderCell { Text = HttpUtility.HtmlEncode(c.Caption ?? (c as GridViewDataColumn)?.FieldName ?? c.Name) });
             Controls.Add(header);
             HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(this, header, GridViewRowType.Header, -1));
+            var bound = new List<Control>();
             for (int i = 0; i < rows.Count; i++)
             {
                 var row = new TableRow { ID = "r" + i };
@@ -340,7 +341,7 @@ namespace DevExpress.Web
                         var container = new GridViewDataItemTemplateContainer(this, rows[i], i, dc);
                         dc.DataItemTemplate.InstantiateIn(container);
                         cell.Controls.Add(container);
-                        container.DataBind();
+                        bound.Add(container);
                     }
                     else if (dc != null && !string.IsNullOrEmpty(dc.FieldName))
                     {
@@ -353,6 +354,9 @@ namespace DevExpress.Web
                     row.Cells.Add(cell);
                 }
                 Controls.Add(row);
+                // Bound once in the page's tree, where Eval finds the row as the data item.
+                foreach (var container in bound) container.DataBind();
+                bound.Clear();
                 HtmlRowCreated?.Invoke(this, new ASPxGridViewTableRowEventArgs(this, row, GridViewRowType.Data, i));
                 HtmlRowPrepared?.Invoke(this, new ASPxGridViewTableRowEventArgs(this, row, GridViewRowType.Data, i));
                 if (Templates.DetailRow != null && IsRowExpanded(i))

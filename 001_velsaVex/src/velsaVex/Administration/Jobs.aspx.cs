@@ -30,7 +30,7 @@ namespace velsaVex.Administration
     /// Lists background jobs from either the local job controller or the cloud job service, chosen
     /// by the query string, and caches each source's list in ViewState separately.
     /// </summary>
-    public class Jobs : BaseClass
+    public partial class Jobs : BaseClass
     {
         public bool IsPageRefresh = false;
         public bool ButtonOkClicked = false;

@@ -16,7 +16,7 @@ using velsaVex.Models;
 
 namespace velsaVex.Administration
 {
-    public class Symbols : BaseClass
+    public partial class Symbols : BaseClass
     {
         public OfferteTestataBLL.TipoDescrizione? TipoCorrente = null;
         public Guid IdCorrente = Guid.Empty;

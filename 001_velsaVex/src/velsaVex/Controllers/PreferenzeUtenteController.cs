@@ -7,7 +7,7 @@ using velsaVex.Models;
 
 namespace velsaVex.Controllers
 {
-    public class PreferenzeUtenteController : ControllerBase<PreferenzeUtente>
+    public partial class PreferenzeUtenteController : ControllerBase<PreferenzeUtente>
     {
         #region Construct
 

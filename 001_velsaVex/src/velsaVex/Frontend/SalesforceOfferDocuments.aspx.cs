@@ -58,7 +58,7 @@ namespace velsaVex.Frontend
                     if (offerta.HasValue && ArticleImport.CustomerLogger.ComputeHmacSha256Hex(iQuoteUser ?? "", DAL.IQuoteContext.Salt).Equals(Signature))
                     {
 
-                        var user = db.LoginUsers.FirstOrDefault(f => f.LogName.Equals("salesforce", StringComparison.OrdinalIgnoreCase) && f.Status != (int)velsaVex.Models.Stato.Cancellato);
+                        var user = db.LoginUsers.FirstOrDefault(f => f.LogName.Equals("salesforce", StringComparison.OrdinalIgnoreCase) && f.Status != velsaVex.Models.Stato.Cancellato);
                         if (user != null)
                         {
                             Session["session_login_user"] = user.Id;
@@ -701,7 +701,7 @@ namespace velsaVex.Frontend
             {
                 switch ((TipoAllegato)TipoAllegato)
                 {
-                    case Models.TipoAllegato.AltroAllegato:
+                    case Models.TipoAllegato.Allegato:
                         return Resources.velsaVexResource.Attachment;
 
                     case Models.TipoAllegato.ProgettoPrincipale:
