@@ -253,7 +253,7 @@ namespace velsaVex.Frontend
                         {
                             // Users who may see only their own zone skip layout restoring
                             // entirely, so no saved layout can bring back columns for them.
-                            if (list.Where(x => x.Permesso == (int)EnumPermessi.PermessoOfferteVisualizzaSoloAZonaPropria).Any())
+                            if (list.Where(x => x.Nome == EnumPermessi.PermessoOfferteVisualizzaSoloAZonaPropria.ToString()).Any())
                             {
                                 ApplyColumnVisibility();
                                 return;

@@ -124,7 +124,7 @@ namespace velsaVex.Frontend
                                 
                                 // The match ignores case and also requires Lingua.Default to be
                                 // true. Otherwise the first description is used.
-                                ProprietaDescrizione descrizioneProprieta = piar.Proprieta.Descrizioni.Where(d => d.Lingua.Lingua.ToUpper() == ((System.Globalization.CultureInfo)Session["Env.Lingua"]).Name.ToUpper() && d.Lingua.Default == true).FirstOrDefault();
+                                ProprietaDescrizione descrizioneProprieta = piar.Proprieta.Descrizioni.Where(d => d.Lingua.Lcid == ((System.Globalization.CultureInfo)Session["Env.Lingua"]).LCID && d.Lingua.ValoreDefault == true).FirstOrDefault();
                                 if (descrizioneProprieta != null)
                                 {
                                     cpa.Nome = descrizioneProprieta.Descrizione;
@@ -193,7 +193,7 @@ namespace velsaVex.Frontend
                             {
                                 if (Session["Env.Lingua"] != null)
                                 {
-                                    vtd = piar.StrValue.Descrizioni.Where(d => d.Lingua.Lingua.ToUpper() == ((System.Globalization.CultureInfo)Session["Env.Lingua"]).Name.ToUpper() && d.Lingua.Default == true).FirstOrDefault();
+                                    vtd = piar.StrValue.Descrizioni.Where(d => d.Lingua.Lcid == ((System.Globalization.CultureInfo)Session["Env.Lingua"]).LCID && d.Lingua.ValoreDefault == true).FirstOrDefault();
                                     if (vtd != null)
                                     {
                                         cpa.Valore = vtd.Descrizione;
@@ -266,7 +266,7 @@ namespace velsaVex.Frontend
         {
             if (Session["PGGrouped"] != null)
             {
-                AllacciamentoGrouped p = ((List<AllacciamentoGrouped>)Session["RigaGrouped"]).Where(d => d.GroupId == (int)Session["PGGrouped"]).FirstOrDefault();
+                AllacciamentoGrouped p = ((List<AllacciamentoGrouped>)Session["RigaGrouped"]).Where(d => d.GroupId == (Guid)Session["PGGrouped"]).FirstOrDefault();
                 if (p != null)
                 {
                     ((DevExpress.Web.ASPxGridView)sender).DataSource = p.EsternoProprieta;
@@ -294,7 +294,7 @@ namespace velsaVex.Frontend
         {
             if (Session["PGGrouped"] != null)
             {
-                AllacciamentoGrouped p = ((List<AllacciamentoGrouped>)Session["RigaGrouped"]).Where(d => d.GroupId == (int)Session["PGGrouped"]).FirstOrDefault();
+                AllacciamentoGrouped p = ((List<AllacciamentoGrouped>)Session["RigaGrouped"]).Where(d => d.GroupId == (Guid)Session["PGGrouped"]).FirstOrDefault();
                 if (p != null)
                 {
                     ((DevExpress.Web.ASPxGridView)sender).DataSource = p.InternoProprieta;

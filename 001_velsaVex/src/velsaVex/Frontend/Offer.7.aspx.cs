@@ -183,7 +183,7 @@ namespace velsaVex.Frontend
                     {
                         if (permessiUtentiGruppi.Count > 0)
                         {
-                            if (permessiUtentiGruppi.Where((p) => p.PermessoListaUtenti == PermessiAbilitati.Abilitato || p.PermessoListaUtenti == PermessiAbilitati.Abilitato_1).Any() == true)
+                            if (permessiUtentiGruppi.Where((p) => p.AccessoConsentito).Any() == true)
                             {
                                 this.CheckBoxPubblico.Enabled = true;
                             }

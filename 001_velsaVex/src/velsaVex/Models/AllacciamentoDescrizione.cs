@@ -19,6 +19,9 @@ namespace velsaVex.Models
         [ForeignKey("RifLanguage")]
         public Guid? RifLanguage_Id { get; set; }
         public virtual Lingua RifLanguage { get; set; }
+        /// <summary>The name the offer page uses for RifLanguage_Id.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid? IdLingua => RifLanguage_Id;
 
         [MaxLength(50)]
         public string Descrizione { get; set; }

@@ -22,6 +22,9 @@ namespace velsaVex.Models
         /// <summary>id grandezza</summary>
         [NotMapped]
         public System.Guid IdGrandezza { get; set; }
+        /// <summary>The name the offer page matches an item by: its quantity (IdGrandezza).</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public System.Guid Id => IdGrandezza;
         /// <summary>flag visualizzazione impreciso</summary>
         [NotMapped]
         public bool ShowAsFraction { get; set; }

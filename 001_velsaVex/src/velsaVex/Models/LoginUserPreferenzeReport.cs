@@ -20,5 +20,8 @@ namespace velsaVex.Models
         /// <summary>Key of the chosen report preference (its PreferenzeReport.DataKey).</summary>
         [NotMapped]
         public Guid? DataKey => PreferenzeReport_Id;
+        /// <summary>The name the offer page uses for PreferenzeReport_Id.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public Guid? R_PreferenzeReport => PreferenzeReport_Id;
     }
 }

@@ -97,6 +97,9 @@ namespace velsaVex.Models
         /// <summary>The name callers use for Permesso_Id.</summary>
         [NotMapped, Newtonsoft.Json.JsonIgnore]
         public Guid? PermessoId => Permesso_Id;
+        /// <summary>The name the offer page compares a user's permission by: the permission's code.</summary>
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Nome => Permesso?.Codice;
 
         private Permesso _permesso;
 

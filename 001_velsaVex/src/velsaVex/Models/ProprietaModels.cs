@@ -18,6 +18,9 @@ namespace velsaVex.Models
         [ForeignKey("Um")]
         public Guid? Um_Id { get; set; }
         public virtual UnitaMisura Um { get; set; }
+        /// <summary>The measurement type of the property: the quantity (Grandezza) of its unit.</summary>
+        [NotMapped, JsonIgnore]
+        public Guid? IdTipologiaUnitaMisura => Um?.Grandezza_Id;
 
         /// <summary>
         /// Not mapped, so a query never fills it. It stays null unless code sets it.
