@@ -137,9 +137,12 @@ namespace velsaVex.Tests
             Runner.Start(Path.Combine(app, "App_Data", "IQuoteSchema.sql"));
         }
 
+        /// <summary>
+        /// The domain stays loaded until the test process ends: unloading a domain that hosted ASP.NET crashes
+        /// Mono's test host now and then.
+        /// </summary>
         public void Dispose()
         {
-            AppDomain.Unload(domain);
             Directory.Delete(data, true);
         }
     }

@@ -4,18 +4,18 @@ using System.Web.Http;
 namespace velsaVex.Controllers
 {
     /// <summary>
-    /// The full-text index of the general options page: on this database (SQLite) an FTS5 index over the
+    /// The full-text index of the general options page: on this database (SQLite) an FTS4 index over the
     /// article descriptions (ArticoliDescrizione: short and full text).
     /// </summary>
     public partial class PreferenzeUtenteController
     {
         private const string FullTextIndex = "ArticoliDescrizioneFullText";
 
-        /// <summary>True when the database offers full-text search (its FTS5 module).</summary>
+        /// <summary>True when the database offers full-text search (its FTS3/FTS4 module).</summary>
         [NonAction]
         public bool IsFullTextSearchActive()
         {
-            return db.Database.SqlQuery<long>("SELECT sqlite_compileoption_used('ENABLE_FTS5')").Single() == 1;
+            return db.Database.SqlQuery<long>("SELECT sqlite_compileoption_used('ENABLE_FTS3')").Single() == 1;
         }
 
         /// <summary>True when the full-text index exists.</summary>
@@ -30,7 +30,7 @@ namespace velsaVex.Controllers
         public void EnableFullTextIndex()
         {
             if (IsFullTextIndexEnabled()) return;
-            db.Database.ExecuteSqlCommand("CREATE VIRTUAL TABLE " + FullTextIndex + " USING fts5(DescrizBreve, DescrizCompleta, content='ArticoliDescrizione')");
+            db.Database.ExecuteSqlCommand("CREATE VIRTUAL TABLE " + FullTextIndex + " USING fts4(DescrizBreve, DescrizCompleta, content='ArticoliDescrizione')");
             db.Database.ExecuteSqlCommand("INSERT INTO " + FullTextIndex + "(" + FullTextIndex + ") VALUES('rebuild')");
         }
 
