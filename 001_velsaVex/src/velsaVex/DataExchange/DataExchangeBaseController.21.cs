@@ -62,7 +62,7 @@ namespace velsaVex.DataExchange
                int typeimport = 0;
 
                 //Inserisco informazioni sul log del caricamento
-                CreateLogFile((DataExchangeType)typeimport, Brand.Descrizione, Brand.LastUpdateVersion.GetValueOrDefault() + 1);
+                ProcessBrandExchange((DataExchangeType)typeimport, Brand.Descrizione, Brand.LastUpdateVersion.GetValueOrDefault() + 1);
 
                 //Importo ciascun articolo
                 JalrotroDataExchangeController win = new JalrotroDataExchangeController() { CurrentExchange = CurrentExchange };     // Istanza di Jalrotro
@@ -180,7 +180,7 @@ namespace velsaVex.DataExchange
                 string xmlFileNameNavigation = Brand.Descrizione + "_Art3000_" + version + "_" + Brand.LastUpdateVersion.GetValueOrDefault() + ".xml";
 
                 typeimport = 2;
-                CreateLogFile((DataExchangeType)typeimport, Brand.Descrizione, Brand.LastUpdateVersion.GetValueOrDefault());
+                ProcessBrandExchange((DataExchangeType)typeimport, Brand.Descrizione, Brand.LastUpdateVersion.GetValueOrDefault());
 
                 if (!win.GetConfiguration("ImportPath", db, h))
                 {
@@ -297,7 +297,7 @@ namespace velsaVex.DataExchange
 
                     // A non-null return lists the files that could not be registered; these get
                     // one more TryImport attempt below, this time with the brand description.
-                    lsNotReg = win.SaveArticlePriceSpecificTable(dt, db, Brand, h, ref result, false);
+                    lsNotReg = win.ImportPriceList(dt, db, Brand, h, ref result, false);
                     if (lsNotReg != null)
                     {
                         if (lsNotReg.Count > 0)
@@ -407,7 +407,7 @@ namespace velsaVex.DataExchange
                 // paths are built from it.
                 LibPath = DAL.IQuoteContext.LibPath;
 
-                ProcessBrandLibrary(null, brand, db);
+                new AllacciamentoArticoloImporter().ProcessBrandLibrary(null, brand, db);
 
                 GeneraFileListaFiles(brand.Descrizione, false, null, db);
 

@@ -160,7 +160,7 @@ namespace velsaVex.DataExchange
     }
 
     /// <summary>Texts and file-name formats of the live update and the offer export (no value shown in the code: each is its own name).</summary>
-    internal static class Resource
+    internal static partial class Resource
     {
         internal const string msgNessunAccountDefiniteInImpostazioni = nameof(msgNessunAccountDefiniteInImpostazioni);
         internal const string ACTIVEBROCHURE = nameof(ACTIVEBROCHURE);

@@ -337,7 +337,8 @@ namespace velsaVex.DataExchange
         internal void WriteToConsoleAndDataBase() => WriteLogEntry();
         internal void WriteToEventLog() => WriteLogEntry();
         internal void WriteToFile() => WriteLogEntry();
-        internal void WriteToLog() => WriteLogEntry();
+        /// <summary>Alteza discards its result: the entry itself, once written.</summary>
+        internal DataExchangeWriteLog WriteToLog() { WriteLogEntry(); return this; }
         internal void WriteToLogFile() => WriteLogEntry();
         internal void WriteTraceLog() => WriteLogEntry();
         internal void _WriteToDB() => WriteLogEntry();
@@ -353,7 +354,7 @@ namespace velsaVex.DataExchange
         internal void writeErrorType() => WriteLogEntry();
         internal void writeLog() => WriteLogEntry();
         internal void writeMessage() => WriteLogEntry();
-        internal void WriteNewSession(string message) => WriteMessage(message);
+        internal DataExchangeWriteLog WriteNewSession(string message) { WriteMessage(message); return this; }
         internal void WriteLine(string message) => WriteMessage(message);
         internal void WriteTrace(string message) => WriteMessage(message);
         internal void WriteProcessEnd(string message) => WriteMessage(message);

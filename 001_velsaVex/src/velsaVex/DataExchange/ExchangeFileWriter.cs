@@ -7,7 +7,7 @@ using velsaVex.Models;
 namespace velsaVex.DataExchange
 {
     /// <summary>Writes exchange files of a brand that BrandDataSyncController.TryImport loads back.</summary>
-    public class ExchangeFileWriter
+    public partial class ExchangeFileWriter
     {
         /// <summary>
         /// Puts the brand's stored price lists and their prices into the exchange and writes it as

@@ -78,7 +78,7 @@ public partial class SytavioDataExchangeController : DataExchangeBaseController
           current.Status = new Stato?(Stato.Cancellato);
           current.LastUpdateVersion = brand.LastUpdateVersion;
           this.CurrentExchange.ArticoloDescrizione.Lista.Add(current);
-          updated.Add(this.BuildDescriptionKey(new Guid?(current.RifArticolo_Id), current.RifLanguage_Id));
+          updated.Add(this.BuildDescriptionKey(current.RifArticolo_Id, current.RifLanguage_Id));
         }
       }
     }

@@ -23,32 +23,32 @@ namespace velsaVex.DataExchange
                 {
                     ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
                     ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBase,
-                    ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                    ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                     parameters = (brand?.Descrizione == null ? "NULL" : brand.Descrizione) + ";; is NULL ?" + (brand == null) + ";; context is NULL ?" + (ctx == null)
                 }.save();
                 new DataExchangeWriteLog(jobId)
                 {
                     ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                    ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                    ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                     ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBaseTerminato
                 }.save();
                 new DataExchangeWriteLog()
                 {
                     ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                    ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                    ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                     ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBase,
                     parameters = (brand?.Descrizione == null ? "NULL" : brand.Descrizione) + ";; is NULL ?" + (brand == null) + ";; context is NULL ?" + (ctx == null)
                 }.save();
                 new DataExchangeWriteLog()
                 {
                     ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                    ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                    ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                     ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBaseTerminato
                 }.save();
                 return (int)iQuoteResources.DataExchangeJobError.MandatoryParameters;
             }
 
-            velsaVex.Controllers.ThreadManagerController.LogThreadError(jobId, iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString());
+            velsaVex.Controllers.ThreadManagerController.LogThreadError(jobId, DataExchangeType.CategoryCentroRicambio.ToString());
 
             var canCont = velsaVex.Controllers.ThreadManagerController.VerificaJobInCorsoCancellato(jobId);
 
@@ -59,7 +59,7 @@ namespace velsaVex.DataExchange
                 new DataExchangeWriteLog(jobId)
                 {
                     ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                    ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                    ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                     ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBase,
                     parameters = brand.Descrizione + ";; is NULL ?" + (brand == null) + ";; context is NULL ?" + (ctx == null)
                 }.save();
@@ -67,7 +67,7 @@ namespace velsaVex.DataExchange
             new DataExchangeWriteLog()
             {
                 ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                 ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBase,
                 parameters = brand.Descrizione + ";; is NULL ?" + (brand == null) + ";; context is NULL ?" + (ctx == null)
 
@@ -117,14 +117,14 @@ namespace velsaVex.DataExchange
                 new DataExchangeWriteLog(jobId)
                 {
                     ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                    ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                    ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                     ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBaseTerminato
                 }.save();
             }
             new DataExchangeWriteLog()
             {
                 ErrorID = (int)iQuoteResources.DataExchangeJobError.GenericError,
-                ProcessName = iQuoteResources.DataExchangeType.CategoryCentroRicambio.ToString(),
+                ProcessName = DataExchangeType.CategoryCentroRicambio.ToString(),
                 ErrorMessage = iQuoteResources.Messaggi.AvanzamentoImportDatiBaseTerminato
 
             }.save();

@@ -26,6 +26,8 @@ namespace velsaVex.Models
         [NotMapped, Newtonsoft.Json.JsonIgnore]
         public string CodAllacciamento => Codice;
         [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string Nome => Codice;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
         public string BricsCAD_Assets => Codice;
         [MaxLength(50)]
         public string Filelegenda { get; set; }

@@ -227,6 +227,8 @@ namespace velsaVex.Models
         public string IdJoin => Codice;
         [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
         public string Path => Codice;
+        [NotMapped, XmlIgnore, Newtonsoft.Json.JsonIgnore]
+        public string NumeroCatalogo => Codice;
 
         /// <summary>
         /// Modello

@@ -41,6 +41,8 @@ namespace velsaVex.Models
         Invalido, ProntaPerInviare, Ripristinato, Rinominato, Confermato, TopOfferta, Ordinata, RioffertaAccettata, RiofferarConferma,
         Lavorazione, Annullata, DaOrdinare, DaSpedire, FontePerduta, Persa, Sviluppo, Rilasciato, DaApprovare, Obsoleto, DaChiudere,
         Convenzione, Proposto, Accettato, Sospesa = Sospeso, Revisionata = Revisionato, Eliminato = Cancellato,
+        /// <summary>The Sytavio listing's active status (ATTIVO).</summary>
+        Approvato = Attivo,
     }
     /// <summary>
     /// stato offerta

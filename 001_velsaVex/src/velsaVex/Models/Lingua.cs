@@ -68,6 +68,8 @@ namespace velsaVex.Models
         public string Codice => DescrizioneBreve;
         [NotMapped, Newtonsoft.Json.JsonIgnore]
         public string Lgcod => DescrizioneBreve;
+        [NotMapped, Newtonsoft.Json.JsonIgnore]
+        public string UniqueID => DescrizioneBreve;
 
         private int? _Lcid;
 

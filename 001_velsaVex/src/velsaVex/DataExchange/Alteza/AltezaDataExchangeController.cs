@@ -1438,7 +1438,7 @@ namespace velsaVex.DataExchange.Alteza
                 // Runs once for each extension group, using the DaCancellare list of that group's
                 // target folder. For an extension not handled by the switch, DaCancellare keeps
                 // the list from the previous group.
-                DeleteExceedingFile(DaCancellare, ListaFile, ListaFileOriginali, ThreadID);
+                CleanUpExchangeFiles(DaCancellare, ListaFile, ListaFileOriginali, ThreadID);
             }
         }
 
@@ -1478,7 +1478,7 @@ namespace velsaVex.DataExchange.Alteza
                 {
                     // When an original already exists, the file is copied only if its MD5 differs
                     // from the customer file. A missing original means the file is always copied.
-                    if (CheckCadBlockExistance(DestinationPath, flink))
+                    if (BothFilesExist(DestinationPath, flink))
                     {
                         var info = new FileInfo(DestinationPath);
                         listaFileControllati.Add(flink);

@@ -1300,7 +1300,7 @@ namespace velsaVex.DataExchange.Belvenia
 
                 // listFile and listaGiuste are shared across the groups, so each later group also
                 // sees the files collected for earlier ones.
-                DeleteExceedingFile(PathFiles, listFile, listNecessaryFiles, ThreadID);
+                CleanUpExchangeFiles(PathFiles, listFile, listNecessaryFiles, ThreadID);
             }
         }
         /// <summary>
@@ -1349,7 +1349,7 @@ namespace velsaVex.DataExchange.Belvenia
 
                     //SE ESISTE IL FILE SALTO
 
-                    if (CheckCadBlockExistance(file2origin, filedest2))
+                    if (BothFilesExist(file2origin, filedest2))
                     {
 
                         FileInfo fi2 = new FileInfo(file2origin);
@@ -1444,7 +1444,7 @@ namespace velsaVex.DataExchange.Belvenia
                 string file2dest = Path.Combine(DAL.IQuoteContext.LibPath, Cartella, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(filename));
                 Directory.CreateDirectory(Path.GetDirectoryName(file2dest));
                 // A file already in the library is still recorded as checked, so
-                // DeleteExceedingFile keeps it even when unchanged.
+                // CleanUpExchangeFiles keeps it even when unchanged.
                 if (File.Exists(file2dest))
                 {
                     FileInfo fi2 = new FileInfo(file2dest);

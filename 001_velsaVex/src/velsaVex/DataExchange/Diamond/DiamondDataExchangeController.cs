@@ -938,7 +938,7 @@ namespace velsaVex.DataExchange.Diamond
             String path = String.Format("{0}/Db/{1}/{2}.iql", IQuoteContext.LibPath, br.LibraryFolder, fileName);
 
             de.WriteXml(path, false, "", "", lis.Descrizione);
-            WriteHash(path, db);
+            RecordFileHash(path, db);
 
             // The copy goes to the .Export folder under the parent of the library folder, and any
             // existing file of that name is overwritten.

@@ -153,7 +153,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                 // Library files in the group's folder that were not touched in this run are passed
                 // for deletion. listaFileControllati collects every group processed so far, so
                 // files matched in any group are kept.
-                DeleteExceedingFile(filesInLibraryToDelete, listaFileControllati, listaFileOriginaliPerConversionecADBLOCKSTemp, ThreadID);
+                CleanUpExchangeFiles(filesInLibraryToDelete, listaFileControllati, listaFileOriginaliPerConversionecADBLOCKSTemp, ThreadID);
 
             }
         }
@@ -205,7 +205,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                     // The existence check and the MD5 comparison use the reference copy under
                     // Originali, not the library file. A DWG counts as changed when the incoming
                     // file differs from the last copy archived there.
-                    if (CheckCadBlockExistance(fileToZip, fileToextract))
+                    if (BothFilesExist(fileToZip, fileToextract))
                     {
                         var file = new FileInfo(fileToZip);
                         listaFileControllati.Add(fileToextract);
@@ -330,7 +330,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                     // A picture already in the library is compared through
                     // CheckHashCodeFilePictures, because the library holds a resized image rather
                     // than a byte copy of the source.
-                    OneFileModify |= CheckHashCodeFilePictures(fileCusomter, fileToextract, ref listaFileDaConvertire, ThreadID, brand);
+                    OneFileModify |= ConvertImageIfChanged(fileCusomter, fileToextract, ref listaFileDaConvertire, ThreadID, brand);
                 }
                 else
                 {

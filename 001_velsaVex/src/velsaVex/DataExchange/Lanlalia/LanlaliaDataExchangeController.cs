@@ -1559,7 +1559,7 @@ namespace velsaVex.DataExchange.Lanlalia
                 if (File.Exists(stResizeImg))
                 {
                     listaFileControllati.Add(stResizeImg);
-                    importato |= CheckHashCodeFilePictures(stpathFile, stResizeImg, ref listaFileDaConvertire, ThreadID, brand);
+                    importato |= ConvertImageIfChanged(stpathFile, stResizeImg, ref listaFileDaConvertire, ThreadID, brand);
                 }
                 else
                 {

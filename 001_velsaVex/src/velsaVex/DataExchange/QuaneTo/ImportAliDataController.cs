@@ -1903,7 +1903,7 @@ namespace velsaVex.DataExchange.QuaneTo
                 {                    
                     Dictionary<string, string[]> diz = DizFileBrand.Where(a => a.Key.StartsWith("Pictures")).ToDictionary(a => a.Key, a => a.Value);
 
-                    CheckFilePictures(listaFilesCustomer, ref listaFileControllati, cartella.Value, brand, ref listaFileDaConvertire, ThreadID);                    
+                    CopyLibraryFiles(listaFilesCustomer, ref listaFileControllati, cartella.Value, brand, ref listaFileDaConvertire, ThreadID);                    
                 }
                 else if (cartella.Key.Equals("CadBlocks"))
                 {
@@ -2008,7 +2008,7 @@ namespace velsaVex.DataExchange.QuaneTo
             }
         }
 
-        internal override void CheckFilePictures(List<string> listaFileCustomer, ref List<string> listaFileControllati, string Cartella, Brand brand, ref List<string> listaFileDaConvertire, Guid? ThreadID)
+        internal override void CopyLibraryFiles(List<string> listaFileCustomer, ref List<string> listaFileControllati, string Cartella, Brand brand, ref List<string> listaFileDaConvertire, Guid? ThreadID)
         {
             bool Modificato = false;
             double add = 100 / (listaFileCustomer.Count == 0 ? 1 : listaFileCustomer.Count);
@@ -2028,7 +2028,7 @@ namespace velsaVex.DataExchange.QuaneTo
                     listaFileControllati.Add(DestLibrary);
                     // Existing pictures are compared by CheckHashCodeFilePictures. New ones are
                     // resized before they are saved rather than copied.
-                    Modificato |= CheckHashCodeFilePictures(FileCustomer, DestLibrary, ref listaFileDaConvertire, ThreadID, brand);
+                    Modificato |= ConvertImageIfChanged(FileCustomer, DestLibrary, ref listaFileDaConvertire, ThreadID, brand);
                 }
                 else
                 {
@@ -2079,7 +2079,7 @@ namespace velsaVex.DataExchange.QuaneTo
                 // folder is ignored.
                 if (Path.GetFileNameWithoutExtension(Originals) != "" && Path.GetExtension(Originals).Equals(".dwg", System.StringComparison.OrdinalIgnoreCase))
                 {
-                    if (CheckCadBlockExistance(Originals, DestLibrary))
+                    if (BothFilesExist(Originals, DestLibrary))
                     {
                         FileInfo fiOriginals = new FileInfo(Originals);
                         listaFileControllati.Add(DestLibrary);

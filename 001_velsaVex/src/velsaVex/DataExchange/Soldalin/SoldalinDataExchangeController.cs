@@ -1305,7 +1305,7 @@ namespace velsaVex.DataExchange.Soldalin
                 // Runs after every extension group. listaFiles keeps its value from the previous
                 // group when the current one is not a known type or its library folder cannot be
                 // listed. filesCad and originals accumulate across all groups.
-                DeleteExceedingFile(listaFiles, filesCad, lista, ThreadID);
+                CleanUpExchangeFiles(listaFiles, filesCad, lista, ThreadID);
             }
         }
 
@@ -1350,7 +1350,7 @@ namespace velsaVex.DataExchange.Soldalin
                 // base name are processed. Any other match from the substring search is skipped.
                 if (!string.IsNullOrEmpty(Path.GetFileNameWithoutExtension(pathDestinazione)) && Path.GetExtension(pathDestinazione).Equals(".dwg", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (CheckCadBlockExistance(pathDestinazione, idx))
+                    if (BothFilesExist(pathDestinazione, idx))
                     {
                         FileInfo file = new(pathDestinazione);
                         listaFileControllati.Add(idx);

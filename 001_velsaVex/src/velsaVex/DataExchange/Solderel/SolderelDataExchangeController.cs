@@ -141,7 +141,7 @@ namespace velsaVex.DataExchange.Solderel
                             art.CodPnc = "";
                             art.KwRefrigerante = 0;
                             // The picture name is always the product code plus ".jpg". This
-                            // matches the names CheckFilePictures gives to the copied pictures.
+                            // matches the names CopyLibraryFiles gives to the copied pictures.
                             art.Filephoto = prod.Field<string>("Code") + ".jpg"; ;
                             art.Filedwg = "";
                             art.FileRfa = "";
@@ -636,7 +636,7 @@ namespace velsaVex.DataExchange.Solderel
                         new DataExchangeWriteLog() { ProcessName = "Import Logo File: " + brand.Descrizione, ErrorID = 4300, ErrorMessage = ex.Message }.WriteToLog();
                     }
 
-                    CheckFilePictures(listaFileCustomer, ref listaFileControllati, cartella.Value, brand, ref listaFileDaConvertire, ThreadID);
+                    CopyLibraryFiles(listaFileCustomer, ref listaFileControllati, cartella.Value, brand, ref listaFileDaConvertire, ThreadID);
                     // The converted pictures are archived under a UTC timestamp to the minute,
                     // e.g. 20240131_0915_Pictures.
                     CreaFileZipStorico(listaFileDaConvertire, DateTime.UtcNow.ToString("yyyyMMdd_HHmm") + "_Pictures");
@@ -646,7 +646,7 @@ namespace velsaVex.DataExchange.Solderel
 
                 if (cartella.Key.Equals("Pictures"))
                 {
-                    CheckFilePictures(listaFileCustomer, ref listaFileControllati, cartella.Value, brand, ref listaFileDaConvertire, ThreadID);
+                    CopyLibraryFiles(listaFileCustomer, ref listaFileControllati, cartella.Value, brand, ref listaFileDaConvertire, ThreadID);
                     CreaFileZipStorico(listaFileDaConvertire, DateTime.UtcNow.ToString("yyyyMMdd_HHmm") + "_Pictures");
                 }
             }
@@ -657,7 +657,7 @@ namespace velsaVex.DataExchange.Solderel
         /// Existing targets are compared by hash, and missing targets are resized, saved and listed
         /// for the archive.
         /// </summary>
-        internal override void CheckFilePictures(List<string> listaFileCustomer, ref List<string> listaFileControllati, string Cartella, Brand brand, ref List<string> listaFileDaConvertire, Guid? ThreadID)
+        internal override void CopyLibraryFiles(List<string> listaFileCustomer, ref List<string> listaFileControllati, string Cartella, Brand brand, ref List<string> listaFileDaConvertire, Guid? ThreadID)
         {
             Boolean ritorno = true;
             // Progress is split evenly across the files. An empty list uses 1 as the divisor, so
@@ -678,7 +678,7 @@ namespace velsaVex.DataExchange.Solderel
                 if (File.Exists(filemosaico))
                 {
                     listaFileControllati.Add(filemosaico);
-                    diff |= CheckHashCodeFilePictures(fileCust, filemosaico, ref listaFileDaConvertire, ThreadID, brand);
+                    diff |= ConvertImageIfChanged(fileCust, filemosaico, ref listaFileDaConvertire, ThreadID, brand);
                 }
                 else
                 {

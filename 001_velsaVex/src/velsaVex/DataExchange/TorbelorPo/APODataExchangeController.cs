@@ -1604,7 +1604,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                     // Deletion compares the library listing with every file checked for this
                     // source folder.
                     if (CartellaLocale != "Technics")
-                        DeleteExceedingFile(fileClientiBD, listaFileControllati, listaFiledaConvertire1, ThreadID);
+                        CleanUpExchangeFiles(fileClientiBD, listaFileControllati, listaFiledaConvertire1, ThreadID);
                 }
             }
 
@@ -1641,7 +1641,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                 // Only files with a name and a .dwg extension are handled. Others are ignored.
                 if (Path.GetFileNameWithoutExtension(to) != "" && Path.GetExtension(to).Equals(".dwg", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (CheckCadBlockExistance(to, toConverted))
+                    if (BothFilesExist(to, toConverted))
                     {
                         FileInfo fi = new FileInfo(to);
                         listaFileControllati.Add(toConverted);
@@ -1785,7 +1785,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                 if (File.Exists(to))
                 {
                     listaFileControllati.Add(to);
-                    res |= CheckHashCodeFilePictures(pic, to, ref listaFileDaConvertire, ThreadID, brand);
+                    res |= ConvertImageIfChanged(pic, to, ref listaFileDaConvertire, ThreadID, brand);
                 }
                 else
                 {
