@@ -1,0 +1,217 @@
+using System;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using velsaVex.DAL;
+using velsaVex.DataExchange;
+using velsaVex.DataExchange.Ixmelix;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>
+    /// The brand import pipelines as the ImportData dispatcher (DataExchangeBaseController.10)
+    /// runs them: the library path set, then the pipeline called with the brand, a context and the
+    /// thread id. Each reads the brand's file, writes the exchange file and loads it into the
+    /// database (BrandDataSyncController.TryImport).
+    /// </summary>
+    public class PipelineTests
+    {
+        static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
+
+        static string SchemaScript([CallerFilePath] string here = "") =>
+            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+
+        /// <summary>The dispatcher's state before it calls a pipeline: LibPath is the library.</summary>
+        class Dispatcher : DataExchangeBaseController
+        {
+            internal Dispatcher() { LibPath = IQuoteContext.LibPath; }
+        }
+
+        /// <summary>A new library folder holding a new database, with a brand of our own.</summary>
+        static Brand FreshBrand(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexPl-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            IQuoteContext.LibPath = dir;
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = name, Label = name, LastUpdateVersion = 0 };
+            using (var db = new IQuoteContext())
+            {
+                db.Brands.Add(brand);
+                db.SaveChanges();
+            }
+            return brand;
+        }
+
+        /// <summary>The log of a job, read once the pipeline has run (the log folder is fixed when the log is first used).</summary>
+        static string JobLog(Guid threadId) => File.ReadAllText(Path.Combine(DataExchangeWriteLog.AppLocalPath, "Jobs", threadId + ".txt"));
+
+        static Articolo[] StoredArticles(Guid brandId)
+        {
+            using (var db = new IQuoteContext())
+                return db.Articoli.Where(a => a.RifBrand_Id == brandId && a.Type == TipoArticolo.Articolo).OrderBy(a => a.Codice).ToArray();
+        }
+
+        #region Jalrotro (ExportBrandFiles, DataExchangeBaseController.21)
+
+        static readonly string[] JalrotroColumns = { "COD_ARTICOLO", "DESCA1", "LARGHEZZA", "ALTEZZA", "LUNGHEZZA", "SECTION", "GENDER", T(1053796), T(1053603) };
+
+        /// <summary>The brand's LP_2_ csv in its DataExchange folder, and the server setting the pipeline needs.</summary>
+        static void JalrotroCsv(Brand brand, string[] columns, params string[] codes)
+        {
+            string folder = Path.Combine(IQuoteContext.LibPath, "DataExchange", brand.LibraryFolder);
+            Directory.CreateDirectory(folder);
+            var lines = new[] { string.Join(";", columns) }.Concat(codes.Select(c => string.Join(";", columns.Select(col =>
+                col == "COD_ARTICOLO" ? c : col == "DESCA1" ? "Forno " + c : col == "LARGHEZZA" ? "60" : col == "SECTION" ? "FORNI" : col == "GENDER" ? "" : col == T(1053796) ? "S1" : col == T(1053603) ? "Forni" : "80"))));
+            File.WriteAllLines(Path.Combine(folder, "LP_2_" + brand.Descrizione + ".csv"), lines);
+            using (var db = new IQuoteContext())
+            {
+                db.PreferenzeUtenti.Add(new PreferenzeUtente { Id = Guid.NewGuid(), Chiave = "ImportPath", Valore = folder });
+                db.SaveChanges();
+            }
+        }
+
+        static int ExportBrandFiles(Brand brand, Guid? threadId)
+        {
+            using (var db = new IQuoteContext())
+                return new Dispatcher().ExportBrandFiles(db.Brands.Include(b => b.Parent).Single(b => b.Id == brand.Id), db, threadId);
+        }
+
+        [Fact]
+        public void JalrotroPipelineLoadsTheArticlesOfTheBrandCsv()
+        {
+            Brand brand = FreshBrand("JALROTRO");
+            JalrotroCsv(brand, JalrotroColumns, "J-1", "J-2");
+
+            int result = ExportBrandFiles(brand, Guid.NewGuid());
+
+            Assert.NotEqual(2, result);
+            Articolo[] articles = StoredArticles(brand.Id);
+            Assert.Equal(new[] { "J-1", "J-2" }, articles.Select(a => a.Codice));
+            Assert.Equal("Forno J-1", articles[0].Modello);
+            Assert.Equal(60d, articles[0].Larghezza);
+            Assert.All(articles, a => Assert.Equal(1, a.LastUpdateVersion));
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(1, db.Brands.Single(b => b.Id == brand.Id).LastUpdateVersion);
+                // The section tree of the csv is stored with the brand.
+                Assert.Single(db.NavigazioniTestate.Where(n => n.Brand_Id == brand.Id));
+            }
+            // The loaded exchange file is moved to the originals.
+            Assert.True(File.Exists(Path.Combine(IQuoteContext.LibPath, "DataExchange", brand.LibraryFolder, "Originali", "JALROTRO_0_1.xml")));
+        }
+
+        [Fact]
+        public void JalrotroCsvWithoutTheSectionColumnIsReportedAndImportsNothing()
+        {
+            Brand brand = FreshBrand("JALROTRO");
+            JalrotroCsv(brand, JalrotroColumns.Where(c => c != "SECTION").ToArray(), "J-1");
+            Guid threadId = Guid.NewGuid();
+
+            ExportBrandFiles(brand, threadId);
+
+            Assert.Empty(StoredArticles(brand.Id));
+            string log = JobLog(threadId);
+            Assert.Contains("ID Error Number : 5501", log);
+            Assert.Contains("SECTION", log);
+        }
+
+        #endregion
+
+        #region Ixmelix (ImportBrandFiles, DataExchangeBaseController.20)
+
+        static void AddSheet(WorkbookPart wb, Sheets sheets, string name, string[] header, string[][] rows)
+        {
+            var part = wb.AddNewPart<WorksheetPart>();
+            var data = new SheetData();
+            foreach (var values in new[] { header }.Concat(rows))
+            {
+                var row = new Row();
+                foreach (string v in values)
+                    row.Append(new Cell { DataType = CellValues.InlineString, InlineString = new InlineString(new Text(v)) });
+                data.Append(row);
+            }
+            part.Worksheet = new Worksheet(data);
+            sheets.Append(new Sheet { Id = wb.GetIdOfPart(part), SheetId = (uint)sheets.Count() + 1, Name = name });
+        }
+
+        static readonly string[] IxmelixArticleColumns =
+        {
+            IxmelixDataExchangeController.Articolo_Codice, IxmelixDataExchangeController.Articolo_Modello, IxmelixDataExchangeController.Articolo_CodPnc,
+            IxmelixDataExchangeController.Articolo_Peso, IxmelixDataExchangeController.Articolo_Volume, IxmelixDataExchangeController.Articolo_VolumeImballo,
+            IxmelixDataExchangeController.Articolo_Larghezza, IxmelixDataExchangeController.Articolo_Altezza, IxmelixDataExchangeController.Articolo_Profondita,
+            IxmelixDataExchangeController.Articolo_KwGas, IxmelixDataExchangeController.Articolo_KwElettrico, IxmelixDataExchangeController.Articolo_KwVapore,
+            IxmelixDataExchangeController.Articolo_KwRefrigerante, IxmelixDataExchangeController.Articolo_PesoImballo, IxmelixDataExchangeController.Articolo_LarghezzaImballo,
+            IxmelixDataExchangeController.Articolo_AltezzaImballo, IxmelixDataExchangeController.Articolo_ProfonditaImballo, IxmelixDataExchangeController.Articolo_Fornitore,
+            IxmelixDataExchangeController.Articolo_Filephoto, IxmelixDataExchangeController.Articolo_Filedwg, IxmelixDataExchangeController.Articolo_FileRfa,
+            IxmelixDataExchangeController.Articolo_OutOfProduction,
+        };
+
+        /// <summary>
+        /// The supplier's workbook in the brand's DataExchange folder, under the name the pipeline
+        /// looks for (hidden: its token); its sheets carry the pipeline's sheet names (tokens).
+        /// </summary>
+        static void IxmelixWorkbook(Brand brand, params string[] codes)
+        {
+            string folder = Path.Combine(IQuoteContext.LibPath, "PrivateAttachments", "DataExchange", brand.Descrizione);
+            Directory.CreateDirectory(folder);
+            using (var doc = SpreadsheetDocument.Create(Path.Combine(folder, T(985861)), SpreadsheetDocumentType.Workbook))
+            {
+                var wb = doc.AddWorkbookPart();
+                wb.Workbook = new Workbook();
+                var sheets = wb.Workbook.AppendChild(new Sheets());
+                AddSheet(wb, sheets, "Info", new[] { "Brand" }, new[] { new[] { brand.Descrizione } });
+                AddSheet(wb, sheets, T(998131), IxmelixArticleColumns, codes.Select(c => IxmelixArticleColumns.Select(col =>
+                    col == IxmelixDataExchangeController.Articolo_Codice ? c : col == IxmelixDataExchangeController.Articolo_Modello ? "Oven " + c
+                    : col == IxmelixDataExchangeController.Articolo_Fornitore ? "Fornitore" : col == IxmelixDataExchangeController.Articolo_Filedwg ? c + ".dwg"
+                    : col == IxmelixDataExchangeController.Articolo_OutOfProduction ? "" : col == IxmelixDataExchangeController.Articolo_Filephoto ? c + ".jpg" : "12,5").ToArray()).ToArray());
+                // A block row names the drawing of the first article instead of its article row.
+                AddSheet(wb, sheets, T(998152), new[] { IxmelixDataExchangeController.ArticoloBlocco_ItemCode, IxmelixDataExchangeController.ArticoloBlocco_Filedwg, IxmelixDataExchangeController.ArticoloBlocco_FileRfa },
+                    new[] { new[] { codes[0], codes[0] + "-3D.dwg", codes[0] + ".rfa" } });
+                AddSheet(wb, sheets, T(998233), new[] { "Codice", IxmelixDataExchangeController.Articolo_Codice }, new string[0][]);
+                wb.Workbook.Save();
+            }
+        }
+
+        static int ImportBrandFiles(Brand brand, Guid? threadId)
+        {
+            MethodInfo pipeline = typeof(DataExchangeBaseController).GetMethod("ImportBrandFiles", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (var db = new IQuoteContext())
+                return (int)pipeline.Invoke(new Dispatcher(), new object[] { db.Brands.Include(b => b.Parent).Single(b => b.Id == brand.Id), db, threadId });
+        }
+
+        [Fact]
+        public void IxmelixPipelineLoadsTheArticlesOfTheBrandWorkbook()
+        {
+            Brand brand = FreshBrand("IXM");
+            IxmelixWorkbook(brand, "IX-1", "IX-2");
+
+            Assert.NotEqual(2, ImportBrandFiles(brand, Guid.NewGuid()));
+
+            Articolo[] articles = StoredArticles(brand.Id);
+            Assert.Equal(new[] { "IX-1", "IX-2" }, articles.Select(a => a.Codice));
+            Assert.Equal("Oven IX-1", articles[0].Modello);
+            Assert.Equal(12.5d, articles[0].Larghezza);
+            Assert.Equal("IX-1-3D.dwg", articles[0].Filedwg);
+            Assert.Equal("IX-2.dwg", articles[1].Filedwg);
+            Assert.All(articles, a => Assert.Equal(Stato.Attivo, a.Status));
+            Assert.All(articles, a => Assert.Equal(1, a.LastUpdateVersion));
+            using (var db = new IQuoteContext())
+            {
+                Anagrafica supplier = db.Anagrafiche.Single(x => x.Ragionesociale == "Fornitore");
+                Assert.All(articles, a => Assert.Equal(supplier.Id, a.RifFornitore_Id));
+            }
+        }
+
+        #endregion
+    }
+}
