@@ -121,10 +121,10 @@ namespace velsaVex.Controllers
                 // These copies run only after the article has been saved. A failure in any of them
                 // reaches the outer catch and returns empty, even though the article and its
                 // navigation node are already stored.
-                CopyDescriptionFiles(NewArticolo, Articolo);
-                CopyAccessoryCadBlocks(NewArticolo, Articolo);
-                CopyAccessoryRevitFamilies(NewArticolo, Articolo);
-                CopyAccessoryPictures(NewArticolo, Articolo);
+                CopyStructureFromOutside(NewArticolo, Articolo);
+                CopyTagFromOutside(NewArticolo, Articolo);
+                CopyScenariFromOutside(NewArticolo, Articolo);
+                CopyConfigurazioniFromOutside(NewArticolo, Articolo);
                 return NewArticolo.Id;
             }
             catch (Exception Ex)

@@ -120,13 +120,13 @@ namespace velsaVex.Controllers
                     // These copies run only after the save succeeds, so the new article already
                     // exists. A failure from here on reaches the outer catch and returns false,
                     // though the article and its node stay saved.
-                    CopyDescriptionFiles(nuovoArticolo, articolo);
+                    CopyReplicaPrezzi(nuovoArticolo, articolo);
                     
-                    CopyAccessoryCadBlocks(nuovoArticolo, articolo);
+                    CopyOptioneRevisioni(nuovoArticolo, articolo);
 
-                    CopyAccessoryRevitFamilies(nuovoArticolo, articolo);
+                    CopyExtranetSettings(nuovoArticolo, articolo);
 
-                    CopyAccessoryPictures(nuovoArticolo, articolo);
+                    CopyEndpoints(nuovoArticolo, articolo);
 
                     return true;
                 }

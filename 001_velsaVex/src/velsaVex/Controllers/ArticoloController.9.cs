@@ -240,14 +240,17 @@ namespace velsaVex.Controllers
                 }
             }
 
-            //Dopo aver inserito l'articolo, si copiano i file della riga (blocco CAD, foto, famiglia Revit, scheda tecnica) nella cartella del brand
-            CopyOfferCadBlock(rigaOfferta, record);
+            //Dopo aver inserito l'articolo, si aggiorna la relazione tra articolo in libreria e articolo in offerta
+            AddArticoloPerLibreria(rigaOfferta, record);
 
-            CopyOfferPicture(rigaOfferta, record);
+            //Dopo aver inserito l'articolo, si aggiornano le relazioni tra gli articoli in lisitno e gi articoli in offerta
+            GestioneArticoliListiniPerArticoloInOfferta(rigaOfferta, record);
 
-            CopyOfferRevitFamily(rigaOfferta, record);
+            //Dopo aver inserito l'articolo, si aggiorna la relazione tra distinte e gli articoli in offerta
+            GestioneArticoliDistinte(rigaOfferta, record);
 
-            CopyOfferTechnics(rigaOfferta, record);
+            //Dopo aver inserito l'articolo, si aggiorna la relazione tra kit e gli articoli in offerta
+            GestioneArticoliKit(rigaOfferta, record);
 
             // The id of the new library article is returned, so the caller can reach the article
             // that is now linked to the quote line.
