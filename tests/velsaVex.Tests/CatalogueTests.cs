@@ -323,5 +323,105 @@ namespace velsaVex.Tests
             Assert.Equal("Fornitore", item.BrandName);
             Assert.Equal("EUR", item.CurrencyCode);
         }
+            /// <summary>
+        /// Starts a price-list import thread by its name, as its route does once it has the workgroup of the
+        /// request's header (read from HttpContext, which this in-process host has not), and waits for it.
+        /// </summary>
+        static ThreadManagerController.ThreadInfo RunImport(object controller, ThreadManagerController.ThreadInfo.ThreadMethods method, params object[] args)
+        {
+            Guid thread = new ThreadManagerController().StartBackgroundMethod(IQuoteContext.TENANTIQUOTENAME, method.ToString(), controller, args);
+            Assert.NotEqual(Guid.Empty, thread);
+            for (int i = 0; i < 600 && !ThreadManagerController.FindThread(thread).Finito; i++)
+                System.Threading.Thread.Sleep(100);
+            return ThreadManagerController.FindThread(thread);
+        }
+
+        /// <summary>A brand with its tree, article F-1 (and F-2 priced 50 in list "Vendita" when given), workgroup W1 of the tenant, currency EUR.</summary>
+        static (Guid brand, Guid workgroup) PriceListBrand(bool conListino = false)
+        {
+            using (var db = new IQuoteContext())
+            {
+                Guid brand = Catalogue(db, "Fornitore").brand;
+                var w1 = new Workgroup { Descrizione = "W1", Tenant_Id = db.Tenants.Single().Id };
+                db.Workgroups.Add(w1);
+                db.Valute.Add(new Valuta { Sigla = "EUR", Descrizione = "Euro" });
+                db.Articoli.Add(new Articolo { Codice = "F-1", RifBrand_Id = brand });
+                if (conListino)
+                    db.PrezziListini.Add(new PrezzoListino { Prezzo = 50, Listino = new Listino { Descrizione = "Vendita", RifIdBrand_Id = brand },
+                        Articolo = new Articolo { Codice = "F-2", RifBrand_Id = brand } });
+                db.SaveChanges();
+                return (brand, w1.Id);
+            }
+        }
+
+        [Fact]
+        public void IqlPriceListFileIsImportedIntoTheBrandAndGivenToTheWorkgroup()
+        {
+            FreshDatabase();
+            var (brand, w1) = PriceListBrand();
+            var exchange = new velsaVex.DataExchange.DataExchange(velsaVex.DataExchange.DataExchangeType.PriceList);
+            var letto = new Listino { Id = Guid.NewGuid(), Descrizione = "Vendita", TipoListino = TipoListino.Costo, Valuta = new Valuta { Sigla = "EUR" } };
+            exchange.Listino.Lista.Add(letto);
+            exchange.PrezzoListino.Lista.Add(new PrezzoListino { Listino = letto, Listino_Id = letto.Id, Articolo = new Articolo { Codice = "f-1" }, Prezzo = 120 });
+            exchange.PrezzoListino.Lista.Add(new PrezzoListino { Listino = letto, Listino_Id = letto.Id, Articolo = new Articolo { Codice = "X-9" }, Prezzo = 7 });
+            exchange.WriteXml(Path.Combine(IQuoteContext.LibPath, "listino.iql"));
+
+            var metodo = ThreadManagerController.ThreadInfo.ThreadMethods.InternalImportaListinoIQL;
+            var info = RunImport(new ListinoController(), metodo, brand, "listino.iql", w1);
+            Assert.Equal(true, info.Result);
+            using (var db = new IQuoteContext())
+            {
+                Listino listino = db.Listini.Include(l => l.Valuta).Single(l => l.RifIdBrand_Id == brand);
+                Assert.Equal(TipoListino.Costo, listino.TipoListino);
+                Assert.Equal("EUR", listino.Valuta.Sigla);
+                PrezzoListino prezzo = db.PrezziListini.Include(p => p.Articolo).Single(p => p.Listino_Id == listino.Id);
+                Assert.Equal(("F-1", 120.0), (prezzo.Articolo.Codice, prezzo.Prezzo.Value));
+                Assert.True(db.WorkgroupsTenantListini.Any(w => w.Workgroup.Descrizione == "W1" && w.TenantListino.Listino_Id == listino.Id));
+            }
+            // A file that is not there ends the thread with false and stores nothing more; the route
+            // without the workgroup header starts nothing.
+            Assert.Equal(false, RunImport(new ListinoController(), metodo, brand, "manca.iql", w1).Result);
+            using (HttpClient client = Host())
+                Assert.Equal(Guid.Empty, Get<Guid>(client, $"api/Listino/ImportListinoIQL/{brand}/listino.iql"));
+            using (var db = new IQuoteContext())
+                Assert.Single(db.Listini);
+        }
+
+        [Fact]
+        public void BrandWorkbookPriceListAddsNewPricesAndKeepsTheExistingOnes()
+        {
+            FreshDatabase();
+            var (brand, w1) = PriceListBrand(true);
+            string file = Path.Combine(IQuoteContext.LibPath, "listini.xlsx");
+            using (var doc = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Create(file, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))
+            {
+                var wb = doc.AddWorkbookPart();
+                wb.Workbook = new DocumentFormat.OpenXml.Spreadsheet.Workbook();
+                var sheets = wb.Workbook.AppendChild(new DocumentFormat.OpenXml.Spreadsheet.Sheets());
+                uint n = 1;
+                foreach (var (nome, righe) in new[] {
+                    ("Listini", new[] { new[] { "Descrizione", "TipoListino", "DataValidita", "Valuta", "Class" }, new[] { "Vendita", "Ufficiale", "", "EUR", "A" } }),
+                    ("PrezziListini", new[] { new[] { "ListinoDescrizione", "Articolo", "Prezzo" }, new[] { "Vendita", "F-1", "80" }, new[] { "Vendita", "F-2", "90" } }) })
+                {
+                    var data = new DocumentFormat.OpenXml.Spreadsheet.SheetData();
+                    foreach (string[] valori in righe)
+                        data.Append(new DocumentFormat.OpenXml.Spreadsheet.Row(valori.Select(v => new DocumentFormat.OpenXml.Spreadsheet.Cell { DataType = DocumentFormat.OpenXml.Spreadsheet.CellValues.InlineString,
+                            InlineString = new DocumentFormat.OpenXml.Spreadsheet.InlineString(new DocumentFormat.OpenXml.Spreadsheet.Text(v)) })));
+                    var part = wb.AddNewPart<DocumentFormat.OpenXml.Packaging.WorksheetPart>();
+                    part.Worksheet = new DocumentFormat.OpenXml.Spreadsheet.Worksheet(data);
+                    sheets.Append(new DocumentFormat.OpenXml.Spreadsheet.Sheet { Id = wb.GetIdOfPart(part), SheetId = n++, Name = nome });
+                }
+                wb.Workbook.Save();
+            }
+
+            Assert.Equal(true, RunImport(new BrandController(), ThreadManagerController.ThreadInfo.ThreadMethods.InternalImportaListino, false, brand, "listini.xlsx", w1).Result);
+            using (var db = new IQuoteContext())
+            {
+                var prezzi = db.PrezziListini.Include(p => p.Articolo).ToDictionary(p => p.Articolo.Codice, p => p.Prezzo);
+                Assert.Equal(80.0, prezzi["F-1"]);
+                Assert.Equal(50.0, prezzi["F-2"]);
+                Assert.Single(db.Listini);
+            }
+        }
     }
 }
