@@ -9,7 +9,7 @@ namespace ArticleImport
 {
     internal partial class AccessoryLinkImportController : velsaVex.DataExchange.DataExchangeBaseController
     {
-      private string BuildArticleLinkValue(
+      internal string BuildArticleLinkValue(
       DataRow disDefault,
       string movement,
       IDictionary<string, velsaVex.Models.Allacciamento> Allacciamenti, // Elenco degli Allacciamenti (key=Allacciamento.Layer)
@@ -30,12 +30,12 @@ namespace ArticleImport
 
           bool newWBS = false;
 
-          // For this movement the layer code depends on the newWBS flag that LoadPropertyValues
+          // For this movement the layer code depends on the newWBS flag that ImportLocalizedRow
           // sets, so the load has to happen before the final code is chosen.
           if (movement == StringTable.GetParameterName(1015494))
           {            
             BS = StringTable.GetParameterName(929247);
-            LoadPropertyValues(disDefault, movement, ValorePropWBS, dataExchange, ref newWBS);
+            ImportLocalizedRow(disDefault, movement, ValorePropWBS, dataExchange, ref newWBS);
             if (newWBS)
             {
               BS = StringTable.GetParameterName(929265);
@@ -43,10 +43,10 @@ namespace ArticleImport
           }
           else
           {
-            BS = getBSCode(movement);
+            BS = ResolveCodeLabel(movement);
             // The property values are loaded before the empty-code check, so they are read even
             // when the method then fails.
-            LoadPropertyValues(disDefault, movement, ValorePropWBS, dataExchange, ref newWBS);
+            ImportLocalizedRow(disDefault, movement, ValorePropWBS, dataExchange, ref newWBS);
             if (String.IsNullOrEmpty(BS))
               throw (new Exception(StringTable.GetParameterName(1025906)));
           }
@@ -54,7 +54,7 @@ namespace ArticleImport
           double DeltaX = 0.0, DeltaY = 0.0;
           double ArcLength = 0;
           
-          List<velsaVex.Models.ProprietaIstanzaAllacciamentoArticolo> ProprieteBS = GetValProperties(disDefault, BS, ValorePropWBS, ref errori, ref ArcLength);
+          List<velsaVex.Models.ProprietaIstanzaAllacciamentoArticolo> ProprieteBS = BuildInstanceProperties(disDefault, BS, ValorePropWBS, ref errori, ref ArcLength);
 
           if (ProprieteBS.Count > 0)
           {

@@ -57,7 +57,7 @@ namespace ArticleImport
 
                 var articoliDict = context.Articoli
                     .Where(x => x.RifBrand.Id == brand.Id 
-                        && x.Type == ArticoloType.Componente)
+                        && x.Type == TipoArticolo.Articolo)
                     .AsNoTracking()
                     .ToDictionary(b => b.Codice, b => b);
 

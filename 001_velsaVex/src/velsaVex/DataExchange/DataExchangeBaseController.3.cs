@@ -100,7 +100,7 @@ namespace velsaVex.DataExchange
 
 
                 LibPath = IQuoteContext.LibPath;
-                ProcessBrandLibrary(null, brand, context);
+                new AllacciamentoArticoloImporter().ProcessBrandLibrary(null, brand, context);
 
                 return true;
             }
@@ -152,7 +152,7 @@ namespace velsaVex.DataExchange
             var brand = context.Brands.Include(x => x.Parent).FirstOrDefault(p => p.Descrizione.Equals(BrandName, StringComparison.OrdinalIgnoreCase));
 
             LibPath = IQuoteContext.LibPath;
-            ProcessBrandLibrary(null, brand, context);
+            new AllacciamentoArticoloImporter().ProcessBrandLibrary(null, brand, context);
 
             GeneraFileListaFiles(brand.Descrizione, false, null, context);
             return 0;

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.Entity;
 using System.IO;
 using System.Linq;
@@ -30,6 +33,50 @@ namespace velsaVex.DataExchange
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             exchange.WriteXml(path, protect, "", "", listName, brand.Descrizione, brand.Id);
             return path;
+        }
+
+        /// <summary>
+        /// The price list import (RunDataExchange): each delivered table (products, then
+        /// categories) becomes the brand's price list named after the table. The override table's
+        /// rows (code, list, price) first replace the price of their code in that list; then the
+        /// rows' prices go through ArticleAccessoryImporter.ImportPriceList on the brand's
+        /// navigation tree. Each list's exchange is written where UpdateDbCore reads it,
+        /// LibPath\db\(parent folder)\(brand)\(brand)_(list)_(version).Valvivo, and its path
+        /// returned; numDeleted counts the prices the lists dropped.
+        /// </summary>
+        internal List<string> ImportBrandPriceLists(DataTable products, DataTable categories, DataTable overrides, Brand brand, Guid? jobId, ref int numDeleted)
+        {
+            var files = new List<string>();
+            using (var context = new IQuoteContext(jobId))
+            {
+                Guid tree = context.NavigazioniTestate.Where(n => n.Brand_Id == brand.Id).Select(n => n.Id).FirstOrDefault();
+                foreach (DataTable delivered in new[] { products, categories }.Where(t => t != null))
+                {
+                    DataTable table = delivered.Copy();
+                    foreach (DataRow over in overrides?.Select() ?? new DataRow[0])
+                    {
+                        if (over[1].ToString() != table.TableName)
+                            continue;
+                        foreach (DataRow row in table.Select().Where(r => r[ResourceStrings.StringTable.GetParameterName(6454)].ToString() == over[0].ToString()))
+                            row[ResourceStrings.StringTable.GetParameterName(975768)] = over[2];
+                    }
+
+                    var exchange = new DataExchange(DataExchangeType.PriceList) { Brand = brand };
+                    new ArticleImport.ArticleAccessoryImporter().ImportPriceList(table, table.TableName, tree, null, TipoListino.Prezzo,
+                        ResourceStrings.StringTable.GetParameterName(366955), brand, exchange, context);
+                    if (exchange.Listino.Lista.Count == 0 && exchange.PrezzoListino.Lista.Count == 0)
+                        continue;
+                    numDeleted += exchange.PrezzoListino.Lista.Count(p => p.Status == Stato.Cancellato);
+
+                    string name = $"{brand.Descrizione}_{delivered.TableName}_{brand.LastUpdateVersion ?? 0}";
+                    string folder = Path.Combine(IQuoteContext.LibPath, "db", Path.GetDirectoryName(brand.LibraryFolder), brand.Descrizione);
+                    Directory.CreateDirectory(folder);
+                    exchange.WriteXml(Path.Combine(folder, brand.Descrizione + ResourceStrings.StringTable.GetParameterName(926566)), false, "",
+                        Path.DirectorySeparatorChar + name + ".Valvivo", delivered.TableName, brand.Descrizione, brand.Id);
+                    files.Add(Path.Combine(folder, name + ".Valvivo"));
+                }
+            }
+            return files;
         }
     }
 }

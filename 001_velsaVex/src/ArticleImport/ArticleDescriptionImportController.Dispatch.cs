@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using velsaVex.DAL;
+using velsaVex.Models;
+
+namespace ArticleImport
+{
+    /// <summary>The steps ExportBrand calls under names other importers hold.</summary>
+    internal partial class ArticleDescriptionImportController
+    {
+        /// <summary>The descriptions of the sheet's articles (ArticleImportController.ImportArticleDescriptions) into this exchange.</summary>
+        internal int ImportDescriptions(DataTable table, IQuoteContext context, Brand brand, Guid? threadId) =>
+            new ArticleImportController { de = CurrentExchange }.ImportArticleDescriptions(table?.DataSet ?? new DataSet(), brand, context, threadId);
+
+        /// <summary>Their accessory links (ArticleImportController.ImportAccessoryLinks).</summary>
+        internal int ImportArticles(DataTable table, Brand brand, IQuoteContext context, Guid? threadId) =>
+            new ArticleImportController { de = CurrentExchange }.ImportAccessoryLinks(table, brand, context, threadId);
+
+        /// <summary>The navigation step (ArticleDescriptionImporter.ImportBrandNavigation) into this exchange.</summary>
+        internal int ImportNavigation(DataTable table, IQuoteContext context, Brand brand, Guid? threadId) =>
+            new ArticleDescriptionImporter { de = CurrentExchange }.ImportBrandNavigation(table, context, brand, threadId);
+
+        /// <summary>The price-list step of the brand importers (ArticleDescriptionImporter.ImportPriceLists).</summary>
+        internal int ImportPriceLists(DataTable table, IQuoteContext context, Brand brand, Guid? threadId, ref List<string> files) =>
+            new ArticleDescriptionImporter().ImportPriceLists(table, context, brand, threadId, ref files);
+    }
+}
