@@ -13,9 +13,9 @@ namespace ArticleImport
         internal int ImportDescriptions(DataTable table, IQuoteContext context, Brand brand, Guid? threadId) =>
             new ArticleImportController { de = CurrentExchange }.ImportArticleDescriptions(table?.DataSet ?? new DataSet(), brand, context, threadId);
 
-        /// <summary>Their accessory links (ArticleImportController.ImportAccessoryLinks).</summary>
-        internal int ImportArticles(DataTable table, Brand brand, IQuoteContext context, Guid? threadId) =>
-            new ArticleImportController { de = CurrentExchange }.ImportAccessoryLinks(table, brand, context, threadId);
+        /// <summary>One connection of a row (AccessoryLinkImportController.BuildArticleLinkValue).</summary>
+        private string ImportArticleConnection(DataRow row, string column, IDictionary<string, Allacciamento> connections, Articolo article, Brand brand, IQuoteContext context, ref int errors, velsaVex.DataExchange.DataExchange exchange) =>
+            new AccessoryLinkImportController().BuildArticleLinkValue(row, column, connections, article, brand, context, ref errors, exchange);
 
         /// <summary>The navigation step (ArticleDescriptionImporter.ImportBrandNavigation) into this exchange.</summary>
         internal int ImportNavigation(DataTable table, IQuoteContext context, Brand brand, Guid? threadId) =>

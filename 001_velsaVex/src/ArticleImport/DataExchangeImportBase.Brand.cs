@@ -94,7 +94,7 @@ namespace ArticleImport
                 // whole import through the outer catch with a single error.
                 var brandArticles = (from filteredOption in articles
                               where filteredOption.RifBrand_Id == brand.Id
-                                 && filteredOption.Type == ArticleType.Unspecified
+                                 && filteredOption.Type == TipoArticolo.Articolo
                               select filteredOption)
                     .AsNoTracking()
                     .ToDictionary(x => x.CodArticolo, x => x);

@@ -32,6 +32,8 @@ namespace velsaVex.DataExchange
         internal bool LoadExchangeData(IQuoteContext db) => TryImportConnectionTypes(db);
         internal bool PrepareImport(IQuoteContext db) => TryImportLanguages(db);
         internal bool PrepareLinks(IQuoteContext db) => TryImportConnectionTypes(db);
+        internal bool UpdateExternalIds(IQuoteContext db) => TryImportLanguages(db);
+        internal bool DisableCache(IQuoteContext db) => TryImportConnectionTypes(db);
 
         /// <summary>The KCAD library import calls ProcessBrandExchange2 under this name.</summary>
         private int ProcessBrandExchange(Brand brand, IQuoteContext db, Guid? threadId) => ProcessBrandExchange2(brand, db, threadId);

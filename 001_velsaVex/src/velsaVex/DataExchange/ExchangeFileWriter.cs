@@ -37,7 +37,7 @@ namespace velsaVex.DataExchange
 
         /// <summary>
         /// The price list import (RunDataExchange): each delivered table (products, then
-        /// categories) becomes the brand's price list named after the table. The override table's
+        /// categories; a file that was missing or empty gives no columns and is passed over) becomes the brand's price list named after the table. The override table's
         /// rows (code, list, price) first replace the price of their code in that list; then the
         /// rows' prices go through ArticleAccessoryImporter.ImportPriceList on the brand's
         /// navigation tree. Each list's exchange is written where UpdateDbCore reads it,
@@ -50,7 +50,7 @@ namespace velsaVex.DataExchange
             using (var context = new IQuoteContext(jobId))
             {
                 Guid tree = context.NavigazioniTestate.Where(n => n.Brand_Id == brand.Id).Select(n => n.Id).FirstOrDefault();
-                foreach (DataTable delivered in new[] { products, categories }.Where(t => t != null))
+                foreach (DataTable delivered in new[] { products, categories }.Where(t => t != null && t.Columns.Count > 0))
                 {
                     DataTable table = delivered.Copy();
                     foreach (DataRow over in overrides?.Select() ?? new DataRow[0])

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.Data.Entity;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
+using velsaVex.Controllers;
+using velsaVex.DAL;
+using velsaVex.DataExchange;
+using velsaVex.Models;
+using Xunit;
+
+namespace velsaVex.Tests
+{
+    /// <summary>
+    /// The brand catalogue import: the ImportData thread's dispatch, the custom brand library
+    /// import (ImportBrandExchange2) and the price list import (RunDataExchange, the ImportaListini
+    /// route).
+    /// </summary>
+    public class DispatchTests
+    {
+        static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
+
+        static string SchemaScript([CallerFilePath] string here = "") =>
+            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
+
+        /// <summary>A new library folder (IQuoteContext.LibPath) holding a new database.</summary>
+        static string FreshDatabase()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "velsaVexDispatch-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            IQuoteContext.LibPath = dir + Path.DirectorySeparatorChar;
+            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
+            Database.SetInitializer<IQuoteContext>(null);
+            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            return dir;
+        }
+
+        static Brand AddBrand(string name)
+        {
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = name, Label = name, LastUpdateVersion = 0 };
+            using (var db = new IQuoteContext())
+            {
+                db.Brands.Add(brand);
+                db.SaveChanges();
+            }
+            return brand;
+        }
+
+        static List<string> BrandArticles(string brandName)
+        {
+            using (var db = new IQuoteContext())
+                return db.Articoli.Where(a => a.RifBrand.Descrizione == brandName).Select(a => a.Codice).OrderBy(c => c).ToList();
+        }
+
+        /// <summary>A brand workbook: one sheet of articles under the columns ArticleImportController reads.</summary>
+        static void Workbook(string file, params string[] codes)
+        {
+            string[] columns = { "codice_art", "modello", "larghezza", "profondita", "altezza", "peso", "potenzawatt", "larghezza_imballo",
+                "profondita_imballo", "altezza_imballo", "peso_imballo", "filephoto", "DWG", "FileRfa", T(6454), T(4379) };
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            using (var doc = SpreadsheetDocument.Create(file, SpreadsheetDocumentType.Workbook))
+            {
+                var wb = doc.AddWorkbookPart();
+                wb.Workbook = new Workbook();
+                var sheets = wb.Workbook.AppendChild(new Sheets());
+                var part = wb.AddNewPart<WorksheetPart>();
+                var data = new SheetData();
+                foreach (string[] values in new[] { columns }.Concat(codes.Select(c => columns.Select(col => col == "codice_art" || col == T(6454) ? c : col == "modello" ? "Forno " + c
+                : col == "DWG" ? c + ".dwg" : col == T(4379) || col == "filephoto" || col == "FileRfa" ? "" : "60").ToArray())))
+                {
+                    var row = new Row();
+                    foreach (string v in values)
+                        row.Append(new Cell { DataType = CellValues.InlineString, InlineString = new InlineString(new Text(v)) });
+                    data.Append(row);
+                }
+                part.Worksheet = new Worksheet(data);
+                sheets.Append(new Sheet { Id = wb.GetIdOfPart(part), SheetId = 1, Name = "Articoli" });
+                wb.Workbook.Save();
+            }
+        }
+
+        [Fact]
+        public void CustomBrandLibraryImportLoadsTheArticlesOfItsWorkbook()
+        {
+            string lib = FreshDatabase();
+            string workbook = Path.Combine(lib, "upload", "Listino.xlsx");
+            Workbook(workbook, "F100", "F200");
+            Directory.CreateDirectory(Path.Combine(lib, "Temp"));
+            velsaVex.Helper.ZipUtils.ZipCryptedFiles(Path.Combine(lib, "Temp", "acme_doors.zip"), null, new List<string> { workbook }, null, false, true);
+
+            // As BrandController.ImportCustomBrandInternal runs it: the brand is made, the zip
+            // unpacked into its library and imported.
+            new DataExchangeBaseController().InternalImportCustomBrand(null, "acme", "doors", "acme_doors");
+
+            Assert.Equal(new[] { "F100", "F200" }, BrandArticles("ACME DOORS LIBRARY"));
+        }
+
+        [Fact]
+        public void BrandLibraryWithoutWorkbookImportsNothing()
+        {
+            FreshDatabase();
+            Brand brand = AddBrand("VUOTO");
+            using (var db = new IQuoteContext())
+                Assert.Equal(2, new DataExchangeBaseController().ImportBrandExchange2(brand, db, null));
+            Assert.Empty(BrandArticles("VUOTO"));
+        }
+
+        [Fact(Skip = "DataExchangeBaseController.10 (the ImportData dispatcher) comes into the build once RunBrandExchange, ImportBrandFiles and ExportBrandFiles (.38, .20, .21) are in")]
+        public void ImportDataThreadSendsTheBrandToItsImporter()
+        {
+            string lib = FreshDatabase();
+            // A brand of the first list of the dispatcher goes to ImportBrandExchange2, which reads
+            // the workbook of its library.
+            Brand brand = AddBrand(T(990889));
+            string folder;
+            using (var db = new IQuoteContext())
+                folder = Path.Combine(db.PrivateAttachmentPath, "Libraries_Multibrand", brand.LibraryFolder);
+            Workbook(Path.Combine(folder, "Listino.xlsx"), "A1");
+
+            var manager = new ThreadManagerController();
+            Guid id = manager.StartBackgroundMethod(null, ThreadManagerController.ThreadInfo.ThreadMethods.ImportData.ToString(), new DataExchangeBaseController(), brand.Descrizione);
+            Assert.NotEqual(Guid.Empty, id);
+            for (int i = 0; i < 600 && manager.GetThread(id)?.Finito != true; i++)
+                Thread.Sleep(100);
+
+            Assert.Equal(new[] { "A1" }, BrandArticles(brand.Descrizione));
+        }
+
+        [Fact]
+        public void PriceListImportWritesTheBrandListWhereTheDatabaseUpdateReadsIt()
+        {
+            string lib = FreshDatabase();
+            Brand brand = AddBrand("FORNI");
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(new Articolo { Id = Guid.NewGuid(), Codice = "F100", RifBrand_Id = brand.Id });
+                db.SaveChanges();
+            }
+            // The products file the brand delivers in its managed data: code and price.
+            string delivered;
+            using (var db = new IQuoteContext())
+                delivered = Path.Combine(db.PrivateAttachmentPath, "ManagedData", "FORNI", T(998313), velsaVex.Properties.Resources.Images);
+            Directory.CreateDirectory(Path.GetDirectoryName(delivered));
+            File.WriteAllLines(delivered, new[] { T(6454) + "\t" + T(975768) + " ", "F100 \t12,50", "X999\t1" });
+
+            using (var db = new IQuoteContext())
+                new DataExchangeBaseController().RunDataExchange(null, "FORNI", db);
+
+            // The list file lies where UpdateDbCore reads it and holds the list and F100's price;
+            // UpdateDbCore then writes through SqlConnection, which SQL Server alone serves.
+            string file = Path.Combine(lib, "db", "FORNI", "FORNI_Images_0.Valvivo");
+            Assert.True(File.Exists(file));
+            var updater = new DataExchangeUpdateDb();
+            Assert.False(updater.UpdateDbCore(null, "FORNI_Images_0", "FORNI", false));
+            Assert.Equal("Images", updater.de.Listino.Lista.Single().Descrizione);
+            Assert.Equal(12.5, updater.de.PrezzoListino.Lista.Single().Prezzo);
+        }
+    }
+}
