@@ -98,6 +98,8 @@ namespace velsaVex.Tests
             new DataExchangeBaseController().InternalImportCustomBrand(null, "acme", "doors", "acme_doors");
 
             Assert.Equal(new[] { "F100", "F200" }, BrandArticles("ACME DOORS LIBRARY"));
+            using (var db = new IQuoteContext())
+                Assert.Equal(1, db.Brands.Single(b => b.Descrizione == "ACME DOORS LIBRARY").LastUpdateVersion);
         }
 
         [Fact]

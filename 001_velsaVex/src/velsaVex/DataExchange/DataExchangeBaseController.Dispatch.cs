@@ -112,11 +112,12 @@ namespace velsaVex.DataExchange
 
         /// <summary>
         /// The course the brand pipelines share: the sources are copied into
-        /// LibPath\Library\(library folder) and the first spreadsheet is read; the article steps
-        /// fill the article exchange, written as (brand)_(version)_(version + 1).xml, loaded by
-        /// TryImport and its hash recorded; then the navigation step the same way as
-        /// (brand)_Nav_(version)_(version + 1).xml. Returns 2 when there is no spreadsheet, an article
-        /// step returned 2 or anything failed; otherwise the OR of the step results.
+        /// LibPath\Library\(library folder) and the first spreadsheet is read; the brand at the
+        /// next version (ProcessBrandExchange) and the article steps fill the article exchange,
+        /// written as (brand)_(version)_(version + 1).xml, loaded by TryImport and its hash
+        /// recorded; then the navigation step the same way as (brand)_Nav_(version)_(version +
+        /// 1).xml. Returns 2 when there is no spreadsheet, an article step returned 2 or anything
+        /// failed; otherwise the OR of the step results.
         /// </summary>
         private int RunImporter(DataExchangeBaseController importer, Brand brand, IQuoteContext db, Guid? threadId, IEnumerable<string> sources,
             Func<DataSet, int> articleSteps, Func<DataSet, int> navigationStep)
@@ -134,6 +135,7 @@ namespace velsaVex.DataExchange
 
                 int version = brand.LastUpdateVersion ?? 0;
                 importer.CurrentExchange = new DataExchange(DataExchangeType.Article) { Brand = brand };
+                importer.ProcessBrandExchange(DataExchangeType.Article, brand.Descrizione, version + 1);
                 int ret = articleSteps(data);
                 if (ret == 2 || !PublishExchange(importer.CurrentExchange, Path.Combine(folder, $"{brand.Descrizione}_{version}_{version + 1}.xml"), db))
                     return 2;
@@ -141,6 +143,7 @@ namespace velsaVex.DataExchange
                 if (navigationStep != null)
                 {
                     importer.CurrentExchange = new DataExchange(DataExchangeType.Navigation) { Brand = brand };
+                    importer.ProcessBrandExchange(DataExchangeType.Navigation, brand.Descrizione, version + 1);
                     ret |= navigationStep(data);
                     if (!PublishExchange(importer.CurrentExchange, Path.Combine(folder, $"{brand.Descrizione}_Nav_{version}_{version + 1}.xml"), db))
                         return 2;

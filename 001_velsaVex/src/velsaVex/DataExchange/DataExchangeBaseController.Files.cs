@@ -96,13 +96,15 @@ namespace velsaVex.DataExchange
         internal bool ValidaFile(string sheetName, IQuoteContext context, Guid? processId) => PrepareImport(sheetName, context, processId);
         internal bool CanImport(string sheetName, IQuoteContext context, Guid? processId) => PrepareImport(sheetName, context, processId);
 
-        internal bool CheckDuplicato(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
-        internal bool CheckExchangeUpdated(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
-        internal bool SetIdEBEmpty(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
-        internal bool DownloadLogInAdd(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
-        internal bool WriteFileInfo(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
-        internal bool UpdateJobInfo(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
-        internal bool LoadDataExchange(DataExchangeType type, string brandName, int version) => CreateLogFile(type, brandName, version);
+        // The pipelines put the brand, at the version the exchange carries, into the exchange
+        // (ProcessBrandExchange) under these names.
+        internal bool CheckDuplicato(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
+        internal bool CheckExchangeUpdated(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
+        internal bool SetIdEBEmpty(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
+        internal bool DownloadLogInAdd(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
+        internal bool WriteFileInfo(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
+        internal bool UpdateJobInfo(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
+        internal bool LoadDataExchange(DataExchangeType type, string brandName, int version) => ProcessBrandExchange(type, brandName, version);
 
         /// <summary>A navigation exchange starts from the languages (TryImportLanguages).</summary>
         internal bool CreaMediaSet(IQuoteContext db) => TryImportLanguages(db);

@@ -37,12 +37,13 @@ namespace velsaVex.DataExchange
 
         /// <summary>
         /// The price list import (RunDataExchange): each delivered table (products, then
-        /// categories; a file that was missing or empty gives no columns and is passed over) becomes the brand's price list named after the table. The override table's
-        /// rows (code, list, price) first replace the price of their code in that list; then the
-        /// rows' prices go through ArticleAccessoryImporter.ImportPriceList on the brand's
-        /// navigation tree. Each list's exchange is written where UpdateDbCore reads it,
-        /// LibPath\db\(parent folder)\(brand)\(brand)_(list)_(version).Valvivo, and its path
-        /// returned; numDeleted counts the prices the lists dropped.
+        /// categories; a file that was missing or empty gives no columns and is passed over)
+        /// becomes the brand's price list named after the table. The override table's rows (code,
+        /// list, price) first replace the price of their code in that list; then the rows' prices
+        /// go through ArticleAccessoryImporter.ImportPriceList on the brand's navigation tree. Each
+        /// list's exchange is written where UpdateDbCore reads it, LibPath\db\(parent
+        /// folder)\(brand)\(brand)_(list)_(version).Valvivo, and its path returned; numDeleted
+        /// counts the prices the lists dropped.
         /// </summary>
         internal List<string> ImportBrandPriceLists(DataTable products, DataTable categories, DataTable overrides, Brand brand, Guid? jobId, ref int numDeleted)
         {
