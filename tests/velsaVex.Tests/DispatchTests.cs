@@ -112,7 +112,7 @@ namespace velsaVex.Tests
             Assert.Empty(BrandArticles("VUOTO"));
         }
 
-        [Fact(Skip = "DataExchangeBaseController.10 (the ImportData dispatcher) comes into the build once RunBrandExchange, ImportBrandFiles and ExportBrandFiles (.38, .20, .21) are in")]
+        [Fact]
         public void ImportDataThreadSendsTheBrandToItsImporter()
         {
             string lib = FreshDatabase();
