@@ -49,11 +49,11 @@ namespace velsaVex.Controllers
 
                 RequestResult = ThreadManagerController.IncrementMainProgress(ThreadId, 10);
 
-                var root = InternalExchange.Brands.Lista.Where(x=> String.IsNullOrWhiteSpace(x.BrandMadre)).FirstOrDefault();
+                var root = InternalExchange.Brands.Lista.Where(x=> String.IsNullOrWhiteSpace(x.Parent?.Descrizione)).FirstOrDefault();
 
                 while (root != null)
                 {
-                    var child = InternalExchange.Brands.Lista.Where(x => x.BrandMadre == root.Descrizione).FirstOrDefault();
+                    var child = InternalExchange.Brands.Lista.Where(x => x.Parent?.Descrizione == root.Descrizione).FirstOrDefault();
 
                     if (child != null)
                         root = child;

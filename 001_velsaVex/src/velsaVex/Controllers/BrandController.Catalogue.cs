@@ -5,7 +5,7 @@ using velsaVex.Models;
 namespace velsaVex.Controllers
 {
     /// <summary>Names the brand routes read their request values under; each takes its own name as its value.</summary>
-    internal static class Constants
+    internal static partial class Constants
     {
         internal const string EXPORTDATA = "EXPORTDATA";
     }

@@ -91,7 +91,7 @@ namespace velsaVex.DataExchange
 
                 CurrentExchange.Navigazione = new DataExchangeElement<Navigazione>();
                 int idx = 0;
-                scambioNavigazione(elements, null, ref idx);
+                AddNavigationItems(elements, null, ref idx);
 
                 object obj = new NavigationComparer();
                 bool find = false;

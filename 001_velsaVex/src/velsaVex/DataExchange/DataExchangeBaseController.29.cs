@@ -23,16 +23,16 @@ namespace velsaVex.DataExchange
     public partial class DataExchangeBaseController : ApiController
     {
         /// <summary>
-        /// Walks the navigation tree depth-first from rn and numbers each entry in visit order into
+        /// Walks the navigation tree depth-first from rn (null: from the top nodes) and numbers each entry in visit order into
         /// IdSupplier. For example, with sortOrder starting at 0, a root with children A (child A1)
         /// and B gives A=1, A1=2, B=3. Section entries also queue their article and its
         /// descriptions.
         /// </summary>
         private void AddNavigationItems(List<Navigazione> lo, Navigazione rn, ref int sortOrder)
         {
-            // Only the first child is found through ParentNodeId. Its siblings are reached through
-            // the Next chain, not through list order.
-            Navigazione? nav = lo.FirstOrDefault(obj => obj.ParentNodeId == rn.Id);
+            // Only the first child (the one no sibling's Next points at) is found through
+            // ParentNodeId. Its siblings are reached through the Next chain, not through list order.
+            Navigazione? nav = lo.FirstOrDefault(obj => obj.ParentNodeId == rn?.Id && !lo.Any(o => o.Next_Id == obj.Id));
             while (nav != null)
             {
                 sortOrder++;

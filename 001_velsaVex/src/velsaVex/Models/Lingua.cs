@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;
 using System.Security.Policy;
@@ -70,6 +71,10 @@ namespace velsaVex.Models
         public string Lgcod => DescrizioneBreve;
         [NotMapped, Newtonsoft.Json.JsonIgnore]
         public string UniqueID => DescrizioneBreve;
+
+        /// <summary>The article descriptions written in this language, the inverse of ArticoloDescrizione.RifLanguage.</summary>
+        [InverseProperty("RifLanguage")]
+        public List<ArticoloDescrizione> Descrizioni { get; set; } = new List<ArticoloDescrizione>();
 
         private int? _Lcid;
 
