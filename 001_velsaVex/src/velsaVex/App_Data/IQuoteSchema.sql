@@ -1235,6 +1235,7 @@ CREATE TABLE [Workgroups] (
     [Id] uniqueidentifier NOT NULL DEFAULT (lower(hex(randomblob(4)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(2)) || '-' || hex(randomblob(6)))),
     [Descrizione] nvarchar,
     [Tenant_Id] uniqueidentifier,
+    [SuperId] uniqueidentifier,
     PRIMARY KEY ([Id])
 );
 CREATE TABLE [WorkgroupsTenantListini] (

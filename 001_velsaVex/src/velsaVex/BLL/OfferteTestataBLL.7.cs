@@ -204,9 +204,9 @@ namespace velsaVex.BLL
 
     public List<PreferenzeReport> GetLayouts(bool clientSide, bool dashboard)
     {
-      // clientSide picks the Client or Director report family; dashboard picks Dashboard over
-      // offer layout.
-      TipoReport _tipoReport = clientSide ? (dashboard ? TipoReport.DashboardClient : TipoReport.LayoutOffertaClient) : (dashboard ? TipoReport.DashboardDirector : TipoReport.LayoutOffertaDirector);
+      // dashboard picks the main page (dashboard) layouts over the offer layouts; the model keeps
+      // one kind of each for the web client, whichever family clientSide names.
+      TipoReport _tipoReport = dashboard ? TipoReport.WebClientMainPageLayout : TipoReport.WebClientOfferLayout;
       PreferenzeReportController _preferenzeReportController = new PreferenzeReportController();
 
       List<PreferenzeReport> _lstPreferenzaReport = _preferenzeReportController.GetPreferenzeReportsByTipo(_tipoReport);
@@ -234,7 +234,7 @@ namespace velsaVex.BLL
 
     public async Task<List<JobSerializable>> RetrieveJobsToReturnAzure(JobClient JobClient, TerminatedJobs TerminatedJobs)
     {
-      List<JobRestful> _jobs = await JobClient.GetJobQueueRestful(TerminatedJobs);
+      IQueryable<Job> _jobs = await JobClient.RetrieveAzureJobs(TerminatedJobs);
 
       List<JobSerializable> jobList = OrderJobs(_jobs);
 

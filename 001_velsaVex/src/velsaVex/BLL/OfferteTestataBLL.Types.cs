@@ -100,9 +100,16 @@ namespace velsaVex.BLL
         public class BrandWithState
         {
             public Guid Id { get; set; }
-            public BrandState Stato { get; set; }
+            public BrandState? Stato { get; set; }
             public string Descrizione { get; set; }
             public Brand RifBrand { get; set; }
+            /// <summary>The group brand this brand is listed under.</summary>
+            public Brand Parent { get; set; }
+            public string LogoPath { get; set; }
+            public string FileTypes { get; set; }
+            public string Languages { get; set; }
+            /// <summary>When the user last asked for the brand.</summary>
+            public DateTime? Data_Richiesta { get; set; }
             public bool IsGroupBrand { get; set; }
             /// <summary>True for a group brand, listed above the brands under it.</summary>
             public bool IsFather { get; set; }

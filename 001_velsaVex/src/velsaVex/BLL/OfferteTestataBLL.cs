@@ -33,7 +33,7 @@ namespace velsaVex.BLL
 
         public byte[] GetOpeningClosingText(Guid offerId, bool opening)
         {
-            byte[] off;
+            string off;
             byte[] buffer;
             using (IQuoteContext db = new IQuoteContext())
             {
@@ -52,7 +52,7 @@ namespace velsaVex.BLL
                 buffer = System.Text.Encoding.ASCII.GetBytes(DefaultRtfTemplate);
             }
             else
-                buffer = off;
+                buffer = System.Text.Encoding.UTF8.GetBytes(off);
 
             return buffer;
         }
@@ -106,7 +106,7 @@ namespace velsaVex.BLL
                 GetAllResults = true
             };
 
-            offers = ctr.GetOfferteConDettagli_FILTERED(offers, authInfo);
+            offers = ctr.GetOfferteConDettagli(offers, authInfo);
 
             // Null when the filtered query gives no result object, not an empty list.
             List<OffertaTestata> outOffers = offers?.OutOffers;

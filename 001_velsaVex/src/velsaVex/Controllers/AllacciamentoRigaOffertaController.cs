@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
+using System.Linq;
 using velsaVex.DAL;
 using velsaVex.Models;
 
@@ -27,6 +29,16 @@ namespace velsaVex.Controllers
             db.AllacciamentiRigheOfferte.Add(allacciamento);
             db.SaveChanges();
             return new List<Guid> { allacciamento.Id };
+        }
+
+        /// <summary>
+        /// The connections grouped under offer row idRiga (the row the offer page expands), with their
+        /// connection's descriptions and their properties.
+        /// </summary>
+        internal List<AllacciamentoRigaOfferta> GetByGruppoId(Guid idRiga)
+        {
+            return db.AllacciamentiRigheOfferte.Include(a => a.Allacciamento.Descrizioni).Include(a => a.Proprieta.Select(p => p.Proprieta))
+                .Where(a => a.RigaOfferta_Id == idRiga).ToList();
         }
     }
 }

@@ -47,14 +47,11 @@ namespace velsaVex.Controllers
                                            .AsNoTracking().ToList();
                 }
 
-                // A brand's lists are added only if every one has a CostMarkUp, since the sort
-                // below reads CostMarkUp.CounterDescription; one missing markup drops that whole
-                // brand.
-                if (ListiniObj != null && !ListiniObj.Where(t => t.CostMarkUp == null).Any())
+                if (ListiniObj != null)
                 {
                     // Sorting is per brand, so the result is grouped by brand in query order, not
                     // sorted overall.
-                    ListiniObj = ListiniObj.OrderBy(t => t.CostMarkUp.CounterDescription).ToList();
+                    ListiniObj = ListiniObj.OrderBy(t => t.Descrizione).ToList();
                     ListiniForObsolete.AddRange(ListiniObj);
                 }
             }

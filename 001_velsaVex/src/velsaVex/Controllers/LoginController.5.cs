@@ -11,6 +11,10 @@ namespace velsaVex.Controllers
     public partial class LoginController : ControllerBase<LoginUser>
     {
 
+        /// <summary>
+        /// True when the user (permission is his id) holds a permission with a code that is granted to
+        /// him, not denied (PermessoUtente.AccessoConsentito).
+        /// </summary>
         internal bool HasUserPermission(Guid permission)
         {
             LoginUser r = this.db.LoginUsers.Include(p => p.Permessi.Select(m => m.Permesso)).Where(p => p.Id == permission).FirstOrDefault();
@@ -18,7 +22,7 @@ namespace velsaVex.Controllers
             {
                 if (r.Permessi.Count > 0)
                 {
-                    return r.Permessi.Where(p => p.Permesso != null && p.Permesso.Permission == false).Any(p => p.Permesso.Codice == true);
+                    return r.Permessi.Where(p => p.Permesso != null && p.AccessoConsentito).Any(p => p.Permesso.Codice != null);
                 }
             }
             return false;
@@ -31,7 +35,7 @@ namespace velsaVex.Controllers
             {
                 if (r.Permessi.Count > 0)
                 {
-                    return r.Permessi.Any(p => p.Permesso != null && p.Permesso.Codice == true && p.Permesso.Permission == false);
+                    return r.Permessi.Any(p => p.Permesso != null && p.Permesso.Codice != null && p.AccessoConsentito);
                 }
             }
             return false;

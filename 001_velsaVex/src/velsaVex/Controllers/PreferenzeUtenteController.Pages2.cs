@@ -34,6 +34,13 @@ namespace velsaVex.Controllers
             db.Database.ExecuteSqlCommand("INSERT INTO " + FullTextIndex + "(" + FullTextIndex + ") VALUES('rebuild')");
         }
 
+        /// <summary>True when the server holds a preference of its own (no user, no workgroup).</summary>
+        [NonAction]
+        public bool HasDefaultPreference()
+        {
+            return db.PreferenzeUtenti.Any(p => p.Utente_Id == null && p.Workgroup_Id == null);
+        }
+
         /// <summary>Drops the full-text index.</summary>
         [NonAction]
         public void RemoveFullTextIndex()

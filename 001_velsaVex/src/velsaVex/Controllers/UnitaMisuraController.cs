@@ -52,6 +52,12 @@ namespace velsaVex.Controllers
             return db.UnitaMisura.Include(u => u.Grandezza).ToList();
         }
 
+        /// <summary>The units of measure of quantity idGrandezza.</summary>
+        internal List<UnitaMisura> GetByGrandezza(Guid idGrandezza)
+        {
+            return db.UnitaMisura.Where(u => u.Grandezza_Id == idGrandezza).ToList();
+        }
+
         #endregion
     }
 }

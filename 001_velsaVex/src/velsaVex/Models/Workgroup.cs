@@ -98,6 +98,8 @@ namespace velsaVex.Models
             }
         }
         #endregion Offerte
+        /// <summary>The workgroup above this one in the workgroups' tree (null or empty at the top).</summary>
+        public System.Nullable<System.Guid> SuperId { get; set; }
         #endregion properties
 
     }
