@@ -8,6 +8,7 @@ using System.Threading;
 using System.Web;
 using System.Web.Compilation;
 using System.Web.Hosting;
+using System.Web.Security;
 using System.Web.SessionState;
 using System.Web.UI;
 using velsaVex.DAL;
@@ -45,15 +46,23 @@ namespace velsaVex.Tests
             Database.SetInitializer<IQuoteContext>(null);
             IQuoteContext.CreateSchemaIfNew(schema);
             IQuoteContext.LibPath = Path.Combine((string)AppDomain.CurrentDomain.GetData("DataDirectory"), "Library");
+            // App_GlobalResources, which GetGlobalResourceObject reads, compiled as Mono's HttpApplicationFactory
+            // compiles them when the application starts.
+            Type compiler = typeof(BuildManager).Assembly.GetType("System.Web.Compilation.AppResourcesCompiler");
+            object resources = Activator.CreateInstance(compiler, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { new HttpContext(new SimpleWorkerRequest("", "", TextWriter.Null)) }, null);
+            compiler.GetMethod("Compile", BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(resources, null);
         }
 
         /// <summary>GET of a page; logged: the session holds an administrator as DIM/Login.aspx stores it.</summary>
         public PageAnswer Get(string page, string query, bool logged)
         {
             var output = new StringWriter();
-            var context = new HttpContext(new SimpleWorkerRequest(page, query ?? "", output));
+            string session = Guid.NewGuid().ToString("N");
+            // The browser's cookies: its session and, once logged in, the forms ticket DIM/Login.aspx issues.
+            string cookies = "ASP.NET_SessionId=" + session + (logged ? "; " + FormsAuthentication.FormsCookieName + "=" + FormsAuthentication.Encrypt(new FormsAuthenticationTicket("admin", false, 120)) : "");
+            var context = new HttpContext(new BrowserRequest(page, query ?? "", output, cookies));
             HttpContext.Current = context;
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(Guid.NewGuid().ToString("N"), new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(session, new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             if (logged) LogIn(context.Session);
             var answer = new PageAnswer();
             try
@@ -77,6 +86,21 @@ namespace velsaVex.Tests
             return answer;
         }
 
+        class BrowserRequest : SimpleWorkerRequest
+        {
+            readonly string cookies;
+
+            public BrowserRequest(string page, string query, TextWriter output, string cookies) : base(page, query, output)
+            {
+                this.cookies = cookies;
+            }
+
+            public override string GetKnownRequestHeader(int index)
+            {
+                return index == HeaderCookie ? cookies : base.GetKnownRequestHeader(index);
+            }
+        }
+
         /// <summary>The session keys DIM/Login.aspx sets for a user it lets in.</summary>
         void LogIn(HttpSessionState session)
         {
@@ -95,6 +119,10 @@ namespace velsaVex.Tests
                 session["LoggedUserName"] = result.LogName;
                 session["LoggedUserWorkOnId"] = result.Id;
                 session["TenantName"] = IQuoteContext.TENANTIQUOTENAME;
+                session["userId"] = session["OffertaCliente"] = session["UtenteId"] = session["AuxLoginIdData"] = result.Id;
+                session["username"] = session["OffertaClienteUsername"] = result.LogName;
+                session["Email"] = result.Email;
+                session["AziendaId"] = session[Frontend.PermessiUtenti.Pubblica_Layout_Report_Web_Guid] = Guid.Empty;
             }
         }
     }

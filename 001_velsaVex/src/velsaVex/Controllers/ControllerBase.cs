@@ -40,9 +40,10 @@ namespace velsaVex.Controllers
             db = new IQuoteContext(tenantName: tenantName);
         }
 
+        /// <summary>With the caller's context; a caller that has none (null: the offer lists find no context of the session) gets its own.</summary>
         protected ControllerBase(IQuoteContext db)
         {
-            this.db = db;
+            this.db = db ?? new IQuoteContext();
         }
 
         #endregion

@@ -68,11 +68,11 @@ namespace velsaVex.DIM
             // request, so nothing below runs for anyone else.
             if (!(Session[SessionManager.KeyUserSession] is LoginUser))
             {
-                Response.Redirect("~/Account/Login2");
+                Response.Redirect("~/DIM/Login.aspx");
             }
             else if (((LoginUser)Session[SessionManager.KeyUserSession]).Tipo != TipoUser.BrandManagerAdministrator)
             {
-                Response.Redirect("~/Account/Login2");
+                Response.Redirect("~/DIM/Login.aspx");
             }
 
             // Custom grid callbacks rebind the grids themselves from the session model, so this

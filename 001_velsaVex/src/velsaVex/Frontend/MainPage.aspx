@@ -12,11 +12,25 @@
 <dx:ASPxComboBox ID="ComboboxLingua" runat="server" OnLoad="ComboboxLingua_Load" />
 <asp:Button ID="DoNothing" runat="server" Text="DoNothing" />
 <table id="LayoutTable" runat="server"><tr><td></td></tr></table>
-<dx:ASPxComboBox ID="ComboboxLayouts" runat="server" OnDataBound="ComboboxLayouts_DataBound" />
+<dx:ASPxComboBox ID="ComboboxLayouts" runat="server" DataSourceID="LayoutsDataSource" TextField="Codice" ValueField="Id" OnDataBound="ComboboxLayouts_DataBound" />
 <dx:ASPxComboBox ID="ComboboxShowCurrentCheckouts" runat="server" OnLoad="ComboboxShowCurrentCheckouts_Load" />
-<asp:ObjectDataSource ID="LayoutsDataSource" runat="server" />
-<asp:ObjectDataSource ID="ObjectDataSource1" runat="server" />
-<dx:ASPxGridView ID="GridListaOfferte" runat="server" OnDataBound="GridListaOfferte_DataBound" OnLoad="GridListaOfferte_Load" OnCustomColumnDisplayText="GridListaOfferte_CustomColumnDisplayText" AutoGenerateColumns="false">
+<asp:ObjectDataSource ID="LayoutsDataSource" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="RetrieveWebClientMainPageLayouts">
+<SelectParameters>
+<asp:SessionParameter Name="UserId" SessionField="userId" />
+<asp:SessionParameter Name="WorkgroupId" SessionField="ec633fc9-bce1-4574-87fd-75a2fdf520a5" />
+</SelectParameters>
+</asp:ObjectDataSource>
+<asp:ObjectDataSource ID="ObjectDataSource1" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="GetOfferteConDettagli" CacheKeyDependency="MainPageOffers">
+<SelectParameters>
+<asp:SessionParameter Name="UserId" SessionField="userId" />
+<asp:SessionParameter Name="Username" SessionField="username" />
+<asp:Parameter Name="Workgroup" />
+<asp:CookieParameter Name="SessionId" CookieName="ASP.NET_SessionId" />
+<asp:SessionParameter Name="ShowCurrentCheckouts" SessionField="ShowCheckouts" Type="Boolean" DefaultValue="false" />
+<asp:Parameter Name="OfferId" />
+</SelectParameters>
+</asp:ObjectDataSource>
+<dx:ASPxGridView ID="GridListaOfferte" runat="server" DataSourceID="ObjectDataSource1" KeyFieldName="Id" OnDataBound="GridListaOfferte_DataBound" OnLoad="GridListaOfferte_Load" OnCustomColumnDisplayText="GridListaOfferte_CustomColumnDisplayText" AutoGenerateColumns="false">
 <Columns>
 <dx:GridViewDataTextColumn FieldName="ofrSalesTotCurrency" />
 <dx:GridViewDataTextColumn FieldName="salesPercentage" />

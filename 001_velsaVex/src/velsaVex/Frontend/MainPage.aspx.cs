@@ -156,7 +156,7 @@ namespace velsaVex.Frontend {
 		protected void Page_Load(object sender, EventArgs e) {
 			if (Session["userId"] == null) {
 				if (!this.Page.IsCallback) {
-					Response.Redirect(String.Format(@"{0}Frontend/login.aspx", ConfigurationManager.AppSettings["virtualpath"]));
+					Response.Redirect(String.Format(@"{0}DIM/Login.aspx", ConfigurationManager.AppSettings["virtualpath"]));
 				}
 			}
 			if (Session["userId"] != null) {
@@ -333,7 +333,7 @@ namespace velsaVex.Frontend {
 			this.Context.Session.Abandon();
 			Session.RemoveAll();
 			Session.Abandon();
-			Response.Redirect(String.Format(@"{0}Frontend/login.aspx", ConfigurationManager.AppSettings["virtualpath"]));
+			Response.Redirect(String.Format(@"{0}DIM/Login.aspx", ConfigurationManager.AppSettings["virtualpath"]));
 		}
 
 		protected void ButtonOK_Click(object sender, EventArgs e) {

@@ -23,14 +23,14 @@
 <asp:Label ID="PermissionText" runat="server" />
 <table id="LayoutTable" runat="server"><tr><td></td></tr></table>
 <input type="image" id="click" runat="server" />
-<dx:ASPxComboBox ID="ComboboxLayouts" runat="server" />
+<dx:ASPxComboBox ID="ComboboxLayouts" runat="server" DataSourceID="LayoutsDataSource" TextField="Codice" ValueField="Id" />
 <asp:LinkButton ID="SaveLayoutButton" runat="server" OnClick="SaveLayoutButton_Click" Text="SaveLayoutButton" />
 <asp:LinkButton ID="SaveAsNewLayout" runat="server" OnClick="SaveAsNewLayout_Click" Text="SaveAsNewLayout" />
 <asp:LinkButton ID="EditLayout" runat="server" OnClick="EditLayout_Click" Text="EditLayout" />
 <asp:LinkButton ID="DeleteLayout" runat="server" OnClick="DeleteLayout_Click" Text="DeleteLayout" />
 <table id="PrintTable" runat="server"><tr><td></td></tr></table>
 <asp:LinkButton ID="PrintOffer" runat="server" OnClick="PrintOffer_Click" Text="PrintOffer" />
-<dx:ASPxGridView ID="ASPxGridView1" runat="server" OnDetailRowExpandedChanged="ASPxGridView1_DetailRowExpandedChanged" OnHtmlDataCellPrepared="ASPxGridView1_HtmlDataCellPrepared" OnDetailRowGetButtonVisibility="ASPxGridView1_DetailRowGetButtonVisibility" OnRowInserting="ASPxGridView1_RowInserting" OnInit="ASPxGridView1_Init" OnHtmlRowCreated="ASPxGridView1_HtmlRowCreated" OnLoad="ASPxGridView1_Load" AutoGenerateColumns="false">
+<dx:ASPxGridView ID="ASPxGridView1" runat="server" DataSourceID="ObjectDataSource2" KeyFieldName="Id" OnDetailRowExpandedChanged="ASPxGridView1_DetailRowExpandedChanged" OnHtmlDataCellPrepared="ASPxGridView1_HtmlDataCellPrepared" OnDetailRowGetButtonVisibility="ASPxGridView1_DetailRowGetButtonVisibility" OnRowInserting="ASPxGridView1_RowInserting" OnInit="ASPxGridView1_Init" OnHtmlRowCreated="ASPxGridView1_HtmlRowCreated" OnLoad="ASPxGridView1_Load" AutoGenerateColumns="false">
 <Columns>
 <dx:GridViewDataTextColumn FieldName="RiferimentoZonaAgente" />
 <dx:GridViewDataTextColumn FieldName="txt_emailagente" />
@@ -40,6 +40,9 @@
 <dx:GridViewDataTextColumn FieldName="NomeAgenteCommerciale" />
 <dx:GridViewDataTextColumn FieldName="CognomeAgenteCommerciale" />
 <dx:GridViewDataTextColumn FieldName="RipresAgente" />
+<dx:GridViewDataTextColumn FieldName="DPrezzoCorr" />
+<dx:GridViewDataTextColumn FieldName="DPrezzo" />
+<dx:GridViewDataTextColumn FieldName="DPrezScont" />
 </Columns>
 </dx:ASPxGridView>
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
@@ -68,8 +71,19 @@
 <dx:ASPxButton ID="CancelTemplate" runat="server" OnClick="CancelTemplate_Click" Text="CancelTemplate" />
 <dx:ASPxLoadingPanel ID="LoadingPanel" runat="server" />
 <dx:ASPxCallback ID="ASPxCallback1" runat="server" />
-<asp:ObjectDataSource ID="ObjectDataSource2" runat="server" />
-<asp:ObjectDataSource ID="LayoutsDataSource" runat="server" />
+<asp:ObjectDataSource ID="ObjectDataSource2" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="GetRighe" CacheKeyDependency="OfferRows">
+<SelectParameters>
+<asp:QueryStringParameter Name="OffertaTestataId" QueryStringField="iQuoteOfferta" />
+<asp:Parameter Name="IsZona" />
+<asp:CookieParameter Name="SessionId" CookieName="ASP.NET_SessionId" />
+</SelectParameters>
+</asp:ObjectDataSource>
+<asp:ObjectDataSource ID="LayoutsDataSource" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="RetrieveWebClientOfferLayouts">
+<SelectParameters>
+<asp:SessionParameter Name="UserId" SessionField="OffertaCliente" />
+<asp:SessionParameter Name="WorkgroupId" SessionField="AziendaId" />
+</SelectParameters>
+</asp:ObjectDataSource>
 <asp:ObjectDataSource ID="TemplatesDataSource" runat="server" />
 </dx:ASPxPopupControl>
 </form>
