@@ -316,11 +316,22 @@ namespace DevExpress.Web
         protected override int RenderSize { get { return 6; } }
     }
 
-    /// <summary>Drop-down editor: a text box whose text is its key value; its drop-down content is its child controls.</summary>
-    [ParseChildren(false), PersistChildren(true)]
-    public class ASPxDropDownEdit : ASPxTextBox
+    /// <summary>Drop-down editor: a text box whose text is its key value; its drop-down content is its DropDownWindowTemplate.</summary>
+    [ParseChildren(true), PersistChildren(false)]
+    public class ASPxDropDownEdit : ASPxTextBox, INamingContainer
     {
         public object KeyValue { get { return string.IsNullOrEmpty(Text) ? null : Text; } set { Text = value == null ? null : Convert.ToString(value); } }
+        /// <summary>The drop-down's content (a list box the page finds by its ID).</summary>
+        [PersistenceMode(PersistenceMode.InnerProperty)]
+        public ITemplate DropDownWindowTemplate { get; set; }
+        protected override ControlCollection CreateControlCollection() { return new ControlCollection(this); }
+        /// <summary>The template's controls are children (TextBox would take only text).</summary>
+        protected override void AddParsedSubObject(object obj) { if (obj is Control) Controls.Add((Control)obj); }
+        protected override void OnInit(EventArgs e)
+        {
+            DropDownWindowTemplate?.InstantiateIn(this);
+            base.OnInit(e);
+        }
         protected override void Render(HtmlTextWriter writer)
         {
             base.Render(writer);

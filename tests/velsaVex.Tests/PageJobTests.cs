@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -56,14 +57,20 @@ namespace velsaVex.Tests
         /// <summary>GET of a page; logged: the session holds an administrator as DIM/Login.aspx stores it.</summary>
         public PageAnswer Get(string page, string query, bool logged)
         {
+            return GetAs(page, query, logged ? Admin() : (Guid?)null);
+        }
+
+        /// <summary>GET of a page by user (none: an anonymous visitor), logged in as DIM/Login.aspx lets him in.</summary>
+        public PageAnswer GetAs(string page, string query, Guid? user)
+        {
             var output = new StringWriter();
             string session = Guid.NewGuid().ToString("N");
             // The browser's cookies: its session and, once logged in, the forms ticket DIM/Login.aspx issues.
-            string cookies = "ASP.NET_SessionId=" + session + (logged ? "; " + FormsAuthentication.FormsCookieName + "=" + FormsAuthentication.Encrypt(new FormsAuthenticationTicket("admin", false, 120)) : "");
+            string cookies = "ASP.NET_SessionId=" + session + (user != null ? "; " + FormsAuthentication.FormsCookieName + "=" + FormsAuthentication.Encrypt(new FormsAuthenticationTicket("user", false, 120)) : "");
             var context = new HttpContext(new BrowserRequest(page, query ?? "", output, cookies));
             HttpContext.Current = context;
             SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(session, new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-            if (logged) LogIn(context.Session);
+            if (user != null) LogIn(context.Session, user.Value);
             var answer = new PageAnswer();
             try
             {
@@ -101,28 +108,38 @@ namespace velsaVex.Tests
             }
         }
 
-        /// <summary>The session keys DIM/Login.aspx sets for a user it lets in.</summary>
-        void LogIn(HttpSessionState session)
+        /// <summary>The administrator the tests log in by default.</summary>
+        public Guid Admin()
         {
-            using (var db = new IQuoteContext())
+            if (admin == null)
             {
-                if (admin == null)
+                using (var db = new IQuoteContext())
                 {
                     var user = new LoginUser { Id = Guid.NewGuid(), LogName = "admin", Nome = "Page", Cognome = "Test", Tipo = TipoUser.SuperUser, Status = Stato.Attivo };
                     db.LoginUsers.Add(user);
                     db.SaveChanges();
                     admin = user.Id;
                 }
-                var result = db.LoginUsers.Find(admin.Value);
+            }
+            return admin.Value;
+        }
+
+        /// <summary>The session keys DIM/Login.aspx sets for a user it lets in.</summary>
+        void LogIn(HttpSessionState session, Guid user)
+        {
+            using (var entities = new IQuoteContext())
+            {
+                var result = entities.LoginUsers.Find(user);
                 session["LoggedUser"] = result;
                 session[ArticleImport.StringTable.GetParameterName(1170352)] = result;
                 session["LoggedUserName"] = result.LogName;
                 session["LoggedUserWorkOnId"] = result.Id;
                 session["TenantName"] = IQuoteContext.TENANTIQUOTENAME;
-                session["userId"] = session["OffertaCliente"] = session["UtenteId"] = session["AuxLoginIdData"] = result.Id;
+                session["userId"] = session["OffertaCliente"] = session["UtenteId"] = session["AuxLoginIdData"] = session["_ParentUserId"] = result.Id;
                 session["username"] = session["OffertaClienteUsername"] = result.LogName;
                 session["Email"] = result.Email;
-                session["AziendaId"] = session[Frontend.PermessiUtenti.Pubblica_Layout_Report_Web_Guid] = Guid.Empty;
+                session["BackOfficeUserType"] = result.Tipo;
+                session["AziendaId"] = session[Frontend.PermessiUtenti.Pubblica_Layout_Report_Web_Guid] = entities.WorkgroupsUtenti.Where(w => w.LoginUser_Id == result.Id).Select(w => w.Workgroup_Id).FirstOrDefault() ?? Guid.Empty;
             }
         }
     }
@@ -218,6 +235,202 @@ namespace velsaVex.Tests
             var answer = pages.Get("Administration/Symbols.aspx", "Id=" + Guid.NewGuid(), true);
             Assert.Equal(302, answer.Status);
             Assert.EndsWith("/Frontend/ErrorPage.aspx", answer.Location);
+        }
+
+        [Fact]
+        public void ResetPasswordShowsTheTokenOfTheLinkLocked()
+        {
+            string token = Guid.NewGuid().ToString();
+            var answer = pages.Get("Account/ResetPassword.aspx", "guid=" + token, false);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("<input type=\"text\" value=\"" + token + "\" readonly=\"ReadOnly\" name=\"Token\"", answer.Body);
+        }
+
+        static Guid StoreLibraryPath()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var preferenza = new PreferenzeUtente { Id = Guid.NewGuid(), Chiave = "LIBRARYPATH", Valore = "/srv/velsaVex/library" };
+                db.PreferenzeUtenti.Add(preferenza);
+                db.SaveChanges();
+                return preferenza.Id;
+            }
+        }
+
+        [Fact]
+        public void GeneralOptionsShowTheServerPreferences()
+        {
+            pages.Call(StoreLibraryPath);
+            var answer = pages.Get("Administration/GeneralOptions.aspx", null, true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Matches("value=\"/srv/velsaVex/library\"[^>]*id=\"[^\"]*TextBoxLibraryPath\"|id=\"[^\"]*TextBoxLibraryPath\"[^>]*value=\"/srv/velsaVex/library\"", answer.Body);
+        }
+
+        static Guid StoreZoneLayoutInformation()
+        {
+            using (var db = new IQuoteContext())
+            {
+                // The informations are read for the tenant of the installation.
+                if (db.CurrentTenant == null) db.Tenants.Add(new Tenant { Id = Guid.NewGuid(), Descrizione = IQuoteContext.TENANTIQUOTENAME });
+                var informazione = new Informazione { Id = Guid.NewGuid(), Type = TipoInformazione.ZoneLayout, Status = Stato.Attivo, Descrizione = new ValoreLocalizzato { Id = Guid.NewGuid(), DescrizioneBase = "Zona nord" } };
+                db.Informazioni.Add(informazione);
+                db.SaveChanges();
+                return informazione.Id;
+            }
+        }
+
+        [Fact]
+        public void InformationsListTheInformationsOfTheKindAsked()
+        {
+            pages.Call(StoreZoneLayoutInformation);
+            var answer = pages.Get("Administration/Informations.aspx", "tipoInformazione=" + (int)TipoInformazione.ZoneLayout, true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("<td>Zona nord</td>", answer.Body);
+            Assert.DoesNotContain("Zona nord", pages.Get("Administration/Informations.aspx", "tipoInformazione=" + (int)TipoInformazione.nonDefinita, true).Body);
+        }
+
+        static Guid StoreWaitingJob()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var job = new Job { Id = Guid.NewGuid(), JobStatus = JobStatus.Wait, Priority = 1, DataCreazione = DateTime.Now };
+                db.Jobs.Add(job);
+                db.SaveChanges();
+                return job.Id;
+            }
+        }
+
+        [Fact]
+        public void JobsListTheLocalQueue()
+        {
+            Guid job = pages.Call(StoreWaitingJob);
+            var answer = pages.Get("Administration/Jobs.aspx", "WebConfigRootKeyDebug=True", true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("<td>" + job + "</td>", answer.Body);
+        }
+
+        static Guid StoreCustomerUser()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var user = new LoginUser { Id = Guid.NewGuid(), LogName = "mrossi", Nome = "Mario", Cognome = "Rossi", Tipo = TipoUser.Customer, Status = Stato.Attivo };
+                db.LoginUsers.Add(user);
+                db.SaveChanges();
+                return user.Id;
+            }
+        }
+
+        [Fact]
+        public void UsersListTheUsers()
+        {
+            pages.Call(StoreCustomerUser);
+            var answer = pages.Get("Administration/Users.aspx", null, true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("mrossi", answer.Body);
+        }
+
+        /// <summary>A brand manager administrator with a manager under him; his id.</summary>
+        static Guid StoreBrandManagerAdministrator()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var administrator = new LoginUser { Id = Guid.NewGuid(), LogName = "bma", Tipo = TipoUser.BrandManagerAdministrator, Status = Stato.Attivo };
+                db.LoginUsers.Add(administrator);
+                db.LoginUsers.Add(new LoginUser { Id = Guid.NewGuid(), LogName = "bm.verdi", Email = "verdi@127.0.0.1", Tipo = TipoUser.BrandManager, Status = Stato.Attivo, Parent = administrator });
+                db.SaveChanges();
+                return administrator.Id;
+            }
+        }
+
+        [Fact]
+        public void BrandManagersListTheManagersOfTheAdministrator()
+        {
+            Guid administrator = pages.Call(StoreBrandManagerAdministrator);
+            var answer = pages.GetAs("DIM/BrandManagers.aspx", null, administrator);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("<td>bm.verdi</td><td>verdi@127.0.0.1</td>", answer.Body);
+            Assert.Equal("/DIM/Login.aspx", pages.Get("DIM/BrandManagers.aspx", null, true).Location);
+        }
+
+        static Guid StoreBrandUnderRequest()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "ACME", Label = "Acme Serramenti", Tipo = TipoBrand.System, Tipo_Condivisione = TipoCondivisioneBrand.UnderRequest };
+                db.Brands.Add(brand);
+                db.SaveChanges();
+                return brand.Id;
+            }
+        }
+
+        [Fact]
+        public void LibraryRequestListsTheBrandsToRequest()
+        {
+            pages.Call(StoreBrandUnderRequest);
+            var answer = pages.Get("DIM/LibraryRequest.aspx", null, true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("<span class=\"rqst_textFixedSize\">Acme Serramenti</span>", answer.Body);
+        }
+
+        /// <summary>A customer in a workgroup with an offer of that workgroup: the customer's and the offer's ids.</summary>
+        static Guid[] StoreCustomerWithAnOffer()
+        {
+            using (var db = new IQuoteContext())
+            {
+                db.Configuration.ValidateOnSaveEnabled = false;
+                var workgroup = new Workgroup { Id = Guid.NewGuid(), Descrizione = "Vendite" };
+                var user = new LoginUser { Id = Guid.NewGuid(), LogName = "cliente", Tipo = TipoUser.Customer, Status = Stato.Attivo };
+                var salesforce = new LoginUser { Id = Guid.NewGuid(), LogName = "salesforce", Tipo = TipoUser.Customer, Status = Stato.Attivo };
+                var ruolo = new Ruolo { Id = Guid.NewGuid(), Permessi = new List<PermessoRuolo> { new PermessoRuolo { Id = Guid.NewGuid(), Permesso = new Permesso { Id = Guid.NewGuid(), Codice = "Order.ReadAll" } } } };
+                db.Workgroups.Add(workgroup);
+                db.LoginUsers.Add(user);
+                db.WorkgroupsUtenti.Add(new WorkgroupUtente { Id = Guid.NewGuid(), LoginUser = user, Workgroup = workgroup });
+                db.WorkgroupsUtenti.Add(new WorkgroupUtente { Id = Guid.NewGuid(), LoginUser = salesforce, Workgroup = workgroup, Ruolo = ruolo });
+                var offerta = new OffertaTestata { Id = Guid.NewGuid(), Codice = "OF-2024-7", Descrizione = "Serramenti villa", DataCreazione = DateTime.Now, DataModifica = DateTime.Now, Workgroup = workgroup, Status = Stato.Attivo, CrmId = "OPP-7", RifUtenteCreazione = user };
+                db.OfferteTestata.Add(offerta);
+                db.SaveChanges();
+                return new[] { user.Id, offerta.Id };
+            }
+        }
+
+        [Fact]
+        public void MainPageListsTheOffersOfTheCustomersWorkgroup()
+        {
+            Guid[] stored = pages.Call(StoreCustomerWithAnOffer);
+            var answer = pages.GetAs("Frontend/MainPage.aspx", null, stored[0]);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("OF-2024-7", answer.Body);
+        }
+
+        [Fact]
+        public void OfferShowsTheCodeAndDescriptionOfTheOfferAsked()
+        {
+            Guid[] stored = pages.Call(StoreCustomerWithAnOffer);
+            var answer = pages.GetAs("Frontend/Offer.aspx", "Command=ModifyOfferta&iQuoteOfferta=" + stored[1], stored[0]);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("OF-2024-7", answer.Body);
+            Assert.Contains("Serramenti villa", answer.Body);
+        }
+
+        [Fact]
+        public void SalesforceOfferDocumentsListTheOffersOfTheSignedOpportunity()
+        {
+            Guid[] stored = pages.Call(StoreCustomerWithAnOffer);
+            string signature = ArticleImport.CustomerLogger.ComputeHmacSha256Hex("OPP-7", null);
+            var answer = pages.GetAs("Frontend/SalesforceOfferDocuments.aspx", "iQuoteUser=OPP-7&Signature=" + signature, stored[0]);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("OF-2024-7", answer.Body);
+            Assert.Equal("/Login", pages.GetAs("Frontend/SalesforceOfferDocuments.aspx", "iQuoteUser=OPP-7&Signature=0", stored[0]).Location);
         }
     }
 }

@@ -11,7 +11,9 @@
 <dx:ASPxTextBox ID="TextBoxAlternativeLibraryPath" runat="server" />
 <dx:ASPxComboBox ID="ComboBoxUseAlternativePath" runat="server" OnInit="ComboBoxUseAlternativePath_Init" />
 <dx:ASPxComboBox ID="ComboboxValuta" runat="server" />
-<dx:ASPxDropDownEdit ID="DropDownEditCalculationType" runat="server" />
+<dx:ASPxDropDownEdit ID="DropDownEditCalculationType" runat="server">
+<DropDownWindowTemplate><dx:ASPxListBox ID="ListBox" runat="server" /></DropDownWindowTemplate>
+</dx:ASPxDropDownEdit>
 <dx:ASPxCheckBox ID="CheckBoxAreaDiscount" runat="server" />
 <dx:ASPxCheckBox ID="CheckBoxPrezziLiberi" runat="server" />
 <dx:ASPxCheckBox ID="CheckBoxQuantitaAggiuntivaAccessori" runat="server" />

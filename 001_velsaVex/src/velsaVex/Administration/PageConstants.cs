@@ -60,7 +60,8 @@ namespace velsaVex.Models
     {
         public const string LOGINUSER = "LoggedUser";
         public const string TENANT = "TenantName";
-        public const string WORKGROUP_ID = "LoggedUserWorkOnId";
+        /// <summary>The workgroup whose own options the options page edits (DIM/Login.aspx's LoggedUserWorkOnId is the user's id).</summary>
+        public const string WORKGROUP_ID = "WORKGROUP_ID";
         public const string NUMBERZERO = "0";
     }
 }

@@ -16,6 +16,12 @@
 </Columns>
 </dx:ASPxGridView>
 <asp:HiddenField ID="IdEditedObject" runat="server" />
+<asp:ObjectDataSource ID="LoginUsersDataSource" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="GetLoginUsers" />
+<asp:ObjectDataSource ID="PermissionsDataSource" runat="server" OnSelecting="PermissionsDataSource_Selecting" />
+<asp:ObjectDataSource ID="DataSourceClientOffersLayout" runat="server" />
+<asp:ObjectDataSource ID="DataSourceClientRowsLayout" runat="server" />
+<asp:ObjectDataSource ID="DataSourceWebOffersLayout" runat="server" />
+<asp:ObjectDataSource ID="DataSourceWebRowsLayout" runat="server" />
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
 <asp:Label ID="CurrentIDLabel" runat="server" />
 <dx:ASPxTextBox ID="TextBoxLogName" runat="server" />
@@ -32,12 +38,6 @@
 <asp:Button ID="ButtonOK" runat="server" OnClick="ButtonOK_Click" Text="ButtonOK" />
 <asp:Button ID="Cancel" runat="server" OnClick="Cancel_Click" Text="Cancel" />
 <dx:ASPxGridView ID="GridPermissions" runat="server" OnHtmlRowCreated="GridPermissions_HtmlRowCreated" />
-<asp:ObjectDataSource ID="LoginUsersDataSource" runat="server" TypeName="velsaVex.BLL.OfferteTestataBLL" SelectMethod="GetLoginUsers" />
-<asp:ObjectDataSource ID="PermissionsDataSource" runat="server" OnSelecting="PermissionsDataSource_Selecting" />
-<asp:ObjectDataSource ID="DataSourceClientOffersLayout" runat="server" />
-<asp:ObjectDataSource ID="DataSourceClientRowsLayout" runat="server" />
-<asp:ObjectDataSource ID="DataSourceWebOffersLayout" runat="server" />
-<asp:ObjectDataSource ID="DataSourceWebRowsLayout" runat="server" />
 <asp:Button ID="PopupButton" runat="server" Text="PopupButton" OnClick="PopupButton_Click" />
 <asp:Button ID="ButtonNewUser" runat="server" Text="ButtonNewUser" OnClick="ButtonNewUser_Click" />
 <asp:Button ID="ButtonPrint" runat="server" Text="ButtonPrint" OnClick="ButtonPrint_Click" />

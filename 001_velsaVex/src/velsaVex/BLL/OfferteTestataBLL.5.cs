@@ -589,10 +589,10 @@ namespace velsaVex.BLL
             LoginController lc = new LoginController();
             return lc.GetBrandManagerAdministrators();
         }
-        public List<LoginUser> GetBrandManagersForBrandManagerAdministrator(Guid BrandManagerAdministratorId)
+        public List<LoginUser> GetBrandManagersForBrandManagerAdministrator(Guid parentUserId)
         {
             LoginController lc = new LoginController();
-            return lc.GetUsersForManager(BrandManagerAdministratorId);
+            return lc.GetUsersForManager(parentUserId);
         }
     }
 }

@@ -139,12 +139,14 @@ namespace velsaVex.BLL
             public bool IsGrouped { get; set; }
         }
 
+        [Serializable]
         public class JobTypeSerializable
         {
             public string JobName { get; set; }
             public bool Hidden { get; set; }
         }
 
+        [Serializable]
         public class JobParameterSerializable
         {
             public double? DblValue { get; set; }
@@ -155,6 +157,7 @@ namespace velsaVex.BLL
             public ValueTypes ValueType { get; set; }
         }
 
+        [Serializable]
         public class JobSerializable
         {
             public Guid Id { get; set; }

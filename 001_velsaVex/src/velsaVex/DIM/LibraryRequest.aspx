@@ -11,7 +11,11 @@
 <asp:TextBox ID="txtSearch" runat="server" />
 <asp:Button ID="btnSearch" runat="server" OnClick="BtnSearch_Click" Text="btnSearch" />
 <asp:Button ID="btnRequest" runat="server" OnClick="BtnRequest_Click" Text="btnRequest" />
-<asp:Repeater ID="rptBrands" runat="server" OnItemDataBound="rptBrands_ItemDataBound" />
+<asp:Repeater ID="rptBrands" runat="server" OnItemDataBound="rptBrands_ItemDataBound">
+<HeaderTemplate><table></HeaderTemplate>
+<ItemTemplate><tr id="rowContainer" runat="server"><td><asp:Panel ID="pnlLogo" runat="server"><asp:Image ID="imgLogo" runat="server" /></asp:Panel></td><td><asp:Literal ID="ltDescrizione" runat="server" /></td><td><asp:PlaceHolder ID="phFileTypes" runat="server" /></td><td><asp:PlaceHolder ID="phLanguages" runat="server" /></td><td><asp:Label ID="lblStato" runat="server" /></td><td><asp:Label ID="lblDataRichiesta" runat="server" /></td></tr></ItemTemplate>
+<FooterTemplate></table></FooterTemplate>
+</asp:Repeater>
 <asp:Literal ID="litPageInfo" runat="server" />
 <asp:PlaceHolder ID="phPager" runat="server" />
 <asp:DropDownList ID="ddlPageSize" runat="server" OnSelectedIndexChanged="ddlPageSize_SelectedIndexChanged" />

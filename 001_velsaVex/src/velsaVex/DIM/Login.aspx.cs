@@ -117,10 +117,12 @@ namespace velsaVex.DIM
                         Session["LoggedUserName"] = result.LogName;
                         Session["LoggedUserWorkOnId"] = result.Id;
                         Session["TenantName"] = IQuoteContext.TENANTIQUOTENAME;
-                        // The customer pages (Frontend) read the user, his name, e-mail and workgroup under keys of their own.
-                        Session["userId"] = Session["OffertaCliente"] = Session["UtenteId"] = Session["AuxLoginIdData"] = result.Id;
+                        // The customer pages (Frontend) read the user, his name, e-mail, type and workgroup under keys of their own;
+                        // the brand managers page reads him as the parent of his managers.
+                        Session["userId"] = Session["OffertaCliente"] = Session["UtenteId"] = Session["AuxLoginIdData"] = Session["_ParentUserId"] = result.Id;
                         Session["username"] = Session["OffertaClienteUsername"] = result.LogName;
                         Session["Email"] = result.Email;
+                        Session["BackOfficeUserType"] = result.Tipo;
                         Session["AziendaId"] = Session[Frontend.PermessiUtenti.Pubblica_Layout_Report_Web_Guid] = entities.WorkgroupsUtenti.Where(w => w.LoginUser_Id == result.Id).Select(w => w.Workgroup_Id).FirstOrDefault() ?? Guid.Empty;
 
                         if (Session["StoreCliente"] != null && (result.Tipo == TipoUser.Customer || result.Tipo == TipoUser.CustomerAdministrator))

@@ -32,6 +32,8 @@
 </asp:ObjectDataSource>
 <dx:ASPxGridView ID="GridListaOfferte" runat="server" DataSourceID="ObjectDataSource1" KeyFieldName="Id" OnDataBound="GridListaOfferte_DataBound" OnLoad="GridListaOfferte_Load" OnCustomColumnDisplayText="GridListaOfferte_CustomColumnDisplayText" AutoGenerateColumns="false">
 <Columns>
+<dx:GridViewDataTextColumn FieldName="Codice" />
+<dx:GridViewDataTextColumn FieldName="Descrizione" />
 <dx:GridViewDataTextColumn FieldName="ofrSalesTotCurrency" />
 <dx:GridViewDataTextColumn FieldName="salesPercentage" />
 <dx:GridViewDataTextColumn FieldName="costs" />

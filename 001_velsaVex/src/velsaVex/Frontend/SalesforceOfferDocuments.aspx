@@ -12,8 +12,21 @@
 <dx:ASPxComboBox ID="ComboboxLingua" runat="server" OnLoad="ComboboxLingua_Load" />
 <asp:Button ID="DoNothing" runat="server" Text="DoNothing" />
 <asp:Label ID="CodiceOfferta" runat="server" />
-<asp:ObjectDataSource ID="ObjectDataSource1" runat="server" />
-<dx:ASPxGridView ID="GridListaOfferte" runat="server" OnDataBound="GridListaOfferte_DataBound" />
+<asp:ObjectDataSource ID="ObjectDataSource1" runat="server" TypeName="velsaVex.BLL.SalesforceDocumentsBLL" SelectMethod="GetOfferteConDettagliOpportunity" CacheKeyDependency="OpportunityOffers">
+<SelectParameters>
+<asp:SessionParameter Name="UserId" SessionField="session_login_user" />
+<asp:SessionParameter Name="Username" SessionField="session_username" />
+<asp:Parameter Name="Workgroup" />
+<asp:CookieParameter Name="SessionId" CookieName="ASP.NET_SessionId" />
+<asp:QueryStringParameter Name="OpportunityId" QueryStringField="iQuoteUser" />
+</SelectParameters>
+</asp:ObjectDataSource>
+<dx:ASPxGridView ID="GridListaOfferte" runat="server" OnDataBound="GridListaOfferte_DataBound" DataSourceID="ObjectDataSource1" KeyFieldName="Id" AutoGenerateColumns="false">
+<Columns>
+<dx:GridViewDataTextColumn FieldName="Codice" />
+<dx:GridViewDataTextColumn FieldName="Descrizione" />
+</Columns>
+</dx:ASPxGridView>
 <dx:ASPxPopupControl ID="AddEditWindow" runat="server">
 <dx:ASPxTextBox ID="OldPasswordTextBox" runat="server" Password="true" />
 <dx:ASPxTextBox ID="NewPasswordTextBox" runat="server" Password="true" />
