@@ -100,9 +100,16 @@ namespace velsaVex.BLL
         public class BrandWithState
         {
             public Guid Id { get; set; }
-            public BrandState Stato { get; set; }
+            public BrandState? Stato { get; set; }
             public string Descrizione { get; set; }
             public Brand RifBrand { get; set; }
+            /// <summary>The group brand this brand is listed under.</summary>
+            public Brand Parent { get; set; }
+            public string LogoPath { get; set; }
+            public string FileTypes { get; set; }
+            public string Languages { get; set; }
+            /// <summary>When the user last asked for the brand.</summary>
+            public DateTime? Data_Richiesta { get; set; }
             public bool IsGroupBrand { get; set; }
             /// <summary>True for a group brand, listed above the brands under it.</summary>
             public bool IsFather { get; set; }
@@ -132,12 +139,14 @@ namespace velsaVex.BLL
             public bool IsGrouped { get; set; }
         }
 
+        [Serializable]
         public class JobTypeSerializable
         {
             public string JobName { get; set; }
             public bool Hidden { get; set; }
         }
 
+        [Serializable]
         public class JobParameterSerializable
         {
             public double? DblValue { get; set; }
@@ -148,6 +157,7 @@ namespace velsaVex.BLL
             public ValueTypes ValueType { get; set; }
         }
 
+        [Serializable]
         public class JobSerializable
         {
             public Guid Id { get; set; }
