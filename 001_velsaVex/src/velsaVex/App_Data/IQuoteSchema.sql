@@ -505,6 +505,7 @@ CREATE TABLE [ListiniOfferte] (
     [CambioValutaListino] float,
     [ListinoCosto_Id] uniqueidentifier,
     [CambioValutaListinoCosto] float,
+    [CambioValutaDefault] float,
     [Offerta_Id] uniqueidentifier,
     [Sconto1] float,
     [Sconto2] float,

@@ -69,6 +69,7 @@ namespace velsaVex.DataExchange
             return CreatedAtRoute("", null, r);
         }
 
+        [NonAction]
         public OffertaTestata ImportOfferta(DataRow dr, ref List<ReturnValue.IdMap> Maps)
         {
             // Each column read from the row must exist in the TT_Testa schema, or the DataRow

@@ -25,6 +25,8 @@ namespace velsaVex.Models
         public Guid? ListinoCosto_Id { get; set; }
         public virtual Listino ListinoCosto { get; set; }
         public double? CambioValutaListinoCosto { get; set; }
+        /// <summary>Cambio fisso della valuta di default, annullato quando il CRM aggiorna l'offerta.</summary>
+        public double? CambioValutaDefault { get; set; }
 
         [ForeignKey("Offerta")]
         public Guid? Offerta_Id { get; set; }
