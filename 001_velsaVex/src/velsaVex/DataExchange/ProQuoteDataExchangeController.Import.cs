@@ -127,8 +127,8 @@ namespace velsaVex.DataExchange
         }
 
         /// <summary>
-        /// The offer's additional costs from EP_RifDefinizioni: XML entries (as ProQuote's fields
-        /// hold their lists, see ParseRecords) with descrizione, costo and vendita. An entry with
+        /// The offer's additional costs from EP_RifDefinizioni: XML entries (ProQuote's fields hold
+        /// their lists as XML, as the library tool's ParseExportRows reads them) with descrizione, costo and vendita. An entry with
         /// no cost and no sale price is left out, as the special offer import does. Gives the
         /// number of costs added.
         /// </summary>
