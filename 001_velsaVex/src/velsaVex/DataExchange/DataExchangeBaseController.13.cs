@@ -13,6 +13,44 @@ namespace velsaVex.DataExchange
     public partial class DataExchangeBaseController : ApiController
     {
         /// <summary>
+        /// All three branches add the same four entries, each mapped to itself, so the result does
+        /// not depend on the parent. The Parent null check guards the Descrizione access.
+        /// </summary>
+        internal Dictionary<string, string> BuildColumnMap(Brand brand)
+        {
+            var dictionary = new Dictionary<string, string>();
+
+            if (brand.Parent != null)
+            {
+                if (brand.Parent.Descrizione.Equals("BP", StringComparison.OrdinalIgnoreCase))
+                {
+                    dictionary.Add("ADMIN", "ADMIN");
+                    dictionary.Add("BP", "BP");
+                    dictionary.Add("QUALITY1", "QUALITY1");
+                    dictionary.Add("Quality One", "Quality One");
+                }
+                else
+                {
+                    dictionary.Add("ADMIN", "ADMIN");
+                    dictionary.Add("BP", "BP");
+                    dictionary.Add("QUALITY1", "QUALITY1");
+                    dictionary.Add("Quality One", "Quality One");
+
+                }
+            }
+            else
+            {
+
+                dictionary.Add("ADMIN", "ADMIN");
+                dictionary.Add("BP", "BP");
+                dictionary.Add("QUALITY1", "QUALITY1");
+                dictionary.Add("Quality One", "Quality One");
+
+            }
+            return dictionary;
+        }
+
+        /// <summary>
         /// Procedura di copia dei files sul server specificato
         /// </summary>
         /// <param name="listFrom">Elenco dei files da trasferire</param>
@@ -152,6 +190,74 @@ namespace velsaVex.DataExchange
                             ErrorMessage = ex.Message
                         }.WriteLogEntry();
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Subfolders of the source are flattened: only the file name is kept under the brand
+        /// library folder.
+        /// </summary>
+        internal virtual void CopyLibraryFiles(List<string> listFrom, ref List<string> listTo,
+            string BrandPath, Brand brand, ref List<string> filesMd5, Guid? idServer)
+        {
+            bool ret = true;
+            double percentual = (100 / (listFrom.Count == 0 ? 1 : listFrom.Count));
+            ThreadManagerController.SetStatus(idServer, "BaseFolder_Files");
+
+
+            bool updated = false;
+
+            foreach (var item in listFrom)
+            {
+                string sourceFile = item; // Files to copy.
+                string DestinationFile = Path.Combine(IQuoteContext.LibPath, BrandPath, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(sourceFile)); // Destination Files.
+
+                //Creazione del folder di destinazione
+                DirectoryInfo dirInfo = Directory.CreateDirectory(Path.GetDirectoryName(DestinationFile));
+
+                ThreadManagerController.IncrementMainProgress(idServer, percentual);
+                if (File.Exists(DestinationFile))
+                {
+                    listTo.Add(DestinationFile);
+
+                    // Existing targets are handed to ConvertImageIfChanged, and its result is ORed
+                    // into updated.
+                    updated |= ConvertImageIfChanged(item, DestinationFile, ref filesMd5, idServer, brand);
+
+                }
+                else
+                {
+                    try
+                    {
+                        listTo.Add(DestinationFile);
+                        filesMd5.Add(DestinationFile);
+                        File.Copy(sourceFile, DestinationFile, true); // Copy from one location to another.
+                        updated = ret;
+
+                    }
+                    catch (Exception ex)
+                    {
+                        if (idServer != null)
+                        {
+                            new DataExchangeWriteLog(idServer, null, true)
+                            {
+                                ProcessName = "Copia file --> " + brand.Descrizione,
+                                ErrorID = 4317,
+                                ErrorMessage = ex.Message
+                            }.WriteLogEntry();
+
+                        }
+
+                        new DataExchangeWriteLog()
+                        {
+                            ProcessName = "Copia file --> " + brand.Descrizione,
+                            ErrorID = 4317,
+                            ErrorMessage = ex.Message
+                        }.WriteLogEntry();
+                    }
+
+
                 }
             }
         }
@@ -491,6 +597,12 @@ namespace velsaVex.DataExchange
                 return attachmentsFile[0];
             }
 
+        }
+
+        internal bool BothFilesExist(string LocalFile, string ExchangeFile)
+        {
+            // The single & evaluates both File.Exists calls every time.
+            return File.Exists(LocalFile) & File.Exists(ExchangeFile);
         }
 
     }

@@ -10,6 +10,106 @@ namespace velsaVex.DataExchange
 {
     public partial class DataExchangeBaseController : ApiController
     {
+        internal void RunBatchCleanup(List<string> Lista)
+        {
+            string add = ResourceStrings.StringTable.GetParameterName(1004430);
+            string removebefore = ResourceStrings.StringTable.GetParameterName(1004515);
+            string removeafter = ResourceStrings.StringTable.GetParameterName(1004596);
+            string sql = ResourceStrings.StringTable.GetParameterName(1004697);
+            string sqlbefore = ResourceStrings.StringTable.GetParameterName(1004782);
+            DataExchangeWriteLog lg = new DataExchangeWriteLog { ProcessName = ResourceStrings.StringTable.GetParameterName(988554), RowNumber = -1 };
+            lg.ErrorMessage = Lista.Count.ToString();
+            lg.WriteLogEntry();
+            // An empty list only logs its count. ElementAt(0) below also needs at least one entry.
+            if (Lista.Count > 0)
+            {
+                var c = ChunkRows(Lista, ChunkSize).ToList();
+                int n = 0;
+                foreach (var item in c)
+                {
+                    n++;
+                    List<string> Lines = new List<string>();
+                    Lines.Add(ResourceStrings.StringTable.GetParameterName(1004875));
+                    Lines.Add(ResourceStrings.StringTable.GetParameterName(1004880));
+                    Lines.Add(ResourceStrings.StringTable.GetParameterName(1004068));
+                    // Each file adds six lines after the three header lines, so a batch of 100
+                    // files produces 303 lines.
+                    foreach (string f in item)
+                    {
+                        string l = string.Format(ResourceStrings.StringTable.GetParameterName(1004075), f, add);
+                        Lines.Add(l);
+                        l = string.Format(ResourceStrings.StringTable.GetParameterName(1004939), f.Replace(ResourceStrings.StringTable.GetParameterName(1005010), ResourceStrings.StringTable.GetParameterName(1005017)), removebefore);
+                        Lines.Add(l);
+                        l = string.Format(ResourceStrings.StringTable.GetParameterName(1004075), f, sqlbefore);
+                        Lines.Add(l);
+                        l = string.Format(ResourceStrings.StringTable.GetParameterName(1004075), f.Replace(ResourceStrings.StringTable.GetParameterName(1005010), ResourceStrings.StringTable.GetParameterName(1005017)), removeafter);
+                        Lines.Add(l);
+                        l = string.Format(ResourceStrings.StringTable.GetParameterName(1005024), Path.Combine(Path.GetDirectoryName(f), ResourceStrings.StringTable.GetParameterName(5945), Path.GetFileName(f.Replace(ResourceStrings.StringTable.GetParameterName(1005010), ""))), f.Replace(ResourceStrings.StringTable.GetParameterName(1005010), ""));
+                        Lines.Add(l);
+                        l = string.Format(ResourceStrings.StringTable.GetParameterName(1004075), f.Replace(ResourceStrings.StringTable.GetParameterName(1005010), ""), sql);
+                        Lines.Add(l);
+                    }
+                    // The batch is logged before the file is written, so a failed write can still
+                    // be tied to batch n of c.Count.
+                    new DataExchangeWriteLog { ProcessName = ResourceStrings.StringTable.GetParameterName(1004164), RowNumber = -1, ErrorMessage = string.Format(ResourceStrings.StringTable.GetParameterName(1004221), n, c.Count, item.Count) }.WriteLogEntry();
+                    WriteFileAndLog(Lines, ex => new DataExchangeWriteLog { ProcessName = ResourceStrings.StringTable.GetParameterName(1004164), RowNumber = -1, ErrorMessage = ex.Message }.WriteLogEntry());
+                }
+                // The cleanup root is the grandparent of the first entry. For example,
+                // "C:\lib\A\B\f.x" gives "C:\lib\A". Every entry is assumed to live under that
+                // folder.
+                string dir = Path.GetDirectoryName(Path.GetDirectoryName(Lista.ElementAt(0)));
+                List<string> Arr = Directory.GetFiles(dir, ResourceStrings.StringTable.GetParameterName(1004270), SearchOption.AllDirectories).ToList();
+                // Deletion runs only after all batches are written. Each file is deleted on its
+                // own, so a locked file does not stop the rest.
+                foreach (string A0 in Arr)
+                {
+                    try
+                    {
+                        File.Delete(A0);
+                    }
+                    catch { }
+                }
+                Arr = Directory.GetFiles(dir, ResourceStrings.StringTable.GetParameterName(1004281), SearchOption.AllDirectories).ToList();
+                foreach (string A1 in Arr)
+                {
+                    try
+                    {
+                        File.Delete(A1);
+                    }
+                    catch { }
+
+                }
+                Arr = Directory.GetFiles(dir, ResourceStrings.StringTable.GetParameterName(1005063), SearchOption.AllDirectories).ToList();
+                foreach (string A2 in Arr)
+                {
+                    try
+                    {
+                        File.Delete(A2);
+                    }
+                    catch { }
+                }
+                Arr = Directory.GetFiles(dir, ResourceStrings.StringTable.GetParameterName(1005080), SearchOption.AllDirectories).ToList();
+                foreach (string A3 in Arr)
+                {
+                    try
+                    {
+                        File.Delete(A3);
+                    }
+                    catch { }
+                }
+            }
+
+        }
+
+        private void OnEntryWritten(object sender, EntryWrittenEventArgs e)
+        {
+            // Only entries with InstanceId 999 set entryWrittenSignal. All other entries are
+            // ignored.
+            if (e.Entry.InstanceId == 999)
+            {
+                entryWrittenSignal.Set();
+            }
+        }
         /// <summary>
         /// Every path through here calls CompleteThread exactly once: with false from either catch
         /// (returning early) and with true only after the archive is built. The finally log runs in

@@ -255,6 +255,50 @@ namespace velsaVex.DataExchange
             ThreadManagerController.CompleteThread(IdThread, true);
         }
 
+        void SendToPipe(string message)
+        {
+            try
+            {
+                // Connects to a pipe named "Ipc" on the local machine, write-only, and waits at
+                // most 2000 ms.
+                using ( NamedPipeClientStream client = new NamedPipeClientStream( ".", "Ipc", PipeDirection.Out ) )
+                {
+
+                    try
+                    {
+                        // A connect failure is logged here and execution goes on to the write.
+                        // Errors from writing are logged by the outer handler, and nothing is
+                        // thrown to the caller.
+                        client.Connect(2000);
+                    }
+                    catch ( Exception ex )
+                    {
+                        new DataExchangeWriteLog
+                        {
+                            ProcessName = "InstallBackOffice",
+                            ErrorID = 6077,
+                            ErrorMessage = ex.Message
+                        }.WriteLogEntry();
+                    }
+
+                    using ( StreamWriter asw = new StreamWriter(client) )
+                    {
+                        asw.WriteLine(message);
+
+                    }
+                }
+            }
+            catch ( Exception ex )
+            {
+                new DataExchangeWriteLog
+                {
+                    ProcessName = "InstallBackOffice",
+                    ErrorID = 6087,
+                    ErrorMessage = ex.Message
+
+                }.WriteLogEntry();
+            }
+        }
         internal string GetFieldString(DataRow dr, string nomeCol)
         {
             try
