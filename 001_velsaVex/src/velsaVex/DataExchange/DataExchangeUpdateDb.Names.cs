@@ -14,8 +14,11 @@ namespace velsaVex.DataExchange
         private int UpdateArticleCore(Guid? threadId, bool fromImport, IQuoteContext context) => SyncAllTables(threadId, fromImport, context);
         private int SyncCatalogData(Guid? threadId, bool fromImport, IQuoteContext context) => SynchronizeCatalog(threadId, fromImport, context);
 
-        /// <summary>The process name the price-list synchronisation logs under, as the other table synchronisations do.</summary>
-        private string ProcessName => "DataExchange.Update";
+        /// <summary>
+        /// The process name the price-list synchronisation logs under. The code never shows its value (the other
+        /// synchronisations log under different literals), so it is its own name.
+        /// </summary>
+        private string ProcessName => nameof(ProcessName);
 
         private SqlCommand CreateCommand(object entity, SqlConnection connection, bool toAdd) => BuildSqlCommand(entity, connection, toAdd);
         private SqlCommand AddInsert(object entity, SqlConnection connection, bool toAdd) => BuildSqlCommand(entity, connection, toAdd);
