@@ -272,7 +272,7 @@ namespace ArticleImport {
 
         private sealed class BrandScope2 {
 
-            public velsaVex.Models.Brand Brand2;
+            public velsaVex.Models.Brand BrandItem;
         }
         private sealed class ArticleScope {
             public velsaVex.Models.Articolo Article;

@@ -116,7 +116,7 @@ namespace velsaVex.DataExchange
                 // The article file is stamped with the next version, LastUpdateVersion + 1,
                 // matching the second number in its file name; with version 4 the name carries 4
                 // and 5.
-                ProcessBrandExchange(DataExchangeType.Article, brand.Descrizione, brand.LastUpdateVersion.GetValueOrDefault() + 1);
+                WriteFileInfo(DataExchangeType.Article, brand.Descrizione, brand.LastUpdateVersion.GetValueOrDefault() + 1);
 
                 //creaFile xml di metadata 
                 if (!ixmelixController.GenerateMetaFileXml(StringTable.GetParameterName(989827), context, processId)) throw new Exception(StringTable.GetParameterName(994847));
@@ -197,7 +197,7 @@ namespace velsaVex.DataExchange
 
                 // Uses the reloaded version without adding one, since the article step has already
                 // advanced it.
-                ProcessBrandExchange(DataExchangeType.Navigation, brand.Descrizione, brand.LastUpdateVersion.GetValueOrDefault());
+                WriteFileInfo(DataExchangeType.Navigation, brand.Descrizione, brand.LastUpdateVersion.GetValueOrDefault());
 
                 if (!ixmelixController.GenerateMetaFileXml(StringTable.GetParameterName(989827), context, processId)) throw new Exception(StringTable.GetParameterName(994847));
 

@@ -134,7 +134,7 @@ namespace velsaVex.DataExchange
                 //il primo giro aggiorno gli articoli
                 if (!brandAU.ArticlesDone)
                 {
-                    bool ret = ProcessBrandExchange(DataExchangeType.Article, b.Descrizione, targetVersion);
+                    bool ret = LoadDataExchange(DataExchangeType.Article, b.Descrizione, targetVersion);
                     // Take the version reported by the loaded exchange. If the brand is not in
                     // that list, LastUpdateVersion becomes null and is then read as 0.
                     CurrentExchange.Brand = CurrentExchange.Brand ?? b;
@@ -307,7 +307,7 @@ namespace velsaVex.DataExchange
                     // The navigation file uses its own separator, so its name does not clash with
                     // the article file for the same versions.
                     string resultXmlName = b.Descrizione + StringTable.GetParameterName(995658) + doneV.ToString() + StringTable.GetParameterName(929460) + targetVersion.ToString() + StringTable.GetParameterName(926566);
-                    ProcessBrandExchange(DataExchangeType.Navigation, b.Descrizione, targetVersion);
+                    LoadDataExchange(DataExchangeType.Navigation, b.Descrizione, targetVersion);
                     CurrentExchange.Brand = CurrentExchange.Brand ?? b;
 
                     // A new exchange object is created for navigation, so the vendors are imported
