@@ -15,7 +15,7 @@ namespace ArticleImport
 
         /// <summary>One connection of a row (AccessoryLinkImportController.BuildArticleLinkValue).</summary>
         private string ImportArticleConnection(DataRow row, string column, IDictionary<string, Allacciamento> connections, Articolo article, Brand brand, IQuoteContext context, ref int errors, velsaVex.DataExchange.DataExchange exchange) =>
-            new AccessoryLinkImportController().BuildArticleLinkValue(row, column, connections, article, brand, context, ref errors, exchange);
+            new AccessoryLinkImportController { de = exchange }.BuildArticleLinkValue(row, column, connections, article, brand, context, ref errors, exchange);
 
         /// <summary>The navigation step (ArticleDescriptionImporter.ImportBrandNavigation) into this exchange.</summary>
         internal int ImportNavigation(DataTable table, IQuoteContext context, Brand brand, Guid? threadId) =>
