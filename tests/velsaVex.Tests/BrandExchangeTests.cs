@@ -175,7 +175,10 @@ namespace velsaVex.Tests
             Assert.Equal(true, info.Result);
             Assert.False(ThreadManagerController.IsBrandImporting("ACME>DOORS"));
             using (var db = new IQuoteContext())
+            {
                 Assert.Equal(new[] { "D1", "D2" }, db.Articoli.Where(a => a.RifBrand.Descrizione == "ACME DOORS LIBRARY").Select(a => a.Codice).OrderBy(c => c).ToList());
+                Assert.Equal(1, db.Brands.Single(b => b.Descrizione == "ACME DOORS LIBRARY").LastUpdateVersion);
+            }
         }
 
         [Fact]

@@ -85,24 +85,6 @@ namespace velsaVex.Tests
         }
 
         [Fact]
-        public void CustomBrandLibraryImportLoadsTheArticlesOfItsWorkbook()
-        {
-            string lib = FreshDatabase();
-            string workbook = Path.Combine(lib, "upload", "Listino.xlsx");
-            Workbook(workbook, "F100", "F200");
-            Directory.CreateDirectory(Path.Combine(lib, "Temp"));
-            velsaVex.Helper.ZipUtils.ZipCryptedFiles(Path.Combine(lib, "Temp", "acme_doors.zip"), null, new List<string> { workbook }, null, false, true);
-
-            // As BrandController.ImportCustomBrandInternal runs it: the brand is made, the zip
-            // unpacked into its library and imported.
-            new DataExchangeBaseController().InternalImportCustomBrand(null, "acme", "doors", "acme_doors");
-
-            Assert.Equal(new[] { "F100", "F200" }, BrandArticles("ACME DOORS LIBRARY"));
-            using (var db = new IQuoteContext())
-                Assert.Equal(1, db.Brands.Single(b => b.Descrizione == "ACME DOORS LIBRARY").LastUpdateVersion);
-        }
-
-        [Fact]
         public void BrandLibraryWithoutWorkbookImportsNothing()
         {
             FreshDatabase();
