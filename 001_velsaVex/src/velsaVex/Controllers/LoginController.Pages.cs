@@ -1,4 +1,3 @@
-using ArticleImport;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -147,44 +146,5 @@ namespace velsaVex.Controllers
 
         }
 
-        internal bool ResetPassword(string Token, string newPassWord) {
-            LoginUser r = null;
-            bool result = true;
-            try
-            {
-                r = this.db.LoginUsers.FirstOrDefault(p => p.Token == Token);
-                if (r == null)
-                {
-                    return false;
-                }
-
-                r.LogPwd = newPassWord;
-                r.Token = null;
-                r.CambioPassword = false;
-
-                int c = this.db.SaveChanges();
-                return true;
-            }
-            catch (Exception e) {
-                DataExchangeWriteLog dataExchange = new DataExchangeWriteLog() { ErrorID = 5607, ErrorMessage = e.Message };
-                dataExchange.WriteELMAH();
-                result = false;
-                return false;
-            }
-            finally
-            {
-                if (IQuoteContext.TipoServer == Enums.TipoServer.DranedexServer & result && r != null)
-                {
-                    if (r.Tipo.GetValueOrDefault() == Enums.TipoUser.Customer)
-                    {
-                        CustomerLogger externalManager = new CustomerLogger();
-                        string strCredentials = "&username=" + r.LogName + "&password=" + r.LogPwd;
-                        externalManager.ChangePassword(strCredentials);
-                    }
-                }
-            }
-
-
-        }
     }
 }
