@@ -218,7 +218,39 @@ namespace velsaVex.BLL
       return _lstPreferenzaReport;
     }
 
+    public string RetrieveBrandLogoPath(Brand brand)
+    {
+      if (brand == null)
+        return null;
 
+      try
+      {
+        // Collapses doubled backslashes. Both "\\\\" and @"\\" are two backslash characters, so
+        // four in a row become one after two passes (e.g. "C:\\\\Logos" → "C:\Logos"). A null
+        // LibraryFolder formats to "", so this returns an empty string, not null.
+        return string.Format("{0}", brand.LibraryFolder).Replace("\\\\", "\\").Replace(@"\\", "\\").Replace("\\\\", "\\");
+      }
+      catch { return null; }
+    }
+
+    public string RetrieveBrandLogoPathForRequests(Brand brand)
+    {
+      if (brand == null)
+        return null;
+
+      try
+      {
+        // A null LibraryFolder formats to an empty string, which is then mapped to null;
+        // RetrieveBrandLogoPath returns "" in that case instead.
+        string destinationPath = string.Format("{0}", brand.LibraryFolder);
+
+        if (!string.IsNullOrEmpty(destinationPath))
+          return destinationPath;
+        else
+          return null;
+      }
+      catch { return null; }
+    }
 
     public List<JobSerializable> RetrieveJobsToReturnLocal(JobController JobController, TerminatedJobs TerminatedJobs)
     {

@@ -167,6 +167,24 @@ namespace velsaVex.Controllers
             }
         }
 
+        internal Brand FindBrandById(Guid Id)
+        {
+            try
+            {
+                return db.Brands.FirstOrDefault(x => x.Id == Id);
+            }
+            catch (Exception ex)
+            {
+                new DataExchangeWriteLog
+                {
+                    ErrorID = 3005,
+                    ErrorMessage = ex.Message
+                }.WriteLogEntry();
+                // Null both when no brand has this Id and when the query fails.
+                return null;
+            }
+        }
+
         internal bool ExportBrandInternal(Guid ThreadId, bool isMainThread, double percentage, List<Guid> ListiniDaEsportare, Guid BrandId, string FileName,
             bool EsportaFileTechnics, bool EsportaDwg, bool EsportaRfa, bool EsportaImmagini, string Password)
         {

@@ -26,23 +26,5 @@ namespace velsaVex.Controllers
                 return null;
             }
         }
-
-        internal Brand FindBrandById(Guid Id)
-        {
-            try
-            {
-                return db.Brands.FirstOrDefault(x => x.Id == Id);
-            }
-            catch (Exception ex)
-            {
-                new DataExchangeWriteLog
-                {
-                    ErrorID = 3005,
-                    ErrorMessage = ex.Message
-                }.WriteLogEntry();
-                // Null both when no brand has this Id and when the query fails.
-                return null;
-            }
-        }
     }
 }

@@ -41,6 +41,42 @@ namespace velsaVex.Controllers
             return false;
         }
 
+        internal LoginUser GetParentUser(Guid UserID) 
+        {
+            try
+            {
+                return this.db.LoginUsers.Include(p => p.Parent).Where(p => p.Id == UserID).FirstOrDefault();
+            }
+            catch (Exception e) {
+                DataExchangeWriteLog dataExchange = new DataExchangeWriteLog() { ErrorID = 4906, ErrorMessage = e.Message };
+                dataExchange.WriteELMAH();
+                return null;
+            }
+
+
+        }
+
+        internal LoginUser GetUserWithActiveChildren(Guid LoginUserID) 
+        {
+            try
+            {
+                LoginUser user = this.db.LoginUsers.Include(p => p.Parent).Include(o => o.Childrens).Where(p => p.Id == LoginUserID && p.Status != Stato.Cancellato).FirstOrDefault();
+                if (user != null)
+                {
+                    int removed = user.Childrens.RemoveAll(p => p.Status == Stato.Cancellato);
+                }
+                return user;
+
+            }
+            catch (Exception e)
+            {
+                DataExchangeWriteLog dataExchange = new DataExchangeWriteLog() { ErrorID = 3285, ErrorMessage = e.Message };
+                dataExchange.WriteELMAH();
+                return null;
+            }
+
+        }
+
         internal bool ResetPassword(string Token, string newPassWord) {
             LoginUser r = null;
             bool result = true;

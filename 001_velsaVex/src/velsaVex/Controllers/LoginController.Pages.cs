@@ -109,42 +109,5 @@ namespace velsaVex.Controllers
             string body = string.Format("{0}<br/>{1}<br/><a href=\"{2}\">{2}</a>", user.CognomeNome, user.LogName, link);
             return ArticleImport.CustomerLogger.SendMail(body, "velsaVex", user.Email, true, false, false, null, null) ? 200 : 500;
         }
-
-        internal LoginUser GetParentUser(Guid UserID) 
-        {
-            try
-            {
-                return this.db.LoginUsers.Include(p => p.Parent).Where(p => p.Id == UserID).FirstOrDefault();
-            }
-            catch (Exception e) {
-                DataExchangeWriteLog dataExchange = new DataExchangeWriteLog() { ErrorID = 4906, ErrorMessage = e.Message };
-                dataExchange.WriteELMAH();
-                return null;
-            }
-
-
-        }
-
-        internal LoginUser GetUserWithActiveChildren(Guid LoginUserID) 
-        {
-            try
-            {
-                LoginUser user = this.db.LoginUsers.Include(p => p.Parent).Include(o => o.Childrens).Where(p => p.Id == LoginUserID && p.Status != Stato.Cancellato).FirstOrDefault();
-                if (user != null)
-                {
-                    int removed = user.Childrens.RemoveAll(p => p.Status == Stato.Cancellato);
-                }
-                return user;
-
-            }
-            catch (Exception e)
-            {
-                DataExchangeWriteLog dataExchange = new DataExchangeWriteLog() { ErrorID = 3285, ErrorMessage = e.Message };
-                dataExchange.WriteELMAH();
-                return null;
-            }
-
-        }
-
     }
 }

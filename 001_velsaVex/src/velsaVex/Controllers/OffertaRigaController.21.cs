@@ -9,6 +9,59 @@ namespace velsaVex.Controllers
 {
     public partial class OffertaRigaController : ControllerBase<OffertaRiga>
     {
+        /// <summary>
+        /// Keeps the row's product and cost price lists only if the header still offers them, then
+        /// mirrors the result into the foreign-key Id fields. Any failure is logged under 3106 and
+        /// the row is left as far as it got.
+        /// </summary>
+        private void SyncListinoReferences(OffertaRiga offertaRiga)
+        {
+            try
+            {
+                // Carico la testata della riga offerta con i suoi listini
+                OffertaTestata testata = db.OfferteTestata
+                    .Include(x => x.Listini.Select(li => li.Listino))
+                    .Include(x => x.Listini.Select(li => li.ListinoCosto))
+                    .Where(x => x.Id == offertaRiga.RifIdOfferta.Id)
+                    .FirstOrDefault();
+
+                // With no header found, or a header without a price-list collection, both
+                // references are cleared.
+                if (testata != null && testata.Listini != null)
+                {
+                    // Se il ListinoProdotto della riga non è tra quelli della testata lo azzero
+                    if (offertaRiga.RifIdListino != null)
+                    {
+                        // A match is by Id only, so a price list detached from the context still
+                        // counts if its Id is on the header.
+                        if (testata.Listini.Where(li => li.Listino != null && li.Listino.Id == offertaRiga.RifIdListino.Id).FirstOrDefault() == null)
+                        {
+                            offertaRiga.RifIdListino = null;
+                        }
+                    }
+
+                    // Se il ListinoCosto della riga non è tra quelli della testata lo azzero
+                    if (offertaRiga.RifIdListinoCosto != null && testata.Listini.Where(li => li.ListinoCosto != null && li.ListinoCosto.Id == offertaRiga.RifIdListinoCosto.Id).FirstOrDefault() == null)
+                    {
+                        offertaRiga.RifIdListinoCosto = null;
+                    }
+                }
+                else
+                {
+                    offertaRiga.RifIdListino = null;
+                    offertaRiga.RifIdListinoCosto = null;
+                }
+
+                // The scalar Ids are set from the navigation properties so both agree when saved;
+                // a cleared reference yields a null Id.
+                offertaRiga.RifIdListino_Id = offertaRiga.RifIdListino?.Id;
+                offertaRiga.RifIdListinoCosto_Id = offertaRiga.RifIdListinoCosto?.Id;
+            }
+            catch (Exception e)
+            {
+                new DataExchange.DataExchangeWriteLog { ErrorID = 3106, ErrorMessage = e.Message }.WriteLogData();
+            }
+        }
 
         /// <summary>
         /// Marks the chosen kinds of drawing handles for deletion on this row, on its connections

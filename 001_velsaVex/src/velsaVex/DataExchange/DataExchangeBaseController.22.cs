@@ -118,7 +118,60 @@ namespace velsaVex.DataExchange
             }
         }
 		
+		/// <summary>
+		/// Funzione di archiviazione dei file nella cartella dei vecchi zip
+		/// </summary>
+        internal void ArchiveFiles(List<string> zipnames, string OldFileZipFolder)
+        {
+            try
+            {
+                var destinationDir = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(LibPath)), Resources.OldZipFileName, OldFileZipFolder);
+                if (!Directory.Exists(Path.GetDirectoryName(destinationDir)))
+                    Directory.CreateDirectory(Path.GetDirectoryName(destinationDir));
+                if (zipnames.Count == 0)
+                    return;
+                var file_delete = ZipUtils.CreateZipFromPaths(destinationDir, zipnames);
 
+            }
+            catch (Exception x)
+            {
+                new DataExchangeWriteLog { ProcessName = Resources.DataExchangeLog_DELETE_ZIP_FILE, ErrorID = 4303, ErrorMessage = x.Message }.WriteLogEntry();
+            }
+
+        }
+
+		/// <summary>
+		/// Funzione di aggiornamento del codice Hash per il file passato per parametro.
+		/// </summary>
+        internal void RecordFileHash(string cfgpath, IQuoteContext context = null)
+        {
+            new FileInfo(cfgpath);
+            string hashString = null;
+            try
+            {
+                var mhash = new FileHashTable();
+                using (var md5 = MD5.Create())
+                {
+                    using (var stream = File.OpenRead(cfgpath))
+                    {
+                        hashString = BitConverter.ToString(md5.ComputeHash(stream)).Replace("-", "");
+                    }
+                }
+                mhash.FileName = Path.GetFileName(cfgpath);
+                var row = context.FileHashTable.FirstOrDefault(x => x.FileName.Equals(mhash.FileName, StringComparison.OrdinalIgnoreCase));
+                mhash.FileHash = hashString;
+                if (row != null)
+                    row.FileHash = hashString;
+                else
+                    context.FileHashTable.Add(mhash);
+                var res = context.SaveChanges();
+            }
+            catch (Exception x)
+            {
+                new DataExchangeWriteLog { ProcessName = Resources.FileHashTable, ErrorID = 4304, ErrorMessage = x.Message }.WriteLogEntry();
+            }
+
+        }
 
     }
 }

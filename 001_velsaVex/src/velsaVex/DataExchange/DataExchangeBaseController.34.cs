@@ -18,7 +18,78 @@ namespace velsaVex.DataExchange
 {
     public partial class DataExchangeBaseController : ApiController
     {
+        internal IEnumerable<string> ReadLines(string path, Encoding encoding)
+        {
+            // Iteration is lazy. The file opens on the first MoveNext and closes when enumeration
+            // ends or the enumerator is disposed.
+            using (System.IO.StreamReader sr = new System.IO.StreamReader(path, encoding))
+            {
+                String line;
+                while ((line = sr.ReadLine()) != null)
+                {
+                    yield return line;
+                }
+            }
+        }
 
+        internal DataTable LoadDataTable(string path)
+        {
+            var x = ReadLines(path, Encoding.UTF8);
+            DataTable table = new DataTable(System.IO.Path.GetFileNameWithoutExtension(path));
+            try
+            {
+                var firstRow = x.First();
+                var colNames = firstRow.Split('\t');
+
+                foreach (var c in colNames)
+                {
+                    var column = table.Columns.Add(c.TrimEnd(' '));
+                }
+                var rowsList = x.Skip(1).ToList();
+                for (int i = 0; i < rowsList.Count(); i++)
+                {
+                    try
+                    {
+                        var rowData = rowsList[i];
+                        var splt = rowData.Split('\t').ToList();
+                        // A record can span several physical lines. Keep appending the next line
+                        // while fields are missing, or while the count is exact and the next line
+                        // has no tab. The next line's first field joins the current last field
+                        // with a space, and its other fields follow. With 3 columns, "a\tb" then
+                        // "c\td" becomes "a", "b c", "d". Merged lines are consumed by advancing
+                        // i.
+                        while (i != rowsList.Count() - 1 && (splt.Count < table.Columns.Count ||
+                                                         (splt.Count == table.Columns.Count &&
+                                                          !rowsList[i + 1].Contains('\t'))))
+                        {
+                            i++;
+                            var newRowData = rowsList[i];
+                            var newSplt = newRowData.Split('\t').ToList();
+                            splt[splt.Count - 1] = splt[splt.Count - 1] + " " + newSplt[0];
+                            if (newSplt.Count > 1)
+                            {
+                                splt.AddRange(newSplt.Skip(1));
+                            }
+                        }
+                        // DataRowCollection.Add throws when there are more values than columns.
+                        // The inner catch then drops only this record, and loading continues with
+                        // the next one.
+                        table.Rows.Add(splt.ToArray());
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                // Any failure here, such as an empty file making First() throw or duplicate column
+                // names, yields a table with no columns, named after the file. Callers get no
+                // exception.
+                table = new DataTable(System.IO.Path.GetFileNameWithoutExtension(path));
+            }
+            return table;
+        }
 
         internal string BuildFilePath(string fileName, string fileExtension, string dbTarget, string year)
         {
@@ -36,6 +107,26 @@ namespace velsaVex.DataExchange
             return Path.Combine(IQuoteContext.LibPath, "db", dbTarget, fileName + "." + fileExtension);
         }
 
+        private void OnAsyncWriteCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+        {
+            // UserState must be a string, otherwise this cast throws.
+            string download = (string)e.UserState;
+
+            if (e.Cancelled)
+            {
+                System.Console.WriteLine("{0} : Download canceled.", download);
+            }
+
+            if (e.Error != null)
+            {
+                System.Console.WriteLine("{0} : Download failed: {1}",
+                    download, e.Error.ToString());
+            }
+            else
+            {
+                System.Console.WriteLine("Download completed.");
+            }
+        }
 
         internal bool CanReplaceRow(DataRow row, DataRow[] targetList, int rowNumber, string initials)
         {
@@ -51,6 +142,74 @@ namespace velsaVex.DataExchange
             if (match.Field<string>("CodiceAnagrafica").StartsWith(initials))
                 return true;
             return false;
+        }
+
+        internal string TranslateSpecialValues(string valore, bool checkValue = true)
+        {
+            var tipo = ControllerBase<TabellaBase>.TranslateNullTokens(valore, checkValue);
+            if (string.IsNullOrEmpty(tipo))
+            {
+                return tipo;
+            }
+            // When checkValue is true, exchange tokens become internal values: the tokens compare
+            // case-insensitively, the empty token gives "", and the null token gives null. The
+            // else branch maps the other way. Both directions replace CRLF before LF and CR.
+            if (checkValue)
+            {
+                if (tipo.ToUpper() == DataConfiguration.EmptyString.ToUpper())
+                {
+                    return "";
+                }
+                if (tipo.ToUpper() == DataConfiguration.NullString.ToUpper())
+                {
+                    return null;
+                }
+
+                tipo = tipo.Replace(DataConfiguration.CRLFResearch, DataConfiguration.CRLFInternal).Replace(DataConfiguration.TABResearch, DataConfiguration.TABInternal).Replace(DataConfiguration.LFResearch, DataConfiguration.LFInternal).Replace(DataConfiguration.CRResearch, DataConfiguration.CRInternal);
+            }
+            else
+            {
+                if (tipo == "")
+                {
+                    return DataConfiguration.EmptyString;
+                }
+                if (tipo == null)
+                {
+                    return DataConfiguration.NullString;
+                }
+
+                tipo = tipo.Replace(DataConfiguration.CRLFInternal, DataConfiguration.CRLFResearch).Replace(DataConfiguration.TABInternal, DataConfiguration.TABResearch).Replace(DataConfiguration.LFInternal, DataConfiguration.LFResearch).Replace(DataConfiguration.CRInternal, DataConfiguration.CRResearch);
+            }
+            return tipo;
+        }
+
+        internal static Dictionary<string, string> GetSessionHeaders()
+        {
+            Dictionary<string, string> res = new Dictionary<string, string>();
+
+            var request = HttpContext.Current;
+
+            var authHeader = request.Request.Headers.Get("Authorization");
+            // The scheme is matched case-insensitively. Callers get null when the credentials do
+            // not parse, and an empty dictionary for any other scheme.
+            if (authHeader.ToUpper().StartsWith("IQUOTESC "))
+            {
+                // On .NET Framework, Encoding.Default is the system ANSI code page.
+                Encoding encoding = Encoding.Default;
+                string usernamePassword = encoding.GetString(Convert.FromBase64String(authHeader.Substring(6)));
+                CustomerLogger.TenantLoginInfo vbKey = CustomerLogger.ParseTenantLoginInfo(usernamePassword);
+                if (vbKey == null)
+                {
+                    return null;
+                }
+
+                res.Add("Password", vbKey.Tenant);
+                res.Add("UserName", vbKey.Domain);
+                res.Add("AppName", vbKey.UserName);
+                res.Add("IPAddress", request.Request.UserHostAddress);
+                res.Add("SEnded", vbKey.Token);
+            }
+            return res;
         }
 
         private static IEnumerable<List<string>> ChunkRows(List<string> sourceList, Int32 chunkSize)
