@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Enums;
@@ -15,25 +12,10 @@ namespace velsaVex.Tests
     /// <summary>Members the administration pages call, on IQuoteContext over a fresh SQLite file.</summary>
     public class AdminTests
     {
-        static string SchemaScript([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-        }
-
-        static void FreshDatabase()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexAdm-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            IQuoteContext.LibPath = dir;
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
-        }
-
         [Fact]
         public void HardwareKeyFromTheStoreIsGivenToTheGroupNotCopied()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid groupId;
             using (var db = new IQuoteContext())
             {
@@ -81,7 +63,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ExpiredLicenceIsNotActive()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid groupId;
             using (var db = new IQuoteContext())
             {
@@ -100,7 +82,7 @@ namespace velsaVex.Tests
         [Fact]
         public void RolesAreNotOfferedTheUserOnlyPermissions()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             using (var db = new IQuoteContext())
             {
                 db.Permessi.Add(new Permesso { Codice = "B", Descrizione = "Offerte" });
@@ -117,7 +99,7 @@ namespace velsaVex.Tests
         [Fact]
         public void InformationHiddenAndShownAgainForAWorkgroup()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid infoId = Guid.NewGuid(), workgroupId = Guid.NewGuid();
             using (var controller = new InformazioneVisibilityController(new IQuoteContext()))
             {
@@ -135,7 +117,7 @@ namespace velsaVex.Tests
         [Fact]
         public void TicketAndFirstMessageAsTheTicketsPageSavesThem()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             LoginUser customer, other;
             using (var db = new IQuoteContext())
             {
@@ -181,7 +163,7 @@ namespace velsaVex.Tests
         [Fact]
         public void EnablingAllListsGivesEachWorkgroupOfTheTenantEachOfItsListsOnce()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
             var other = new Tenant { Descrizione = "Altro" };
             var w1 = new Workgroup { Descrizione = "W1", Tenant = tenant };
@@ -216,7 +198,7 @@ namespace velsaVex.Tests
         [Fact]
         public void QuantitiesAndConnectionPropertiesForTheDropDowns()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var tipo = new TipoAllacciamento();
             var altro = new TipoAllacciamento();
             using (var db = new IQuoteContext())

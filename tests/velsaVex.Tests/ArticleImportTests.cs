@@ -1,10 +1,8 @@
 using System;
 using System.Data;
-using System.Data.Entity;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using ArticleImport;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
@@ -22,18 +20,10 @@ namespace velsaVex.Tests
     {
         static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
 
-        static string SchemaScript([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-
         /// <summary>A new library folder (IQuoteContext.LibPath) with a new database in it, and a brand of our own.</summary>
         static Brand FreshBrand(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexAi-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            IQuoteContext.LibPath = dir;
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            TestDatabase.Fresh(true);
             var brand = new Brand { Id = Guid.NewGuid(), Descrizione = name, LastUpdateVersion = 0 };
             using (var db = new IQuoteContext())
             {

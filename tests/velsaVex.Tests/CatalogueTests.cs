@@ -5,9 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
 using System.Text;
-using System.Web.Http;
 using Newtonsoft.Json;
 using velsaVex.BLL;
 using velsaVex.Controllers;
@@ -20,30 +18,6 @@ namespace velsaVex.Tests
     /// <summary>Catalogue, tenant and phone routes on IQuoteContext over a fresh SQLite file.</summary>
     public class CatalogueTests
     {
-        static string SchemaScript([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-        }
-
-        static void FreshDatabase()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexCat-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            IQuoteContext.LibPath = dir;
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
-        }
-
-        static HttpClient Host()
-        {
-            var config = new HttpConfiguration();
-            Global.Register(config);
-            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
-            config.EnsureInitialized();
-            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/") };
-        }
-
         static T Get<T>(HttpClient client, string url)
         {
             HttpResponseMessage response = client.GetAsync(url).Result;
@@ -74,7 +48,7 @@ namespace velsaVex.Tests
         [Fact(Skip = "SQLite: the article graph CopyItemOnLibrary loads (Include chains over collections) makes EF6 build APPLY joins, which the SQLite provider refuses; the route logs 2971 and answers Guid.Empty")]
         public void ArticleCopiedIntoALibraryIsReadBackByItsCode()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid articolo, libreria;
             using (var db = new IQuoteContext())
             {
@@ -85,7 +59,7 @@ namespace velsaVex.Tests
                 db.SaveChanges();
                 articolo = a.Id;
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 Assert.False(Get<bool>(client, $"api/Articolo/CheckItemExistance/{libreria}/AB-1"));
                 Guid copia = Get<Guid>(client, $"api/Articolo/CopyItemOnLibrary/{articolo}/{libreria}/false/AB-1");
@@ -106,7 +80,7 @@ namespace velsaVex.Tests
         [Fact]
         public void PriceListBranchGivesTheNodesUnderANodeWithTheirDescriptions()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid albero, sezione, lingua;
             using (var db = new IQuoteContext())
             {
@@ -122,7 +96,7 @@ namespace velsaVex.Tests
                 Nodo(db, albero, forno, null, s);
                 sezione = s.Id;
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 var ramo = Get<List<Navigazione>>(client, $"api/Listino/GetRamoListino/{albero}/{sezione}/{lingua}/{Guid.Empty}/false");
                 Navigazione nodo = Assert.Single(ramo);
@@ -134,7 +108,7 @@ namespace velsaVex.Tests
         [Fact]
         public void CorrectingANavigationRelinksItsNodesIntoOneChain()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid albero;
             using (var db = new IQuoteContext())
             {
@@ -144,7 +118,7 @@ namespace velsaVex.Tests
                 Nodo(db, albero, null, b);
                 Nodo(db, albero, null); // a second tail that nothing points at
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 Assert.True(Get<bool>(client, $"api/Navigazione/CorreggiNavigazione/{albero}"));
             }
@@ -160,7 +134,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ResettingALibraryRemovesItsAdvancedArticleNodes()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid brand, albero, primo, ultimo;
             using (var db = new IQuoteContext())
             {
@@ -174,7 +148,7 @@ namespace velsaVex.Tests
                 primo = p.Id;
                 ultimo = u.Id;
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 Assert.Equal("ok", Get<string>(client, $"api/Brand/ResetLibreriaBrand/{Guid.NewGuid()}"));
                 Assert.NotEqual("ok", Get<string>(client, $"api/Brand/ResetLibreriaBrand/{brand}"));
@@ -190,7 +164,7 @@ namespace velsaVex.Tests
         [Fact]
         public void DeletingACatalogueTreeRemovesItsNodesPriceListsAndBrand()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid brand, albero, listino;
             using (var db = new IQuoteContext())
             {
@@ -204,7 +178,7 @@ namespace velsaVex.Tests
                 db.SaveChanges();
                 listino = l.Id;
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 Assert.False(Get<bool>(client, $"api/NavigazioneTestata/IsLinkedToOffer/{albero}"));
                 Assert.True(Get<bool>(client, $"api/NavigazioneTestata/DeleteNavigazioneTestata/{albero}"));
@@ -220,7 +194,7 @@ namespace velsaVex.Tests
         [Fact]
         public void BrandStatesAreSetAndAMissingBrandIsAddedFromTheClientsBackup()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid noto;
             using (var db = new IQuoteContext())
             {
@@ -228,7 +202,7 @@ namespace velsaVex.Tests
             }
             var madre = new Brand { Id = Guid.NewGuid(), Descrizione = "Madre" };
             var figlio = new Brand { Id = Guid.NewGuid(), Descrizione = "Figlio", Parent_Id = madre.Id, StatoBrand = 2 };
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 var body = new StringContent(JsonConvert.SerializeObject(new[] { new Brand { Id = noto, StatoBrand = 1 }, figlio, madre }), Encoding.UTF8, "application/json");
                 Assert.Equal(HttpStatusCode.OK, client.PostAsync("api/brand/UpdateBrandStato", body).Result.StatusCode);
@@ -245,7 +219,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ConnectionLegendPreferencePostedIsCreatedAndListedForItsWorkgroup()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid workgroup;
             using (var db = new IQuoteContext())
             {
@@ -254,7 +228,7 @@ namespace velsaVex.Tests
                 db.SaveChanges();
                 workgroup = w.Id;
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 var record = new PreferenzeLegendaAllacciamenti { XmlParse = "<legenda/>", Workgroup = new Workgroup { Id = workgroup } };
                 HttpResponseMessage post = client.PostAsync("api/PreferenzeLegendaAllacciamenti/" + Guid.Empty,
@@ -268,8 +242,8 @@ namespace velsaVex.Tests
         [Fact]
         public void CallSummaryReportsThePhoneSystemUnreachableAndStoresNoCall()
         {
-            FreshDatabase();
-            using (HttpClient client = Host())
+            TestDatabase.Fresh(true);
+            using (HttpClient client = TestDatabase.Host())
             {
                 Assert.Equal(HttpStatusCode.BadRequest, client.PostAsync("api/yeastar/callsummary?callId=&ticket=1&caller=2", null).Result.StatusCode);
                 Assert.Equal(HttpStatusCode.OK, client.PostAsync("api/yeastar/callsummary?callId=42&ticket=1&caller=2", null).Result.StatusCode);
@@ -283,8 +257,8 @@ namespace velsaVex.Tests
         [Fact]
         public void TenantImportRunsInItsThreadAndReportsAMissingArchive()
         {
-            FreshDatabase();
-            using (HttpClient client = Host())
+            TestDatabase.Fresh(true);
+            using (HttpClient client = TestDatabase.Host())
             {
                 Guid thread = Get<Guid>(client, "api/Tenant/ImportTenant/IQUOTE/archivio/null");
                 Assert.NotEqual(Guid.Empty, thread);
@@ -299,7 +273,7 @@ namespace velsaVex.Tests
         [Fact]
         public void StatisticItemsAreFilteredByCurrencyBrandAndDateWithTheirCodes()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid euro, brand;
             using (var db = new IQuoteContext())
             {
@@ -357,7 +331,7 @@ namespace velsaVex.Tests
         [Fact]
         public void IqlPriceListFileIsImportedIntoTheBrandAndGivenToTheWorkgroup()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var (brand, w1) = PriceListBrand();
             var exchange = new velsaVex.DataExchange.DataExchange(velsaVex.DataExchange.DataExchangeType.PriceList);
             var letto = new Listino { Id = Guid.NewGuid(), Descrizione = "Vendita", TipoListino = TipoListino.Costo, Valuta = new Valuta { Sigla = "EUR" } };
@@ -381,7 +355,7 @@ namespace velsaVex.Tests
             // A file that is not there ends the thread with false and stores nothing more; the route
             // without the workgroup header starts nothing.
             Assert.Equal(false, RunImport(new ListinoController(), metodo, brand, "manca.iql", w1).Result);
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
                 Assert.Equal(Guid.Empty, Get<Guid>(client, $"api/Listino/ImportListinoIQL/{brand}/listino.iql"));
             using (var db = new IQuoteContext())
                 Assert.Single(db.Listini);
@@ -390,7 +364,7 @@ namespace velsaVex.Tests
         [Fact]
         public void BrandWorkbookPriceListAddsNewPricesAndKeepsTheExistingOnes()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var (brand, w1) = PriceListBrand(true);
             string file = Path.Combine(IQuoteContext.LibPath, "listini.xlsx");
             using (var doc = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Create(file, DocumentFormat.OpenXml.SpreadsheetDocumentType.Workbook))

@@ -1,12 +1,9 @@
 using System;
 using System.Data.Entity;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
 using System.Text;
-using System.Web.Http;
 using System.Web.Http.Results;
 using Newtonsoft.Json;
 using velsaVex.Controllers;
@@ -19,31 +16,6 @@ namespace velsaVex.Tests
     /// <summary>Web API controllers on IQuoteContext over a fresh SQLite file.</summary>
     public class ControllerTests
     {
-        static string SchemaScript([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-        }
-
-        static void FreshDatabase()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexCtl-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            IQuoteContext.LibPath = dir;
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
-        }
-
-        /// <summary>An in-memory host with the routes the application registers.</summary>
-        static HttpClient Host()
-        {
-            var config = new HttpConfiguration();
-            Global.Register(config);
-            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
-            config.EnsureInitialized();
-            return new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/") };
-        }
-
         static StringContent Json(object value)
         {
             return new StringContent(JsonConvert.SerializeObject(value), Encoding.UTF8, "application/json");
@@ -52,7 +24,7 @@ namespace velsaVex.Tests
         [Fact]
         public void LinguaCreateListGetUpdateDeleteThroughTheController()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid id;
             using (var controller = new LinguaController(new IQuoteContext()))
             {
@@ -90,7 +62,7 @@ namespace velsaVex.Tests
         [Fact]
         public void LinguaWithAWrongIdIsNotFound()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid missing = Guid.NewGuid();
             using (var controller = new LinguaController(new IQuoteContext()))
             {
@@ -103,8 +75,8 @@ namespace velsaVex.Tests
         [Fact]
         public void LinguaOverTheRoutes()
         {
-            FreshDatabase();
-            using (HttpClient client = Host())
+            TestDatabase.Fresh(true);
+            using (HttpClient client = TestDatabase.Host())
             {
                 HttpResponseMessage post = client.PostAsync("api/Lingua/" + Guid.Empty, Json(new Lingua { Descrizione = "English", DescrizioneBreve = "EN", Lcid = 1033 })).Result;
                 Assert.Equal(HttpStatusCode.Created, post.StatusCode);
@@ -132,14 +104,14 @@ namespace velsaVex.Tests
         [Fact]
         public void QueryByFunctionReturnsTheRecordsTheSqlSelects()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             using (var db = new IQuoteContext())
             {
                 db.Lingue.Add(new Lingua { Descrizione = "English", DescrizioneBreve = "EN", Lcid = 1033 });
                 db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040 });
                 db.SaveChanges();
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 var query = new { queryString = "SELECT * FROM Lingue WHERE Lcid = {0}", parms = new object[] { 1040 } };
                 HttpResponseMessage post = client.PostAsync("api/Lingua/ByLcid", Json(query)).Result;
@@ -152,8 +124,8 @@ namespace velsaVex.Tests
         [Fact]
         public void OffertaTestataPostedThroughItsControllerIsCreated()
         {
-            FreshDatabase();
-            using (HttpClient client = Host())
+            TestDatabase.Fresh(true);
+            using (HttpClient client = TestDatabase.Host())
             {
                 HttpResponseMessage post = client.PostAsync("api/OffertaTestata/" + Guid.Empty, Json(new OffertaTestata { Codice = "Q-1", Descrizione = "Offerta" })).Result;
                 Assert.Equal(HttpStatusCode.Created, post.StatusCode);
@@ -170,7 +142,7 @@ namespace velsaVex.Tests
         [Fact]
         public void CreaNuovaOffertaNumbersTheCodeAfterThePrefixAndChecksItOut()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid userId;
             using (var db = new IQuoteContext())
             {
@@ -181,7 +153,7 @@ namespace velsaVex.Tests
                 db.SaveChanges();
                 userId = user.Id;
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 HttpResponseMessage get = client.GetAsync($"api/OffertaTestata/CreaNuovaOfferta/{userId}/PR/null/true/false/null").Result;
                 Assert.Equal(HttpStatusCode.OK, get.StatusCode);
@@ -215,7 +187,7 @@ namespace velsaVex.Tests
         [Fact]
         public void PutNavigazioneOverTheRoutesRelinksTheNode()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var primo = new Navigazione();
             var secondo = new Navigazione();
             using (var db = new IQuoteContext())
@@ -224,7 +196,7 @@ namespace velsaVex.Tests
                 db.Navigazioni.Add(secondo);
                 db.SaveChanges();
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 var modifica = new Navigazione { Id = primo.Id, IdSupplier = "S-9", NumeroSequenza = 5, Next_Id = secondo.Id, Next = new Navigazione { Id = secondo.Id } };
                 Assert.Equal(HttpStatusCode.NoContent, client.PutAsync("api/Navigazione/" + primo.Id, Json(modifica)).Result.StatusCode);
@@ -243,14 +215,14 @@ namespace velsaVex.Tests
         [Fact]
         public void InsertNewNavigazioneForPreferitiAddsSectionsInTheChainOfTheRoot()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var radice = new NavigazioneTestata();
             using (var db = new IQuoteContext())
             {
                 db.NavigazioniTestate.Add(radice);
                 db.SaveChanges();
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 string route = $"api/Navigazione/InsertNewNavigazioneForPreferiti/{radice.Id}/{Guid.Empty}/0/";
                 Assert.Equal(HttpStatusCode.OK, client.PostAsync(route + $"SEZ1/false/{Guid.Empty}/{Guid.Empty}", Json(null)).Result.StatusCode);
@@ -271,7 +243,7 @@ namespace velsaVex.Tests
         [Fact]
         public void CheckItemExistanceLooksForTheCodeInTheBrandOfTheNavigation()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var brand = new Brand { Descrizione = "B1" };
             var altro = new Brand { Descrizione = "B2" };
             var radice = new NavigazioneTestata { Brand = brand };
@@ -282,7 +254,7 @@ namespace velsaVex.Tests
                 db.Articoli.Add(new Articolo { Codice = "XYZ-2", RifBrand = altro });
                 db.SaveChanges();
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 Func<string, string> esiste = codice => client.GetAsync($"api/Articolo/CheckItemExistance/{radice.Id}/{codice}").Result.Content.ReadAsStringAsync().Result;
                 Assert.Equal("true", esiste("ABC-1"));
@@ -295,7 +267,7 @@ namespace velsaVex.Tests
         [Fact]
         public void NavigazioneTestataRecordsOfAWorkgroupCarryOnlyItsPriceLists()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
             var workgroup = new Workgroup { Descrizione = "W1", Tenant = tenant };
             var brand = new Brand { Descrizione = "B1" };
@@ -314,7 +286,7 @@ namespace velsaVex.Tests
                 db.WorkgroupsTenantListini.Add(new WorkgroupTenantListino { Workgroup = workgroup, TenantListino = tenantConcesso });
                 db.SaveChanges();
             }
-            using (HttpClient client = Host())
+            using (HttpClient client = TestDatabase.Host())
             {
                 HttpResponseMessage get = client.GetAsync("api/navigazionetestata/GetRecords/" + workgroup.Id).Result;
                 Assert.Equal(HttpStatusCode.OK, get.StatusCode);
@@ -334,7 +306,7 @@ namespace velsaVex.Tests
         [Fact]
         public void BrandRequestsAreCountedForTheirManagerAndForTheCentralBrandManager()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var manager = new LoginUser { LogName = "manager", Tipo = velsaVex.Enums.TipoUser.BrandManager };
             var other = new LoginUser { LogName = "other", Tipo = velsaVex.Enums.TipoUser.BrandManager };
             var customer = new LoginUser { LogName = "customer", Tipo = velsaVex.Enums.TipoUser.Customer };
@@ -370,7 +342,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ServerPreferenceIsFoundByItsKeyAndWorkgroupOnesAreNot()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             var workgroup = new Workgroup { Descrizione = "W1" };
             using (var db = new IQuoteContext())
             {
@@ -394,7 +366,7 @@ namespace velsaVex.Tests
         [Fact]
         public void UnitOfMeasureIsSavedWithItsQuantityAndFoundById()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Guid grandezzaId;
             using (var controller = new GrandezzaController(new IQuoteContext()))
             {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using velsaVex.DAL;
 using velsaVex.Models;
 using Xunit;
@@ -13,21 +11,6 @@ namespace velsaVex.Tests
     /// <summary>IQuoteContext on a fresh SQLite file and the offer header's computing methods.</summary>
     public class CoreTests
     {
-        static string SchemaScript([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-        }
-
-        /// <summary>Points |DataDirectory| at a new empty folder and creates the tables there.</summary>
-        static void FreshDatabase()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexCore-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
-        }
-
         static OffertaRiga Riga(RowType tipo, double importoTotale, long numero)
         {
             return new OffertaRiga { Id = Guid.NewGuid(), Tipo = tipo, ImportoTotale = importoTotale, NumeroRiga = numero, DataCreazione = DateTime.Now };
@@ -50,7 +33,7 @@ namespace velsaVex.Tests
         [Fact(Skip = "Blocked: OffertaRiga() builds its base unit id from a hidden string (StringTable 929834), whose neutral token is not a GUID, so no row can be created here.")]
         public void OfferSavedWithTwoRowsGivesItsTotalBack()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid id;
             using (var db = new IQuoteContext())
             {
@@ -72,13 +55,13 @@ namespace velsaVex.Tests
         [Fact]
         public void SchemaIsAppliedOnlyToANewDatabase()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             using (var db = new IQuoteContext())
             {
                 db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", ValoreDefault = true });
                 db.SaveChanges();
             }
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            IQuoteContext.CreateSchemaIfNew(TestDatabase.SchemaScript());
             using (var db = new IQuoteContext())
             {
                 Assert.Equal(1, db.Lingue.Count());
@@ -88,7 +71,7 @@ namespace velsaVex.Tests
         [Fact]
         public void LiveUpdateColumnsAndUpdatePermissionAreStored()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid userId;
             using (var db = new IQuoteContext())
             {
@@ -112,7 +95,7 @@ namespace velsaVex.Tests
         [Fact]
         public void OfferWithoutRevisionKeepsImportFieldsInTheDatabase()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid id;
             using (var db = new IQuoteContext())
             {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -24,21 +22,6 @@ namespace velsaVex.Tests
     public class DataExchangeCoreTests
     {
         static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
-
-        static string SchemaScript([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-
-        /// <summary>A new library folder (IQuoteContext.LibPath) holding a new database.</summary>
-        static string FreshDatabase()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexDxCore-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            IQuoteContext.LibPath = dir;
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
-            return dir;
-        }
 
         static Brand AddBrand(string name)
         {
@@ -122,7 +105,7 @@ namespace velsaVex.Tests
         [Fact]
         public void IQuoteFileImportTakesTheArticlesOfTheSheet()
         {
-            string dir = FreshDatabase();
+            string dir = TestDatabase.Fresh(true);
             Brand brand = AddBrand("FORNI");
             var importer = Importer(brand);
 
@@ -146,7 +129,7 @@ namespace velsaVex.Tests
         [Fact]
         public void IQuoteFileWithoutTheWeightColumnImportsNoArticle()
         {
-            string dir = FreshDatabase();
+            string dir = TestDatabase.Fresh(true);
             Brand brand = AddBrand("FORNI");
             var importer = Importer(brand);
 
@@ -165,7 +148,7 @@ namespace velsaVex.Tests
         [Fact]
         public void DatabaseUpdateReadsThePriceListFileOfTheBrandUpToTheSqlServerWrite()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             Brand brand = AddBrand("FORNI");
             var listino = new Listino { Id = Guid.NewGuid(), Descrizione = "LISTINO 2024", RifIdBrand_Id = brand.Id };
             var exchange = new velsaVex.DataExchange.DataExchange(DataExchangeType.PriceList) { Brand = brand };
@@ -203,7 +186,7 @@ namespace velsaVex.Tests
         [Fact]
         public void UpdateInformationThreadEndsWithNoFilesWhenTheCentralServerRefuses()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             GroupAccount();
 
             object result = RunThread(ThreadManagerController.ThreadInfo.ThreadMethods.CaricaInformazioniAggiornamento, new DataExchangeLiveUpdateController(),
@@ -215,7 +198,7 @@ namespace velsaVex.Tests
         [Fact]
         public void DirectUpdateThreadReportsFailureWhenTheCentralServerRefuses()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(true);
             GroupAccount();
             var package = new FileAggiornamento { NomeFile = "velsaVex.exe", Versione = "2.0.0.1", Tipo = TipoFileAggiornamento.SoftwareClient };
 

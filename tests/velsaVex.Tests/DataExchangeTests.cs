@@ -1,9 +1,6 @@
 using System;
-using System.Data.Entity;
 using System.Data.SQLite;
-using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.Models;
@@ -14,25 +11,6 @@ namespace velsaVex.Tests
     /// <summary>The connection types of a brand export (the ImportData job is in DispatchTests).</summary>
     public class DataExchangeTests
     {
-
-        static string SchemaScript([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-
-        /// <summary>A new library folder (IQuoteContext.LibPath) and a new database in it.</summary>
-        static string FreshLibrary(bool withDatabase)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexDx-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            IQuoteContext.LibPath = dir;
-            if (withDatabase)
-            {
-                AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-                Database.SetInitializer<IQuoteContext>(null);
-                IQuoteContext.CreateSchemaIfNew(SchemaScript());
-            }
-            return dir;
-        }
-
         #region Connection types of a brand export (TryImportConnectionTypes)
 
         /// <summary>Collects the connection types of the database into a new exchange, as the export does.</summary>
@@ -62,7 +40,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ConnectionTypeExportCarriesThePropertyWithItsUnitAndOptions()
         {
-            FreshLibrary(true);
+            TestDatabase.Fresh(true);
             var unit = new UnitaMisura { Id = Guid.NewGuid(), Sigla = "mm", RapportoUnita = 1 };
             using (var db = new IQuoteContext()) { db.UnitaMisura.Add(unit); db.SaveChanges(); }
             Proprieta property = ConnectionTypeWithProperty(unit.Id);
@@ -77,7 +55,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ConnectionTypeExportCarriesASharedPropertyOnce()
         {
-            FreshLibrary(true);
+            TestDatabase.Fresh(true);
             Proprieta property = ConnectionTypeWithProperty(null);
             using (var db = new IQuoteContext())
             {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -25,18 +23,11 @@ namespace velsaVex.Tests
     {
         static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
 
-        static string SchemaScript([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-
-        /// <summary>A new library folder (IQuoteContext.LibPath) holding a new database.</summary>
+        /// <summary>A new library folder (IQuoteContext.LibPath, with its trailing separator) holding a new database.</summary>
         static string FreshDatabase()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexDispatch-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = TestDatabase.Fresh(true);
             IQuoteContext.LibPath = dir + Path.DirectorySeparatorChar;
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
             return dir;
         }
 

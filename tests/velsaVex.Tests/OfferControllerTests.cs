@@ -1,13 +1,9 @@
 using System;
 using System.Data.Entity;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Runtime.CompilerServices;
 using System.Text;
-using System.Web.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using velsaVex.Controllers;
@@ -20,23 +16,13 @@ namespace velsaVex.Tests
     /// <summary>The offer header routes that need no offer row, over a fresh SQLite file.</summary>
     public class OfferControllerTests
     {
-        static string SchemaScript([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-        }
-
         /// <summary>
         /// A fresh database with the tenant, a workgroup W1 of it, the default language and user
         /// mario in W1; returns mario's id.
         /// </summary>
         static Guid FreshDatabase()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexOffer-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            IQuoteContext.LibPath = dir;
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            TestDatabase.Fresh(true);
             using (var db = new IQuoteContext())
             {
                 var workgroup = new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME } };
@@ -49,16 +35,7 @@ namespace velsaVex.Tests
         }
 
         /// <summary>An in-memory host with the application's routes, signed in as W1|mario.</summary>
-        static HttpClient Host()
-        {
-            var config = new HttpConfiguration();
-            Global.Register(config);
-            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
-            config.EnsureInitialized();
-            var client = new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/") };
-            client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("W1|mario|x")));
-            return client;
-        }
+        static HttpClient Host() => TestDatabase.Host("W1|mario|x");
 
         /// <summary>A new offer of the user, made as the client makes it, checked out to the user.</summary>
         static Guid NuovaOfferta(HttpClient client, Guid userId)

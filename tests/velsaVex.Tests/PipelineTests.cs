@@ -3,7 +3,6 @@ using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -25,9 +24,6 @@ namespace velsaVex.Tests
     {
         static string T(int id) => ResourceStrings.StringTable.GetParameterName(id);
 
-        static string SchemaScript([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-
         /// <summary>The dispatcher's state before it calls a pipeline: LibPath is the library.</summary>
         class Dispatcher : DataExchangeBaseController
         {
@@ -37,12 +33,7 @@ namespace velsaVex.Tests
         /// <summary>A new library folder holding a new database, with a brand of our own.</summary>
         static Brand FreshBrand(string name)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexPl-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            IQuoteContext.LibPath = dir;
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            TestDatabase.Fresh(true);
             var brand = new Brand { Id = Guid.NewGuid(), Descrizione = name, Label = name, LastUpdateVersion = 0 };
             using (var db = new IQuoteContext())
             {

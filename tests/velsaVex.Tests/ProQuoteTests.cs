@@ -1,13 +1,9 @@
 using System;
 using System.Data.Entity;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Runtime.CompilerServices;
 using System.Text;
-using System.Web.Http;
 using Newtonsoft.Json.Linq;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
@@ -19,20 +15,10 @@ namespace velsaVex.Tests
     /// <summary>The ProQuote offer import and the CRM update of an offer, over a fresh SQLite file.</summary>
     public class ProQuoteTests
     {
-        static string SchemaScript([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-        }
-
         /// <summary>A fresh database with the tenant, workgroup W1, the Italian language and user mario in W1; returns mario's id.</summary>
         static Guid FreshDatabase()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexPq-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            IQuoteContext.LibPath = dir;
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            TestDatabase.Fresh(true);
             using (var db = new IQuoteContext())
             {
                 var workgroup = new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME } };
@@ -117,13 +103,8 @@ namespace velsaVex.Tests
         public void EditOpportunityNetSuiteAnswersFalseWhenTheCrmDoesNotAnswer()
         {
             Guid userId = FreshDatabase();
-            var config = new HttpConfiguration();
-            Global.Register(config);
-            config.IncludeErrorDetailPolicy = IncludeErrorDetailPolicy.Always;
-            config.EnsureInitialized();
-            using (var client = new HttpClient(new HttpServer(config)) { BaseAddress = new Uri("http://127.0.0.1/") })
+            using (var client = TestDatabase.Host("W1|mario|x"))
             {
-                client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", Convert.ToBase64String(Encoding.UTF8.GetBytes("W1|mario|x")));
                 HttpResponseMessage get = client.GetAsync($"api/OffertaTestata/CreaNuovaOfferta/{userId}/PR/null/true/false/null").Result;
                 Guid id = (Guid)JObject.Parse(get.Content.ReadAsStringAsync().Result)["Id"];
 

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Data.Entity;
 using System.Globalization;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web.Http.Results;
@@ -140,19 +138,10 @@ namespace velsaVex.Tests
             File.Delete(file);
         }
 
-        static void FreshDatabase([CallerFilePath] string here = "")
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexRpt-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql"));
-        }
-
         [Fact]
         public void ReportLabelsAreTheOfferAndLegendValuesOfTheDatabase()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             using (var db = new IQuoteContext())
             {
                 var italiano = new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040 };
@@ -173,7 +162,7 @@ namespace velsaVex.Tests
         [Fact(Skip = "Blocked: the offer is loaded by OffertaTestataController.LoadOffertaTestata, whose query the SQLite EF6 provider refuses (NotSupportedException: APPLY joins are not supported); it logs 4245 and GetOffertaConRigheNew gets no offer.")]
         public void PrintPreviewOfAStoredOfferHeaderShowsItsCode()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid offerId;
             using (var db = new IQuoteContext())
             {
@@ -208,7 +197,7 @@ namespace velsaVex.Tests
         [Fact]
         public void OfferLayoutRenameIsCheckedThenSaved()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid user = Guid.NewGuid();
             var layout = StoredLayout("Mine", user);
             layout.Codice = "Renamed";
@@ -225,7 +214,7 @@ namespace velsaVex.Tests
         [Fact]
         public void NewPrivateLayoutOfAUserIsStored()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid user;
             using (var db = new IQuoteContext())
             {
@@ -249,7 +238,7 @@ namespace velsaVex.Tests
         [Fact]
         public void LayoutNameTakenByAPublicOrOwnLayoutOfTheTypeIsRefused()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid user = Guid.NewGuid();
             var own = StoredLayout("Own", user);
             StoredLayout("Public", null);
@@ -269,7 +258,7 @@ namespace velsaVex.Tests
         [Fact]
         public void OfferLayoutListShowsPublicAndOwnLayoutsAndToAnAdministratorThoseOfColleagues()
         {
-            FreshDatabase();
+            TestDatabase.Fresh(false);
             Guid user = Guid.NewGuid(), workgroup = Guid.NewGuid();
             StoredLayout("Public", null);
             StoredLayout("Own", user);

@@ -1,9 +1,6 @@
 using System;
-using System.Data.Entity;
-using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Runtime.CompilerServices;
 using System.Web.Http;
 using velsaVex.DAL;
 using Xunit;
@@ -13,13 +10,9 @@ namespace velsaVex.Tests
     /// <summary>The web application's own start (Global.Register) on an in-memory server.</summary>
     public class StartTests
     {
-        static HttpClient StartServer([CallerFilePath] string here = "")
+        static HttpClient StartServer()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexStart-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql"));
+            TestDatabase.Fresh(false);
 
             var config = new HttpConfiguration();
             Global.Register(config);

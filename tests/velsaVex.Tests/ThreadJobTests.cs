@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using ArticleImport;
 using velsaVex.Controllers;
@@ -20,18 +18,10 @@ namespace velsaVex.Tests
     /// </summary>
     public class ThreadJobTests
     {
-        static string SchemaScript([CallerFilePath] string here = "") =>
-            Path.Combine(Path.GetDirectoryName(here), "..", "..", "001_velsaVex", "src", "velsaVex", "App_Data", "IQuoteSchema.sql");
-
         /// <summary>A new library folder (IQuoteContext.LibPath) holding a new database with brand ACME (version 3) and its article A1.</summary>
         static Brand FreshDatabase()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexThreads-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            IQuoteContext.LibPath = dir;
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            Database.SetInitializer<IQuoteContext>(null);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
+            TestDatabase.Fresh(true);
             var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "ACME", Label = "ACME", LastUpdateVersion = 3 };
             using (var db = new IQuoteContext())
             {
@@ -83,12 +73,8 @@ namespace velsaVex.Tests
         /// <summary>An empty database in a new library folder holding only the file.</summary>
         static void FreshDatabaseWithout(string file)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "velsaVexThreads-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
+            string dir = TestDatabase.Fresh(true);
             File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-            IQuoteContext.LibPath = dir;
-            AppDomain.CurrentDomain.SetData("DataDirectory", dir);
-            IQuoteContext.CreateSchemaIfNew(SchemaScript());
         }
 
         [Fact]
