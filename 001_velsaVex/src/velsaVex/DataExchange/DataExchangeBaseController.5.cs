@@ -438,8 +438,8 @@ namespace velsaVex.DataExchange
                 FileLista = string.Format("{0}LISTA_CONNECTIONS.txt", DAL.IQuoteContext.LibPath);
                 FileZip = string.Format("{0}dbprezzi.zip", DAL.IQuoteContext.LibPath);
 
-                // Walks the whole library tree and keeps any path containing \CLM_CONNECTIONS.
-                List<string> Files = Directory.GetFiles(DAL.IQuoteContext.LibPath, @"*.*", SearchOption.AllDirectories).Where(a => a.Contains(@"\CLM_CONNECTIONS")).ToList();
+                // Walks the whole library tree and keeps any path with CLM_CONNECTIONS after a separator.
+                List<string> Files = Directory.GetFiles(DAL.IQuoteContext.LibPath, @"*.*", SearchOption.AllDirectories).Where(a => a.Contains(Path.DirectorySeparatorChar + "CLM_CONNECTIONS")).ToList();
 
                 List<string> fLista = null;
                 try
