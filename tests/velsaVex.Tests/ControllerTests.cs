@@ -1,11 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Web;
 using System.Web.Http.Results;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.Models;
@@ -213,30 +216,99 @@ namespace velsaVex.Tests
         }
 
         [Fact]
-        public void InsertNewNavigazioneForPreferitiAddsSectionsInTheChainOfTheRoot()
+        public void InsertNewNavigazioneForPreferitiAddsSectionsAndFavouriteOffersInTheChainOfTheRoot()
         {
             TestDatabase.Fresh(true);
             var radice = new NavigazioneTestata();
+            var lingua = new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040 };
+            var utente = new LoginUser { LogName = "carla" };
+            var listino = new Listino { Descrizione = "L1", TipoListino = TipoListino.Vendita };
             using (var db = new IQuoteContext())
             {
                 db.NavigazioniTestate.Add(radice);
+                db.Lingue.Add(lingua);
+                db.LoginUsers.Add(utente);
+                db.Listini.Add(listino);
                 db.SaveChanges();
             }
+            Guid offerta;
             using (HttpClient client = TestDatabase.Host())
             {
                 string route = $"api/Navigazione/InsertNewNavigazioneForPreferiti/{radice.Id}/{Guid.Empty}/0/";
                 Assert.Equal(HttpStatusCode.OK, client.PostAsync(route + $"SEZ1/false/{Guid.Empty}/{Guid.Empty}", Json(null)).Result.StatusCode);
                 Assert.Equal(HttpStatusCode.OK, client.PostAsync(route + $"SEZ2/false/{Guid.Empty}/{Guid.Empty}", Json(null)).Result.StatusCode);
+                // A favourite: the offer is made on the route's own context, with the price list of the body.
+                string preferito = client.PostAsync(route + $"Pref1/true/{utente.Id}/{lingua.Id}", Json(new[] { new[] { listino.Id } })).Result.Content.ReadAsStringAsync().Result;
+                offerta = (Guid)JObject.Parse(preferito)["OffertaTestata"]["Id"];
             }
             using (var db = new IQuoteContext())
             {
                 var nodi = db.Navigazioni.Include(n => n.Articolo).Where(n => n.RadiceNavigazione_Id == radice.Id).ToList();
-                Assert.Equal(2, nodi.Count);
-                Navigazione primo = nodi.Single(n => n.Articolo.Codice == "SEZ1");
-                Navigazione secondo = nodi.Single(n => n.Articolo.Codice == "SEZ2");
+                Assert.Equal(3, nodi.Count);
+                Navigazione primo = nodi.Single(n => n.Articolo?.Codice == "SEZ1");
+                Navigazione secondo = nodi.Single(n => n.Articolo?.Codice == "SEZ2");
+                Navigazione terzo = nodi.Single(n => n.OffertaTestata_Id == offerta);
                 Assert.Equal(TipoArticolo.Sezione, primo.Articolo.Type);
                 Assert.Equal(secondo.Id, primo.Next_Id);
-                Assert.Null(secondo.Next_Id);
+                Assert.Equal(terzo.Id, secondo.Next_Id);
+                Assert.Null(terzo.Next_Id);
+                OffertaTestata preferita = db.OfferteTestata.Include(o => o.Listini).Single(o => o.Id == offerta);
+                Assert.Equal(Stato.Preferito, preferita.Status);
+                Assert.Equal("Pref1", preferita.Descrizione);
+                Assert.Equal(listino.Id, Assert.Single(preferita.Listini).Listino_Id);
+            }
+        }
+
+        [Fact]
+        public void MoveRowPreferitiPutsTheItemBeforeTheReferenceAndAnswersTrue()
+        {
+            TestDatabase.Fresh(true);
+            var radice = new NavigazioneTestata();
+            var secondo = new Navigazione { RadiceNavigazione = radice };
+            var primo = new Navigazione { RadiceNavigazione = radice, Next = secondo };
+            using (var db = new IQuoteContext())
+            {
+                db.Navigazioni.Add(primo);
+                db.SaveChanges();
+            }
+            using (HttpClient client = TestDatabase.Host())
+            {
+                HttpResponseMessage get = client.GetAsync($"api/Navigazione/MoveRowPreferiti/{secondo.Id}/{primo.Id}/0/{radice.Id}").Result;
+                Assert.Equal("true", get.Content.ReadAsStringAsync().Result);
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(primo.Id, db.Navigazioni.Single(n => n.Id == secondo.Id).Next_Id);
+                Assert.Null(db.Navigazioni.Single(n => n.Id == primo.Id).Next_Id);
+            }
+        }
+
+        [Fact]
+        public void GetInformazioniGivesTheInformationsOfTheWorkgroupInSettoreAndTheSystemOnes()
+        {
+            TestDatabase.Fresh(true);
+            var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
+            var w1 = new Workgroup { Descrizione = "W1", Tenant = tenant };
+            var w2 = new Workgroup { Descrizione = "W2", Tenant = tenant };
+            var diW1 = new Informazione { Type = TipoInformazione.Porto, Workgroup = w1, InformazioniVisibility = new List<InformazioneVisibility> { new InformazioneVisibility { Workgroup = w1 } } };
+            var diW2 = new Informazione { Type = TipoInformazione.Porto, Workgroup = w2, InformazioniVisibility = new List<InformazioneVisibility> { new InformazioneVisibility { Workgroup = w2 } } };
+            var diSistema = new Informazione { Type = TipoInformazione.Porto };
+            using (var controller = new InformazioneController(new IQuoteContext()))
+            {
+                controller.db.Informazioni.AddRange(new[] { diW1, diW2, diSistema });
+                controller.db.SaveChanges();
+                // ReadAuthHeaders reads the request's query string as it reads its headers: Settore names the
+                // workgroup. The context has read its settings before, as it has in the application.
+                HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/api/informazione/GetInformazioni/0", "Settore=W1"), new HttpResponse(System.IO.TextWriter.Null));
+                try
+                {
+                    var trovate = Assert.IsType<OkNegotiatedContentResult<IEnumerable<Informazione>>>(controller.GetInformazioni(TipoInformazione.nonDefinita)).Content.Select(i => i.Id);
+                    Assert.Equal(new[] { diW1.Id, diSistema.Id }.OrderBy(i => i), trovate.OrderBy(i => i));
+                }
+                finally
+                {
+                    HttpContext.Current = null;
+                }
             }
         }
 

@@ -21,7 +21,8 @@ namespace velsaVex.Controllers
             {
                 var dictQueryParams = ReadAuthHeaders();
                 //Recupero il workgroup
-                var wgrp = db.Workgroups.FirstOrDefault(t => t.Tenant.Id == db.CurrentTenant.Id && t.Descrizione.Equals(dictQueryParams["Settore"], StringComparison.OrdinalIgnoreCase));
+                string settore = dictQueryParams["Settore"];
+                var wgrp = db.Workgroups.FirstOrDefault(t => t.Tenant.Id == db.CurrentTenant.Id && t.Descrizione.Equals(settore, StringComparison.OrdinalIgnoreCase));
                 //controllo se ho trovato il workgroup
                 if (wgrp == null)
                     return null;

@@ -93,8 +93,8 @@ namespace velsaVex.Controllers
                     offertatestata.AnaCliente_Id = anagrafica.Id;
                     offertatestata.AnaClienteIndirizzo_Id = anaindirizzo.Id;
 
-                    OffertaTestataController offertaTestataController = new OffertaTestataController(db.CurrentTenant?.Descrizione);
-                    ListinoOffertaController listinoOffertaController = new ListinoOffertaController(db.CurrentTenant?.Descrizione);
+                    OffertaTestataController offertaTestataController = new OffertaTestataController(db);
+                    ListinoOffertaController listinoOffertaController = new ListinoOffertaController(db);
 
                     offertaTestataController.PostOffertaTestata(offertatestata.Id, offertatestata);
 

@@ -122,6 +122,7 @@ namespace velsaVex.Controllers
                         {
                             // Chiamo il Resave con il Child passato
                             int intresult = db.SaveChanges();
+                            return true;
                         }
                         catch
                         {
@@ -199,6 +200,7 @@ namespace velsaVex.Controllers
                         {
                             // Chiamo il Resave con il Child passato
                             int intresult = db.SaveChanges();
+                            return true;
                         }
                         catch
                         {
@@ -314,6 +316,7 @@ namespace velsaVex.Controllers
                         {
                             // Chiamo il Resave con il Child passato
                             int intresult = db.SaveChanges();
+                            return true;
                         }
                         catch
                         {
@@ -394,6 +397,7 @@ namespace velsaVex.Controllers
                     {
                         // Chiamo il Resave con il Child passato
                         db.SaveChanges();
+                        return true;
                     }
                     catch
                     {
