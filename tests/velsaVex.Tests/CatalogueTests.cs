@@ -45,6 +45,27 @@ namespace velsaVex.Tests
             return nodo;
         }
 
+        [Fact]
+        public void BrandPriceListsOfAWorkgroupAreListedWithTheirBrand()
+        {
+            TestDatabase.Fresh(true);
+            Guid workgroup;
+            using (var db = new IQuoteContext())
+            {
+                var (brand, albero) = Catalogue(db, "B1");
+                var w = new Workgroup { Descrizione = "W1", Tenant = db.Tenants.Single() };
+                var listino = new Listino { Descrizione = "L1", RifIdBrand_Id = brand, Albero_Id = albero };
+                db.WorkgroupsTenantListini.Add(new WorkgroupTenantListino { Workgroup = w, TenantListino = new TenantListino { Tenant = w.Tenant, Listino = listino } });
+                db.SaveChanges();
+                workgroup = w.Id;
+            }
+            using (HttpClient client = TestDatabase.Host())
+            {
+                var elenco = Get<List<WorkgroupTenantListino>>(client, "api/workgrouptenantlistino/DatiBrandAssociatiEVersione/" + workgroup);
+                Assert.Equal("B1", Assert.Single(elenco).TenantListino.Listino.RifIdBrand.Descrizione);
+            }
+        }
+
         [Fact(Skip = "SQLite: the article graph CopyItemOnLibrary loads (Include chains over collections) makes EF6 build APPLY joins, which the SQLite provider refuses; the route logs 2971 and answers Guid.Empty")]
         public void ArticleCopiedIntoALibraryIsReadBackByItsCode()
         {

@@ -146,6 +146,7 @@ namespace velsaVex.DataExchange
         public System.Web.Http.IHttpActionResult DatiBrandAssociatiEVersione(Guid IdWorkGroup)
         {
             IQuoteContext db = new IQuoteContext();
+            db.Configuration.LazyLoadingEnabled = false;
             Workgroup wg = db.Workgroups.Where(x => x.Id == IdWorkGroup).FirstOrDefault();
             List<WorkgroupTenantListino> TLList = db.WorkgroupsTenantListini.Include(x=> x.Workgroup).Include(x=> x.TenantListino.Listino).Include(x=> x.TenantListino.Listino.RifIdBrand.Parent)
                 .Where(x=> x.Workgroup.Id==IdWorkGroup && x.TenantListino.Tenant.Id==IQuoteContext.TENANTIQUOTE)
