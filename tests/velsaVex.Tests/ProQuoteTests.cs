@@ -71,11 +71,12 @@ namespace velsaVex.Tests
         public void ImportProQuoteSavesTheHeaderItsCustomerAndCostsBeforeTheRows()
         {
             FreshDatabase();
-            using (var controller = new ProQuoteDataExchangeController())
+            using (var client = TestDatabase.Host())
             {
                 // The first TT_Voci row is made as an OffertaRiga, whose constructor parses hidden
                 // string 929834 as a GUID (REST.md): the import stops there, after the header.
-                Assert.IsType<FormatException>(Record.Exception(() => controller.ImportProQuote(ProQuoteXml())));
+                var xml = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(ProQuoteXml()), Encoding.UTF8, "application/json");
+                Assert.Contains("System.FormatException", client.PostAsync("api/proquote/ImportProQuoteXml", xml).Result.Content.ReadAsStringAsync().Result);
             }
             using (var db = new IQuoteContext())
             {
