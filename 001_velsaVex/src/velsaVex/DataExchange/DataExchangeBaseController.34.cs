@@ -185,18 +185,18 @@ namespace velsaVex.DataExchange
 
         internal static Dictionary<string, string> GetSessionHeaders()
         {
-            Dictionary<string, string> res = new Dictionary<string, string>();
+            Dictionary<string, string> res = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
             var request = HttpContext.Current;
 
             var authHeader = request.Request.Headers.Get("Authorization");
             // The scheme is matched case-insensitively. Callers get null when the credentials do
-            // not parse, and an empty dictionary for any other scheme.
+            // not parse, and only the request's headers for any other scheme.
             if (authHeader.ToUpper().StartsWith("IQUOTESC "))
             {
                 // On .NET Framework, Encoding.Default is the system ANSI code page.
                 Encoding encoding = Encoding.Default;
-                string usernamePassword = encoding.GetString(Convert.FromBase64String(authHeader.Substring(6)));
+                string usernamePassword = encoding.GetString(Convert.FromBase64String(authHeader.Substring(9)));
                 CustomerLogger.TenantLoginInfo vbKey = CustomerLogger.ParseTenantLoginInfo(usernamePassword);
                 if (vbKey == null)
                 {
@@ -208,6 +208,14 @@ namespace velsaVex.DataExchange
                 res.Add("AppName", vbKey.UserName);
                 res.Add("IPAddress", request.Request.UserHostAddress);
                 res.Add("SEnded", vbKey.Token);
+            }
+            // The values the client sends as headers; a header can't replace the credentials.
+            foreach (string key in request.Request.Headers.AllKeys)
+            {
+                if (!res.ContainsKey(key))
+                {
+                    res.Add(key, request.Request.Headers[key]);
+                }
             }
             return res;
         }
