@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using Newtonsoft.Json;
 using velsaVex.Controllers;
 using velsaVex.DAL;
+using velsaVex.DataExchange;
 using velsaVex.Enums;
 using velsaVex.Models;
 using Xunit;
@@ -214,6 +217,23 @@ namespace velsaVex.Tests
             Assert.Equal(new[] { "Non Utilizzato", "Lunghezza", "Pressione" }, bll.GetGrandezze().Select(g => g.Descrizione));
             Assert.Equal(Guid.Empty, bll.GetGrandezze()[0].Id);
             Assert.Equal(new[] { "DN" }, bll.GetProprietaTipoAllacciamento(tipo.Id).Select(p => p.Proprieta.InternalName));
+        }
+
+        [Fact]
+        public void LogViewerListsAndReadsTheLogsTheWriterWrites()
+        {
+            TestDatabase.Fresh(true);
+            string day = DateTime.Today.ToString("yyyyMMdd"), mark = Guid.NewGuid().ToString();
+            Guid job = Guid.NewGuid();
+            new DataExchangeWriteLog { ErrorID = 24, ErrorMessage = mark }.WriteLogEntry();
+            new DataExchangeWriteLog(job) { ErrorID = 24, ErrorMessage = mark }.WriteLogEntry();
+
+            using (HttpClient client = TestDatabase.Host())
+            {
+                Assert.Contains(day + ".txt", JsonConvert.DeserializeObject<List<string>>(client.GetStringAsync("api/logsviewer/GetLogs").Result));
+                Assert.Contains(mark, JsonConvert.DeserializeObject<string>(client.GetStringAsync("api/logsviewer/GetLogContent/" + day).Result));
+                Assert.Contains(mark, JsonConvert.DeserializeObject<string>(client.GetStringAsync("api/logsviewer/GetJobLogContent/" + job).Result));
+            }
         }
     }
 }

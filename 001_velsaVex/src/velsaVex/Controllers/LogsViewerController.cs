@@ -9,8 +9,8 @@ using velsaVex.DataExchange;
 namespace velsaVex.Controllers
 {
     /// <summary>
-    /// Lists and returns log files from the "Log" subfolder of the library folder. Every action
-    /// logs its failures and returns null.
+    /// Lists and returns the log files DataExchangeWriteLog writes: the day logs in its AppLocalPath
+    /// and the job logs in its Jobs subfolder. Every action logs its failures and returns null.
     /// </summary>
     public class LogsViewerController : ControllerBase<Allegato>
     {
@@ -24,16 +24,9 @@ namespace velsaVex.Controllers
         {
             try
             {
-                string path = DAL.IQuoteContext.LibPath;
-                // The LIB_PATH app setting, when present, replaces DAL.IQuoteContext.LibPath, and
-                // environment variables such as %NAME% in it are expanded.
-                if (ConfigurationManager.AppSettings["LIB_PATH"] != null)
-                {
-                    path = Environment.ExpandEnvironmentVariables(ConfigurationManager.AppSettings["LIB_PATH"]);
-                }
-                DirectoryInfo di = new DirectoryInfo(Path.Combine(path, "Log"));
-                // GetFiles lists only files directly in Log, so nothing from Log\JobLog appears
-                // here. The names keep their extensions.
+                DirectoryInfo di = new DirectoryInfo(DataExchangeWriteLog.AppLocalPath);
+                // GetFiles lists only the day logs directly in the log folder, so nothing from its
+                // Jobs subfolder appears here. The names keep their extensions.
                 FileInfo[] info = di.GetFiles();
                 List<string> names = new List<string>();
                 foreach (FileInfo fi in info)
@@ -57,17 +50,12 @@ namespace velsaVex.Controllers
         {
             try
             {
-                string path = DAL.IQuoteContext.LibPath;
-                if (ConfigurationManager.AppSettings["LIB_PATH"] != null)
-                {
-                    path = Environment.ExpandEnvironmentVariables(ConfigurationManager.AppSettings["LIB_PATH"]);
-                }
-                string logFolder = Path.Combine(path, "Log");
+                string logFolder = DataExchangeWriteLog.AppLocalPath;
                 // Callers pass the name without ".txt", because the extension is always appended
                 // here.
                 string logFile = Path.Combine(logFolder, "" + logName + ".txt");
-                // A name such as "..\x" resolves outside Log. It gets null without an error log
-                // entry.
+                // A name such as "..\x" resolves outside the log folder. It gets null without an error
+                // log entry.
                 if (!IsInsideFolder(logFolder, logFile))
                 {
                     return null;
@@ -88,12 +76,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                string path = DAL.IQuoteContext.LibPath;
-                if (ConfigurationManager.AppSettings["LIB_PATH"] != null)
-                {
-                    path = Environment.ExpandEnvironmentVariables(ConfigurationManager.AppSettings["LIB_PATH"]);
-                }
-                string jobLogFolder = Path.Combine(path, "Log", "JobLog");
+                string jobLogFolder = Path.Combine(DataExchangeWriteLog.AppLocalPath, "Jobs");
                 string jobLogFile = Path.Combine(jobLogFolder, "" + JoblogName + ".txt");
                 if (!IsInsideFolder(jobLogFolder, jobLogFile))
                 {
