@@ -2,19 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading;
+using Newtonsoft.Json;
 using ArticleImport;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
+using velsaVex.Helper;
 using velsaVex.Models;
 using Xunit;
 
 namespace velsaVex.Tests
 {
     /// <summary>
-    /// The threads two routes start by name: GeneraFileDati (AggiornaDB) and
-    /// CreazioneRigheDaCodiciArticoloInternal (CreazioneRigheDaCodiciArticolo).
+    /// The threads three routes start by name: GeneraFileDati (AggiornaDB),
+    /// CreazioneRigheDaCodiciArticoloInternal (CreazioneRigheDaCodiciArticolo) and
+    /// ImportTenantInternal (ImportTenant).
     /// </summary>
     public class ThreadJobTests
     {
@@ -100,6 +104,30 @@ namespace velsaVex.Tests
             Assert.Null(info.Result);
             string log = File.ReadAllText(Path.Combine(DataExchangeWriteLog.AppLocalPath, DateTime.Today.ToString("yyyyMMdd") + ".txt"));
             Assert.Contains(log.Split('\n'), l => l.Contains("ID Error Number : 4946") && l.Contains(blocker));
+        }
+
+        [Fact]
+        public void ImportTenantFinishesItsThreadOnSuccess()
+        {
+            string dir = TestDatabase.Fresh(true);
+            using (var db = new IQuoteContext())
+            {
+                db.Workgroups.Add(new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = "Importato" } });
+                db.SaveChanges();
+            }
+            // The archive as the export makes it, of an empty folder: nothing to import.
+            Directory.CreateDirectory(Path.Combine(dir, "Temp", "vuoto"));
+            ZipUtils.CreateZipFromDirectories(Path.Combine(dir, "Temp", "backup.fil"), null, new List<string> { Path.Combine(dir, "Temp", "vuoto") }, null);
+
+            using (HttpClient client = TestDatabase.Host())
+            {
+                Guid id = JsonConvert.DeserializeObject<Guid>(client.GetStringAsync("api/Tenant/ImportTenant/Importato/backup/nessuna").Result);
+                ThreadManagerController.ThreadInfo info = null;
+                for (int i = 0; i < 600 && info?.Finito != true; i++, Thread.Sleep(100))
+                    info = JsonConvert.DeserializeObject<ThreadManagerController.ThreadInfo>(client.GetStringAsync("api/ThreadManager/GetThread/" + id).Result);
+                Assert.True(info.Finito);
+                Assert.Equal(true, info.Result);
+            }
         }
     }
 }

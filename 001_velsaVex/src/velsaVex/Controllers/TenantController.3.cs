@@ -166,6 +166,7 @@ namespace velsaVex.Controllers
             }
             #endregion
             new DataExchangeWriteLog() { ErrorID = 6066, ErrorMessage = string.Format("DataExchange ThreadMethod.{0} terminated for Tenant:{1}", ThreadManagerController.ThreadInfo.ThreadMethods.ImportTenantInternal.ToString(), tenantName) }.WriteLogEntry();
+            ThreadManagerController.CompleteThread(tenantId, true);
         }
     }
 }
