@@ -209,13 +209,17 @@ namespace velsaVex.DataExchange
                 res.Add("IPAddress", request.Request.UserHostAddress);
                 res.Add("SEnded", vbKey.Token);
             }
-            // The values the client sends as headers; a header can't replace the credentials.
+            // The values the client sends as headers or in the query string; neither can replace the credentials.
             foreach (string key in request.Request.Headers.AllKeys)
             {
                 if (!res.ContainsKey(key))
                 {
                     res.Add(key, request.Request.Headers[key]);
                 }
+            }
+            foreach (string key in request.Request.QueryString.AllKeys.Where(k => k != null && !res.ContainsKey(k)))
+            {
+                res.Add(key, request.Request.QueryString[key]);
             }
             return res;
         }
