@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Web;
 using System.Web.Http.Results;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -280,35 +279,6 @@ namespace velsaVex.Tests
             {
                 Assert.Equal(primo.Id, db.Navigazioni.Single(n => n.Id == secondo.Id).Next_Id);
                 Assert.Null(db.Navigazioni.Single(n => n.Id == primo.Id).Next_Id);
-            }
-        }
-
-        [Fact]
-        public void GetInformazioniGivesTheInformationsOfTheWorkgroupInSettoreAndTheSystemOnes()
-        {
-            TestDatabase.Fresh(true);
-            var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
-            var w1 = new Workgroup { Descrizione = "W1", Tenant = tenant };
-            var w2 = new Workgroup { Descrizione = "W2", Tenant = tenant };
-            var diW1 = new Informazione { Type = TipoInformazione.Porto, Workgroup = w1, InformazioniVisibility = new List<InformazioneVisibility> { new InformazioneVisibility { Workgroup = w1 } } };
-            var diW2 = new Informazione { Type = TipoInformazione.Porto, Workgroup = w2, InformazioniVisibility = new List<InformazioneVisibility> { new InformazioneVisibility { Workgroup = w2 } } };
-            var diSistema = new Informazione { Type = TipoInformazione.Porto };
-            using (var controller = new InformazioneController(new IQuoteContext()))
-            {
-                controller.db.Informazioni.AddRange(new[] { diW1, diW2, diSistema });
-                controller.db.SaveChanges();
-                // ReadAuthHeaders reads the request's query string as it reads its headers: Settore names the
-                // workgroup. The context has read its settings before, as it has in the application.
-                HttpContext.Current = new HttpContext(new HttpRequest("", "http://127.0.0.1/api/informazione/GetInformazioni/0", "Settore=W1"), new HttpResponse(System.IO.TextWriter.Null));
-                try
-                {
-                    var trovate = Assert.IsType<OkNegotiatedContentResult<IEnumerable<Informazione>>>(controller.GetInformazioni(TipoInformazione.nonDefinita)).Content.Select(i => i.Id);
-                    Assert.Equal(new[] { diW1.Id, diSistema.Id }.OrderBy(i => i), trovate.OrderBy(i => i));
-                }
-                finally
-                {
-                    HttpContext.Current = null;
-                }
             }
         }
 

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Web;
 using System.Web.Hosting;
+using System.Web.Http.Results;
 using velsaVex.Controllers;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
@@ -15,8 +16,9 @@ using Xunit;
 namespace velsaVex.Tests
 {
     /// <summary>
-    /// Routes that read the client's session headers (DataExchangeBaseController.GetSessionHeaders, from
-    /// HttpContext), called in the web application's domain (PageDomain) with a request carrying the headers.
+    /// Routes that read the client's headers from HttpContext (DataExchangeBaseController.GetSessionHeaders,
+    /// ControllerBase.ReadAuthHeaders), called in the web application's domain (PageDomain) with a request carrying
+    /// the headers: HttpContext set in the test domain itself breaks the configuration reads of later tests under Mono.
     /// </summary>
     public class SessionHeaderTests : IClassFixture<PageDomain>
     {
@@ -86,6 +88,31 @@ namespace velsaVex.Tests
         public void UpdateZipThreadStartsUnderTheSchemaHeaderAndFinishes()
         {
             Assert.Equal("True " + IQuoteContext.TENANTIQUOTENAME, pages.Call(UpdateZipThread));
+        }
+
+        static string InformationsOfTheSettore()
+        {
+            var tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME };
+            var w1 = new Workgroup { Descrizione = "W1", Tenant = tenant };
+            var w2 = new Workgroup { Descrizione = "W2", Tenant = tenant };
+            var diW1 = new Informazione { Type = TipoInformazione.Porto, Workgroup = w1, InformazioniVisibility = new List<InformazioneVisibility> { new InformazioneVisibility { Workgroup = w1 } } };
+            var diW2 = new Informazione { Type = TipoInformazione.Porto, Workgroup = w2, InformazioniVisibility = new List<InformazioneVisibility> { new InformazioneVisibility { Workgroup = w2 } } };
+            var diSistema = new Informazione { Type = TipoInformazione.Porto };
+            using (var controller = new InformazioneController(new IQuoteContext()))
+            {
+                controller.db.Informazioni.AddRange(new[] { diW1, diW2, diSistema });
+                controller.db.SaveChanges();
+                // The Settore header names the workgroup.
+                var found = WithHeaders(new Dictionary<string, string> { ["Settore"] = "W1" },
+                    () => string.Join(" ", ((OkNegotiatedContentResult<IEnumerable<Informazione>>)controller.GetInformazioni(TipoInformazione.nonDefinita)).Content.Select(i => i.Id).OrderBy(i => i)));
+                return found == string.Join(" ", new[] { diW1.Id, diSistema.Id }.OrderBy(i => i)) ? "W1 and system" : found;
+            }
+        }
+
+        [Fact]
+        public void GetInformazioniGivesTheInformationsOfTheWorkgroupInSettoreAndTheSystemOnes()
+        {
+            Assert.Equal("W1 and system", pages.Call(InformationsOfTheSettore));
         }
     }
 }
