@@ -209,17 +209,10 @@ namespace velsaVex.DataExchange
                 res.Add("IPAddress", request.Request.UserHostAddress);
                 res.Add("SEnded", vbKey.Token);
             }
-            // The values the client sends as headers or in the query string; neither can replace the credentials.
-            foreach (string key in request.Request.Headers.AllKeys)
+            // The values the client sends, as the controllers read them (headers, query string); none replaces the credentials.
+            foreach (var header in ControllerBase<Allegato>.ReadAuthHeaders().Where(h => !res.ContainsKey(h.Key)))
             {
-                if (!res.ContainsKey(key))
-                {
-                    res.Add(key, request.Request.Headers[key]);
-                }
-            }
-            foreach (string key in request.Request.QueryString.AllKeys.Where(k => k != null && !res.ContainsKey(k)))
-            {
-                res.Add(key, request.Request.QueryString[key]);
+                res.Add(header.Key, header.Value);
             }
             return res;
         }
