@@ -142,6 +142,22 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void LoginUserPreferenzeReportPostedForAUserIsCreated()
+        {
+            TestDatabase.Fresh(true);
+            var user = new LoginUser { LogName = "mario" };
+            using (var db = new IQuoteContext()) { db.LoginUsers.Add(user); db.SaveChanges(); }
+            using (HttpClient client = TestDatabase.Host())
+            {
+                HttpResponseMessage post = client.PostAsync("api/LoginUserPreferenzeReport/" + user.Id, Json(new { LoginUser = new { user.Id } })).Result;
+                Assert.Equal(HttpStatusCode.Created, post.StatusCode);
+                Guid id = Guid.Parse(post.Headers.Location.AbsolutePath.Split('/').Last());
+                using (var db = new IQuoteContext())
+                    Assert.Equal(user.Id, db.LoginUserPreferenzeReport.Single(p => p.Id == id).LoginUser_Id);
+            }
+        }
+
+        [Fact]
         public void CreaNuovaOffertaNumbersTheCodeAfterThePrefixAndChecksItOut()
         {
             TestDatabase.Fresh(true);

@@ -1,9 +1,14 @@
 using System;
 using System.Data.Entity;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.Http;
 using Newtonsoft.Json.Linq;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
@@ -31,7 +36,7 @@ namespace velsaVex.Tests
         }
 
         /// <summary>A ProQuote offer: its TT_Testa header (every column the import reads), one TT_Voci row and a TT_Definizioni table.</summary>
-        static string ProQuoteXml()
+        internal static string ProQuoteXml()
         {
             var testa = new StringBuilder();
             foreach (string colonna in ("AA_ID AA_IDAnagrafica_Cliente AA_Versione DestCountryIsoCode EP_Alimentazione EP_Arrotonda EP_Commerciale EP_CondizioniPagamento " +
@@ -115,6 +120,42 @@ namespace velsaVex.Tests
             }
             using (var db = new IQuoteContext())
                 Assert.Null(db.OfferteTestata.Single().CrmId);
+        }
+    }
+
+    /// <summary>The ProQuote import's answer, in the web application's domain (PageDomain), where its routes are.</summary>
+    public class ProQuoteWebRouteTests : IClassFixture<PageDomain>
+    {
+        readonly PageRunner web;
+
+        public ProQuoteWebRouteTests(PageDomain domain)
+        {
+            web = domain.Runner;
+        }
+
+        /// <summary>
+        /// Posts the offer through the routes the web application registers, in its own domain: CreatedAtRoute("")
+        /// builds its link from any route there, as ASP.NET's route table does (the in-memory host knows no empty name).
+        /// </summary>
+        static string ImportThroughTheWebRoutes()
+        {
+            GlobalConfiguration.Configure(Global.Register);
+            // Its only TT_Voci row hangs under another row, so no offer row is made and the import answers.
+            string xml = ProQuoteTests.ProQuoteXml().Replace("<idriferimentoRigaComplessa />", "<idriferimentoRigaComplessa>5</idriferimentoRigaComplessa>");
+            var request = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1/api/proquote/ImportProQuoteXml")
+            {
+                Content = new StringContent(Newtonsoft.Json.JsonConvert.SerializeObject(xml), Encoding.UTF8, "application/json")
+            };
+            request.Properties["MS_HttpContext"] = new HttpContextWrapper(new HttpContext(new SimpleWorkerRequest("api/proquote/ImportProQuoteXml", "", TextWriter.Null)));
+            HttpResponseMessage answer = new HttpMessageInvoker(GlobalConfiguration.DefaultServer).SendAsync(request, CancellationToken.None).Result;
+            JObject imported = JObject.Parse(answer.Content.ReadAsStringAsync().Result);
+            return $"{(int)answer.StatusCode} {answer.Headers.Location?.AbsolutePath} {imported["Offerta"]?["Codice"]} {imported["Maps"]?[0]?["Table"]}";
+        }
+
+        [Fact]
+        public void ImportProQuoteAnswersCreatedWithTheOfferAndItsMaps()
+        {
+            Assert.Equal("201 /api/proquote/ImportProQuoteXml PQ-7 TT_Testa", web.Call(ImportThroughTheWebRoutes));
         }
     }
 }

@@ -23,12 +23,18 @@ namespace velsaVex
         }
 
         /// <summary>
-        /// Registers attribute routes, the route "DefaultApi" that CreatedAtRoute names, the JSON
-        /// settings of the clients in Clients/ and the compression handler.
+        /// Registers attribute routes, the ProQuote import's route, the route "DefaultApi" that
+        /// CreatedAtRoute names, the JSON settings of the clients in Clients/ and the compression handler.
         /// </summary>
         public static void Register(HttpConfiguration config)
         {
             config.MapHttpAttributeRoutes();
+            // The ProQuote import (api/proquote/ImportProQuoteXml) by its action name; before
+            // "DefaultApi", which would take proquote as a controller.
+            config.Routes.MapHttpRoute(
+                name: "ProQuoteApi",
+                routeTemplate: "api/proquote/{action}",
+                defaults: new { controller = "ProQuoteDataExchange" });
             config.Routes.MapHttpRoute(
                 name: "DefaultApi",
                 routeTemplate: "api/{controller}/{id}",

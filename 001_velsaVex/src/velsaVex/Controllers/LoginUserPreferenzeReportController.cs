@@ -82,7 +82,7 @@ namespace velsaVex.Controllers
                 }
 
                 int i = db.SaveChanges();
-                return CreatedAtRoute(nameof(LoginUserPreferenzeReport), new { id = record.Id }, record);
+                return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
             {

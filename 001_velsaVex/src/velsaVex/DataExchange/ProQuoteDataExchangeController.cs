@@ -29,7 +29,6 @@ namespace velsaVex.DataExchange
         ///     Importa un'offerta ProQuote in formato XML tramite il metodo /api/proquote/ImportProQuoteXml (HTTP Post)
         /// </summary>
         [ActionName("ImportProQuoteXml")]
-        [Route("ImportProQuoteXml")]
         public IHttpActionResult ImportProQuote([FromBody] string xmlData)
         {
 
