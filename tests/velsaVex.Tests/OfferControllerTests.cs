@@ -16,24 +16,6 @@ namespace velsaVex.Tests
     /// <summary>The offer header routes that need no offer row, over a fresh SQLite file.</summary>
     public class OfferControllerTests
     {
-        /// <summary>
-        /// A fresh database with the tenant, a workgroup W1 of it, the default language and user
-        /// mario in W1; returns mario's id.
-        /// </summary>
-        static Guid FreshDatabase()
-        {
-            TestDatabase.Fresh(true);
-            using (var db = new IQuoteContext())
-            {
-                var workgroup = new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME } };
-                var user = new LoginUser { LogName = "mario" };
-                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true });
-                db.WorkgroupsUtenti.Add(new WorkgroupUtente { LoginUser = user, Workgroup = workgroup });
-                db.SaveChanges();
-                return user.Id;
-            }
-        }
-
         /// <summary>An in-memory host with the application's routes, signed in as W1|mario.</summary>
         static HttpClient Host() => TestDatabase.Host("W1|mario|x");
 
@@ -48,7 +30,7 @@ namespace velsaVex.Tests
         [Fact]
         public void GetOfferWithDetailsLoadsTheNewOffer()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             using (HttpClient client = Host())
             {
                 Guid id = NuovaOfferta(client, userId);
@@ -64,7 +46,7 @@ namespace velsaVex.Tests
         [Fact]
         public void CheckinAsRevisionKeepsTheOldVersionChainedBehindTheOffer()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             Guid id;
             using (HttpClient client = Host())
             {
@@ -89,7 +71,7 @@ namespace velsaVex.Tests
         [Fact]
         public void CheckinIsRefusedToAUserWhoHasNotGotTheOfferCheckedOut()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             Guid altro;
             using (var db = new IQuoteContext())
             {
@@ -114,7 +96,7 @@ namespace velsaVex.Tests
         [Fact]
         public void DeletingARevisedOfferCancelsItsVersionsToo()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             using (HttpClient client = Host())
             {
                 Guid id = NuovaOfferta(client, userId);
@@ -131,7 +113,7 @@ namespace velsaVex.Tests
         [Fact]
         public void GetOfferteConDettagliListsTheLiveOffersOfTheUsersWorkgroups()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             using (var db = new IQuoteContext())
             {
                 db.OfferteTestata.Add(new OffertaTestata { Codice = "ALTRO", Status = Stato.Attivo, DataCreazione = DateTime.Now, Workgroup = new Workgroup { Descrizione = "W2" } });
@@ -151,7 +133,7 @@ namespace velsaVex.Tests
         [Fact]
         public void AnOfferIdThatDoesNotExistIsAnsweredAsMissing()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             Guid missing = Guid.NewGuid();
             using (HttpClient client = Host())
             {

@@ -20,21 +20,6 @@ namespace velsaVex.Tests
     /// <summary>The ProQuote offer import and the CRM update of an offer, over a fresh SQLite file.</summary>
     public class ProQuoteTests
     {
-        /// <summary>A fresh database with the tenant, workgroup W1, the Italian language and user mario in W1; returns mario's id.</summary>
-        static Guid FreshDatabase()
-        {
-            TestDatabase.Fresh(true);
-            using (var db = new IQuoteContext())
-            {
-                var workgroup = new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME } };
-                var user = new LoginUser { LogName = "mario" };
-                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true });
-                db.WorkgroupsUtenti.Add(new WorkgroupUtente { LoginUser = user, Workgroup = workgroup });
-                db.SaveChanges();
-                return user.Id;
-            }
-        }
-
         /// <summary>A ProQuote offer: its TT_Testa header (every column the import reads), one TT_Voci row and a TT_Definizioni table.</summary>
         internal static string ProQuoteXml()
         {
@@ -75,7 +60,7 @@ namespace velsaVex.Tests
         [Fact]
         public void ImportProQuoteSavesTheHeaderItsCustomerAndCostsBeforeTheRows()
         {
-            FreshDatabase();
+            TestDatabase.FreshWithUserMario();
             using (var client = TestDatabase.Host())
             {
                 // The first TT_Voci row is made as an OffertaRiga, whose constructor parses hidden
@@ -108,7 +93,7 @@ namespace velsaVex.Tests
         [Fact]
         public void EditOpportunityNetSuiteAnswersFalseWhenTheCrmDoesNotAnswer()
         {
-            Guid userId = FreshDatabase();
+            Guid userId = TestDatabase.FreshWithUserMario();
             using (var client = TestDatabase.Host("W1|mario|x"))
             {
                 HttpResponseMessage get = client.GetAsync($"api/OffertaTestata/CreaNuovaOfferta/{userId}/PR/null/true/false/null").Result;

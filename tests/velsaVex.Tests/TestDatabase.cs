@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web.Http;
 using velsaVex.DAL;
+using velsaVex.Models;
 
 namespace velsaVex.Tests
 {
@@ -28,6 +29,21 @@ namespace velsaVex.Tests
             Database.SetInitializer<IQuoteContext>(null);
             IQuoteContext.CreateSchemaIfNew(SchemaScript());
             return dir;
+        }
+
+        /// <summary>A fresh database with the tenant, a workgroup W1 of it, the default language and user mario in W1; returns mario's id.</summary>
+        internal static Guid FreshWithUserMario()
+        {
+            Fresh(true);
+            using (var db = new IQuoteContext())
+            {
+                var workgroup = new Workgroup { Descrizione = "W1", Tenant = new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME } };
+                var user = new LoginUser { LogName = "mario" };
+                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true });
+                db.WorkgroupsUtenti.Add(new WorkgroupUtente { LoginUser = user, Workgroup = workgroup });
+                db.SaveChanges();
+                return user.Id;
+            }
         }
 
         /// <summary>An in-memory host with the routes the application registers; signed in (Basic) as user when given.</summary>
