@@ -161,14 +161,20 @@ namespace velsaVex.Tests
             string app = AppDir();
             data = Path.Combine(Path.GetTempPath(), "velsaVexPages-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
-            // What System.Web.Hosting.ApplicationHost.CreateApplicationHost sets up under Mono, with this test
-            // assembly's folder added to the probing path so that PageRunner loads there.
+            // What System.Web.Hosting.ApplicationHost.CreateApplicationHost sets up under Mono, with a folder holding
+            // a copy of this test assembly (and xunit's) added to the probing path so that PageRunner loads there. The
+            // web application's assemblies load from its bin alone: Mono shares an assembly file between domains with
+            // the references it resolved first, so the test folder's copies would mix with the bin's in this domain.
+            string tests = Path.Combine(data, "tests");
+            Directory.CreateDirectory(tests);
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(typeof(PageRunner).Assembly.Location), "*.dll").Where(f => Path.GetFileName(f).StartsWith("velsaVex.Tests.") || Path.GetFileName(f).StartsWith("xunit.")))
+                File.Copy(file, Path.Combine(tests, Path.GetFileName(file)));
             string id = "pages" + Guid.NewGuid().ToString("N");
             var setup = new AppDomainSetup
             {
                 ApplicationBase = app,
                 ConfigurationFile = Path.Combine(app, "Web.config"),
-                PrivateBinPath = Path.Combine(app, "bin") + ";" + Path.GetDirectoryName(typeof(PageRunner).Assembly.Location),
+                PrivateBinPath = Path.Combine(app, "bin") + ";" + tests,
                 PrivateBinPathProbe = "*",
                 ApplicationName = id,
                 DynamicBase = Path.Combine(data, "aspnet"),
