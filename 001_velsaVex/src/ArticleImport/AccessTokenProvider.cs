@@ -54,7 +54,7 @@ namespace ArticleImport
             // Fast path without the lock: a token is reused only while now is earlier than 60
             // seconds before its expiry, so with a 1500-second lifetime callers refresh after
             // about 1440 seconds.
-            if (!string.IsNullOrEmpty(_accessToken) && DateTime.UtcNow < (_tokenExpireAt - ExpirySkew))
+            if (!string.IsNullOrEmpty(_accessToken) && (DateTime.UtcNow + ExpirySkew) < _tokenExpireAt)
                 return _accessToken;
 
             await _gate.WaitAsync(ct).ConfigureAwait(false);
@@ -63,7 +63,7 @@ namespace ArticleImport
                 // Checked again after taking the gate, because another caller may have refreshed
                 // the token while this one waited; this keeps it to one gettoken request per
                 // expiry.
-                if (!string.IsNullOrEmpty(_accessToken) && DateTime.UtcNow < (_tokenExpireAt - ExpirySkew))
+                if (!string.IsNullOrEmpty(_accessToken) && (DateTime.UtcNow + ExpirySkew) < _tokenExpireAt)
                     return _accessToken;
 
                 var url = _baseUrl + "/cgi-bin/gettoken";
