@@ -181,12 +181,15 @@ namespace ArticleImport
                         }
                         else
                         {
-                            // Model and update time are overwritten without setting the changed
-                            // flag. A row where only these differ is therefore not queued, and the
-                            // new values are not saved through this path.
+                            // The update time is overwritten without setting the changed flag. A
+                            // row where only it differs is therefore not queued, and the new value
+                            // is not saved through this path.
+                            changed |= article.Modello != row.Field<string>(StringTable.GetParameterName(925902));
                             article.Modello = row.Field<string>(StringTable.GetParameterName(925902));
                             article.Dataupdate = DateTime.UtcNow;
                             article.Type = TipoArticolo.Articolo;
+                            changed |= article.Status != Stato.Attivo;
+                            article.Status = Stato.Attivo;
                             // Each comparison has to run before the matching assignment. Swapping
                             // the two lines would compare the field with itself, so a change would
                             // never be detected.
@@ -236,6 +239,7 @@ namespace ArticleImport
                             }
                             changed |= article.Filedwg != drawing;
                             article.Filedwg = drawing;
+                            changed |= article.RifFornitore_Id != supplier.Id;
                             article.RifFornitore_Id = supplier.Id;
                             article.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             // Only articles with a detected difference are queued. The existing
