@@ -162,9 +162,9 @@ namespace ArticleImport
             {
               proprietaEsistente.Status = velsaVex.Models.Stato.Cancellato;
               refreshed = true;
-              // A removed property has its own version raised by one rather than receiving the
-              // shared version wg. It is marked Cancellato instead of being deleted.
-              proprietaEsistente.LastUpdateVersion = proprietaEsistente.LastUpdateVersion + 1;
+              // A removed property receives the shared version wg. It is marked Cancellato instead
+              // of being deleted.
+              proprietaEsistente.LastUpdateVersion = wg;
               CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(proprietaEsistente);
             }
             else
