@@ -149,7 +149,10 @@ namespace ArticleImport
                     // Trailing spaces are trimmed so the code matches the dictionary keys.
                     cod = cod.TrimEnd(' ');
                     Articolo artSezione;
-                    articoliDatabase.TryGetValue(cod, out artSezione);
+                    if (!articoliDatabase.TryGetValue(cod, out artSezione))
+                    {
+                        continue;
+                    }
 
                     var navigazione = new Navigazione
                     {
