@@ -97,7 +97,7 @@ namespace ArticleImport
             string lingua = valori["DESCRBreve_IT"];
             foreach (var item in valori.Values)
             {
-                if (item.Equals(lingua, StringComparison.OrdinalIgnoreCase))
+                if (!string.Equals(item, lingua, StringComparison.OrdinalIgnoreCase))
                 {
                     ValoriSonoUguali = false;
                     break;
@@ -125,15 +125,15 @@ namespace ArticleImport
 
         private void SplitAndAddValues(Dictionary<string, string> valori, char delimit, velsaVex.DataExchange.DataExchange esito, string tabella, Dictionary<string, ValoreLocalizzato> valoriTipo)
         {
-            // Every value must be non-null, because Split on null throws.
-            string[] DESCRBreve_IT = valori["DESCRBreve_IT"].Split(delimit);
-            string[] DESCRBreve_UK = valori["DESCRBreve_UK"].Split(delimit);
-            string[] DESCRBreve_FR = valori["DESCRBreve_FR"].Split(delimit);
-            string[] MemoTesto_IT = valori["MemoTesto_IT"].Split(delimit);
-            string[] MemoTesto_UK = valori["MemoTesto_UK"].Split(delimit);
+            // A null value is split as an empty string.
+            string[] DESCRBreve_IT = (valori["DESCRBreve_IT"] ?? string.Empty).Split(delimit);
+            string[] DESCRBreve_UK = PadSegments((valori["DESCRBreve_UK"] ?? string.Empty).Split(delimit), DESCRBreve_IT.Length);
+            string[] DESCRBreve_FR = PadSegments((valori["DESCRBreve_FR"] ?? string.Empty).Split(delimit), DESCRBreve_IT.Length);
+            string[] MemoTesto_IT = PadSegments((valori["MemoTesto_IT"] ?? string.Empty).Split(delimit), DESCRBreve_IT.Length);
+            string[] MemoTesto_UK = PadSegments((valori["MemoTesto_UK"] ?? string.Empty).Split(delimit), DESCRBreve_IT.Length);
 
-            // The Italian short description sets the segment count. Every other language needs at
-            // least as many segments, or indexing past its end throws.
+            // The Italian short description sets the segment count. Any other language with fewer
+            // segments is padded with empty ones.
             for (int i = 0; i < DESCRBreve_IT.Length; i++)
             {
                 bool NonDuplicato = false;
@@ -161,6 +161,14 @@ namespace ArticleImport
 
         }
 
+        private static string[] PadSegments(string[] segmenti, int lunghezza)
+        {
+            if (segmenti.Length >= lunghezza) return segmenti;
+            string[] risultato = Enumerable.Repeat(string.Empty, lunghezza).ToArray();
+            Array.Copy(segmenti, risultato, segmenti.Length);
+            return risultato;
+        }
+
         private ValoreLocalizzato CreateLocalizedValue(string valore, string tabella, Dictionary<string, ValoreLocalizzato> valoriTipo)
         {
             ValoreLocalizzato ValoreLocalizzato;
@@ -175,9 +183,9 @@ namespace ArticleImport
                         Id = Guid.NewGuid(),
                         DescrizioneBase = valore
                     };
-                    // Dictionary.Add throws on an existing key, so each category can be recorded
-                    // only once per valoriTipo.
-                    valoriTipo.Add("COLORE_LINK", ValoreLocalizzato);
+                    // Assigning by key replaces any earlier entry, so each category holds its
+                    // latest value in valoriTipo.
+                    valoriTipo["COLORE_LINK"] = ValoreLocalizzato;
                 }
                 else if (valore.Contains(@"../Materiali/"))
                 {
@@ -186,7 +194,7 @@ namespace ArticleImport
                         Id = Guid.NewGuid(),
                         DescrizioneBase = valore
                     };
-                    valoriTipo.Add("ARTICOLO", ValoreLocalizzato);
+                    valoriTipo["ARTICOLO"] = ValoreLocalizzato;
                 }
                 else
                 {
@@ -195,7 +203,7 @@ namespace ArticleImport
                         Id = Guid.NewGuid(),
                         DescrizioneBase = valore
                     };
-                    valoriTipo.Add("Generico", ValoreLocalizzato);
+                    valoriTipo["Generico"] = ValoreLocalizzato;
                 }
             }
             else if (valore.Contains(".pdf"))
@@ -205,7 +213,7 @@ namespace ArticleImport
                     Id = Guid.NewGuid(),
                     DescrizioneBase = valore.Replace(".pdf", "") + "_Can"
                 };
-                valoriTipo.Add("PDF_MATERIALE", ValoreLocalizzato);
+                valoriTipo["PDF_MATERIALE"] = ValoreLocalizzato;
             }
             else if (valore.Contains(".html"))
             {
@@ -214,7 +222,7 @@ namespace ArticleImport
                     Id = Guid.NewGuid(),
                     DescrizioneBase = valore.Replace(".html", "")
                 };
-                valoriTipo.Add("PDF_UNICO", ValoreLocalizzato);
+                valoriTipo["PDF_UNICO"] = ValoreLocalizzato;
             }
             else if (valore.Contains("<a"))
             {
@@ -223,7 +231,7 @@ namespace ArticleImport
                     Id = Guid.NewGuid(),
                     DescrizioneBase = valore
                 };
-                valoriTipo.Add("URL_EXTERN_LINK", ValoreLocalizzato);
+                valoriTipo["URL_EXTERN_LINK"] = ValoreLocalizzato;
             }
             else
             {
@@ -232,7 +240,7 @@ namespace ArticleImport
                     Id = Guid.NewGuid(),
                     DescrizioneBase = valore
                 };
-                valoriTipo.Add("Generico", ValoreLocalizzato);
+                valoriTipo["Generico"] = ValoreLocalizzato;
             }
 
             return ValoreLocalizzato;
@@ -270,8 +278,8 @@ namespace ArticleImport
                 // each case decides the result.
                 switch (lingua.Length)
                 {
-                    case 4:
-                        switch (lingua[3])
+                    case 3:
+                        switch (lingua[2])
                         {
                             case '1':
                                 if (lingua == "IT1")
@@ -289,7 +297,7 @@ namespace ArticleImport
                                 break;
                         }
                         break;
-                    case 15:
+                    case 4:
                         switch (lingua[0])
                         {
                             case 'A':
@@ -308,8 +316,8 @@ namespace ArticleImport
                                 break;
                         }
                         break;
-                    case 8:
-                        switch (lingua[7])
+                    case 5:
+                        switch (lingua[4])
                         {
                             case '1':
                                 if (lingua == "TIPO1")
@@ -324,10 +332,14 @@ namespace ArticleImport
                                 }
                                 break;
                             default:
+                                if (lingua == @"DE-DE")
+                                {
+                                    id = @"EB99322C-C293-4AEA-BABE-FC376AA92ACC";
+                                }
                                 break;
                         }
                         break;
-                    case 3:
+                    case 2:
                         if (lingua == "IT")
                         {
                             id = "E60D1DEB-1B5A-47E1-9D25-3138A74D09C0";
@@ -339,7 +351,7 @@ namespace ArticleImport
                             id = @"EB99322C-C293-4AEA-BABE-FC376AA92ACC";
                         }
                         break;
-                    case 10:
+                    case 9:
                         if (lingua == "SchedaTec")
                         {
                             id = "EB12BF13-97AE-44F9-A6BC-509B490BB91D";
@@ -351,22 +363,26 @@ namespace ArticleImport
                             id = "F9621A5C-3160-4FDC-8B35-21DC68038777";
                         }
                         break;
-                    case 14:
+                    case 12:
                         if (lingua == "NormaEN81-20")
                         {
                             id = "A3CFB849-E31C-4CB9-9666-FCECC533A60D";
                         }
                         break;
-                    case 16:
+                    case 13:
                         if (lingua == "DESCRAggiunge")
                         {
                             id = "0C352480-6C91-4173-A336-6453E47842A2";
                         }
                         break;
-                    case 7:
+                    case 8:
                         if (lingua == "Sommario")
                         {
                             id = "C106778C-95C6-481A-9E14-B053E6E0554D";
+                        }
+                        else if (lingua == "Scadenza")
+                        {
+                            id = "50349E22-B87E-4ECD-8DDB-E2DD806B5E9A";
                         }
                         break;
 
