@@ -41,9 +41,14 @@ namespace ArticleImport
                 }
 
                 // se non presente lo aggiungo in lista
-                if (CurrentExchange.Anagrafica.Lista.Where(x => x.Ragionesociale == Fornitore.Ragionesociale).FirstOrDefault() == null)
+                var fornitoreInLista = CurrentExchange.Anagrafica.Lista.Where(x => x.Ragionesociale == Fornitore.Ragionesociale).FirstOrDefault();
+                if (fornitoreInLista == null)
                 {
                     CurrentExchange.Anagrafica.Lista.Add(Fornitore);
+                }
+                else
+                {
+                    Fornitore = fornitoreInLista;
                 }
 
                 #endregion
@@ -70,7 +75,8 @@ namespace ArticleImport
                             }
 
                             Articolo articolo = null;
-                            articoli.TryGetValue(Codice.ToUpper(), out articolo);
+                            if (!articoli.TryGetValue(Codice, out articolo))
+                                articoli.TryGetValue(Codice.ToUpper(), out articolo);
                             if (articolo == null)
                             {
                                 articolo = new Articolo
