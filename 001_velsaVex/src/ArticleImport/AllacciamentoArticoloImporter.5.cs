@@ -124,7 +124,7 @@ namespace ArticleImport
                                 Articolo A;
                                 // Rows whose code is not a brand article of type 0 are skipped and
                                 // not counted as errors.
-                                if (dictShortCode.TryGetValue(row.Field<string>("CarticoloWinline"), out A))
+                                if (row.Field<string>("CarticoloWinline") != null && dictShortCode.TryGetValue(row.Field<string>("CarticoloWinline"), out A))
                                 {
                                     chain = CreateArticleNavigation(A, cNavigazione, chain, CurrentExchange, radice, ref errori);
                                     if (string.IsNullOrEmpty(ramo.Key)) // a salvare in testa al ramo sarà il primo della lista in ordine alfabetico
