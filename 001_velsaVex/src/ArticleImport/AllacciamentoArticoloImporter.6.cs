@@ -26,9 +26,9 @@ namespace ArticleImport
             if (File.Exists(SourceFilePath))
             {
                 // Each line is keyed on its first tab-separated field and keeps all fields as the
-                // value. Two lines with the same first field, including two empty lines, make
-                // ToDictionary throw.
-                clientFilesData = File.ReadAllLines(SourceFilePath).ToDictionary(x => x.Split('\t')[0], x => x.Split('\t'));
+                // value. Of two lines with the same first field, including two empty lines, only
+                // the first is kept.
+                clientFilesData = File.ReadAllLines(SourceFilePath).GroupBy(x => x.Split('\t')[0]).ToDictionary(g => g.Key, g => g.First().Split('\t'));
             }
 
             foreach (KeyValuePair<string, string> location in libraries)
