@@ -150,7 +150,7 @@ namespace ArticleImport
         }
 
         /// <summary>
-        /// Pieces containing "H" are split again on lowercase 'h' and trimmed of spaces and dots. A
+        /// Pieces containing "H" are split again on 'h' and 'H' and trimmed of spaces and dots. A
         /// fourth non-empty piece overflows newPd and throws, while unfilled slots stay null and
         /// later parse to 0.
         /// </summary>
@@ -174,7 +174,7 @@ namespace ArticleImport
                     }
                     else
                     {
-                        string[] ps = item.Split(new char[] { 'h' });
+                        string[] ps = item.Split(new char[] { 'h', 'H' });
                         foreach (string i in ps)
                         {
                             if (!string.IsNullOrEmpty(i))
