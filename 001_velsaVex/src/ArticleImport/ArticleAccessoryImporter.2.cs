@@ -259,9 +259,8 @@ internal partial class ArticleAccessoryImporter : velsaVex.DataExchange.DataExch
                                 Id = System.Guid.NewGuid(),
                             };
                             languageIds.Add(language.Id);
-                            // Here the brand version is used without a default. A brand with no
-                            // version therefore leaves this value without a number.
-                            descrizione.LastUpdateVersion = brandScope.Brand2.LastUpdateVersion + 1;
+                            // Here too a brand with no version gives 1.
+                            descrizione.LastUpdateVersion = (brandScope.Brand2.LastUpdateVersion ?? 0) + 1;
                             if (!descrizione.DescrizBreve.Equals(""))
                             {
                                 CurrentExchange.ArticoloDescrizione.Lista.Add(descrizione);
@@ -302,7 +301,7 @@ internal partial class ArticleAccessoryImporter : velsaVex.DataExchange.DataExch
                                 Id = System.Guid.NewGuid(),
                             };
                             languageIds.Add(language.Id);
-                            descrizione.LastUpdateVersion = brandScope.Brand2.LastUpdateVersion + 1;
+                            descrizione.LastUpdateVersion = (brandScope.Brand2.LastUpdateVersion ?? 0) + 1;
                             if (!descrizione.DescrizBreve.Equals(""))
                             {
                                 CurrentExchange.ArticoloDescrizione.Lista.Add(descrizione);
@@ -321,8 +320,25 @@ internal partial class ArticleAccessoryImporter : velsaVex.DataExchange.DataExch
                 }
             }
 
-            // The marker is cleared after the loop. The last article's descriptions are not
-            // checked for deletion here.
+            // The last article's descriptions are checked for deletion here, then the marker is
+            // cleared.
+            if (state.PreviousArticle != null)
+            {
+                foreach (var description in System.Linq.Enumerable.ToList(
+                             System.Data.Entity.QueryableExtensions.AsNoTracking(
+                                 context.ArticoliDescrizione.Include(x => x.RifLanguage)
+                                     .Include(x => x.RifArticolo)
+                                     .Where(x => x.RifArticolo.Id == state.PreviousArticle.Id &&
+                                                 !string.IsNullOrEmpty(x.DescrizBreve)))))
+                {
+                    if (!languageIds.Contains(description.RifLanguage.Id))
+                    {
+                        description.Status = velsaVex.Models.Stato.Cancellato;
+                        CurrentExchange.ArticoloDescrizione.Lista.Add(description);
+                    }
+                }
+            }
+
             state.PreviousArticle = null;
         }
 
