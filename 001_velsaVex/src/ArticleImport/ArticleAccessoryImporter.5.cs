@@ -36,7 +36,9 @@ namespace ArticleImport
             .Distinct()
             .AsNoTracking()
             .ToList()
-            .ToDictionary((i)=>i.Descrizione, i=>i)
+            .Where(i => i.Descrizione != null)
+            .GroupBy(i => i.Descrizione)
+            .ToDictionary(g => g.Key, g => g.First())
             ;
             DataRow[] lstNotFiglioDiClass;
             lstNotFiglioDiClass = tabellaNavigazione.Select(null, "JOIN_CLASS");
