@@ -93,9 +93,9 @@ namespace ArticleImport
                         Navigazione previousSubNavigation = null;
                         var previousSubKey = "";
                         // The candidates are materialised with ToArray and sorted descending by
-                        // id_catlow. Sub-nodes are then created only when id_catlow2 changes from
+                        // id_catlow2. Sub-nodes are then created only when id_catlow2 changes from
                         // one row to the next, so equal keys must end up adjacent after sorting.
-                        foreach (var subRow in rows.Where(r => r.Field<string>("id_catlow") == row.Field<string>("id_catparent")).OrderByDescending(r => r.Field<string>("id_catlow")).ToArray())
+                        foreach (var subRow in rows.Where(r => r.Field<string>("id_catlow") == row.Field<string>("id_catparent")).OrderByDescending(r => r.Field<string>("id_catlow2")).ToArray())
                         {
                             if (subRow.Field<string>("id_catlow2") != previousSubKey)
                             {
@@ -185,7 +185,7 @@ namespace ArticleImport
                                         // Candidate rows are sorted descending by id_catlow3. A
                                         // node is created only when that key changes between
                                         // consecutive rows.
-                                        foreach (var detailRow in rows.Where(r => r.Field<string>("id_catlow") == variantRow.Field<string>("id_catparent")).OrderByDescending(r => r.Field<string>("id_catlow3")).ToArray())
+                                        foreach (var detailRow in rows.Where(r => r.Field<string>("id_catlow") == variantRow.Field<string>("id_catlow3")).OrderByDescending(r => r.Field<string>("id_catlow3")).ToArray())
                                         {
                                             if (detailRow.Field<string>("id_catlow3") != previousDetailKey)
                                             {
