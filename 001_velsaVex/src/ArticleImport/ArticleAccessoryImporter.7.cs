@@ -66,7 +66,7 @@ namespace ArticleImport
                         }
                     }
                     processed++;
-                    lastKey = string.Format("{0};{1};{2};{3};", ds.Field<string>("FB_NOMEFILE"), ds.Field<string>("FB_CODSEZ"), ds.Field<string>("FB_CODSEZ2"), ds.Field<string>("FB_CODSEZ3"));
+                    lastKey = string.Format("{0};{1};{2};{3};", ds.Field<string>("AC_CODICE"), ds.Field<string>("FSC_SIGLA"), ds.Field<string>("PRF_CODICE"), ds.Field<string>("FB_NUMERO"));
                     currentKey = lastKey;
 
                     // Each new node's Next is the node created just before it at this level, so
