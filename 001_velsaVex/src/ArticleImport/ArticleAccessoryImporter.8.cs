@@ -18,9 +18,10 @@ namespace ArticleImport
                 {
                     ProcessName = StringTable.GetParameterName(20627),
                     RowNumber = new int?(-1),
-                    ErrorMessage = string.Format(StringTable.GetParameterName(970006), brand.Descrizione)
+                    ErrorMessage = string.Format(StringTable.GetParameterName(970006), string.Empty)
                 }.Write();
                 new velsaVex.DataExchange.DataExchangeWriteLog().WriteProcessEnd(string.Format(StringTable.GetParameterName(975497), DateTime.UtcNow));
+                return;
             }
             NavigazioneTestata albero = context.NavigazioniTestate.AsNoTracking().FirstOrDefault(a => a.Id == alberoId);
             if (albero == null)
@@ -119,13 +120,14 @@ namespace ArticleImport
                         {
                             continue;
                         }
+                        lastArticolo = articolo;
                         if (previousArticolo != null && previousArticolo != lastArticolo)
                         {
                             // Stored prices of the earlier article that were not imported in this
                             // run are marked Cancellato and queued for saving.
-                            foreach (PrezzoListino prezzoListino in context.PrezziListini.Where((PrezzoListino a) => a.Articolo.Id == previousArticolo.Id).AsNoTracking().ToList<PrezzoListino>())
+                            foreach (PrezzoListino prezzoListino in context.PrezziListini.Where((PrezzoListino a) => a.Articolo.Id == previousArticolo.Id && a.Listino.Id == listino.Id).AsNoTracking().ToList<PrezzoListino>())
                             {
-                                if (!prezziImportati.Contains(prezzoListino))
+                                if (!prezziImportati.Any(p => p.Id == prezzoListino.Id))
                                 {
                                     prezzoListino.Status = Stato.Cancellato;
                                     dataExchange.PrezzoListino.Lista.Add(prezzoListino);
