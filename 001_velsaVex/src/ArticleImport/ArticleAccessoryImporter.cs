@@ -20,7 +20,7 @@ namespace ArticleImport
 		{
 			var EXECUTION_MODE = true;
 			var currentBrand = brand;
-			var brandName = currentBrand.Descrizione;
+			var brandName = currentBrand?.Descrizione;
 			try
 			{
 				var cacheExistsAnagrafica = new { existsAnagrafica = (Anagrafica)null };
@@ -33,6 +33,7 @@ namespace ArticleImport
 						ErrorMessage = string.Format(ClassicResources.DataExchangePOST_ArticoliController_Brand_column_does_not_contain_th_the_value_of_the_Brand, brandName)
 					}.WriteAndExecuteRow();
 					new DataExchangeWriteLog().WriteAndExecuteClassic(string.Format(ClassicResources.DataExchangePOST_ArticoliController_End_Import___0, DateTime.Now));
+					return;
 				}
 
 
@@ -127,7 +128,7 @@ namespace ArticleImport
 							specialUpdate = !foundItem.Codice.Equals(CodArt);
 							foundItem.Codice = CodArt;
 
-							specialUpdate = specialUpdate || !foundItem.Modello.Equals(row.Field<string>("Modello"));
+							specialUpdate = specialUpdate || !string.Equals(foundItem.Modello, row.Field<string>("Modello"));
 							foundItem.Modello = row.Field<string>("Modello");
 							foundItem.Status = Stato.Attivo;
 							foundItem.Dataupdate = DateTime.UtcNow;
@@ -142,7 +143,8 @@ namespace ArticleImport
 							foundItem.Altezza = DoubleConvert(row.Field<string>("Altezza"));
 							specialUpdate = specialUpdate || !(foundItem.Peso == DoubleConvert(row.Field<string>("Peso")));
 							foundItem.Peso = DoubleConvert(row.Field<string>("Peso"));
-							foundItem.Volume = 0;
+							specialUpdate = specialUpdate || !(foundItem.Volume == DoubleConvert(row.Field<string>("Volume")));
+							foundItem.Volume = DoubleConvert(row.Field<string>("Volume"));
 							specialUpdate = specialUpdate || !(foundItem.KwGas == DoubleConvert(row.Field<string>("KwGas")));
 							foundItem.KwGas = DoubleConvert(row.Field<string>("KwGas"));
 							specialUpdate = specialUpdate || !(foundItem.KwElettrico == (double?)DoubleConvert(row.Field<string>("KwEl")));
@@ -160,7 +162,7 @@ namespace ArticleImport
 							specialUpdate = specialUpdate || !(foundItem.VolumeImballo == DoubleConvert(row.Field<string>("VolumeImballo")));
 							foundItem.VolumeImballo = DoubleConvert(row.Field<string>("VolumeImballo"));
 
-							specialUpdate = specialUpdate || !foundItem.CodPnc.Equals(row.Field<string>("Cod_Articolo").TrimEnd());
+							specialUpdate = specialUpdate || !string.Equals(foundItem.CodPnc, row.Field<string>("Cod_Articolo").TrimEnd());
 							foundItem.CodPnc = row.Field<string>("Cod_Articolo").TrimEnd();
 
 							foundItem.KwRefrigerante = 0;
@@ -204,9 +206,14 @@ namespace ArticleImport
 					}
 				}
 			}
-			catch (Exception)
+			catch (Exception ex)
 			{
-
+				new DataExchangeWriteLog()
+				{
+					ProcessName = ClassicResources.DataExchangePOST_ArticoliController_Error_while_reading_imported_products,
+					RowNumber = -1,
+					ErrorMessage = ex.Message
+				}.WriteAndExecuteRow();
 			}
 		}
 	}
