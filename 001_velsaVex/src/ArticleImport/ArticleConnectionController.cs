@@ -105,6 +105,7 @@ namespace ArticleImport
                         // current one.
                         article.LastUpdateVersion = brand.LastUpdateVersion + 1;
                         CurrentExchange.Articolo.Lista.Add(article);
+                        existingArticles[article.Codice] = article;
                     }
                     else {
                         // Each field is compared with its incoming value before it is overwritten.
@@ -165,7 +166,9 @@ namespace ArticleImport
                         // the same as new articles.
                         if (changed) {
                             article.LastUpdateVersion = brand.LastUpdateVersion + 1;
-                            CurrentExchange.Articolo.Lista.Add(article);
+                            if (!CurrentExchange.Articolo.Lista.Contains(article)) {
+                                CurrentExchange.Articolo.Lista.Add(article);
+                            }
                         }
                     }
                 }
