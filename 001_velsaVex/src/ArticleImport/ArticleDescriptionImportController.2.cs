@@ -156,15 +156,15 @@ namespace ArticleImport
                         else
                         {
                             string s =r.Field<string>("modello");
+                            haveChanged |= b.Modello != s;
                             b.Modello = s;
                             b.Dataupdate = DateTime.UtcNow;
 
                             b.Type = TipoArticolo.Articolo;
 
                             // Each compared field sets haveChanged, and the article is queued only
-                            // if at least one of them differs. Model and Dataupdate are
-                            // overwritten but never compared, so a change in the model alone is
-                            // not saved.
+                            // if at least one of them differs. Dataupdate is overwritten but never
+                            // compared.
                             haveChanged |= b.Larghezza != ToDouble(r.Field<string>("modWidth"), "modWidth");
                             b.Larghezza = ToDouble(r.Field<string>("modWidth"), "modWidth");
                             double prof= r.Field<string>("modDepth") != "0.0" ? ToDouble(r.Field<string>("modDepth"), "modDepth") : ToDouble(r.Field<string>("modHeig"), "modHeig");
@@ -246,15 +246,14 @@ namespace ArticleImport
 
                     bool isFound = false;
                     // Runs over every stored article and scans the whole table for each one, so
-                    // time grows as articles times rows. Codes are compared untrimmed here, unlike
-                    // the import loop, so a table code with trailing spaces does not match its
-                    // stored article, and that article is marked deleted.
+                    // time grows as articles times rows. Table codes are trimmed of trailing
+                    // spaces here, as in the import loop.
                     foreach (var k in dicArticolo)
                     {
                         isFound = false;
                         foreach (DataRow r in dt.Rows)
                         {
-                            string s = r.Field<string>("codice");
+                            string s = r.Field<string>("codice")?.TrimEnd(' ');
                             if (k.Key.Equals(s))
                                 isFound |= isUpdate;
 
