@@ -25,7 +25,7 @@ namespace ArticleImport
                 {
                     Navigazione n = null;
                     prev = GetOrCreateSection(nav, prev, nt, str.FirstOrDefault(), ref righeInErrore, livello);
-                    if (prev != null)
+                    if (prev != null && !de.Navigazione.Lista.Contains(prev))
                     {
                         #region Navigazioni
                         de.Navigazione.Lista.Add(prev);
@@ -113,6 +113,8 @@ namespace ArticleImport
                     };
                     nReturn = currNav;
                 }
+                else
+                    nReturn = exist;
             }
             catch (Exception e)
             {
@@ -199,7 +201,7 @@ namespace ArticleImport
                     {
                         var language = CurrentExchange.Lingua.Lista.Where(l => l.CodLapis == codice).FirstOrDefault();
                         var desBreve = ReadDescription(TipoDescrizione.Navigazione, r, lang.Key, tipoDesc);
-                        if (!desBreve.Equals(""))
+                        if (!String.IsNullOrEmpty(desBreve))
                         {
                             ArticoloDescrizione descr = new ArticoloDescrizione()
                             {
