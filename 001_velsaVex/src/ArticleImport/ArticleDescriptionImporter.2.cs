@@ -122,6 +122,7 @@ namespace ArticleImport
         {
             var ProprietaArticoloInCode = CurrAllArtxCompare.Proprieta;
             bool isModified = false;
+            bool anyModified = false;
 
             //salvo solo se ci sono modifiche con le proprieta dell'articolo attuale
             foreach (var currArtProprieta in ProprietaArticoloInCode)
@@ -171,6 +172,7 @@ namespace ArticleImport
                         if (isModified == true)
                         {
                             currArtProprieta.LastUpdateVersion = brand.LastUpdateVersion;
+                            anyModified = true;
 
                             // Only instances whose fields changed are queued for saving. Unchanged
                             // ones are left out of the exchange list.
@@ -182,11 +184,12 @@ namespace ArticleImport
                 {
                     // A stored property that the import no longer produces is marked deleted
                     // rather than removed.
-                    isModified = isModified || currArtProprieta.Status != Stato.Cancellato;
+                    isModified = currArtProprieta.Status != Stato.Cancellato;
                     currArtProprieta.Status = Stato.Cancellato;
                     currArtProprieta.LastUpdateVersion = brand.LastUpdateVersion;
                     if (isModified == true)
                     {
+                        anyModified = true;
                         CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(currArtProprieta);
                     }
                 }
@@ -204,7 +207,7 @@ namespace ArticleImport
                     (prop.ValueType == ValueTypes.TypeInt && prop.IntValue == null) ||
                     (prop.ValueType == ValueTypes.TypeDate && prop.DateValue == null)))
                     {
-                        isModified = true;
+                        anyModified = true;
                         prop.LastUpdateVersion = brand.LastUpdateVersion;
 
                         CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(prop);
@@ -212,7 +215,7 @@ namespace ArticleImport
                 }
             }
 
-            return isModified;
+            return anyModified;
         }
     }
 }
