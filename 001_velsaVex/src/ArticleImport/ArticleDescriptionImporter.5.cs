@@ -157,6 +157,8 @@ namespace ArticleImport
                                         // presence of a value match, so null and 0 differ.
                                         changed = changed || !(price.Prezzo.GetValueOrDefault() == newPrice.GetValueOrDefault() & price.Prezzo.HasValue == newPrice.HasValue);
                                         price.Prezzo = newPrice;
+                                        changed = changed || price.Status != velsaVex.Models.Stato.Attivo;
+                                        price.Status = new velsaVex.Models.Stato?(velsaVex.Models.Stato.Attivo);
                                         // Added even when unchanged, so the deletion pass below
                                         // does not mark it deleted.
                                         importedPrices.Add(price);
