@@ -24,10 +24,10 @@ namespace ArticleImport
             // This drops any path containing ".zip" anywhere, not only paths ending in it.
             fileInfo.RemoveAll(x => x.Contains(".zip"));
 
-            // The key is the text after the last '/' up to the first underscore, so
+            // The key is the file name up to the first underscore, so
             // ".../PICTURE_001.jpg" falls in group "PICTURE". The switch upper-cases it, so the
             // prefix's casing does not matter.
-            IEnumerable<IGrouping<string, string>> gruppi = fileInfo.GroupBy(x => x.Substring(x.LastIndexOf('/') + 1).Split('_').FirstOrDefault());
+            IEnumerable<IGrouping<string, string>> gruppi = fileInfo.GroupBy(x => Path.GetFileName(x).Split('_').FirstOrDefault());
 
             // These lists live across all groups. Each ArchiveFiles call gets every path collected
             // so far, including paths from earlier groups.
@@ -177,6 +177,7 @@ namespace ArticleImport
                     Directory.CreateDirectory(Path.GetDirectoryName(destinationFilePath));
 
                     string filePathIQ = Path.Combine(IQuoteContext.LibPath, UserName, br.LibraryFolder.Replace('/', '\\'), Path.GetFileName(file));
+                    string filePathIQOriginal = Path.ChangeExtension(filePathIQ, null) + "_original" + Path.GetExtension(filePathIQ);
 
                     string originalFilePath;
 
@@ -246,11 +247,11 @@ namespace ArticleImport
                                         // The shared list makes sure each "_original.jpg" target
                                         // is written at most once per run, even when several rows
                                         // point to the same file.
-                                        if (!filePathListIQ.Contains(filePathIQ.Replace(".jpg", "_original.jpg")))
+                                        if (!filePathListIQ.Contains(filePathIQOriginal))
                                         {
-                                            filePathListIQ.Add(filePathIQ.Replace(".jpg", "_original.jpg"));
+                                            filePathListIQ.Add(filePathIQOriginal);
 
-                                            File.Copy(file, filePathIQ.Replace(".jpg", "_original.jpg"), true);
+                                            File.Copy(file, filePathIQOriginal, true);
 
                                             File.Copy(file, originalFilePath, true);
                                         }
@@ -283,9 +284,9 @@ namespace ArticleImport
                                     // the copy fails.
                                     copiedFiles.Add(filePathIQ);
 
-                                    if (!filePathListIQ.Contains(filePathIQ.Replace(".jpg", "_original.jpg")))
+                                    if (!filePathListIQ.Contains(filePathIQOriginal))
                                     {
-                                        filePathListIQ.Add(filePathIQ.Replace(".jpg", "_original.jpg"));
+                                        filePathListIQ.Add(filePathIQOriginal);
 
                                         // The attachment path is added only on the first write of
                                         // a target, unlike the branch above, which adds it for
@@ -293,7 +294,7 @@ namespace ArticleImport
                                         filePathListAttachment.Add(originalFilePath);
 
                                         File.Copy(file, originalFilePath, true);
-                                        File.Copy(file, filePathIQ.Replace(".jpg", "_original.jpg"), true);
+                                        File.Copy(file, filePathIQOriginal, true);
                                     }
                                     didCopy |= true;
                                 }
