@@ -37,7 +37,7 @@ foreach (DataRow oArtRow in dataTable.Rows) {
 progress = 100 / progress;
 string list_footers = oArtRow.Field<string>(StringTable.GetParameterName(4379));
 if (string.IsNullOrWhiteSpace(list_footers) == false) {
-string[] footer_codes = list_footers.Split(new char[]{','});
+string[] footer_codes = list_footers.Split(new char[]{','}).Select(c => c.Trim().ToUpper()).ToArray();
 var cArtCodeED = oArtRow.Field<string>(StringTable.GetParameterName(6454)).ToUpper();
 //simple local cache
 if(!Cod_Art_Old.Equals(cArtCodeED)) {
@@ -75,7 +75,7 @@ if (currentArticle == null) {
  currentArticle = foundArticle;
  }
 foreach (string footerCode in footer_codes) {
-// Accessory codes are neither trimmed nor upper-cased, so "A, B" looks for " B". A code matching
+// Accessory codes are trimmed and upper-cased when the list is split. A code matching
 // no article is skipped without logging.
 Articolo cArtCodED_Val = CachedData.Articolo.Lista.Where(art => art.Codice == footerCode && art.RifBrand_Id == brand.Id && art.Type == 0).FirstOrDefault();
 if (cArtCodED_Val == null) {
@@ -109,6 +109,15 @@ processedLinkIds.Add(accessoryLink.Id);
 if (changed == true) {accessoryLink.LastUpdateVersion = brand.LastUpdateVersion;
 CachedData.ArticoloLegameAccessorio.Lista.Add(accessoryLink);}
 }}}}}
+if (currentArticle != null) {
+foreach (ArticoloLegameAccessorio oArtLAVec in context.ArticoliLegamiAccessori.AsNoTracking().Where(AL => AL.RifArticolo_Id == currentArticle.Id).ToList()) {
+if (!processedLinkIds.Contains(oArtLAVec.Id)) {
+ oArtLAVec.Status = Stato.Cancellato;
+ oArtLAVec.LastUpdateVersion = brand.LastUpdateVersion;
+ CachedData.ArticoloLegameAccessorio.Lista.Add(oArtLAVec);
+}
+}
+}
  if (threadId.HasValue) { new velsaVex.DataExchange.DataExchangeWriteLog(threadId){ ErrorID = 20000, ProcessName = StringTable.GetParameterName(1025576), ErrorMessage = StringTable.GetParameterName(968594)}.c49dd6d91d1f37d2e8113a00e8970462d();}
 new velsaVex.DataExchange.DataExchangeWriteLog{ ErrorID = 20000, ProcessName = StringTable.GetParameterName(1025576), ErrorMessage = StringTable.GetParameterName(968594)}.c49dd6d91d1f37d2e8113a00e8970462d();
 if (result != 0) {
