@@ -18,7 +18,8 @@ namespace ArticleImport
         private List<ProprietaIstanzaAllacciamentoArticolo> BuildPropertyInstances(DataRow r1, String sTipoDato)
         {
             // Column A holds the connection's ERP progressive. A null return means the row has no
-            // known connection, which callers must tell apart from an empty list.
+            // known connection or its properties could not be read, which callers must tell apart
+            // from an empty list.
             Allacciamento Allacciamento1 = CurrentExchange.Allacciamento.Lista.Where(t => t.ProgressivoERP == r1.Field<String>("A")).FirstOrDefault();
             if (Allacciamento1 == null)
                 return null;
@@ -164,9 +165,9 @@ namespace ArticleImport
             catch (Exception  e)
             {
                 // Any failure, including an unregistered property, is logged with column C of the
-                // row, and the instances built so far are still returned, so a partial list can
-                // reach UpdatePropertyInstances.
+                // row, and null is returned so that no partial list reaches UpdatePropertyInstances.
                 new DataExchangeWriteLog() { ProcessName = "DataExchangeController.cs", ErrorID = 6032, RowNumber = 0, ErrorMessage = e.Message + " : " + r1.Field<String>("C") }.Send();
+                return null;
             }
 
             return lista;
@@ -185,6 +186,7 @@ namespace ArticleImport
         {
             List<ProprietaIstanzaAllacciamentoArticolo> proprietaArt = art.Proprieta;
             Boolean bEsito = false;
+            Boolean bEsitoArticolo = false;
 
             foreach (var proprietaItem in proprietaArt)
             {
@@ -219,9 +221,9 @@ namespace ArticleImport
                     {
                         if (proprietaItem.Proprieta_Id == p1.Proprieta_Id)
                         {
-                            // Resetting here discards any true result from earlier properties, so
-                            // the method's return value only reflects the last matched or added
-                            // property, not the whole article.
+                            // Earlier results are kept in bEsitoArticolo before resetting, so the
+                            // method's return value reflects the whole article.
+                            bEsitoArticolo |= bEsito;
                             bEsito = false;
 
                             bEsito |= (proprietaItem.ValueType != p1.ValueType);
@@ -290,9 +292,8 @@ namespace ArticleImport
                         if (p1.DateValue == null)
                             continue;
 
-                    // Once any new value is queued the method returns true; but it can still
-                    // return false when only earlier deletions or changes happened, because bEsito
-                    // was reset in the matching loop.
+                    // Once any new value is queued the method returns true; earlier deletions or
+                    // changes are kept in bEsitoArticolo.
                     bEsito = true;
                     if (bEsito)
                     {
@@ -301,7 +302,7 @@ namespace ArticleImport
                     }
                 }
             }
-            return bEsito;
+            return bEsito || bEsitoArticolo;
         }
     }
 }
