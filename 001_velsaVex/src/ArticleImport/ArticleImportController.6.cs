@@ -119,9 +119,8 @@ namespace ArticleImport {
                     .OrderBy(g => g.Key)                          // Ordina per articolo
                     .ToList();
 
-                // Only empty-string keys are dropped. Rows with a null ARTICO form their own
-                // group, which sorts first and therefore ends up last after Reverse.
-                gruppiFiltrati.RemoveAll(m => m.Key == "");
+                // Groups whose ARTICO is empty or null are dropped.
+                gruppiFiltrati.RemoveAll(m => string.IsNullOrEmpty(m.Key));
                 // Groups are processed in descending key order, e.g. "B" before "A".
                 gruppiFiltrati.Reverse();
 
