@@ -30,7 +30,7 @@ namespace ArticleImport
             foreach (var folder in folders)
             {
                 List<string> includeUserIdFolders = new List<string>();
-                switch (folder.Key.ToUpper())
+                switch (Path.GetFileName(folder.Key).ToUpper())
                 {
                     case "USERS":
                         try
