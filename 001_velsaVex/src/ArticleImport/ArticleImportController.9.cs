@@ -39,10 +39,10 @@ namespace ArticleImport
                 rows.Clear();
                 foreach (DataTable table in dataSet.Tables)
                 {
-                    // This is an upper-cased substring match, so the key RESOURCE also matches
-                    // tables such as RESOURCE_AGENT. When several tables match, the rows of the
+                    // The upper-cased table name must equal the key, so the key RESOURCE does not
+                    // match tables such as RESOURCE_AGENT. When several tables match, the rows of the
                     // last one are used.
-                    if (table.TableName.ToUpper().Contains(mapping.Key))
+                    if (table.TableName.ToUpper() == mapping.Key)
                     {
 
                         rows = table.Select().ToList();
@@ -63,10 +63,10 @@ namespace ArticleImport
                     {
                         string fileName = row.Field<string>(fileColumn);
 
-                        // The first source path containing the bare file name wins. For example,
-                        // "a.pdf" also matches "...\ba.pdf". A null file name makes Contains
-                        // throw, and the outer catch then skips the row.
-                        string sourceFile = sourceFiles.FirstOrDefault(f => f.Contains(Path.GetFileName(fileName)));
+                        // The first source path whose file name equals the bare file name, ignoring
+                        // case, wins. A null file name matches nothing, and the row is then
+                        // skipped below.
+                        string sourceFile = sourceFiles.FirstOrDefault(f => string.Equals(Path.GetFileName(f), Path.GetFileName(fileName), StringComparison.OrdinalIgnoreCase));
                         bool fileCopied = false;
 
                         if (string.IsNullOrEmpty(sourceFile) || string.IsNullOrEmpty(fileName))
@@ -178,13 +178,13 @@ namespace ArticleImport
                 // here.
                 fileName = fileName.Trim(' ');
 
-                string sourceFile = sourceFiles.FirstOrDefault(f => f.Contains(Path.GetFileName(fileName)));
+                string sourceFile = sourceFiles.FirstOrDefault(f => string.Equals(Path.GetFileName(f), Path.GetFileName(fileName), StringComparison.OrdinalIgnoreCase));
                 bool fileCopied = false;
                 if (!String.IsNullOrEmpty(sourceFile))
                 {
                     // After splitting and trimming, the name can be empty (for example ",b.jpg" or
-                    // " "). An empty name matches any source path at the lookup above, so this
-                    // check is what skips the row.
+                    // " "). An empty name matches no source path at the lookup above, and this
+                    // check also skips the row.
                     if (!(string.IsNullOrEmpty(fileName)))
                     {
 
