@@ -170,6 +170,7 @@ namespace ArticleImport
                         }
                         else
                         {
+                            getData |= item.Status != Stato.Attivo; item.Status = Stato.Attivo;
                             item.Modello = articleCode;
                             item.Dataupdate = DateTime.UtcNow;
                             item.Type = TipoArticolo.Articolo;
@@ -264,8 +265,8 @@ namespace ArticleImport
                 {
 
                     // Marks as deleted every stored article whose code appears in no import row.
-                    // The comparison uses the raw cell, not the trimmed code, so a stored code
-                    // without trailing spaces is treated as missing when the cell has them; the
+                    // The comparison uses the cell with trailing spaces removed, as the import
+                    // loop above does; the
                     // scan is rows times articles, e.g. 2,000 articles against 2,000 rows is
                     // 4,000,000 comparisons.
                     foreach (var x in dic)
@@ -274,7 +275,7 @@ namespace ArticleImport
 
                         foreach (DataRow item in dB_IQUOTE_s_Equal.Rows)
                         {
-                            var articleCode = item.Field<string>(EnumCache.Col(Backoffice.ITM_CODE));
+                            var articleCode = item.Field<string>(EnumCache.Col(Backoffice.ITM_CODE))?.TrimEnd(' ');
 
                             if (x.Key.Equals(articleCode))
                             {
