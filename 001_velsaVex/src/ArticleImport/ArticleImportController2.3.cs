@@ -246,6 +246,15 @@ namespace ArticleImport {
                         }
                     }
                 }
+                if (currentArticle != null) {
+                    foreach (var staleLink in existingLinks.Where(e => e.RifArticolo_Id == currentArticle.Id).ToList())
+                        if (!processedLinkIds.Contains(staleLink.Id)) {
+                            staleLink.Status = global::velsaVex.Models.Stato.Cancellato;
+                            staleLink.LastUpdateVersion = CurrentExchange.Brand.LastUpdateVersion;
+                            staleLink.Dataupdate = System.DateTime.UtcNow;
+                            CurrentExchange.ArticoloLegameAccessorio.Lista.Add(staleLink);
+                        }
+                }
             }
             catch (System.Exception ex) {
                 if (logId != null) {
