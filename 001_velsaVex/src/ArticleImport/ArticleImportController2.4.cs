@@ -120,8 +120,10 @@ namespace ArticleImport
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                var exceptionLog = new DataExchangeWriteLog(parentProcessId) { ProcessName = "E.EXPORT_ARTCOMP", ErrorMessage = ex.ToString() };
+                exceptionLog.SaveToDatabase();
                 result++;
             }
 
