@@ -51,6 +51,8 @@ namespace ArticleImport
                                 // Each field is compared before it is copied, so the flag reflects
                                 // the stored value. If an incoming list repeats a Proprieta_Id,
                                 // each copy is applied in turn and the last one wins.
+                                bool changedBefore = changed;
+                                changed = false;
                                 changed |= proprietaVincolo.ValueType != proprietaIstanza.ValueType;
                                 proprietaVincolo.ValueType = proprietaIstanza.ValueType;
                                 changed |= proprietaVincolo.DblValue != proprietaIstanza.DblValue;
@@ -67,6 +69,7 @@ namespace ArticleImport
                                     proprietaVincolo.LastUpdateVersion = version;
                                     CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(proprietaVincolo);
                                 }
+                                changed |= changedBefore;
                             }
                         }
                     }
