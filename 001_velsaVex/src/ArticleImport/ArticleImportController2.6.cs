@@ -44,7 +44,8 @@ namespace ArticleImport
                     {
                         var lingua = CurrentExchange.Lingua.Lista.FirstOrDefault(l => l.Language == languageCode);
                         var description = row.Field<string>(columnName);
-                        description = description.Split('\\')[segmentIndex].Trim(' ');
+                        var segments = (description ?? "").Split('\\');
+                        description = segmentIndex < segments.Length ? segments[segmentIndex].Trim(' ') : "";
 
                         var articleDescription = new ArticoloDescrizione
                         {
