@@ -102,7 +102,6 @@ namespace ArticleImport
                 // be set by characters that are then stripped. A null cell throws.
                 isHtml = (row.Field<string>(column).Contains("/") || row.Field<string>(column).Contains("~") || row.Field<string>(column).Contains("-"));
                 var columnValue = row.Field<string>(column)
-                    .Replace(General.Constants.Common.Slash, string.Empty)
                     .Replace(General.Constants.Common.SharpSymbol, string.Empty)
                     .Replace(General.Constants.Common.RowHyphen, General.Constants.Common.EmptyString);
                 string languageSigle = string.Empty;
@@ -201,7 +200,7 @@ namespace ArticleImport
 
                     case "Categorie": // Categorie
                         var categoryRows = dtExchange.Select($"{General.Constants.DataExchange.ComboBoxValue1} = '2'").ToList();
-                        CopyAttachmentsToLibrary(categoryRows, ref files, foglio, record, ref copiedFiles, idLog, _db);
+                        CopyDocumentsToLibrary(categoryRows, ref files, foglio, record, ref copiedFiles, idLog, _db);
 
                         ArchiveFiles(copiedFiles, $"{DateTime.UtcNow.ToString("ddMMyyyy_HHmmss")}-{foglio}-th9-{record.Descrizione}");
                         break;
@@ -246,11 +245,11 @@ namespace ArticleImport
 
             var libraryContentDir = System.IO.Path.Combine(LibPath, foglio, record.LibraryFolder.Replace('/', '\\'));
             // This must run after every download, or fresh files would be swept. The search is
-            // recursive, and files are kept only on an exact, case-sensitive match with the
-            // download list, so those entries must use the same path form that GetFiles returns.
+            // recursive, and files are kept only on a match with the download list, ignoring
+            // letter case, so those entries must use the same path form that GetFiles returns.
             // With no rows the list is empty and every existing file in the folder is deleted.
             var oldFiles = Directory.Exists(libraryContentDir)
-                ? Directory.GetFiles(libraryContentDir, General.Constants.Common.AllFilesWildcard, SearchOption.AllDirectories).Where(a => !copiedFiles.Contains(a)).ToList()
+                ? Directory.GetFiles(libraryContentDir, General.Constants.Common.AllFilesWildcard, SearchOption.AllDirectories).Where(a => !copiedFiles.Contains(a, StringComparer.OrdinalIgnoreCase)).ToList()
                 : new List<string>();
 
             foreach (var file in oldFiles)
