@@ -33,9 +33,9 @@ namespace ArticleImport
                     }
                 }
 
-                // A file survives only if its exact path string is in downloadedFiles; the search
+                // A file survives only if its path is in downloadedFiles, ignoring letter case; the search
                 // covers every language folder below the brand folder.
-                List<string> staleFiles = Directory.GetFiles(Path.Combine(LibPath, libraryName, brand.LibraryFolder.Replace('/', '\\')), StringTable.GetParameterName(948756), SearchOption.AllDirectories).Where(file => !downloadedFiles.Contains(file)).ToList();
+                List<string> staleFiles = Directory.GetFiles(Path.Combine(LibPath, libraryName, brand.LibraryFolder.Replace('/', '\\')), StringTable.GetParameterName(948756), SearchOption.AllDirectories).Where(file => !downloadedFiles.Contains(file, StringComparer.OrdinalIgnoreCase)).ToList();
                 foreach (string staleFile in staleFiles)
                 {
                     // Each deletion is guarded separately so one locked file does not stop the
