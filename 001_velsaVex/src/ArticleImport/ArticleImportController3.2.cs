@@ -175,7 +175,9 @@ namespace ArticleImport
                             article.Modello = model;
                             article.Dataupdate = DateTime.UtcNow;
                             article.Type = velsaVex.Models.TipoArticolo.Articolo;
-                            // Only dimensions, weight, volume, CodPnc, a photo that is present,
+                            changed |= article.Status != velsaVex.Models.Stato.Attivo;
+                            article.Status = velsaVex.Models.Stato.Attivo;
+                            // Only status, dimensions, weight, volume, CodPnc, a photo that is present,
                             // and the drawing set the changed flag. Model, date, supplier and
                             // version are still written on the object, but they are queued only
                             // when a tracked field differs.
