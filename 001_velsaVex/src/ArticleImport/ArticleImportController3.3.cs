@@ -267,6 +267,19 @@ namespace ArticleImport
                         continue;
                     }
                 }
+                // The last article is closed the same way once all rows have been read.
+                if (lastCachedArticle.Article2 != null)
+                {
+                    foreach (ArticoloDescrizione articoloDescrizione in context.ArticoliDescrizione.Where<ArticoloDescrizione>(x => x.RifArticolo_Id == lastCachedArticle.Article2.Id && !string.IsNullOrEmpty(x.DescrizBreve)).AsNoTracking<ArticoloDescrizione>().ToList<ArticoloDescrizione>())
+                    {
+                        if (!guidList.Contains(articoloDescrizione.RifLanguage_Id.Value))
+                        {
+                            articoloDescrizione.LastUpdateVersion = brandScope.Brand2.LastUpdateVersion == null ? new int?() : new int?(brandScope.Brand2.LastUpdateVersion.Value + 1);
+                            articoloDescrizione.Status = new Stato?(Stato.Cancellato);
+                            CachedData.ArticoloDescrizione.Lista.Add(articoloDescrizione);
+                        }
+                    }
+                }
             }
             catch (Exception ex)
             {
