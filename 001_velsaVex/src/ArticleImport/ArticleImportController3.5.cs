@@ -44,10 +44,10 @@ namespace ArticleImport
                 foreach (var group in groups.Reverse())
                 {
                     Navigazione chain = null;
-                    // A null result (the node already exists, or creation failed) clears next, so
-                    // the sibling made after it gets no Next.
+                    // A null result (creation failed) clears next, so the sibling made after it
+                    // gets no Next.
                     next =  GetOrCreateNavigation(parent, next, header, group.FirstOrDefault(), ref errorCount, level);
-                    if (next != null) 
+                    if (next != null && !exchange.Navigazione.Lista.Contains(next)) 
                     { 
                         exchange.Navigazione.Lista.Add(next); 
                     }
@@ -82,8 +82,8 @@ namespace ArticleImport
         }
 
         /// <summary>
-        /// Returns a new section node only when no listed node matches the parent/next link. It
-        /// returns null when one matches or on failure. The caller adds the node to the list; the
+        /// Returns a new section node when no listed node matches the parent/next link, else the
+        /// matching node. It returns null on failure. The caller adds a new node to the list; the
         /// section article is added here.
         /// </summary>
         private Navigazione GetOrCreateNavigation(Navigazione parent, 
@@ -123,6 +123,10 @@ namespace ArticleImport
                         Next_Id = (Guid?)link.NextNavigation?.Id,
                     };
                     result = navigation;
+                }
+                else
+                {
+                    result = existing;
                 }
             }
             catch (Exception ex)
