@@ -59,6 +59,7 @@ namespace ArticleImport
 
                 new DataExchangeWriteLog()
                 .WriteMessage(string.Format(StringTable.GetParameterName(975497), DateTime.UtcNow));
+                return;
             }
 
             // ---------- LISTINO ----------
