@@ -39,15 +39,15 @@ namespace ArticleImport
             {
                 case TipoDescrizione.DescrizioneBreve:
                     {
-                        // Field looks up the column named by this composed text and throws if the
-                        // row has no such column.
-                        valoreInformazione = rigaTabella.Field<string>(string.Format("{0} == null ? '' : {0}", nomeColonnaPrincipale));
+                        // Field looks up the main column and throws if the row has no such
+                        // column; a null value reads as empty.
+                        valoreInformazione = rigaTabella.Field<string>(nomeColonnaPrincipale) ?? "";
 
                     }
                     break;
                 case TipoDescrizione.DescrizioneLunga:
                     {
-                        String descrizioneLunga = rigaTabella.Field<string>(string.Format("{0} == null ? '' : {0}", nomeColonnaPrincipale));
+                        String descrizioneLunga = rigaTabella.Field<string>(nomeColonnaPrincipale) ?? "";
                         String descrizIntroduttiva = rigaTabella.Field<string>(string.Format(StringTable.GetParameterName(1052051), nomeColonnaPrincipale));
                         String descrizWebStore = rigaTabella.Field<string>(string.Format(StringTable.GetParameterName(1052086), nomeColonnaPrincipale));
                         // Parts join in a fixed order: main, introductory, web store. Each later
