@@ -125,9 +125,8 @@ namespace ArticleImport
                 }
                 catch (Exception e)
                 {
-                    // The first failure stops the remaining saves of this list only; the next list
-                    // still runs.
-                    break;
+                    // The first failure stops all remaining saves and is passed to the caller.
+                    throw;
                 }
             }
             aSqlCommand.Dispose();
