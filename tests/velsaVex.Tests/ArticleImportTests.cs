@@ -96,13 +96,13 @@ namespace velsaVex.Tests
         }
 
         [Fact]
-        public void ArticleImportReportsARowWithoutItsCodeAndKeepsTheOthers()
+        public void ArticleImportSkipsARowWithoutItsCodeAndKeepsTheOthers()
         {
             Brand brand = FreshBrand("MarcaSenzaCodice");
             DataTable sheet = ArticlesSheet("B1", "B2");
             sheet.Rows[1][T(6454)] = DBNull.Value;
 
-            Assert.Equal(2, ImportArticles(brand, sheet));
+            Assert.Equal(0, ImportArticles(brand, sheet));
 
             Assert.Equal(new[] { "B1" }, StoredArticles(brand.Id).Select(a => a.Codice));
         }

@@ -147,7 +147,8 @@ namespace ArticleImport
                         // pass applies to source codes, so both sides compare identical keys. For
                         // example, a 60-character code is stored and matched by its first 50
                         // characters only.
-                        articleCode = row.Field<string>(StringTable.GetParameterName(6454)).Length > 50 ? row.Field<string>(StringTable.GetParameterName(6454)).Substring(0, 50) : row.Field<string>(StringTable.GetParameterName(6454));
+                        articleCode = row.Field<string>(StringTable.GetParameterName(6454)) ?? "";
+                        articleCode = articleCode.Length > 50 ? articleCode.Substring(0, 50) : articleCode;
                         // Rows with an empty code are skipped here, but they are still read by the
                         // deletion pass below.
                         if (articleCode == "")
@@ -524,6 +525,10 @@ namespace ArticleImport
                         // skipped above. This keeps any article whose code appears anywhere in the
                         // file out of the deletion.
                         string chiaveFile = ((string)rowNew.Field<string>(StringTable.GetParameterName(6454)));
+                        if (chiaveFile == null)
+                        {
+                            continue;
+                        }
                         bool added = sourceCodes.Add(chiaveFile.Length > 50 ? chiaveFile.Substring(0, 50) : chiaveFile);
                     }
 
