@@ -143,10 +143,10 @@ namespace ArticleImport
                                         try
                                         {
                                             // This property reads the column with suffix
-                                            // "TemperaturaAmbiente", not "TemperaturaAcqua". The
+                                            // "TemperaturaAcqua". The
                                             // matched number also overwrites the caller's
                                             // nTotnRighe, and it becomes 0 when nothing matches.
-                                            pDbl = trovaValoreLocalizzatoDbl(GetRowStringField(currentDataRow, currentDataRowC, $"{CodiceExtendedAllacciamentoArticolo}TemperaturaAmbiente"));
+                                            pDbl = trovaValoreLocalizzatoDbl(GetRowStringField(currentDataRow, currentDataRowC, $"{CodiceExtendedAllacciamentoArticolo}TemperaturaAcqua"));
                                         }
                                         catch
                                         {
