@@ -164,6 +164,10 @@ namespace ArticleImport
                     string sectionItem = row.Field<string>("CATEID").Length > 50 ?  row.Field<string>("CATEID").Substring(0,50) : row.Field<string>("CATEID");
                     Articolo art = null;
                     var isArticoloTrovato = dicArt.TryGetValue(sectionItem, out art);
+                    if (!isArticoloTrovato || art == null)
+                    {
+                        continue;
+                    }
 
 
                     // Each node's Next_Id points to the node built just before it. For rows A, B,
