@@ -19,6 +19,7 @@ namespace ArticleImport
             iQuoteReport.Structure.Utils utils)
             : base(utils)
         {
+            _report = report;
             try
             {
                 // A control that is not found is skipped. FindControl's second argument is
@@ -237,9 +238,9 @@ namespace ArticleImport
                                     {
                                         // Peso 12 with PesoImballo 14 gives the value "12 - 14"
                                         // and two captions joined by " - ". With only PesoImballo
-                                        // 14 the value is just "14". Peso takes its symbol from
-                                        // uom_dm and PesoImballo from uom_n, and either unit must
-                                        // be non-null here.
+                                        // 14 the value is just "14". Peso and PesoImballo both
+                                        // take their symbol from uom_dm, which must be non-null
+                                        // here.
                                         String pp_label = "";
                                         String pp_valore = "";
                                         if (articolo.Peso != null)
@@ -249,7 +250,7 @@ namespace ArticleImport
                                         }
                                         if (articolo.PesoImballo != null)
                                         {
-                                            String app = _reportUtils.GetEtichetta("Etichetta_PesoImballoChente", _reportUtils.Culture) + ": " + uom_n.Sigla + " ";
+                                            String app = _reportUtils.GetEtichetta("Etichetta_PesoImballoChente", _reportUtils.Culture) + ": " + uom_dm.Sigla + " ";
                                             if (string.IsNullOrEmpty(pp_label))
                                             {
                                                 pp_label = app;
