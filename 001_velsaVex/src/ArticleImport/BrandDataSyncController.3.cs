@@ -106,18 +106,20 @@ namespace ArticleImport
                             // Any cancelled price in the incoming batch triggers one delete pass
                             // keyed on the first price list in the exchange, not one pass per
                             // cancelled price.
-                            if (CurrentExchange.PrezzoListino.Lista.Any(priceIndex.IsPriceCancelled))
+                            if (CurrentExchange.Listino.Lista.Count > 0 && CurrentExchange.PrezzoListino.Lista.Any(priceIndex.IsPriceCancelled))
                             {
-                                // The cancellation delete and the refreshes below read
-                                // CurrentExchange.Listino.Lista[0]; if the exchange carries no
-                                // price lists this throws and the method returns 1, after the
-                                // earlier batches have already committed.
+                                // The cancellation delete and the tree processing below read
+                                // CurrentExchange.Listino.Lista[0], so both are skipped when the
+                                // exchange carries no price lists.
                                 DeleteElements(null, CurrentExchange.Listino.Lista[0].Id, true, targetConnection, default(Guid?), default(double?));
                             }
                             WorkgroupTenantListinoController workgroupController = new WorkgroupTenantListinoController(context?.CurrentTenant?.Descrizione);
                             workgroupController.RefreshTenantListini(null);
                             ListinoController listinoController = new ListinoController(context);
-                            listinoController.ProcessListinoTree(CurrentExchange.Listino.Lista[0].Id, true, false, default(Guid?));
+                            if (CurrentExchange.Listino.Lista.Count > 0)
+                            {
+                                listinoController.ProcessListinoTree(CurrentExchange.Listino.Lista[0].Id, true, false, default(Guid?));
+                            }
                         }
 
                         // The cloud stored procedure failing is logged but does not change the
