@@ -76,7 +76,7 @@ namespace ArticleImport
             totalSteps +=
                 CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Count +
                 CurrentExchange.Scaffale.Lista.Count +
-                CurrentExchange.Brands.Lista.Count;
+                (CurrentExchange.Brands?.Lista?.Count ?? 0);
 
             using (var defaultConnection = OpenDefaultConnection())
             {
@@ -409,7 +409,7 @@ WHERE RifArticolo_Id_Interno IN ({sqlIn})", connection))
 
                         // The Brands list is not filtered by brandId, so the package's mother
                         // brand and any other listed brands are synced too.
-                        SyncEntities(defaultConnection, connection, connectionClient, CurrentExchange.Brands.Lista,
+                        SyncEntities(defaultConnection, connection, connectionClient, CurrentExchange.Brands?.Lista,
                             new HashSet<Guid>(brandsEsistenti.Keys), guidSistemaRichiedente, eliminaDatiEsistenti, totalSteps, null);
 
                         // Lanciamo la normalizzazione
