@@ -27,6 +27,7 @@ namespace ArticleImport
         /// </summary>
         public FooterEventBinder(iQuoteReport.Report.RptOffertaFooter report, iQuoteReport.Structure.Utils reportUtils) : base(reportUtils)
         {
+            _report = report;
             try
             {
                 report.BeforePrint += new BeforePrintEventHandler(OnFooterBeforePrint);
@@ -492,6 +493,11 @@ namespace ArticleImport
                 }
                 if (table != null)
                 {
+                    table.Rows[1].Visible = true;
+                    table.Rows[2].Visible = true;
+                    table.Rows[3].Visible = true;
+                    table.Rows[4].Visible = true;
+                    table.Rows[5].Visible = true;
                     // A row shows only when its setting is on and its total is nonzero. Gas, steam
                     // and refrigerant are gated by the kW setting as well, not by a setting of
                     // their own.
@@ -588,12 +594,12 @@ namespace ArticleImport
                         string values = "";
                         if (weight.GetValueOrDefault() != 0)
                         {
-                            labels = labels + _reportUtils.GetEtichetta(StringTable.GetParameterName(1196650), _reportUtils.Culture) + StringTable.GetParameterName(941332) + weightUnit.Sigla + StringTable.GetParameterName(938048);
+                            labels = labels + _reportUtils.GetEtichetta(StringTable.GetParameterName(1196650), _reportUtils.Culture) + (weightUnit != null ? StringTable.GetParameterName(941332) + weightUnit.Sigla + StringTable.GetParameterName(938048) : "");
                             values = values + _reportUtils.FormatDec(weight, true);
                         }
                         if (packingWeight.GetValueOrDefault() != 0)
                         {
-                            string packingLabel = _reportUtils.GetEtichetta(StringTable.GetParameterName(1192563), _reportUtils.Culture) + StringTable.GetParameterName(941332) + packingWeightUnit.Sigla + StringTable.GetParameterName(938048);
+                            string packingLabel = _reportUtils.GetEtichetta(StringTable.GetParameterName(1192563), _reportUtils.Culture) + (packingWeightUnit != null ? StringTable.GetParameterName(941332) + packingWeightUnit.Sigla + StringTable.GetParameterName(938048) : "");
                             // This check keeps the separator out when weight contributed nothing,
                             // so the row never starts with it.
                             if (string.IsNullOrEmpty(labels))
@@ -1084,6 +1090,9 @@ totals.Add(0);
                 {
                     table.Rows[1].Visible = false;
                     table.Rows[2].Visible = false;
+                    table.Rows[0].Visible = true;
+                    table.Rows[3].Visible = true;
+                    table.Rows[4].Visible = true;
                     if (dataSource.Offerta.GetScontoTotale() == 0)
                     {
                         table.Rows[0].Visible = false;
