@@ -85,9 +85,9 @@ namespace ArticleImport
                 if (!string.IsNullOrEmpty(t))
                 {
                     string myVoltRef = t.Split('/')[0];
-                    // A group is skipped only when the whole list built so far equals it, so "LV/
+                    // A group is skipped when it already appears in the list built so far, so "LV/
                     // 230" then "LV/ 400" gives "LV".
-                    if (!voltref.TrimEnd('/').Trim(' ').Equals(myVoltRef.Trim(' ')))
+                    if (!Array.Exists(voltref.TrimEnd('/').Split('/'), g => g.Trim(' ').Equals(myVoltRef.Trim(' '))))
                     {
                         voltref = voltref + myVoltRef.TrimStart(' ') + "/";
                     }
