@@ -231,9 +231,8 @@ namespace ArticleImport
                             Articolo ArticoloDwg = Context.Articoli.AsNoTracking().Where(x => x.Codice.Equals(CodiceSuffisso, StringComparison.OrdinalIgnoreCase) && x.Modello.Equals(DaAggiornare.Modello, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                             if (ArticoloDwg != null)
                             {
-                                // Throws when the stored Filedwg is null, and the article is then
-                                // not updated.
-                                IsDirty |= (!DaAggiornare.Filedwg.Equals(ArticoloDwg.Filedwg, StringComparison.OrdinalIgnoreCase));
+                                // A stored Filedwg of null is compared like any other value.
+                                IsDirty |= (!string.Equals(DaAggiornare.Filedwg, ArticoloDwg.Filedwg, StringComparison.OrdinalIgnoreCase));
                                 DaAggiornare.Filedwg = ArticoloDwg.Filedwg;
                             }
                         }
@@ -260,10 +259,8 @@ namespace ArticleImport
                 }
             }
 
-            // Built from the untruncated SKUs. An existing article whose code was truncated to 50
-            // characters never matches this set, so it is marked deleted below even while its
-            // product is still present.
-            var Elementi = new HashSet<string>(LanlaliaData.ProductList.Select(x => GetValueString(x.General.sku)));
+            // Built from the SKUs cut to 50 characters, the same way article codes are cut above.
+            var Elementi = new HashSet<string>(LanlaliaData.ProductList.Select(x => GetValueString(x.General.sku)).Select(x => x.Length > 50 ? x.Substring(0, 50) : x));
 
             // Controllo se ci sono articoli cancellati
             foreach (var ArtEsistente in CodiciArticoli)
