@@ -126,9 +126,8 @@ namespace ArticleImport
                         thisItem.Prezzo = (double)(menu ? exportDataItem.Price.price.menu.Value : exportDataItem.Price.price.opd.Value);
                         thisItem.Id = Guid.NewGuid();
                         listaPrezzi.Add(thisItem);
-                        // New prices take the list's version, which is the brand version whenever
-                        // the list is new or changed.
-                        thisItem.LastUpdateVersion = thisListino.LastUpdateVersion;
+                        // New prices take the current brand version.
+                        thisItem.LastUpdateVersion = brand.LastUpdateVersion;
                         CurrentExchange.PrezzoListino.Lista.Add(thisItem);                        
                     }
                     else
@@ -142,7 +141,7 @@ namespace ArticleImport
                         {
                             // Price rows are queued only when the price or status changed, so
                             // unchanged prices are not exported.
-                            thisItem.LastUpdateVersion = thisListino.LastUpdateVersion;
+                            thisItem.LastUpdateVersion = brand.LastUpdateVersion;
                             CurrentExchange.PrezzoListino.Lista.Add(thisItem); // Aggiorno prezzo solo se varia.
                         }
                     }
@@ -179,7 +178,7 @@ namespace ArticleImport
                 if (!processedIds.Contains(item.Id))
                 {
                     item.Status = Stato.Cancellato;
-                    item.LastUpdateVersion = thisListino.LastUpdateVersion;
+                    item.LastUpdateVersion = brand.LastUpdateVersion;
                     CurrentExchange.PrezzoListino.Lista.Add(item);
                 }
             }
