@@ -49,7 +49,7 @@ namespace ArticleImport
                 return dynObj.value;
             }
 
-            return GetValueNumber(dynObj.Code.value);
+            return dynObj.Code.value;
         }
     }
 }
