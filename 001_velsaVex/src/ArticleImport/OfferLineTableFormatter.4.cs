@@ -79,10 +79,9 @@ namespace ArticleImport
                     ? Math.Round(value.GetValueOrDefault(), decimals, MidpointRounding.AwayFromZero).ToString()
                     : value.GetValueOrDefault().ToString();
 
-                // The fraction branch reads value.Value directly, so a null dimension with
-                // ShowAsFraction set throws and the whole table setup stops.
+                // The fraction branch also treats a null dimension as 0, as formatValue does.
                 Func<double?, bool, bool, string> formatDimension = (value, showAsFraction, useDecimalNumber) => showAsFraction
-                    ? value.Value.ToFractions(fractionDenominator)
+                    ? value.GetValueOrDefault().ToFractions(fractionDenominator)
                     : formatValue(value, useDecimalNumber);
 
                 string openUnit = StringTable.GetParameterName(941332);
@@ -121,27 +120,25 @@ namespace ArticleImport
                     string weightValues = "";
                     if (row.UC_Peso.HasValue)
                     {
-                        // Unlike the other unit labels, the weight and packed-weight units are
-                        // used without a null check, so a missing unit throws here.
-                        weightLabels = weightLabels + _reportUtils.GetEtichetta(StringTable.GetParameterName(1189201), _reportUtils.Culture) + openUnit + weightUnit.Sigla + closeUnit;
-                        weightValues = weightValues + formatValue(row.UC_Peso, row.U_Peso.UseDecimalNumber);
+                        weightLabels = weightLabels + _reportUtils.GetEtichetta(StringTable.GetParameterName(1189201), _reportUtils.Culture) + (weightUnit != null ? openUnit + weightUnit.Sigla + closeUnit : "");
+                        weightValues = weightValues + formatValue(row.UC_Peso, row.U_Peso?.UseDecimalNumber == true);
                     }
                     if (row.UC_PesoImballo.HasValue)
                     {
-                        string packedWeightLabel = _reportUtils.GetEtichetta(StringTable.GetParameterName(1186810), _reportUtils.Culture) + openUnit + packedWeightUnit.Sigla + closeUnit;
+                        string packedWeightLabel = _reportUtils.GetEtichetta(StringTable.GetParameterName(1186810), _reportUtils.Culture) + (packedWeightUnit != null ? openUnit + packedWeightUnit.Sigla + closeUnit : "");
                         // With only a packed weight, its label stands alone with no leading
                         // separator; with both, labels and values are joined in the same order so
                         // each value lines up under its label.
                         if (string.IsNullOrEmpty(weightLabels))
                         {
                             weightLabels = packedWeightLabel;
-                            weightValues = weightValues + formatValue(row.UC_PesoImballo, row.U_PesoImballo.UseDecimalNumber);
+                            weightValues = weightValues + formatValue(row.UC_PesoImballo, row.U_PesoImballo?.UseDecimalNumber == true);
                         }
                         else
                         {
                             string separator = StringTable.GetParameterName(921167);
                             weightLabels = weightLabels + separator + packedWeightLabel;
-                            weightValues = weightValues + separator + formatValue(row.UC_PesoImballo, row.U_PesoImballo.UseDecimalNumber);
+                            weightValues = weightValues + separator + formatValue(row.UC_PesoImballo, row.U_PesoImballo?.UseDecimalNumber == true);
                         }
                     }
                     table.Rows[1].Cells[0].Text = weightLabels;
