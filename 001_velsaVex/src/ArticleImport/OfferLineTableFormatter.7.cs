@@ -94,22 +94,15 @@ namespace ArticleImport
                         {
                             ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowDescrizioneCompleta"].Visible = _reportUtils.prt.SettingsOfferta.HasDescrizCompletaAcc;
                             ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowFornitore"].Visible = _reportUtils.prt.SettingsOfferta.HasFornitoreAcc;
-                            // The code row is only ever hidden here, never set back to visible. It
-                            // is hidden when neither the code nor the alias is printed, so a row
-                            // hidden in one pass stays hidden in later passes.
-                            if (!(_reportUtils.prt.SettingsOfferta.HasCodiceAcc || _reportUtils.prt.SettingsOfferta.HasPncAliasAcc))
-                            {
-                                ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowCodice"].Visible = false;
-                            }
+                            // The code row is set on every pass. It is hidden when neither the
+                            // code nor the alias is printed, and shown otherwise.
+                            ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowCodice"].Visible = _reportUtils.prt.SettingsOfferta.HasCodiceAcc || _reportUtils.prt.SettingsOfferta.HasPncAliasAcc;
                         }
                         else
                         {
                             ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowDescrizioneCompleta"].Visible = _reportUtils.prt.SettingsOfferta.HasDescrizCompleta;
                             ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowFornitore"].Visible = _reportUtils.prt.SettingsOfferta.HasFornitore;
-                            if (!(_reportUtils.prt.SettingsOfferta.HasCodice || _reportUtils.prt.SettingsOfferta.HasPncAlias))
-                            {
-                                ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowCodice"].Visible = false;
-                            }
+                            ((XRControlCollection)((XRTable)x).Rows)["DettaglioTableRowCodice"].Visible = _reportUtils.prt.SettingsOfferta.HasCodice || _reportUtils.prt.SettingsOfferta.HasPncAlias;
                         }
                         break;
                     case "Dettaglio_ImmagineArticolo":
