@@ -151,9 +151,9 @@ namespace ArticleImport
                     {
                         foreach (DevExpress.XtraReports.UI.XRTableCell cell in row)
                         {
-                            if (!string.IsNullOrEmpty(control.Tag.ToString()))
+                            if (!string.IsNullOrEmpty(cell.Tag.ToString()))
                             {
-                                control.Text = _reportUtils.GetEtichetta(control.Tag.ToString(), _reportUtils.Culture);
+                                cell.Text = _reportUtils.GetEtichetta(cell.Tag.ToString(), _reportUtils.Culture);
                             }
                         }
                     }
