@@ -209,8 +209,8 @@ namespace ArticleImport
                 if (control.GetType() == typeof(DevExpress.XtraReports.UI.XRTable)) {
                     foreach (DevExpress.XtraReports.UI.XRTableRow row in (DevExpress.XtraReports.UI.XRTable)control) {
                         foreach (DevExpress.XtraReports.UI.XRTableCell cell in row) {
-                            if (!string.IsNullOrEmpty(control.Tag.ToString())) {
-                                control.Text = _reportUtils.GetEtichetta(control.Tag.ToString(), _reportUtils.Culture);
+                            if (!string.IsNullOrEmpty(cell.Tag.ToString())) {
+                                cell.Text = _reportUtils.GetEtichetta(cell.Tag.ToString(), _reportUtils.Culture);
                             }
                         }
                     }
