@@ -235,13 +235,12 @@ namespace ArticleImport
                 XRLabel xrLabel = (XRLabel)sender;
                 OffertaRiga currentRow = (OffertaRiga)xrLabel.Report.GetCurrentRow();
                 DateTime dateTime;
-                // A date chosen in the utils wins. Otherwise the date comes from the report's
-                // current row, which is an RptOffertaDataSource rather than the label's
-                // OffertaRiga. A missing modification date becomes DateTime.MinValue.
+                // A date chosen in the utils wins. Otherwise the date comes from the offer of the
+                // report's current row, the same OffertaRiga the label reads. A missing
+                // modification date becomes DateTime.MinValue.
                 if (!_reportUtils.OffertaReportChoosenDateTime.HasValue)
                 {
-                    RptOffertaDataSource dataSource = (RptOffertaDataSource)_report.Report.GetCurrentRow();
-                    dateTime = dataSource.Offerta.DataModifica.GetValueOrDefault();
+                    dateTime = currentRow.RifIdOfferta.DataModifica.GetValueOrDefault();
                 }
                 else
                     dateTime = _reportUtils.OffertaReportChoosenDateTime.GetValueOrDefault();
