@@ -103,9 +103,10 @@ namespace ArticleImport {
 							fractionDenominator = 16;
 							decimalDigits = 2;
 							// Each unit is looked up from the offer's unit configuration. When
-							// RifIdOfferta is null, a null collection is passed. If a lookup
-							// returns null, the later Sigla access throws, and the catch below
-							// logs it and skips the rest of this row's formatting.
+							// RifIdOfferta is null, a null collection is passed. A missing weight
+							// or package weight unit leaves its symbol empty. Any other lookup
+							// that returns null makes the later Sigla access throw, and the catch
+							// below logs it and skips the rest of this row's formatting.
 							dimensionUnit = velsaVex.Models.UnitaMisura.GetUnitConversion(StringTable.GetParameterName(3576), offerLine.RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
 							weightUnit = velsaVex.Models.UnitaMisura.GetUnitConversion(StringTable.GetParameterName(3632), offerLine.RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
 							packageWeightUnit = velsaVex.Models.UnitaMisura.GetUnitConversion(StringTable.GetParameterName(3643), offerLine.RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
@@ -163,19 +164,19 @@ namespace ArticleImport {
 								((DevExpress.XtraReports.UI.XRControl)(table.Rows[0])).Visible = false;
 							}
 							else {
+								((DevExpress.XtraReports.UI.XRControl)(table.Rows[0])).Visible = true;
 								// The format string receives width, depth and height in that
 								// order, then the unit symbol as the fourth argument.
 								string dimensionsFormat = StringTable.GetParameterName(1202895);
 								object[] dimensionValues = new object[4];
-								// With fractions on, .Value is used, which throws when this
-								// dimension is null while another one is set. Otherwise a null
-								// becomes 0 through GetValueOrDefault. Numbers go through ToString
+								// A null dimension becomes 0 through GetValueOrDefault, with
+								// fractions on or off. Numbers go through ToString
 								// with the current culture, so the decimal separator depends on
 								// the thread's culture. AwayFromZero rounding turns 1.125 at 2
 								// digits into 1.13, not 1.12.
-								dimensionValues[0] = ((!offerLine.U_Larghezza.ShowAsFraction) ? ((!offerLine.U_Larghezza.UseDecimalNumber) ? ((double)(offerLine.UC_Larghezza.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Larghezza.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Larghezza.Value.ToFractions(fractionDenominator));
-								dimensionValues[1] = ((!offerLine.U_Profondita.ShowAsFraction) ? ((!offerLine.U_Profondita.UseDecimalNumber) ? ((double)(offerLine.UC_Profondita.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Profondita.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Profondita.Value.ToFractions(fractionDenominator));
-								dimensionValues[2] = ((!offerLine.U_Altezza.ShowAsFraction) ? ((!offerLine.U_Altezza.UseDecimalNumber) ? ((double)(offerLine.UC_Altezza.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Altezza.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Altezza.Value.ToFractions(fractionDenominator));
+								dimensionValues[0] = ((!offerLine.U_Larghezza.ShowAsFraction) ? ((!offerLine.U_Larghezza.UseDecimalNumber) ? ((double)(offerLine.UC_Larghezza.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Larghezza.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Larghezza.GetValueOrDefault().ToFractions(fractionDenominator));
+								dimensionValues[1] = ((!offerLine.U_Profondita.ShowAsFraction) ? ((!offerLine.U_Profondita.UseDecimalNumber) ? ((double)(offerLine.UC_Profondita.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Profondita.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Profondita.GetValueOrDefault().ToFractions(fractionDenominator));
+								dimensionValues[2] = ((!offerLine.U_Altezza.ShowAsFraction) ? ((!offerLine.U_Altezza.UseDecimalNumber) ? ((double)(offerLine.UC_Altezza.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Altezza.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Altezza.GetValueOrDefault().ToFractions(fractionDenominator));
 								dimensionValues[3] = dimensionUnit.Sigla ?? string.Empty;
 								// The formatted text is written back onto the entity, so anything
 								// later reading Dimensioni in the same report sees this display
@@ -208,19 +209,19 @@ namespace ArticleImport {
 								// unit, the separator, then the package value and its unit.
 								string weightText = "";
 								if ((null != offerLine.UC_Peso)) {
-									weightText += ((!offerLine.U_Peso.UseDecimalNumber) ? ((double)(offerLine.UC_Peso.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Peso.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
-									weightText += StringTable.GetParameterName(944013) + (weightUnit.Sigla ?? string.Empty);
+									weightText += ((offerLine.U_Peso?.UseDecimalNumber != true) ? ((double)(offerLine.UC_Peso.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Peso.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
+									weightText += StringTable.GetParameterName(944013) + (weightUnit?.Sigla ?? string.Empty);
 								}
 								if ((null != offerLine.UC_PesoImballo)) {
 									// weightText can be empty here only when UC_Peso was null,
 									// because a set net weight always contributes digits.
 									if ((string.IsNullOrEmpty(weightText))) {
-										weightText += ((!offerLine.U_PesoImballo.UseDecimalNumber) ? ((double)(offerLine.UC_PesoImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_PesoImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
-										weightText += StringTable.GetParameterName(944013) + (packageWeightUnit.Sigla ?? string.Empty);
+										weightText += ((offerLine.U_PesoImballo?.UseDecimalNumber != true) ? ((double)(offerLine.UC_PesoImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_PesoImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
+										weightText += StringTable.GetParameterName(944013) + (packageWeightUnit?.Sigla ?? string.Empty);
 									}
 									else {
-										weightText += StringTable.GetParameterName(921167) + ((!offerLine.U_PesoImballo.UseDecimalNumber) ? ((double)(offerLine.UC_PesoImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_PesoImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
-										weightText += StringTable.GetParameterName(944013) + (packageWeightUnit.Sigla ?? string.Empty);
+										weightText += StringTable.GetParameterName(921167) + ((offerLine.U_PesoImballo?.UseDecimalNumber != true) ? ((double)(offerLine.UC_PesoImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_PesoImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
+										weightText += StringTable.GetParameterName(944013) + (packageWeightUnit?.Sigla ?? string.Empty);
 									}
 								}
 								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[3])).Text = weightText;
