@@ -782,7 +782,7 @@ namespace ArticleImport
         {
           table.Rows[0].Visible = false;
         }
-        table.Rows[0].Visible = false;
+
       }
       catch (Exception ex)
       {
