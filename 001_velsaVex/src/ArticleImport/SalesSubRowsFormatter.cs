@@ -22,6 +22,7 @@ namespace ArticleImport
 
         public SalesSubRowsFormatter(RptVenditaSubRighe report, Utils reportUtils) : base(reportUtils)
         {
+            _report = report;
             try
             {
 
