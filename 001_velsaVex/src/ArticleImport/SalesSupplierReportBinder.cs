@@ -256,7 +256,8 @@ namespace ArticleImport
                 // If either amount is null, the lifted arithmetic yields null. Deviation is (sale
                 // / list - 1) * 100, so sale 90 against list 100 gives -10. There is no inner
                 // fallback here: if the division throws, only the log records it and the label
-                // keeps its previous text.
+                // is left empty.
+                _paste.Text = string.Empty;
                 _paste.Text = this._reportUtils.FormatDec((dtRow.ImportoTotale / dtRow.ImportoListino - 1) * 100, false).ToString();
             }
             catch (Exception ex)
