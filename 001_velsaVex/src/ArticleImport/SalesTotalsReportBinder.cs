@@ -14,6 +14,7 @@ namespace ArticleImport {
     /// </summary>
     internal class SalesTotalsReportBinder : iQuoteReport.Report.RptBaseEventi, System.IDisposable {
         private iQuoteReport.Report.RptVenditaTotaliZone _report;
+        private string _marginTotalCaption;
 
         public iQuoteReport.Report.RptVenditaTotaliZone Report {
             get { return this._report; }
@@ -25,6 +26,7 @@ namespace ArticleImport {
         /// </summary>
         public SalesTotalsReportBinder(iQuoteReport.Report.RptVenditaTotaliZone report, iQuoteReport.Structure.Utils utils)
             : base(utils) {
+            this._report = report;
             try {
                 report.BeforePrint += this.Report_BeforePrint; // BeforePrint Report
                 DevExpress.XtraReports.UI.DetailBand detailBand;
@@ -116,8 +118,10 @@ namespace ArticleImport {
                 // Forces a size 6 regular font on every print while keeping the cell's font name.
                 DXFont fontRow = new DevExpress.Drawing.DXFont(cell.Font.Name, 6, DXFontStyle.Regular);
                 cell.Font = fontRow;
-                // Appends the separator and currency code to whatever text the cell already holds.
-                cell.Text = cell.Text + StringTable.GetParameterName(941332) + r?.RifIdOfferta?.Valuta?.Sigla;
+                // Appends the separator and currency code to the text the cell held at its first print.
+                if (this._marginTotalCaption == null)
+                    this._marginTotalCaption = cell.Text;
+                cell.Text = this._marginTotalCaption + StringTable.GetParameterName(941332) + r?.RifIdOfferta?.Valuta?.Sigla;
             }
             catch (System.Exception ex) {
                 new WriteLog().WriteToLog(StringTable.GetParameterName(1221944), "", ex, 1, true);
