@@ -21,6 +21,7 @@ namespace iQuoteReport.Report
         {
             try
             {
+                this.rpt = rpt;
                 //Events/sottoeventi
                 rpt.BeforePrint += Rpt_BeforePrint;
 
@@ -181,13 +182,13 @@ namespace iQuoteReport.Report
                                 // just that part.
                                 if (currArticolo.Peso != null)
                                 {
-                                    label += _reportUtils.GetEtichetta("RPT_NetWeight", _reportUtils.Culture) + " (" + umPeso.Sigla + ")";
+                                    label += _reportUtils.GetEtichetta("RPT_NetWeight", _reportUtils.Culture) + (umPeso != null ? " (" + umPeso.Sigla + ")" : "");
                                     data += currArticolo.Peso.ToString();
                                 }
 
                                 if (currArticolo.PesoImballo != null)
                                 {
-                                    var labelLordo = _reportUtils.GetEtichetta("RPT_GrossWeight", _reportUtils.Culture) + " (" + umPesoImballo.Sigla + ")";
+                                    var labelLordo = _reportUtils.GetEtichetta("RPT_GrossWeight", _reportUtils.Culture) + (umPesoImballo != null ? " (" + umPesoImballo.Sigla + ")" : "");
 
                                     if (string.IsNullOrEmpty(label))
                                     {
