@@ -273,7 +273,7 @@ namespace iQuoteReport.Report
 
                 // A date chosen for the report wins over the offer's last modification date. If
                 // both are null, the default DateTime is used, so the label still gets a value.
-                var dataModificaOfferta = _reportUtils.OffertaReportChoosenDateTime ?? ((Structure.RptOffertaDataSource)rpt.Report.GetCurrentRow()).Offerta.DataModifica ?? new DateTime();
+                var dataModificaOfferta = _reportUtils.OffertaReportChoosenDateTime ?? rigaDataSource.RifIdOfferta.DataModifica ?? new DateTime();
 
                 // When the forced format is on, the date is always printed as dd/MM/yyyy, whatever
                 // the culture. Otherwise a date is written only when the current row's offer has a
