@@ -32,6 +32,7 @@ namespace iQuoteReport.Report
 			try
 			{
 				first_pHeader = true;
+				this.rpt = rpt;
 				rpt.BeforePrint += new BeforePrintEventHandler(Rpt_BeforePrint);
 
 				XRLabel label_LabelTotaleProdotti = (XRLabel)rpt.FindControl("LabelTotaleProdotti", false);      
@@ -329,8 +330,12 @@ namespace iQuoteReport.Report
 				}
 				if (table != null)
 				{
-					// A null or zero total hides the row, and no value is written into it. Rows 1
-					// to 5 are only ever set to hidden here, never made visible again.
+					// A null or zero total hides the row, and no value is written into it.
+					((XRControl)table.Rows[1]).Visible = true;
+					((XRControl)table.Rows[2]).Visible = true;
+					((XRControl)table.Rows[3]).Visible = true;
+					((XRControl)table.Rows[4]).Visible = true;
+					((XRControl)table.Rows[5]).Visible = true;
 					if (pVolume == null || pVolume == 0) ((XRControl)table.Rows[1]).Visible = false; else ((XRControl)table.Rows[1].Cells[1]).Text = _reportUtils.FormatDec(pVolume, false);
 					if (pElettrico == null || pElettrico == 0) ((XRControl)table.Rows[2]).Visible = false; else ((XRControl)table.Rows[2].Cells[1]).Text = _reportUtils.FormatDec(pElettrico, false);
 					if (pGas == null || pGas == 0) ((XRControl)table.Rows[3]).Visible = false; else ((XRControl)table.Rows[3].Cells[1]).Text = _reportUtils.FormatDec(pGas, false);
@@ -378,12 +383,12 @@ namespace iQuoteReport.Report
 						{
 							// Net weight comes first. Gross weight is either the only entry or is
 							// appended after a "/".
-							PesoString += _reportUtils.GetEtichetta("RPT_TotalNetWeight", _reportUtils.Culture) + " (" + csPeso.Sigla + ")";
+							PesoString += _reportUtils.GetEtichetta("RPT_TotalNetWeight", _reportUtils.Culture) + (csPeso != null ? " (" + csPeso.Sigla + ")" : "");
 							PesoEncodeString += _reportUtils.FormatDec(pPesoTotale, true);
 						}
 						if (pPesoImballoTotale != null && pPesoImballoTotale != 0)
 						{
-							string PesoImballoString = _reportUtils.GetEtichetta("RPT_TotalGrossWeight", _reportUtils.Culture) + " (" + csPesoImballo.Sigla + ")";
+							string PesoImballoString = _reportUtils.GetEtichetta("RPT_TotalGrossWeight", _reportUtils.Culture) + (csPesoImballo != null ? " (" + csPesoImballo.Sigla + ")" : "");
 							if (string.IsNullOrEmpty(PesoString))
 							{
 								PesoString = PesoImballoString;
