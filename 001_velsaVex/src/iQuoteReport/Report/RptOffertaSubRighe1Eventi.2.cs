@@ -148,13 +148,14 @@ namespace iQuoteReport.Report
                     // When all three dimensions are null, the whole first row is hidden, not just
                     // cells 0 and 1. In that case Dimensioni keeps whatever value it already had
                     // and is still written to cell 1.
+                    ((XRTableRow)_TableMaster2.Rows[0]).Visible = true;
                     if ((_row.UC_Altezza == null) && (_row.UC_Larghezza == null) && (_row.UC_Profondita == null))
                         ((XRTableRow)_TableMaster2.Rows[0]).Visible = false;
                     else
                         _row.Dimensioni = string.Format("{0}x{1}x{2} {3}",
-                                (!_row.U_Larghezza.ShowAsFraction ? (!_row.U_Larghezza.UseDecimalNumber ? _row.UC_Larghezza.GetValueOrDefault().ToString() : Math.Round(_row.UC_Larghezza.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString()) : _row.UC_Larghezza.Value.ToFractions(FractionPrecision)),
-                                (!_row.U_Profondita.ShowAsFraction ? (!_row.U_Profondita.UseDecimalNumber ? _row.UC_Profondita.GetValueOrDefault().ToString() : Math.Round(_row.UC_Profondita.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString()) : _row.UC_Profondita.Value.ToFractions(FractionPrecision)),
-                                (!_row.U_Altezza.ShowAsFraction ? (!_row.U_Altezza.UseDecimalNumber ? _row.UC_Altezza.GetValueOrDefault().ToString() : Math.Round(_row.UC_Altezza.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString()) : _row.UC_Altezza.Value.ToFractions(FractionPrecision)),
+                                (!_row.U_Larghezza.ShowAsFraction ? (!_row.U_Larghezza.UseDecimalNumber ? _row.UC_Larghezza.GetValueOrDefault().ToString() : Math.Round(_row.UC_Larghezza.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString()) : _row.UC_Larghezza.GetValueOrDefault().ToFractions(FractionPrecision)),
+                                (!_row.U_Profondita.ShowAsFraction ? (!_row.U_Profondita.UseDecimalNumber ? _row.UC_Profondita.GetValueOrDefault().ToString() : Math.Round(_row.UC_Profondita.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString()) : _row.UC_Profondita.GetValueOrDefault().ToFractions(FractionPrecision)),
+                                (!_row.U_Altezza.ShowAsFraction ? (!_row.U_Altezza.UseDecimalNumber ? _row.UC_Altezza.GetValueOrDefault().ToString() : Math.Round(_row.UC_Altezza.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString()) : _row.UC_Altezza.GetValueOrDefault().ToFractions(FractionPrecision)),
                                 U_UmLarghezza.Sigla ?? ""
                             );
                     ((XRTableRow)_TableMaster2.Rows["RowTech2"]).Cells[1].Text = _row.Dimensioni;
@@ -185,21 +186,21 @@ namespace iQuoteReport.Report
                         string _txt = "";
                         if (_row.UC_Peso != null)
                         {
-                            _txt += (!_row.U_Peso.UseDecimalNumber ? _row.UC_Peso.GetValueOrDefault().ToString() : Math.Round(_row.UC_Peso.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString());
-                            _txt += " " + (U_UmPeso.Sigla ?? "");
+                            _txt += (_row.U_Peso?.UseDecimalNumber != true ? _row.UC_Peso.GetValueOrDefault().ToString() : Math.Round(_row.UC_Peso.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString());
+                            _txt += " " + (U_UmPeso?.Sigla ?? "");
                         }
                         if (_row.UC_PesoImballo != null)
                         {
                             // The slash is added only when net weight text already precedes it.
                             if (string.IsNullOrEmpty(_txt))
                             {
-                                _txt += (!_row.U_PesoImballo.UseDecimalNumber ? _row.UC_PesoImballo.GetValueOrDefault().ToString() : Math.Round(_row.UC_PesoImballo.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString());
-                                _txt += " " + (U_UmPesoImballo.Sigla ?? "");
+                                _txt += (_row.U_PesoImballo?.UseDecimalNumber != true ? _row.UC_PesoImballo.GetValueOrDefault().ToString() : Math.Round(_row.UC_PesoImballo.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString());
+                                _txt += " " + (U_UmPesoImballo?.Sigla ?? "");
                             }
                             else
                             {
-                                _txt += "/" + (!_row.U_PesoImballo.UseDecimalNumber ? _row.UC_PesoImballo.GetValueOrDefault().ToString() : Math.Round(_row.UC_PesoImballo.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString());
-                                _txt += " " + (U_UmPesoImballo.Sigla ?? "");
+                                _txt += "/" + (_row.U_PesoImballo?.UseDecimalNumber != true ? _row.UC_PesoImballo.GetValueOrDefault().ToString() : Math.Round(_row.UC_PesoImballo.GetValueOrDefault(), DecimalNumberUM, MidpointRounding.AwayFromZero).ToString());
+                                _txt += " " + (U_UmPesoImballo?.Sigla ?? "");
                             }
                         }
                         ((XRTableRow)_TableMaster2.Rows["RowTech2"]).Cells[3].Text = _txt;
