@@ -105,23 +105,23 @@ namespace iQuoteReport.Report
                     tavolaXR.Rows[0].Visible = false;
                 else
                 {
-                    // ShowAsFraction wins over UseDecimalNumber. The fraction branch uses .Value,
-                    // so it throws on a null dimension even when another dimension is set; the
-                    // exception is caught and logged, leaving the rest of the table as it was.
+                    // ShowAsFraction wins over UseDecimalNumber. Every branch formats a null
+                    // dimension as 0, so one empty dimension does not stop the others from
+                    // printing.
                     string l = offertaRiga.U_Larghezza.ShowAsFraction
-                        ? offertaRiga.UC_Larghezza.Value.ToFractions(preferencesFractionPrecision)
+                        ? offertaRiga.UC_Larghezza.GetValueOrDefault().ToFractions(preferencesFractionPrecision)
                         : offertaRiga.U_Larghezza.UseDecimalNumber
                             ? Math.Round(offertaRiga.UC_Larghezza.GetValueOrDefault(), preferencesDecimalNumber, MidpointRounding.AwayFromZero).ToString()
                             : offertaRiga.UC_Larghezza.GetValueOrDefault().ToString();
 
                     string p = offertaRiga.U_Profondita.ShowAsFraction
-                        ? offertaRiga.UC_Profondita.Value.ToFractions(preferencesFractionPrecision)
+                        ? offertaRiga.UC_Profondita.GetValueOrDefault().ToFractions(preferencesFractionPrecision)
                         : offertaRiga.U_Profondita.UseDecimalNumber
                             ? Math.Round(offertaRiga.UC_Profondita.GetValueOrDefault(), preferencesDecimalNumber, MidpointRounding.AwayFromZero).ToString()
                             : offertaRiga.UC_Profondita.GetValueOrDefault().ToString();
 
                     string a = offertaRiga.U_Altezza.ShowAsFraction
-                        ? offertaRiga.UC_Altezza.Value.ToFractions(preferencesFractionPrecision)
+                        ? offertaRiga.UC_Altezza.GetValueOrDefault().ToFractions(preferencesFractionPrecision)
                         : offertaRiga.U_Altezza.UseDecimalNumber
                             ? Math.Round(offertaRiga.UC_Altezza.GetValueOrDefault(), preferencesDecimalNumber, MidpointRounding.AwayFromZero).ToString()
                             : offertaRiga.UC_Altezza.GetValueOrDefault().ToString();
@@ -157,10 +157,8 @@ namespace iQuoteReport.Report
                     // Peso Netto
                     if (pesoD != null)
                     {
-                        // unitPeso is dereferenced without a null check, unlike the dimension and
-                        // volume labels.
-                        labelPeso += _reportUtils.GetEtichetta("RPT_NetWeight", _reportUtils.Culture) + " (" + unitPeso.Sigla + ")";
-                        valorePeso += offertaRiga.U_Peso.UseDecimalNumber
+                        labelPeso += _reportUtils.GetEtichetta("RPT_NetWeight", _reportUtils.Culture) + (unitPeso != null ? " (" + unitPeso.Sigla + ")" : "");
+                        valorePeso += offertaRiga.U_Peso?.UseDecimalNumber == true
                             ? Math.Round(offertaRiga.UC_Peso.GetValueOrDefault(), preferencesDecimalNumber, MidpointRounding.AwayFromZero).ToString()
                             : offertaRiga.UC_Peso.GetValueOrDefault().ToString();
                     }
@@ -169,21 +167,21 @@ namespace iQuoteReport.Report
                     if (pesoE != null)
                     {
                         string labelPesoImballo =
-                            _reportUtils.GetEtichetta("RPT_GrossWeight", _reportUtils.Culture) + " (" + unitPesoImballo.Sigla + ")";
+                            _reportUtils.GetEtichetta("RPT_GrossWeight", _reportUtils.Culture) + (unitPesoImballo != null ? " (" + unitPesoImballo.Sigla + ")" : "");
 
                         // With only the gross weight, its label stands alone; with both, label and
                         // value read "net/gross", e.g. "12.5/14".
                         if (string.IsNullOrEmpty(labelPeso))
                         {
                             labelPeso = labelPesoImballo;
-                            valorePeso += offertaRiga.U_PesoImballo.UseDecimalNumber
+                            valorePeso += offertaRiga.U_PesoImballo?.UseDecimalNumber == true
                                 ? Math.Round(offertaRiga.UC_PesoImballo.GetValueOrDefault(), preferencesDecimalNumber, MidpointRounding.AwayFromZero).ToString()
                                 : offertaRiga.UC_PesoImballo.GetValueOrDefault().ToString();
                         }
                         else
                         {
                             labelPeso += "/" + labelPesoImballo;
-                            valorePeso += "/" + (offertaRiga.U_PesoImballo.UseDecimalNumber
+                            valorePeso += "/" + (offertaRiga.U_PesoImballo?.UseDecimalNumber == true
                                 ? Math.Round(offertaRiga.UC_PesoImballo.GetValueOrDefault(), preferencesDecimalNumber, MidpointRounding.AwayFromZero).ToString()
                                 : offertaRiga.UC_PesoImballo.GetValueOrDefault().ToString());
                         }
