@@ -92,7 +92,7 @@ namespace iQuoteReport.Report
                                 if (this._reportUtils.prt.SettingsOfferta.IncludeIncreaseInPriceList)
                                 {
                                     // A null discount counts as zero and hides the cell.
-                                    if ((riga.ScontoTotale ?? 0) == 0)
+                                    if ((riga.ScontoTotale ?? 0) == 0 || !this._reportUtils.prt.SettingsOfferta.HasPrezzoConScontoWithRights)
                                         control.Visible = false;
                                     else
                                     {
@@ -104,7 +104,7 @@ namespace iQuoteReport.Report
                                 }
                                 else
                                 {
-                                    if ((riga.ScontoTotaleConMaggiorazioni ?? 0) == 0)
+                                    if ((riga.ScontoTotaleConMaggiorazioni ?? 0) == 0 || !this._reportUtils.prt.SettingsOfferta.HasPrezzoConScontoWithRights)
                                         control.Visible = false;
                                     else
                                     {
@@ -123,7 +123,7 @@ namespace iQuoteReport.Report
                             {
                                 if (this._reportUtils.prt.SettingsOfferta.IncludeIncreaseInPriceList)
                                 {
-                                    // Unlike the value cell, the label also checks the discount
+                                    // Like the value cell, the label also checks the discount
                                     // right, because it may be shown by this handler after
                                     // SetVisibleState has run.
                                     if ((riga.ScontoTotale ?? 0) == 0 || !this._reportUtils.prt.SettingsOfferta.HasPrezzoConScontoWithRights)
