@@ -193,9 +193,8 @@ namespace iQuoteReport.Report
                     {
                         foreach (XRTableCell ctr in r)
                         {
-                            // This uses the table's own tag for each cell, so the table text is
-                            // set once per cell to the same value rather than per cell.
-                            if (!String.IsNullOrEmpty(control.Tag.ToString())) control.Text = _reportUtils.GetEtichetta(control.Tag.ToString(), _reportUtils.Culture);
+                            // Each cell gets its caption from its own tag.
+                            if (!String.IsNullOrEmpty(ctr.Tag.ToString())) ctr.Text = _reportUtils.GetEtichetta(ctr.Tag.ToString(), _reportUtils.Culture);
                         }
                     }
                 }
