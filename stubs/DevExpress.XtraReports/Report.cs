@@ -37,6 +37,7 @@ namespace DevExpress.XtraReports.UI
         public DXPaperKind PaperKind { get; set; } = DXPaperKind.Letter;
         public int PageWidth { get; set; } = 850;
         public int PageHeight { get; set; } = 1100;
+        public bool Landscape { get; set; }
         public ReportUnit ReportUnit { get; set; }
         public string Version { get; set; }
         public List<IComponent> ComponentStorage { get; } = new List<IComponent>();

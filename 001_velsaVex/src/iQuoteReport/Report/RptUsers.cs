@@ -656,10 +656,11 @@ namespace iQuoteReport.Report
             this.ComponentStorage.AddRange(new System.ComponentModel.IComponent[] {
                         this.objectDataSource});
             this.DataSource = this.objectDataSource;
+            this.Landscape = true;
             this.Margins = new DevExpress.Drawing.DXMargins(50F, 48F, 39F, 26F);
             this.PageHeight = 827;
             this.PageWidth = 1169;
-            this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.A3;
+            this.PaperKind = DevExpress.Drawing.Printing.DXPaperKind.A4;
             this.Version = "21.1";
             ((System.ComponentModel.ISupportInitialize)(this.detailTable)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.headerTable)).EndInit();
