@@ -37,6 +37,7 @@ internal class RptVenditaSubRigheEventi : RptBaseEventi, IDisposable
     {
         try
         {
+            this.rpt = rpt;
             rpt.BeforePrint += Rpt_BeforePrint;
 
             if (rpt.FindControl("SubBandSubRighe", false) is Band SubBandSubRighe)
@@ -274,17 +275,17 @@ internal class RptVenditaSubRigheEventi : RptBaseEventi, IDisposable
 
             int oneInch = 0;
 
-            // Tenths of a millimetre: the text is measured in inches and multiplied by 100. Any
-            // other unit: it is measured in millimetres and multiplied by 10.
+            // Tenths of a millimetre: the text is measured in millimetres and multiplied by 10. Any
+            // other unit: it is measured in inches and multiplied by 100.
             if (unit == ReportUnit.TenthsOfAMillimeter)
-            {
-                graphics.PageUnit = GraphicsUnit.Inch;
-                oneInch = 100;
-            }
-            else
             {
                 graphics.PageUnit = GraphicsUnit.Millimeter;
                 oneInch = 10;
+            }
+            else
+            {
+                graphics.PageUnit = GraphicsUnit.Inch;
+                oneInch = 100;
             }
             
             SizeF textSizeF = graphics.MeasureString(text, font);
