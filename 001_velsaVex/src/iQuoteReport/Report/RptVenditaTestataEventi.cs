@@ -32,6 +32,7 @@ namespace iQuoteReport.Report
         {
             try
             {
+                _rpt = rpt;
                 rpt.BeforePrint += Rpt_BeforePrint;
                 // FindControl's second argument is ignoreCase, so with false the control names
                 // must match the layout exactly, including case. A layout replaced at runtime may
@@ -589,7 +590,6 @@ namespace iQuoteReport.Report
                 XRTable table = (XRTable)sender;
                 if (string.IsNullOrEmpty(_reportUtils.prt.Rtf1))
                     table.Rows[0].Visible = false;
-                table.Rows[0].Visible = false;
             }
             catch (Exception ex) { new WriteLog().WriteToLog("04754", "", ex); }
         }
@@ -1234,7 +1234,7 @@ namespace iQuoteReport.Report
                         labelDataModifica.BeforePrint -= LabelDataModifica_BeforePrint;
                     XRLabel labelDataModificaFooter = (XRLabel)_rpt.FindControl("LabelDataModificaFooter", false);
                     if (labelDataModificaFooter != null)
-                        labelDataModificaFooter.BeforePrint += LabelDataModificaFooter_BeforePrint;
+                        labelDataModificaFooter.BeforePrint -= LabelDataModificaFooter_BeforePrint;
                     _rpt.Dispose();
                     _rpt = null;
                 }
