@@ -19,6 +19,7 @@ namespace iQuoteReport.Report
         /// </summary>
         public RptVenditaTotaliZone Rpt { get { return rpt; } }
         private RptVenditaTotaliZone rpt; // dichiarazione del report per poter rimuovere la funzione
+        private string testoPrezzoNettoTotale;
 
         /// <summary>
         /// Each control is looked up by name without searching nested containers, so a control
@@ -27,6 +28,7 @@ namespace iQuoteReport.Report
         /// </summary>
         public RptVenditaTotaliZoneEventi(RptVenditaTotaliZone rpt, Utils reportUtils) : base(reportUtils)
         {
+            this.rpt = rpt;
             try
             {
                 rpt.BeforePrint += Rpt_BeforePrint;
@@ -117,7 +119,7 @@ namespace iQuoteReport.Report
 
         /// <summary>
         /// Shrinks the net total header to size 6 in the same font family and adds the currency of
-        /// the current row to the text already in the cell.
+        /// the current row to the text the cell had on its first print.
         /// </summary>
         private void CellaTestoPrezzoNettoTotale_BeforePrint(object sender, CancelEventArgs e)
         {
@@ -131,9 +133,10 @@ namespace iQuoteReport.Report
 
 
                 rt.Font = (DevExpress.Drawing.DXFont)font;
-                // This appends to the existing text each time the handler runs for a printed
-                // instance of the cell.
-                rt.Text = rt.Text + " (" + r?.RifIdOfferta?.Valuta?.Sigla;
+                // The currency is added to the text the cell had the first time the handler ran.
+                if (testoPrezzoNettoTotale == null)
+                    testoPrezzoNettoTotale = rt.Text;
+                rt.Text = testoPrezzoNettoTotale + " (" + r?.RifIdOfferta?.Valuta?.Sigla;
             }
             catch (Exception ex)
             {
