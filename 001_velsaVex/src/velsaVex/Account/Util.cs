@@ -12,9 +12,9 @@ namespace velsaVex.Account
         public static bool CheckAuth(HttpRequest Request, HttpContext Context)
         {
             HttpCookie authCookie = Request.Cookies[FormsAuthentication.FormsCookieName];
-            if (authCookie != null)
+            FormsAuthenticationTicket authTicket = authCookie != null ? FormsAuthentication.Decrypt(authCookie.Value) : null;
+            if (authTicket != null && !authTicket.Expired)
             {
-                FormsAuthenticationTicket authTicket = FormsAuthentication.Decrypt(authCookie.Value);
                 string[] userData = authTicket.UserData.Split('|');
                 IPrincipal p = new GenericPrincipal(new FormsIdentity(authTicket), userData);
                 Context.User = p;
