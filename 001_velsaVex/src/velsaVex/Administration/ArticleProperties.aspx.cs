@@ -34,29 +34,30 @@ namespace velsaVex.Administration
                 //Create a new GUID and save into the view
                 ViewState["ViewStateID"] = System.Guid.NewGuid().ToString();
 
-                //Saved that same GUID into the session
-                Session["ViewStateID"] = ViewState["ViewStateID"].ToString();
+                //Saved that same GUID into the session, one entry per page instance
+                Session["ViewStateID_" + ViewState["ViewStateID"].ToString()] = true;
             }
             else
             {
-                // A NullReferenceException from a missing token (for example an expired session
-                // that lost "ViewStateID") lands in the catch below and is treated as a refresh,
-                // so the save is skipped.
+                // A token missing from the session (for example after the session expired) is
+                // treated as a refresh, so the save is skipped.
                 try
                 {
-                    //check if the view's token matches the session, if it does
+                    //check if the view's token is still in the session, if it is
                     //it's not a refresh then we should make a new GUID
                     //and update both the Session and the ViewState.
-                    if (ViewState["ViewStateID"].ToString() != Session["ViewStateID"].ToString())
+                    string ViewStateID = ViewState["ViewStateID"].ToString();
+                    if (Session["ViewStateID_" + ViewStateID] == null)
                     {
                         IsPageRefresh = true;
                     };
 
                     // The token is rotated on every postback. A re-posted form then carries the
-                    // previous token, which no longer matches the session and is flagged as a
+                    // previous token, which is no longer in the session and is flagged as a
                     // refresh.
-                    Session["ViewStateID"] = System.Guid.NewGuid().ToString();
-                    ViewState["ViewStateID"] = Session["ViewStateID"].ToString();
+                    Session.Remove("ViewStateID_" + ViewStateID);
+                    ViewState["ViewStateID"] = System.Guid.NewGuid().ToString();
+                    Session["ViewStateID_" + ViewState["ViewStateID"].ToString()] = true;
                 }
                 catch
                 {
@@ -121,7 +122,7 @@ namespace velsaVex.Administration
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.ValueNotValidDouble + @"');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.ValueNotValidDouble + @"');</script>", false);
                         return false;
                     }
                 }
@@ -133,7 +134,7 @@ namespace velsaVex.Administration
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.ValueNotValidInt + @"');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.ValueNotValidInt + @"');</script>", false);
                         return false;
                     }
                 }
@@ -145,7 +146,7 @@ namespace velsaVex.Administration
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.ValueNotValidDateTime + @"');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.ValueNotValidDateTime + @"');</script>", false);
                         return false;
                     }
                 }
@@ -176,13 +177,13 @@ namespace velsaVex.Administration
                 }
                 catch
                 {
-                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", true);
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", false);
                     return;
                 }
             }
             else
             {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SelectProperty + @"');</script>", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SelectProperty + @"');</script>", false);
                 return;
             }
             #endregion
@@ -218,13 +219,13 @@ namespace velsaVex.Administration
                         }
                         else
                         {
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.PropertyAlreadyExists + @"');</script>", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.PropertyAlreadyExists + @"');</script>", false);
                             return;
                         }
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", false);
                         return;
                     }
                     ClearValues();
@@ -237,7 +238,7 @@ namespace velsaVex.Administration
                 NewvalueProprietaArticoloController = GetEditedObject(IdEditedObject.Value);
                 if (NewvalueProprietaArticoloController == null)
                 {
-                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", true);
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", false);
                     return;
                 }
                 // The edit path takes property and type from the combobox. PopupButton_Click
@@ -279,7 +280,7 @@ namespace velsaVex.Administration
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.SaveError + @"');</script>", false);
                         return;
                     }
                     ClearValues();
@@ -514,16 +515,16 @@ namespace velsaVex.Administration
                         }
                         else
                         {
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.PropertyInUse + @"');</script>", true);
-
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.PropertyInUse + @"');</script>", false);
+                            return;
                         }
                     }
                     catch (Exception)
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.DeleteError + @"');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.DeleteError + @"');</script>", false);
+                        return;
                     }
-                    // The redirect runs after both a successful delete and a failed one, reloading
-                    // the grid.
+                    // The redirect runs after a successful delete, reloading the grid.
                     Response.Redirect(Request.RawUrl);
                 }
             }
@@ -538,8 +539,8 @@ namespace velsaVex.Administration
 
             //get proprieta articolo
             List<ProprietaArticolo> ProprietaArticolos = (List<ProprietaArticolo>)ArticlePropertiesDataSource.Select();
-            // Every article property must have a non-null Proprieta here.
-            List<Guid> ProprietaArticolosCheck = ProprietaArticolos.Select(c => c.Proprieta.Id).ToList();
+            // Article properties without a linked Proprieta are skipped.
+            List<Guid> ProprietaArticolosCheck = ProprietaArticolos.Where(c => c.Proprieta != null).Select(c => c.Proprieta.Id).ToList();
 
             // This returns properties not yet used by any article property. For example, with
             // properties A, B and C where only A has an article property, it returns B and C.
@@ -571,7 +572,7 @@ namespace velsaVex.Administration
                     return;
                 }
             }
-            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.NoAvailableProperties + @"');</script>", true);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, @"<script>alert('" + Resources.velsaVexResource.NoAvailableProperties + @"');</script>", false);
            
             #endregion
         }
