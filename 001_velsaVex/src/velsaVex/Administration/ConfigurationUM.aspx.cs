@@ -193,7 +193,7 @@ namespace velsaVex.Administration
 
             // Session["IsCopy"] holds "True" or "False", written by ButtonCopy_Click or
             // ButtonNew_Click before the popup opens.
-            bool IsCopy = bool.Parse(Session["IsCopy"].ToString());
+            bool IsCopy = Session["IsCopy"] != null && bool.Parse(Session["IsCopy"].ToString());
 
             TenantController TenantController = new TenantController();
             Tenant Tenant = TenantController.FindTenantByDescription(Session["TenantSelected"]?.ToString());
