@@ -120,7 +120,7 @@ namespace velsaVex.Administration
                     catch (Exception)
                     {
                         ScriptManager.RegisterClientScriptBlock(this, GetType(),
-                            Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.ValueNotValidDouble + "');</script>", true);
+                            Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.ValueNotValidDouble + "');</script>", false);
                         return false;
                     }
                 }
@@ -133,7 +133,7 @@ namespace velsaVex.Administration
                     catch (Exception)
                     {
                         ScriptManager.RegisterClientScriptBlock(this, GetType(),
-                            Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.ValueNotValidInt + "');</script>", true);
+                            Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.ValueNotValidInt + "');</script>", false);
                         return false;
                     }
                 }
@@ -146,7 +146,7 @@ namespace velsaVex.Administration
                     catch (Exception)
                     {
                         ScriptManager.RegisterClientScriptBlock(this, GetType(),
-                            Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.ValueNotValidDateTime + "');</script>", true);
+                            Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.ValueNotValidDateTime + "');</script>", false);
                         return false;
                     }
                 }
@@ -187,7 +187,7 @@ namespace velsaVex.Administration
                     ScriptManager.RegisterClientScriptBlock(
                                 this, GetType(), Resources.velsaVexResource.Error,
                                 "<script>alert('" + Resources.velsaVexResource.AlreadyAdded + "');</script>",
-                                true);
+                                false);
                     return;
                 }
                 try
@@ -202,7 +202,7 @@ namespace velsaVex.Administration
                     ScriptManager.RegisterClientScriptBlock(
                                 this, GetType(), Resources.velsaVexResource.Error,
                                 "<script>alert('" + Resources.velsaVexResource.SaveError + "');</script>",
-                                true);
+                                false);
                     return;
                 }
                 // ClearValues stays outside the try block because its redirect ends the request.
@@ -220,7 +220,7 @@ namespace velsaVex.Administration
                     ScriptManager.RegisterClientScriptBlock(
                                 this, GetType(), Resources.velsaVexResource.Error,
                                 "<script>alert('" + Resources.velsaVexResource.SaveError + "');</script>",
-                                true);
+                                false);
                     return;
                 }
                 Simbolo.Simbolo = TextBoxSimbolo.Text;
@@ -232,7 +232,7 @@ namespace velsaVex.Administration
                     ScriptManager.RegisterClientScriptBlock(
                                 this, GetType(), Resources.velsaVexResource.Error,
                                 "<script>alert('" + Resources.velsaVexResource.AlreadyAdded + "');</script>",
-                                true);
+                                false);
                     return;
                 }
 
@@ -249,7 +249,7 @@ namespace velsaVex.Administration
                     ScriptManager.RegisterClientScriptBlock(
                                 this, GetType(), Resources.velsaVexResource.Error,
                                 "<script>alert('" + Resources.velsaVexResource.SaveError + "');</script>",
-                                true);
+                                false);
                     return;
                 }
 
@@ -364,10 +364,10 @@ namespace velsaVex.Administration
                         ScriptManager.RegisterClientScriptBlock(
                                     this, GetType(), Resources.velsaVexResource.Error,
                                     "<script>alert('" + Resources.velsaVexResource.DeleteError + "');</script>",
-                                    true);
+                                    false);
+                        return;
                     }
-                    // Reload the page after deleting so the grid is rebound, whether or not the
-                    // delete succeeded.
+                    // Reload the page after deleting so the grid is rebound.
                     Response.Redirect(Request.RawUrl);
                     return;
                 }
