@@ -71,6 +71,7 @@ namespace velsaVex.Administration
             // nothing after this runs.
             if (Session["E_HStr"] != null)
             {
+                Session.Remove("E_HStr");
                 ForzaRedirect = true;
             }
             if (ForzaRedirect == true)
@@ -409,6 +410,7 @@ namespace velsaVex.Administration
 
                     // Each call downloads to its own uniquely named file under the iQuoteTemp temp
                     // subfolder. Errors from the download are not caught in this method.
+                    Directory.CreateDirectory(Path.GetTempPath() + @"iQuoteTemp\");
                     string FilePath = Path.GetTempPath() + @"iQuoteTemp\" + Guid.NewGuid().ToString() + ".csv";
                     client.DownloadFile(url, FilePath);
 
@@ -470,6 +472,7 @@ namespace velsaVex.Administration
                                                 tenantvaluta.Valuta = valuta;
                                                 tenantvaluta.Tenant = tc.FindTenantByDescription(Session["idTenant"]?.ToString());
                                                 tenantvaluta.RapportoUnita = d;
+                                                tenantvaluta.DataModifica = DateTime.Now;
 
                                                 try
                                                 {
