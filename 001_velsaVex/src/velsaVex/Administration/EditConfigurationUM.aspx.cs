@@ -209,8 +209,8 @@ namespace velsaVex.Administration
             // Dictionary: UnitaMisura Id -> UnitaMisura
             Dictionary<Guid, UnitaMisura> unitaMisuraDict = new Dictionary<Guid, UnitaMisura>();
             // If the unit lookup fails, the dictionary stays empty. Names are then left as they
-            // were in phase one, and no session choice passes the same-grandezza check in phase
-            // three.
+            // were in phase one, and no chosen unit from the session passes the same-grandezza
+            // check in phase three.
             try
             {
                 UnitaMisuraController umCtrl = new UnitaMisuraController();
@@ -413,8 +413,9 @@ namespace velsaVex.Administration
                 // Session edits are overlaid last, after the backend rows are settled, so a unit
                 // the user picked but has not saved survives each postback. Rows are matched by
                 // Id, ignoring case. The stored choice is applied only when its unit is known and
-                // belongs to the row's current grandezza, so a choice left from a grandezza that
-                // phase one replaced is discarded.
+                // belongs to the row's current grandezza, or when it is cleared on a row of the
+                // same grandezza, so a choice left from a grandezza that phase one replaced is
+                // discarded.
                 if (Session != null && Session["configurations"] != null)
                 {
                     var existing = Session["configurations"].ToString();
@@ -463,6 +464,10 @@ namespace velsaVex.Administration
                                                 sameGrandezza = true;
                                             }
                                         }
+                                        else if (deserializedGrandezza == Guid.Empty && e.IdGrandezza == existingItem.IdGrandezza)
+                                        {
+                                            sameGrandezza = true;
+                                        }
 
                                         if (sameGrandezza)
                                         {
@@ -491,9 +496,10 @@ namespace velsaVex.Administration
                                         existingItem.Level = e.Level;
                                     }
                                 }
-                                else
+                                else if (!Guid.TryParse(e.Id, out _) || e.Level == TipoLivello.System || grandezzeDict.ContainsKey(e.Id))
                                 {
-                                    // Session rows with no match in merged are appended as stored.
+                                    // Session rows with no match in merged are appended as stored,
+                                    // unless phase one would drop them.
                                     merged.Add(e);
                                 }
                             }
@@ -509,7 +515,7 @@ namespace velsaVex.Administration
         protected void ButtonOK_Click(object sender, EventArgs e)
         {
             // A replayed submit must not apply the popup choice a second time.
-            if (IsPageRefresh)
+            if (IsPageRefresh || ComboBoxUnitaMisura.SelectedItem == null)
                 return;
 
             // Recupero eventuali valori già impostati dalla sessione
@@ -661,12 +667,22 @@ namespace velsaVex.Administration
             if (string.IsNullOrWhiteSpace(searchText))
                 return source;
             // The search text is escaped, so characters such as "." or "(" match literally.
-            // Matching ignores case, and $0 keeps the source's own casing. For example, "Length"
+            // Matching ignores case, and each match keeps the source's own casing. For example, "Length"
             // searched with "len" wraps "Len".
             var regEx = new System.Text.RegularExpressions.Regex(System.Text.RegularExpressions.Regex.Escape(searchText), System.Text.RegularExpressions.RegexOptions.IgnoreCase);
             if (regEx.IsMatch(source))
-                return string.Format("<span style='color:#00b050'><b>{0}</b></span>", regEx.Replace(source, "<span class='search' style='background-color: #e6ffe6; color:#00B050'><b>$0</b></span>"));
-            return source;
+            {
+                string _result = string.Empty;
+                int _last = 0;
+                foreach (System.Text.RegularExpressions.Match _match in regEx.Matches(source))
+                {
+                    _result += HttpUtility.HtmlEncode(source.Substring(_last, _match.Index - _last)) + "<span class='search' style='background-color: #e6ffe6; color:#00B050'><b>" + HttpUtility.HtmlEncode(_match.Value) + "</b></span>";
+                    _last = _match.Index + _match.Length;
+                }
+                _result += HttpUtility.HtmlEncode(source.Substring(_last));
+                return string.Format("<span style='color:#00b050'><b>{0}</b></span>", _result);
+            }
+            return HttpUtility.HtmlEncode(source);
         }
 
         protected void InternalNameLbl_DataBound(object sender, EventArgs e)
