@@ -874,6 +874,7 @@ namespace velsaVex.Administration
                     {
                         string temppath = Path.Combine(destDirName, subdir.Name);
                         bool nflag = DirectoryCopy(subdir.FullName, temppath, copySubDirs);
+                        if (!nflag) return false;
                     }
                 }
             }
