@@ -410,7 +410,8 @@ namespace velsaVex.Administration
                     }
                     catch (Exception)
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "Alert('" + Resources.velsaVexResource.DeleteError + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.DeleteError + "');", true);
+                        return;
                     }
 
                     Response.Redirect(Request.RawUrl);
@@ -494,15 +495,23 @@ namespace velsaVex.Administration
             {
                 return source;
             }
-            // Regex.Escape makes the search text match literally, and $0 keeps the matched text's
+            // Regex.Escape makes the search text match literally, and each match keeps the matched text's
             // own casing. For example, "Rossi" searched with "ss" becomes a searchcontains span
             // around "Ro", a searchmatchcolor span holding "ss", then "i".
             Regex regex = new Regex(Regex.Escape(searchText), RegexOptions.IgnoreCase);
             if (regex.IsMatch(source))
             {
-                return string.Format("<span class='searchcontains'>{0}</span>", regex.Replace(source, "<span class='searchmatchcolor'>$0</span>"));
+                string _result = string.Empty;
+                int _last = 0;
+                foreach (Match _match in regex.Matches(source))
+                {
+                    _result += HttpUtility.HtmlEncode(source.Substring(_last, _match.Index - _last)) + "<span class='searchmatchcolor'>" + HttpUtility.HtmlEncode(_match.Value) + "</span>";
+                    _last = _match.Index + _match.Length;
+                }
+                _result += HttpUtility.HtmlEncode(source.Substring(_last));
+                return string.Format("<span class='searchcontains'>{0}</span>", _result);
             }
-            return source;
+            return HttpUtility.HtmlEncode(source);
         }
         protected void InternalNameLbl_DataBound(object sender, EventArgs e)
         {
