@@ -99,7 +99,7 @@ namespace velsaVex.Administration
             {
                 if (UrlToRetrieve.Contains(Resources.PathConfigurazionePrezziSitemap))
                 {
-                    String Key = Request.Form[Request[Resources.QueryStringRootReturnURL]].ToString();
+                    String Key = Request.Form[Request[Resources.QueryStringRootReturnURL]];
 
                     String CurrentValor = null;
 
