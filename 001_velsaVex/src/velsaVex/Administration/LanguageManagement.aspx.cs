@@ -228,7 +228,8 @@ namespace velsaVex.Administration
                     foreach (DirectoryInfo subdir in dirs)
                     {
                         string temppath = Path.Combine(destDirName, subdir.Name);
-                        DirectoryCopy(subdir.FullName, temppath, copySubDirs);
+                        if (!DirectoryCopy(subdir.FullName, temppath, copySubDirs))
+                            return false;
                     }
                 }
             }
