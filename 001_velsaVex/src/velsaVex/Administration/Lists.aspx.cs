@@ -50,6 +50,8 @@ namespace velsaVex.Administration
                     // A token missing from ViewState or Session (for example after the session
                     // expires) throws on ToString and is also treated as a refresh.
                     this.IsPageRefresh = true;
+                    Session["Token"] = Guid.NewGuid().ToString();
+                    this.ViewState["Token"] = Session["Token"].ToString();
                 }
             }
         }
