@@ -152,7 +152,7 @@ namespace velsaVex.Administration
             {
                 LoadPreferenze();
             }
-            if (ButtonID == "ButtonSave")
+            if (ButtonID == "ButtonSave" && IsPageRefresh)
             {
                 LoadPreferenze();
             }
