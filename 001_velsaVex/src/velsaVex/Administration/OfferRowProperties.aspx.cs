@@ -312,9 +312,9 @@ namespace velsaVex.Administration {
                             if (DateValue != null) {
                                 if (DateValue is DateTime?) {
                                     DateTime date = (DateTime)DateValue;
-                                    // Dates are shown as day/month/year with two-digit day and
-                                    // month and a four-digit year.
-                                    return date.ToString("dd/MM/yyyy");
+                                    // Dates are shown in the current culture's short date format,
+                                    // the same culture used when the text is parsed back.
+                                    return date.ToString("d");
                                 }
                             }
                             break;
