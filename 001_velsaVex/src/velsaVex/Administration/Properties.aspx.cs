@@ -411,15 +411,17 @@ namespace velsaVex.Administration
                             IdEditedObject.Value = p.Id.ToString();
 
                             TextBoxInternalName.Text = p.InternalName;
-                            TextBoxVincolo.Text = null;
-                            ComboboxObbligatorio.SelectedIndex = 0;
-                            ComboboxValoriAmmessi.SelectedIndex = 0;
+                            TextBoxVincolo.Text = p.Vincolo;
+                            ComboboxObbligatorio.SelectedIndex = (int)p.Obbligatorio;
+                            ComboboxValoriAmmessi.SelectedIndex = (int)p.UsoValoriAmmissibili;
 
                             ComboboxTipo.SelectedIndex = (int)p.ValueType;
                             // The value type is locked while editing an existing property.
                             // ClearValues and ButtonNew_Click unlock it.
                             ComboboxTipo.Enabled = false;
-                            TextBoxValore.Text = null;
+                            TextBoxValore.Text = p.ValueType == ValueTypes.TypeDate
+                                ? (p.DateValue.HasValue ? p.DateValue.Value.ToString() : null)
+                                : GetValoreProprieta(p.ValueType, p.DblValue, p.DateValue, p.StrValue, p.IntValue);
 
                             if (p.Um != null)
                             {
