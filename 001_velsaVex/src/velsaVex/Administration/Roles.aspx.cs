@@ -80,7 +80,7 @@ namespace velsaVex.Administration
 			}
             else if (CheckLogName && new RuoloController().DescriptionExists(this.TextBoxName.Text))
             {
-				ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "RoleNameExists", "<script type='text/javascript'>alert('" + Resources.velsaVexResource.RoleNameExists + "')</script>", true);
+				ScriptManager.RegisterClientScriptBlock(this, this.GetType(), "RoleNameExists", "<script type='text/javascript'>alert('" + Resources.velsaVexResource.RoleNameExists + "')</script>", false);
 				result = false;
             }
             else
@@ -106,7 +106,7 @@ namespace velsaVex.Administration
 				}
 				if (rolloInsufficiente)
 				{
-					ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.NotAuthorized + "')</script>", true);
+					ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.NotAuthorized + "')</script>", false);
 				}
 				else
 				{
@@ -278,7 +278,7 @@ namespace velsaVex.Administration
 			}
 			if (rolloInsufficiente)
 			{
-				ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.NotAuthorized + "')</script>", true);
+				ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.NotAuthorized + "')</script>", false);
 			}
 			else
 			{
@@ -294,9 +294,10 @@ namespace velsaVex.Administration
 						}
 						catch (Exception)
 						{
-							ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.DeleteError + "')</script>", true);
+							ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.DeleteError + "')</script>", false);
+							return;
 						}
-						// The list is reloaded whether the delete succeeded or failed.
+						// The list is reloaded after a successful delete.
 						base.Response.Redirect(base.Request.RawUrl);
 					}
 				}
@@ -313,7 +314,7 @@ namespace velsaVex.Administration
 			}
 			if (rolloInsufficiente)
 			{
-				ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.NotAuthorized + "')</script>", true);
+				ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script type='text/javascript'>alert('" + Resources.velsaVexResource.NotAuthorized + "')</script>", false);
 			}
 			else
 			{
