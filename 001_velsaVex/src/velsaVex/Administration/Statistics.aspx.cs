@@ -23,6 +23,8 @@ namespace velsaVex.Administration
         /// </summary>
         private static Dictionary<string, CancellationTokenSource> cancellationTokens;
 
+        private static readonly object cancellationTokensLock = new object();
+
         #endregion
 
 
@@ -62,6 +64,9 @@ namespace velsaVex.Administration
 
                 var sessionId = Context.Session.SessionID;
 
+                var cts = new CancellationTokenSource();
+                lock (cancellationTokensLock)
+                {
                 if (cancellationTokens == null)
                 {
                     cancellationTokens = new Dictionary<string, CancellationTokenSource>();
@@ -77,8 +82,8 @@ namespace velsaVex.Administration
                     cancellationTokens.Remove(sessionId);
                 }
 
-                var cts = new CancellationTokenSource();
                 cancellationTokens.Add(sessionId, cts);
+                }
 
                 Task<string> task = Task.Run(
                         () => o.GetSystemInformation2(
