@@ -107,7 +107,7 @@ namespace velsaVex.Administration
         {
             // This depends on AddUploadedFiles having stored the uploaded name in this session.
             // The language folder comes from PopupButton_Click.
-            string fileName = Session["fileName"].ToString();
+            string fileName = Session["fileName"]?.ToString();
             if (string.IsNullOrEmpty(fileName))
             {
                 return;
