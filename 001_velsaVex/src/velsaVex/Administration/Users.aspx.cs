@@ -263,6 +263,7 @@ namespace velsaVex.Administration
                     {
                         ScriptManager.RegisterClientScriptBlock(this, GetType(), velsaVexResource.Error, BKConstants.AlertPopup + velsaVexResource.SendMailError + BKConstants.AlertPopupEnd, true);
                         loginUser.CambioPassword = false;
+                        Session[BKConstants.ErrorSendMail] = true;
                         // ClearValues ends the response with a redirect, so nothing after this
                         // call runs.
                         ClearValues();
@@ -649,8 +650,9 @@ namespace velsaVex.Administration
                     {
 
                         ScriptManager.RegisterClientScriptBlock(this, GetType(), velsaVexResource.Error, BKConstants.AlertPopup + velsaVexResource.DeleteError + BKConstants.AlertPopupEnd, true);
+                        return;
                     }
-                    // The page reloads after the attempt, whether or not the delete succeeded.
+                    // The page reloads after a successful delete.
                     Response.Redirect(Request.RawUrl);
                 }
             }
@@ -792,23 +794,6 @@ namespace velsaVex.Administration
                         try
                         {
                             var response = controller.PostPreferenzeUtente(Guid.Empty, loginUser);
-                        }
-                        catch
-                        {
-                            ScriptManager.RegisterClientScriptBlock(this, GetType(), velsaVexResource.Error, BKConstants.AlertPopup + velsaVexResource.SaveError + BKConstants.AlertPopupEnd, true);
-                            return;
-                        }
-
-
-                        loginUser = new PreferenzeUtente()
-                        {
-                            Chiave = BKConstants.CLIENT_ROW_LAYOUT_LOGIN_PREFERENCE,
-                            Valore = ComboboxClientRowsLayout.SelectedItem.Value.ToString(),
-                            Utente = LoginUser
-                        };
-                        try
-                        {
-                            controller.PostPreferenzeUtente(Guid.Empty, loginUser);
                         }
                         catch
                         {
