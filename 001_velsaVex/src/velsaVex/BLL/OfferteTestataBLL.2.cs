@@ -81,7 +81,10 @@ namespace velsaVex.BLL
             // The "Non Utilizzato" placeholder always goes first and has Guid.Empty as Id, so an
             // empty Id means no unit was chosen. The list can end up with two "Non Utilizzato"
             // entries when the store already holds one.
-            list.Insert(0, new Models.UnitaMisura() { Id = Guid.Empty, Descrizione = "Non Utilizzato", Sigla = "Non Utilizzato" });
+            if (list != null)
+            {
+                list.Insert(0, new Models.UnitaMisura() { Id = Guid.Empty, Descrizione = "Non Utilizzato", Sigla = "Non Utilizzato" });
+            }
 
             return list;
         }
