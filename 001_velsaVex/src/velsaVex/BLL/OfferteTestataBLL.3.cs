@@ -292,7 +292,7 @@ namespace velsaVex.BLL
             {
                 if (richiestaList.Count > 0)
                 {
-                    if (richiestaList.Any(rc => rc.Data_Richiesta != null) == false)
+                    if (richiestaList.Any(rc => rc.Data_Richiesta != null) == true)
                     {
                         richiestaList = richiestaList.OrderByDescending(rc => rc.Data_Richiesta).ToList();
                     }
