@@ -162,6 +162,8 @@ namespace velsaVex.BLL
 
                     }
                 }
+                if (offerta == null)
+                    return null;
                 //Trovo le informazioni per ogni costo aggiuntivo inserito in offerta
                 foreach (CostoAggiuntivo ctAgg in offerta.CostiAggiuntivi)
                 {
@@ -603,7 +605,7 @@ namespace velsaVex.BLL
                     #region Inserimento dell' immagine tra i dati della riga da stampare
 
 
-                    if (riga.RifArticolo != null)
+                    if (riga.RifArticolo != null && riga.RifArticolo.LibraryFolder != null && riga.RifArticolo.Filephoto != null)
                     {
                         // When Filephoto is a rooted path, Path.Combine returns it unchanged and
                         // LibraryFolder is dropped.
