@@ -104,7 +104,7 @@ namespace velsaVex.BLL
                                                                                     (p.ArchivedCheckout == null && p.CurrentCheckout != null && p.CurrentCheckout.CheckoutId != null && p.CurrentCheckout.CheckoutId.Utente != null && p.CurrentCheckout.Chiave == p.Id && p.CurrentCheckout.CheckoutId.Utente.Id == UserId) ||
                                                                                     (p.ArchivedCheckout != null && p.CurrentCheckout == null && p.ArchivedCheckout.CheckoutId != null &&
                                                                                      db.OfferteTestata.Where(m => m.Id == p.ArchivedCheckout.Chiave && m.ArchivedCheckout == null && m.CurrentCheckout != null && m.CurrentCheckout.CheckoutId.Utente != null && m.CurrentCheckout.CheckoutId.Utente.Id != UserId).Any()))
-                                                                        ).Where(p => p.CrmId == OpportunityId);
+                                                                        ).Where(p => p.CrmId == OpportunityId && workgroups.Contains(p.Workgroup_Id.Value));
 
                                 // Entities stay tracked only when the caller asks for it, for
                                 // example to modify them through a shared context.
