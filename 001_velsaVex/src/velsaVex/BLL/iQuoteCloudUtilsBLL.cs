@@ -84,7 +84,7 @@ namespace velsaVex.BLL
                     SqlCommand sqlCommand = new SqlCommand
                     {
                         Connection = conn,
-                        CommandText = @"SELECT * FROM INFORMATION_SCHEMA.VIEWS WHERE TABLE_NAME LIKE @username + '\_%'"
+                        CommandText = @"SELECT * FROM INFORMATION_SCHEMA.VIEWS WHERE TABLE_NAME LIKE @username + '\_%' ESCAPE '\'"
                     };
                     sqlCommand.Parameters.AddWithValue("@username", username);
                     SqlDataReader reader = sqlCommand.ExecuteReader();
