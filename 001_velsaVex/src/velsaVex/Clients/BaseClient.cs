@@ -194,6 +194,7 @@ namespace velsaVex.Clients
                 {
                     DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4455, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
                     log.WriteLogEntry();
+                    return;
                 }
                 //Aggiungo logica per criptazione client
                 string encpsw = TabellaBase.Decrypt(Password);
@@ -329,7 +330,8 @@ namespace velsaVex.Clients
         {
             if (disposing)
             {
-                client.Dispose();
+                if (client != null)
+                    client.Dispose();
                 client = null;
             }
         }
@@ -409,7 +411,7 @@ namespace velsaVex.Clients
             // failed. New ids are not written back into the items.
             foreach (T current in l)
             {
-                await PutElement(current.Id, current);
+                await PutElement(current.Id, current).ConfigureAwait(awaitConfigValue);
             }
             return l;
         }
