@@ -42,9 +42,8 @@ namespace velsaVex.Clients
 			catch (Exception ex)
 			{
 				new DataExchangeWriteLog() { ErrorID = 4378, ProcessName = "(Client)GetFile", ErrorMessage = ex.Message }.WriteLogEntry();
-				// On failure the exception message is returned in place of the file content, so
-				// the result is never null from this path.
-				return ex.Message;
+				// On failure null is returned in place of the file content.
+				return null;
 			}
 		}
 
@@ -78,8 +77,8 @@ namespace velsaVex.Clients
 			catch (Exception ex)
 			{
 				new DataExchangeWriteLog() { ErrorID = 4380, ProcessName = "(Client)GetFile", ErrorMessage = ex.Message }.WriteLogEntry();
-				// As in GetFile, the exception message replaces the content on failure.
-				return ex.Message;
+				// As in GetFile, null replaces the content on failure.
+				return null;
 			}
 		}
 
