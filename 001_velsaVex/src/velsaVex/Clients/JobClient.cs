@@ -54,7 +54,7 @@ namespace velsaVex.Clients
         {
             try
             {
-                HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "/{0}", ApiUrl, JobId)).ConfigureAwait(false);
+                HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "{0}/{1}", ApiUrl, JobId)).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
                 Job job = await response.Content.ReadAsAsync<Job>().ConfigureAwait(false);
                 return job;
@@ -79,7 +79,7 @@ namespace velsaVex.Clients
         {
             try
             {
-                HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "/{0}?action=delete", ApiUrl, JobId)).ConfigureAwait(false);
+                HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "{0}/{1}?action=delete", ApiUrl, JobId)).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
                 // The body must be a JSON boolean; any other content throws and is reported as
                 // false.
@@ -103,7 +103,7 @@ namespace velsaVex.Clients
         {
             try
             {
-                HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "/{0}?action=requeue", ApiUrl, JobId)).ConfigureAwait(false);
+                HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "{0}/{1}?action=requeue", ApiUrl, JobId)).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
                 var result = await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
 
@@ -131,7 +131,7 @@ namespace velsaVex.Clients
                 var jSettings = new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore, PreserveReferencesHandling = PreserveReferencesHandling.Objects, NullValueHandling = NullValueHandling.Ignore };
                 var json = JsonConvert.SerializeObject(parameters, Formatting.None, jSettings);
                 var httpContent = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
-                HttpResponseMessage response = await client.PostAsync(String.Format(Prefix + "?jobName={0}", ApiUrl, jobName), httpContent).ConfigureAwait(false);
+                HttpResponseMessage response = await client.PostAsync(String.Format(Prefix + "{0}?jobName={1}", ApiUrl, jobName), httpContent).ConfigureAwait(false);
 
                 response.EnsureSuccessStatusCode();
                 var result = await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
