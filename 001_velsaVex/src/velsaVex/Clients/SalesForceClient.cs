@@ -151,10 +151,10 @@ namespace velsaVex.Clients
 			try
 			{
 				// Prefix is used as the format string. {0} takes ApiUrl and {1} takes CrmId, so
-				// Prefix must contain those placeholders for either value to reach the URL. A
+				// Prefix must contain {0} for ApiUrl to reach the URL. A
 				// literal brace in Prefix makes string.Format throw, and the catch then returns
 				// null.
-				var combinedPath = string.Format(Prefix + "?opportunityid={0}",ApiUrl, CrmId);
+				var combinedPath = string.Format(Prefix + "?opportunityid={1}",ApiUrl, CrmId);
 				// ConfigureAwait(false) lets the continuation run without the ASP.NET request
 				// context.
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false); ;
@@ -180,7 +180,7 @@ namespace velsaVex.Clients
 		{
 			try
 			{
-				var combinedPath = string.Format(Prefix + "?opportunityid={0}",ApiUrl, CrmId);
+				var combinedPath = string.Format(Prefix + "?opportunityid={1}",ApiUrl, CrmId);
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false);
 				var responseString = response.EnsureSuccessStatusCode();
 				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
@@ -203,7 +203,7 @@ namespace velsaVex.Clients
 				ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls | SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
 				// The parameter here is spelled opportunityId, while the other opportunity lookups
 				// send opportunityid.
-				var combinedPath = string.Format(Prefix + "?opportunityId={0}",ApiUrl, CrmId);
+				var combinedPath = string.Format(Prefix + "?opportunityId={1}",ApiUrl, CrmId);
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false); ;
 				var responseString = response.EnsureSuccessStatusCode();
 				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
@@ -256,6 +256,7 @@ namespace velsaVex.Clients
 						httpClient.DefaultRequestHeaders.Authorization =  new AuthenticationHeaderValue("Bearer", accessToken);
 						httpResponseMessage = await httpClient.SendAsync(httpRequestMessage);
 						httpResponseMessage.EnsureSuccessStatusCode();
+						return true;
 					}
 				}
 				catch (TaskCanceledException e)
@@ -279,8 +280,8 @@ namespace velsaVex.Clients
 		{       
 			try
 			{
-				// Same format rule: Prefix must hold {0} for ApiUrl and {1} for the id.
-				var combinedPath = string.Format(Prefix + "opportunityid={0}",ApiUrl, opportunityId);
+				// Same format rule: Prefix must hold {0} for ApiUrl; the id fills {1}.
+				var combinedPath = string.Format(Prefix + "opportunityid={1}",ApiUrl, opportunityId);
 				string json = JsonConvert.SerializeObject(objOpportunityUpdate, Newtonsoft.Json.Formatting.None, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore , PreserveReferencesHandling = PreserveReferencesHandling.None, NullValueHandling = NullValueHandling.Ignore});
 				var content = new StringContent(json, Encoding.UTF8, "application/json");
 				HttpResponseMessage response = await client.PostAsync(combinedPath, content);
@@ -303,7 +304,7 @@ namespace velsaVex.Clients
 		{
 			try
 			{
-				var combinedPath = string.Format(Prefix + "quoteid={0}",ApiUrl, quoteId);
+				var combinedPath = string.Format(Prefix + "quoteid={1}",ApiUrl, quoteId);
 				string json = JsonConvert.SerializeObject(objQuoteUpdate, Newtonsoft.Json.Formatting.None,new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore , PreserveReferencesHandling = PreserveReferencesHandling.None, NullValueHandling = NullValueHandling.Ignore});
                 var content = new StringContent(json, Encoding.UTF8, "application/json");
                 HttpResponseMessage response = await client.PostAsync(combinedPath, content);
