@@ -202,9 +202,9 @@ namespace velsaVex.Controllers
                     var fileInfo = db.Database.SqlQuery<DatabaseSizeInfo>(sql).FirstOrDefault();
                     if (fileInfo != null)
                     {
-                        // The limit is 50 MB when MajorVersion is at least 17, otherwise 10 MB.
-                        // The warning fires above 90% of it, so above 9 MB or 45 MB.
-                        double maxFileSize=fileInfo.MajorVersion >= 17?50:10;
+                        // The limit is 50 GB when MajorVersion is at least 17, otherwise 10 GB,
+                        // held in MB. The warning fires above 90% of it, so above 9 GB or 45 GB.
+                        double maxFileSize=(fileInfo.MajorVersion >= 17?50:10)*1024.0;
                         if ((double)fileInfo.Size > maxFileSize * 0.9)
                         {
                             // Warning messages are only added to the returned list and are never
