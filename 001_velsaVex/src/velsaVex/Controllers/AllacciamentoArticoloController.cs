@@ -227,6 +227,7 @@ namespace velsaVex.Controllers
                         if (currentRecord.Proprieta.Where(a => a.Id == p.Id).Count() == 0) {
                             p.AllacciamentoArticolo = currentRecord;
                             p.Proprieta = db.Proprieta.Where(a => a.Id == p.Proprieta.Id).FirstOrDefault();
+                            if (p.StrValue != null && p.StrValue.Descrizioni != null) foreach(ValoreLocalizzatoDescrizione d in p.StrValue.Descrizioni) if (d != null) d.Lingua = d.Lingua != null ? db.Lingue.Where(a => a.Id == d.Lingua.Id).FirstOrDefault() : null;
                             PropNotRemove.Add(p);
                         }
                     }
