@@ -168,7 +168,7 @@ namespace velsaVex.Controllers
                     foreach (var item in toRemove)
                     {
                         bool removed = dbEntry.Entity.Dettaglio.Remove(item);
-                        foreach (var pi in item.Proprieta)
+                        foreach (var pi in item.Proprieta.ToList())
                         {
                             if (pi.StrValue != null)
                             {
