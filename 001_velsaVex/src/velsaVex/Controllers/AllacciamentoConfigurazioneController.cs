@@ -59,7 +59,7 @@ namespace velsaVex.Controllers
                 }
                 if (record.IsDefault == true)
                 {
-                    foreach (AllacciamentoConfigurazione curr in db.AllacciamentoConfigurazioni.Where(rec => rec.Articolo.Id == record.Articolo.Id && rec.IsDefault == true).ToList())
+                    foreach (AllacciamentoConfigurazione curr in db.AllacciamentoConfigurazioni.Where(rec => rec.Articolo.Id == record.Articolo.Id && rec.IsDefault == true && rec.Id != recordId).ToList())
                     {
                         curr.IsDefault = false;
                     }
@@ -68,7 +68,7 @@ namespace velsaVex.Controllers
 
 
                 AllacciamentoConfigurazione attachedRecord = db.Set<AllacciamentoConfigurazione>().Attach(record);
-                db.Entry(record).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(record).State = db.AllacciamentoConfigurazioni.AsNoTracking().Any(rec => rec.Id == recordId) ? System.Data.Entity.EntityState.Modified : System.Data.Entity.EntityState.Added;
 
 
                 try
