@@ -61,7 +61,7 @@ namespace velsaVex.Controllers
                 }
                 if (record.Tenant != null)
                 {
-                    record.Tenant = db.Tenants.Where(x => x.Id == record.Tenant.Id).FirstOrDefault();
+                    record.Tenant = db.Tenants.Where(x => x.Id == db.CurrentTenant.Id).FirstOrDefault();
                 }
                 else
                 {
