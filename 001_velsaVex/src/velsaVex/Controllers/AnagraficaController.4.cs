@@ -40,6 +40,13 @@ namespace velsaVex.Controllers
 					record.Workgroup_Id = record.Workgroup.Id;
 				}
 
+				var currentTenantId = db.CurrentTenant.Id;
+
+				if (record.Tenant != null && record.Tenant.Id != currentTenantId)
+				{
+					return BadRequest();
+				}
+
 				if (record.Tenant != null)
 				{
 					record.Tenant = db.Tenants.FirstOrDefault(x => x.Id == record.Tenant.Id);
@@ -61,7 +68,7 @@ namespace velsaVex.Controllers
 							.Include(x => x.Banche.Select(y => y.RifCountry))
 							.Include(x => x.Contatti)
 							.Include(x => x.Indirizzi.Select(y => y.RifCountry))
-							.Where(x => x.Id == id);
+							.Where(x => x.Id == id && (x.Tenant_Id == currentTenantId || x.Workgroup.Tenant.Id == currentTenantId));
 
 						if (original.Count() > 0)
 						{
@@ -81,7 +88,7 @@ namespace velsaVex.Controllers
 				var bankDelete = new List<AnagraficaBanca>();
 				foreach (var item in (updated.Entity as Anagrafica).Banche)
 				{
-					if (item == null) continue;
+					if (item == null || record.Banche == null) continue;
 
 					var entryItems = record.Banche.Where(x => x.Id == item.Id);
 
@@ -155,7 +162,7 @@ namespace velsaVex.Controllers
 				var indDelete = new List<AnagraficaIndirizzo>();
 				foreach (var item in (updated.Entity as Anagrafica).Indirizzi)
 				{
-					if (item == null) continue;
+					if (item == null || record.Indirizzi == null) continue;
 
 					var entryItems = record.Indirizzi.Where(x => x.Id == item.Id);
 
@@ -224,7 +231,7 @@ namespace velsaVex.Controllers
 				var contDelete = new List<AnagraficaContatto>();
 				foreach (var item in (updated.Entity as Anagrafica).Contatti)
 				{
-					if (item == null) continue;
+					if (item == null || record.Contatti == null) continue;
 
 					var entryItems = record.Contatti.Where(x => x.Id == item.Id);
 
