@@ -66,14 +66,18 @@ namespace velsaVex.Controllers
 					db.SaveChanges();
 				}
 				catch 
-				{ }
+				{
+					throw;
+				}
 				current.State = EntityState.Modified;
 				try
 				{
 					db.SaveChanges();
 				}
 				catch (Exception)
-				{ }
+				{
+					throw;
+				}
 
 				return StatusCode(HttpStatusCode.NoContent);
 			}
