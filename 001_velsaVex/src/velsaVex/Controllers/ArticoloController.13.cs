@@ -45,7 +45,7 @@ namespace velsaVex.Controllers
                         fileInformations.FileCategory = FileCategory.CadBlocks;
 
                         // Controlla se la familia è utilizzata in articoli che non sono blocchi
-                        deleteFile = !((db.Articoli.Any(x => x.Filedwg.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Id != articoloBlocco.Articolo.Id && x.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id) || db.ArticoliBlocchi.Any(x => x.Filedwg.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Articolo.Id != articoloBlocco.Articolo.Id && x.Articolo.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id)) && !string.IsNullOrEmpty(fileName));
+                        deleteFile = !string.IsNullOrEmpty(fileName) && !(db.Articoli.Any(x => x.Filedwg.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Id != articoloBlocco.Articolo.Id && x.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id) || db.ArticoliBlocchi.Any(x => x.Filedwg.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Articolo.Id != articoloBlocco.Articolo.Id && x.Articolo.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id));
 
                         break;
 
@@ -54,7 +54,7 @@ namespace velsaVex.Controllers
                         fileInformations.FileCategory = FileCategory.RevitFamilies;
 
                         // Controlla se la familia è utilizzata in articoli che non sono blocchi
-                        deleteFile = !((db.Articoli.Any(x => x.FileRfa.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Id != articoloBlocco.Articolo.Id && x.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id) || db.ArticoliBlocchi.Any(x => x.FileRfa.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Articolo.Id != articoloBlocco.Articolo.Id && x.Articolo.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id)) && !string.IsNullOrEmpty(fileName));
+                        deleteFile = !string.IsNullOrEmpty(fileName) && !(db.Articoli.Any(x => x.FileRfa.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Id != articoloBlocco.Articolo.Id && x.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id) || db.ArticoliBlocchi.Any(x => x.FileRfa.Equals(fileName, StringComparison.OrdinalIgnoreCase) && x.Articolo.Id != articoloBlocco.Articolo.Id && x.Articolo.RifBrand.Id == articoloBlocco.Articolo.RifBrand.Id));
                         break;
                 }
 
