@@ -90,8 +90,15 @@ namespace velsaVex.Controllers
 
                 if (record.RifBrand != null)
                 {
-                    entry.Entity.RifBrand.Descrizione = record.RifBrand.Descrizione;
-                    entry.Entity.RifBrand.FileLogo = record.RifBrand.FileLogo;
+                    if (entry.Entity.RifBrand == null || entry.Entity.RifBrand.Id != record.RifBrand.Id)
+                    {
+                        db.Entry((object)entry.Entity).Reference("RifBrand").CurrentValue = db.Set(record.RifBrand.GetType()).Find(record.RifBrand.Id);
+                    }
+                    else
+                    {
+                        entry.Entity.RifBrand.Descrizione = record.RifBrand.Descrizione;
+                        entry.Entity.RifBrand.FileLogo = record.RifBrand.FileLogo;
+                    }
                 }
 
                 if (record.RefRevisione != null)
