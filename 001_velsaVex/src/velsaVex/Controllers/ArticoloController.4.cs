@@ -28,6 +28,7 @@ namespace velsaVex.Controllers
                 var workgroup = db.Workgroups.FirstOrDefault(m => m.Tenant.Id == db.CurrentTenant.Id && m.Descrizione.Equals(accessKey, StringComparison.OrdinalIgnoreCase));
                 if (workgroup == null) return (1);
                 var user = db.LoginUsers.AsNoTracking().FirstOrDefault(m => m.LogName.Equals(logName, StringComparison.OrdinalIgnoreCase));
+                if (user == null) return (1);
                 #endregion
                 var item = db.Articoli
                     .Include(m => m.RifBrand)
