@@ -84,6 +84,8 @@ namespace velsaVex.Controllers
     public List<String> GetArticoloBlocchi(Guid ArticoloId, TipoCad tipoCad)
     {
       var item = db.Articoli.FirstOrDefault(a => a.Id == ArticoloId);
+      if (item == null)
+        return null;
       List<string> arFiledwgandBlocchi = new List<string>();
       // Any value other than Revit takes the DWG branch.
       if (tipoCad == TipoCad.Revit)
