@@ -230,7 +230,7 @@ namespace velsaVex.Controllers
                                                 // 0 and PrezzoCorrente 12.
                                                 if ((lastCosto == null && lastPrezzo != null && lastPrezzo.Status != Stato.Cancellato) ||
                                                    (lastPrezzo == null && lastCosto != null && lastCosto.Status != Stato.Cancellato) ||
-                                                   (lastCosto != null && lastPrezzo != null && lastCosto.Status != Stato.Cancellato && lastPrezzo.Status != Stato.Cancellato))
+                                                   (lastCosto != null && lastPrezzo != null && (lastCosto.Status != Stato.Cancellato || lastPrezzo.Status != Stato.Cancellato)))
                                                 {
                                                     ToNewAccessori.Add(rel);
                                                 }
