@@ -107,25 +107,29 @@ namespace velsaVex.Controllers
                 {
                     ParentNavigazione.Next = NewNavigazione;
                 }
-                // A save failure returns empty without writing to the log, unlike the outer catch.
-                try
+                using (var transaction = db.Database.BeginTransaction())
                 {
-                    db.Navigazioni.Add(NewNavigazione);
-                    db.Articoli.Add(NewArticolo);
-                    var i = db.SaveChanges();
+                    // A save failure returns empty without writing to the log, unlike the outer catch.
+                    try
+                    {
+                        db.Navigazioni.Add(NewNavigazione);
+                        db.Articoli.Add(NewArticolo);
+                        var i = db.SaveChanges();
+                    }
+                    catch (Exception Ex)
+                    {
+                        return Guid.Empty;
+                    }
+                    // These copies run only after the article has been saved. A failure in any of them
+                    // reaches the outer catch and returns empty, and the uncommitted article and
+                    // navigation node are rolled back.
+                    CopyStructureFromOutside(NewArticolo, Articolo);
+                    CopyTagFromOutside(NewArticolo, Articolo);
+                    CopyScenariFromOutside(NewArticolo, Articolo);
+                    CopyConfigurazioniFromOutside(NewArticolo, Articolo);
+                    transaction.Commit();
+                    return NewArticolo.Id;
                 }
-                catch (Exception Ex)
-                {
-                    return Guid.Empty;
-                }
-                // These copies run only after the article has been saved. A failure in any of them
-                // reaches the outer catch and returns empty, even though the article and its
-                // navigation node are already stored.
-                CopyStructureFromOutside(NewArticolo, Articolo);
-                CopyTagFromOutside(NewArticolo, Articolo);
-                CopyScenariFromOutside(NewArticolo, Articolo);
-                CopyConfigurazioniFromOutside(NewArticolo, Articolo);
-                return NewArticolo.Id;
             }
             catch (Exception Ex)
             {
