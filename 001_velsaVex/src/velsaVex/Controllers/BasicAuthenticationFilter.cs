@@ -105,23 +105,23 @@ namespace velsaVex.Controllers
             {
                 if (actionContext != null)
                 {
-                    if (!actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("BACKOFFICECONFIGURATIONS") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEBACKOFFICESTATUSVIEW") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWORKERVIEW") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("EXPORTCALLBACKFROMFILE") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141183)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141238)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141291)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141386)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141413)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141462)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141529)) &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGESYSTEMLOGPAGEDCOUNT") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGESYSTEMLOGPAGED") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWEBSERVICELOG") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWEBSERVICELOGPAGEDCOUNT") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWORKERLOG") &&
-                        !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWORKERLOGPAGEDCOUNT"))
+                    if (!RouteText(actionContext).Contains("BACKOFFICECONFIGURATIONS") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGEBACKOFFICESTATUSVIEW") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGEWORKERVIEW") &&
+                        !RouteText(actionContext).Contains("EXPORTCALLBACKFROMFILE") &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141183)) &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141238)) &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141291)) &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141386)) &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141413)) &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141462)) &&
+                        !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141529)) &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGESYSTEMLOGPAGEDCOUNT") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGESYSTEMLOGPAGED") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGEWEBSERVICELOG") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGEWEBSERVICELOGPAGEDCOUNT") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGEWORKERLOG") &&
+                        !RouteText(actionContext).Contains("DATAEXCHANGEWORKERLOGPAGEDCOUNT"))
                     {
                         string authenticationToken = null;
                         var authValue = actionContext.Request.Headers.Authorization;
@@ -218,22 +218,22 @@ namespace velsaVex.Controllers
 
 
                 if (actionContext != null &&           
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("BACKOFFICECONFIGURATIONS") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEBACKOFFICESTATUSVIEW") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWORKERVIEW") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("EXPORTCALLBACKFROMFILE") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141183)) &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141238)) &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("BACKOFFICEHEADERTUNINTERVIEW") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGELOGGENERICWRITE") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141386)) &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains(ResourceStrings.StringTable.GetParameterName(1141413)) &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGESYSTEMLOGPAGEDCOUNT") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGESYSTEMLOGPAGED") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWEBSERVICELOG") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWEBSERVICELOGPAGEDCOUNT") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWORKERLOG") &&
-                    !actionContext.Request.RequestUri.AbsolutePath.ToUpper().Contains("DATAEXCHANGEWORKERLOGPAGEDCOUNT"))
+                    !RouteText(actionContext).Contains("BACKOFFICECONFIGURATIONS") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGEBACKOFFICESTATUSVIEW") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGEWORKERVIEW") &&
+                    !RouteText(actionContext).Contains("EXPORTCALLBACKFROMFILE") &&
+                    !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141183)) &&
+                    !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141238)) &&
+                    !RouteText(actionContext).Contains("BACKOFFICEHEADERTUNINTERVIEW") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGELOGGENERICWRITE") &&
+                    !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141386)) &&
+                    !RouteText(actionContext).Contains(ResourceStrings.StringTable.GetParameterName(1141413)) &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGESYSTEMLOGPAGEDCOUNT") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGESYSTEMLOGPAGED") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGEWEBSERVICELOG") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGEWEBSERVICELOGPAGEDCOUNT") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGEWORKERLOG") &&
+                    !RouteText(actionContext).Contains("DATAEXCHANGEWORKERLOGPAGEDCOUNT"))
                 {
                     SqlConnection connection = null;
                     try
@@ -304,6 +304,13 @@ namespace velsaVex.Controllers
 
             return -4;
                
+        }
+
+        private static string RouteText(HttpActionContext actionContext)
+        {
+            return (actionContext.ControllerContext.RouteData?.Route?.RouteTemplate + "/" +
+                actionContext.ActionDescriptor.ControllerDescriptor.ControllerName + "/" +
+                actionContext.ActionDescriptor.ActionName).ToUpper();
         }
 
         public static string RetrieveClientIpAddress(HttpRequestMessage request)
