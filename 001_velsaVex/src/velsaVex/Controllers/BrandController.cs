@@ -81,7 +81,8 @@ namespace velsaVex.Controllers
                         foreach (var brand in brands)
                         {
                             var b = brand;
-                            retVal.Add(b);
+                            if (!retVal.Any(l => l.Id == b.Id))
+                                retVal.Add(b);
                             // Walks up the whole parent chain, so parents of parents are returned
                             // too, each added at most once by Id.
                             while (b.Parent != null)
