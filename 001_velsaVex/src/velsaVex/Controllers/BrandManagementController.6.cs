@@ -50,10 +50,13 @@ namespace velsaVex.Controllers
 									}
 
 									// Reached when the brand has no parent or its parent is a
-									// SystemGroup: the parent is added once instead of the
-									// assignment. With no parent this adds a record whose RifBrand
-									// is null, once at most, so the result may hold a null entry.
-									if (!VectorReturn.Where(p => p.RifBrand == myObj.RifBrand.Parent).Any())
+									// SystemGroup: a SystemGroup parent is added once instead of the
+									// assignment. With no parent the assignment itself is added.
+									if (myObj.RifBrand.Parent == null)
+									{
+										VectorReturn.Add(myObj);
+									}
+									else if (!VectorReturn.Where(p => p.RifBrand == myObj.RifBrand.Parent).Any())
 									{
 										VectorReturn.Add(new BrandManagement { RifBrand = myObj.RifBrand.Parent });
 									}
