@@ -133,7 +133,7 @@ namespace velsaVex.Controllers
                 {
                     var updatedRows = db.SaveChanges();
                 }
-                catch { }
+                catch { throw; }
                 // Marking the entry Modified makes the second save write every scalar column.
                 entry.State = EntityState.Modified;
 
@@ -141,7 +141,7 @@ namespace velsaVex.Controllers
                 {
                     var updatedRows = db.SaveChanges();
                 }
-                catch (Exception) { }
+                catch (Exception) { throw; }
 
                 return StatusCode(HttpStatusCode.NoContent);
             }
