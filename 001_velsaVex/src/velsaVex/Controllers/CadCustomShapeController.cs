@@ -110,6 +110,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception ex01)
                 {
+                    throw;
                 }
 
                 entry.State = EntityState.Modified;
@@ -120,6 +121,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception ex)
                 {
+                    throw;
                 }
 
                 return StatusCode(HttpStatusCode.NoContent);
