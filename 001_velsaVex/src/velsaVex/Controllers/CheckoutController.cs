@@ -50,7 +50,7 @@ namespace velsaVex.Controllers
                 if (!ModelState.IsValid) return BadRequest(ModelState);
 
                 db.Set<Checkout>().Attach(record);        // Attach the client to the database context
-                db.Entry(record).State = EntityState.Modified;    // updates the client that was retrieved based on the content of its argument in the Put call!
+                db.Entry(record).State = EntityState.Added;    // inserts the client passed as argument in the Post call
 
                 try
                 {
@@ -112,7 +112,8 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
-                    // se l'id non viene trovato esco silenziosamente, senza eccezioni
+                    // l'errore viene registrato dal gestore esterno
+                    throw;
                 }
                 // ...and then the object state is assigned.
                 currentEntityEntry.State = EntityState.Modified;
@@ -123,6 +124,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
                 return StatusCode(HttpStatusCode.NoContent);
