@@ -116,7 +116,7 @@ namespace velsaVex.Controllers
 
                 if (entry.State == EntityState.Detached)
                 {
-                    var currentEntry = db.ConfigurazioniUnitaMisura.Where(e => e.Id == record.Id);
+                    var currentEntry = db.ConfigurazioniUnitaMisura.Where(e => e.Id == record.Id && e.Tenant != null && e.Tenant.Id == db.CurrentTenant.Id);
                     if (currentEntry.Count() > 0)
                     {
                         entry = db.Entry(currentEntry.First());
@@ -142,6 +142,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
                 return StatusCode(HttpStatusCode.NoContent);
@@ -250,14 +251,18 @@ namespace velsaVex.Controllers
 
             Lingua currentLanguage = linguaController.GetLinguaByLcid(culture.LCID);
 
-            var proprieta = db.Proprieta.Include(mbox => mbox.Descrizioni.Select(a => a.Lingua)).AsNoTracking().FirstOrDefault(el => el.Id == new Guid(search)).Descrizioni;
-            ProprietaDescrizione proprietaDescrizione = proprieta.FirstOrDefault(propieta => propieta.Lingua.Id == currentLanguage.Id);
+            var proprieta = db.Proprieta.Include(mbox => mbox.Descrizioni.Select(a => a.Lingua)).AsNoTracking().FirstOrDefault(el => el.Id == new Guid(search))?.Descrizioni;
+            if (proprieta == null)
+            {
+                return null;
+            }
+            ProprietaDescrizione proprietaDescrizione = currentLanguage == null ? null : proprieta.FirstOrDefault(propieta => propieta.Lingua.Id == currentLanguage.Id);
 
             if (proprietaDescrizione == null)
             {
                 proprietaDescrizione = proprieta.FirstOrDefault(propieta => propieta.Lingua.Id == IQuoteContext.LangDefault.Id);
             }
-            return proprietaDescrizione.Descrizione;
+            return proprietaDescrizione?.Descrizione;
         }
 
         internal string GetUnitDescription(Guid Id)
