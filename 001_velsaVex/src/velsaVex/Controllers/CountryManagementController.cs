@@ -47,7 +47,7 @@ namespace velsaVex.Controllers
                 if (!ModelState.IsValid) return BadRequest(ModelState);
 
                 db.Set<CountryManagement>().Attach(record);        // Attach the client to the database context
-                db.Entry(record).State = EntityState.Modified;    // updates the client that was retrieved based on the content of its argument in the Put call!
+                db.Entry(record).State = EntityState.Added;    // marks the record to be inserted based on the content of its argument in the Post call
 
                 try
                 {
