@@ -114,6 +114,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
                 return StatusCode(HttpStatusCode.NoContent);
                 #endregion
