@@ -38,7 +38,15 @@ namespace velsaVex.Controllers
                 }
 
                 if (record.Descrizione != null)
-                    db.ValoriLocalizzati.Add(record.Descrizione);
+                {
+                    if (db.ValoriLocalizzati.Any(x => x.Id == record.Descrizione.Id))
+                    {
+                        db.ValoriLocalizzati.Attach(record.Descrizione);
+                        db.Entry(record.Descrizione).State = System.Data.Entity.EntityState.Modified;
+                    }
+                    else
+                        db.ValoriLocalizzati.Add(record.Descrizione);
+                }
 
                 if (!ModelState.IsValid)
                 {
@@ -78,7 +86,7 @@ namespace velsaVex.Controllers
 
 
                 db.Informazioni.Attach(record);
-                db.Entry(record).State = System.Data.Entity.EntityState.Modified;
+                db.Entry(record).State = System.Data.Entity.EntityState.Added;
 
                 try
                 {
