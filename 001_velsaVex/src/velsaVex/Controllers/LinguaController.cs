@@ -93,11 +93,20 @@ namespace velsaVex.Controllers
             {
                 ObservableCollection<Lingua> LocalRecords = new ObservableCollection<Lingua>();
                 //update del record
-                foreach (Lingua record in Elements)
+                using (var transaction = db.Database.BeginTransaction())
                 {
-                    // Each element is saved with its own SaveChanges. One that fails adds null to
-                    // the list, and the elements saved before it stay committed.
-                    LocalRecords.Add(_PutRecord(record.Id, record));
+                    foreach (Lingua record in Elements)
+                    {
+                        // Each element is saved with its own SaveChanges. One that fails stops the
+                        // request, and the elements saved before it are rolled back.
+                        Lingua saved = _PutRecord(record.Id, record);
+                        if (saved == null)
+                        {
+                            return NotFound();
+                        }
+                        LocalRecords.Add(saved);
+                    }
+                    transaction.Commit();
                 }
 
                 if (LocalRecords == null)
