@@ -34,7 +34,7 @@ namespace velsaVex.Controllers
                 string path = $@"{IQuoteContext.LibPath}\{d}.iqlp";
                 string file = string.Format("{0}|Listino Unico iQuote x64||2019||020||{1}", path, d);
                 MemoryStream result = lxchange.WriteXml(file);
-                return Path.GetFileName(file);
+                return Path.GetFileName(path);
             }
             catch (Exception f)
             {
