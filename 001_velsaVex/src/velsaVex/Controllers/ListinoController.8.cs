@@ -55,7 +55,7 @@ namespace velsaVex.Controllers
                                     "UPDATE [dbo].[Listini] SET [Formula] = '{0}' WHERE [Id] = '{1}' \n" +
                                     "INSERT INTO [dbo].[Listini] ([Id],[DataMod],[Deleted],[Parent_Id]) VALUES ('{1}','20600101 00:00:00',0,'{2}')" +
                                     "END",
-                                    formula, listinoId.ToString(), listino.Parent.Id.ToString()), connection);
+                                    formula.Replace("'", "''"), listinoId.ToString(), listino.Parent.Id.ToString()), connection);
 
                                 commandParent.CommandTimeout = 240;
                                 commandParent.CommandType = CommandType.Text;
@@ -108,7 +108,7 @@ namespace velsaVex.Controllers
 
                                 if (prezzoUnitarioResult != null && prezzoUnitarioResult != DBNull.Value)
                                 {
-                                    listinoTreeId = (Guid)prezzoUnitarioResult;
+                                    decimal prezzoUnitario = Convert.ToDecimal(prezzoUnitarioResult);
                                 }
                             }
 
