@@ -68,14 +68,14 @@ namespace velsaVex.Controllers {
                         // article's brand, taking the first match for each.
                         ListinoOfferta ListinoOld = Testata.Listini.FirstOrDefault(l => (l.Listino ?? l.ListinoCosto).RifIdBrand.Id == RigaOriginal.RifArticolo.RifBrand.Id);
                         ListinoOfferta ListinoNew = Listini.FirstOrDefault(l => (l.Listino ?? l.ListinoCosto).RifIdBrand.Id == RigaOriginal.RifArticolo.RifBrand.Id);
-                        if (ListinoNew != null) {
+                        if (ListinoNew != null && (ListinoNew.Listino != null || ListinoNew.ListinoCosto != null)) {
                             // A new price is fetched only when a sales list appears or is replaced
                             // by a different one; an unchanged list keeps the row's current price.
                             if (ListinoOld?.Listino == null && ListinoNew.Listino != null || ListinoOld?.Listino != null && ListinoNew.Listino != null && ListinoOld.Listino.Id != ListinoNew.Listino.Id) {
                                 PrezzoListino DefaultPrezzo = null;
                                 // Takes the price at the lowest starting quantity for this list
                                 // and article as the default tier.
-                                DbSqlQuery<PrezzoListino> Prezzi = db.PrezziListini.SqlQuery($"SELECT p.* FROM PrezziListino AS p, Listini AS l WHERE p.Listino_Id = l.Id AND l.Id = @IdListino AND p.Articolo_Id = @IdArticolo AND p.StartingQuantity = (SELECT MIN(StartingQuantity) FROM PrezziListino AS p2 WHERE p2.Listino_Id = l.Id AND p2.Articolo_Id = p.Articolo_Id)", ListinoNew.Listino.Id, RigaOriginal.RifArticolo.Id).AsNoTracking();
+                                DbSqlQuery<PrezzoListino> Prezzi = db.PrezziListini.SqlQuery($"SELECT p.* FROM PrezziListino AS p, Listini AS l WHERE p.Listino_Id = l.Id AND l.Id = @p0 AND p.Articolo_Id = @p1 AND p.StartingQuantity = (SELECT MIN(StartingQuantity) FROM PrezziListino AS p2 WHERE p2.Listino_Id = l.Id AND p2.Articolo_Id = p.Articolo_Id)", ListinoNew.Listino.Id, RigaOriginal.RifArticolo.Id).AsNoTracking();
                                 if (Prezzi.Count() > 0) DefaultPrezzo = Prezzi.First();
                                 if (DefaultPrezzo != null) {
                                     Riga.ImportoListino = DefaultPrezzo.Prezzo;
@@ -91,7 +91,7 @@ namespace velsaVex.Controllers {
                             // Same rule as for the sales list, applied to the cost list.
                             if (ListinoOld?.ListinoCosto == null && ListinoNew.ListinoCosto != null || ListinoOld?.ListinoCosto != null && ListinoNew.ListinoCosto != null && ListinoOld.ListinoCosto.Id != ListinoNew.ListinoCosto.Id) {
                                 PrezzoListino DefaultPrezzoC = null;
-                                DbSqlQuery<PrezzoListino> PrezziC = db.PrezziListini.SqlQuery($"SELECT p.* FROM PrezziListino AS p, Listini AS l WHERE p.Listino_Id = l.Id AND l.Id = @IdListino AND p.Articolo_Id = @IdArticolo AND p.StartingQuantity = (SELECT MIN(StartingQuantity) FROM PrezziListino AS p2 WHERE p2.Listino_Id = l.Id AND p2.Articolo_Id = p.Articolo_Id)", ListinoNew.ListinoCosto.Id, RigaOriginal.RifArticolo.Id).AsNoTracking();
+                                DbSqlQuery<PrezzoListino> PrezziC = db.PrezziListini.SqlQuery($"SELECT p.* FROM PrezziListino AS p, Listini AS l WHERE p.Listino_Id = l.Id AND l.Id = @p0 AND p.Articolo_Id = @p1 AND p.StartingQuantity = (SELECT MIN(StartingQuantity) FROM PrezziListino AS p2 WHERE p2.Listino_Id = l.Id AND p2.Articolo_Id = p.Articolo_Id)", ListinoNew.ListinoCosto.Id, RigaOriginal.RifArticolo.Id).AsNoTracking();
                                 if (PrezziC.Count() > 0) DefaultPrezzoC = PrezziC.First();
                                 if (DefaultPrezzoC != null) {
                                     Riga.ImportoAcquisto = DefaultPrezzoC.Prezzo;
