@@ -97,7 +97,7 @@ namespace velsaVex.Controllers
                     // cerco i listini a testata applicabili anche per il marchio dell'articolo
                     ListinoOfferta Lista = null;
                     if (Riga.RifArticolo != null)
-                        Lista = Listini.Where(l => l.Listino.BrandsApplicabili.Select(b=> b.Id).Contains(Riga.RifArticolo.RifBrand.Id)).FirstOrDefault();
+                        Lista = Listini.Where(l => l.Listino != null && Riga.RifArticolo.RifBrand != null && l.Listino.BrandsApplicabili.Select(b=> b.Id).Contains(Riga.RifArticolo.RifBrand.Id)).FirstOrDefault();
 
                     // A row whose article brand is not covered by any submitted list, or a row
                     // without an article, falls back to the first submitted list, so that list
@@ -251,7 +251,7 @@ namespace velsaVex.Controllers
             }
             catch (Exception e)
             {
-                // Any failure, including a missing list or article brand, is logged under code
+                // Any failure is logged under code
                 // 3264 and returned as a 500 with that same code as the body.
                 DataExchangeWriteLog Log = new DataExchangeWriteLog() { ErrorID = 3264, ErrorMessage = e.Message };
                 Log.SetDataExchangeWriteLog();
