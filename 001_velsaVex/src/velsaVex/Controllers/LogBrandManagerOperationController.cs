@@ -1,6 +1,7 @@
 using System;
 using System.Data.Entity;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
 using System.Web.Http;
 using velsaVex.DataExchange;
@@ -43,7 +44,7 @@ namespace velsaVex.Controllers
             }
         }
 
-        public void PostLogBrandManagerOperation(Guid id, LogBrandManagerOperation record)
+        public IHttpActionResult PostLogBrandManagerOperation(Guid id, LogBrandManagerOperation record)
         {
             try
             {
@@ -72,11 +73,13 @@ namespace velsaVex.Controllers
                 }
                 
                 _PostRecord(record);
+                return StatusCode(HttpStatusCode.NoContent);
             }
             catch (Exception ex)
             {
                 DataExchangeWriteLog dem = new DataExchangeWriteLog() { ErrorID = 5939, ErrorMessage = ex.Message };
                 dem.WriteLogEntry();
+                return Content(HttpStatusCode.InternalServerError, 5939);
             }
         }
     }
