@@ -58,6 +58,7 @@ namespace velsaVex.Controllers
                 }
                 catch
                 {
+                    throw;
                 }
                 var aggPermessi = new List<PermessoUtente>();
                 var remPermessi = new List<PermessoUtente>();
@@ -129,7 +130,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
 
                 if (remPermessi != null)
