@@ -82,6 +82,10 @@ namespace velsaVex.Controllers
             bool result = true;
             try
             {
+                if (string.IsNullOrEmpty(Token))
+                {
+                    return false;
+                }
                 r = this.db.LoginUsers.FirstOrDefault(p => p.Token == Token);
                 if (r == null)
                 {
