@@ -134,7 +134,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
 
@@ -148,6 +148,7 @@ namespace velsaVex.Controllers
                 }
                 catch
                 {
+                    throw;
                 }
 
                 entry.State = System.Data.Entity.EntityState.Modified;
@@ -157,6 +158,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
                 return StatusCode(HttpStatusCode.NoContent);
