@@ -7,6 +7,7 @@ using System.Data.Entity.Infrastructure;
 using System.Linq;
 using System.Net;
 using System.Web.Http;
+using System.Web.Http.Results;
 
 namespace velsaVex.Controllers
 {
@@ -31,7 +32,12 @@ namespace velsaVex.Controllers
                         // The linked article is saved first, through its own controller and its
                         // own result, so its changes are kept even if this node later returns
                         // NotFound or fails.
-                        articoloController.PutArticolo(record.Articolo.Id, record.Articolo);
+                        IHttpActionResult articoloResult = articoloController.PutArticolo(record.Articolo.Id, record.Articolo);
+                        StatusCodeResult articoloStatus = articoloResult as StatusCodeResult;
+                        if (articoloStatus == null || articoloStatus.StatusCode != HttpStatusCode.NoContent)
+                        {
+                            return articoloResult;
+                        }
                     }
 
                     // verifica se il record (Navigazione) è collegato
