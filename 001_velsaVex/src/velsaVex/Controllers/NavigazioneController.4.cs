@@ -288,6 +288,11 @@ namespace velsaVex.Controllers
                         // selected item becomes the only entry.
                         if (NavigazionePadre_FirstNavigazione != null)
                         {
+                            // The selected item is already the last entry, so nothing changes.
+                            if (NavigazionePadre_FirstNavigazione.Id == navigazioneSelected.Id)
+                            {
+                                return false;
+                            }
                             NavigazionePadre_FirstNavigazione.Next =  navigazioneSelected;
                         }
 
