@@ -77,7 +77,8 @@ namespace velsaVex.Controllers
                         Next = null,
                     };
 
-                    lastNav.Next = new_Attivo;
+                    if (lastNav != null)
+                        lastNav.Next = new_Attivo;
 
                     new_Attivo.OffertaTestata = offertaTestata;
                     new_Attivo.RadiceNavigazione = RadiceNavigazione;
