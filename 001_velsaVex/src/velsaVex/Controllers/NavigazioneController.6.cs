@@ -115,10 +115,12 @@ namespace velsaVex.Controllers
 
                 using (var list = SearchInDescription.GetEnumerator())
                 {
+                    bool firstSearch = true;
                     while (list.MoveNext())
                     {
                         var l = list.Current;
-                        query = string.Format("{0} SELECT Id FROM tblArticoloSearchIn_{1} WITH (NOLOCK) ", query, l);
+                        query = string.Format("{0} {2}SELECT Id FROM tblArticoloSearchIn_{1} WITH (NOLOCK) ", query, l, firstSearch ? "" : "UNION ");
+                        firstSearch = false;
                     }
                 }
 
