@@ -150,9 +150,9 @@ namespace velsaVex.Controllers
                 return null;
             if (nodes.Count() == 1)
                 return nodes.First();
-            // Prefers a node that has no Next and that no sibling points to. In a linked chain of
-            // two or more nodes this matches nothing, so the first node of the list is used.
-            var root = nodes.Where(x => x.Next == null).FirstOrDefault(x => !nodes.Any(n => n.Next?.Id == x.Id));
+            // Prefers the node that has no Next, the tail of the chain. When none has a null Next,
+            // the first node of the list is used.
+            var root = nodes.FirstOrDefault(x => x.Next == null);
             if (root != null)
                 return root;
             return nodes.First();
