@@ -134,7 +134,7 @@ namespace velsaVex.Controllers
                     // Returns early, after its own save, without looking up or creating a header.
                     if (Navigazione_Id.HasValue)
                     {
-                        Navigazione.OffertaTestata_Id = Navigazione_Id;
+                        Navigazione.Parent = db.Navigazioni.FirstOrDefault(x => x.Id == Navigazione_Id.Value);
                         int jjj = db.SaveChanges();
                         return Navigazione;
                     }
