@@ -47,7 +47,10 @@ namespace velsaVex.Controllers
                     BrandController BrandController = new BrandController(db.CurrentTenant?.Descrizione);
                     // Throws when no header was found for Id, since entityToDelete is then null;
                     // the inner catch turns that into a 500 with the exception.
-                    BrandController.DeleteRecord(entityToDelete.Brand.Id);
+                    if (entityToDelete.Brand != null)
+                    {
+                        BrandController.DeleteRecord(entityToDelete.Brand.Id);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -98,7 +101,10 @@ namespace velsaVex.Controllers
                     if (lstNodi.Count > 0)
                     {
                         // Children are deleted before their parent record below.
-                        DeleteChildNodes(lstNodi, null, node.Id);
+                        foreach (var figlio in lstNodi)
+                        {
+                            DeleteChildNodes(new List<Models.Navigazione> { figlio }, figlio.Id, node.Id);
+                        }
                     }
                 }
 
@@ -115,7 +121,10 @@ namespace velsaVex.Controllers
                         }
                     }
 
-                    DeleteChildNodes(vecchiaNavigazione, node.Id, idAlbero);
+                    if (node.Next != null && node.Next.Id != node.Id && vecchiaNavigazione.Any(x => x.Id == node.Next.Id))
+                    {
+                        DeleteChildNodes(vecchiaNavigazione, node.Next.Id, idAlbero);
+                    }
                 }
             }
             catch (Exception exp)
