@@ -80,11 +80,15 @@ namespace velsaVex.Controllers
                                             // Children are paired by position after sorting by
                                             // Codice. This assumes every merged line has the same
                                             // children in the same order; if another line has more
-                                            // children than the kept line, the index runs past the
-                                            // kept line's list and throws.
+                                            // children than the kept line, its extra children are
+                                            // not paired.
                                             int i = 0;
                                             foreach (var child in riga.Childrens)
                                             {
+                                                if (i >= rigaFromJoin.Childrens.Count)
+                                                {
+                                                    break;
+                                                }
                                                 MergeRigaOfferta(rigaFromJoin.Childrens[i], child);
 
                                                 // Extra accessory quantities are summed only when
