@@ -58,7 +58,7 @@ namespace velsaVex.Controllers
                     {
                         // With a new parent, children whose brand is localized are dropped unless
                         // the source parent is a shelving instance, so those rows are not copied.
-                        list = list.Where(n => !((n.RifArticolo.RifBrand != null) && (n.RifArticolo.RifBrand.Localizzato == true) && (n.Parent.RifScaffaleIstanza == null))).ToList();
+                        list = list.Where(n => !((n.RifArticolo?.RifBrand != null) && (n.RifArticolo.RifBrand.Localizzato == true) && (n.Parent.RifScaffaleIstanza == null))).ToList();
                     }
                 }
 
@@ -139,7 +139,7 @@ namespace velsaVex.Controllers
 
                         // Without recalculation, descriptions are refreshed only when either
                         // description language differs from the offer's language.
-                        if ((clon.RifLinguaDescrizioneBreve?.Id != clon.RifIdOfferta.RifLanguage.Id) || (clon.RifLinguaDescrizioneCompleta?.Id != clon.RifIdOfferta.RifLanguage.Id))
+                        if ((clon.RifIdOfferta?.RifLanguage != null) && ((clon.RifLinguaDescrizioneBreve?.Id != clon.RifIdOfferta.RifLanguage.Id) || (clon.RifLinguaDescrizioneCompleta?.Id != clon.RifIdOfferta.RifLanguage.Id)))
                         {
                             SyncDescriptions(new List<OffertaRiga>() { clon }, clon.RifIdOfferta.RifLanguage.Id, false);
                         }
