@@ -148,7 +148,7 @@ namespace velsaVex.Controllers
 					{
 						if (allacciamento != null)
 						{
-							var recs = model.Allacciamenti.Where(t => t.RigaOfferta?.Id == allacciamento.RigaOfferta?.Id && t.Allacciamento.Id == allacciamento.Allacciamento.Id);
+							var recs = model.Allacciamenti.Where(t => t.RigaOfferta?.Id == allacciamento.RigaOfferta?.Id && t.Allacciamento?.Id == allacciamento.Allacciamento?.Id);
 							if (recs.Count() > 0)
 							{
 								var foundRec = recs.First();
@@ -300,7 +300,7 @@ namespace velsaVex.Controllers
 																{
 																	if (desc != null)
 																	{ 
-																		if (ppp.StrValue.Descrizioni.Where(t => t != null && t.Lingua != null && t.Lingua.Id == desc.Lingua.Id).Count() == 0)
+																		if (ppp.StrValue.Descrizioni.Where(t => t != null && t.Lingua != null && t.Lingua.Id == desc.Lingua?.Id).Count() == 0)
 																		{
 																			// A new translation is linked to the stored string
 																			// value instead of the incoming one.
@@ -437,7 +437,7 @@ namespace velsaVex.Controllers
 					{
 						if (allacciamento != null)
 						{
-							if (existingEntity.Entity.Allacciamenti.Where(t => t.RigaOfferta?.Id == allacciamento.RigaOfferta?.Id && t.Allacciamento.Id == allacciamento.Allacciamento.Id).Count() == 0)
+							if (existingEntity.Entity.Allacciamenti.Where(t => t.RigaOfferta?.Id == allacciamento.RigaOfferta?.Id && t.Allacciamento?.Id == allacciamento.Allacciamento?.Id).Count() == 0)
 							{
 								// Add field
 								allacciamento.RigaOfferta = null;
