@@ -1868,12 +1868,12 @@ namespace velsaVex.DataExchange.QuaneTo
         internal void ControllaDifferenze(Guid? ThreadID, Brand brand, IQuoteContext db)
         {
             Dictionary<string, string> CartelleBrand = GetCartelleBrand(brand);
-            // The previous file list is a tab-separated file keyed on the first column. A
-            // duplicate first column makes ToDictionary throw.
+            // The previous file list is a tab-separated file keyed on the first column. Of two
+            // lines with the same first column only the first is kept.
             string pathListaFile = Path.Combine(IQuoteContext.LibPath, "Db", brand.LibraryFolder, $"ListaFile_{brand.Descrizione}.txt");
             Dictionary<string, string[]> DizFileBrand = new Dictionary<string, string[]>();
             if (File.Exists(pathListaFile))
-                DizFileBrand = File.ReadAllLines(pathListaFile).ToDictionary(g => g.Split('\t')[0], g => g.Split('\t'));
+                DizFileBrand = File.ReadAllLines(pathListaFile).GroupBy(g => g.Split('\t')[0]).ToDictionary(g => g.Key, g => g.First().Split('\t'));
             foreach (KeyValuePair<string, string> cartella in CartelleBrand)
             {
                 string cartellaCustomer = "";
