@@ -121,6 +121,47 @@ namespace velsaVex.Tests
         }
 
         /// <summary>
+        /// The models step of the brand import (AccessoryLinkImportController.ImportArticles2): an
+        /// article marked deleted that is back in the sheet with a new model is queued active with
+        /// that model.
+        /// </summary>
+        [Fact]
+        public void ModelsImportQueuesAReturningArticleActiveWithItsNewModel()
+        {
+            Brand brand = FreshBrand("MarcaModelli");
+            var article = new Articolo { Id = Guid.NewGuid(), Codice = "R1", Modello = "Vecchio", CodPnc = "R1", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo,
+                Status = Stato.Cancellato, Larghezza = 10, Profondita = 10, Altezza = 10, Peso = 10, Volume = 10 };
+            using (var db = new IQuoteContext())
+            {
+                var supplier = new Anagrafica { Id = Guid.NewGuid(), Ragionesociale = "Fornitore", Type = TipoAnagrafica.Fornitore };
+                db.Anagrafiche.Add(supplier);
+                article.RifFornitore_Id = supplier.Id;
+                db.Articoli.Add(article);
+                db.SaveChanges();
+            }
+            int[] columns = { 1025095, 925902, 1017887, 1025116, 1025135, 1017973, 1017988, 970292, 10615, 1025189, 1025208, 1025169, 1025180 };
+            var sheet = new DataTable("Articoli");
+            foreach (string c in columns.Select(T).Distinct())
+                sheet.Columns.Add(c, typeof(string));
+            DataRow row = sheet.NewRow();
+            foreach (int c in new[] { 1025116, 1025135, 1017973, 1017988, 970292, 1025169, 1025180 })
+                row[T(c)] = "10";
+            row[T(1025095)] = "R1";
+            row[T(925902)] = "Nuovo";
+            row[T(1017887)] = "Fornitore";
+            row[T(10615)] = row[T(1025189)] = row[T(1025208)] = "";
+            sheet.Rows.Add(row);
+
+            var exchange = new DataExchange.DataExchange(DataExchangeType.Article);
+            using (var db = new IQuoteContext())
+                new AccessoryLinkImportController { de = exchange }.ImportArticles2(sheet, db, brand, null);
+
+            Articolo queued = exchange.Articolo.Lista.Single(a => a.Id == article.Id);
+            Assert.Equal("Nuovo", queued.Modello);
+            Assert.Equal(Stato.Attivo, queued.Status);
+        }
+
+        /// <summary>
         /// The brand data sync (the FTP article import's last step) on a brand we made: it takes
         /// the brand's package and writes it through SQL Server connections, which can't run
         /// here; the test config names a closed port on this machine, so the sync stops there with
