@@ -162,6 +162,28 @@ namespace velsaVex.Tests
         }
 
         /// <summary>
+        /// The article import of the brand's delivered workbook (ArticleConnectionController): a
+        /// new code on two rows of the sheet gives one article.
+        /// </summary>
+        [Fact]
+        public void DeliveredWorkbookImportCreatesARepeatedNewCodeOnce()
+        {
+            Brand brand = FreshBrand("MarcaConsegnata");
+            int[] columns = { 6454, 1054775, 1054796, 1054817, 1054840, 1054863, 1054886, 1054911, 1054946, 1054981, 1055016, 1055053, 1055090, 1055127, 1055154, 1055171 };
+            var sheet = new DataTable("Articoli");
+            foreach (string c in columns.Select(T).Distinct())
+                sheet.Columns.Add(c, typeof(string));
+            for (int i = 0; i < 2; i++)
+                sheet.Rows.Add(columns.Select(c => (object)(c == 6454 ? "D1" : c >= 1055127 ? "D1.dwg" : "10")).ToArray());
+
+            var exchange = new DataExchange.DataExchange(DataExchangeType.Article);
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, new ArticleConnectionController { de = exchange }.ImportArticles(sheet, brand, db, null));
+
+            Assert.Single(exchange.Articolo.Lista, a => a.Codice == "D1");
+        }
+
+        /// <summary>
         /// The brand data sync (the FTP article import's last step) on a brand we made: it takes
         /// the brand's package and writes it through SQL Server connections, which can't run
         /// here; the test config names a closed port on this machine, so the sync stops there with
