@@ -184,6 +184,67 @@ namespace velsaVex.Tests
         }
 
         /// <summary>
+        /// The accessory links step of the same import (ArticleImportController.ImportAccessoryLinks):
+        /// each sheet row names an article and the comma-separated codes of its accessories; the
+        /// links are queued in the exchange.
+        /// </summary>
+        static ArticoloLegameAccessorio[] ImportAccessoryLinks(Brand brand, string code, string accessories)
+        {
+            var table = new DataTable("Articoli");
+            table.Columns.Add(T(6454), typeof(string));
+            table.Columns.Add(T(4379), typeof(string));
+            table.Rows.Add(code, accessories);
+            using (var db = new IQuoteContext())
+            {
+                var exchange = new DataExchange.DataExchange(DataExchangeType.Article);
+                Assert.Equal(0, new ArticleImportController { de = exchange }.ImportAccessoryLinks(table, brand, db, null));
+                return exchange.ArticoloLegameAccessorio.Lista.ToArray();
+            }
+        }
+
+        static Guid[] StoreArticles(Brand brand, params string[] codes)
+        {
+            var articles = codes.Select(c => new Articolo { Id = Guid.NewGuid(), Codice = c, RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo }).ToArray();
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.AddRange(articles);
+                db.SaveChanges();
+            }
+            return articles.Select(a => a.Id).ToArray();
+        }
+
+        [Fact]
+        public void AccessoryImportLinksEveryAccessoryOfAListWithSpacesAfterTheCommas()
+        {
+            Brand brand = FreshBrand("MarcaAccessori");
+            Guid[] ids = StoreArticles(brand, "D1", "D2", "D3");
+
+            ArticoloLegameAccessorio[] links = ImportAccessoryLinks(brand, "D1", "D2, D3");
+
+            Assert.Equal(new Guid?[] { ids[1], ids[2] }, links.Select(l => l.RifAccessorio_Id));
+            Assert.All(links, l => Assert.Equal(ids[0], l.RifArticolo_Id));
+        }
+
+        [Fact]
+        public void AccessoryImportMarksTheLastArticlesLinksMissingFromTheSheetDeleted()
+        {
+            Brand brand = FreshBrand("MarcaAccessoriTolti");
+            Guid[] ids = StoreArticles(brand, "E1", "E2", "E3");
+            var kept = new ArticoloLegameAccessorio { Id = Guid.NewGuid(), RifArticolo_Id = ids[0], RifAccessorio_Id = ids[1], Quantita = 0, AllowAddQty = true, Status = Stato.Attivo };
+            var removed = new ArticoloLegameAccessorio { Id = Guid.NewGuid(), RifArticolo_Id = ids[0], RifAccessorio_Id = ids[2], Quantita = 0, AllowAddQty = true, Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                db.ArticoliLegamiAccessori.AddRange(new[] { kept, removed });
+                db.SaveChanges();
+            }
+
+            ArticoloLegameAccessorio[] links = ImportAccessoryLinks(brand, "E1", "E2");
+
+            Assert.Equal(Stato.Cancellato, links.Single(l => l.Id == removed.Id).Status);
+            Assert.DoesNotContain(links, l => l.Id == kept.Id);
+        }
+
+        /// <summary>
         /// The brand data sync (the FTP article import's last step) on a brand we made: it takes
         /// the brand's package and writes it through SQL Server connections, which can't run
         /// here; the test config names a closed port on this machine, so the sync stops there with
