@@ -331,7 +331,7 @@ namespace velsaVex.DataExchange.Soldalin
                 {
                     continue;
                 }
-                string[] accessori = accessoriString.Split(',');
+                string[] accessori = accessoriString.Split(',').Select(a => a.Trim().ToUpper()).ToArray();
                 string Code = d.Field<string>("Code").ToUpper();
                 // After an unknown parent code, later consecutive rows with the same code are
                 // skipped without another lookup.
@@ -374,9 +374,7 @@ namespace velsaVex.DataExchange.Soldalin
                     Articolo ArtAccessorio = de.Articolo.Lista.Where(a => a.Codice.Equals(acc)).FirstOrDefault();
                     if (ArtAccessorio == null)
                     {
-                        // Accessory codes are looked up exactly as split: no upper-casing or
-                        // trimming. "A1, B2" looks up " B2", which misses the upper-cased
-                        // dictionary unless the code is already upper-case without spaces.
+                        // Accessory codes are trimmed and upper-cased when the list is split.
                         arts.TryGetValue(acc, out ArtAccessorio);
                         if (ArtAccessorio == null)
                         {
@@ -420,6 +418,16 @@ namespace velsaVex.DataExchange.Soldalin
                         }
                     }
                 }
+            }
+            if (ArtCorr != null)
+            {
+                foreach (ArticoloLegameAccessorio b in db.ArticoliLegamiAccessori.Include(arls => arls.RifAccessorio).Include(arls => arls.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id).AsNoTracking().ToList())
+                    if (!accessoriInserit.Contains(b.Id))
+                    {
+                        b.Status = Stato.Cancellato;
+                        b.LastUpdateVersion = br.LastUpdateVersion;
+                        de.ArticoloLegameAccessorio.Lista.Add(b);
+                    }
             }
 
             if (ThreadID != null) new DataExchangeWriteLog(ThreadID) { ErrorID = 20000, ProcessName = "CreateAccessoryTable", ErrorMessage = "****** END ******" }.WriteToLog();
