@@ -1103,6 +1103,15 @@ namespace velsaVex.DataExchange
                         ImportOk = false;
                     }
                 }
+                if (ArtCorr != null)
+                {
+                    List<ArticoloLegameAccessorio> ListaLegami = db.ArticoliLegamiAccessori.Include(a => a.RifAccessorio).Include(b => b.RifArticolo).Where(a=> a.RifArticolo.Id == ArtCorr.Id ).AsNoTracking().ToList();
+                    foreach (ArticoloLegameAccessorio a in ListaLegami) if (!ListaArticoliInseriti.Contains(a.Id))
+                    {
+                        a.Status = Stato.Cancellato;
+                        de.ArticoloLegameAccessorio.Lista.Add(a);
+                    }
+                }
 
             }
             new DataExchangeWriteLog().WriteNewSession(string.Format("[{0}] ***** END ***** CreaateAccessoryTable", DateTime.UtcNow));
