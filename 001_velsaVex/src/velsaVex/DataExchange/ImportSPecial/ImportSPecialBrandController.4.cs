@@ -96,8 +96,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                         // Rows are sorted by ProductCode, so all links of one product arrive
                         // together. When the product changes, the previous product's stored links
                         // that were not seen in this run are marked deleted. The last product in
-                        // the table never reaches this branch, so its dropped links are left as
-                        // they are.
+                        // the table is closed the same way after the loop.
                         if (pArtCorr != null && pArtCorr!=pArt)
                         {
                             var ArtAccDel = db.ArticoliLegamiAccessori.Include(b => b.RifAccessorio).Include(b=> b.RifArticolo).AsNoTracking().Where(a => a.RifArticolo.Id == pArtCorr.Id).ToList();
@@ -201,6 +200,17 @@ namespace velsaVex.DataExchange.ImportSPecial
                     }
 
 
+                }
+                if (pArtCorr != null)
+                {
+                    foreach (ArticoloLegameAccessorio pAccDel in db.ArticoliLegamiAccessori.Include(b => b.RifAccessorio).Include(b => b.RifArticolo).AsNoTracking().Where(a => a.RifArticolo.Id == pArtCorr.Id).ToList())
+                    {
+                        if (!ValidAccessori.Contains(pAccDel.Id))
+                        {
+                            pAccDel.Status = Stato.Cancellato;
+                            de.ArticoloLegameAccessorio.Lista.Add(pAccDel);
+                        }
+                    }
                 }
             }
             catch (Exception ex)
