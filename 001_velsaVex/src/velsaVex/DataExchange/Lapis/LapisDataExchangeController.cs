@@ -601,6 +601,17 @@ namespace velsaVex.DataExchange.Lapis
                         }
                     }
                 }
+                if (ArtCorr != null)
+                {
+                    foreach (var l in db.ArticoliLegamiAccessori.Include(b => b.RifAccessorio).Include(a => a.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id).AsNoTracking().ToList())
+                    {
+                        if (!linguePresenti.Contains(l.Id))
+                        {
+                            l.Status = Stato.Cancellato;
+                            de.ArticoloLegameAccessorio.Lista.Add(l);
+                        }
+                    }
+                }
             }
             catch (Exception e)
             {
