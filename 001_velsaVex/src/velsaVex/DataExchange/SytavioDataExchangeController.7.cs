@@ -196,6 +196,18 @@ namespace velsaVex.DataExchange
                             errorCounter++;
                         }
                     }
+                    if (currentArticoloPrincipale != null)
+                    {
+                        foreach (var linkSchedaCompleta in linksByArticolo[currentArticoloPrincipale.Id])
+                        {
+                            if (!LegamiDacancellare.Contains(linkSchedaCompleta.Id))
+                            {
+                                linkSchedaCompleta.Status = Stato.Cancellato;
+                                linkSchedaCompleta.LastUpdateVersion = _Brand.LastUpdateVersion;
+                                CurrentExchange.ArticoloLegameAccessorio.Lista.Add(linkSchedaCompleta);
+                            }
+                        }
+                    }
                 }
             }
             if (errorCounter != 0)
