@@ -513,6 +513,17 @@ namespace velsaVex.DataExchange
                             importOK = false;
                         }
                     }
+                    if (ArtCorr != null)
+                    {
+                        foreach (velsaVex.Models.ArticoloDescrizione art in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id && !string.IsNullOrEmpty(a.DescrizBreve)).AsNoTracking().ToList())
+                        {
+                            if (!ListaLingueInserite.Contains(art.RifLanguage.Id))
+                            {
+                                art.Status = velsaVex.Models.Stato.Cancellato;
+                                de.ArticoloDescrizione.Lista.Add(art);
+                            }
+                        }
+                    }
 
                     ArtCorr = null;
                 }
