@@ -450,6 +450,18 @@ namespace velsaVex.DataExchange.Lapis
                         warnings++;
                     }
                 }
+                if (ArtCorr != null)
+                {
+                    foreach (var l in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id && !string.IsNullOrEmpty(a.DescrizBreve)).AsNoTracking().ToList())
+                    {
+                        if (!linguePresenti.Contains(l.RifLanguage.Id))
+                        {
+                            l.LastUpdateVersion = brand.LastUpdateVersion + 1;
+                            l.Status = Stato.Cancellato;
+                            de.ArticoloDescrizione.Lista.Add(l);
+                        }
+                    }
+                }
             }
             catch (Exception e)
             {
