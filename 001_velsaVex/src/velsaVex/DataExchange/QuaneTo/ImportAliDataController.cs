@@ -641,6 +641,18 @@ namespace velsaVex.DataExchange.QuaneTo
                             warnings++;
                         }
                     }
+                    if (ArtCorr != null)
+                    {
+                        foreach (ArticoloDescrizione ArtLng in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id && !String.IsNullOrEmpty(a.DescrizBreve)).AsNoTracking().ToList())
+                        {
+                            if (!lingueArtCorr.Contains(ArtLng.RifLanguage.Id))
+                            {
+                                ArtLng.LastUpdateVersion = de.Brand.LastUpdateVersion;
+                                ArtLng.Status = Stato.Cancellato;
+                                de.ArticoloDescrizione.Lista.Add(ArtLng);
+                            }
+                        }
+                    }
                 }
             }
             catch (Exception)
