@@ -254,9 +254,8 @@ namespace ArticleImport
                 // La data di stampa ha la precedenza sulla data completa offerta
                 if (!_reportUtils.OffertaReportChoosenDateTime.HasValue)
                 {
-                    // This reads the report-level row, which must be an RptOffertaDataSource, not
-                    // the OffertaRiga of the label.
-                    _reportDate = ((RptOffertaDataSource)_report.Report.GetCurrentRow()).Offerta.DataModifica.GetValueOrDefault();
+                    // The date comes from the offer of the label's OffertaRiga.
+                    _reportDate = rp.RifIdOfferta.DataModifica.GetValueOrDefault();
                 }
                 else
                 {
