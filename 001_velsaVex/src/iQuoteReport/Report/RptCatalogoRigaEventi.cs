@@ -242,9 +242,9 @@ namespace iQuoteReport.Report
                 OffertaRiga RiepilogoTaglio = (OffertaRiga)labelDataMod.Report.GetCurrentRow();
 
                 // A chosen report date overrides the offer's modification date. Without it the
-                // date comes from the outer report's current row cast to RptOffertaDataSource, and
-                // a missing DataModifica gives DateTime.MinValue.
-                DateTime DataDaMostrare = _reportUtils.OffertaReportChoosenDateTime.HasValue ? _reportUtils.OffertaReportChoosenDateTime.Value : ((RptOffertaDataSource)rpt.Report.GetCurrentRow()).Offerta.DataModifica.GetValueOrDefault();
+                // date comes from the offer of the current row, and a missing DataModifica gives
+                // DateTime.MinValue.
+                DateTime DataDaMostrare = _reportUtils.OffertaReportChoosenDateTime.HasValue ? _reportUtils.OffertaReportChoosenDateTime.Value : RiepilogoTaglio.RifIdOfferta.DataModifica.GetValueOrDefault();
                 // The forced format ignores culture, for example 5 March 2024 prints as
                 // "05/03/2024".
                 if (_reportUtils.prt.SettingsCatalogo.HasForceDDMMYYYYDateFormat)
