@@ -267,5 +267,21 @@ namespace velsaVex.Tests
                 Assert.Throws<SqlException>(() => sync.SyncBrandData(null, false, db));
             }
         }
+
+        /// <summary>
+        /// A package with its single Brand and no Brands list passes the entry check and goes on to
+        /// the database server like any other package.
+        /// </summary>
+        [Fact]
+        public void BrandDataSyncOfAPackageWithItsBrandAndNoBrandsListGoesOnToTheDatabaseServer()
+        {
+            Brand brand = FreshBrand("MarcaSenzaLista");
+            using (var db = new IQuoteContext())
+            {
+                var exchange = new DataExchange.DataExchange(DataExchangeType.Article) { Brand = brand, Brands = null };
+                var sync = new BrandDataSyncController { de = exchange };
+                Assert.Throws<SqlException>(() => sync.SyncBrandData(null, false, db));
+            }
+        }
     }
 }
