@@ -241,11 +241,11 @@ namespace velsaVex.DIM
                                 {
                                     if(vgRequest.Stato == Enums.StatoRichiesta.Accettato)
                                     {
-                                        ClientScript.RegisterStartupScript(GetType(), "Notifica", "<script>alert('" + Resources.velsaVexResource.RequestAlreadyAccepted + "');</script>", true);
+                                        ClientScript.RegisterStartupScript(GetType(), "Notifica", "<script>alert('" + Resources.velsaVexResource.RequestAlreadyAccepted + "');</script>", false);
                                     }
                                     if (vgRequest.Stato == Enums.StatoRichiesta.Rifiutato)
                                     {
-                                        ClientScript.RegisterStartupScript(GetType(), "Notifica", "<script>alert('" + Resources.velsaVexResource.RequestAlreadyRejected + "');</script>", true);
+                                        ClientScript.RegisterStartupScript(GetType(), "Notifica", "<script>alert('" + Resources.velsaVexResource.RequestAlreadyRejected + "');</script>", false);
                                     }
                                     Response.Redirect(ConfigurationManager.AppSettings["DefaultWebRootPath"] + Enums.ApplicationPages.DefaultPath.ToString() + velsaVex.Enums.ApplicationPages.Login.ToString());
 
@@ -398,7 +398,7 @@ namespace velsaVex.DIM
                                 IdEditedObject.Value = null;
                                 IdEditedObject2.Value = null;
                                 SessionGuid.Value = null;
-                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.NoAvailablePriceListsFound + "');</script>", true);
+                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.NoAvailablePriceListsFound + "');</script>", false);
                             }
                         }
                     }
@@ -502,7 +502,7 @@ namespace velsaVex.DIM
                     {
                         if (vgRequestController.IsRequestVisibleToUser(vgRichiesta.Id, vgLoginUser.Id) == false)
                         {
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.Error + "');</script>", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.Error + "');</script>", false);
                             ClearValues();
                         }
                     }
@@ -573,7 +573,7 @@ namespace velsaVex.DIM
                         }
                         else
                         {
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.SelectAtLeastOnePriceList + "');</script>", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.SelectAtLeastOnePriceList + "');</script>", false);
                             ClearValues();
                         }
                         if (vgCloudDatas.Count > 0)
@@ -822,7 +822,7 @@ namespace velsaVex.DIM
                 }
                 else
                 {
-                    ClientScript.RegisterStartupScript(GetType(), "Notifica", "<script>alert('" + Resources.velsaVexResource.SelectRecipient + "');</script>", true);
+                    ClientScript.RegisterStartupScript(GetType(), "Notifica", "<script>alert('" + Resources.velsaVexResource.SelectRecipient + "');</script>", false);
                 }
 
             }
