@@ -319,6 +319,16 @@ namespace velsaVex.Tests
             Assert.Contains("<td>" + job + "</td>", answer.Body);
         }
 
+        [Fact]
+        public void JobsListTheQueueWhenTheReturnUrlNamesThePricesSitemapAndNoFieldIsPosted()
+        {
+            Guid job = pages.Call(StoreWaitingJob);
+            var answer = pages.Get("Administration/Jobs.aspx", "WebConfigRootKeyDebug=True&QueryStringRootReturnURL=PathConfigurazionePrezziSitemap", true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("<td>" + job + "</td>", answer.Body);
+        }
+
         static Guid StoreCustomerUser()
         {
             using (var db = new IQuoteContext())
