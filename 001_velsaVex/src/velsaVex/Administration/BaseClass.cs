@@ -33,7 +33,7 @@ namespace velsaVex.Administration
                 // The indirection applies only when "language" equals "selectedLanguage". The form
                 // field with that name holds the two-letter code. Unlisted codes leave the culture
                 // unchanged.
-                switch (Request.Form[Request["language"]].ToString())
+                switch (Request.Form[Request["language"]])
                 {
                     case "it":
                         SetCulture("it-IT", "it-IT");

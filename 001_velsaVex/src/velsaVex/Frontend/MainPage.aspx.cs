@@ -85,7 +85,7 @@ namespace velsaVex.Frontend {
 
 			if (referrerDomain != null) {
 				if (referrerDomain.Equals("ComboboxShowCurrentCheckouts")) {
-					string post = Request.Form[Request["__LASTFOCUS"]].ToString();
+					string post = Request.Form[Request["__LASTFOCUS"]];
 					if (post == "true" || post == "1") {
 						Session["ShowCheckouts"] = true;
 					} else if (post == "false") {
@@ -208,7 +208,7 @@ namespace velsaVex.Frontend {
 
 			if (referrerDomain != null) {
 				if (referrerDomain.Equals("ctl00$EN")) {
-					string post = Request.Form[Request["__LASTFOCUS"]].ToString();
+					string post = Request.Form[Request["__LASTFOCUS"]] ?? "";
 					if (post.Equals("ctl00$EN")) {
 						SetCulture("en-GB", "en-GB");
 					}else if (post.Equals("ctl00$IT")) {

@@ -357,7 +357,7 @@ namespace velsaVex.Frontend
             {
                 if (Request["__EVENTTARGET"].Equals("ctl00$MainNavBar$ComboboxLingua"))
                 {
-                    string val = Request.Form[Request["__EVENTTARGET"]].ToString();
+                    string val = Request.Form[Request["__EVENTTARGET"]];
                     // Values not listed are ignored, and the session culture below applies
                     // instead.
                     switch (val)

@@ -486,7 +486,7 @@ namespace velsaVex.Frontend
 
                 if (Request[DXCultureInfo.UICultureNameKey].Equals("param_culture"))
                 {
-                    switch (Request.Form[Request[DXCultureInfo.UICultureNameKey]].ToString())
+                    switch (Request.Form[Request[DXCultureInfo.UICultureNameKey]])
                     {
                         case "en-GB":
                             SetCulture("en-GB", "en-GB");
