@@ -422,6 +422,7 @@ namespace velsaVex.DIM
 					catch (System.Exception)
 						{
 						ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.DeleteError + "');", true);
+						return;
 						}
 					Response.Redirect(Request.RawUrl);
 					}
