@@ -438,6 +438,7 @@ namespace velsaVex.DIM
                     catch (Exception) //ID NON CONVERTIBILE IN GUID
                     {
                         ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "openErrorPopup(\"" + Resources.velsaVexResource.DeleteError + "\")", true);
+                        return;
                     }
                     Response.Redirect(Request.RawUrl);
 
