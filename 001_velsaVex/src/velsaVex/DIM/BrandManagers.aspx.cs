@@ -582,8 +582,8 @@ namespace velsaVex.DIM
         }
 
         /// <summary>
-        /// The button's CommandName holds the Id of the user to delete. The page reloads afterwards
-        /// whether the delete succeeded or not.
+        /// The button's CommandName holds the Id of the user to delete. The page reloads after a
+        /// delete; a failed delete shows DeleteError instead.
         /// </summary>
         protected void btnUserDelete_Click(object sender, EventArgs e)
         {
@@ -603,6 +603,7 @@ namespace velsaVex.DIM
                     {
 
                         ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.DeleteError + "');", true);
+                        return;
 
                     }
                     Response.Redirect(Request.RawUrl);
