@@ -327,7 +327,8 @@ namespace velsaVex.DIM
                     }
                     catch (Exception)
                     {
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.DeleteError + "');</script>", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.DeleteError + "');</script>", false);
+                        return;
                     }
                     Response.Redirect(Request.RawUrl);
                 }
