@@ -593,12 +593,13 @@ namespace velsaVex.Administration
                         velsaVex.Controllers.ProprietaTestataOffertaController Controller = new velsaVex.Controllers.ProprietaTestataOffertaController();
 
                         // The result of DeleteById is not checked; only an exception shows
-                        // DeleteError. The page is then reloaded in either case.
+                        // DeleteError, and the page is then not reloaded.
                         bool del = Controller.DeleteById(new Guid(button.CommandName));
                     }
                     catch (Exception ex)
                     {
                         System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "showErrore('" + Resources.velsaVexResource.DeleteError + "');", true);
+                        return;
                     }
 
                     Response.Redirect(Request.RawUrl);
