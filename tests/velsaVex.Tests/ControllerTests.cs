@@ -142,6 +142,18 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void AllacciamentoConfigurazioneNotYetStoredIsCreatedByItsPost()
+        {
+            TestDatabase.Fresh(true);
+            using (var db = new IQuoteContext()) { db.Tenants.Add(new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME }); db.SaveChanges(); }
+            using (var controller = new AllacciamentoConfigurazioneController(new IQuoteContext()))
+                Assert.IsType<CreatedAtRouteNegotiatedContentResult<AllacciamentoConfigurazione>>(
+                    controller.PostAllacciamentoConfigurazione(Guid.Empty, new AllacciamentoConfigurazione { Nome = "Standard" }));
+            using (var db = new IQuoteContext())
+                Assert.Single(db.AllacciamentoConfigurazioni.ToList(), c => c.Nome == "Standard");
+        }
+
+        [Fact]
         public void LoginUserPreferenzeReportPostedForAUserIsCreated()
         {
             TestDatabase.Fresh(true);
