@@ -448,5 +448,29 @@ namespace velsaVex.Tests
             Assert.Contains("OF-2024-7", answer.Body);
             Assert.Equal("/Login", pages.GetAs("Frontend/SalesforceOfferDocuments.aspx", "iQuoteUser=OPP-7&Signature=0", stored[0]).Location);
         }
+
+        static string[] OffersOfAnOpportunityInTwoWorkgroupsForTheReaderOfOne()
+        {
+            using (var db = new IQuoteContext())
+            {
+                db.Configuration.ValidateOnSaveEnabled = false;
+                var vendite = new Workgroup { Id = Guid.NewGuid(), Descrizione = "Vendite" };
+                var acquisti = new Workgroup { Id = Guid.NewGuid(), Descrizione = "Acquisti" };
+                var salesforce = new LoginUser { Id = Guid.NewGuid(), LogName = "salesforce", Tipo = TipoUser.Customer, Status = Stato.Attivo };
+                var ruolo = new Ruolo { Id = Guid.NewGuid(), Permessi = new List<PermessoRuolo> { new PermessoRuolo { Id = Guid.NewGuid(), Permesso = new Permesso { Id = Guid.NewGuid(), Codice = "Order.ReadAll" } } } };
+                db.WorkgroupsUtenti.Add(new WorkgroupUtente { Id = Guid.NewGuid(), LoginUser = salesforce, Workgroup = vendite, Ruolo = ruolo });
+                db.Workgroups.Add(acquisti);
+                db.OfferteTestata.Add(new OffertaTestata { Id = Guid.NewGuid(), Codice = "OF-2024-8", DataCreazione = DateTime.Now, DataModifica = DateTime.Now, Workgroup = vendite, Status = Stato.Attivo, CrmId = "OPP-8" });
+                db.OfferteTestata.Add(new OffertaTestata { Id = Guid.NewGuid(), Codice = "OF-2024-9", DataCreazione = DateTime.Now, DataModifica = DateTime.Now, Workgroup = acquisti, Status = Stato.Attivo, CrmId = "OPP-8" });
+                db.SaveChanges();
+                return new velsaVex.BLL.SalesforceDocumentsBLL().GetOfferteConDettagliBody(salesforce.Id, new Dictionary<string, string>(), false, false, null, "OPP-8").Select(o => o.Codice).ToArray();
+            }
+        }
+
+        [Fact]
+        public void SalesforceOfferDocumentsLeaveOutTheOffersOfWorkgroupsTheUserCannotRead()
+        {
+            Assert.Equal(new[] { "OF-2024-8" }, pages.Call(OffersOfAnOpportunityInTwoWorkgroupsForTheReaderOfOne));
+        }
     }
 }
