@@ -104,6 +104,30 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void AnagraficaPutWithoutItsBanksIsSavedAndKeepsThem()
+        {
+            TestDatabase.FreshWithUserMario();
+            Guid id;
+            using (var db = new IQuoteContext())
+            {
+                var anagrafica = new Anagrafica { Codice = "C1", Ragionesociale = "Rossi", Tenant_Id = db.CurrentTenant.Id, Banche = new List<AnagraficaBanca> { new AnagraficaBanca { Iban = "IT60X0542811101000000123456" } } };
+                db.Anagrafiche.Add(anagrafica);
+                db.SaveChanges();
+                id = anagrafica.Id;
+            }
+            using (var controller = new AnagraficaController(new IQuoteContext()))
+            {
+                var result = Assert.IsType<StatusCodeResult>(controller.PutAnagrafica(id, new Anagrafica { Id = id, Codice = "C1", Ragionesociale = "Rossi Srl" }));
+                Assert.Equal(HttpStatusCode.NoContent, result.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal("Rossi Srl", db.Anagrafiche.Single(a => a.Id == id).Ragionesociale);
+                Assert.Equal("IT60X0542811101000000123456", db.AnagraficheBanche.Single(b => b.Anagrafica_Id == id).Iban);
+            }
+        }
+
+        [Fact]
         public void QueryByFunctionReturnsTheRecordsTheSqlSelects()
         {
             TestDatabase.Fresh(true);
@@ -166,6 +190,29 @@ namespace velsaVex.Tests
                 Guid id = Guid.Parse(post.Headers.Location.AbsolutePath.Split('/').Last());
                 using (var db = new IQuoteContext())
                     Assert.Equal(user.Id, db.LoginUserPreferenzeReport.Single(p => p.Id == id).LoginUser_Id);
+            }
+        }
+
+        [Fact]
+        public void CountryManagementPostedThroughItsControllerIsCreated()
+        {
+            Guid userId = TestDatabase.FreshWithUserMario();
+            Guid countryId;
+            using (var db = new IQuoteContext())
+            {
+                var country = new Country { Descrizione = "Italia" };
+                db.Countries.Add(country);
+                db.SaveChanges();
+                countryId = country.Id;
+            }
+            using (var controller = new CountryManagementController(new IQuoteContext()))
+            {
+                Assert.IsType<CreatedAtRouteNegotiatedContentResult<CountryManagement>>(
+                    controller.PostCountryManagement(Guid.Empty, new CountryManagement { RifManager_Id = userId, RifCountry_Id = countryId }));
+            }
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal(countryId, db.Set<CountryManagement>().Single(c => c.RifManager_Id == userId).RifCountry_Id);
             }
         }
 
