@@ -213,6 +213,26 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void DeletingATreeWithoutBrandRemovesItsNodes()
+        {
+            TestDatabase.Fresh(true);
+            Guid albero;
+            using (var db = new IQuoteContext())
+            {
+                db.Tenants.Add(new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME });
+                var testata = new NavigazioneTestata();
+                db.NavigazioniTestate.Add(testata);
+                db.SaveChanges();
+                albero = testata.Id;
+                Nodo(db, albero, null);
+            }
+            using (HttpClient client = TestDatabase.Host())
+                Assert.True(Get<bool>(client, $"api/NavigazioneTestata/DeleteNavigazioneTestata/{albero}"));
+            using (var db = new IQuoteContext())
+                Assert.False(db.Navigazioni.Any(n => n.RadiceNavigazione_Id == albero));
+        }
+
+        [Fact]
         public void BrandStatesAreSetAndAMissingBrandIsAddedFromTheClientsBackup()
         {
             TestDatabase.Fresh(true);
