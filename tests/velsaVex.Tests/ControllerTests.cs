@@ -358,6 +358,24 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void MoveRowPreferitiOfTheLastChildUnderItsOwnParentLeavesItWithoutNext()
+        {
+            TestDatabase.Fresh(true);
+            var radice = new NavigazioneTestata();
+            var padre = new Navigazione { RadiceNavigazione = radice };
+            var figlio = new Navigazione { RadiceNavigazione = radice, Parent = padre };
+            using (var db = new IQuoteContext())
+            {
+                db.Navigazioni.Add(figlio);
+                db.SaveChanges();
+            }
+            using (HttpClient client = TestDatabase.Host())
+                Assert.Equal(HttpStatusCode.OK, client.GetAsync($"api/Navigazione/MoveRowPreferiti/{figlio.Id}/{padre.Id}/2/{radice.Id}").Result.StatusCode);
+            using (var db = new IQuoteContext())
+                Assert.Null(db.Navigazioni.Single(n => n.Id == figlio.Id).Next_Id);
+        }
+
+        [Fact]
         public void CheckItemExistanceLooksForTheCodeInTheBrandOfTheNavigation()
         {
             TestDatabase.Fresh(true);
