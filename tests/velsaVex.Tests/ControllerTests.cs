@@ -217,6 +217,15 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void LoginUserPreferenzeReportPutForAMissingIdIsNotFound()
+        {
+            TestDatabase.Fresh(true);
+            Guid id = Guid.NewGuid();
+            using (HttpClient client = TestDatabase.Host())
+                Assert.Equal(HttpStatusCode.NotFound, client.PutAsync("api/LoginUserPreferenzeReport/" + id, Json(new { Id = id })).Result.StatusCode);
+        }
+
+        [Fact]
         public void CreaNuovaOffertaNumbersTheCodeAfterThePrefixAndChecksItOut()
         {
             TestDatabase.Fresh(true);
