@@ -420,7 +420,7 @@ namespace velsaVex.DIM {
                                         }
                                         catch (Exception ex) {
                                             var msgEx = ex.Message;
-                                            System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + HttpUtility.JavaScriptStringEncode(msgEx) + "\');</script>", true);
+                                            System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + HttpUtility.JavaScriptStringEncode(msgEx) + "\');</script>", false);
                                             this.ClearValues();
                                         }
                                     }
@@ -449,7 +449,7 @@ namespace velsaVex.DIM {
                                         if ((workgroupTenantListinoController.FindByWorkgroupAndListino(newRecord.Workgroup.Id, newRecord.TenantListino.Listino.Id) == null)) {
                                             var tentanListinoResult = workgroupTenantListinoController.PostWorkgroupTenantListino(Guid.Empty, newRecord);
                                             if ((newRecord.Id == Guid.Empty)) {
-                                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.InsertError + "\');</script>", true);
+                                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.InsertError + "\');</script>", false);
                                                 this.ClearValues();
                                             }
                                             else {
@@ -481,7 +481,7 @@ namespace velsaVex.DIM {
                                                     }
                                                     // sono stati eliminati tutti i brand quindi non vogliamo mostrare il
                                                     // messaggio di aggiornamento avvenuto in quanto non è così e risulta fuorviante
-                                                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.RequestDeleted + "\');</script>", true);
+                                                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.RequestDeleted + "\');</script>", false);
                                                 }
                                             }
                                         }
@@ -506,7 +506,7 @@ namespace velsaVex.DIM {
                             LoginUser loginUserEdited = loginController.FindLoginUserById(loginUserId);
                             if ((((loginUserEdited == null) 
                                         || ((editedBrand == null) || (loginUserLogged == null))))) {
-                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
                             }
                             LoginUser loginUserManager = null;
                             UserAnagraficaWorkgroup userAnagraficaWg = userAnagraficaWorkgroupController.FindWorkgroupById(loginUserEdited.Id);
@@ -529,7 +529,7 @@ namespace velsaVex.DIM {
                                 }
                             }
                             if ((loginUserManager == null)) {
-                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
                                 this.ClearValues();
                             }
                             richiestaBrand.RifBrand = editedBrand;
@@ -540,14 +540,14 @@ namespace velsaVex.DIM {
                             try {
                                 brandController.PostRichiestaBrand(Guid.Empty, richiestaBrand);
                                 if ((richiestaBrand.Id != Guid.Empty)) {
-                                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.PriceListsAdded + "\');</script>", true);
+                                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.PriceListsAdded + "\');</script>", false);
                                 }
                                 else {
-                                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                                    System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
                                 }
                             }
                             catch {
-                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
                             }
                         }
                         // accettazione delle richieste pending
@@ -560,7 +560,7 @@ namespace velsaVex.DIM {
                             if ((((richiestaBrand == null) 
                                         || ((richiestaBrand != null) 
                                         && richiestaBrand.Stato.HasValue)))) {
-                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
                                 this.ClearValues();
                             }
                             richiestaBrand.Stato = new System.Nullable<velsaVex.Enums.StatoRichiesta>(velsaVex.Enums.StatoRichiesta.Accettato);
@@ -568,7 +568,7 @@ namespace velsaVex.DIM {
                                 brandController.PutRichiestaBrand(richiestaBrand.Id, richiestaBrand);
                             }
                             catch {
-                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
                                 this.ClearValues();
                             }
                         }
@@ -576,7 +576,7 @@ namespace velsaVex.DIM {
                 }
             }
             else {
-                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", true);
+                System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
             }
             // aggiornamento dei controlli lato client
             this.LoadRequestsCounters();
