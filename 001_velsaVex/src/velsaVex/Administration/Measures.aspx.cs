@@ -326,6 +326,7 @@ namespace velsaVex.Administration
                 catch (Exception)
                 {
                     ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.DeleteError + "')", true);
+                    return;
                 }
 
                 Response.Redirect(Request.RawUrl);
