@@ -437,6 +437,18 @@ namespace velsaVex.DataExchange.TorbelorPo
                         LastWarningId++;
                     }
                 }
+                if (ArtCorr != null)
+                {
+                    foreach (var desc in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id && !string.IsNullOrEmpty(a.DescrizBreve)).AsNoTracking().ToList())
+                    {
+                        if (!LingueProcessate.Contains(desc.RifLanguage.Id))
+                        {
+                            desc.LastUpdateVersion = brand.LastUpdateVersion + 1;
+                            desc.Status = Stato.Cancellato;
+                            de.ArticoloDescrizione.Lista.Add(desc);
+                        }
+                    }
+                }
             }
             catch (Exception ex)
             {
