@@ -179,6 +179,15 @@ namespace velsaVex.DataExchange.ImportSPecial {
                         errorCount += 1;
                     }
                 }
+                if (ArtCorr != null) {
+                    foreach (var oArticoloDescrizioni in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).AsNoTracking().Where(a => a.RifArticolo.Id == ArtCorr.Id && !string.IsNullOrEmpty(a.DescrizBreve)).ToList()) {
+                        if (!lstCulture.Contains(oArticoloDescrizioni.RifLanguage.Id)) {
+                            oArticoloDescrizioni.LastUpdateVersion = brand.LastUpdateVersion == null ? null : brand.LastUpdateVersion + 1;
+                            oArticoloDescrizioni.Status = Stato.Cancellato;
+                            de.ArticoloDescrizione.Lista.Add(oArticoloDescrizioni);
+                        }
+                    }
+                }
 
 
 
