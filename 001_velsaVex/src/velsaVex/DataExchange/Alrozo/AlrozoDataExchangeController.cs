@@ -599,6 +599,18 @@ namespace velsaVex.DataExchange.Alrozo
                         warnings++;
                     }
                 }
+                if (ArtCorr != null)
+                {
+                    foreach (ArticoloDescrizione ad in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).AsNoTracking().Where(a => a.RifArticolo.Id == ArtCorr.Id && !string.IsNullOrEmpty(a.DescrizBreve)).ToList())
+                    {
+                        if (!articoliCaricati.Contains(ad.RifLanguage.Id))
+                        {
+                            ad.LastUpdateVersion = brand.LastUpdateVersion + 1;
+                            ad.Status = Stato.Cancellato;
+                            de.ArticoloDescrizione.Lista.Add(ad);
+                        }
+                    }
+                }
             }
             catch (Exception ex)
             {
