@@ -573,6 +573,18 @@ namespace velsaVex.DataExchange.Alrozo
                             warnings++;
                         }
                     }
+                    if (ArtCorr != null)
+                    {
+                        foreach (var des in db.ArticoliDescrizione.Include(a => a.RifLanguage).Include(a => a.RifArticolo).Where(a => a.RifArticolo.Id == ArtCorr.Id && !String.IsNullOrEmpty(a.DescrizBreve)).AsNoTracking().ToList())
+                        {
+                            if (!descriptionIdUpdated.Contains(des.RifLanguage.Id))
+                            {
+                                des.LastUpdateVersion = (brand.LastUpdateVersion != null) ? brand.LastUpdateVersion + 1 : null;
+                                des.Status = Stato.Cancellato;
+                                de.ArticoloDescrizione.Lista.Add(des);
+                            }
+                        }
+                    }
 
                 }
                 catch (Exception ex)
