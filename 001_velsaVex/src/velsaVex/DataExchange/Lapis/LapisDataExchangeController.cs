@@ -1665,13 +1665,12 @@ namespace velsaVex.DataExchange.Lapis
                         continue;
                     }
 
-                    // ArtCorr is only ever given ArtPrecedente, which always stays null, so this
-                    // cancellation block is never entered.
+                    ArtPrecedente = ArtPadre;
                     if (ArtCorr != null && ArtCorr != ArtPrecedente)
                     {
-                        var Pl = db.PrezziListini.Include(a => a.Articolo).Where(a => (a.Articolo.Id == ArtCorr.Id)).AsNoTracking().ToList();
+                        var Pl = db.PrezziListini.Include(a => a.Articolo).Where(a => (a.Articolo.Id == ArtCorr.Id && a.Listino.Id == lis.Id)).AsNoTracking().ToList();
                         foreach (var l in Pl)
-                            if (!LastValueAdde.Contains(l))
+                            if (!LastValueAdde.Any(p => p.Id == l.Id))
                             {
                                 l.Status = Stato.Cancellato;
                                 l.LastUpdateVersion = lis.LastUpdateVersion;
