@@ -1323,11 +1323,12 @@ namespace velsaVex.DataExchange.TorbelorPo
                         continue;
                     }
 
+                    Art = ArtPadre;
                     if (ArtCorr != null && ArtCorr != Art)
                     {
-                        var lstPC = db.PrezziListini.Include(a => a.Articolo).Where(a => a.Articolo.Id == ArtCorr.Id).AsNoTracking().ToList();
+                        var lstPC = db.PrezziListini.Include(a => a.Articolo).Where(a => a.Articolo.Id == ArtCorr.Id && a.Listino.Id == lis.Id).AsNoTracking().ToList();
                         foreach (var l in lstPC)
-                            if (!LPCorrente.Contains(l))
+                            if (!LPCorrente.Any(a => a.Id == l.Id))
                             {
                                 l.Status = Stato.Cancellato;
                                 de.PrezzoListino.Lista.Add(l);
