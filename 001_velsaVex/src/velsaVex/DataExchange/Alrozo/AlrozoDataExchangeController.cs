@@ -1456,12 +1456,13 @@ namespace velsaVex.DataExchange.Alrozo
                     // As with descriptions, this expects the rows of one article to be contiguous.
                     // When the article changes, stored prices of the previous article that were
                     // not loaded in this run are marked deleted.
+                    Art = ArtPadre;
                     if (ArtCorr != null && ArtCorr != Art)
                     {
-                        List<PrezzoListino> prezziDB = db.PrezziListini.AsNoTracking().Include(a => a.Articolo).Where(a => a.Articolo.Id == ArtCorr.Id).ToList();
+                        List<PrezzoListino> prezziDB = db.PrezziListini.AsNoTracking().Include(a => a.Articolo).Where(a => a.Articolo.Id == ArtCorr.Id && a.Listino.Id == lis.Id).ToList();
 
                         foreach (PrezzoListino p in prezziDB)
-                            if (!l_DB.Contains(p))
+                            if (!l_DB.Any(a => a.Id == p.Id))
                             {
                                 p.Status = Stato.Cancellato;
                                 de.PrezzoListino.Lista.Add(p);
