@@ -118,6 +118,22 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void NewInformationAsTheInformationsPageSavesItIsStored()
+        {
+            TestDatabase.Fresh(true);
+            using (var db = new IQuoteContext())
+            {
+                db.Tenants.Add(new Tenant { Descrizione = IQuoteContext.TENANTIQUOTENAME });
+                db.SaveChanges();
+            }
+            var informazione = new Informazione { Status = Stato.Attivo, Dataupdate = DateTime.Now, Type = TipoInformazione.Porto, Descrizione = new ValoreLocalizzato { DescrizioneBase = "Franco destino" } };
+            using (var controller = new InformazioneController(new IQuoteContext()))
+                controller.PostInformazione(Guid.Empty, informazione);
+            using (var db = new IQuoteContext())
+                Assert.Equal("Franco destino", db.Informazioni.Include("Descrizione").Single(i => i.Id == informazione.Id).Descrizione.DescrizioneBase);
+        }
+
+        [Fact]
         public void TicketAndFirstMessageAsTheTicketsPageSavesThem()
         {
             TestDatabase.Fresh(true);
