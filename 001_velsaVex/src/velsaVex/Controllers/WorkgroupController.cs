@@ -51,7 +51,7 @@ namespace velsaVex.Controllers
 
                 // Inserimento del record
                 var Itmp = db.Set<Workgroup>().Attach(record);
-                db.Entry(record).State = EntityState.Modified;
+                db.Entry(record).State = EntityState.Added;
 
                 try
                 {
