@@ -78,15 +78,23 @@ namespace velsaVex.Controllers
             {
                 ObservableCollection<PermessoUtenteOfferta> elementsUpdated = new ObservableCollection<PermessoUtenteOfferta>();
 
-                foreach (var item in Elements)
+                using (var transaction = db.Database.BeginTransaction())
                 {
-                    OffertaTestata offerta = null;
-                    if (item.Offerta != null)
-                        offerta = db.OfferteTestata.Where(t => t.Id == item.Offerta.Id).FirstOrDefault();
-                    // Each item is saved with its own SaveChanges, so items saved before a later
-                    // failure stay stored. Failed items appear as null entries in the 201
-                    // response.
-                    elementsUpdated.Add(PutPermessoUtenteOfferta(item.Id, item, offerta));
+                    foreach (var item in Elements)
+                    {
+                        OffertaTestata offerta = null;
+                        if (item.Offerta != null)
+                            offerta = db.OfferteTestata.Where(t => t.Id == item.Offerta.Id).FirstOrDefault();
+                        // Each item is saved with its own SaveChanges. One that fails stops the
+                        // request, and the items saved before it are rolled back.
+                        PermessoUtenteOfferta updated = PutPermessoUtenteOfferta(item.Id, item, offerta);
+                        if (updated == null)
+                        {
+                            return NotFound();
+                        }
+                        elementsUpdated.Add(updated);
+                    }
+                    transaction.Commit();
                 }
 
                 if (elementsUpdated == null) return null;
