@@ -102,33 +102,37 @@ namespace velsaVex.Controllers
                     if(ultimaNavigazione != null) 
                         ultimaNavigazione.Next = nuovaNavigazione;
                     
-                    //Salvo il nuovo articolo nel database
-                    try
+                    using (var transaction = db.Database.BeginTransaction())
                     {
-                        // The new node, the article and the tail's Next link are committed
-                        // together by one SaveChanges.
-                        db.Navigazioni.Add(nuovaNavigazione);
-                        db.Articoli.Add(nuovoArticolo);
-                        db.SaveChanges();
+                        //Salvo il nuovo articolo nel database
+                        try
+                        {
+                            // The new node, the article and the tail's Next link are committed
+                            // together by one SaveChanges.
+                            db.Navigazioni.Add(nuovaNavigazione);
+                            db.Articoli.Add(nuovoArticolo);
+                            db.SaveChanges();
+                        }
+                        catch (Exception)
+                        {
+                            // A failed save returns false without writing a log entry.
+                            return false;
+                        }
+
+                        // These copies run only after the save succeeds, so the new article already
+                        // exists. A failure from here on reaches the outer catch and returns false,
+                        // and the uncommitted article and its node are rolled back.
+                        CopyReplicaPrezzi(nuovoArticolo, articolo);
+                        
+                        CopyOptioneRevisioni(nuovoArticolo, articolo);
+
+                        CopyExtranetSettings(nuovoArticolo, articolo);
+
+                        CopyEndpoints(nuovoArticolo, articolo);
+
+                        transaction.Commit();
+                        return true;
                     }
-                    catch (Exception)
-                    {
-                        // A failed save returns false without writing a log entry.
-                        return false;
-                    }
-
-                    // These copies run only after the save succeeds, so the new article already
-                    // exists. A failure from here on reaches the outer catch and returns false,
-                    // though the article and its node stay saved.
-                    CopyReplicaPrezzi(nuovoArticolo, articolo);
-                    
-                    CopyOptioneRevisioni(nuovoArticolo, articolo);
-
-                    CopyExtranetSettings(nuovoArticolo, articolo);
-
-                    CopyEndpoints(nuovoArticolo, articolo);
-
-                    return true;
                 }
             }
             catch (Exception ex)
