@@ -127,7 +127,7 @@ namespace velsaVex.Controllers
                                 {
                                     if (sorgente.BaseUnit == null)
                                     {
-                                        newRiga.BaseUnit = null;
+                                        newRiga.BaseUnit = sorgente.BaseUnit_Id == null ? null : db.UnitaMisura.Where(p => p.Id == sorgente.BaseUnit_Id).FirstOrDefault();
                                     }
                                     else
                                     {
@@ -135,11 +135,11 @@ namespace velsaVex.Controllers
                                     }
                                 }
                             }
-                            // Unlike the blocks below, the unit key is always realigned with the
-                            // navigation. This overrides the BaseUnit_Id copied earlier, so a
-                            // source that sets only BaseUnit_Id, with no BaseUnit object, ends up
-                            // with a null key.
-                            newRiga.BaseUnit_Id = newRiga.BaseUnit?.Id;
+                            // Unlike the blocks below, the unit key is realigned with the
+                            // navigation whenever one is present. Otherwise the BaseUnit_Id
+                            // copied earlier is kept.
+                            if (newRiga.BaseUnit != null)
+                                newRiga.BaseUnit_Id = newRiga.BaseUnit.Id;
 
                             if (newRiga.RifIdListino != null || sorgente.RifIdListino != null)
                             {
