@@ -88,11 +88,10 @@ namespace velsaVex.Controllers
 
                                     // For external connections the handle shown in this drawing is
                                     // looked up in the dictionary by the stored handle. When the
-                                    // key is missing, GetValueOrDefault yields a null tuple and
-                                    // reading Item1 throws, so a missing key ends in the catch
-                                    // rather than in the empty check below.
-                                    var h = dicCads.GetValueOrDefault(cadAll.Handle).Item1;
-                                    var ha = dicCads.GetValueOrDefault(cadAll.Handle).Item2;
+                                    // key is missing, GetValueOrDefault yields a null tuple, so h
+                                    // is null and the empty check below skips the connection.
+                                    var h = dicCads.GetValueOrDefault(cadAll.Handle)?.Item1;
+                                    var ha = dicCads.GetValueOrDefault(cadAll.Handle)?.Item2;
 
 
                                     // An empty handle from the drawing means the connection is not
@@ -173,8 +172,8 @@ namespace velsaVex.Controllers
                                     foreach (var cadHandleFiglio in cadHandle2)
                                     {
 
-                                        var h = dicCads.GetValueOrDefault(cadHandleFiglio.Handle).Item1;
-                                        var ha = dicCads.GetValueOrDefault(cadHandleFiglio.Handle).Item2;
+                                        var h = dicCads.GetValueOrDefault(cadHandleFiglio.Handle)?.Item1;
+                                        var ha = dicCads.GetValueOrDefault(cadHandleFiglio.Handle)?.Item2;
 
 
                                         if (!string.IsNullOrEmpty(h))
@@ -219,8 +218,8 @@ namespace velsaVex.Controllers
 
                                                 if (allFiglioOff.InternoEsterno == InternoEsterno.Esterno)
                                                 {
-                                                    h = dicCads.GetValueOrDefault(allAcc.Handle).Item1;
-                                                    ha = dicCads.GetValueOrDefault(allAcc.Handle).Item2;
+                                                    h = dicCads.GetValueOrDefault(allAcc.Handle)?.Item1;
+                                                    ha = dicCads.GetValueOrDefault(allAcc.Handle)?.Item2;
                                                 }
                                                 else
                                                 {
