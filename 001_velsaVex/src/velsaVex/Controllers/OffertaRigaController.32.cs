@@ -161,10 +161,10 @@ namespace velsaVex.Controllers
                                         // External connections get the handle the CAD side
                                         // assigned to the copied entity, looked up by the source
                                         // handle; if the map has no entry the handle is skipped.
-                                        // GetValueOrDefault returns null for a missing key, so
-                                        // .Item1 throws on a missing key and ends in the 5086 log.
-                                        string handle = handleMap.GetValueOrDefault(sourceHandle.Handle).Item1;
-                                        string handleAlt = handleMap.GetValueOrDefault(sourceHandle.Handle).Item2;
+                                        // GetValueOrDefault returns null for a missing key, which
+                                        // leaves handle empty.
+                                        string handle = handleMap.GetValueOrDefault(sourceHandle.Handle)?.Item1;
+                                        string handleAlt = handleMap.GetValueOrDefault(sourceHandle.Handle)?.Item2;
 
                                         if (!string.IsNullOrEmpty(handle))
                                         {
@@ -301,8 +301,8 @@ namespace velsaVex.Controllers
                                 {
                                     foreach (CadHandleRigaOfferta childHandle in childHandles.Where(x => !string.IsNullOrEmpty(x.Handle)))
                                     {
-                                        string handle = handleMap.GetValueOrDefault(childHandle.Handle).Item1;
-                                        string handleAlt = handleMap.GetValueOrDefault(childHandle.Handle).Item2;
+                                        string handle = handleMap.GetValueOrDefault(childHandle.Handle)?.Item1;
+                                        string handleAlt = handleMap.GetValueOrDefault(childHandle.Handle)?.Item2;
 
                                         if (!string.IsNullOrEmpty(handle))
                                         {
@@ -339,8 +339,8 @@ namespace velsaVex.Controllers
                                                     {
                                                         if (sourceAllacciamento.InternoEsterno == InternoEsterno.Esterno)
                                                         {
-                                                            string allacciamentoHandle = handleMap.GetValueOrDefault(sourceHandle.Handle).Item1;
-                                                            string allacciamentoHandleAlt = handleMap.GetValueOrDefault(sourceHandle.Handle).Item2;
+                                                            string allacciamentoHandle = handleMap.GetValueOrDefault(sourceHandle.Handle)?.Item1;
+                                                            string allacciamentoHandleAlt = handleMap.GetValueOrDefault(sourceHandle.Handle)?.Item2;
 
                                                             if (!string.IsNullOrEmpty(allacciamentoHandle))
                                                             {
@@ -364,7 +364,9 @@ namespace velsaVex.Controllers
                                                                 AllacciamentoRigaOfferta = destAllacciamento,
                                                                 HandleType = sourceHandle.HandleType,
                                                                 Handle = sourceHandle.Handle,
+                                                                HandleAlt = sourceHandle.HandleAlt,
                                                                 HandleArticolo = handle,
+                                                                HandleArticoloAlt = handleAlt,
                                                                 Status = Stato.Attivo
                                                             };
                                                             db.CadHandlesAllacciamento.Add(newHandle);
