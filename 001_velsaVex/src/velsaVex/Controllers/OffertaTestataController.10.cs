@@ -239,7 +239,7 @@ namespace velsaVex.Controllers
                 foreach (var item in offerteId)
                 {
                     var offertadata = db.OfferteTestata.FirstOrDefault(x => x.Id == item);
-                    datenewlista.Add(item, offertadata.DataModifica);
+                    datenewlista[item] = offertadata?.DataModifica;
                 }
                 new DataExchangeWriteLog() {ErrorID = 4367, LivelloLogMessaggio = LivelloLog.VeryHigh, ProcessName = ".INFO_DataModifica iterazione.", ErrorMessage = "" }.WriteLogEntry();
                 return datenewlista;
