@@ -128,11 +128,11 @@ namespace velsaVex.Controllers
                         .Include(riga => riga.Parent)
                         .Include(riga => riga.Next)
                         .Where(riga => riga.Status != Stato.Cancellato && riga.RifIdOfferta != null && riga.RifIdOfferta.Id == OffertaTestataId);
-                    // This tests the query of deleted lines, not resultOfferta; that query still
-                    // has rows at this point, so the reread lines are assigned.
-                    if (result != null)
+                    // This tests the reread query of the lines that are left, so they are
+                    // assigned whenever any remain.
+                    if (resultOfferta != null)
                     {
-                        if (result.Count() > 0)
+                        if (resultOfferta.Count() > 0)
                         {
                             model.Righe = resultOfferta.ToList();
                         }
