@@ -209,7 +209,7 @@ namespace velsaVex.Controllers
                     }
 
 
-                    if (entity.Entity.AnaCliente == null || entity.Entity.AnaCliente.Id == Guid.Empty )
+                    if (record.AnaCliente != null && (entity.Entity.AnaCliente == null || entity.Entity.AnaCliente.Id == Guid.Empty))
                     {
                         var addIndirizziClienti = record.AnaCliente.Indirizzi ?? new List<AnagraficaIndirizzo>();
                         var addContattiClienti = record.AnaCliente.Contatti ?? new List<AnagraficaContatto>();
@@ -217,7 +217,7 @@ namespace velsaVex.Controllers
                         record.AnaCliente.Indirizzi = null;
                         record.AnaCliente.Contatti = null;
                         record.AnaCliente.Banche = null;
-                        var workgroup = db.Workgroups.Where(n => n.Id == record.AnaCliente.Workgroup.Id).FirstOrDefault();
+                        var workgroup = record.AnaCliente.Workgroup == null ? null : db.Workgroups.Where(n => n.Id == record.AnaCliente.Workgroup.Id).FirstOrDefault();
                         if(workgroup == null)
                         {
                             workgroup = db.Workgroups.Where(n => n.Id == record.Workgroup.Id).FirstOrDefault();
@@ -234,21 +234,21 @@ namespace velsaVex.Controllers
                         {
                             el.Anagrafica = entity.Entity.AnaCliente;
                             el.Anagrafica_Id = record.AnaCliente.Id;
-                            var reCountry1 = record.AnaClienteIndirizzo.RifCountry?.Id;
+                            var reCountry1 = record.AnaClienteIndirizzo?.RifCountry?.Id;
                             el.RifCountry = db.Countries.Where(n => (Guid?)n.Id == reCountry1).FirstOrDefault();
                             el.RifCountry_Id = el.RifCountry?.Id;
                             var cAdd = db.AnagraficheIndirizzi.Add(el);
                         }
                         var num1 = db.SaveChanges();
-                        if (record.AnaClienteIndirizzo?.Id == null)
+                        if (record.AnaClienteIndirizzo == null || record.AnaClienteIndirizzo.Id == Guid.Empty)
                         {
                             record.AnaClienteIndirizzo = db.AnagraficheIndirizzi.Where(n => n.Anagrafica.Id == record.AnaCliente.Id && n.Type == 0).FirstOrDefault();
-                            record.AnaClienteIndirizzo_Id = record.AnaClienteIndirizzo.Id;
+                            record.AnaClienteIndirizzo_Id = record.AnaClienteIndirizzo?.Id;
                         }
                         else
                         {
                             record.AnaClienteIndirizzo = db.AnagraficheIndirizzi.Where(n => n.Id == record.AnaClienteIndirizzo.Id).FirstOrDefault();
-                            record.AnaClienteIndirizzo_Id = record.AnaClienteIndirizzo.Id;
+                            record.AnaClienteIndirizzo_Id = record.AnaClienteIndirizzo?.Id;
                         }
 
                         //sposto contatti su testata
@@ -264,7 +264,7 @@ namespace velsaVex.Controllers
                         {
                             el.Anagrafica = record.AnaCliente;
                             el.Anagrafica_Id = record.AnaCliente.Id;
-                            var reCountry1 = record.AnaClienteIndirizzo.RifCountry?.Id;
+                            var reCountry1 = record.AnaClienteIndirizzo?.RifCountry?.Id;
                             el.RifCountry = db.Countries.Where(n => (Guid?)n.Id == reCountry1).FirstOrDefault();
                             el.RifCountry_Id = el.RifCountry?.Id;
                             var cBanc = db.AnagraficheBanche.Add(el);
