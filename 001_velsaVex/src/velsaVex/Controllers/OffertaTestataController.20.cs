@@ -222,8 +222,15 @@ namespace velsaVex.Controllers
                 catch (Exception ex)
                 {
                     // Only the exception message is logged under 4057. The changes of the failing
-                    // line are not saved by this iteration.
+                    // line are discarded so that they are not saved with the following lines.
                     new DataExchangeWriteLog() { ErrorID = 4057, ErrorMessage = ex.Message }.ScriviLogEccezione();
+                    foreach (var entry in db.ChangeTracker.Entries().Where(e => e.State != EntityState.Unchanged).ToList())
+                    {
+                        if (entry.State == EntityState.Added)
+                            entry.State = EntityState.Detached;
+                        else
+                            entry.Reload();
+                    }
                 }
             }
         }
