@@ -63,6 +63,7 @@ namespace velsaVex.Controllers
                   .Include(p => p.AnaCliente.Indirizzi.Select(c => c.RifCountry))
                   .Include(p => p.AnaCliente.Proprieta)
                   .Include(p => p.AnaClienteIndirizzo.RifCountry);
+                    buffer = itm.First();
                 }
                 // Lines, connections and drawing handles are loaded only for a non-cloned request.
                 // A clone never carries them.
