@@ -99,7 +99,7 @@ namespace velsaVex.Controllers
                 {
                     // File names are matched case-insensitively by lowering both sides, so
                     // "Plan.DWG" matches "plan.dwg".
-                    var allegato = origin.Allegati.FirstOrDefault(a => a.CadFileName.ToLower() == options.CadFile.ToLower());
+                    var allegato = origin?.Allegati?.FirstOrDefault(a => a.CadFileName != null && a.CadFileName.ToLower() == options.CadFile.ToLower());
                     // Only main or zone project attachments, in DWG or Revit form, are accepted.
                     // If no attachment matches the file name, allegato is null, every comparison
                     // is false, and the method returns null.
@@ -204,8 +204,8 @@ namespace velsaVex.Controllers
 
                     }
 
-                    // Rows are ordered by comparing the string form of DataOraInserimento.
-                    origin.Righe.Sort((valore1, valore2) => string.Compare(valore1.DataOraInserimento.ToString(), valore2.DataOraInserimento.ToString()));
+                    // Rows are ordered chronologically by DataOraInserimento.
+                    origin.Righe.Sort((valore1, valore2) => valore1.DataOraInserimento.CompareTo(valore2.DataOraInserimento));
                 }
 
                 allacciamentoDescrizioneController = null;
