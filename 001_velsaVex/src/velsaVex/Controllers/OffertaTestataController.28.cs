@@ -162,7 +162,7 @@ namespace velsaVex.Controllers
 							{
 								var t_option = new GetRowOptions(option);
 								t_option.RowParentId = t.Id;
-								LoadOfferRows(option, ref result, true);
+								LoadOfferRows(t_option, ref result, true);
 							}
 						}
 					}
