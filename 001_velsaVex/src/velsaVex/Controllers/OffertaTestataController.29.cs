@@ -180,7 +180,7 @@ namespace velsaVex.Controllers
                             // The groups were read into memory above, so matching each row to its
                             // group runs in memory with no further query per row.
                             riga.CadHandles = cadHandles.Where(cadHandle => cadHandle.Count() > 0 && cadHandle.Key == riga.Id)
-                                                .Select(cadHandle => cadHandle.FirstOrDefault()).ToList<CadHandleRigaOfferta>();
+                                                .SelectMany(cadHandle => cadHandle).ToList<CadHandleRigaOfferta>();
                         });
                     }
                     #endregion
