@@ -138,18 +138,15 @@ namespace velsaVex.Controllers
                         // estrazione cad handles di allacciamenti
                         var allacciamenti_id = lstAllacciamenti.Select(x => x.Id).ToList();
                         var cadHandleAllacciamPerGruppo = db.CadHandlesAllacciamento.Where(x => allacciamenti_id.Contains(x.AllacciamentoRigaOfferta.Id)).GroupBy(m => m.AllacciamentoRigaOfferta.Id).ToList();
-                        // Single throws when an allacciamento has no cad handle group, because
-                        // GroupBy only yields keys that have handles. The exception is caught by
-                        // the outer catch, so the rows of this level and all deeper recursion are
-                        // lost from listaCompleta.
-                        lstAllacciamenti.ForEach(m => m.CadHandles.AddRange(cadHandleAllacciamPerGruppo.Single(n => n.Key == m.Id)));
+                        // GroupBy only yields keys that have handles, so an allacciamento with no
+                        // cad handle group is skipped.
+                        lstAllacciamenti.ForEach(m => { var g = cadHandleAllacciamPerGruppo.SingleOrDefault(n => n.Key == m.Id); if (g != null) m.CadHandles.AddRange(g); });
 
                         // raggruppamento allacciamenti per riga di offerta
                         var allacciamRigheOfferta = lstAllacciamenti.GroupBy(m => m.RigaOfferta.Id).ToList();
-                        // When a row has no allacciamenti, SingleOrDefault returns null and
-                        // AddRange receives null, which throws ArgumentNullException and ends in
-                        // the outer catch before the rows of this level are added.
-                        lFoglie.ForEach(m => m.Allacciamenti.AddRange(allacciamRigheOfferta.SingleOrDefault(n => n.Key == m.Id)?.ToList<AllacciamentoRigaOfferta>()));
+                        // When a row has no allacciamenti, SingleOrDefault returns null and the
+                        // row is skipped.
+                        lFoglie.ForEach(m => { var g = allacciamRigheOfferta.SingleOrDefault(n => n.Key == m.Id); if (g != null) m.Allacciamenti.AddRange(g.ToList<AllacciamentoRigaOfferta>()); });
 
                     }                    
 
