@@ -418,7 +418,7 @@ public partial class OffertaTestataController : ControllerBase<OffertaTestata>
                         if (prezzoListino != null)
                         {
                             double? prezzo = prezzoListino.Prezzo;
-                            var oListino = exist.RifIdOfferta.Listini?.FirstOrDefault(x => x.Listino?.Id == exist.RifIdListinoCosto.Id);
+                            var oListino = exist.RifIdOfferta.Listini?.FirstOrDefault(x => x.ListinoCosto?.Id == exist.RifIdListinoCosto.Id);
                             if (oListino != null)
                             {
                                 // For example, 50 with CambioValutaListinoCosto 2 becomes 100.
