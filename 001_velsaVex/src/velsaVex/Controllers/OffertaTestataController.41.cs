@@ -97,12 +97,10 @@ namespace velsaVex.Controllers
                                             ArticoloDescrizione currDsOffRigRemoved = null;
                                             if (rigaOfferta.RifLinguaDescrizioneBreve != null)
                                             {
-                                                // A row's current short text counts as the article's
-                                                // own text only if an entry in the row's current
-                                                // language carries exactly that text, so a
-                                                // hand-edited text finds no match here.
-                                                currDsOffRigRemoved = descrizioniBreveCorrenti?.FirstOrDefault(x => x.RifLanguage?.Id == rigaOfferta.RifLinguaDescrizioneBreve.Id
-                                                                                                                && rigaOfferta.DescrizBreve == x.DescrizBreve);
+                                                // The entry in the row's current language is looked
+                                                // up; a row text that differs from that entry's text
+                                                // is treated as hand-edited below.
+                                                currDsOffRigRemoved = descrizioniBreveCorrenti?.FirstOrDefault(x => x.RifLanguage?.Id == rigaOfferta.RifLinguaDescrizioneBreve.Id);
                                             }
                                             // Assigning text and language together keeps the
                                             // stored language equal to the language the new text
@@ -145,11 +143,9 @@ namespace velsaVex.Controllers
                                             ArticoloDescrizione currDsOffRigRemoved = null;
                                             if (rigaOfferta.RifLinguaDescrizioneCompleta != null)
                                             {
-                                                // As for the short text, a match needs both the
-                                                // row's full-description language and identical
-                                                // text.
-                                                currDsOffRigRemoved = descrizioniCompletaCorrenti?.FirstOrDefault(x => x.RifLanguage?.Id == rigaOfferta.RifLinguaDescrizioneCompleta.Id
-                                                                                                                  && rigaOfferta.DescrizCompleta == x.DescrizCompleta);
+                                                // As for the short text, the entry in the row's
+                                                // full-description language is looked up.
+                                                currDsOffRigRemoved = descrizioniCompletaCorrenti?.FirstOrDefault(x => x.RifLanguage?.Id == rigaOfferta.RifLinguaDescrizioneCompleta.Id);
                                             }
                                             if ((currDsOffRigRemoved == null) || (rigaOfferta.DescrizCompleta == currDsOffRigRemoved?.DescrizCompleta))
                                             {
