@@ -169,11 +169,10 @@ namespace velsaVex.Controllers
                                                     {
                                                         double divisione = 1;
                                                         // The currency ratio here is only worked out when
-                                                        // the sale price list and its currency are present,
-                                                        // but it uses the cost price list's currency.
-                                                        if (LO.Listino != null)
+                                                        // the cost price list and its currency are present.
+                                                        if (LO.ListinoCosto != null)
                                                         {
-                                                            if (LO.Listino.Valuta != null)
+                                                            if (LO.ListinoCosto.Valuta != null)
                                                             {
                                                                 if (Offerta.Valuta != null)
                                                                 {
