@@ -115,14 +115,14 @@ namespace velsaVex.Controllers
                     }
                     catch
                     {
-
+                        throw;
                     }
                 }
             }
             catch (Exception ex)
             {
-                // Errors from loading or updating the lines are logged under code 3911; errors
-                // thrown by the save are caught by the inner block and never reach this log.
+                // Errors from loading, updating or saving the lines are logged under code 3911;
+                // errors thrown by the save are rethrown by the inner block to reach this log.
                 DataExchangeWriteLog vDataExchangeWriteLog = new DataExchangeWriteLog();
                 vDataExchangeWriteLog.ErrorID = 3911;
                 vDataExchangeWriteLog.ErrorMessage = ex.Message;
