@@ -247,7 +247,7 @@ namespace velsaVex.Controllers
 
                     if (riga.PlaceAccessoriesRelative)
                     {
-                      if (rigainterna.Type.IsAccessory())
+                      if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
                         locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ });
                       }
@@ -473,7 +473,7 @@ namespace velsaVex.Controllers
 
                     if (riga.PlaceAccessoriesRelative)
                     {
-                      if (rigainterna.Type.IsAccessory())
+                      if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
                         locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ });
                       }
@@ -720,7 +720,7 @@ namespace velsaVex.Controllers
 
                     if (riga.PlaceAccessoriesRelative)
                     {
-                      if (rigainterna.Type.IsAccessory())
+                      if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
                         locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                       }
@@ -774,7 +774,7 @@ namespace velsaVex.Controllers
 
                         var locationsC = new List<Location>();
 
-                        if (riga.PlaceAccessoriesRelative)
+                        if (riga.PlaceAccessoriesRelative && rigaCad != null)
                         {
                           locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                         }
@@ -1015,7 +1015,7 @@ namespace velsaVex.Controllers
 
                     if (riga.PlaceAccessoriesRelative)
                     {
-                      if (rigainterna.Type.IsAccessory())
+                      if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
                         locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                       }
@@ -1073,7 +1073,7 @@ namespace velsaVex.Controllers
                           var locationsC = new List<Location>();
 
 
-                          if (riga.PlaceAccessoriesRelative)
+                          if (riga.PlaceAccessoriesRelative && rigaCad != null)
                           {
                             locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                           }
@@ -1203,9 +1203,9 @@ namespace velsaVex.Controllers
                       newRigaOfferta.ImportoListino = mCodeDetail.ListPrice;
                       newRigaOfferta.ImportoAcquisto = mCodeDetail.CostPrice;
 
-                      newRigaOfferta.Larghezza = double.Parse(mCodeDetail.Width);
-                      newRigaOfferta.Profondita = double.Parse(mCodeDetail.Depth);
-                      newRigaOfferta.Altezza = double.Parse(mCodeDetail.Height);
+                      newRigaOfferta.Larghezza = double.Parse(mCodeDetail.Width, System.Globalization.CultureInfo.InvariantCulture);
+                      newRigaOfferta.Profondita = double.Parse(mCodeDetail.Depth, System.Globalization.CultureInfo.InvariantCulture);
+                      newRigaOfferta.Altezza = double.Parse(mCodeDetail.Height, System.Globalization.CultureInfo.InvariantCulture);
                       newRigaOfferta.DescrizBreve = mCodeDetail.Description;
                       newRigaOfferta.Filedwg = String.Concat(Guid.NewGuid().ToString(), "_brickPattern.dwg");
 
@@ -1222,7 +1222,7 @@ namespace velsaVex.Controllers
 
                         if (mCode.PlaceAccessoriesRelative)
                         {
-                          if (detailInternal.Type.IsAccessory())
+                          if (detailInternal.Type.IsAccessory() && rigacollegata != null)
                           {
                             locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : (Stato?)null, X = rigacollegata.X + detailInternal.X, Y = rigacollegata.Y + detailInternal.Y, Z = rigacollegata.Z + detailInternal.Z, Rotation = rigacollegata.RotationZ + detailInternal.RotationZ });
                           }
