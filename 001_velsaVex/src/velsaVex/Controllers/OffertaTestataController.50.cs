@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
             var r = new Random();
             // Skips between 0 and Count - 2 entries, so the last customer in anas is never chosen.
             // An empty list leaves AnaCliente null.
-            offerta.AnaCliente = anas.Skip(r.Next(anas.Count() - 1)).Take(1).FirstOrDefault();
+            offerta.AnaCliente = anas.Skip(r.Next(Math.Max(0, anas.Count() - 1))).Take(1).FirstOrDefault();
 
             db.SaveChanges();
 
@@ -51,7 +51,7 @@ namespace velsaVex.Controllers
             var r3 = new Random();
             // The bound r1.Next(100, 250) is drawn again on every pass, so the loop stops once i
             // reaches whichever limit is drawn at that check, not one limit fixed in advance.
-            for (int i = 0; i < r1.Next(100, 250); i++)
+            for (int i = 0; artList.Count > 0 && i < r1.Next(100, 250); i++)
             {
                 codici.Add(artList.ElementAt(r3.Next(artList.Count)));
             }
