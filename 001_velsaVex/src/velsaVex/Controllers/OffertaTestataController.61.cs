@@ -49,7 +49,8 @@ namespace velsaVex.Controllers
                 }
 
                 // carico informazione visibile
-                InfoDefCommerciale?.CheckVisibility(db.CurrentTenant.Id, offertaTestata.Workgroup.Id);
+                if (db.CurrentTenant != null)
+                    InfoDefCommerciale?.CheckVisibility(db.CurrentTenant.Id, offertaTestata.Workgroup?.Id);
                 // non visibile => non assegno
                 if (InfoDefCommerciale == null || InfoDefCommerciale.Visible != true)
                     InfoDefCommerciale = null;
