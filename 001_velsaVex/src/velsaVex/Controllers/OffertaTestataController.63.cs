@@ -106,6 +106,9 @@ namespace velsaVex.Controllers
                         db.AnagraficheIndirizzi.Include(x => x.RifCountry)
                         .FirstOrDefault(x => x.Anagrafica != null && x.Anagrafica.Id == originalItem.Id);
 
+                    if (originalItemIndirizzoMain != null)
+                    {
+
                     mod = (!string.IsNullOrEmpty(originalItemIndirizzoMain.Indirizzo) || string.IsNullOrEmpty(sFData.anagraficaIndirizzo.Indirizzo)) &&
                         (string.IsNullOrEmpty(originalItemIndirizzoMain.Indirizzo) || !string.IsNullOrEmpty(sFData.anagraficaIndirizzo.Indirizzo))
                         ? (!string.IsNullOrEmpty(originalItemIndirizzoMain.Indirizzo) && !string.IsNullOrEmpty(sFData.anagraficaIndirizzo.Indirizzo)) &&
@@ -164,7 +167,10 @@ namespace velsaVex.Controllers
 
                     toReturnSave = toReturnSave || mod;
                     if (mod)
-                        originalItemIndirizzoMain.RifCountry = db.Countries.FirstOrDefault(x => x.ISO3166.Equals(sFData.anagraficaIndirizzo.RifCountry.ISO3166, StringComparison.OrdinalIgnoreCase));
+                        originalItemIndirizzoMain.RifCountry = sFData.anagraficaIndirizzo.RifCountry == null
+                            ? null
+                            : db.Countries.FirstOrDefault(x => x.ISO3166.Equals(sFData.anagraficaIndirizzo.RifCountry.ISO3166, StringComparison.OrdinalIgnoreCase));
+                    }
 
 
                     if (toReturnSave)
@@ -176,6 +182,7 @@ namespace velsaVex.Controllers
                         catch(Exception rootException)
                         {
                             new DataExchangeWriteLog() { ErrorID = 5419, ErrorMessage = rootException.Message }.WriteError();
+                            toReturnSave = false;
                         }  
                         
                     }
@@ -184,6 +191,7 @@ namespace velsaVex.Controllers
             catch (Exception rootException)
             {
                 new DataExchangeWriteLog() { ErrorID = 5421, ErrorMessage = rootException.Message }.WriteError();
+                toReturnSave = false;
             }
             return toReturnSave;
         }
