@@ -148,7 +148,8 @@ namespace velsaVex.Controllers
                     qInformazioneCommerciale = qInformazioni.FirstOrDefault(i => i.Type == TipoInformazione.RespCommerciale &&
                                                                 i.Descrizione.DescrizioneBase == offerTest.opportunity.SOLDENIX_Sales_Manager__c);
                 }
-                qInformazioneCommerciale?.CheckVisibility(db.CurrentTenant.Id, offertaCorrente.Workgroup.Id);
+                if (db.CurrentTenant != null)
+                    qInformazioneCommerciale?.CheckVisibility(db.CurrentTenant.Id, offertaCorrente.Workgroup?.Id);
 
                 if (qInformazioneCommerciale == null || qInformazioneCommerciale.Visible != true)
                 {
