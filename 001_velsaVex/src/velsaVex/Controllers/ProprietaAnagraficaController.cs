@@ -139,7 +139,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
 
@@ -161,7 +161,7 @@ namespace velsaVex.Controllers
                 {
                     db.SaveChanges();
                 }
-                catch (Exception) { }
+                catch (Exception) { throw; }
 
                 return StatusCode(HttpStatusCode.NoContent);
             }
@@ -177,7 +177,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                return db.Set<ProprietaTestataOfferta>().Count(e => e.Id == id) > 0;
+                return db.Set<ProprietaAnagrafica>().Count(e => e.Id == id) > 0;
             }
             catch (Exception ex)
             {
