@@ -121,7 +121,7 @@ namespace velsaVex.Controllers
                     {
                         entry = db.Entry(attachedEntity.First());
                     }
-                    else return null;
+                    else return NotFound();
                 }
 
                 entry.CurrentValues.SetValues(record);
@@ -135,12 +135,12 @@ namespace velsaVex.Controllers
                 }
 
                 catch (Exception Ex)
-                { }
+                { throw; }
 
                 entry.State = System.Data.Entity.EntityState.Modified;
 
                 try { db.SaveChanges(); }
-                catch (Exception Ex) { }
+                catch (Exception Ex) { throw; }
 
                 return StatusCode(HttpStatusCode.NoContent);
             }
