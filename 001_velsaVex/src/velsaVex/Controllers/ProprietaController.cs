@@ -82,9 +82,10 @@ namespace velsaVex.Controllers
 
                 if (record.Um != null)
                 {
-                    // If no unit of measure has the posted Id, the lookup yields null and reading
-                    // its Id throws, so the request ends in the outer catch with code 3392.
+                    // If no unit of measure has the posted Id, the request is rejected as bad.
                     record.Um = db.UnitaMisura.Include(o => o.Grandezza).Where(x => x.Id == record.Um.Id).FirstOrDefault();
+                    if (record.Um == null)
+                        return BadRequest("Unit of measure not found.");
                     record.Um_Id = record.Um.Id; 
                 }
 
@@ -155,6 +156,8 @@ namespace velsaVex.Controllers
                 if (record.Um != null)
                 {
                     record.Um = db.UnitaMisura.Include(o => o.Grandezza).Where(x => x.Id == record.Um.Id).FirstOrDefault();
+                    if (record.Um == null)
+                        return BadRequest("Unit of measure not found.");
                     record.Um_Id = record.Um.Id; 
                 }
 
@@ -194,12 +197,11 @@ namespace velsaVex.Controllers
                                       Where(x => x.Id == id).
                                       ToList();
 
-                    // With no stored property for this Id, the method returns null instead of an
-                    // action result.
+                    // With no stored property for this Id, the method returns not found.
                     if (proprieta.Count != 0)
                         entry = db.Entry(proprieta.First());
                     else
-                        return null;
+                        return NotFound();
                 }
 
                 // SetValues copies scalar properties only, so the unit and the localized value are
@@ -215,6 +217,7 @@ namespace velsaVex.Controllers
                 }
                 catch
                 {
+                    throw;
                 }
 
                 // Marking the entry Modified makes the next save write every scalar column of the
@@ -227,6 +230,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
+                    throw;
                     
                 }
 
