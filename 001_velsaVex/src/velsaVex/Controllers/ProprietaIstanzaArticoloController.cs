@@ -167,7 +167,7 @@ namespace velsaVex.Controllers
                             .Include(x => x.Proprieta.ValoriAmmissibiliProprieta)
                             .Include(x => x.Proprieta.Descrizioni)
                             .Include(x => x.Proprieta.StrValue.Descrizioni)
-                            .Include(x => x.StrValue)
+                            .Include(x => x.StrValue.Descrizioni)
                             .Where(x => x.Id == id);
                     if (queryIQ.Count() > 0)
                         original = db.Entry(queryIQ.First()); // !!!Nonostante l'elemento sia già stato cancellato (ed il codice termina correttamente) Find e Where restituiscono l'oggetto
@@ -184,6 +184,9 @@ namespace velsaVex.Controllers
                     record.Proprieta = db.Proprieta.Where(x => x.Id == record.Proprieta.Id).FirstOrDefault();
 
                 ProprietaIstanzaArticolo norg = original.Entity;
+                original.CurrentValues.SetValues(record);
+                norg.Articolo = record.Articolo;
+                norg.Proprieta = record.Proprieta;
 
                 //ValoreTesto
                 if (record.StrValue != null)
@@ -202,29 +205,15 @@ namespace velsaVex.Controllers
                                 if (norg.StrValue.Descrizioni != null && norg.StrValue.Descrizioni.Where(x => x.Id == descR.Id).Count() > 0)
                                 {
                                     var tmp = norg.StrValue.Descrizioni.Where(x => x.Id == descR.Id).First();
-                                    descR.Descrizione = tmp.Descrizione;
-                                    if (tmp.Lingua != null)
-                                        descR.Lingua = db.Lingue.Where(x => x.Id == tmp.Lingua.Id).FirstOrDefault();
+                                    tmp.Descrizione = descR.Descrizione;
+                                    if (descR.Lingua != null)
+                                        tmp.Lingua = db.Lingue.Where(x => x.Id == descR.Lingua.Id).FirstOrDefault();
                                     else
-                                        descR.Lingua = null;
+                                        tmp.Lingua = null;
                                 }
                                 else
                                 {
-                                    remDesR.Add(descR);
-                                }
-                            }
-                        }
-                    }
-
-                    if (norg.StrValue.Descrizioni != null)
-                    {
-                        foreach (ValoreLocalizzatoDescrizione descR in norg.StrValue.Descrizioni)
-                        {
-                            if (descR != null)
-                            {
-                                if (record.StrValue.Descrizioni.Where(x => x.Id == descR.Id).Count() == 0)
-                                {
-                                    descR.Valore = record.StrValue;
+                                    descR.Valore = norg.StrValue;
                                     if (descR.Lingua != null)
                                         descR.Lingua = db.Lingue.Where(x => x.Id == descR.Lingua.Id).FirstOrDefault();
                                     newDesR.Add(descR);
@@ -233,11 +222,25 @@ namespace velsaVex.Controllers
                         }
                     }
 
+                    if (record.StrValue.Descrizioni != null && norg.StrValue.Descrizioni != null)
+                    {
+                        foreach (ValoreLocalizzatoDescrizione descR in norg.StrValue.Descrizioni)
+                        {
+                            if (descR != null)
+                            {
+                                if (record.StrValue.Descrizioni.Where(x => x.Id == descR.Id).Count() == 0)
+                                {
+                                    remDesR.Add(descR);
+                                }
+                            }
+                        }
+                    }
+
                     foreach (ValoreLocalizzatoDescrizione newAllD in newDesR)
-                        record.StrValue.Descrizioni.Add(newAllD);
+                        norg.StrValue.Descrizioni.Add(newAllD);
 
                     foreach (ValoreLocalizzatoDescrizione remAllD in remDesR)
-                        record.StrValue.Descrizioni.Remove(remAllD);
+                        norg.StrValue.Descrizioni.Remove(remAllD);
                 }
 
                 original.State = EntityState.Modified;
