@@ -160,7 +160,7 @@ namespace velsaVex.Controllers
                         dbEntityEntry = db.Entry(objQuery.First());
                     }
                     else
-                        return null;
+                        return NotFound();
                 }
                 dbEntityEntry.CurrentValues.SetValues(record);
 
@@ -170,6 +170,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception excO)
                 {
+                    throw;
                 }
                 // Marking the entry Modified flags every scalar column, so the next save writes
                 // all of them, not only the ones SetValues changed.
@@ -180,6 +181,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception exc)
                 {
+                    throw;
                 }
                 return StatusCode(HttpStatusCode.NoContent);
             }
