@@ -169,7 +169,7 @@ namespace velsaVex.Controllers
                     db.SaveChanges();
                 }
                 catch
-                { }
+                { throw; }
                 current.State = System.Data.Entity.EntityState.Modified;
 
                 try
@@ -177,7 +177,7 @@ namespace velsaVex.Controllers
                     db.SaveChanges();
                 }
                 catch (Exception)
-                { }
+                { throw; }
 
                 return StatusCode(HttpStatusCode.NoContent);
             }
