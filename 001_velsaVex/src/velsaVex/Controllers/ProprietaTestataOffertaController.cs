@@ -197,7 +197,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
 
@@ -211,7 +211,7 @@ namespace velsaVex.Controllers
                 {
                     db.SaveChanges();
                 }
-                catch { }
+                catch { throw; }
 
                 entryRecord.State = EntityState.Modified;
 
@@ -219,7 +219,7 @@ namespace velsaVex.Controllers
                 {
                     db.SaveChanges();
                 }
-                catch (Exception) { }
+                catch (Exception) { throw; }
 
                 return StatusCode(HttpStatusCode.NoContent);
             }
