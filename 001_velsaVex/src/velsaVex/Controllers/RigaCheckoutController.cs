@@ -108,16 +108,16 @@ namespace velsaVex.Controllers
                     if (model.Count() != 0)
                         item = db.Entry(model.First());
                     else
-                        return null;
+                        return NotFound();
                 }
 
                 item.CurrentValues.SetValues(record);
-                // Save errors here are not rethrown, so the response is 204 either way.
+                // Save errors here are rethrown and end as 500 with code 3469.
                 try
                 {
                     db.SaveChanges();
                 }
-                catch { }
+                catch { throw; }
                 item.State = System.Data.Entity.EntityState.Unchanged;
                 try
                 {
