@@ -48,6 +48,10 @@ namespace velsaVex.Controllers
 
                 myDetails = record.Permessi;
                 record.Permessi = null;
+                if (myDetails != null && myDetails.Any(e => e.Permesso == null || !db.Permessi.Any(t => t.Id == e.Permesso.Id)))
+                {
+                    return BadRequest();
+                }
                 if (!ModelState.IsValid)
                 {
                     return BadRequest(ModelState);
@@ -138,7 +142,12 @@ namespace velsaVex.Controllers
                     if (query.Count() > 0)
                         LastDetail = db.Entry(query.First());
                     else
-                        return null;
+                        return NotFound();
+                }
+
+                if (record.Permessi != null && record.Permessi.Any(p => p != null && p.Permesso != null && !db.Permessi.Any(t => t.Id == p.Permesso.Id)))
+                {
+                    return BadRequest();
                 }
 
                 LastDetail.CurrentValues.SetValues(record);
@@ -221,6 +230,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
+                    throw;
                 }
 
                 // elimino i dettagli rimossi
