@@ -118,7 +118,7 @@ namespace velsaVex.Controllers
             {
                 // Each shelf contributes its brand, so a brand with three shelves appears three
                 // times before Distinct.
-                var LstBrand = (from c in db.Scaffali select c.RifBrand).ToList();
+                var LstBrand = (from c in db.Scaffali where c.RifBrand != null select c.RifBrand).ToList();
 
                 // Distinct runs in memory on the loaded Brand objects. In a tracking query each
                 // brand row maps to one instance, so the repeats collapse. When there are no
