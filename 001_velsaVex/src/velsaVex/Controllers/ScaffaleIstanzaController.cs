@@ -130,7 +130,7 @@ namespace velsaVex.Controllers
                     return BadRequest();
                 }
 
-                //arrivo al db e vedo se l'idea esiste: se c'è la modifico, altrimenti restituisco null
+                //arrivo al db e vedo se l'idea esiste: se c'è la modifico, altrimenti restituisco NotFound
 
                 if (!ModelState.IsValid)
                     return BadRequest(ModelState);
@@ -152,7 +152,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
 
@@ -293,7 +293,7 @@ namespace velsaVex.Controllers
                 }
 
                 int c = 0;
-                foreach (var e in record.Elementi)
+                foreach (var e in record.Elementi ?? new List<velsaVex.Models.ScaffaleIstanzaDettaglio>())
                 {
                     var dainserire = _oldRecord.Entity.Elementi.Where(x => x.Id == e.Id).FirstOrDefault();
 
