@@ -89,6 +89,9 @@ namespace velsaVex.Controllers
                 db = new DAL.IQuoteContext(tenantId);
 
                 string DecompressDir = Path.Combine(DAL.IQuoteContext.LibPath, "Temp");
+                string extractDir = Path.GetFullPath(Path.Combine(DecompressDir, fileName));
+                if (!extractDir.StartsWith(Path.GetFullPath(DecompressDir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                    throw new ArgumentException("Invalid file name", nameof(fileName));
 
                 Result = ZipUtils.ExtractAllNames(Path.Combine(DecompressDir, fileName + ".fil"), password, DecompressDir + ResourceStrings.StringTable.GetParameterName(921170), true, true);
 
