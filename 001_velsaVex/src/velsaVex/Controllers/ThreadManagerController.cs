@@ -34,6 +34,11 @@ namespace velsaVex.Controllers
         static Dictionary<Guid, ThreadInfo> Threads = new Dictionary<Guid, ThreadInfo>();
 
         /// <summary>
+        /// Oggetto di sincronizzazione per l'accesso al dizionario dei processi
+        /// </summary>
+        private static readonly object ThreadsLock = new object();
+
+        /// <summary>
         /// Dizionario delle chiamate di import marche in corso, indicizzato per label marca, con valore l'id della marca. 
         /// Il dizionario serve a impedire import concorrenti della stessa marca (che possono creare problemi nello stesso thread), 
         /// ma consente import contemporanei di marche diverse. La sincronizzazione dei thread è gestita dal ConcurrentDictionary. È 
@@ -131,7 +136,8 @@ namespace velsaVex.Controllers
         {
             var log = new DataExchangeWriteLog() { ErrorID = 5134 };
             log.ProcessName = string.Format(lang.INTL_GENERIC_THR, MethodName ?? lang.INTL_UNKNOWN, GUID);
-            log.ErrorMessage = string.Format(lang.INTL_THREAD_COUNT, Threads?.Count(pr => pr.Value?.Finito == false));
+            lock (ThreadsLock)
+                log.ErrorMessage = string.Format(lang.INTL_THREAD_COUNT, Threads?.Count(pr => pr.Value?.Finito == false));
             log.WriteLogEntry();
 
             try
@@ -148,12 +154,21 @@ namespace velsaVex.Controllers
 
                     var task = new Thread(delegate ()
                     {
-                        method.Invoke(typeAssembly_object, arguments.ToArray());
+                        try
+                        {
+                            method.Invoke(typeAssembly_object, arguments.ToArray());
+                        }
+                        catch (Exception exThread)
+                        {
+                            new DataExchangeWriteLog() { ErrorID = 5299, ProcessName = string.Format(lang.INTL_GENERIC_THR, MethodName ?? lang.INTL_UNKNOWN, GUID), ErrorMessage = exThread.ToString() }.WriteLogEntry();
+                            CompleteThread(GUID, null);
+                        }
                     }
                     );
                     task.SetApartmentState(ApartmentState.STA);
                     task.IsBackground = true;
 
+                    lock (ThreadsLock)
                     Threads.Add(GUID,
                         new ThreadInfo()
                         {
@@ -197,7 +212,8 @@ namespace velsaVex.Controllers
         {
             var log = new DataExchangeWriteLog() { ErrorID = 5285 };
             log.ProcessName = string.Format(lang.INTL_GENERIC_THR, MethodName ?? lang.INTL_UNKNOWN, GUID);
-            log.ErrorMessage = string.Format(lang.INTL_THREAD_COUNT, Threads?.Count(pr => !(pr.Value?.Finito ?? false)) ?? 0);
+            lock (ThreadsLock)
+                log.ErrorMessage = string.Format(lang.INTL_THREAD_COUNT, Threads?.Count(pr => !(pr.Value?.Finito ?? false)) ?? 0);
             log.WriteLogEntry();
 
             try
@@ -214,12 +230,21 @@ namespace velsaVex.Controllers
 
                     var task = new Thread(delegate ()
                     {
-                        method.Invoke(typeAssembly_object, arguments.ToArray());
+                        try
+                        {
+                            method.Invoke(typeAssembly_object, arguments.ToArray());
+                        }
+                        catch (Exception exThread)
+                        {
+                            new DataExchangeWriteLog() { ErrorID = 5298, ErrorMessage = exThread.ToString() }.WriteLogEntry();
+                            CompleteThread(GUID, null);
+                        }
                     }
                                     );
                     task.SetApartmentState(ApartmentState.STA);
                     task.IsBackground = true;
 
+                    lock (ThreadsLock)
                     Threads.Add(GUID,
                         new ThreadInfo()
                         {
@@ -527,8 +552,11 @@ namespace velsaVex.Controllers
             {
                 if (ThreadToGet != null)
                 {
-                    var le = Threads.FirstOrDefault(pr => (pr.Value.Thread != null) && pr.Value.Thread.Equals(ThreadToGet)); //anche la KeyValuePair è un value type e non può essere null
-                    return le.Value;
+                    lock (ThreadsLock)
+                    {
+                        var le = Threads.FirstOrDefault(pr => (pr.Value.Thread != null) && pr.Value.Thread.Equals(ThreadToGet)); //anche la KeyValuePair è un value type e non può essere null
+                        return le.Value;
+                    }
                 }
                 return null;
             }
@@ -613,7 +641,9 @@ namespace velsaVex.Controllers
                 {
                     return;
                 }
-                var RemoveThreads = Threads.Where(pr => pr.Value != null && !pr.Value.Finito).ToList();
+                List<KeyValuePair<Guid, ThreadInfo>> RemoveThreads;
+                lock (ThreadsLock)
+                    RemoveThreads = Threads.Where(pr => pr.Value != null && !pr.Value.Finito).ToList();
 
                 if (RemoveThreads != null && RemoveThreads.Any())
                 {
@@ -640,7 +670,8 @@ namespace velsaVex.Controllers
 
                 }
 
-                RemoveThreads = Threads.Where(pr => pr.Value != null && pr.Value.Finito && DateTime.UtcNow.Subtract(pr.Value.EndDate).TotalSeconds > 30).ToList(); //alcuni sono finiti forzatamente 
+                lock (ThreadsLock)
+                    RemoveThreads = Threads.Where(pr => pr.Value != null && pr.Value.Finito && DateTime.UtcNow.Subtract(pr.Value.EndDate).TotalSeconds > 30).ToList(); //alcuni sono finiti forzatamente 
 
                 if (RemoveThreads != null && RemoveThreads.Count() > 0)
                 {
@@ -676,7 +707,9 @@ namespace velsaVex.Controllers
                     var thr = Threads[Id];
                     thr.Result = null;
                     thr.Thread = null;
-                    var rem = Threads.Remove(Id);
+                    bool rem;
+                    lock (ThreadsLock)
+                        rem = Threads.Remove(Id);
                     
                 }
             }
@@ -736,7 +769,8 @@ namespace velsaVex.Controllers
         {
             get
             {
-                return Threads.Values.Any(pr => pr?.Finito == false);
+                lock (ThreadsLock)
+                    return Threads.Values.Any(pr => pr?.Finito == false);
             }
         }
         #endregion
