@@ -45,8 +45,9 @@ namespace velsaVex.Controllers
             {
                 record = await FindCdrByCallIdAsync(callId, CancellationToken.None);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                System.Diagnostics.Trace.TraceError("Call summary CDR lookup failed for callId " + callId + ": " + ex);
                 record = null;
             }
 
