@@ -51,8 +51,9 @@ Create UNIQUE index IDENTITY_VALUE_IDX on dbo.IQUOTE_SCRIPT_IDENTITY (IDENTITY_V
 
 
 COMMIT TRANSACTION END try BEGIN catch IF @@TRANCOUNT > 0 BEGIN ROLLBACK TRANSACTION
-END catch --checkcollist
+END END catch --checkcollist
 
+IF OBJECT_ID(N'dbo.IQUOTE_SCRIPT_IDENTITY') IS NOT NULL AND NOT EXISTS (SELECT 1 FROM sys.indexes WHERE name = N'IDENTITY_VALUE_IDX' AND object_id = OBJECT_ID(N'dbo.IQUOTE_SCRIPT_IDENTITY'))
 CREATE UNIQUE INDEX IDENTITY_VALUE_IDX on dbo.IQUOTE_SCRIPT_IDENTITY (IDENTITY_VALUE)
 ";
                         if (RunCommand(sql, CommandType.Text))
@@ -235,7 +236,7 @@ end catch
             {
 
                 sql = @"update ALLACCESS.priceadjustment set pa_using_code ='POINT_NET_PRICE' where code = 'POINT_BUY'
-- caught user value not existing
+-- caught user value not existing
 ";
                 if (!RunCommand(sql, CommandType.Text))
                 {
