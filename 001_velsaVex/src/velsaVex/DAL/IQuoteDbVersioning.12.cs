@@ -213,9 +213,9 @@ namespace velsaVex.DAL
                 string rightDirectory = string.Format(@"IQUOTE{0}", IQuoteContext.TENANTIQUOTENAME);
                 var contraryDirectory = Path.GetFileName(directory);
                 // The check compares the folder name with "IQUOTE" plus the tenant name using an
-                // ordinal, case-sensitive StartsWith. The folder names come from the "CEP*" search
+                // ordinal, case-sensitive Contains. The folder names come from the "CEP*" search
                 // above.
-                if (!contraryDirectory.StartsWith(rightDirectory))
+                if (!contraryDirectory.Contains(rightDirectory))
                 {
                   try
                   {
@@ -533,10 +533,16 @@ namespace velsaVex.DAL
         bool bQ2 = RunCommand(Resource1.IQVersioning_Metadata96, System.Data.CommandType.Text);
         bool bQ3 = RunCommand(Resource1.IQVersioning_Metadata97, System.Data.CommandType.Text);
 
+        if (!(bCTA && bPV1 && bPV2 && bPV3 && bPV4 && bPV5 && bPV6 && bP7 && bPV8 && bPV9 && bPVA && bPVB && bPVC && bPVD && bPVE && bPVF
+          && bV1 && bV2 && bV3 && bV4 && bV5 && bV6 && bV7 && bV9 && bVb && bVc && bVd && bVe && bVf && bVg && bVh && bVi
+          && bVk && bVl && bVm && bVn && bVo && bCPQ && bQ1 && bQ2 && bQ3))
+        { return false; }
+
         #endregion
       }
       catch (Exception)
       {
+        return false;
       }
       return true;
     }
