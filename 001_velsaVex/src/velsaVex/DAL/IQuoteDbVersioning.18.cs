@@ -171,10 +171,8 @@ namespace velsaVex.DAL
                 return false;
 
             #region Multopond
-            // Runs after the three scripts above succeed, but it is not awaited. The method
-            // returns true while the migration may still be running, so callers cannot tell
-            // whether it finished or failed. Exceptions thrown inside the task are never observed
-            // here.
+            // Runs after the three scripts above succeed, and the step waits for it to finish.
+            // Exceptions thrown inside the task are rethrown here and reach the caller.
             Task task = Task.Run(() =>
             {
                 // Inside the task the calls run one after the other, so AddPointerLinkToMultopond
@@ -182,6 +180,7 @@ namespace velsaVex.DAL
                 MigrateMultopond();
                 AddPointerLinkToMultopond();
             });
+            task.GetAwaiter().GetResult();
             #endregion
 
             #endregion
