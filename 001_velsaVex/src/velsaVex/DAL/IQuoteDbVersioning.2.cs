@@ -327,12 +327,20 @@ namespace velsaVex.DAL
             try
             {
                 bool IQuoteDbCreationResult = this.RunCommand(Resources.IQuoteDbVersioning._26._0, CommandType.Text);
+                if (IQuoteDbCreationResult == false)
+                    return false;
 
                 bool DBSArgomenti = this.RunCommand(Resources.IQuoteDbVersioning._26._1, CommandType.Text);
+                if (DBSArgomenti == false)
+                    return false;
 
                 bool DBSArgomenti2 = this.RunCommand(Resources.IQuoteDbVersioning._26._2, CommandType.Text);
+                if (DBSArgomenti2 == false)
+                    return false;
 
                 bool DBSArgomenti3 = this.RunCommand(Resources.IQuoteDbVersioning._26._3, CommandType.Text);
+                if (DBSArgomenti3 == false)
+                    return false;
             }
             catch (Exception ex)
             {
