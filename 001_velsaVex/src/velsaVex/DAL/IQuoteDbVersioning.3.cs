@@ -205,46 +205,46 @@ namespace velsaVex.DAL
         }
 
         /// <summary>
-        /// Step 39 runs thirty commands one after another. Each line assigns to bResult, replacing
-        /// the value left by the line before.
+        /// Step 39 runs thirty commands one after another. Each line runs its command only
+        /// while bResult is still true, so the first reported failure skips the rest.
         /// </summary>
         private bool MigrateFromVersion_39()
         {
             try
             {
                 bool bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92109),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92257),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92405),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92553),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92701),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92849),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(92997),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(93145),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(93293),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(93441),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(93589),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(93737),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(93885),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94033),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94181),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94329),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94477),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94625),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94773),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(94921),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95069),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95217),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95365),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95513),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95661),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95809),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(95957),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(96105),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(96253),CommandType.Text);
-                bResult=RunCommand(ResourceStrings.StringTable.GetParameterName(96401),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(92257),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(92405),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(92553),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(92701),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(92849),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(92997),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(93145),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(93293),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(93441),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(93589),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(93737),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(93885),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94033),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94181),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94329),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94477),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94625),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94773),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(94921),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95069),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95217),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95365),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95513),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95661),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95809),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(95957),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(96105),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(96253),CommandType.Text);
+                bResult=bResult&&RunCommand(ResourceStrings.StringTable.GetParameterName(96401),CommandType.Text);
 
-                // This step returns true whenever no exception was thrown.
-                return(true);
+                // This step returns true only when all thirty commands reported success.
+                return(bResult);
             }
             catch(Exception error)
             {
