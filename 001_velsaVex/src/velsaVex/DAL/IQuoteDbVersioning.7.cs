@@ -575,11 +575,18 @@ namespace velsaVex.DAL
             try
             {
                 bool companyInfoResult = RunCommand(ResourceStrings.StringTable.GetParameterName(244256), CommandType.Text);
-                RunCommand(ResourceStrings.StringTable.GetParameterName(244434), CommandType.Text);
+                if (companyInfoResult == false || RunCommand(ResourceStrings.StringTable.GetParameterName(244434), CommandType.Text) == false)
+                {
+                    return false;
+                }
 
                 bool settingResult = RunCommand(ResourceStrings.StringTable.GetParameterName(244618), CommandType.Text);
+                if (settingResult == false)
+                {
+                    return false;
+                }
 
-                // From this script on, every result is checked, and the first false result ends
+                // Every result is checked, and the first false result ends
                 // the method with the later scripts not run.
                 if (RunCommand(ResourceStrings.StringTable.GetParameterName(244802), CommandType.Text) == false)
                 {
