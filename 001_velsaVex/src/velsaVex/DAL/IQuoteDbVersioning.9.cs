@@ -592,7 +592,7 @@ namespace velsaVex.DAL
             try
             {
                 var mRows = RunCommand(ResourceStrings.StringTable.GetParameterName(312020), CommandType.Text);
-                return true;
+                return mRows;
             }
             catch (Exception ex)
             {
