@@ -124,7 +124,7 @@ namespace velsaVex.DAL
                     return 0;
                 }
 
-                string Vers = dt.Rows[0].Field<string>("LibPath");
+                string Vers = Convert.ToString(dt.Rows[0]["LibPath"], CultureInfo.InvariantCulture);
                 Int64 result = 0;
                 // On a failed parse TryParse leaves result at 0, and that 0 is what gets returned.
                 var ret = Int64.TryParse(Vers, out result);
@@ -205,7 +205,7 @@ namespace velsaVex.DAL
                 var cmd = new SqlCommand("select SERVERPROPERTY('MachineName')", connection)
                 {
                     CommandTimeout = 240,
-                    CommandType = CommandType.StoredProcedure
+                    CommandType = CommandType.Text
                 };
                 cmd.Parameters.Clear();
                 var r = cmd.ExecuteReader();
@@ -585,6 +585,7 @@ ALTER COLUMN [LibPath] BIGINT NOT NULL
 
                 cmdStr =
 @"
+IF COL_LENGTH('dbo.ThirdPartyInventoryHeader', 'Id') IS NULL
 ALTER TABLE [dbo].[ThirdPartyInventoryHeader]
 ADD [Id] Int NOT NULL IDENTITY
 ";
