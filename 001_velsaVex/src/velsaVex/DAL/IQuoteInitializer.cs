@@ -297,7 +297,7 @@ namespace velsaVex.DAL
             //WorkgroupUtenti
             context.WorkgroupsUtenti.Add(new velsaVex.Models.WorkgroupUtente()
             {
-                LoginUser = context.LoginUsers.Where(l => l.LogName == "iquote_administrator").FirstOrDefault(),
+                LoginUser = defaultUser,
                 Ruolo = ruoloAdmin,
                 Workgroup = workgroupAdmin
             });
