@@ -142,7 +142,7 @@ namespace velsaVex.DIM
                             AnagraficaIndirizzo AI = UserAnag.RifAnagrafica.Indirizzi.Where(x => x.RifCountry != null && x.Type == TipoIndirizzo.Principale).FirstOrDefault();
                             if (AI == null)
                             {
-                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.CountryNotSetError + "');</script>", true);
+                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.CountryNotSetError + "');</script>", false);
                                 return;
                             }
                             BrandManagementController BMController = new BrandManagementController();
@@ -183,12 +183,12 @@ namespace velsaVex.DIM
                                             var v = RBController.PostRichiestaBrand(Guid.Empty, RB);
                                             if (RB.Id == Guid.Empty)
                                             {
-                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestError + "');</script>", true);
+                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestError + "');</script>", false);
                                                 return;
                                             }
                                             else
                                             {
-                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestSent + "');</script>", true);
+                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestSent + "');</script>", false);
                                                 var vm = SendNewRequestMail(RB, RichiestoDa, LU1, UserAnag.RifAnagrafica);
                                                 ReloadBrands();
                                                 return;
@@ -198,12 +198,12 @@ namespace velsaVex.DIM
                                         {
                                             if (Richieste.Where(x => x.Stato == StatoRichiesta.Accettato).Any())
                                             {
-                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestAlreadyAccepted + "');</script>", true);
+                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestAlreadyAccepted + "');</script>", false);
                                                 return;
                                             }
                                             else if (Richieste.Where(x => x.Stato == null).FirstOrDefault() != null)
                                             {
-                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestAlreadyInPending + "');</script>", true);
+                                                ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestAlreadyInPending + "');</script>", false);
                                                 return;
                                             }
                                             else if (Richieste.Where(x => x.Stato != StatoRichiesta.Accettato).Any())
@@ -218,12 +218,12 @@ namespace velsaVex.DIM
                                                 var v = RBController.PostRichiestaBrand(Guid.Empty, RB);
                                                 if (RB.Id == Guid.Empty)
                                                 {
-                                                    ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestError + "');</script>", true);
+                                                    ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestError + "');</script>", false);
                                                     return;
                                                 }
                                                 else
                                                 {
-                                                    ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestSent + "');</script>", true);
+                                                    ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestSent + "');</script>", false);
                                                     var vm = SendNewRequestMail(RB, RichiestoDa, LU1, UserAnag.RifAnagrafica);
                                                     ReloadBrands();
                                                     return;
@@ -245,7 +245,7 @@ namespace velsaVex.DIM
 
                                     if (WTLC.IsAssigned(UserAnag.RifWorkgroup.Id, Brand.Id))
                                     {
-                                        ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.BrandAlreadyAdded + "');</script>", true);
+                                        ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.BrandAlreadyAdded + "');</script>", false);
                                         return;
                                     }
                                     TenantListinoController TLinoController = new TenantListinoController();
@@ -295,13 +295,13 @@ namespace velsaVex.DIM
                                                 var vc = WTLC.PostWorkgroupTenantListino(Guid.Empty, NEW_WTL);
                                                 if (NEW_WTL.Id == Guid.Empty)
                                                 {
-                                                    ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestError + "');</script>", true);
+                                                    ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestError + "');</script>", false);
                                                     return;
                                                 }
 
                                             }
 
-                                            ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.BrandAdded + "');</script>", true);
+                                            ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.BrandAdded + "');</script>", false);
 
                                             ReloadBrands();
 
