@@ -1044,7 +1044,7 @@ namespace velsaVex.DIM
                             currentListinoMnager.Add(toAdd);
 
                             //Aggiunta nuovo brand management
-                            if (!(currentBrandMnager.Where(c => c.RifBrand != null && c.RifBrand.Id == Listino.RifIdBrand.Id).Any()))
+                            if (!(currentBrandMnager.Where(c => (c.RifBrand != null && c.RifBrand.Id == Listino.RifIdBrand.Id) || c.RifBrand_Id == Listino.RifIdBrand.Id).Any()))
                             {
                                 //Se il listino appartiene ad un brand non creato in precedenza genero il brand association
                                 var newBM = new BrandManagement();
