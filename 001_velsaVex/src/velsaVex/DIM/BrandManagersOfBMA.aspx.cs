@@ -130,7 +130,7 @@ namespace velsaVex.DIM
 
         private bool IsValidEmail(string email)
         {
-            return Regex.IsMatch(email, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,3})+)$", RegexOptions.IgnoreCase);
+            return Regex.IsMatch(email, @"^([\w\.\-]+)@([\w\-]+)((\.(\w){2,})+)$", RegexOptions.IgnoreCase);
 
         }
 
@@ -544,10 +544,10 @@ namespace velsaVex.DIM
                 List<CountrySerializable> selectedCountriesList = (List<CountrySerializable>)this.ViewState["UsersCountries"];
                 List<CountrySerializable> datasource = (List<CountrySerializable>)this.SelectedCountriesDataSource.Select();
 
-                CountrySerializable SelectedCountry = selectedCountriesList.Where(c => c.Id == cmId).FirstOrDefault();
+                CountrySerializable SelectedCountry = selectedCountriesList.Where(c => c.Id == cId).FirstOrDefault();
                 if (SelectedCountry == null)
                 {
-                    SelectedCountry = datasource.Where(c => c.Id == cmId).FirstOrDefault();
+                    SelectedCountry = datasource.Where(c => c.Id == cId).FirstOrDefault();
                     SelectedCountry.Grant = (bool)chkCountry.Value;
                     selectedCountriesList.Add(SelectedCountry);
                 }
@@ -589,10 +589,10 @@ namespace velsaVex.DIM
                 List<BrandManagementSerializable> selectedBrandsList = (List<BrandManagementSerializable>)this.ViewState["UsersBrands"];
                 List<BrandManagementSerializable> datasource = (List<BrandManagementSerializable>)this.SelectedBrandsDataSource.Select();
 
-                var SelectedBrand = selectedBrandsList.Where(c => c.BrandId == cmId).FirstOrDefault();
+                var SelectedBrand = selectedBrandsList.Where(c => c.BrandId == cId).FirstOrDefault();
                 if (SelectedBrand == null)
                 {
-                    SelectedBrand = datasource.Where(c => c.BrandId == cmId).FirstOrDefault();
+                    SelectedBrand = datasource.Where(c => c.BrandId == cId).FirstOrDefault();
                     SelectedBrand.Grant = (bool)chkBrand.Value;
                     selectedBrandsList.Add(SelectedBrand);
                 }
@@ -635,10 +635,10 @@ namespace velsaVex.DIM
                 List<BrandManagementSerializable> selectedBrandsList = (List<BrandManagementSerializable>)this.ViewState["UsersBrands"];
                 List<BrandManagementSerializable> datasource = (List<BrandManagementSerializable>)this.SelectedBrandsDataSource.Select();
 
-                var SelectedBrand = selectedBrandsList.Where(c => c.BrandId == cmId).FirstOrDefault();
+                var SelectedBrand = selectedBrandsList.Where(c => c.BrandId == cId).FirstOrDefault();
                 if (SelectedBrand == null)
                 {
-                    SelectedBrand = datasource.Where(c => c.BrandId == cmId).FirstOrDefault();
+                    SelectedBrand = datasource.Where(c => c.BrandId == cId).FirstOrDefault();
                     SelectedBrand.IsDefault = (bool)chkBrand.Value;
                     selectedBrandsList.Add(SelectedBrand);
                 }
