@@ -72,6 +72,14 @@ namespace velsaVex.DIM
                 TextAnaClienteTelefax.Text = anagrafica.Telefax;
                 TextAnaClienteTelefono.Text = anagrafica.Telefono;
 
+                TextAnaClienteIndirizzoCap.Text = string.Empty;
+                TextAnaClienteIndirizzoLocalita.Text = string.Empty;
+                TextAnaClienteIndirizzoNazione.Text = string.Empty;
+                TextAnaClienteIndirizzoNominativo.Text = string.Empty;
+                TextAnaClienteIndirizzoProvincia.Text = string.Empty;
+                TextAnaClienteIndirizzoSigla.Text = string.Empty;
+                AnaClienteIndirizzoIndirizzo.Text = string.Empty;
+
                 if (anagrafica.Indirizzi != null)
                 {
                     if (anagrafica.Indirizzi.Count > 0)
@@ -394,7 +402,7 @@ namespace velsaVex.DIM
             }
             GridViewDataItemTemplateContainer container = (GridViewDataItemTemplateContainer)checkBox.NamingContainer;
             object guid = DataBinder.Eval(container.DataItem, "Id");
-            checkBox.ClientSideEvents.CheckedChanged = string.Format("function(s, e) {{ CheckedChanged(s, {0}); }}", DataBinder.Eval(container.DataItem, "Id"));
+            checkBox.ClientSideEvents.CheckedChanged = string.Format("function(s, e) {{ CheckedChanged(s, '{0}'); }}", DataBinder.Eval(container.DataItem, "Id"));
         }
 
         protected void GridPendingRequests_DataBound(Object sender, EventArgs e)
