@@ -147,12 +147,12 @@ namespace velsaVex.DIM
 
                 if (!string.IsNullOrEmpty(pageURL))
                 {
-                    if (pageURL.EndsWith("BrandRichieste.aspx") || pageURL.EndsWith("Richieste.aspx") || pageURL.EndsWith("Tickets.aspx") || pageURL.EndsWith("Brands.aspx"))
+                    if (pageURL.EndsWith("BrandRichieste.aspx") || pageURL.EndsWith("/Richieste.aspx") || pageURL.EndsWith("Tickets.aspx") || pageURL.EndsWith("Brands.aspx"))
                     {
                         if (utenteCorrente.Tipo == Enums.TipoUser.BrandManager)
                         {
                             if (pageURL.EndsWith("BrandRichieste.aspx")) pageURL = pageURL.Replace("BrandRichieste.aspx", "RichiestePending.aspx");
-                            if (pageURL.EndsWith("Richieste.aspx")) pageURL = pageURL.Replace("Richieste.aspx", "RichiestePending.aspx");
+                            if (pageURL.EndsWith("/Richieste.aspx")) pageURL = pageURL.Replace("/Richieste.aspx", "/RichiestePending.aspx");
                             if (pageURL.EndsWith("Tickets.aspx")) pageURL = pageURL.Replace("Tickets.aspx", "RichiestePending.aspx");
                             if (pageURL.EndsWith("Brands.aspx")) pageURL = pageURL.Replace("Brands.aspx", "RichiestePending.aspx");
 
