@@ -720,7 +720,7 @@ namespace velsaVex.DIM
                             cmdBrandManagementWorkgroupCloud.CommandType = CommandType.StoredProcedure;
                             var pIDListProva = cmdBrandManagementWorkgroupCloud.Parameters.Add("@BrandId", SqlDbType.UniqueIdentifier);
                             pIDListProva.Direction = ParameterDirection.Input;
-                            pIDListProva.Value = NewPricelistId;
+                            pIDListProva.Value = OldPricelistId;
                             cmdBrandManagementWorkgroupCloud.CommandTimeout = 600;
                             cnBBSectionImportIX.Open();
                             try
