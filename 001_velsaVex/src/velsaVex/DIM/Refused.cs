@@ -83,13 +83,21 @@ namespace velsaVex.DIM
                     this.TextAnaClienteTelefax.Text = anagrafica.Telefax;
                     this.TextAnaClienteTelefono.Text = anagrafica.Telefono;
 
+                    this.TextAnaClienteIndirizzoCap.Text = string.Empty;
+                    this.TextAnaClienteIndirizzoLocalita.Text = string.Empty;
+                    this.TextAnaClienteIndirizzoNazione.Text = string.Empty;
+                    this.TextAnaClienteIndirizzoNominativo.Text = string.Empty;
+                    this.TextAnaClienteIndirizzoProvincia.Text = string.Empty;
+                    this.TextAnaClienteIndirizzoSigla.Text = string.Empty;
+                    this.AnaClienteIndirizzoIndirizzo.Text = string.Empty;
+
                     if (anagrafica.Indirizzi != null)
                     {
 
                         if (anagrafica.Indirizzi.Count > 0)
                         {
                             // Only the first Principale address is shown. If there is none, the
-                            // address labels are not overwritten.
+                            // address labels stay empty.
                             var anagraficaIndirizzo = anagrafica.Indirizzi.Where(c => c.Type == Models.TipoIndirizzo.Principale).FirstOrDefault();
 
                             if (anagraficaIndirizzo != null)
