@@ -354,15 +354,19 @@ namespace velsaVex.DIM
                     SupportTicketDetail dobject = dcontroller.GetFirstDetailForTicket(editedObject.Id);
                     if (dobject != null)
                     {
-                        if (invioMail)
-                        {
-                            bool invioMailnew = SendNewTicketMail(editedObject, dobject, true);
-                        }
-
                         dobject.Content = this.MemoFirstSupportTicketDetail.Text;
                         dobject.RifUtenteModifica = (LoginUser)Session["LoggedUser"];
                         dobject.DataModifica = DateTime.UtcNow;
                         var dres = dcontroller.PutSupportTicketDetail(dobject.Id, dobject);
+                    }
+                }
+
+                if (invioMail)
+                {
+                    SupportTicketDetail firstDetail = new SupportTicketDetailController().GetFirstDetailForTicket(editedObject.Id);
+                    if (firstDetail != null)
+                    {
+                        bool invioMailnew = SendNewTicketMail(editedObject, firstDetail, true);
                     }
                 }
                 ClearValues();
@@ -850,7 +854,7 @@ namespace velsaVex.DIM
 
                 if(NewTicket.Priority == TicketPriority.Critical)
                 {
-                    messageBody += String.Format("<tr><td>Messaggio di Priorità</td><td>{0}</td></tr>", NewTicket.PriorityMessage);
+                    messageBody += String.Format("<tr><td>Messaggio di Priorità</td><td>{0}</td></tr>", HttpUtility.HtmlEncode(NewTicket.PriorityMessage));
                 }
 
                 messageBody += @"<tr><td>Utente</td><td>{5} ({6})</td></tr>
@@ -867,7 +871,7 @@ namespace velsaVex.DIM
 
                 if (firstmsg != null)
                 {
-                    firstmsg = FirstMessage.Content.Replace("<br />", "\r\n");
+                    firstmsg = HttpUtility.HtmlEncode(FirstMessage.Content.Replace("<br />", "\r\n"));
                 }
 
                 messageBody = String.Format(messageBody, NewTicket.PhoneTicket, NewTicket.DataCreazione, NewTicket.Tipo, NewTicket.Product, NewTicket.Priority,
