@@ -136,7 +136,7 @@ namespace velsaVex.DIM
                 {
                     this.LabelPriority.Text = Resources.velsaVexResource.TicketCritical;
 
-                    this.LabelUrgentReason.Text = ticket.PriorityMessage;
+                    this.LabelUrgentReason.Text = Server.HtmlEncode(ticket.PriorityMessage);
                 }
                 else
                 {
@@ -165,7 +165,7 @@ namespace velsaVex.DIM
                 this.LabelCreatorTelephone.Text = anagraficaTicket?.Telefono;
                 this.LabelCreatorAzienda.Text = anagraficaTicket?.Ragionesociale;
 
-                this.LabelSubject.Text = ticket.Subject;
+                this.LabelSubject.Text = Server.HtmlEncode(ticket.Subject);
             }
         }
 
@@ -176,6 +176,7 @@ namespace velsaVex.DIM
             {
                 ScriptManager.RegisterClientScriptBlock(this, GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                 ClearValues();
+                return;
             }
 
             if (IsPageRefresh) 
@@ -589,7 +590,7 @@ namespace velsaVex.DIM
                 {
                     String replacedMessage = Message.Content;
                     if (Message.Content != null)
-                        replacedMessage = ReplaceNewLinesWithBr(Message.Content);
+                        replacedMessage = ReplaceNewLinesWithBr(System.Web.HttpUtility.HtmlEncode(Message.Content));
 
 
                     messageBody = String.Format(Resources.velsaVexResource.NewTicketMessageReplyMessage, Message.RifSupportTicket.PhoneTicket, LoginUserFrom.CognomeNome);
