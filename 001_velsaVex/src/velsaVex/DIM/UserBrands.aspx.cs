@@ -170,6 +170,13 @@ namespace velsaVex.DIM
             if (anagrafica != null)
             {
                 this.PopupAnagraficaWindow.ShowOnPageLoad = true;
+                this.TextAnaClienteIndirizzoCap.Text = string.Empty;
+                this.TextAnaClienteIndirizzoLocalita.Text = string.Empty;
+                this.TextAnaClienteIndirizzoNazione.Text = string.Empty;
+                this.TextAnaClienteIndirizzoNominativo.Text = string.Empty;
+                this.TextAnaClienteIndirizzoProvincia.Text = string.Empty;
+                this.TextAnaClienteIndirizzoSigla.Text = string.Empty;
+                this.AnaClienteIndirizzoIndirizzo.Text = string.Empty;
                 this.TextAnaClienteEmail.Text = anagrafica.Email;
                 this.TextAnaClienteRagioneSociale.Text = anagrafica.Ragionesociale;
                 this.TextWebSite.Text = anagrafica.Website;
@@ -436,7 +443,10 @@ namespace velsaVex.DIM
             LoginController loginController = new LoginController();
             var user = loginController.FindLoginUserById(idAnagraficaUser);
 
-            token.RetrieveTenantIdByUserName(user.LogName);
+            if (user != null)
+            {
+                token.RetrieveTenantIdByUserName(user.LogName);
+            }
             if (!stato.HasValue || (stato.Value == BrandStateUser.Attivo && !grantListiniDeactivateActiveBrand) ||
                 idAnagraficaUser == Guid.Empty || idAnagraficaManager == Guid.Empty ||
                 (stato.Value == BrandStateUser.NonAttivo && hasAcceptedRequest))
@@ -514,6 +524,12 @@ namespace velsaVex.DIM
                         {
                             listini = new List<ListinoWithGrantRevoke>();
                         }
+                    }
+
+                    if (idRequestPendingBrand != Guid.Empty && stato.Value == BrandStateUser.Pending && loginUserBrandManager.Tipo == TipoUser.BrandManager &&
+                        listini.Any(l => l.Listino != null && l.WorkgroupTenantListinoId == null && l.Grant))
+                    {
+                        this.Response.Redirect("Welcome.aspx");
                     }
 
                     foreach (ListinoWithGrantRevoke listino in listini)
@@ -726,24 +742,27 @@ namespace velsaVex.DIM
                         richiestaBrand.RifManager = richiestaManager;
                         richiestaBrand.Stato = StatoRichiesta.Accettato;
 
-                        try
+                        if (richiestaManager != null)
                         {
-                            IHttpActionResult result = richiestaBrandController.PostRichiestaBrand(Guid.Empty, richiestaBrand);
-                            if (richiestaBrand.Id != Guid.Empty)
+                            try
                             {
-                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
-                                    "<script type='text/javascript'>alert('" + Resources.velsaVexResource.PriceListsAdded + "')</script>", false);
+                                IHttpActionResult result = richiestaBrandController.PostRichiestaBrand(Guid.Empty, richiestaBrand);
+                                if (richiestaBrand.Id != Guid.Empty)
+                                {
+                                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
+                                        "<script type='text/javascript'>alert('" + Resources.velsaVexResource.PriceListsAdded + "')</script>", false);
+                                }
+                                else
+                                {
+                                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
+                                        "<script type='text/javascript'>alert('" + Resources.velsaVexResource.AddListsError + "')</script>", false);
+                                }
                             }
-                            else
+                            catch
                             {
                                 ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
                                     "<script type='text/javascript'>alert('" + Resources.velsaVexResource.AddListsError + "')</script>", false);
                             }
-                        }
-                        catch
-                        {
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
-                                "<script type='text/javascript'>alert('" + Resources.velsaVexResource.AddListsError + "')</script>", false);
                         }
                     }
 
