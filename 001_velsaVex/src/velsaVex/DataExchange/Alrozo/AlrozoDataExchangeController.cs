@@ -282,7 +282,7 @@ namespace velsaVex.DataExchange.Alrozo
                 {
                     bool deleted = false;
                     // Any stored article of the brand whose code matches no row's "Codice var"
-                    // exactly (before trimming) is marked deleted and queued with the next
+                    // after trimming trailing spaces is marked deleted and queued with the next
                     // version.
                     foreach (var i in artsDB)
                     {
@@ -291,7 +291,7 @@ namespace velsaVex.DataExchange.Alrozo
                         {
                             string codice = dbr.Field<string>("Codice var");
 
-                            if (i.Key.Equals(codice))
+                            if (i.Key.Equals(codice?.TrimEnd(' ')))
                             {
                                 deleted |= re;
                             }
@@ -974,15 +974,15 @@ namespace velsaVex.DataExchange.Alrozo
         /// <summary>
         /// Fills ValoriLocalizzati from space-separated tokens: a token ending in V is the voltage,
         /// one ending in Hz is the frequency and one ending in W is the power. The tokens come from
-        /// the column name in Colonna, not from the cell value.
+        /// the cell value in Colonna, not from the column name.
         /// </summary>
         private void GetValue(DataRow dr, string Colonna, Dictionary<string, string> ValoriLocalizzati, DataExchange de, ref bool isTrifase)
         {
             object dataColumn = dr[Colonna];
 
-            if (dataColumn == null)
+            if (dataColumn != null && dataColumn != DBNull.Value)
             {
-                List<string> splittedColumn = Colonna.Split(' ').ToList();
+                List<string> splittedColumn = dataColumn.ToString().Split(' ').ToList();
 
                 if (splittedColumn.Count > 0)
                 {
@@ -1267,7 +1267,7 @@ namespace velsaVex.DataExchange.Alrozo
                         AD.LastUpdateVersion = art.LastUpdateVersion;
 
                         // Languages whose cell is empty get no description record.
-                        if (!AD.DescrizBreve.Equals(""))
+                        if (!string.IsNullOrEmpty(AD.DescrizBreve))
                             de.ArticoloDescrizione.Lista.Add(AD);
                     }
                 }
