@@ -324,15 +324,14 @@ namespace velsaVex.DataExchange.Alrozo
                 try
                 {
                     bool isFind = false;
-                    // Runs rows × articles comparisons. The raw cell is compared with Equals, with
-                    // no TrimEnd, so a code with trailing spaces in the table counts as missing
-                    // and its article is marked deleted.
+                    // Runs rows × articles comparisons. The cell is compared with Equals after
+                    // trailing spaces are trimmed, as in the article loop above.
                     foreach (var article in articoli)
                     {
                         isFind = false;
                         foreach (System.Data.DataRow row in products.Rows)
                         {
-                            var code = row.Field<string>("Codice variante");
+                            var code = row.Field<string>("Codice variante")?.TrimEnd(' ');
                             if (article.Key.Equals(code))
                             {
                                 isFind |= AggiornaCancellati;
@@ -1048,6 +1047,7 @@ namespace velsaVex.DataExchange.Alrozo
                     ErrorMessage = ex.Message
                 }.WriteToLog();
                 warnings++;
+                listaProprieta.Clear();
             }
 
             return listaProprieta;
