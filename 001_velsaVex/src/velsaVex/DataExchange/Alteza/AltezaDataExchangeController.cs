@@ -182,11 +182,11 @@ namespace velsaVex.DataExchange.Alteza
 
                             art.CodPnc = "";
                             art.KwRefrigerante = 0;
-                            // A null stored filename never flags a change, because
-                            // null?.Equals(...) == false is false.
-                            imposta |= art.Filephoto?.Equals(prod.Field<string>("Jpeg2")) == false;
+                            // A null stored filename flags a change when the table
+                            // gives a filename.
+                            imposta |= !string.Equals(art.Filephoto, prod.Field<string>("Jpeg2"));
                             art.Filephoto = prod.Field<string>("Jpeg2");
-                            imposta |= art.Filedwg?.Equals(prod.Field<string>("Dwg")) == false;
+                            imposta |= !string.Equals(art.Filedwg, prod.Field<string>("Dwg"));
                             art.Filedwg = prod.Field<string>("Dwg");
                             imposta |= art.RifFornitore != null && forn != null && art.RifFornitore.Id != forn.Id;
                             art.RifFornitore = forn;
@@ -222,7 +222,7 @@ namespace velsaVex.DataExchange.Alteza
                 // CANCELLAZIONE LOGICA PRODOTTI NON IN LISTINO
                 var trovato = false;
                 // The scan is quadratic: every stored code is compared with every table row.
-                // Articles no longer in the table are marked deleted with LastUpdateVersion 1.
+                // Articles no longer in the table are marked deleted with the brand version.
                 foreach (KeyValuePair<string, Articolo> artInDB in artsDB)
                 {
                     trovato = false;
@@ -237,7 +237,7 @@ namespace velsaVex.DataExchange.Alteza
                     if (!trovato)
                     {
                         artInDB.Value.Status = Stato.Cancellato;
-                        artInDB.Value.LastUpdateVersion = 1;
+                        artInDB.Value.LastUpdateVersion = br.LastUpdateVersion;
                         de.Articolo.Lista.Add(artInDB.Value);
                     }
                 }
@@ -767,6 +767,7 @@ namespace velsaVex.DataExchange.Alteza
                         if (item.Proprieta.InternalName.Equals(newItem.Proprieta.InternalName))
                         {
                             // Modifica delle proprietà dell'allacciamento
+                            bool impostaPrima = imposta;
                             imposta = false;
                             imposta |= item.ValueType != newItem.ValueType;
                             item.ValueType = newItem.ValueType;
@@ -804,6 +805,7 @@ namespace velsaVex.DataExchange.Alteza
                                 item.LastUpdateVersion = br.LastUpdateVersion;
                                 de.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(item);
                             }
+                            imposta |= impostaPrima;
                         }
                     }
                 }
@@ -959,10 +961,10 @@ namespace velsaVex.DataExchange.Alteza
 
                     List<DataRow> Articoli = null;
                     // Below level 3, a node directly holds only the rows that have no deeper
-                    // level. At level 3 it holds every row of the group. The key is put into a
-                    // DataTable.Select filter as-is, so a quote in a level name breaks the filter.
+                    // level. At level 3 it holds every row of the group. Quotes in the key are
+                    // doubled for the DataTable.Select filter.
                     if (livello < 3)
-                        Articoli = products.Select(string.Format("Level{0} = '{1}' AND (Level{2} = '' OR Level{2} IS NULL)", livello, level.Key, livello + 1)).ToList();
+                        Articoli = products.Select(string.Format("Level{0} = '{1}' AND (Level{2} = '' OR Level{2} IS NULL)", livello, level.Key.Replace("'", "''"), livello + 1)).ToList();
                     else
                         Articoli = level.ToList();
                     // The list is reversed because InsertNavigationArticles links each new node to
@@ -976,7 +978,7 @@ namespace velsaVex.DataExchange.Alteza
                     {
                         // CopyToDataTable throws on an empty result. It is not empty here because
                         // the group came from this table.
-                        DataTable childs = products.Select(string.Format("Level{0} = '{1}'", livello, level.Key)).CopyToDataTable();
+                        DataTable childs = products.Select(string.Format("Level{0} = '{1}'", livello, level.Key.Replace("'", "''"))).CopyToDataTable();
 
                         // livello is raised for the recursive call and restored afterwards, so
                         // sibling groups keep the current level.
@@ -1362,6 +1364,7 @@ namespace velsaVex.DataExchange.Alteza
             foreach (var item in group)
             {
                 var ListaFileOriginali = new List<string>();
+                ListaFiledaConvertire = new List<string>();
 
                 switch (item.Key.ToUpper())
                 {
@@ -1464,6 +1467,7 @@ namespace velsaVex.DataExchange.Alteza
                 string DestinationPath = Path.Combine(IQuoteContext.LibPath, CartellaDestinazione, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(filename));
                 Directory.CreateDirectory(Path.GetDirectoryName(DestinationPath));
                 string flink = Path.Combine(IQuoteContext.LibPath, CartellaDestinazione, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(FileCustomer));
+                string flink3D = Path.Combine(Path.GetDirectoryName(flink), Path.GetFileNameWithoutExtension(flink) + "-3D.dwg");
 
                 // The comparison copy of the original goes to "Originali" two directory levels
                 // above LibPath. It is filed under the brand description when the parent brand is
@@ -1510,10 +1514,10 @@ namespace velsaVex.DataExchange.Alteza
                                 // The library copy of a changed drawing is stored under the
                                 // "-3D.dwg" name. The check on that name stops a second copy when
                                 // several rows point at the same drawing.
-                                if (!listaFiledaConvertire.Contains(flink.Replace(".dwg", "-3D.dwg")))
+                                if (!listaFiledaConvertire.Contains(flink3D))
                                 {
-                                    listaFiledaConvertire.Add(flink.Replace(".dwg", "-3D.dwg"));
-                                    File.Copy(FileCustomer, flink.Replace(".dwg", "-3D.dwg"), true);
+                                    listaFiledaConvertire.Add(flink3D);
+                                    File.Copy(FileCustomer, flink3D, true);
                                     File.Copy(FileCustomer, DestinationPath, true);
                                 }
 
@@ -1542,12 +1546,12 @@ namespace velsaVex.DataExchange.Alteza
                         try
                         {
                             listaFileControllati.Add(flink);
-                            if (!listaFiledaConvertire.Contains(flink.Replace(".dwg", "-3D.dwg")))
+                            if (!listaFiledaConvertire.Contains(flink3D))
                             {
-                                listaFiledaConvertire.Add(flink.Replace(".dwg", "-3D.dwg"));
+                                listaFiledaConvertire.Add(flink3D);
                                 listaFileOriginali.Add(DestinationPath);
                                 File.Copy(FileCustomer, DestinationPath, true);
-                                File.Copy(FileCustomer, flink.Replace(".dwg", "-3D.dwg"), true);
+                                File.Copy(FileCustomer, flink3D, true);
                             }
                             modificato |= retval;
                         }
