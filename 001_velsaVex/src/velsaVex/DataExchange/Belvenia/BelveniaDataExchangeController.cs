@@ -212,14 +212,13 @@ namespace velsaVex.DataExchange.Belvenia
                         art.VolumeImballo = StringToDouble(row.Field<string>("PackageVolume (m3)"));
                         art.CodPnc = "";
                         art.KwRefrigerante = 0;
-                        // When the stored file name is null, the null-conditional yields null, not
-                        // false. A newly filled picture, CAD or Revit name alone therefore does
-                        // not mark the article as changed.
-                        modificato |= art.Filephoto?.Equals(Path.GetFileName(row.Field<string>("Link to image"))) == false;
+                        // A null stored file name flags a change when the table gives a file
+                        // name.
+                        modificato |= !string.Equals(art.Filephoto, Path.GetFileName(row.Field<string>("Link to image")));
                         art.Filephoto = Path.GetFileName(row.Field<string>("Link to image"));
-                        modificato |= art.Filedwg?.Equals(row.Field<string>("CADBlock")) == false;
+                        modificato |= !string.Equals(art.Filedwg, row.Field<string>("CADBlock"));
                         art.Filedwg = row.Field<string>("CADBlock");
-                        modificato |= art.FileRfa?.Equals(row.Field<string>("RevitFamily")) == false; ;
+                        modificato |= !string.Equals(art.FileRfa, row.Field<string>("RevitFamily")); ;
                         art.FileRfa = row.Field<string>("RevitFamily");
                         // A supplier change counts only when both the old and the new supplier
                         // exist. Filling an empty supplier is written to the entity but does not
@@ -263,7 +262,7 @@ namespace velsaVex.DataExchange.Belvenia
                 if (!flag)
                 {
                     a.Value.Status = Stato.Cancellato;
-                    a.Value.LastUpdateVersion = 1;
+                    a.Value.LastUpdateVersion = br.LastUpdateVersion + 1;
                     de.Articolo.Lista.Add(a.Value);
                 }
             }
@@ -440,7 +439,7 @@ namespace velsaVex.DataExchange.Belvenia
                         ///////////////////////////////////////////////////////////
                         iR++;
                         string code = prod.Field<string>("Code").ToUpper();
-                        Articolo ArtPadre = de.Articolo.Lista.Where(a => a.Codice.Equals(code))?.FirstOrDefault();
+                        Articolo ArtPadre = de.Articolo.Lista.Where(a => string.Equals(a.Codice?.ToUpper(), code))?.FirstOrDefault();
                         if (ArtPadre == null)
                         {
                             Articoli.TryGetValue(code, out ArtPadre);
@@ -708,6 +707,7 @@ namespace velsaVex.DataExchange.Belvenia
                     {
                         if (p.Proprieta.InternalName.Equals(p2.Proprieta.InternalName))
                         {
+                            bool modificatoPrima = modificato;
                             modificato = false;
 
 
@@ -744,6 +744,7 @@ namespace velsaVex.DataExchange.Belvenia
                                 p.LastUpdateVersion = br.LastUpdateVersion;
                                 de.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(p);
                             }
+                            modificato |= modificatoPrima;
                         }
                     }
                 }
@@ -1217,6 +1218,7 @@ namespace velsaVex.DataExchange.Belvenia
             foreach (IGrouping<string, string> FileDaSpostare in FilesPerTipo)
             {
                 List<string> listNecessaryFiles = new List<string>();
+                listaGiuste = new List<string>();
                 // For each handled type, PathFiles is set to the current library folder content.
                 // Errors are ignored, and the previous value stays, for example on the first
                 // import when the folder does not exist yet.
@@ -1298,8 +1300,8 @@ namespace velsaVex.DataExchange.Belvenia
                     CreaFileZipStorico(listaGiuste, DateTime.UtcNow.ToString("yyyyMMdd_HHmm") + "_RevitFamilies_" + brand.Descrizione);
                 }
 
-                // listFile and listaGiuste are shared across the groups, so each later group also
-                // sees the files collected for earlier ones.
+                // listFile is shared across the groups, so each later group also sees the files
+                // collected for earlier ones.
                 CleanUpExchangeFiles(PathFiles, listFile, listNecessaryFiles, ThreadID);
             }
         }
@@ -1332,6 +1334,7 @@ namespace velsaVex.DataExchange.Belvenia
                 Directory.CreateDirectory(Path.GetDirectoryName(filedest));
 
                 string filedest2 = Path.Combine(DAL.IQuoteContext.LibPath, CartellaDestinazione, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(file2));
+                string filedest3D = Path.Combine(Path.GetDirectoryName(filedest2), Path.GetFileNameWithoutExtension(filedest2) + "-3D.dwg");
                 string file2origin;
                 // Brands whose parent is the named company keep their originals under the brand's
                 // description. All other brands use the library folder.
@@ -1383,10 +1386,10 @@ namespace velsaVex.DataExchange.Belvenia
                             {
                                 // The list is keyed on the "-3D" destination, so a block named by
                                 // several rows is copied and converted once.
-                                if (!listaFiledaConvertire.Contains(filedest2.Replace(".dwg", "-3D.dwg")))
+                                if (!listaFiledaConvertire.Contains(filedest3D))
                                 {
-                                    listaFiledaConvertire.Add(filedest2.Replace(".dwg", "-3D.dwg"));
-                                    File.Copy(file2, filedest2.Replace(".dwg", "-3D.dwg"), true);
+                                    listaFiledaConvertire.Add(filedest3D);
+                                    File.Copy(file2, filedest3D, true);
                                     File.Copy(file2, file2origin, true);
                                 }
                                 ret |= modificato;
@@ -1405,12 +1408,12 @@ namespace velsaVex.DataExchange.Belvenia
                         {
                             listaFileControllati.Add(filedest2);
 
-                            if (!listaFiledaConvertire.Contains(filedest2.Replace(".dwg", "-3D.dwg")))
+                            if (!listaFiledaConvertire.Contains(filedest3D))
                             {
-                                listaFiledaConvertire.Add(filedest2.Replace(".dwg", "-3D.dwg"));
+                                listaFiledaConvertire.Add(filedest3D);
                                 listaFileOriginali.Add(file2origin);
                                 File.Copy(file2, file2origin, true);
-                                File.Copy(file2, filedest2.Replace(".dwg", "-3D.dwg"), true);
+                                File.Copy(file2, filedest3D, true);
                             }
                             ret |= modificato;
                         }
