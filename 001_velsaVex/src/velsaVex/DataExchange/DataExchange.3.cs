@@ -14,8 +14,8 @@ namespace velsaVex.DataExchange
 		{
 			Type 												= tmpObj.Type 												; 
 			Brand 												= tmpObj.Brand 											; 
-			// Replaced outright, incoming keys and values only; UnionWith instead keeps the value
-			// already held on a duplicate key.
+			// Replaced outright, incoming keys and values only; UnionWith instead also keeps the
+			// keys held only here.
 			tmpPqLingue											= tmpObj.tmpPqLingue 										;
 			AdminMessage        								= tmpObj.AdminMessage        								;
 			Aggiornamenti       								= tmpObj.Aggiornamenti       								;
@@ -139,13 +139,13 @@ namespace velsaVex.DataExchange
         /// <param name="tmpObj"></param>
         public void UnionWith(velsaVex.DataExchange.DataExchange tmpObj)
 		{
-			// On a key present in both dictionaries, the value already held here is kept and the
-			// incoming one is dropped. Concat puts this instance's pairs first, ToLookup keeps
+			// On a key present in both dictionaries, the incoming value replaces the one already
+			// held here. Concat puts the incoming pairs first, ToLookup keeps
 			// that order within each key, and First takes the earliest. Example: here {"it": A}
-			// and incoming {"it": B, "en": C} give {"it": A, "en": C}. The result is a new
+			// and incoming {"it": B, "en": C} give {"it": B, "en": C}. The result is a new
 			// dictionary that uses the default key comparer. Concat throws if either dictionary is
 			// null, and a null tmpObj throws here, so in both cases no table has been merged yet.
-			tmpPqLingue = tmpPqLingue.Concat(tmpObj.tmpPqLingue).ToLookup(c => c.Key, c => c.Value).ToDictionary(c => c.Key, c => c.First());
+			tmpPqLingue = tmpObj.tmpPqLingue.Concat(tmpPqLingue).ToLookup(c => c.Key, c => c.Value).ToDictionary(c => c.Key, c => c.First());
 			// The tables are merged one after another with no rollback. If one merge throws, the
 			// tables above it are already changed and those below it are not. This method does not
 			// touch Type, Brand, BrandManagement or UserAnagraficaWorkgroup, so they keep the
