@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 namespace velsaVex.DataExchange
@@ -149,14 +150,24 @@ namespace velsaVex.DataExchange
 
                 // Runs on a thread with about 10 MB of stack (10,000,000 bytes) because
                 // serializing deep object graphs recurses deeply.
+                Exception serializeError = null;
                 var thread = new Thread(() => {
                     // qui serializzo
-                    serializer.Serialize(writer, data);
+                    try
+                    {
+                        serializer.Serialize(writer, data);
+                    }
+                    catch (Exception writeError)
+                    {
+                        serializeError = writeError;
+                    }
                 }, maxStackSize: 10000000);
                 thread.Start(); 
                 // The writer is disposed only after Join returns, so the file is complete before
                 // the path is returned.
                 thread.Join();
+                if (serializeError != null)
+                    ExceptionDispatchInfo.Capture(serializeError).Throw();
             }
             finally
             {
