@@ -286,13 +286,26 @@ namespace velsaVex.DataExchange
                 // Json.NET recurses once per nesting level of the entity graph. A stack overflow
                 // cannot be caught and would end the process. Join blocks until the thread is
                 // done, so the writer stays open for the whole run.
+                Exception exSerialize = null;
                 Thread backgroundThread = new Thread(
                     new ThreadStart(() =>
                     {
-                        serializer.Serialize(sw, this);
+                        try
+                        {
+                            serializer.Serialize(sw, this);
+                        }
+                        catch (Exception ex)
+                        {
+                            exSerialize = ex;
+                        }
                     }), 10000000);
                 backgroundThread.Start();
                 backgroundThread.Join();
+
+                if (exSerialize != null)
+                {
+                    throw new Exception(exSerialize.Message, exSerialize);
+                }
             }
 
             string comment = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version + "#" + 130;
