@@ -17,10 +17,15 @@ namespace velsaVex.DataExchange
 
             var StoricoAggiornamenti = _Dc.StoricoAggiornamenti
                 .Where(xx => xx.TipoAggiornamento == TipoAggiornamento.DataBase)
-                .Max(xx => xx.Versione);
-            // No database entries gives null, which counts as version 0; a non-numeric Versione
+                .Select(xx => xx.Versione)
+                .ToList();
+            // No database entries counts as version 0; a non-numeric Versione
             // makes int.Parse throw.
-            int MaxVersioneUpdate = string.IsNullOrEmpty(StoricoAggiornamenti) ? 0 : int.Parse(StoricoAggiornamenti);
+            int MaxVersioneUpdate = StoricoAggiornamenti
+                .Where(v => !string.IsNullOrEmpty(v))
+                .Select(v => int.Parse(v))
+                .DefaultIfEmpty(0)
+                .Max();
 
             // A null LastUpdateVersion never adds an entry.
             if (MaxVersioneUpdate < _B.LastUpdateVersion && _B.LastUpdateVersion.HasValue)
