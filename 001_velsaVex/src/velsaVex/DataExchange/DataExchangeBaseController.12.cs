@@ -109,7 +109,7 @@ namespace velsaVex.DataExchange
                     string tenant = db.CurrentTenant?.Descrizione;
                     string ControllerName = "DataExchange";
                     DataExchangeBaseController obj = this;
-                    object[] parameters = { fileObjectNamecsv, DateTime.UtcNow.ToString("MM-dd-yyyy HH:mm:ss") + " - Deleted Files From : " + brand.Descrizione };
+                    object[] parameters = { new List<string>(fileObjectNamecsv), DateTime.UtcNow.ToString("MM-dd-yyyy HH:mm:ss") + " - Deleted Files From : " + brand.Descrizione };
                     // The log write runs on a managed background thread for this tenant. It gets
                     // the collected file list and the message as its parameters.
                     Guid tid = objThreadManager.NewThread(tenant, ControllerName, obj, parameters);
@@ -130,13 +130,19 @@ namespace velsaVex.DataExchange
                 {
                     bool isDataReadytoTransfer = CheckDataReadytoTransfer(files, ref existingFilesToDelete, item.Value, item.Key, brand, ref fileObjectNamecsv, ref errors, currentThreadId);
                     LogDataExchange(fileObjectNamecsv, DateTime.UtcNow.ToString("MM-dd-yyyy HH:mm:ss") + " - Deleted Files From : " + brand.Descrizione);
-                    TransferReadyFiles(fileObjectNamecsv, 0);
+                    if (isDataReadytoTransfer)
+                    {
+                        TransferReadyFiles(fileObjectNamecsv, 0);
+                    }
                 }
                 else if (item.Key.Equals("Syvono_Logistics"))
                 {
-                    CheckDataReadytoTransfer(files, ref existingFilesToDelete, item.Value, item.Key, brand, ref fileObjectNamecsv, ref errors, currentThreadId);
+                    bool isDataReadytoTransfer = CheckDataReadytoTransfer(files, ref existingFilesToDelete, item.Value, item.Key, brand, ref fileObjectNamecsv, ref errors, currentThreadId);
                     LogDataExchange(fileObjectNamecsv, DateTime.UtcNow.ToString("MM-dd-yyyy HH:mm:ss") + " - Deleted Files From : " + brand.Descrizione);
-                    TransferReadyFiles(fileObjectNamecsv, 0);
+                    if (isDataReadytoTransfer)
+                    {
+                        TransferReadyFiles(fileObjectNamecsv, 0);
+                    }
                 }
                 else if (item.Key.Equals("CashPay"))
                 {
