@@ -298,6 +298,7 @@ namespace velsaVex.DataExchange
 
                 //Creazione del folder di destinazione
                 Directory.CreateDirectory(Path.GetDirectoryName(DestinationFileExcel));
+                Directory.CreateDirectory(Path.GetDirectoryName(DestinationFile));
 
                 ThreadManagerController.IncrementMainProgress(idServer, percentual);
 
