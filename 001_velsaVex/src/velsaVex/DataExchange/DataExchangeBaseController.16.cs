@@ -81,16 +81,21 @@ namespace velsaVex.DataExchange
                 if (!thsd.ValidateArticoliTabelle(Costanti.PartsfileName, iQuoteEntities, PublicIdAgent))
                     throw new Exception(Costanti.XmlFileNotWritten);
 
-                // The |= keeps earlier step codes, so the comparison tests the accumulated value;
-                // once a step has set another bit, a later step returning 2 no longer equals 2 and
-                // does not stop the run.
-                if ((retCode |= thsd.ImportArticles2(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent)) == 2)
+                // The |= keeps earlier step codes, while each step's own result is compared, so a
+                // step returning 2 stops the run whatever bits earlier steps have set.
+                int stepCode = thsd.ImportArticles2(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
+                retCode |= stepCode;
+                if (stepCode == 2)
                     throw new Exception(Costanti.XmlModelsNotCreated);
 
-                if ((retCode |= thsd.ImportArticles(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent)) == 2)
+                stepCode = thsd.ImportArticles(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
+                retCode |= stepCode;
+                if (stepCode == 2)
                     throw new Exception(Costanti.ArticlesDescriptionNotCreated);
 
-                if ((retCode |= thsd.ImportAccessoryLinks(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent)) == 2)
+                stepCode = thsd.ImportAccessoryLinks(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
+                retCode |= stepCode;
+                if (stepCode == 2)
                     throw new Exception(Costanti.ArticlesNotWritten);
 
 
@@ -330,8 +335,9 @@ namespace velsaVex.DataExchange
             }
             catch (Exception ex)
             {
-                // Last stop for every rethrown error. The method still returns retCode as it stood
-                // when the error occurred, not a fixed failure value.
+                // Last stop for every rethrown error. The method returns retCode as it stood
+                // when the error occurred, with the failure code 2 added.
+                retCode |= 2;
                 if (PublicIdAgent != null)
                     new DataExchangeWriteLog(PublicIdAgent, null, true)
                     {
