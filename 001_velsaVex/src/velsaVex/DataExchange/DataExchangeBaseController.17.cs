@@ -41,7 +41,7 @@ namespace velsaVex.DataExchange
                 }
 
                 // Recupero l'elenco di tutti i file da processare
-                var fileNames = Directory.GetFiles(sPathExcel, "Excel", SearchOption.AllDirectories).Where(d => (d.ToLower().EndsWith(".xlsx")) || (d.ToLower().EndsWith(".xls")) || (d.ToLower().EndsWith(".csv"))).ToList();
+                var fileNames = Directory.GetFiles(sPathExcel, "*.*", SearchOption.AllDirectories).Where(d => (d.ToLower().EndsWith(".xlsx")) || (d.ToLower().EndsWith(".xls")) || (d.ToLower().EndsWith(".csv"))).ToList();
                 if (fileNames.Count == 0)
                     return 2;
 
@@ -69,14 +69,17 @@ namespace velsaVex.DataExchange
                 ArticleImportController2 dehp = new ArticleImportController2() { CurrentExchange = CurrentExchange };
                 if (!dehp.CheckAndClearOldSetsDataExchangeAction(iQuote_Globals.SetDataExchange.AllFields.MANUFACTURER_BRAND_FOR_ARTICLES, dbIQuote, currentThreadId))
                     throw new Exception("Errore durante la pulizia dei dati precedenti.");
-                numWarnings = numWarnings | dehp.ImportArticles(ds.Tables["ARTICLES"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
-                if (numWarnings == 2)
+                int stepCode = dehp.ImportArticles(ds.Tables["ARTICLES"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
+                numWarnings = numWarnings | stepCode;
+                if (stepCode == 2)
                     throw new Exception("Foglio dati MAIN non trovato.");
-                numWarnings = numWarnings | dehp.ImportArticleDescriptions(ds.Tables["PRICELIST"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
-                if (numWarnings == 2)
+                stepCode = dehp.ImportArticleDescriptions(ds.Tables["PRICELIST"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
+                numWarnings = numWarnings | stepCode;
+                if (stepCode == 2)
                     throw new Exception("Foglio dati ARTICLES_DESCRIPTION non trovato.");
-                numWarnings = numWarnings | dehp.ImportAccessories(ds.Tables["ARTICLES_DESCRIPTION"], dbIQuote, currentThreadId);
-                if (numWarnings == 2)
+                stepCode = dehp.ImportAccessories(ds.Tables["ARTICLES_DESCRIPTION"], dbIQuote, currentThreadId);
+                numWarnings = numWarnings | stepCode;
+                if (stepCode == 2)
                     throw new Exception("Foglio dati ARTICLES_DESCRIPTION non trovato.");
                 int numArticoli = dehp.ImportBrandRows(ds.Tables["ARTICLES"], gruppoLibrerie, dbIQuote, currentThreadId);
 
@@ -227,6 +230,7 @@ namespace velsaVex.DataExchange
             }
             catch (Exception ex)
             {
+                numWarnings = numWarnings | 2;
                 // LOGGO
                 if (currentThreadId.HasValue)
                     new DataExchangeWriteLog(currentThreadId, null, true) { ProcessName = "ELABORAZIONE Libreria completo", ErrorID = 5978, ErrorMessage = ex.Message }.LogInCoda();
