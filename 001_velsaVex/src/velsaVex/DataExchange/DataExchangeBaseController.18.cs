@@ -41,7 +41,7 @@ namespace velsaVex.DataExchange
                     File.Copy(file, Path.Combine(ExchangeFolder, Path.GetFileName(file)), true);
                 }
                 //Ricerco il file Articoli nella Directory di lavoro
-                string EarFileName = Directory.GetFiles(ExchangeFolder, "LibrarySqlite", SearchOption.AllDirectories).Where(f => Path.GetExtension(f) == ".dbsqlite").FirstOrDefault();
+                string EarFileName = Directory.GetFiles(ExchangeFolder, "LibrarySqlite*", SearchOption.AllDirectories).Where(f => Path.GetExtension(f) == ".dbsqlite").FirstOrDefault();
                 if (String.IsNullOrEmpty(EarFileName)) return 2;
 
                 //Verifico se sono state fatte modifiche al file excel
@@ -56,12 +56,12 @@ namespace velsaVex.DataExchange
                     throw new Exception("File del listino non valido");
                 }
                 //Valida Articoli
-                if ((Result = Result | Importer.ImportArticles(ds.Tables[0], record, db, IDProcesso)) == 2)
+                if (((Result = Result | Importer.ImportArticles(ds.Tables[0], record, db, IDProcesso)) & 2) != 0)
                 {
                     throw new Exception("Errore interno di validazione");
                 }
                 //Valida Descrizioni
-                if ((Result = Result | Importer.ImportArticleDescriptions(ds.Tables[0], record, db, IDProcesso)) == 2)
+                if (((Result = Result | Importer.ImportArticleDescriptions(ds.Tables[0], record, db, IDProcesso)) & 2) != 0)
                 {
                     throw new Exception("Errore interno di validazione");
                 }
