@@ -77,17 +77,19 @@ namespace velsaVex.DataExchange
                 // Results are OR-ed into ret, so a status of 2 from the article import stops the
                 // run through the outer catch. That catch logs the error and returns whatever ret
                 // holds.
-                ret |= importer.ImportArticles(ds.Tables[0], context, brand, jobID);
-                if (ret == 2)
+                int articleResult = importer.ImportArticles(ds.Tables[0], context, brand, jobID);
+                ret |= articleResult;
+                if (articleResult == 2)
                     throw new Exception(ResourceStrings.StringTable.GetParameterName(994960));
 
                 // The description result is OR-ed into the same ret, so a warning from the article
                 // step is kept.
-                ret |= importer.ImportDescriptions(ds.Tables[0], context, brand, jobID);
-                if (ret == 2)
+                int descriptionResult = importer.ImportDescriptions(ds.Tables[0], context, brand, jobID);
+                ret |= descriptionResult;
+                if (descriptionResult == 2)
                     throw new Exception(ResourceStrings.StringTable.GetParameterName(995071));
 
-                int articleResult = importer.ImportArticles(ds.Tables[0], brand, context, jobID);
+                int connectionResult = importer.ImportArticles(ds.Tables[0], brand, context, jobID);
 
                 // The file name carries the old and new version numbers. With LastUpdateVersion 4,
                 // the parts are the description, separator, 4, separator, 5 and then the
