@@ -123,13 +123,13 @@ namespace velsaVex.DataExchange
 
                 // Results are OR-ed together, so a step returning 2 aborts the run, and any
                 // nonzero value from an earlier step is carried into the final result.
-                if ((result |= ixmelixController.ImportArticles(GetTable(StringTable.GetParameterName(998131)), GetTable(StringTable.GetParameterName(998152)), context, processId)) == 2)
+                if (((result |= ixmelixController.ImportArticles(GetTable(StringTable.GetParameterName(998131)), GetTable(StringTable.GetParameterName(998152)), context, processId)) & 2) != 0)
                     throw new Exception(StringTable.GetParameterName(994960));
 
-                if ((result |= ixmelixController.ImportArticleDescriptions(GetTable(StringTable.GetParameterName(998131)), GetTable(StringTable.GetParameterName(998152)), context, processId)) == 2)
+                if (((result |= ixmelixController.ImportArticleDescriptions(GetTable(StringTable.GetParameterName(998131)), GetTable(StringTable.GetParameterName(998152)), context, processId)) & 2) != 0)
                     throw new Exception(StringTable.GetParameterName(995071));
 
-                if ((result |= ixmelixController.ImportAccessoryLinks(GetTable(StringTable.GetParameterName(998181)), GetTable(StringTable.GetParameterName(998196)), context, processId)) == 2)
+                if (((result |= ixmelixController.ImportAccessoryLinks(GetTable(StringTable.GetParameterName(998181)), GetTable(StringTable.GetParameterName(998196)), context, processId)) & 2) != 0)
                     throw new Exception(StringTable.GetParameterName(995209));
 
                 ixmelixController.Import(GetTable(StringTable.GetParameterName(998131)), GetTable(StringTable.GetParameterName(998152)), context, processId);
@@ -201,7 +201,7 @@ namespace velsaVex.DataExchange
 
                 if (!ixmelixController.GenerateMetaFileXml(StringTable.GetParameterName(989827), context, processId)) throw new Exception(StringTable.GetParameterName(994847));
 
-                if ((result |= ixmelixController.ImportNavigation(GetTable(StringTable.GetParameterName(998233)), context, processId)) == 2)
+                if (((result |= ixmelixController.ImportNavigation(GetTable(StringTable.GetParameterName(998233)), context, processId)) & 2) != 0)
                     throw new Exception(StringTable.GetParameterName(996293));
 
                 try
