@@ -35,6 +35,7 @@ namespace velsaVex.DataExchange
                     log.RowNumber = -1;
                     log.ErrorMessage = ex.Message;
                     log.WriteLogEntry();
+                    foreach (var validationResult in ex.EntityValidationErrors) validationResult.Entry.State = EntityState.Detached;
                 }
                 newBrand = db.Brands.Include(p => p.Parent).Where(p => p.Descrizione.Equals(brandName)).FirstOrDefault();
             }
@@ -76,7 +77,7 @@ namespace velsaVex.DataExchange
         {
             try
             {
-                Brand brand = brands.Where(p => p.Parent != null && p.Parent.Descrizione.Equals(Parent.NomeBrandXml) && false).FirstOrDefault();
+                Brand brand = brands.Where(p => p.Parent != null && p.Parent.Descrizione.Equals(Parent.NomeBrandXml)).FirstOrDefault();
                 if (brand != null)
                 {
                     if (!table.ContainsKey(brand.Id))
@@ -90,7 +91,7 @@ namespace velsaVex.DataExchange
                         velsaVex.Controllers.ThreadManagerController.IncrementMainProgress(ThreadId, increment);
                     }
 
-                    InsertBrandRec(CurrentExchange.Brands.Lista, table, null, commandInsert, commandUpdate, ThreadId, ref errorCount, ref count, increment);
+                    InsertBrandRec(CurrentExchange.Brands.Lista, table, brand, commandInsert, commandUpdate, ThreadId, ref errorCount, ref count, increment);
 
                 }
             }
