@@ -144,14 +144,14 @@ namespace velsaVex.DataExchange
                                             // A size of -1 binds the bytes as varbinary(max), so
                                             // large files are not truncated.
                                             dynamic param = myCommand.Parameters.Add("@" + p.Name, SqlDbType.VarBinary, -1);
-                                            param.Value = file;
+                                            param.Value = (object)file ?? System.DBNull.Value;
                                         }
                                         else
                                         {
 
                                             // SqlParameter infers the SQL type from the runtime
                                             // type of the value.
-                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj as Object))));
+                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj as Object) ?? System.DBNull.Value)));
                                         }
                                     }
                                 }
@@ -190,11 +190,11 @@ namespace velsaVex.DataExchange
                                         {
                                             var file = (p.GetValue(obj as Object) as Byte[]);
                                             dynamic param = myCommand.Parameters.Add("@" + p.Name, SqlDbType.VarBinary, -1);
-                                            param.Value = file;
+                                            param.Value = (object)file ?? System.DBNull.Value;
                                         }
                                         else
                                         {
-                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj as Object))));
+                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj as Object) ?? System.DBNull.Value)));
                                         }
                                     }
                                 }
