@@ -152,6 +152,12 @@ namespace velsaVex.DataExchange
                         sqlCommand.Parameters["@" + property.Name].SqlValue = (property.GetValue(obj) ?? DBNull.Value);
                     }
                 }
+                if (sqlCommand.CommandText.StartsWith("UPDATE "))
+                {
+                    if (!sqlCommand.Parameters.Contains("@Id"))
+                        sqlCommand.Parameters.AddWithValue("@Id", DBNull.Value);
+                    sqlCommand.Parameters["@Id"].SqlValue = (obj.GetType().GetProperty("Id").GetValue(obj) ?? DBNull.Value);
+                }
                 int nrRow = sqlCommand.ExecuteNonQuery();
 
             }
