@@ -16,15 +16,14 @@ namespace velsaVex.DataExchange
         /// </summary>
         private void populateDataExchangeTemporaryContent(string NomeBrand, Guid? threadId, IQuoteContext context)
         {
-            // This lookup compares Descrizione exactly and sits outside the try block, so an
-            // unknown brand name makes brand null and the next line throws to the caller.
-            var brand = context.Brands.Where(x => x.Descrizione == NomeBrand).FirstOrDefault();
-            Guid brandId = brand.Id;
+            // This lookup ignores case like the one below and sits outside the try block; an
+            // unknown brand name leaves brandId empty and the step below that reads the brand fails.
+            var brand = context.Brands.Where(x => x.Descrizione.ToUpper() == NomeBrand.ToUpper()).FirstOrDefault();
+            Guid brandId = brand != null ? brand.Id : Guid.Empty;
             ThreadManagerController.Progress(threadId, 0d);
             try
             {
-                // Unlike the lookup above, this one ignores case, so it can match a different row
-                // than the one that supplied brandId.
+                // Like the lookup above, this one ignores case; it also loads the parent brand.
                 var selectedBrand = context.Brands.Include(x => x.Parent).Where(x => x.Descrizione.ToUpper() == NomeBrand.ToUpper()).AsNoTracking().FirstOrDefault();
                 if (selectedBrand.Parent != null)
                 {
@@ -82,15 +81,17 @@ namespace velsaVex.DataExchange
                 CurrentExchange.AllacciamentoArticolo.Lista = context.AllacciamentoArticolo.Include(x => x.Allacciamento).Include(x => x.Articolo).Where(x => x.Articolo.RifBrand.Id == brandId && x.Stato != Models.Stato.Cancellato && x.Articolo.Status != Models.Stato.Cancellato).AsNoTracking().ToList();
                 ThreadManagerController.Progress(threadId, 91.2);
                 CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista = context.ProprietaIstanzeAllacciamentiArticoli.Include(x => x.AllacciamentoArticolo.Articolo).Include(x => x.AllacciamentoArticolo.Allacciamento).Include(x => x.Proprieta).Include(x => x.StrValue.Descrizioni).Where(x => x.AllacciamentoArticolo.Articolo.RifBrand.Id == brandId && x.Status != Models.Stato.Cancellato && x.AllacciamentoArticolo.Stato != Models.Stato.Cancellato && x.AllacciamentoArticolo.Articolo.Status != Models.Stato.Cancellato).AsNoTracking().ToList();
-                // Each localized value used by a property instance is added again to the list
-                // loaded above, so the same value can appear more than once.
+                // Each localized value used by a property instance is added to the list loaded
+                // above unless it is already there.
                 foreach (var istanza in CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista)
                 {
-                    if (istanza.StrValue != null)
+                    if (istanza.StrValue != null && !CurrentExchange.ValoreLocalizzato.Lista.Any(v => v.Id == istanza.StrValue.Id))
                     {
-                        // This query runs once per instance with a StrValue. It is tracked, unlike
-                        // the other loads, and adds null if no row matches.
-                        CurrentExchange.ValoreLocalizzato.Lista.Add(context.ValoriLocalizzati.FirstOrDefault(x => x.Id == istanza.StrValue.Id));
+                        // This query runs once per instance whose StrValue is not yet listed. It is
+                        // tracked, unlike the other loads, and nothing is added if no row matches.
+                        var valore = context.ValoriLocalizzati.FirstOrDefault(x => x.Id == istanza.StrValue.Id);
+                        if (valore != null)
+                            CurrentExchange.ValoreLocalizzato.Lista.Add(valore);
                     }
                 }
                 // Progress steps go up by 4.8, so the last step reaches 100.8, past 100.
