@@ -19,7 +19,12 @@ namespace velsaVex.DataExchange
         internal DataExchange BuildExchange(string brand, IQuoteContext ctx)
         {
             // Ricerca l'id del Brand con il nome specifivato
-            var id = ctx.Brands.Where(b => b.Descrizione == brand).FirstOrDefault().Id;
+            var rifBrand = ctx.Brands.Where(b => b.Descrizione == brand).FirstOrDefault();
+            if (rifBrand == null)
+            {
+                return null;
+            }
+            var id = rifBrand.Id;
 
             // Restituisce lo schema per lo scambio
             CurrentExchange = new DataExchange();
@@ -211,7 +216,7 @@ namespace velsaVex.DataExchange
                                 }
                                 else
                                 {
-                                    obj = x.Next;
+                                    obj = x;
                                     find = false;
                                     CurrentExchange.Navigazione.Lista.ForEach(delegate (Navigazione current) { ricerca(current); });
                                     if (find)
@@ -220,7 +225,7 @@ namespace velsaVex.DataExchange
                                     }
                                     else
                                     {
-                                        obj = y.Next;
+                                        obj = y;
                                         find = false;
                                         CurrentExchange.Navigazione.Lista.ForEach(delegate (Navigazione current) { ricerca(current); });
                                         if (find)
