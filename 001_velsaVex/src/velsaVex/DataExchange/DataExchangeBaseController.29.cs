@@ -69,6 +69,7 @@ namespace velsaVex.DataExchange
             SmtpClient sc = new SmtpClient("pawebmailcluster6.aruba.it")
             {
                 Port = 25,
+                EnableSsl = true,
                 Credentials = new System.Net.NetworkCredential("techsupport@vendor.example", "<SMTP_PASSWORD>")
             };
 
