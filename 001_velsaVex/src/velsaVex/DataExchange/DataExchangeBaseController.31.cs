@@ -83,6 +83,8 @@ namespace velsaVex.DataExchange
 
             try
             {
+                if (CurrentExchange.ValoreLocalizzato.Lista.Count(x => x.Id == idVL) > 0) return true;
+
                 ValoreLocalizzato vl = c.ValoriLocalizzati.Where(x => x.Id == idVL).FirstOrDefault();
                 if (vl == null) throw new Exception(String.Format("Valore localizzato {0}  non esiste", idVL));
 
@@ -90,8 +92,8 @@ namespace velsaVex.DataExchange
                 // left out, but descriptions already added stay in the package.
                 if (!ImportValoreLocalizzatoDescrizione(vl.Id, c)) throw new Exception(String.Format("Valore Localizzato Descrizione {0} non valida", vl.Id));
 
-                // Unlike properties, localized values are added without a duplicate check, so the
-                // same value reached through several links appears once per link.
+                // Like properties, a localized value already in the package is skipped above, so the
+                // same value reached through several links appears only once.
                 CurrentExchange.ValoreLocalizzato.Lista.Add(vl);
 
             }
