@@ -423,9 +423,10 @@ namespace velsaVex.DataExchange
                     MaxRevisione = MaxRevisione < revision2 ? MaxRevisione : revision2;
                 }
                 Version vmax = versionList.Where(f => f.Minor == minor2).FirstOrDefault();
-                // The first path whose text contains the revision digits anywhere is chosen. Its
-                // name comes back without extension, and no match returns "".
-                var fileToSend = AllFilesSearch.Where(f => f.Contains(MaxRevisione.ToString())).FirstOrDefault();
+                // The first path whose parsed version has Major == major2 and that revision is
+                // chosen. Its name comes back without extension, and no match returns "".
+                int idxToSend = versionList.FindIndex(f => f.Major == major2 && f.Revision == MaxRevisione);
+                var fileToSend = idxToSend >= 0 ? AllFilesSearch[idxToSend] : null;
 
                 if (string.IsNullOrEmpty(fileToSend))
                     return "";
