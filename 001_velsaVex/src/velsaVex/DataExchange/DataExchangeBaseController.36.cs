@@ -417,7 +417,7 @@ namespace velsaVex.DataExchange
                 ErrorMessage = "Prquote Lingue Caricato",
                 parameters = sourceFilePath
             }.WriteLogEntry();
-            return returnValue2;
+            return returnValue && returnValue2;
         }
 
         protected bool LoadDescription(Articolo art, DataRow Ramo, DataRow[] TabellaRami, int Versione, IQuoteContext db)
