@@ -187,24 +187,24 @@ namespace velsaVex.DataExchange
                     // errCount is OR-combined across steps, so a 0 or 1 from one step never clears
                     // a 2 from an earlier one.
                     errCount |= dataExchangeController.ImportArticles2(result.Tables[StringTable.GetParameterName(985976)], result.Tables[StringTable.GetParameterName(986039)], b, ctx, fileLogId);
-                    // Only a combined value of exactly 2 aborts the import; any other nonzero
+                    // Any combined value with the 2 bit set aborts the import; any other nonzero
                     // value lets the run continue and is returned to the caller.
-                    if (errCount == 2)
+                    if ((errCount & 2) != 0)
                     {
                         throw new Exception(StringTable.GetParameterName(994960));
                     }
                     errCount |= dataExchangeController.ImportSytavioData(result.Tables[StringTable.GetParameterName(1007416)], result.Tables[StringTable.GetParameterName(986024)], b, ctx, fileLogId);
-                    if (errCount == 2)
+                    if ((errCount & 2) != 0)
                     {
                         throw new Exception(StringTable.GetParameterName(995071));
                     }
                     errCount |= dataExchangeController.ImportBrandArticles(result.Tables[StringTable.GetParameterName(1007603)], b, ctx, fileLogId);
-                    if (errCount == 2)
+                    if ((errCount & 2) != 0)
                     {
                         throw new Exception(StringTable.GetParameterName(995209));
                     }
                     errCount |= dataExchangeController.ImportSytavioRows(result.Tables[StringTable.GetParameterName(1007652)], b, ctx, fileLogId);
-                    if (errCount == 2)
+                    if ((errCount & 2) != 0)
                     {
                         throw new Exception(StringTable.GetParameterName(995345));
                     }
@@ -317,7 +317,7 @@ namespace velsaVex.DataExchange
                         throw new Exception(StringTable.GetParameterName(994847));
                     }
                     errCount |= dataExchangeController.ImportArticles(result.Tables[StringTable.GetParameterName(1007695)], result.Tables[StringTable.GetParameterName(1007708)], b, ctx, fileLogId);
-                    if (errCount == 2)
+                    if ((errCount & 2) != 0)
                     {
                         throw new Exception(StringTable.GetParameterName(996293));
                     }
