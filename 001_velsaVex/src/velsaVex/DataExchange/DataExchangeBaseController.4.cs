@@ -73,6 +73,7 @@ namespace velsaVex.DataExchange
                 return 2;
             }
             CurrentExchange = new DataExchange(DataExchangeType.Article);
+            eec.CurrentExchange = CurrentExchange;
             ReadExcelFiles annex = new ReadExcelFiles();
             DataSet boundObject = new DataSet();
             foreach (var item in files)
