@@ -45,6 +45,10 @@ namespace velsaVex.DataExchange
                 var ftpSettings =await gc.GetFtpNameAdvanced();
                 var FtpUrl = $"{IQuoteContext.FtpName}/{velsaVex.DAL.IQuoteContext.FtpArticoliPath}/{NomeFile}";
                 var PathToSave = Path.Combine(IQuoteContext.LibPath, velsaVex.DAL.IQuoteContext.FtpArticoliPath, NomeFile);
+                if (!IsInsideFolder(Path.Combine(IQuoteContext.LibPath, velsaVex.DAL.IQuoteContext.FtpArticoliPath), PathToSave))
+                {
+                    throw new Exception($"Nome file non valido: {NomeFile}");
+                }
                 await DataExchangeFtp.DownloadFileAsync(FtpUrl, PathToSave, ftpSettings, instance, null, 100);
 
                 if (!File.Exists(PathToSave))
