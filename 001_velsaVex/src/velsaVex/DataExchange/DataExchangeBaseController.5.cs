@@ -242,7 +242,7 @@ namespace velsaVex.DataExchange
 
                 try
                 {
-                    List<string> files = Directory.GetFiles(Path.Combine(DAL.IQuoteContext.LibPath, "LIBRARY", brand.LibraryFolder.Replace("/", @"\")), @"*.*", SearchOption.AllDirectories).ToList();
+                    List<string> files = new List<string>();
                     if (brand.Parent != null)
                     {
                         // Adds the parent's applyon file by path only, without checking it exists.
@@ -333,10 +333,10 @@ namespace velsaVex.DataExchange
                         }
                     }
 
-                    // Cuts LibPath.Length + 1 characters from the front, so a LibPath of 6
-                    // characters drops the first 7. Each list line is then relative to the library
+                    // Cuts LibPath and one separator from the front, counting a trailing separator
+                    // of LibPath only once. Each list line is then relative to the library
                     // root.
-                    string fPath = fInfo.FullName.Substring((DAL.IQuoteContext.LibPath + @"\").Length);
+                    string fPath = fInfo.FullName.Substring(DAL.IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1);
 
                     try
                     {
@@ -478,7 +478,7 @@ namespace velsaVex.DataExchange
                     if (!fInfo.Directory.Name.Contains("CLM_CONNECTIONS"))
                         continue;
 
-                    string fPath = fInfo.FullName.Substring((DAL.IQuoteContext.LibPath + @"\").Length);
+                    string fPath = fInfo.FullName.Substring(DAL.IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1);
 
                     try
                     {
