@@ -76,7 +76,7 @@ namespace velsaVex.DataExchange
                     FileInfo fi = new FileInfo(filePath);
 
                     if (!fi.Directory.FullName.Contains("Local")) continue;
-                    string smallPath = fi.FullName.Substring(IQuoteContext.LibPath.Length + 1);
+                    string smallPath = fi.FullName.Substring(IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1);
 
                     try
                     {
@@ -160,7 +160,7 @@ namespace velsaVex.DataExchange
                 {
                     FileInfo fi = new FileInfo(filePath);
 
-                    string smallPath = fi.FullName.Substring((IQuoteContext.LibPath + "\\").Length);
+                    string smallPath = fi.FullName.Substring(IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1);
 
                     try
                     {
@@ -309,6 +309,8 @@ namespace velsaVex.DataExchange
                                 ProcessName = "Errore: " + e.Message,
                             };
                             w.WriteLogEntry();
+                            myHttpWebResponse.Close();
+                            throw;
                         }
 
                         // Release resources used by HttpWebResponse.
@@ -325,7 +327,7 @@ namespace velsaVex.DataExchange
                         WriteLog.Write($"ImportaAttachments: Downloading file {Filename}");
                         try
                         {
-                            using (System.IO.FileStream output = new FileStream(loc, FileMode.OpenOrCreate, FileAccess.Write))
+                            using (System.IO.FileStream output = new FileStream(loc, FileMode.Create, FileAccess.Write))
                             {
                                 output.Write(barrInput, 0, barrInput.Length);
                                 output.Close();
@@ -336,6 +338,7 @@ namespace velsaVex.DataExchange
                                 ProcessName = $"Download file: callback from {Filename}"
                             };
                             wl.WriteLogEntry();
+                            taskNew = true;
                         }
                         catch (Exception e)
                         {
