@@ -96,13 +96,13 @@ namespace velsaVex.DataExchange
 
                 int rowNum = 0;
 
-                // The map is keyed by Codice. A duplicate code throws here, and the outer empty
-                // catch then ends the method without logging anything.
+                // The map is keyed by Codice. A duplicate code throws here, and the outer catch
+                // then logs it and ends the method.
                 IDictionary<string, velsaVex.Models.Articolo> artsDB = db.Articoli.Include(a => a.RifBrand).Where(a => a.RifBrand != null && a.RifBrand.Id == br.Id && a.Type == velsaVex.Models.TipoArticolo.Articolo).AsNoTracking().ToDictionary(a => a.Codice, a => a);
 
                 DataRow[] rows = products.Select("OutProduction = 'False'");
 
-                foreach (DataRow row in products.Rows)
+                foreach (DataRow row in rows)
                 {
                     try
                     {
@@ -185,7 +185,8 @@ namespace velsaVex.DataExchange
                             Art.Altezza = StringToDouble(row.Field<String>("Height"));
                             Modificato |= Art.Peso != StringToDouble(row.Field<String>("Weight"));
                             Art.Peso = StringToDouble(row.Field<String>("Weight"));
-                            Art.Volume = 0;
+                            Modificato |= Art.Volume != StringToDouble(row.Field<String>("Volume"));
+                            Art.Volume = StringToDouble(row.Field<String>("Volume"));
                             Modificato |= Art.KwGas != StringToDouble(row.Field<String>("Gas_Power"));
                             Art.KwGas = StringToDouble(row.Field<String>("Gas_Power"));
                             Modificato |= Art.KwElettrico != StringToDouble(row.Field<String>("Electrical_Power"));
@@ -256,8 +257,9 @@ namespace velsaVex.DataExchange
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                new DataExchangeWriteLog() { ProcessName = "CreateArticleTable", RowNumber = -1, ErrorMessage = ex.Message }.WriteToLog();
             }
         }
 
@@ -1288,7 +1290,7 @@ namespace velsaVex.DataExchange
 
                             // The same pattern applies one level down, with rows ordered by Lev3
                             // descending.
-                            DataRow[] drSourceRami2 = dtRami.Where(a => a.Field<string>("Lev2").Equals(row2.Field<string>("Lev2")) && !a.Field<string>("Lev3").Equals("")).OrderByDescending(a => a.Field<string>("Lev3")).ToArray();
+                            DataRow[] drSourceRami2 = dtRami.Where(a => a.Field<string>("Lev1").Equals(row2.Field<string>("Lev1")) && a.Field<string>("Lev2").Equals(row2.Field<string>("Lev2")) && !a.Field<string>("Lev3").Equals("")).OrderByDescending(a => a.Field<string>("Lev3")).ToArray();
 
                             Navigazione nL4 = null;
                             string tmp_liv3 = "";
@@ -1331,7 +1333,7 @@ namespace velsaVex.DataExchange
 
                                     // The same pattern applies at the last level, with rows
                                     // ordered by Lev4 descending.
-                                    DataRow[] drSourceRami3 = dtRami.Where(a => a.Field<string>("Lev3").Equals(row3.Field<string>("Lev3")) && !a.Field<string>("Lev4").Equals("")).OrderByDescending(a => a.Field<string>("Lev4")).ToArray();
+                                    DataRow[] drSourceRami3 = dtRami.Where(a => a.Field<string>("Lev1").Equals(row3.Field<string>("Lev1")) && a.Field<string>("Lev2").Equals(row3.Field<string>("Lev2")) && a.Field<string>("Lev3").Equals(row3.Field<string>("Lev3")) && !a.Field<string>("Lev4").Equals("")).OrderByDescending(a => a.Field<string>("Lev4")).ToArray();
 
                                     Navigazione nL5 = null;
                                     string tmp_liv4 = "";
@@ -1530,8 +1532,8 @@ namespace velsaVex.DataExchange
             }
             catch (Exception ex)
             {
-                // The error message uses the Liv columns of the leaf row.
-                new DataExchangeWriteLog() { ProcessName = "AddFoglia", RowNumber = -1, ErrorMessage = string.Format("{0}-{1}-{2}-{3}  {4}", Foglia.Field<string>("Liv1"), Foglia.Field<string>("Liv2"), Foglia.Field<string>("Liv3"), Foglia.Field<string>("Liv4"), ex.Message) }.WriteToLog();
+                // The error message uses the Lev columns of the leaf row.
+                new DataExchangeWriteLog() { ProcessName = "AddFoglia", RowNumber = -1, ErrorMessage = string.Format("{0}-{1}-{2}-{3}  {4}", Foglia.Field<string>("Lev1"), Foglia.Field<string>("Lev2"), Foglia.Field<string>("Lev3"), Foglia.Field<string>("Lev4"), ex.Message) }.WriteToLog();
                 return next;
             }
             return n;
@@ -1642,7 +1644,7 @@ namespace velsaVex.DataExchange
                             List<velsaVex.Models.PrezzoListino> ListaPrezzi = db.PrezziListini.Where(a => a.Articolo.Id == ArtCorr.Id).AsNoTracking().ToList();
 
                             {
-                                foreach (velsaVex.Models.PrezzoListino Art in ListaPrezzi) if (!PrezziInseriti.Contains(Art))
+                                foreach (velsaVex.Models.PrezzoListino Art in ListaPrezzi) if (!PrezziInseriti.Any(p => p.Id == Art.Id))
                                     {
                                         Art.Status = Stato.Cancellato;
                                         de.PrezzoListino.Lista.Add(Art);
@@ -1657,9 +1659,11 @@ namespace velsaVex.DataExchange
                             ArtCorr = art;
                         }
                         
-                        // An existing price is searched only among the prices already queued for
-                        // this list, not in the database.
+                        // An existing price is searched first among the prices already queued for
+                        // this list, then in the database.
                         PrezzoListino prezzolistino = de.PrezzoListino.Lista.Where(p => p.Articolo.Codice == CodiceArticolo && p.Listino.Id == lis.Id).FirstOrDefault();
+                        if (prezzolistino == null)
+                            prezzolistino = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino).Where(p => p.Articolo.Id == art.Id && p.Listino.Id == lis.Id).AsNoTracking().FirstOrDefault();
                         Modificato = false;
 
                         string number = row.Field<String>("Price").Contains(",99") ? "0" : row.Field<String>("Price").Replace(',', '.');
