@@ -75,7 +75,8 @@ namespace velsaVex.DataExchange
 
                     bool nuovo = false;
                     bool modificato = false;
-                    // Brand, tree and articles are reloaded only when the BRAND value changes.
+                    // Brand, tree and articles are reloaded when the BRAND value changes or the
+                    // brand's tree was not found.
                     // Every header here has already been filtered to a single brand.
                     if (BrandName != null && BrandName != dr.Field<string>("BRAND"))
                     {
@@ -86,7 +87,10 @@ namespace velsaVex.DataExchange
 
                         Albero = db.NavigazioniTestate.Include(n => n.Brand).AsNoTracking().FirstOrDefault(n => n.Brand.Id == br.Id);
                         if (Albero == null)
+                        {
+                            BrandName = "";
                             continue;
+                        }
 
                         IQueryable<Articolo> artsDB = db.Articoli.Include(a => a.RifBrand).Where(a => a.RifBrand != null && a.RifBrand.Id == br.Id && a.Codice != null).AsNoTracking();
                         // Keys are upper-cased article codes. Two codes that differ only in case
@@ -214,7 +218,7 @@ namespace velsaVex.DataExchange
 
                 IQueryable<Listino> allPriceLists = db.Listini.Include(b => b.RifIdBrand).Include(b => b.Valuta);
                 List<Listino> allLists = allPriceLists.Where(a => a.RifIdBrand != null && a.RifIdBrand.Id == brand.Id && a.Status != Stato.Cancellato).ToList();
-                List<string> listNames = Headers.Select(a => a.Field<string>("PRICELIST_CODE")).ToList();
+                List<string> listNames = Headers.Select(a => a.Field<string>("PRICELIST_CODE").TrimEnd(' ')).ToList();
                 // Zero lists are kept by name here, because GeneraListinoZero maintains them on
                 // its own.
                 foreach (Listino l in allLists.Where(l => !l.Descrizione.Contains("Zero Pricelist")))
@@ -271,7 +275,7 @@ namespace velsaVex.DataExchange
                     string codicePacco = componente.Key;
                     List<DataRow> codiciComponente = componente.Value;
 
-                    Articolo art = articoli.GetValueOrDefault(codicePacco);
+                    Articolo art = articoli.GetValueOrDefault(codicePacco.Trim().ToUpper());
                     // The bundle must itself be a known article of the brand.
                     if (art == null) remove = true;
                     foreach (DataRow cod in codiciComponente)
