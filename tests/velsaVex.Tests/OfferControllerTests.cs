@@ -145,5 +145,20 @@ namespace velsaVex.Tests
                 Assert.Equal("null", client.GetAsync($"api/OffertaTestata/Checkin/{missing}/{userId}/{Stato.Attivo}").Result.Content.ReadAsStringAsync().Result);
             }
         }
+
+        [Fact]
+        public void GetLastModifiedDatesAnswersEveryIdAskedFor()
+        {
+            Guid userId = TestDatabase.FreshWithUserMario();
+            Guid missing = Guid.NewGuid();
+            using (HttpClient client = Host())
+            {
+                Guid id = NuovaOfferta(client, userId);
+                var ids = new StringContent(JsonConvert.SerializeObject(new[] { id, missing, id }), Encoding.UTF8, "application/json");
+                JObject date = JObject.Parse(client.PostAsync("api/OffertaTestata/GetLastModifiedDates", ids).Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal(JTokenType.Null, date[missing.ToString()].Type);
+                Assert.NotEqual(JTokenType.Null, date[id.ToString()].Type);
+            }
+        }
     }
 }
