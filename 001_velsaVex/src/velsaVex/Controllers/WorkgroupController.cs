@@ -118,7 +118,7 @@ namespace velsaVex.Controllers
                         entity = this.db.Entry(attachedEntity.First());
                     }
                     else
-                        return null;
+                        return NotFound();
                 }
 
                 entity.CurrentValues.SetValues(record);
@@ -142,7 +142,7 @@ namespace velsaVex.Controllers
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
 
                 return StatusCode(HttpStatusCode.NoContent);
