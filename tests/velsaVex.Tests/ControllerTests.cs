@@ -530,5 +530,56 @@ namespace velsaVex.Tests
                 Assert.Equal(grandezzaId, um.Grandezza_Id);
             }
         }
+
+        [Fact]
+        public void ProprietaIstanzaArticoloPutSavesItsValuesArticleAndDescriptions()
+        {
+            TestDatabase.Fresh(true);
+            Guid id, altro, inglese, rosso;
+            using (var db = new IQuoteContext())
+            {
+                var italiano = new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true };
+                var descrizione = new ValoreLocalizzatoDescrizione { Descrizione = "rosso", Lingua = italiano };
+                var proprieta = new ProprietaIstanzaArticolo { Articolo = new Articolo { Codice = "A1" }, ValueType = ValueTypes.TypeString,
+                    StrValue = new ValoreLocalizzato { DescrizioneBase = "rosso", Descrizioni = new List<ValoreLocalizzatoDescrizione> { descrizione } } };
+                var articolo = db.Articoli.Add(new Articolo { Codice = "A2" });
+                var lingua = db.Lingue.Add(new Lingua { Descrizione = "English", DescrizioneBreve = "EN", Lcid = 1033 });
+                db.ProprietaIstanzeArticoli.Add(proprieta);
+                db.SaveChanges();
+                id = proprieta.Id; altro = articolo.Id; inglese = lingua.Id; rosso = descrizione.Id;
+            }
+            // The record as a client sends it back: the stored one with its changes.
+            ProprietaIstanzaArticolo record;
+            using (var db = new IQuoteContext())
+                record = JsonConvert.DeserializeObject<ProprietaIstanzaArticolo>(JsonConvert.SerializeObject(
+                    db.ProprietaIstanzeArticoli.Include(p => p.StrValue.Descrizioni).AsNoTracking().Single(p => p.Id == id),
+                    new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore }));
+            record.Articolo = new Articolo { Id = altro };
+            record.IntValue = 7;
+            record.StrValue.DescrizioneBase = "verde";
+            record.StrValue.Descrizioni.Single().Descrizione = "verde";
+            record.StrValue.Descrizioni.Add(new ValoreLocalizzatoDescrizione { Descrizione = "green", Lingua = new Lingua { Id = inglese } });
+            using (var controller = new ProprietaIstanzaArticoloController(new IQuoteContext()))
+                Assert.Equal(HttpStatusCode.NoContent, Assert.IsType<StatusCodeResult>(controller.PutProprietaIstanzaArticolo(id, record)).StatusCode);
+            using (var db = new IQuoteContext())
+            {
+                var stored = db.ProprietaIstanzeArticoli.Include(p => p.StrValue.Descrizioni).Single(p => p.Id == id);
+                Assert.Equal(altro, stored.Articolo_Id);
+                Assert.Equal(7, stored.IntValue);
+                Assert.Equal("verde", stored.StrValue.DescrizioneBase);
+                Assert.Equal("verde", stored.StrValue.Descrizioni.Single(d => d.Id == rosso).Descrizione);
+                Assert.Equal(inglese, stored.StrValue.Descrizioni.Single(d => d.Id != rosso).Lingua_Id);
+            }
+        }
+
+        [Fact]
+        public void PropertyRoleAndWorkgroupPutsForAMissingIdAreNotFound()
+        {
+            TestDatabase.Fresh(true);
+            Guid id = Guid.NewGuid();
+            using (HttpClient client = TestDatabase.Host())
+                foreach (string controller in new[] { "Proprieta", "ProprietaAnagrafica", "ProprietaArticolo", "ProprietaRevit", "ProprietaTestataOfferta", "RigaCheckout", "Ruolo", "ScaffaleIstanza", "Workgroup" })
+                    Assert.True(HttpStatusCode.NotFound == client.PutAsync("api/" + controller + "/" + id, Json(new { Id = id })).Result.StatusCode, controller);
+        }
     }
 }
