@@ -53,7 +53,7 @@ namespace velsaVex.Controllers
 					}
 					else
 					{
-						return null;
+						return NotFound();
 					}
 				}
 				// SetValues copies scalar properties only, so the navigation references are
