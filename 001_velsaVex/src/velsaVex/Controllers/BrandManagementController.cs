@@ -120,7 +120,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
                 // SetValues copies scalar properties only. The references are set separately
