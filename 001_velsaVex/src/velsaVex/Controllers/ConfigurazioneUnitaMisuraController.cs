@@ -123,7 +123,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
 
