@@ -67,7 +67,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
                 if (record.Tenant != null)
