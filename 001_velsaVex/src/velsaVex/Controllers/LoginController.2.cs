@@ -46,7 +46,7 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        return null;
+                        return NotFound();
                     }
                 }
                 entity.Entity.Parent = record.Parent;
