@@ -52,7 +52,7 @@ namespace velsaVex.Controllers
                     if (linkedit.Count() > 0)
                         entry = db.Entry(linkedit.First());
                     else
-                        return null;
+                        return NotFound();
                 }
 
                 int? oldqt = entry.Entity.Quantita;
