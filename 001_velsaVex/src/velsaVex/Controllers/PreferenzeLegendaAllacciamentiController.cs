@@ -159,7 +159,7 @@ namespace velsaVex.Controllers
 				if (entry.State == EntityState.Detached)
 				{
 					PreferenzeLegendaAllacciamenti databaseEntry = db.PreferenzeLegendeAllacciamenti.Include(preferenzelegendaallacciamenti => preferenzelegendaallacciamenti.LoginUser).Include(preferenzelegendaallacciamenti => preferenzelegendaallacciamenti.Nome.Descrizioni).Include(preferenzelegendaallacciamenti => preferenzelegendaallacciamenti.Workgroup).Include(preferenzelegendaallacciamenti => preferenzelegendaallacciamenti.Tenant).Where(preferenzelegendaallacciamenti => preferenzelegendaallacciamenti.Id == id).AsEnumerable().FirstOrDefault();
-					if (databaseEntry is null) return null;
+					if (databaseEntry is null) return NotFound();
 					entry = db.Entry(databaseEntry);
 				}
 				record.Tenant = entry.Entity.Tenant;
