@@ -374,6 +374,45 @@ namespace velsaVex.Tests
             Assert.Equal("/DIM/Login.aspx", pages.Get("DIM/BrandManagers.aspx", null, true).Location);
         }
 
+        /// <summary>
+        /// An administrator managing a brand with two price lists and a manager under him, granted both lists in the
+        /// dialog and saved by BrandManagers.aspx as its OK button does; the brand links the manager gets.
+        /// </summary>
+        static int BrandLinksOfAManagerGrantedTwoListsOfOneBrand()
+        {
+            var administrator = new LoginUser { Id = Guid.NewGuid(), LogName = "bma.bianchi", Tipo = TipoUser.BrandManagerAdministrator, Status = Stato.Attivo };
+            var manager = new LoginUser { Id = Guid.NewGuid(), LogName = "bm.neri", Tipo = TipoUser.BrandManager, Status = Stato.Attivo, Parent = administrator };
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "SERRAMENTI", Tipo = TipoBrand.System };
+            var lists = new[] { "Base", "Promo" }.Select(d => new Listino { Id = Guid.NewGuid(), Descrizione = d, RifIdBrand = brand, TipoListino = TipoListino.Prezzo, Status = Stato.Attivo }).ToList();
+            using (var db = new IQuoteContext())
+            {
+                db.Configuration.ValidateOnSaveEnabled = false;
+                db.LoginUsers.Add(manager);
+                db.Listini.AddRange(lists);
+                db.BrandManagements.Add(new BrandManagement { Id = Guid.NewGuid(), RifManager = administrator, RifBrand = brand });
+                db.SaveChanges();
+            }
+            var context = new HttpContext(new SimpleWorkerRequest("DIM/BrandManagers.aspx", "", TextWriter.Null));
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("s", new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            HttpContext.Current = context;
+            var page = new velsaVex.DIM.BrandManagers();
+            typeof(velsaVex.DIM.BrandManagers).GetField("SessionGuid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(page, new System.Web.UI.WebControls.HiddenField { Value = "g" });
+            context.Session["_ParentUserId"] = administrator.Id;
+            context.Session["_ModelListListinoManager" + "g"] = lists.Select(l => new velsaVex.BLL.OfferteTestataBLL.ListinoWithGrantRevoke { Grant = true, Listino = new velsaVex.BLL.OfferteTestataBLL.ListinoSerializable { Id = l.Id } }).ToList();
+            Assert.True(page.PutChangedPriceLists(manager));
+            HttpContext.Current = null;
+            using (var db = new IQuoteContext())
+            {
+                return db.BrandManagements.Count(m => m.RifManager_Id == manager.Id && m.RifBrand_Id == brand.Id);
+            }
+        }
+
+        [Fact]
+        public void BrandManagersLinkTheBrandOnceForTwoNewListsOfIt()
+        {
+            Assert.Equal(1, pages.Call(BrandLinksOfAManagerGrantedTwoListsOfOneBrand));
+        }
+
         static Guid StoreBrandUnderRequest()
         {
             using (var db = new IQuoteContext())
