@@ -180,7 +180,7 @@ namespace velsaVex.DIM
                         {
                             velsaVex.Controllers.RichiestaBrandController vgRequestController = new Controllers.RichiestaBrandController();
 
-                            velsaVex.Models.RichiestaBrand vgRequest = vgRequestController.GetRequestById(vgSession);
+                            velsaVex.Models.RichiestaBrand vgRequest = vgRequestController.GetRequestById(vgRequestId);
                             if(vgRequest != null && vgRequest.RifBrand != null)
                             {
                                 if (Session["LoggedUser"] != null)
@@ -504,6 +504,7 @@ namespace velsaVex.DIM
                         {
                             ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script>alert('" + Resources.velsaVexResource.Error + "');</script>", false);
                             ClearValues();
+                            return;
                         }
                     }
 
@@ -791,6 +792,21 @@ namespace velsaVex.DIM
 
                 velsaVex.Models.RichiestaBrand vgRequest = GetEditedObject(IdEditedObject3.Value);
 
+                velsaVex.Models.LoginUser vgLoginUser = Session["LoggedUser"] as velsaVex.Models.LoginUser;
+                if (vgLoginUser == null || vgRequest == null)
+                {
+                    return;
+                }
+                if (!((vgRequest.RifManager != null && vgRequest.RifManager.Id == vgLoginUser.Id)
+                    || vgLoginUser.Tipo == TipoUser.BrandManagerApice || vgLoginUser.Tipo == TipoUser.BrandManagerAdministrator))
+                {
+                    return;
+                }
+                if (vgLoginUser.Tipo == TipoUser.BrandManagerAdministrator && vgRequestController.IsRequestVisibleToUser(vgRequest.Id, vgLoginUser.Id) == false)
+                {
+                    return;
+                }
+
                 if (ComboboxManager.SelectedItem != null && ComboboxManager.SelectedItem.Value != null)
                 {
                     velsaVex.Controllers.LoginController vgLoginController = new Controllers.LoginController();
@@ -928,6 +944,7 @@ namespace velsaVex.DIM
             if (vgAnagraficaElement != null)
             {
                 PopupAnagraficaWindow.ShowOnPageLoad = true;
+                ClearAnagraficaData();
 
                 TextAnaClienteEmail.Text = vgAnagraficaElement.Email;
                 TextAnaClienteRagioneSociale.Text = vgAnagraficaElement.Ragionesociale;
@@ -980,6 +997,7 @@ namespace velsaVex.DIM
             TextAnaClienteIndirizzoNominativo.Text = null;
             TextAnaClienteIndirizzoProvincia.Text = null;
             TextAnaClienteIndirizzoSigla.Text = null;
+            AnaClienteIndirizzoIndirizzo.Text = null;
         }
 
         public string GetRagioneSociale(object RagioneSociale, object NomeCognome)
