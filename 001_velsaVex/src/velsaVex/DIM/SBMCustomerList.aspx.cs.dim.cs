@@ -167,6 +167,13 @@ namespace velsaVex.DIM {
                     var record = controller.FindAnagraficaById(id.GetValueOrDefault());
                     if ((record != null)) {
                         this.PopupAnagraficaWindow.ShowOnPageLoad = true;
+                        this.TextAnaClienteIndirizzoCap.Text = string.Empty;
+                        this.TextAnaClienteIndirizzoLocalita.Text = string.Empty;
+                        this.TextAnaClienteIndirizzoNazione.Text = string.Empty;
+                        this.TextAnaClienteIndirizzoNominativo.Text = string.Empty;
+                        this.TextAnaClienteIndirizzoProvincia.Text = string.Empty;
+                        this.TextAnaClienteIndirizzoSigla.Text = string.Empty;
+                        this.AnaClienteIndirizzoIndirizzo.Text = string.Empty;
                         this.TextAnaClienteEmail.Text = record.Email;
                         this.TextAnaClienteRagioneSociale.Text = record.Ragionesociale;
                         this.TextWebSite.Text = record.Website;
@@ -507,6 +514,10 @@ namespace velsaVex.DIM {
                             if ((((loginUserEdited == null) 
                                         || ((editedBrand == null) || (loginUserLogged == null))))) {
                                 System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
+                                this.LoadRequestsCounters();
+                                this.treeList.DataBind();
+                                this.ClearValues();
+                                return;
                             }
                             LoginUser loginUserManager = null;
                             UserAnagraficaWorkgroup userAnagraficaWg = userAnagraficaWorkgroupController.FindWorkgroupById(loginUserEdited.Id);
@@ -530,7 +541,10 @@ namespace velsaVex.DIM {
                             }
                             if ((loginUserManager == null)) {
                                 System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
+                                this.LoadRequestsCounters();
+                                this.treeList.DataBind();
                                 this.ClearValues();
+                                return;
                             }
                             richiestaBrand.RifBrand = editedBrand;
                             richiestaBrand.RifUser = loginUserEdited;
@@ -561,7 +575,10 @@ namespace velsaVex.DIM {
                                         || ((richiestaBrand != null) 
                                         && richiestaBrand.Stato.HasValue)))) {
                                 System.Web.UI.ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\'javascript\'>alert(\'" + Resources.velsaVexResource.AddListsError + "\');</script>", false);
+                                this.LoadRequestsCounters();
+                                this.treeList.DataBind();
                                 this.ClearValues();
+                                return;
                             }
                             richiestaBrand.Stato = new System.Nullable<velsaVex.Enums.StatoRichiesta>(velsaVex.Enums.StatoRichiesta.Accettato);
                             try {
@@ -630,8 +647,8 @@ namespace velsaVex.DIM {
                                 return;
                             }
                         }
-                        this.IdEditedObject.Value = editedBrandId.ToString();
-                        this.IdEditedObject2.Value = loginUserId.ToString();
+                        this.IdEditedObject.Value = loginUserId.ToString();
+                        this.IdEditedObject2.Value = editedBrandId.ToString();
                         this.IdEditedObject3.Value = brandState.ToString();
                         this.IdEditedObject4.Value = brandStateId.ToString();
                         this.IdEditedObject5.Value = brandStateRequestPendingId.ToString();
@@ -705,7 +722,7 @@ namespace velsaVex.DIM {
             }
             DevExpress.Web.GridViewDataItemTemplateContainer container = ((DevExpress.Web.GridViewDataItemTemplateContainer)(checkBox.NamingContainer));
             object idListino = System.Web.UI.DataBinder.Eval(container.DataItem, "Listino.Id");
-            checkBox.ClientSideEvents.CheckedChanged = string.Format("function(s, e) {{ GridListini.PerformCallback(\'CheckBoxCallback|{0}\'); }}", System.Web.UI.DataBinder.Eval(container.DataItem, "Listino.Id"));
+            checkBox.ClientSideEvents.CheckedChanged = string.Format("function(s, e) {{ GridListini.PerformCallback((s.GetChecked() ? \'CheckBoxCallback|\' : \'CheckBoxUncheckedCallback|\') + \'{0}\'); }}", System.Web.UI.DataBinder.Eval(container.DataItem, "Listino.Id"));
         }
         
         public bool ShowIfLoginUser(object Stato) {
