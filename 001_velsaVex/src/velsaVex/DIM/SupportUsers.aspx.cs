@@ -100,7 +100,7 @@ namespace velsaVex.DIM
         {
             if (string.IsNullOrEmpty(TextBoxEmail.Text) || !CheckIfEmailValid(TextBoxEmail.Text))
             {
-                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.EmailNotValid + "');</script>", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.EmailNotValid + "');</script>", false);
                 return false;
             }
 
@@ -110,7 +110,7 @@ namespace velsaVex.DIM
                 var CheckLogNameResult = TempCont.FindLoginUserByEmailAndType(TextBoxEmail.Text, TipoUser.TicketUser);
                 if (CheckLogNameResult != null)
                 {
-                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.MailAssociatedToUser + "');</script>", true);
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.MailAssociatedToUser + "');</script>", false);
                     return false;
                 }
             }
@@ -120,7 +120,7 @@ namespace velsaVex.DIM
                 var CheckLogNameResult = TempCont.LoginNameExists(TextBoxEmail.Text);
                 if (CheckLogNameResult)
                 {
-                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.MailAssociatedToUser + "');</script>", true);
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.MailAssociatedToUser + "');</script>", false);
                     return false;
                 }
             }
@@ -130,7 +130,14 @@ namespace velsaVex.DIM
 
         private bool CheckIfEmailValid(string EnteredMail)
         {
-            return Regex.IsMatch(EnteredMail, @"([a-zA-Z0-9]+((\.|_)?[a-zA-Z0-9])+){1,}@(([a-zA-Z0-9]\-?)+(\.|_)?){1,}[a-zA-Z]{2,}", RegexOptions.IgnoreCase);
+            try
+            {
+                return Regex.IsMatch(EnteredMail, @"([a-zA-Z0-9]+((\.|_)?[a-zA-Z0-9])+){1,}@(([a-zA-Z0-9]\-?)+(\.|_)?){1,}[a-zA-Z]{2,}", RegexOptions.IgnoreCase, TimeSpan.FromSeconds(1));
+            }
+            catch (RegexMatchTimeoutException)
+            {
+                return false;
+            }
         }
 
         protected void ButtonOK_Click(object sender, EventArgs e)
@@ -170,7 +177,7 @@ namespace velsaVex.DIM
                         Guid Id = DbObject.Id;
                         if (!SendChangePasswordMail(DbObject))
                         {
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.SendMailError + "');</script>", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.SendMailError + "');</script>", false);
                             DbObject.CambioPassword = false;
                             ClearValues();
                             return;
@@ -178,7 +185,7 @@ namespace velsaVex.DIM
                         else
                         {
                             string MailTo = Resources.velsaVexResource.TempMailSendTo + HttpUtility.JavaScriptStringEncode(DbObject.Email);
-                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + MailTo + "');</script>", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + MailTo + "');</script>", false);
                         }
                     }
                     ClearValues();
@@ -377,7 +384,7 @@ namespace velsaVex.DIM
                             }
                             catch
                             {
-                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.ChangePasswordError + "');</script>", true);
+                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + Resources.velsaVexResource.ChangePasswordError + "');</script>", false);
                                 return;
                             }
                             if (!SendChangePasswordMail(val))
@@ -390,7 +397,7 @@ namespace velsaVex.DIM
                             else
                             {
                                 string MailTo =  Resources.velsaVexResource.TempMailSendTo + HttpUtility.JavaScriptStringEncode(val.Email);
-                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + MailTo + "');</script>", true);
+                                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "<script language=\"javascript\">alert('" + MailTo + "');</script>", false);
                             }
                         }
                     }
