@@ -79,19 +79,27 @@ namespace velsaVex.DIM
                 TextAnaClienteTelefax.Text = anagrafica.Telefax;
                 TextAnaClienteTelefono.Text = anagrafica.Telefono;
 
+                TextAnaClienteIndirizzoCap.Text = string.Empty;
+                TextAnaClienteIndirizzoLocalita.Text = string.Empty;
+                TextAnaClienteIndirizzoNazione.Text = string.Empty;
+                TextAnaClienteIndirizzoNominativo.Text = string.Empty;
+                TextAnaClienteIndirizzoProvincia.Text = string.Empty;
+                TextAnaClienteIndirizzoSigla.Text = string.Empty;
+                AnaClienteIndirizzoIndirizzo.Text = string.Empty;
+
                 if (anagrafica.Indirizzi != null)
                 {
                     if (anagrafica.Indirizzi.Count > 0)
                     {
                         // Only the first Principale address is shown. If there is none, the
-                        // address labels are not cleared and keep any earlier text.
+                        // address labels stay empty.
                         var indirizzo = anagrafica.Indirizzi.Where(c => c.Type == TipoIndirizzo.Principale).FirstOrDefault();
                         if (indirizzo != null)
                         {
                             TextAnaClienteIndirizzoCap.Text = indirizzo.Cap;
                             TextAnaClienteIndirizzoLocalita.Text = indirizzo.Localita;
 
-                            // Without a country, the country label keeps its previous text.
+                            // Without a country, the country label stays empty.
                             if (indirizzo.RifCountry != null)
                             {
                                 TextAnaClienteIndirizzoNazione.Text = indirizzo.RifCountry.Descrizione;
