@@ -511,5 +511,57 @@ namespace velsaVex.Tests
         {
             Assert.Equal(new[] { "OF-2024-8" }, pages.Call(OffersOfAnOpportunityInTwoWorkgroupsForTheReaderOfOne));
         }
+        static Guid StoreTicketWithMarkupInTheSubject()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var ticket = new SupportTicket { Id = Guid.NewGuid(), PhoneTicket = 41234, Subject = "<b>Porta</b> bloccata", Priority = TicketPriority.Normal, DataCreazione = DateTime.Now };
+                db.SupportTickets.Add(ticket);
+                db.SaveChanges();
+                return ticket.Id;
+            }
+        }
+
+        [Fact]
+        public void TicketsDetailsShowTheSubjectAsText()
+        {
+            Guid ticket = pages.Call(StoreTicketWithMarkupInTheSubject);
+            var answer = pages.Get("DIM/TicketsDetails.aspx", "id=" + ticket, true);
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(200, answer.Status);
+            Assert.Contains("&lt;b&gt;Porta&lt;/b&gt; bloccata", answer.Body);
+        }
+
+        /// <summary>A brand manager with a request waiting for his answer: his id and the request's.</summary>
+        static Guid[] StoreRequestWaitingForTheManager()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var manager = new LoginUser { Id = Guid.NewGuid(), LogName = "bm.neri", Tipo = TipoUser.BrandManager, Status = Stato.Attivo };
+                var customer = new LoginUser { Id = Guid.NewGuid(), LogName = "cliente.neri", Tipo = TipoUser.Customer, Status = Stato.Attivo };
+                var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "NERI", Label = "Neri Infissi", Tipo = TipoBrand.System };
+                var request = new RichiestaBrand { Id = Guid.NewGuid(), RifBrand = brand, RifUser = customer, RifManager = manager, Data_Richiesta = DateTime.Now };
+                db.RichiesteBrand.Add(request);
+                db.SaveChanges();
+                return new[] { manager.Id, request.Id };
+            }
+        }
+
+        static string[] CustomersOfRefusedRequests()
+        {
+            using (var db = new IQuoteContext())
+            {
+                return db.RichiesteBrand.Where(r => r.Stato == StatoRichiesta.Rifiutato).Select(r => r.RifUser.LogName).ToArray();
+            }
+        }
+
+        [Fact]
+        public void PendingRefusesTheRequestOfTheLinkItsManagerOpens()
+        {
+            Guid[] stored = pages.Call(StoreRequestWaitingForTheManager);
+            // The grids' rebinding after the answer needs the columns of the real markup, which the page's stand-in lacks.
+            pages.GetAs("DIM/Pending.aspx", "RequestId=" + stored[1] + "&SessionGuid=" + Guid.NewGuid() + "&ShowDetail=false", stored[0]);
+            Assert.Contains("cliente.neri", pages.Call(CustomersOfRefusedRequests));
+        }
     }
 }
