@@ -127,13 +127,13 @@ namespace velsaVex.DataExchange.Soldalin
                         Art.PesoImballo = StringToDouble(prod.Field<string>("Gross Weight"));
                         Art.CodPnc = "";
                         Art.KwRefrigerante = 0;
-                        // A null stored file name is never reported as a change here, although the
-                        // new value is still assigned.
-                        Changed2 |= Art.Filephoto?.Equals(prod.Field<string>("Photo")) == false;
+                        // A null stored file name is reported as a change when the sheet gives a
+                        // file name.
+                        Changed2 |= !string.Equals(Art.Filephoto, prod.Field<string>("Photo"));
                         Art.Filephoto = prod.Field<string>("Photo");
-                        Changed2 |= Art.Filedwg?.Equals(prod.Field<string>("CAD (dwg)")) == false;
+                        Changed2 |= !string.Equals(Art.Filedwg, prod.Field<string>("CAD (dwg)"));
                         Art.Filedwg = prod.Field<string>("CAD (dwg)");
-                        Changed2 |= Art.FileRfa?.Equals(prod.Field<string>("BIM Revit (rfa)")) == false;
+                        Changed2 |= !string.Equals(Art.FileRfa, prod.Field<string>("BIM Revit (rfa)"));
                         Art.FileRfa = prod.Field<string>("BIM Revit (rfa)");
                         Changed2 |= Art.RifFornitore != null && forn != null && Art.RifFornitore.Id != forn.Id;
                         Art.RifFornitore = forn;
@@ -1231,6 +1231,7 @@ namespace velsaVex.DataExchange.Soldalin
             foreach (var fext in filesGroupedByEtensions)
             {
                 List<string> lista = new List<string>();
+                originals = new List<string>();
                 switch (fext.Key.ToUpper())
                 {
                     case ".DWG":
@@ -1312,7 +1313,7 @@ namespace velsaVex.DataExchange.Soldalin
                 }
                 // Runs after every extension group. listaFiles keeps its value from the previous
                 // group when the current one is not a known type or its library folder cannot be
-                // listed. filesCad and originals accumulate across all groups.
+                // listed. filesCad accumulates across all groups.
                 CleanUpExchangeFiles(listaFiles, filesCad, lista, ThreadID);
             }
         }
