@@ -169,9 +169,8 @@ namespace velsaVex.DataExchange.Soldalin
                 if (esiste == false)
                 {
                     item.Value.Status = Stato.Cancellato;
-                    // Deleted articles are stamped with version 1, not the brand's current
-                    // version.
-                    item.Value.LastUpdateVersion = 1;
+                    // Deleted articles are stamped with the brand's version, as changed ones are.
+                    item.Value.LastUpdateVersion = br.LastUpdateVersion;
                     de.Articolo.Lista.Add(item.Value);
                 }
             }
@@ -1344,6 +1343,7 @@ namespace velsaVex.DataExchange.Soldalin
                 string pathDestinazione = Path.Combine(IQuoteContext.LibPath, CartellaDestinazione, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(nomeFile));
                 Directory.CreateDirectory(Path.GetDirectoryName(pathDestinazione));
                 string idx = Path.Combine(IQuoteContext.LibPath, CartellaDestinazione, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(pathCustomer));
+                string idx3D = Path.Combine(Path.GetDirectoryName(idx), Path.GetFileNameWithoutExtension(idx) + "-3D.dwg");
 
                 // The archive folder depends on the parent brand. It is the brand's LibraryFolder
                 // unless the parent has the one description checked here, in which case it is the
@@ -1392,12 +1392,12 @@ namespace velsaVex.DataExchange.Soldalin
                                 // The "-3D" path also serves as a per-run guard. When several rows
                                 // name the same drawing, it is copied and queued for conversion
                                 // only once.
-                                if (!listaFiledaConvertire.Contains(idx.Replace(".dwg", "-3D.dwg")))
+                                if (!listaFiledaConvertire.Contains(idx3D))
                                 {
-                                    listaFiledaConvertire.Add(idx.Replace(".dwg", "-3D.dwg"));
+                                    listaFiledaConvertire.Add(idx3D);
                                     // The overwrite flag is true, so an existing library copy is
                                     // replaced and no error is raised.
-                                    File.Copy(pathCustomer, idx.Replace(".dwg", "-3D.dwg"), true);
+                                    File.Copy(pathCustomer, idx3D, true);
                                     File.Copy(pathCustomer, pathDestinazione, true);
                                 }
                                 result |= Changed;
@@ -1413,12 +1413,12 @@ namespace velsaVex.DataExchange.Soldalin
                             // When the archive copy is missing, the file is queued and copied to
                             // both targets unconditionally. The library copy is written under the
                             // "-3D" name.
-                            if (!listaFiledaConvertire.Contains(idx.Replace(".dwg", "-3D.dwg")))
+                            if (!listaFiledaConvertire.Contains(idx3D))
                             {
-                                listaFiledaConvertire.Add(idx.Replace(".dwg", "-3D.dwg"));
+                                listaFiledaConvertire.Add(idx3D);
                                 listaFileOriginali.Add(pathDestinazione);
                                 File.Copy(pathCustomer, pathDestinazione, true);
-                                File.Copy(pathCustomer, idx.Replace(".dwg", "-3D.dwg"), true);
+                                File.Copy(pathCustomer, idx3D, true);
                             }
                             result |= Changed;
                         }
