@@ -247,8 +247,8 @@ namespace velsaVex.DataExchange.Diamond
                 if (!found)
                 {
                     item.Value.Status = Stato.Cancellato;
-                    // Deleted articles get version 1, not the brand version.
-                    item.Value.LastUpdateVersion = 1;
+                    // Deleted articles get the brand version, as changed ones do.
+                    item.Value.LastUpdateVersion = br.LastUpdateVersion;
                     de.Articolo.Lista.Add(item.Value);
                 }
             }
