@@ -266,8 +266,8 @@ namespace velsaVex.DataExchange.Lapis
                         if (!treovato)
                         {
                             item.Value.Status = Stato.Cancellato;
-                            // Cancelled articles get version 1 and not the brand's next version.
-                            item.Value.LastUpdateVersion = 1;
+                            // Cancelled articles get the brand's next version, as changed ones do.
+                            item.Value.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             de.Articolo.Lista.Add(item.Value);
                         }
                     }
