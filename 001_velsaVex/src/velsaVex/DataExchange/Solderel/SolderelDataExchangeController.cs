@@ -233,7 +233,7 @@ namespace velsaVex.DataExchange.Solderel
                     {
                         //cancellare modello
                         art2.Value.Status = Stato.Cancellato;
-                        art2.Value.LastUpdateVersion = 1;
+                        art2.Value.LastUpdateVersion = br.LastUpdateVersion;
                         de.Articolo.Lista.Add(art2.Value);
                     }
                 }
