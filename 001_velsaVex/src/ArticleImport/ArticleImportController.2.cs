@@ -320,9 +320,9 @@ namespace ArticleImport
                         // deleted and queued. This also applies to codes whose rows failed to
                         // parse, as long as the code field itself matched.
                         existing.Value.Status = Stato.Cancellato;
-                        // Deleted articles get LastUpdateVersion 1, not the brand's version that
-                        // created and updated articles receive.
-                        existing.Value.LastUpdateVersion = 1;
+                        // Deleted articles get the brand's version that created and updated
+                        // articles receive.
+                        existing.Value.LastUpdateVersion = brand.LastUpdateVersion;
                         CurrentExchange.Articolo.Lista.Add(existing.Value);
                     }
                 }
