@@ -302,7 +302,7 @@ namespace ArticleImport
                             // Articles absent from the file are not removed. They are flagged as
                             // deleted and queued like any other change.
                             pair.Value.Status = Stato.Cancellato;
-                            pair.Value.LastUpdateVersion = 1;
+                            pair.Value.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             CurrentExchange.Articolo.Lista.Add(pair.Value);
                         }
                     }
