@@ -192,9 +192,9 @@ namespace ArticleImport
                 }
                 if (!found) {
                     entry.Value.Status = new Nullable<velsaVex.Models.Stato>(velsaVex.Models.Stato.Cancellato);
-                    // Deleted articles get LastUpdateVersion 1 rather than brand.LastUpdateVersion
-                    // + 1 as created or changed ones do.
-                    entry.Value.LastUpdateVersion = 1;
+                    // Deleted articles get brand.LastUpdateVersion + 1 as created or changed ones
+                    // do.
+                    entry.Value.LastUpdateVersion = brand.LastUpdateVersion + 1;
                     CurrentExchange.Articolo.Lista.Add(entry.Value);
                 }
             }
