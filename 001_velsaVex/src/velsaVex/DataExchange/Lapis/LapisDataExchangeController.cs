@@ -248,14 +248,13 @@ namespace velsaVex.DataExchange.Lapis
                 {
                     bool treovato = false;
                     // Any stored article whose code is in no row is marked cancelled. The codes
-                    // here are compared untrimmed, so a row whose code has trailing spaces still
-                    // counts the stored article as missing.
+                    // here are compared after trimming trailing spaces, as in the article loop.
                     foreach (var item in ArtsDB)
                     {
                         treovato = false;
                         foreach (DataRow dr in products.Rows)
                         {
-                            string codiceProdotto = dr.Field<string>("L01_Codice");
+                            string codiceProdotto = dr.Field<string>("L01_Codice")?.TrimEnd(' ');
                             if (item.Key.Equals(codiceProdotto))
                             {
                                 treovato |= si;
