@@ -243,7 +243,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                                 flagFound = false;
                                 foreach (DataRow product in products.Rows)
                                 {
-                                    string CodiceProdotto = product.Field<string>(AnagraficaCodice);
+                                    string CodiceProdotto = product.Field<string>(AnagraficaCodice)?.TrimEnd(' ');
                                 if (entry.Key.Equals(CodiceProdotto))
                                 {
                                     flagFound = flagFound || isModified;
