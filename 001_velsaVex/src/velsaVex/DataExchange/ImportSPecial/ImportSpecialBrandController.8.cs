@@ -54,6 +54,7 @@ namespace velsaVex.DataExchange.ImportSPecial
             foreach (var item in filesCustomerforExtention)
             {
                 List<string> listaFileOriginaliPerConversionecADBLOCKSTemp = new List<string>();
+                listaFileOriginaliPerConversionecADBLOCKS = new List<string>();
 
                 // Extensions not listed below are ignored but still go through the deletion step.
                 switch (item.Key.ToUpper())
