@@ -1544,6 +1544,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                 foreach (var files in fileGruppi)
                 {
                     List<string> listaFiledaConvertire1 = new List<string>();
+                    listaFileOriginali = new List<string>();
                     switch (files.Key.ToUpper())
                     {
                         case ".DWG":
