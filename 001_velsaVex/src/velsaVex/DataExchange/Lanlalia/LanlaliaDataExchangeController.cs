@@ -828,7 +828,9 @@ namespace velsaVex.DataExchange.Lanlalia
                     {
                         if (p.Proprieta.InternalName.Equals(prop.Proprieta.InternalName))
                         {
-                            // The flag is reset for each matched property before it is compared.
+                            // The flag is reset for each matched property before it is compared,
+                            // and the earlier changes are added back afterwards.
+                            bool isChangedBefore = isChanged;
                             isChanged = false;
                             isChanged |= !p.ValueType.Equals(prop.ValueType);
                             p.ValueType = prop.ValueType;
@@ -864,6 +866,7 @@ namespace velsaVex.DataExchange.Lanlalia
                                 p.LastUpdateVersion = br.LastUpdateVersion;
                                 de.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(p);
                             }
+                            isChanged |= isChangedBefore;
                         }
                     }
                 }
