@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
 using System.Linq;
 using velsaVex.DAL;
@@ -70,6 +72,53 @@ namespace velsaVex.Tests
             Assert.Equal(2, exchange.TipoAllacciamento.Lista.Count);
             Assert.Equal(2, exchange.ProprietaTipoAllacciamento.Lista.Count);
             Assert.Equal(property.Id, exchange.Proprieta.Lista.Single().Id);
+        }
+
+        #endregion
+
+        #region Price list import of a brand (DataExchangeListsImport.ListsImport)
+
+        static DataTable Table(string[] columns, params string[][] rows)
+        {
+            var table = new DataTable();
+            foreach (string column in columns)
+                table.Columns.Add(column, typeof(string));
+            foreach (string[] row in rows)
+                table.Rows.Add(row);
+            return table;
+        }
+
+        [Fact]
+        public void PriceListImportKeepsAListWhoseHeaderCodeHasTrailingSpaces()
+        {
+            TestDatabase.Fresh(true);
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "LISTINI", Label = "LISTINI", LastUpdateVersion = 1 };
+            var tree = new NavigazioneTestata { Id = Guid.NewGuid(), Brand = brand };
+            var euro = new Valuta { Id = Guid.NewGuid(), Sigla = "EUR" };
+            var article = new Articolo { Id = Guid.NewGuid(), Codice = "A1", RifBrand = brand, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            var list = new Listino { Id = Guid.NewGuid(), Descrizione = "L1", RifIdBrand = brand, Albero = tree, Valuta = euro, TipoListino = TipoListino.Prezzo,
+                DataValidita = new DateTime(2030, 12, 31), Class = "C", Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                db.PrezziListini.Add(new PrezzoListino { Id = Guid.NewGuid(), Articolo = article, Listino = list, Prezzo = 10, Status = Stato.Attivo });
+                db.SaveChanges();
+            }
+            // The brand's folder of list files in the library.
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(IQuoteContext.LibPath, "Db", brand.LibraryFolder));
+            DataTable header = Table(new[] { "BRAND", "PRICELIST_CODE", "CURRENCY", "EXPIRATION_DATE", "COMPANY", "TYPE" }, new[] { "LISTINI", "L1  ", "EUR", "31/12/2030", "C", "0" });
+            DataTable prices = Table(new[] { "PRICELIST_CODE", "PRODUCT_CODE", "GROSS_PRICE" }, new[] { "L1", "A1", "10" });
+            DataTable bundles = Table(new[] { "CodComposition", "CodComponent", "Qty" });
+            int warning = 0;
+
+            List<string> files = new DataExchangeListsImport().ListsImport(header, prices, bundles, brand, null, ref warning);
+
+            // The list named by the header is still in the import: no file written carries it deleted.
+            foreach (string file in files)
+            {
+                var written = new DataExchange.DataExchange();
+                written.ReadXml(file);
+                Assert.DoesNotContain(written.Listino.Lista, l => l.Id == list.Id && l.Status == Stato.Cancellato);
+            }
         }
 
         #endregion
