@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Data.Entity;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,8 @@ using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using velsaVex.DAL;
 using velsaVex.DataExchange;
+using velsaVex.DataExchange.Alrozo;
+using velsaVex.DataExchange.Belvenia;
 using velsaVex.DataExchange.Ixmelix;
 using velsaVex.Models;
 using Xunit;
@@ -201,6 +204,70 @@ namespace velsaVex.Tests
                 Anagrafica supplier = db.Anagrafiche.Single(x => x.Ragionesociale == "Fornitore");
                 Assert.All(articles, a => Assert.Equal(supplier.Id, a.RifFornitore_Id));
             }
+        }
+
+        #endregion
+
+        #region Brand article steps (Alrozo, Belvenia CreateArticle...Table)
+
+        /// <summary>A table of the given columns, one row per code: the code column holds the code, the others are empty.</summary>
+        static DataTable Sheet(string codeColumn, string[] columns, params string[] codes)
+        {
+            var table = new DataTable();
+            foreach (string column in columns)
+                table.Columns.Add(column, typeof(string));
+            foreach (string code in codes)
+                table.Rows.Add(columns.Select(c => c == codeColumn ? code : "").ToArray<object>());
+            return table;
+        }
+
+        static Articolo StoredArticle(Brand brand, string code)
+        {
+            var article = new Articolo { Id = Guid.NewGuid(), Codice = code, Modello = code, RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(article);
+                db.SaveChanges();
+            }
+            return article;
+        }
+
+        [Fact]
+        public void AlrozoArticleStepKeepsAnArticleWhoseSheetCodeHasTrailingSpaces()
+        {
+            Brand brand = FreshBrand("ALROZO");
+            Articolo stored = StoredArticle(brand, "AL-1");
+            DataTable sheet = Sheet("Codice var", new[] { "Codice var", "Codice", "Larghezza var", "Dimensione", "Profondità var", "Altezza", "Altezza var", "kg var", "m3 var", "Immagine" }, "AL-1  ");
+            var controller = new AlrozoDataExchangeController { de = new DataExchange.DataExchange(DataExchangeType.Article) };
+
+            using (var db = new IQuoteContext())
+                controller.CreateArticleTable(sheet, db, db.Brands.Single(b => b.Id == brand.Id), null);
+
+            Assert.DoesNotContain(controller.de.Articolo.Lista, a => a.Id == stored.Id && a.Status == Stato.Cancellato);
+        }
+
+        [Fact]
+        public void BelveniaArticleStepMarksAMissingArticleDeletedWithTheNextBrandVersion()
+        {
+            Brand brand = FreshBrand("BELVENIA");
+            using (var db = new IQuoteContext())
+            {
+                db.Brands.Single(b => b.Id == brand.Id).LastUpdateVersion = 3;
+                db.SaveChanges();
+            }
+            Articolo stored = StoredArticle(brand, "BV-OLD");
+            DataTable sheet = Sheet("Code", new[] { "Code", "Width (mm)", "Depth (mm)", "Height (mm)", "Weight (kg)", "Volume (m3)", "Gas Power kw", "Electric Power kw",
+                "PackageWidth (mm)", "PackageDepth (mm)", "PackageHeight (mm)", "PackageWeight (kg)", "PackageVolume (m3)", "Link to image", "CADBlock", "RevitFamily" }, "BV-NEW");
+            var controller = new BelveniaDataExchangeController { de = new DataExchange.DataExchange(DataExchangeType.Article) };
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, controller.CreateArticleDataTable(sheet, db.Brands.Single(b => b.Id == brand.Id), db, null));
+
+            Articolo deleted = controller.de.Articolo.Lista.Single(a => a.Id == stored.Id);
+            Assert.Equal(Stato.Cancellato, deleted.Status);
+            // The deletion travels with the version the new article of the same run gets.
+            Assert.Equal(4, deleted.LastUpdateVersion);
+            Assert.Equal(4, controller.de.Articolo.Lista.Single(a => a.Codice == "BV-NEW").LastUpdateVersion);
         }
 
         #endregion
