@@ -100,13 +100,17 @@ namespace velsaVex.DataExchange
                         throw new Exception("La brand immessa su riga di comando non è coesa con quella desumibile dal nome del file importato xml.");
                     }
 
-                    // Results are ORed into ret, and the throw happens only when the combined
-                    // value is exactly 2.
-                    if ((ret |= dig.ImportProducts(EDdatafromFile, db, brand, IDProcessoSched)) == 2)
+                    // Results are ORed into ret, and the throw happens when the step itself
+                    // returns 2.
+                    int stepCode = dig.ImportProducts(EDdatafromFile, db, brand, IDProcessoSched);
+                    ret |= stepCode;
+                    if (stepCode == 2)
                     {
                         throw new Exception("CheckArticleData result=2");
                     }
-                    if ((ret |= dig.ImportProducts2(EDdatafromFile, db, brand, IDProcessoSched)) == 2)
+                    stepCode = dig.ImportProducts2(EDdatafromFile, db, brand, IDProcessoSched);
+                    ret |= stepCode;
+                    if (stepCode == 2)
                     {
                         throw new Exception("UpsertArticleData result=2");
                     }
@@ -201,7 +205,9 @@ namespace velsaVex.DataExchange
                         throw new Exception("La brand immessa su riga di comando non è coesa con quella desumibile dal nome del file importato xml.");
                     }
 
-                    if ((ret |= dig.ExportLanlalia(EDdatafromFile, db, brand, IDProcessoSched)) == 2)
+                    stepCode = dig.ExportLanlalia(EDdatafromFile, db, brand, IDProcessoSched);
+                    ret |= stepCode;
+                    if (stepCode == 2)
                     {
                         throw new Exception("CheckNavigationData result=2");
                     }
