@@ -301,7 +301,7 @@ namespace velsaVex.DataExchange    {
 							// Each value is "HEX\tLENGTH". The key is relative to LibPath and
 							// keeps the file's original case. Read or duplicate-key failures skip
 							// only that file.
-							dict.Add(file.FullName.Substring(IQuoteContext.LibPath.Length + 1), $"{hashFile}\t{file.Length}");
+							dict.Add(file.FullName.Substring(IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1), $"{hashFile}\t{file.Length}");
 						}
 						catch (Exception)    {
 
