@@ -135,5 +135,45 @@ namespace velsaVex.Tests
             Assert.Equal("Images", updater.de.Listino.Lista.Single().Descrizione);
             Assert.Equal(12.5, updater.de.PrezzoListino.Lista.Single().Prezzo);
         }
+
+        [Fact]
+        public void BrandFileListNamesEachLibraryFileOnceFromTheLibraryRoot()
+        {
+            string lib = FreshDatabase();
+            AddBrand("FORNI");
+            string file = Path.Combine("LIBRARY", "FORNI", "logo.png");
+            Directory.CreateDirectory(Path.Combine(lib, "LIBRARY", "FORNI"));
+            File.WriteAllText(Path.Combine(lib, file), "data");
+
+            new DataExchangeBaseController().GeneraFileListaFiles("FORNI");
+
+            Assert.StartsWith(file + "|", File.ReadAllLines(Path.Combine(lib, "LISTA_FORNI.txt")).Single());
+        }
+
+        /// <summary>The dispatcher's state before it calls a pipeline: LibPath is the library.</summary>
+        class Dispatcher : DataExchangeBaseController
+        {
+            internal Dispatcher() { LibPath = IQuoteContext.LibPath; }
+        }
+
+        [Fact]
+        public void BrandExportLoadsTheArticlesOfItsLibrarySheetsAndReportsTheFailedStep()
+        {
+            string lib = FreshDatabase();
+            Brand brand = AddBrand("FORNI");
+            // The sheets in the brand's LIB folder, one file a sheet; MAIN lacks the column the
+            // documents step (ImportaDocumenti) reads, so the run stops there.
+            string folder = Path.Combine(lib, "LIB", "FORNI");
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "ARTICLES.csv"), new[] { "ITM_CODE;Width;Depth;Height;PckWidth;PckDepth;PckHeight;ItemWG;PckWG;Elek_rating;GasKW;SteamKW;F2;Filename", "F100;60;60;80;70;70;90;30;35;2;0;0;;" });
+            File.WriteAllLines(Path.Combine(folder, "MAIN.csv"), new[] { "ITM_CODE;F2", "F100;FORNI" });
+
+            int ret;
+            using (var db = new IQuoteContext())
+                ret = new Dispatcher().ExportBrandData(db.Brands.Single(b => b.Id == brand.Id), db, null);
+
+            Assert.Equal(new[] { "F100" }, BrandArticles("FORNI"));
+            Assert.Equal(2, ret);
+        }
     }
 }
