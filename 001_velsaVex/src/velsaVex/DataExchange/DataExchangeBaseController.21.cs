@@ -72,13 +72,13 @@ namespace velsaVex.DataExchange
                 }
 
                 // Procedo a caricare le configurazioni del Brand
-                if ((result |= win.ImportJalrotroData(dsPriceFile.Tables[0], Brand, db, h)) == 2)
+                if (((result |= win.ImportJalrotroData(dsPriceFile.Tables[0], Brand, db, h)) & 2) != 0)
                 {
                     throw new Exception("Errore durante il recupero delle informazioni dei Listini");
                 }
                 
                 // Importo le anagraifche dei Prodotti del Brand Jalrotro Art3000
-                if ((result |= win.ImportArticles(dsPriceFile.Tables[0], db, h)) == 2)
+                if (((result |= win.ImportArticles(dsPriceFile.Tables[0], db, h)) & 2) != 0)
                 {
                     throw new Exception("Errore durante il caricamento dell'anagrafica Prodotti");
                 }
