@@ -19,7 +19,7 @@ namespace ArticleImport
         }
 
         /// <summary>
-        /// Returns true only when the file loads and every row yields a new id and GUID pair. Bad
+        /// Returns true only when the languages and the file load and every row yields a new id and GUID pair. Bad
         /// rows are logged and skipped, so the lookup can still be partly filled when this returns
         /// false.
         /// </summary>
@@ -75,7 +75,7 @@ namespace ArticleImport
                 return false;
             }
             new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969923), (object)DateTime.UtcNow));
-            return result;
+            return languagesImported && result;
         }
     }
 }
