@@ -83,16 +83,16 @@ namespace velsaVex.DataExchange
                     throw new Exception(ResourceStrings.StringTable.GetParameterName(994847));
 
                 //test if exist Sheet "Articoli"
-                if ((returnCode = returnCode | deInsertBrands.ImportArticles(data.Tables["Articoli"], db, b, idStoricoImportCSV)) == 2)
+                if (((returnCode = returnCode | deInsertBrands.ImportArticles(data.Tables["Articoli"], db, b, idStoricoImportCSV)) & 2) != 0)
                     throw new Exception("Import Article Err");
 
-                if ((returnCode = returnCode | deInsertBrands.ImportArticleTags(data.Tables["Articoli"], db, b, idStoricoImportCSV)) == 2)
+                if (((returnCode = returnCode | deInsertBrands.ImportArticleTags(data.Tables["Articoli"], db, b, idStoricoImportCSV)) & 2) != 0)
                     throw new Exception("Import Store Err");
 
-                if ((returnCode = returnCode | deInsertBrands.ImportBrandArticles2(data.Tables["Articoli"], data.Tables["Tecnologie"], db, b, idStoricoImportCSV)) == 2)
+                if (((returnCode = returnCode | deInsertBrands.ImportBrandArticles2(data.Tables["Articoli"], data.Tables["Tecnologie"], db, b, idStoricoImportCSV)) & 2) != 0)
                     throw new Exception("Import Tecnology Err");
 
-                if ((returnCode = returnCode | deInsertBrands.ImportArticles2(data.Tables["Sheet1"], db, b, idStoricoImportCSV)) == 2)
+                if (((returnCode = returnCode | deInsertBrands.ImportArticles2(data.Tables["Sheet1"], db, b, idStoricoImportCSV)) & 2) != 0)
                     throw new Exception("Import Variables Err");
 
                 deInsertBrands.ImportBrandArticles(data.Tables["Articoli"], data.Tables[ResourceStrings.StringTable.GetParameterName(7469)], db, b, idStoricoImportCSV);
@@ -164,7 +164,7 @@ namespace velsaVex.DataExchange
                     throw new Exception(ResourceStrings.StringTable.GetParameterName(994847));
                 }
 
-                if ((returnCode = returnCode | deInsertBrands.ImportBrandNavigation(data.Tables["Articoli"], db, b, idStoricoImportCSV)) == 2)
+                if (((returnCode = returnCode | deInsertBrands.ImportBrandNavigation(data.Tables["Articoli"], db, b, idStoricoImportCSV)) & 2) != 0)
                 {
                     throw new Exception("Generic Err");
                 }
