@@ -307,7 +307,7 @@ namespace velsaVex.DataExchange
                             {
                                 sHash = BitConverter.ToString(md5.ComputeHash(filestream)).Replace(ResourceStrings.StringTable.GetParameterName(927094), "");
                             }
-                            AllLocalFiles.Add(string.Format(ResourceStrings.StringTable.GetParameterName(947387), file.Substring(velsaVex.DAL.IQuoteContext.LibPath.Length + 1), sHash, fi.Length));
+                            AllLocalFiles.Add(string.Format(ResourceStrings.StringTable.GetParameterName(947387), file.Substring(velsaVex.DAL.IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1), sHash, fi.Length));
                         }
                         catch (Exception ex)
                         {
@@ -345,7 +345,7 @@ namespace velsaVex.DataExchange
                             {
                                 sHash = BitConverter.ToString(md5.ComputeHash(filestream)).Replace(ResourceStrings.StringTable.GetParameterName(927094), "");
                             }
-                            AllLocalFiles.Add(string.Format(ResourceStrings.StringTable.GetParameterName(947387), file.Substring(velsaVex.DAL.IQuoteContext.LibPath.Length + 1), sHash, fi.Length));
+                            AllLocalFiles.Add(string.Format(ResourceStrings.StringTable.GetParameterName(947387), file.Substring(velsaVex.DAL.IQuoteContext.LibPath.TrimEnd('\\', '/').Length + 1), sHash, fi.Length));
                         }
                         catch (Exception ex)
                         {
