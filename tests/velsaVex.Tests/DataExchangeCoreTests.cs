@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -207,62 +206,6 @@ namespace velsaVex.Tests
 
             Assert.Equal(false, result);
             Assert.False(File.Exists(Path.Combine(IQuoteContext.LibPath, "Updates", "2.0.0.1", "velsaVex.exe")));
-        }
-
-        #endregion
-
-        #region Brand library import (ImportBrandData2)
-
-        /// <summary>The dispatcher's state before it calls a pipeline: LibPath is the library.</summary>
-        class Dispatcher : DataExchangeBaseController
-        {
-            internal Dispatcher() { LibPath = IQuoteContext.LibPath; }
-        }
-
-        /// <summary>The brand's library workbook: one sheet of articles under the columns ArticleImportController reads.</summary>
-        static void LibraryWorkbook(string file, params string[] codes)
-        {
-            string[] columns = { "codice_art", "modello", "larghezza", "profondita", "altezza", "peso", "potenzawatt", "larghezza_imballo",
-                "profondita_imballo", "altezza_imballo", "peso_imballo", "filephoto", "DWG", "FileRfa", T(6454), T(4379) };
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            using (var doc = SpreadsheetDocument.Create(file, SpreadsheetDocumentType.Workbook))
-            {
-                var wb = doc.AddWorkbookPart();
-                wb.Workbook = new Workbook();
-                var sheets = wb.Workbook.AppendChild(new Sheets());
-                var part = wb.AddNewPart<WorksheetPart>();
-                var data = new SheetData();
-                foreach (string[] values in new[] { columns }.Concat(codes.Select(c => columns.Select(col => col == "codice_art" || col == T(6454) ? c : col == "modello" ? "Forno " + c
-                    : col == "DWG" ? c + ".dwg" : col == T(4379) || col == "filephoto" || col == "FileRfa" ? "" : "60").ToArray())))
-                {
-                    var row = new Row();
-                    foreach (string v in values)
-                        row.Append(new Cell { DataType = CellValues.InlineString, InlineString = new InlineString(new Text(v)) });
-                    data.Append(row);
-                }
-                part.Worksheet = new Worksheet(data);
-                sheets.Append(new Sheet { Id = wb.GetIdOfPart(part), SheetId = 1, Name = "Articoli" });
-                wb.Workbook.Save();
-            }
-        }
-
-        [Fact]
-        public void BrandLibraryImportFindsTheDeliveredLibraryFile()
-        {
-            TestDatabase.Fresh(true);
-            Brand brand = AddBrand("FORNI");
-            string delivered;
-            using (var db = new IQuoteContext())
-                delivered = Path.Combine(db.PrivateAttachmentPath, "DataExchange", "FORNI");
-            LibraryWorkbook(Path.Combine(delivered, "LibrarySqlite.dbsqlite"), "F-1");
-
-            int result;
-            using (var db = new IQuoteContext())
-                result = new Dispatcher().ImportBrandData2(db.Brands.Include(b => b.Parent).Single(b => b.Id == brand.Id), db, Guid.NewGuid());
-
-            Assert.NotEqual(2, result);
-            using (var db = new IQuoteContext())
-                Assert.Equal(new[] { "F-1" }, db.Articoli.Where(a => a.RifBrand_Id == brand.Id).Select(a => a.Codice).ToArray());
         }
 
         #endregion

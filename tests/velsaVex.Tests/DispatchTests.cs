@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -174,6 +175,25 @@ namespace velsaVex.Tests
 
             Assert.Equal(new[] { "F100" }, BrandArticles("FORNI"));
             Assert.Equal(2, ret);
+        }
+
+        [Fact]
+        public void BrandLibraryImportFindsTheDeliveredLibraryFile()
+        {
+            FreshDatabase();
+            Brand brand = AddBrand("FORNI");
+            string delivered;
+            using (var db = new IQuoteContext())
+                delivered = Path.Combine(db.PrivateAttachmentPath, "DataExchange", "FORNI");
+            Workbook(Path.Combine(delivered, "LibrarySqlite.dbsqlite"), "F-1");
+
+            int result;
+            using (var db = new IQuoteContext())
+                result = new Dispatcher().ImportBrandData2(db.Brands.Include(b => b.Parent).Single(b => b.Id == brand.Id), db, Guid.NewGuid());
+
+            Assert.NotEqual(2, result);
+            using (var db = new IQuoteContext())
+                Assert.Equal(new[] { "F-1" }, db.Articoli.Where(a => a.RifBrand_Id == brand.Id).Select(a => a.Codice).ToArray());
         }
     }
 }
