@@ -87,7 +87,7 @@ namespace velsaVex.DataExchange
                 lastNamePath = ctx.PreferenzeUtenti.Where(a => a.Chiave.Equals("LatestStandardRevisionIdentifier")).FirstOrDefault();
                 if (lastNamePath != null)
                 {
-                    var fileInDir = Directory.GetFiles(string.Format(@"{0}\Updates\{1}", IQuoteContext.LibPath), $"*.msi").ToList();
+                    var fileInDir = Directory.GetFiles(string.Format(@"{0}\Updates\{1}", IQuoteContext.LibPath, lastNamePath.Valore), $"*.msi").ToList();
                     foreach (string item in fileInDir)
                     {
                         if (item.Contains("_Backoffice_"))
@@ -122,7 +122,7 @@ namespace velsaVex.DataExchange
                 lastNamePath = ctx.PreferenzeUtenti.Where(a => a.Chiave.Equals("aqRevisionRevitIdentifier")).FirstOrDefault();
                 if (lastNamePath != null)
                 {
-                    var fileInDir = Directory.GetFiles(string.Format(@"{0}\Updates\{1}", IQuoteContext.LibPath), $"*.msi").ToList();
+                    var fileInDir = Directory.GetFiles(string.Format(@"{0}\Updates\{1}", IQuoteContext.LibPath, lastNamePath.Valore), $"*.msi").ToList();
                     foreach (string item in fileInDir)
                     {
                         var fileAggiornamento = new FileAggiornamento()
