@@ -109,6 +109,9 @@ namespace velsaVex.DataExchange    {
 				s = FA.NomeFile + ResourceStrings.StringTable.GetParameterName(948300);
 				string relativePath = s;
 				velsaVex.Models.FileHashTable ele = ListaFileHashTable.FirstOrDefault(s1 => s1.LiveUpdateRelativePath == relativePath);
+				if (ele == null)    {
+					return;
+				}
 				FA.Hash.Add(ele.FileHash);
 
 				AddCommonFiles(FA, relativePath, ListaFileHashTable);
