@@ -85,7 +85,8 @@ namespace velsaVex.DataExchange
 
                     Guid idOperazioneAggiornamento = Guid.Empty;
                     // Queue.Dequeue throws InvalidOperationException when the queue is empty, so
-                    // an empty package list ends here.
+                    // an empty package list returns before it.
+                    if (pendingUpdates.Count == 0) return;
                     FileAggiornamento fileDaElaborare = pendingUpdates.Dequeue();
                     risposta = EseguiAggiornamento(fileDaElaborare);
                     // If the result is not an Ok<Guid>, the id keeps its previous value, which is
@@ -96,9 +97,8 @@ namespace velsaVex.DataExchange
                     }
 
                     bool continua = true;
-                    // Polls every 10 seconds. When the job is not found, nothing happens and the
-                    // loop keeps waiting. The loop ends only when the job has finished and the
-                    // queue is empty.
+                    // Polls every 10 seconds. The loop ends when the job is not found, or when the
+                    // job has finished and the queue is empty.
                     while (continua)
                     {
                         Thread.Sleep(10000);
@@ -131,6 +131,10 @@ namespace velsaVex.DataExchange
                                 ReportThreadProgress(idOperazioneAggiornamento, idThread);
                             }
                         }
+                        else
+                        {
+                            continua = false;
+                        }
                     }
                 }
                 else
@@ -144,6 +148,7 @@ namespace velsaVex.DataExchange
                     }
 
                     Guid idOperazioneAggiornamento = Guid.Empty;
+                    if (pendingUpdates.Count == 0) return;
                     FileAggiornamento fileDaElaborare = pendingUpdates.Dequeue();
                     risposta = EseguiAggiornamento(fileDaElaborare);
                     if (risposta is System.Web.Http.Results.OkNegotiatedContentResult<Guid>)
@@ -181,6 +186,10 @@ namespace velsaVex.DataExchange
                                 ReportThreadProgress(idOperazioneAggiornamento, idThread);
                             }
                         }
+                        else
+                        {
+                            continua = false;
+                        }
                     }
                 }
             }
@@ -204,6 +213,7 @@ namespace velsaVex.DataExchange
                     }
 
                     Guid idOperazioneAggiornamento = Guid.Empty;
+                    if (pendingUpdates.Count == 0) return true;
                     FileAggiornamento fileDaElaborare = pendingUpdates.Dequeue();
                     IHttpActionResult risposta = EseguiAggiornamento(fileDaElaborare);
                     if (risposta is System.Web.Http.Results.OkNegotiatedContentResult<Guid>)
@@ -235,6 +245,10 @@ namespace velsaVex.DataExchange
                             {
                                 ReportThreadProgress(idOperazioneAggiornamento, ThreadId);
                             }
+                        }
+                        else
+                        {
+                            continua = false;
                         }
                     }
                 }
