@@ -73,7 +73,7 @@ namespace velsaVex.DataExchange
 					{
 						// Manifest lines are tab separated: the key is field 0, and the value is
 						// field 2 or, when bAll is set, field 1. A repeated key or a short line
-						// throws, and the catch leaves the dictionary empty.
+						// throws, and the catch returns null.
 						if (!bAll)
 							dictRemote = File.ReadLines(HashFile).
 							Select(line => line.Split(new char[] { '\t' }))
@@ -83,7 +83,7 @@ namespace velsaVex.DataExchange
 							Select(line => line.Split(new char[] { '\t' }))
 							.ToDictionary(p => p[0], p => p[1].Replace("/", "\\"));
 					}
-					catch (Exception ex) { }
+					catch (Exception ex) { return null; }
 
 					var dictLocal = GetFileHashes(Type, bAll);
 					Dictionary<string, string> dictToScarica = new Dictionary<string, string>();
@@ -100,11 +100,11 @@ namespace velsaVex.DataExchange
 						{
 							var file = new FileAggiornamento() { NomeFile = key, Descrizione = key, Tipo = TipoFileAggiornamento.File };
 							dictToScarica.TryGetValue(key, out dimension);
-							// The size is read from the second tab separated field of the stored
-							// value, so the value must itself hold a tab; otherwise the parse
-							// throws and the outer catch returns null.
+							// The size is read from the last tab separated field of the stored
+							// value; a value that is not a number gives a size of 0.
+							long size;
 							if (dimension != null)
-								file.dimensione = long.Parse(dimension.Split(new char[] { '\t' })[1]);
+								file.dimensione = long.TryParse(dimension.Split(new char[] { '\t' }).Last(), out size) ? size : 0;
 							else
 								file.dimensione = 0;
 							updater.dimensione += file.dimensione;
