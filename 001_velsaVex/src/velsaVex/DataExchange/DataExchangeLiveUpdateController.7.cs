@@ -119,12 +119,12 @@ namespace velsaVex.DataExchange
 
                             if (!string.IsNullOrEmpty(servicePath))
                             {
-                                if (servicePath.Length > 2)
+                                if (servicePath.Length > 2 && servicePath.StartsWith("\"") && servicePath.EndsWith("\""))
                                 {
                                     // Drops the first and last character, which strips the quotes
                                     // around the path. For example "\"C:\\svc\\a.exe\"" becomes
-                                    // C:\\svc\\a.exe. Paths of two characters or fewer are left as
-                                    // they are.
+                                    // C:\\svc\\a.exe. Unquoted paths and paths of two characters or
+                                    // fewer are left as they are.
                                     servicePath = servicePath.Substring(1, servicePath.Length - 2);
                                 }
                             }
