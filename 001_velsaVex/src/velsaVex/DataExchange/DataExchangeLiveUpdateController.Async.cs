@@ -154,9 +154,10 @@ namespace velsaVex.DataExchange
                                 return new FileAggiornamento();
                             }
                         }
-                        else if (!File.Exists(nameZipFile))
+                        else
                         {
-                            string unzippedfile = ZipUtils.extractZipFile(filePath);
+                            ZipUtils.extractZipFile(filePath);
+                            nameZipFile = filePath + ".hash";
                         }
 
                         if(nameZipFile != null)
@@ -311,7 +312,7 @@ namespace velsaVex.DataExchange
                                 dati_scarica.TryGetValue(path, out datilocaliSize);
                                 if (datilocaliSize != null)
                                 {
-                                    singolo_pezzetto_agg.dimensione = long.Parse(datilocaliSize.Split(new[] { '\t' })[1]);
+                                    singolo_pezzetto_agg.dimensione = long.TryParse(datilocaliSize, out long size) ? size : 0;
                                 }
                                 else
                                 {
