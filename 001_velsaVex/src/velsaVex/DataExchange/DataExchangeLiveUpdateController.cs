@@ -424,8 +424,7 @@ namespace velsaVex.DataExchange
                 }
 
                 // Same rule as in GetLogos, but here names keep the "Pictures/" prefix. For
-                // "Pictures/BrandA" the combined path is LibPath/Logo/Pictures/BrandA, so the
-                // folder taken is "Pictures".
+                // "Pictures/BrandA" the prefix is dropped, so the folder taken is "BrandA".
                 if (fileInfos.Count > 0)
                 {
                     if (fileInfos.Count < values.Count)
@@ -434,7 +433,7 @@ namespace velsaVex.DataExchange
                         {
                             string pathFile = val.Split('\t')[0];
                             var file = new FileInfo(System.IO.Path.Combine(DAL.IQuoteContext.LibPath, "Logo", pathFile));
-                            var folderName = file.Directory.Name;
+                            var folderName = pathFile.StartsWith("Pictures/") ? pathFile.Substring("Pictures/".Length) : file.Directory.Name;
                             if (!fileInfos.Any(w => w.Contains(folderName)))
                             {
                                 responseList.Add(val);
