@@ -482,14 +482,13 @@ namespace velsaVex.DataExchange
                 {
                     CurrentExchange.AnagraficaIndirizzo.Lista.Add(header.AnaClienteIndirizzo);
                 }
-                // These lists are assigned rather than appended. The exchange holds the header's
-                // own list instances, so the set's lists and the header's collections are the same
-                // objects.
-                CurrentExchange.CostoAggiuntivo.Lista = header.CostiAggiuntivi;
-                CurrentExchange.ProprietaIstanzaTestataOfferta.Lista = header.Proprieta;
-                CurrentExchange.Allegato.Lista = header.Allegati;
-                CurrentExchange.ListinoOfferta.Lista = header.Listini;
-                CurrentExchange.PermessoUtenteOfferta.Lista = (header.PermessiUtente);
+                // These lists are appended to, so the exchange collects the children of every
+                // quote in ids. The items are the header's own objects.
+                CurrentExchange.CostoAggiuntivo.Lista.AddRange(header.CostiAggiuntivi);
+                CurrentExchange.ProprietaIstanzaTestataOfferta.Lista.AddRange(header.Proprieta);
+                CurrentExchange.Allegato.Lista.AddRange(header.Allegati);
+                CurrentExchange.ListinoOfferta.Lista.AddRange(header.Listini);
+                CurrentExchange.PermessoUtenteOfferta.Lista.AddRange(header.PermessiUtente);
                 // Only area rows get their short description localized. Other row types keep only
                 // what was loaded with the row.
                 foreach (var item1 in header.Righe)
@@ -511,9 +510,9 @@ namespace velsaVex.DataExchange
                         }
                     }
                 }
-                // The rows are assigned after the area rows have been localized, so the exchange
+                // The rows are appended after the area rows have been localized, so the exchange
                 // holds the updated objects.
-                CurrentExchange.OffertaRiga.Lista = header.Righe;
+                CurrentExchange.OffertaRiga.Lista.AddRange(header.Righe);
                 // Country and unit configuration are added only when set on the quote.
                 if (header.RifCountry is not null)
                 {
