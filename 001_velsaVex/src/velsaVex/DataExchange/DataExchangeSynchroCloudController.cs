@@ -145,6 +145,12 @@ namespace velsaVex.DataExchange
                         // is created for every brand.
                         listLastUpdateVersion = LoadIdVersions(sqlcmdLastUpdVersion, Brand.Id);
 
+                        if (listLastUpdateVersion == null)
+                        {
+                            sqlcmdLastUpdVersion.Dispose();
+                            continue;
+                        }
+
                         // The local price lists are not filtered by status, and the price loop
                         // below reuses this same list.
                         dataexchange.Listino.Lista = db.Listini.Include("RifIdBrand").Include("Albero").Include("Valuta").Where(p => p.RifIdBrand.Id == Brand.Id).ToList();
@@ -215,6 +221,9 @@ namespace velsaVex.DataExchange
                         {
 
                             listLastUpdateVersion = LoadIdVersionsByParameter(sqlcmdLastUpdVersion, Listino.Id, "@idListino");
+
+                            if (listLastUpdateVersion == null)
+                                continue;
 
                             dataexchange.PrezzoListino.Lista = db.PrezziListini.Include("Listino").Include("Articolo").Where(p => p.Listino.Id == Listino.Id).ToList();
 
@@ -307,16 +316,17 @@ namespace velsaVex.DataExchange
         /// </summary>
         internal int CompareBrandVersion(SqlCommand sqlCmd, Brand Brand)
         {
+            SqlDataReader SqlDR = null;
             try
             {
-                SqlDataReader SqlDR = sqlCmd.ExecuteReader();
+                SqlDR = sqlCmd.ExecuteReader();
 
                 int? LastVersion = null;
                 bool found = false;
 
                 while (SqlDR.Read())
                 {
-                    LastVersion = (int?)SqlDR["LastUpdateVersion"];
+                    LastVersion = SqlDR["LastUpdateVersion"] as int?;
                     found = true;
                 }
 
@@ -351,6 +361,8 @@ namespace velsaVex.DataExchange
                     ErrorMessage = exc.Message,
                     ErrorID = 5689
                 }.WriteLogEntry();
+
+                SqlDR?.Close();
             }
 
             return -1;
@@ -359,6 +371,8 @@ namespace velsaVex.DataExchange
         internal List<Tuple<Guid,int?>> LoadIdVersions(SqlCommand sqlCmd, Guid? guidMasterID)
         {
             List<Tuple<Guid, int?>> listLastUpdVersion = new List<Tuple<Guid, int?>>();
+
+            SqlDataReader SqlDR = null;
 
             try
             {
@@ -369,11 +383,11 @@ namespace velsaVex.DataExchange
                     sqlparIdListino.Value = guidMasterID;
                 }
 
-                SqlDataReader SqlDR = sqlCmd.ExecuteReader();
+                SqlDR = sqlCmd.ExecuteReader();
 
                 while (SqlDR.Read())
                 {
-                    listLastUpdVersion.Add(new Tuple<Guid, int?>((Guid)SqlDR["Id"], (int?)SqlDR["LastUpdateVersion"]));
+                    listLastUpdVersion.Add(new Tuple<Guid, int?>((Guid)SqlDR["Id"], SqlDR["LastUpdateVersion"] as int?));
                 }
 
                 SqlDR.Close();
@@ -389,6 +403,8 @@ namespace velsaVex.DataExchange
                     ErrorID = 5688
                 }.WriteLogEntry();
 
+                SqlDR?.Close();
+
                 return null;
             }   
         }
@@ -400,6 +416,7 @@ namespace velsaVex.DataExchange
         internal List<Tuple<Guid, int?>> LoadIdVersionsByParameter(SqlCommand sqlCmd, Guid? guidMasterID, string sqlPar)
         {
             List<Tuple<Guid, int?>> listLastUpdVersion = new List<Tuple<Guid, int?>>();
+            SqlDataReader SqlDR = null;
 
             try
             {
@@ -408,11 +425,11 @@ namespace velsaVex.DataExchange
                     sqlCmd.Parameters[sqlPar].Value = guidMasterID;
                 }
 
-                SqlDataReader SqlDR = sqlCmd.ExecuteReader();
+                SqlDR = sqlCmd.ExecuteReader();
 
                 while (SqlDR.Read())
                 {
-                    listLastUpdVersion.Add(new Tuple<Guid, int?>((Guid)SqlDR["Id"], (int?)SqlDR["LastUpdateVersion"]));
+                    listLastUpdVersion.Add(new Tuple<Guid, int?>((Guid)SqlDR["Id"], SqlDR["LastUpdateVersion"] as int?));
                 }
 
                 SqlDR.Close();
@@ -427,6 +444,8 @@ namespace velsaVex.DataExchange
                     ErrorMessage = exc.Message,
                     ErrorID = 5687
                 }.WriteLogEntry();
+
+                SqlDR?.Close();
 
                 return null;
             }
