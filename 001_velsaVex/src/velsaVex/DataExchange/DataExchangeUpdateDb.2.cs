@@ -10,8 +10,8 @@ namespace velsaVex.DataExchange
     {
         private void UpdateAllacciamentiArticoli(IQuoteContext db, List<AllacciamentoArticolo> list)
         {
-            // Any exception is swallowed so the import continues; a failure here can leave
-            // configurations created without default mappings, and nothing reports it.
+            // Any exception is passed on to the caller, since a failure here can leave
+            // configurations created without default mappings.
             try
             {
                 var configurazioneController = new AllacciamentoConfigurazioneController(db?.CurrentTenant?.Descrizione);
@@ -26,6 +26,7 @@ namespace velsaVex.DataExchange
             }
             catch (Exception)
             {
+                throw;
             }
         }
     }
