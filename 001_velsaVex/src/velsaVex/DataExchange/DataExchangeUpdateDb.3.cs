@@ -170,9 +170,11 @@ namespace velsaVex.DataExchange
             lg2.ErrorID = 999999;
             lg2.ErrorMessage = "Apro il cmSql";
             lg2.WriteLogError();
-            // Both connections stay open for the whole run and are closed only on the success path
-            // at the end. Any early return 1 leaves them open.
+            // Both connections stay open for the whole run and are released when the method
+            // leaves, whether it returns early or an exception escapes.
             cmSql.Open();
+            try
+            {
             if (cmSqlCloud != null)
             {
                 cmSqlCloud.Open();
@@ -607,6 +609,15 @@ namespace velsaVex.DataExchange
             lg8.ErrorMessage = "Fine del RunSync";
             lg8.WriteLogError();
             return 0;
+            }
+            finally
+            {
+                cmSql.Dispose();
+                if (cmSqlCloud != null)
+                {
+                    cmSqlCloud.Dispose();
+                }
+            }
         }
     }
 }
