@@ -140,6 +140,8 @@ namespace velsaVex.DataExchange
 
             // Both connections stay open for every table and are shared by all prepared commands
             // until the end.
+            try
+            {
             local.Open();
             if (cloud != null)
                 cloud.Open();
@@ -1550,7 +1552,8 @@ namespace velsaVex.DataExchange
             if (Mute && galsavikvers != null)
                 new DataExchangeWriteLog(galsavikvers) { ProcessName = "FINALE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
-            // The connections are closed only on this path, after all tables are done.
+            // The connections are closed here after all tables are done, and on every other exit
+            // by the finally block below.
             local.Close();
             if (cloud != null)
                 cloud.Close();
@@ -1561,6 +1564,13 @@ namespace velsaVex.DataExchange
                 return 1;
 
             return 0;
+            }
+            finally
+            {
+                local.Close();
+                if (cloud != null)
+                    cloud.Close();
+            }
         }
     }
 }
