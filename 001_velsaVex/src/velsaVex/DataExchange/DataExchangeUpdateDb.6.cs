@@ -54,7 +54,14 @@ namespace velsaVex.DataExchange
                 {
                     connectionCloudTransferToCloud = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["ConnectionIQUOTECLOUD"].ConnectionString);
                     bool Connessa = false;
-                    connectionCloudTransferToCloud.Open();
+                    try
+                    {
+                        connectionCloudTransferToCloud.Open();
+                    }
+                    catch (Exception ex0)
+                    {
+                        new DataExchangeWriteLog() { ErrorID = 5766, ErrorMessage = ex0.Message }.WriteLogFile();
+                    }
                     // There are up to 10 attempts. The connection counts as usable only when the
                     // probe query returns at least one Navigazioni row, so an empty cloud table is
                     // treated like a failed connection.
