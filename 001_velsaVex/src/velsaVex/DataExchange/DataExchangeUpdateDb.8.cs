@@ -480,6 +480,14 @@ namespace velsaVex.DataExchange
 
 
 
+			if (errori != 0)
+			{
+				db.Close();
+				if (dbc != null)
+					dbc.Close();
+				return 1;
+			}
+
 			TenantListinoController tlc = new TenantListinoController();
 			// Aggiorno i record TenantListini
 			if (CurrentExchange.Listino.Lista.Count > 0)
@@ -521,7 +529,8 @@ namespace velsaVex.DataExchange
 
 				// Ricalcolo gli ArrayPrezziId dei Listini
 				ListinoController lc = new ListinoController(ctx);
-				result = lc.ProcessListinoTree(CurrentExchange.Listino.Lista[0].Id, true, false, null);
+				if (CurrentExchange.Listino.Lista.Count > 0)
+					result = lc.ProcessListinoTree(CurrentExchange.Listino.Lista[0].Id, true, false, null);
 			}
 
 
