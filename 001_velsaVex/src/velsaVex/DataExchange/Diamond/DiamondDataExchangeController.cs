@@ -20,6 +20,9 @@ namespace velsaVex.DataExchange.Diamond
             LibPath = IQuoteContext.LibPath;
             }
 
+        private IDictionary<string, Articolo> navArtsDb;
+        private Brand navBrand;
+
 
 
         /// <summary>
@@ -202,9 +205,10 @@ namespace velsaVex.DataExchange.Diamond
                         art.CodPnc = "";
                         art.KwRefrigerante = 0;
 
-                        // An existing article keeps the photo value exactly as read, with no path
-                        // stripping.
+                        // Only the file name after the last backslash is kept, as for new
+                        // articles.
                         string im = dr.Field<string>("Imagine JPEG");
+                        im = String.IsNullOrWhiteSpace(im) ? "" : im.Split('\\').Last();
                         mod |= !art.Filephoto.Equals(im);
                         art.Filephoto = im;
 
@@ -357,8 +361,8 @@ namespace velsaVex.DataExchange.Diamond
         /// </summary>
         internal int CreateConnectionTable(DataTable data, Brand br, IQuoteContext db, Guid? ThreadID)
         {
-            // Codes are upper-cased for this lookup. The pending list lookup below compares the
-            // upper-cased code exactly against stored codes.
+            // Codes are upper-cased for this lookup. The pending list lookup below also upper-cases
+            // the stored codes before comparing.
             IDictionary<string, Articolo> dicArt = db.Articoli.AsNoTracking().Where(a => a.RifBrand.Id == br.Id && a.Type == TipoArticolo.Articolo).ToDictionary(a => a.Codice.ToUpper(), a => a);
             IDictionary<string, Allacciamento> dicAll = db.Allacciamenti.AsNoTracking().ToDictionary(a => a.Codice, a => a);
 
@@ -374,7 +378,7 @@ namespace velsaVex.DataExchange.Diamond
                     count++;
                 
                     String sIntCode = dr.Field<String>("Ref Diamond").ToUpper();
-                    Articolo ArtPadre = de.Articolo.Lista.Where(a => a.Codice.Equals(sIntCode)).FirstOrDefault();
+                    Articolo ArtPadre = de.Articolo.Lista.Where(a => a.Codice != null && a.Codice.ToUpper().Equals(sIntCode)).FirstOrDefault();
                     if (ArtPadre == null)
                     {
                         dicArt.TryGetValue(sIntCode, out ArtPadre);
@@ -644,6 +648,8 @@ namespace velsaVex.DataExchange.Diamond
             // drawing, make ToDictionary throw.
             IDictionary<string, Articolo> artsDb = db.Articoli.AsNoTracking().Where(a => a.RifBrand != null && a.RifBrand.Id == br.Id && a.Type == TipoArticolo.Articolo).Distinct().ToDictionary(a => a.Filedwg, a => a);
 
+            navArtsDb = artsDb;
+            navBrand = br;
             String percorsoNav = Path.Combine(db.PrivateAttachmentPath, "CustomerData", br.LibraryFolder, "CadBlocks");
 
             IEnumerable<String> cartelle = Directory.EnumerateDirectories(percorsoNav).Select(a => a.Substring(percorsoNav.Length + 1));
@@ -656,10 +662,10 @@ namespace velsaVex.DataExchange.Diamond
                 // Each node's Next points to the node created just before it. Building in
                 // descending order therefore leaves the lowest-numbered folder at the head of the
                 // chain.
-                Next = AddRamo(cartella, null, null, br, db, Next, ref count, null);
+                Next = AddRamo(cartella, null, nt, br, db, Next, ref count, null);
 
                 String percorsoNavDiamondMod = Path.Combine(percorsoNav, cartella);
-                InserisciSottoRami(percorsoNavDiamondMod, null, ref count);
+                InserisciSottoRami(percorsoNavDiamondMod, Next, ref count);
             }
 
             int warnings = 0;
@@ -679,13 +685,13 @@ namespace velsaVex.DataExchange.Diamond
             IEnumerable<String> filesFoglie = Directory.GetFiles(RamoPadre, "*.dwg").Select(a => a.Substring(RamoPadre.Length + 1));
             foreach (String f in filesFoglie)
             {
-                Next = AddFoglia(f, Parent, null, null, Next, null, ref warning);
+                Next = AddFoglia(f, Parent, navArtsDb, null, Next, null, ref warning);
             }
 
             foreach (String s in subRames)
             {
-                Next = AddRamo(s, Parent, null, null, null, Next, ref warning, null);
-                InserisciSottoRami(Path.Combine(RamoPadre, s), Parent, ref warning);
+                Next = AddRamo(s, Parent, null, navBrand, null, Next, ref warning, null);
+                InserisciSottoRami(Path.Combine(RamoPadre, s), Next, ref warning);
             }
         }
 
@@ -900,7 +906,7 @@ namespace velsaVex.DataExchange.Diamond
                     //Prezzi
                     mod = false;
                     // Prices are matched by article code within this list. A new price is stamped
-                    // with the list version.
+                    // with the brand version.
                     PrezzoListino prez = db.PrezziListini.Include(l => l.Listino).Include(a => a.Articolo).AsNoTracking().Where(p => p.Articolo.Codice == CodiceArticolo && p.Listino.Id == lis.Id).FirstOrDefault();
 
                     if (prez == null)
@@ -909,7 +915,7 @@ namespace velsaVex.DataExchange.Diamond
                         // price is created without an article.
                         prez = new PrezzoListino() { Articolo = Art, Listino = lis, Prezzo = StringToDouble(dr.Field<String>("Prezzo Catalogo")), Id = Guid.NewGuid() };
                         rowsToDbCheck.Add(prez);
-                        prez.LastUpdateVersion = lis.LastUpdateVersion;
+                        prez.LastUpdateVersion = br.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(prez);
 
                     }
@@ -921,7 +927,7 @@ namespace velsaVex.DataExchange.Diamond
                         rowsToDbCheck.Add(prez);
                         if (mod)
                         {
-                            prez.LastUpdateVersion = lis.LastUpdateVersion;
+                            prez.LastUpdateVersion = br.LastUpdateVersion;
                             de.PrezzoListino.Lista.Add(prez);
                         }
                     }
