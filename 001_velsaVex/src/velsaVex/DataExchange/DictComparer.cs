@@ -36,7 +36,7 @@ namespace velsaVex.DataExchange
 
         public int GetHashCode(KeyValuePair<string, string> kvp)
         {
-            return (object)kvp == null ? 0 : kvp.Key.GetHashCode();
+            return (object)kvp == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(kvp.Key);
         }
     }
 }
