@@ -153,6 +153,8 @@ namespace velsaVex.DataExchange.Dortelix
                             Prodotto.Modello = prod.Field<string>("Model");
                             Prodotto.Dataupdate = DateTime.UtcNow;
                             Prodotto.Type = TipoArticolo.Articolo;
+                            update |= Prodotto.Status != Stato.Attivo;
+                            Prodotto.Status = Stato.Attivo;
                             // Each comparison is made before the assignment on the next line.
                             // Swapping the two lines would always compare a value with itself and
                             // never flag a change.
@@ -192,7 +194,7 @@ namespace velsaVex.DataExchange.Dortelix
 
                             Prodotto.LastUpdateVersion = brand.LastUpdateVersion == null ? (int?)null : brand.LastUpdateVersion + 1;
                             // An existing product is queued only when a tracked field changed:
-                            // size, PNC code, photo or drawing. Changes to Modello and Dataupdate
+                            // status, size, PNC code, photo or drawing. Changes to Modello and Dataupdate
                             // alone are not written.
                             if (update)
                                 de.Articolo.Lista.Add(Prodotto);
@@ -226,11 +228,11 @@ namespace velsaVex.DataExchange.Dortelix
                     {
                         //it's a DELETE
                         trovato = false;
-                        // A product is kept only when some row's Code equals its key exactly. The
-                        // trimming applied in the loop above is not applied here.
+                        // A product is kept only when some row's Code, trimmed as in the loop
+                        // above, equals its key exactly.
                         foreach (DataRow row in products.Rows)
                         {
-                            var codice = row.Field<string>("Code");
+                            var codice = row.Field<string>("Code")?.TrimEnd(' ');
                             if (alias.Key.Equals(codice))
                                 trovato |= success;
                             else
@@ -608,6 +610,8 @@ namespace velsaVex.DataExchange.Dortelix
             {
                 foreach (DataRow r in Articoli)
                 {
+                    if (string.IsNullOrEmpty(r.Field<string>("Code")))
+                        continue;
 
                     // Codes longer than 50 characters are cut to 50 before the lookup. A code with
                     // no matching product still gets a node, with Articolo set to null.
@@ -818,6 +822,8 @@ namespace velsaVex.DataExchange.Dortelix
                             }
                             else
                             {
+                                update |= PriceToAdd.Status != Stato.Attivo;
+                                PriceToAdd.Status = Stato.Attivo;
                                 update |= PriceToAdd.Prezzo != StringToDouble(riga.Field<string>("Price"));
                                 PriceToAdd.Prezzo = StringToDouble(riga.Field<string>("Price"));
                                 PriceToRemove.Add(PriceToAdd);
@@ -896,7 +902,7 @@ namespace velsaVex.DataExchange.Dortelix
                 warnings++;
             }
 
-            return ErrorsList.Affect_Brand_Import;
+            return warnings > 0 ? ErrorsList.Affect_Brand_Import : warnings;
         }
 
     }
