@@ -193,6 +193,16 @@ namespace velsaVex.DataExchange.ImportSPecial
                             newtag.Add(tag);
                             de.ArticoloTag.Lista.Add(artt);
                         }
+                        else if (artt != null)
+                        {
+                            newtag.Add(tag);
+                            if (artt.Status == Stato.Cancellato)
+                            {
+                                artt.Status = Stato.Attivo;
+                                artt.LastUpdateVersion = brand.LastUpdateVersion + 1;
+                                de.ArticoloTag.Lista.Add(artt);
+                            }
+                        }
 
                        
                     }
@@ -210,8 +220,8 @@ namespace velsaVex.DataExchange.ImportSPecial
                         }
                         else if (!newtag.Contains(res.Key))
                         {
-                            // Tags not added in this pass are marked deleted, so this includes
-                            // tags already linked and still listed in the row.
+                            // Tags neither added nor found still listed in this pass are marked
+                            // deleted.
                             artt.Status = Stato.Cancellato;
                             artt.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             de.ArticoloTag.Lista.Add(artt);
