@@ -591,7 +591,7 @@ namespace velsaVex.DataExchange.ImportSPecial
 
                     // Aggiunge la navigazione
                     curPrec = AddRamo(Parent, curPrec, nt, l.FirstOrDefault(), versione, db, livello, ref warnings);
-                    if (curPrec != null) de.Navigazione.Lista.Add(curPrec);
+                    if (curPrec != null && !de.Navigazione.Lista.Contains(curPrec)) de.Navigazione.Lista.Add(curPrec);
 
                     // Single quotes are doubled because the key is embedded in DataTable.Select
                     // filter strings. For example, "Kid's" becomes "Kid''s".
@@ -649,8 +649,8 @@ namespace velsaVex.DataExchange.ImportSPecial
 
         /// <summary>
         /// Creates a section node unless a node with the same Parent and Next already exists. In
-        /// that case it returns null and adds nothing, and the caller then continues the chain from
-        /// null. On error it logs the row's four level values and returns null.
+        /// that case it returns the existing node and adds nothing, and the caller then continues
+        /// the chain from it. On error it logs the row's four level values and returns null.
         /// </summary>
         private Navigazione AddRamo(Navigazione padre, Navigazione next, NavigazioneTestata nt, DataRow Ramo, int Versione, IQuoteContext db, int livello, ref int warnings)
         {
@@ -686,6 +686,8 @@ namespace velsaVex.DataExchange.ImportSPecial
                         Next_Id = next?.Id
                     };
                 }
+                else
+                    ret = nSearch;
 
             }
             catch (Exception ex)
