@@ -31,7 +31,11 @@ namespace velsaVex.DataExchange.ImportSPecial
 					// so a 60-character code is matched on its first 50 characters only.
 					string CatNave = r.Field<string>("Code").Length > 50 ? r.Field<string>("Code").Substring(0, 50) : r.Field<string>("Code");
 					Articolo arnave = null;
-                    artsDB.TryGetValue(CatNave, out arnave);
+                    if (!artsDB.TryGetValue(CatNave, out arnave) || arnave == null)
+                    {
+                        warnings++;
+                        continue;
+                    }
 					// Each entry's Next points to the entry added just before it, so the chain
 					// runs from the last entry back to the first, whose Next is null.
 					Navigazione nvg = new Navigazione
