@@ -112,12 +112,12 @@ namespace velsaVex.DataExchange.ImportSPecial
                         // Each |= records whether a field differs before it is overwritten.
                         // Dataupdate and Status are refreshed without setting the flag, so on
                         // their own they never cause the list to be written out.
-                        isUpdateListino |= (lis.Albero != testata); lis.Albero = testata; lis.Albero_Id = testata.Id;
+                        isUpdateListino |= (lis.Albero_Id != testata.Id); lis.Albero = testata; lis.Albero_Id = testata.Id;
                         isUpdateListino |= (lis.TipoListino != TipoListino.Prezzo); lis.TipoListino = TipoListino.Prezzo;
                         lis.RifIdBrand = brand;
                         lis.RifIdBrand_Id = brand.Id;
                         isUpdateListino |= (lis.DataValidita != null); lis.DataValidita = null;
-                        isUpdateListino |= (lis.Valuta != valuta); lis.Valuta = valuta;
+                        isUpdateListino |= (lis.Valuta_Id != valuta.Id); lis.Valuta = valuta;
                         lis.Valuta_Id = valuta.Id;
                         lis.Dataupdate = DateTime.UtcNow;
                         lis.Status = Stato.Attivo;
@@ -178,9 +178,9 @@ namespace velsaVex.DataExchange.ImportSPecial
                                 // so the deletion pass below keeps it.
                                 lstPrezziListini.Add(PrezListino);
                                 
-                                // A new price takes the list's version, so it travels in the same
-                                // version as its list.
-                                PrezListino.LastUpdateVersion = lis.LastUpdateVersion;
+                                // A new price takes the brand's current version, the same version
+                                // the file is named with.
+                                PrezListino.LastUpdateVersion = brand.LastUpdateVersion;
                                 de.PrezzoListino.Lista.Add(PrezListino);
                             }
                             else
@@ -189,11 +189,12 @@ namespace velsaVex.DataExchange.ImportSPecial
                                 // in text formatting alone does not count as a change.
                                 isUpdateListino |= (PrezListino.Prezzo != StringToDouble(row.Field<string>("Price")));
                                 PrezListino.Prezzo = StringToDouble(row.Field<string>("Price"));
+                                if (PrezListino.Status == Stato.Cancellato) { isUpdateListino = true; PrezListino.Status = Stato.Attivo; }
 
                                 lstPrezziListini.Add(PrezListino);
                                 if (isUpdateListino)
                                 {
-                                    PrezListino.LastUpdateVersion = lis.LastUpdateVersion;
+                                    PrezListino.LastUpdateVersion = brand.LastUpdateVersion;
                                     de.PrezzoListino.Lista.Add(PrezListino);
                                 }
                             }
