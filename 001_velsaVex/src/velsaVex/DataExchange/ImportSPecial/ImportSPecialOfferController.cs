@@ -23,6 +23,10 @@ namespace velsaVex.DataExchange.ImportSPecial
             string TempDextractPath = "";
             try
             {
+                if (!isPlainFileName(FileName))
+                {
+                    return BadRequest();
+                }
                 exchangeMappings = DataExchangeBaseController.GetSessionHeaders();
                 CodiceAgenzia = TranslateSpecialValues(CodiceAgenzia, true);
                 LoginUser loginUser = null;
@@ -41,6 +45,10 @@ namespace velsaVex.DataExchange.ImportSPecial
                     }
                     loginUser = db.LoginUsers.Where(u => u.LogName.Equals(agenziaQuoteCode, StringComparison.OrdinalIgnoreCase)
                                                          && (int?)u.Status != (int?)Stato.Cancellato).FirstOrDefault();
+                    if (loginUser == null)
+                    {
+                        return NotFound();
+                    }
                     workgroup = foundWorkgroup;
                 }
 
@@ -108,6 +116,10 @@ namespace velsaVex.DataExchange.ImportSPecial
             string SourcePath = "";
             try
             {
+                if (!isPlainFileName(FileName))
+                {
+                    return null;
+                }
                 //'path of db3
                 string db3Path = Path.Combine(IQuoteContext.LibPath, ResourceStrings.StringTable.GetParameterName(990523), FileName + ResourceStrings.StringTable.GetParameterName(1040961));
                 //'SourcePath
@@ -196,6 +208,11 @@ namespace velsaVex.DataExchange.ImportSPecial
             }
         }
         //#Region "Private Functions"
+
+        private static bool isPlainFileName(string name)
+        {
+            return !string.IsNullOrEmpty(name) && name == Path.GetFileName(name) && name != "." && name != "..";
+        }
 
         //'Save offer from SQLite data
         private void saveOffer(DataSet ds, LoginUser loggedUser, Workgroup workgroup, string codiceAgenzia, List<string> Associazioni, string folderPath, string agenziaQuote)
@@ -869,6 +886,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                     ErrorMessage = ex.Message
                 };
                 log.WriteLogEntry();
+                throw;
             }
         }
 
