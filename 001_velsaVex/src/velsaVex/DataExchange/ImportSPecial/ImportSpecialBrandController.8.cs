@@ -575,6 +575,9 @@ namespace velsaVex.DataExchange.ImportSPecial
                 else if (string.IsNullOrEmpty(filename))
                     continue;
                 filename = filename.Trim(' ');
+                // A type catalog is named after its family, with .txt in place of .rfa.
+                if (listaFileCustomer.Any(a => Path.GetExtension(a).ToUpper() == ".TXT"))
+                    filename = (Path.GetExtension(filename).ToUpper() == ".RFA" ? Path.ChangeExtension(filename, null) : filename) + ".txt";
 
                 var fileCusomter = listaFileCustomer.FirstOrDefault(a => a.ToUpper().Contains(filename.ToUpper()));
                 bool OneFileModify = false;
