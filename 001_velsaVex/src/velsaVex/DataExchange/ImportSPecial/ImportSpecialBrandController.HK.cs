@@ -121,6 +121,8 @@ namespace velsaVex.DataExchange.ImportSPecial
 
             #region Aggiorna Database Informazioni
             SqlConnection cn = new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["IQuoteContext"].ConnectionString);
+            try
+            {
             cn.Open();
 
             // Commands are built from the first element. This throws when no row produced a
@@ -185,6 +187,11 @@ namespace velsaVex.DataExchange.ImportSPecial
             }
             DatiComando.Dispose();
             DatiCommandElimina.Dispose();
+            }
+            finally
+            {
+                cn.Dispose();
+            }
             #endregion
         }
 
