@@ -12,8 +12,9 @@ namespace velsaVex.DataExchange.Ixmelix
     public partial class IxmelixDataExchangeController : DataExchangeBaseController
     {
         /// <summary>
-        /// Returns null when no connection type is named AttType, or when the code/value split
-        /// fails for a BR type. Otherwise it returns one instance per handled property, with
+        /// Returns null when no connection type is named AttType, when the code/value split
+        /// fails for a BR type, or when building the instances fails. Otherwise it returns one
+        /// instance per handled property, with
         /// AllacciamentoArticolo_Id left null for SyncPropertyInstances to set.
         /// </summary>
         private List<ProprietaIstanzaAllacciamentoArticolo> BuildPropertyInstances(DataRow row, string AttType, string imgfield)
@@ -56,19 +57,19 @@ namespace velsaVex.DataExchange.Ixmelix
                         {
                             case "CABINET_MODULE":
                                 if (AttType == Consts.Tipo_Pianoforte_BR || AttType == Consts.Tipo_Forte_BR || AttType == Consts.Tipo_Pianoforte_BC || AttType == Consts.Tipo_Forte_BC)
-                                    lv = CreateValoreLocalizzato(vals[2]);
+                                    lv = vals != null ? CreateValoreLocalizzato(vals[2]) : null;
                                 break;
                             case "CABINET_FINISHING":
                                 if (AttType == Consts.Tipo_Pianoforte_BR || AttType == Consts.Tipo_Forte_BR || AttType == Consts.Tipo_Pianoforte_BC || AttType == Consts.Tipo_Forte_BC)
-                                    lv = CreateValoreLocalizzato(vals[3]);
+                                    lv = vals != null ? CreateValoreLocalizzato(vals[3]) : null;
                                 break;
                             case "CABINET_HAND":
                                 if (AttType == Consts.Tipo_Pianoforte_BR || AttType == Consts.Tipo_Forte_BR || AttType == Consts.Tipo_Pianoforte_BC || AttType == Consts.Tipo_Forte_BC)
-                                    lv = CreateValoreLocalizzato(vals[1]);
+                                    lv = vals != null ? CreateValoreLocalizzato(vals[1]) : null;
                                 break;
                             case "CABINET_COLOUR":
                                 if (AttType == Consts.Tipo_Pianoforte_BR || AttType == Consts.Tipo_Forte_BR || AttType == Consts.Tipo_Pianoforte_BC || AttType == Consts.Tipo_Forte_BC)
-                                    lv = CreateValoreLocalizzato(vals[0]);
+                                    lv = vals != null ? CreateValoreLocalizzato(vals[0]) : null;
                                 break;
                             case "CABINET_WIDTH":
                                 if (AttType == Consts.Tipo_Pianoforte_BR || AttType == Consts.Tipo_Forte_BR || AttType == Consts.Tipo_Pianoforte_BC || AttType == Consts.Tipo_Forte_BC)
@@ -105,8 +106,8 @@ namespace velsaVex.DataExchange.Ixmelix
             }
             catch (Exception ex)
             {
-                // The error is logged and not rethrown. Instances built before the failure are
-                // still returned, and sync then treats the missing properties as removed.
+                // The error is logged and not rethrown. No partial list is returned, so sync
+                // does not treat the missing properties as removed.
                 new DataExchangeWriteLog()
                 {
                     ProcessName = Resources.Resources.ProprietaAllacciamentoArticolo,
@@ -114,6 +115,7 @@ namespace velsaVex.DataExchange.Ixmelix
                     RowNumber = 0,
                     ErrorMessage = ex.Message + "; DataInput[" + row.Field<string>("Codice")
                 }.WriteLogEntry();
+                return null;
 
             }
             return retval;
@@ -147,6 +149,7 @@ namespace velsaVex.DataExchange.Ixmelix
                     Guid? ag = oldProp.Proprieta_Id;
                     if (!ag.Equals(newProp.Proprieta_Id))
                         continue;
+                    bool modifiedBefore = modified;
                     modified = false;
                     modified |= oldProp.ValueType != newProp.ValueType;
                     oldProp.ValueType = newProp.ValueType;
@@ -185,6 +188,7 @@ namespace velsaVex.DataExchange.Ixmelix
                     Guid? ag3 = newProp.Proprieta_Id;
                     modified |= ag2.HasValue != ag3.HasValue || ag2.HasValue && ag2.GetValueOrDefault() != ag3.GetValueOrDefault();
                     oldProp.Proprieta_Id = newProp.Proprieta_Id;
+                    modified |= oldProp.Status == Stato.Cancellato;
                     if (modified)
                     {
                         // A changed instance is set back to Attivo, so a previously soft-deleted
@@ -193,6 +197,7 @@ namespace velsaVex.DataExchange.Ixmelix
                         oldProp.LastUpdateVersion = CurrentExchange.Brand.LastUpdateVersion;
                         CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(oldProp);
                     }
+                    modified |= modifiedBefore;
                 }
             }
 
