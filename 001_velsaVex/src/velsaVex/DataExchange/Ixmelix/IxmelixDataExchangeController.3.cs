@@ -120,7 +120,7 @@ namespace velsaVex.DataExchange.Ixmelix
             //-----------------------------------------
             //     livello 0: GRUPPI
             //-----------------------------------------
-            var rows = dt.Select(string.Format("{0} IS NULL", "Codice")).ToList();
+            var rows = dt.Select(string.Format("{0} IS NOT NULL", "Codice")).ToList();
             IEnumerable< IGrouping<string, DataRow>> grppi0 = rows.GroupBy(r => r.GetString(WriteModalityBuilder.tabellaArticoloMapping["Codice"]));
            
             try
