@@ -179,8 +179,8 @@ namespace velsaVex.DataExchange.Ixmelix
                 if (tabName == "VideoYouTubeList")
                 {
                     var filesToDownload = new List<string>();
-                    filesToDownload.AddRange(files.Select("Id").Select(p => p.Field<string>(0)));
-                    filesToDownload.AddRange(imgs.Select("Id").Select(p => p.Field<string>(0)));
+                    filesToDownload.AddRange(files.Select().Select(p => p.Field<string>(0)));
+                    filesToDownload.AddRange(imgs.Select().Select(p => p.Field<string>(0)));
 
                     var path = Path.Combine(IQuoteContext.LibPath, "VideoYouTubeList", brand.LibraryFolder);
 
