@@ -61,9 +61,9 @@ namespace velsaVex.DataExchange.Jalrotro
                                         break;
                                     case "ALTEZZA":
                                         if (tipoexpot == "COLLEZIONE_ARTICOLO")
-                                            strval = CreateValoreLocalizzato("ALTEZZA");
+                                            strval = CreateValoreLocalizzato(dr.Field<string>("ALTEZZA"));
                                         else
-                                            strval = CreateValoreLocalizzato("ALTEZZA");
+                                            strval = CreateValoreLocalizzato(dr.Field<string>("ALTEZZA"));
                                         break;
                                     case "LUNGHEZZA":
                                         // For export types other than the collection-article one,
@@ -140,6 +140,7 @@ namespace velsaVex.DataExchange.Jalrotro
                     {
                         if (pia.Proprieta_Id == pianuovo.Proprieta_Id)
                         {
+                            bool modificataPrecedente = modificata;
                             modificata = false;
                             //Aggiorna
                             modificata |= (pia.ValueType != pianuovo.ValueType);
@@ -177,6 +178,7 @@ namespace velsaVex.DataExchange.Jalrotro
                                 pia.Status = Stato.Attivo;
                                 pia.LastUpdateVersion = CachedData.Brand.LastUpdateVersion; CachedData.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(pia);
                             }
+                            modificata |= modificataPrecedente;
                         }
                     }
                 }
