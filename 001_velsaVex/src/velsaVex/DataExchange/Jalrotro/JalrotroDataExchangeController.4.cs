@@ -84,16 +84,16 @@ namespace velsaVex.DataExchange.Jalrotro
 			if (CurrentExchange.Navigazione.Lista.Count > 0)
 			{
 #pragma warning disable CS8604
-				List<Navigazione> lu = CurrentExchange.Navigazione.Lista.Where(w => w.Parent_Id == Prec.Id).ToList();
+				List<Navigazione> lu = CurrentExchange.Navigazione.Lista.Where(w => w.Parent_Id == Prec?.Id).ToList();
 #pragma warning restore CS8604
 #pragma warning disable CS8604
 				List<Navigazione> lg = CurrentExchange.Navigazione.Lista.Where(w => w.Parent_Id == null).ToList();
 #pragma warning restore CS8604
-				if (lg.Count > 0)
+				if (lu.Count > 0)
 				{
-					// This is the last parentless entry in the list, which becomes the new entry's
+					// This is the last entry under the same parent in the list, which becomes the new entry's
 					// Next_Id.
-					return CurrentExchange.Navigazione.Lista.Where(w => w.Parent_Id == null).ToList().Last();
+					return lu.Last();
 				}
 				return null;
 			}
