@@ -47,7 +47,7 @@ namespace velsaVex.DataExchange.Jalrotro
                     }
                 }
                 // Only the first row of each code is kept; later rows with that code are ignored.
-                Dictionary<string, DataRow> artRowsDict = r.GroupBy(a => a[0]).ToDictionary(a => a.FirstOrDefault().Field<string>(0).TrimEnd(' ').ToUpper(), a => a.FirstOrDefault());
+                Dictionary<string, DataRow> artRowsDict = r.GroupBy(a => a.Field<string>(0).TrimEnd(' ').ToUpper()).ToDictionary(a => a.Key, a => a.FirstOrDefault());
 
                 // Only codes present in both the import and Articoli are processed. Import rows
                 // for unknown articles are skipped silently.
@@ -209,8 +209,8 @@ namespace velsaVex.DataExchange.Jalrotro
                         // next row.
                         try
                         {
-                            Bitmap resourceImage = MediaController.LoadThumbnail(path);
-                            resourceImage.Save(path);
+                            Bitmap resourceImage = MediaController.LoadThumbnail(libPath);
+                            resourceImage.Save(libPath);
                         }
                         catch (Exception ex)
                         {
