@@ -159,11 +159,10 @@ namespace velsaVex.DataExchange.Lanlalia
                 {
                     // The supplier is looked up first in the buffer and then in the database, so
                     // that every row of one import shares a single supplier record. The buffer
-                    // search uses the product's own supplier name, while the database lookup and
-                    // the new record use data.NomeFornitore.
+                    // search, the database lookup and the new record all use data.NomeFornitore.
                     var forn = de.Anagrafica.Lista.Where(
                             a => a.Type == TipoAnagrafica.Fornitore &&
-                            a.Ragionesociale == prod.NomeFornitore).FirstOrDefault();
+                            a.Ragionesociale == data.NomeFornitore).FirstOrDefault();
 
                     if (forn == null)
                     {
@@ -306,7 +305,7 @@ namespace velsaVex.DataExchange.Lanlalia
                             Articolo ArtDwg = db.Articoli.AsNoTracking().FirstOrDefault(a => a.Codice.Equals(codiceForn, StringComparison.OrdinalIgnoreCase) && a.Modello.Equals(Art.Modello, StringComparison.OrdinalIgnoreCase));
                             if (ArtDwg != null)
                             {
-                                isChanged |= !Art.Filedwg.Equals(ArtDwg.Filedwg, StringComparison.OrdinalIgnoreCase);
+                                isChanged |= !string.Equals(Art.Filedwg, ArtDwg.Filedwg, StringComparison.OrdinalIgnoreCase);
                                 Art.Filedwg = ArtDwg.Filedwg;
                             }
                         }
@@ -792,6 +791,7 @@ namespace velsaVex.DataExchange.Lanlalia
                         RowNumber = 0,
                         ErrorMessage = exc.Message + " Code "
                 }.WriteToLog();
+                throw;
             }
 
             return RetList;
@@ -1465,7 +1465,7 @@ namespace velsaVex.DataExchange.Lanlalia
                     // list.
                     if (kvp.Key.Equals("Pictures", StringComparison.OrdinalIgnoreCase))
                     {
-                        Directory.CreateDirectory(Path.GetDirectoryName(sVarFilePath));
+                        Directory.CreateDirectory(sVarFilePath);
                         if (kvp.Key.Equals("MAD2")
                             || kvp.Key.Equals("CAD_ModelName")
                             || kvp.Key.Equals("PH200x200_ModelName"))
@@ -1609,6 +1609,7 @@ namespace velsaVex.DataExchange.Lanlalia
             foreach (ExportDataProduct prod in data.ProductList)
             {
                 string varsku = (GetValueString(prod.General.sku)).Length > 50 ? (GetValueString(prod.General.sku)).Substring(0, 50) : GetValueString(prod.General.sku);
+                if (varsku.Length < 2) continue;
                 string codiceForn = varsku.Substring(2);
                 string modello = GetValueString(prod.General.model);
                 Articolo ArtTec = db.Articoli.Include(b => b.RifBrand.Parent).AsNoTracking().FirstOrDefault(a => a.Codice.Equals(codiceForn, StringComparison.OrdinalIgnoreCase) && a.Modello.Equals(modello, StringComparison.OrdinalIgnoreCase) && a.RifBrand.Descrizione.Equals(sourceBrand, StringComparison.OrdinalIgnoreCase));
