@@ -603,10 +603,9 @@ namespace velsaVex.DataExchange.QuaneTo
                                                 if (fine != -1)
                                                     link = link.Substring(0, fine);
                                             }
-                                            // When Filetechnics is null this throws. The empty
-                                            // catch then leaves the stored link unchanged for that
-                                            // language.
-                                            modified |= !ArtLng.Filetechnics.Equals(link, StringComparison.OrdinalIgnoreCase);
+                                            // A stored link that is null counts as different from
+                                            // the link in the row.
+                                            modified |= !String.Equals(ArtLng.Filetechnics, link, StringComparison.OrdinalIgnoreCase);
                                             ArtLng.Filetechnics = link;
                                         }
                                         catch (Exception) { }
@@ -843,6 +842,7 @@ namespace velsaVex.DataExchange.QuaneTo
                                         de.ArticoloLegameAccessorio.Lista.Add(AccessorioBD);
                                     }
                                 }
+                                lingueArtCorr.Add(AccessorioBD.Id);
                             }
 
                             continue;
