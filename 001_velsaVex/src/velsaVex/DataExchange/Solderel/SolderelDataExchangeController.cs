@@ -223,7 +223,7 @@ namespace velsaVex.DataExchange.Solderel
                     exist = false;
                     foreach (DataRow prod in data.Rows)
                     {
-                        if (art2.Key.Equals(prod.Field<string>("Codice")))
+                        if (art2.Key.Equals(prod.Field<string>("Code")))
                         {
                             exist |= cambiamento;
                         }
