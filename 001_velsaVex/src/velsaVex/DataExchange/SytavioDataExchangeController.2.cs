@@ -41,8 +41,8 @@ namespace velsaVex.DataExchange
                 row["Comandi"] = "NO";  
             }
 
-            // The match runs against the upper-cased command, while the per-property checks below
-            // compare the row value without upper-casing it.
+            // The match runs against the upper-cased command, and so do the per-property checks
+            // below.
             var tipologiaAllacciamento = this.CurrentExchange.Allacciamento.Lista.Where(x => x.Nome == row["Comandi"].ToString().ToUpper()).FirstOrDefault();
 
             if (tipologiaAllacciamento == null)
@@ -61,9 +61,9 @@ namespace velsaVex.DataExchange
                 if (proprietaTipologia != null && proprietaTipologia.Count() > 0)
 
                 {
-                    // This is captured after the "NO" rewrite, so it agrees with the row value the
-                    // other cases read.
-                    string comandi = row["Comandi"].ToString();
+                    // This is captured after the "NO" rewrite and upper-cased, so it agrees with the
+                    // command used for the match.
+                    string comandi = row["Comandi"].ToString().ToUpper();
 
                     foreach (var proprietaTipo in proprietaTipologia.ToList())
                     {
@@ -106,23 +106,23 @@ namespace velsaVex.DataExchange
                                     // Which source column supplies the terminal voltage depends on
                                     // the command. Commands matching none of these branches still
                                     // add the property with no value.
-                                    if (row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929295))
+                                    if (comandi == ArticleImport.StringTable.GetParameterName(929295))
                                     {
                                         valoreLocalizzato = ValoreLocalizzato(row[ArticleImport.StringTable.GetParameterName(1015645)].ToString());
                                     }
-                                    else if (row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(917301))
+                                    else if (comandi == ArticleImport.StringTable.GetParameterName(917301))
                                     {
                                         valoreLocalizzato = ValoreLocalizzato(row[ArticleImport.StringTable.GetParameterName(1015620)].ToString());
                                     }
-                                    else if (row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929288))
+                                    else if (comandi == ArticleImport.StringTable.GetParameterName(929288))
                                     {
                                         valoreLocalizzato = ValoreLocalizzato(row[ArticleImport.StringTable.GetParameterName(1015565)].ToString());
                                     }
-                                    else if (row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929228) || row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929233) || row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929240))
+                                    else if (comandi == ArticleImport.StringTable.GetParameterName(929228) || comandi == ArticleImport.StringTable.GetParameterName(929233) || comandi == ArticleImport.StringTable.GetParameterName(929240))
                                     {
                                         valoreLocalizzato = ValoreLocalizzato(row[ArticleImport.StringTable.GetParameterName(1015668)].ToString());
                                     }
-                                    else if (row["Comandi"].ToString() == "C")
+                                    else if (comandi == "C")
                                     {
                                         valoreLocalizzato = ValoreLocalizzato(row[ArticleImport.StringTable.GetParameterName(1015687)].ToString());
                                     }
@@ -140,7 +140,7 @@ namespace velsaVex.DataExchange
                             case "POTENZA_NOM_MIN":
                                 {
 
-                                    if (row["Comandi"].ToString() == "NO" || row["Comandi"].ToString() == "MO" || row["Comandi"].ToString() == "MO+2 COPPIE" || row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929274))
+                                    if (comandi == "NO" || comandi == "MO" || comandi == "MO+2 COPPIE" || comandi == ArticleImport.StringTable.GetParameterName(929274))
                                     {
                                         // CodiceFrequenza is looked up by model code with the
                                         // indexer, so a model that is missing from it throws. The
@@ -163,7 +163,7 @@ namespace velsaVex.DataExchange
                                 }
                             case "TENSIONE_NOM_MAX":
                                 {
-                                    if (row["Comandi"].ToString() == "NO" || row["Comandi"].ToString() == "MO" || row["Comandi"].ToString() == "MO+2 COPPIE" || row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929274))
+                                    if (comandi == "NO" || comandi == "MO" || comandi == "MO+2 COPPIE" || comandi == ArticleImport.StringTable.GetParameterName(929274))
                                     {
                                         // This is the only case that fills DblValue. Every other
                                         // case sets a localized string id, so the value is kept
@@ -171,7 +171,7 @@ namespace velsaVex.DataExchange
                                         // filled.
                                         valore = VA.Outils.DoubleToDouble(row["VOLTAGE"].ToString());
                                     }
-                                    else if (row["Comandi"].ToString() == "C" || row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929288))
+                                    else if (comandi == "C" || comandi == ArticleImport.StringTable.GetParameterName(929288))
                                     {
                                         valore = VA.Outils.DoubleToDouble(row["NOMINAL_CONSUMPTION_MIN"].ToString());
                                     }
@@ -179,7 +179,7 @@ namespace velsaVex.DataExchange
                                 }
                             case "CORRENTE_MAX":
                                 {
-                                    if (row["Comandi"].ToString() == "NO" || row["Comandi"].ToString() == "MO" || row["Comandi"].ToString() == "MO+2 COPPIE" || row["Comandi"].ToString() == ArticleImport.StringTable.GetParameterName(929274))
+                                    if (comandi == "NO" || comandi == "MO" || comandi == "MO+2 COPPIE" || comandi == ArticleImport.StringTable.GetParameterName(929274))
                                     {
                                         valoreLocalizzato = ValoreLocalizzato(row["WATTAGE"].ToString());
                                     }
@@ -252,8 +252,9 @@ namespace velsaVex.DataExchange
                         if (proprietaArticolo.Proprieta_Id == proprietaListaNuova.Proprieta_Id)
 
                         {
-                            // Each matched property resets `value`, so the return value mostly
-                            // reflects the last property that was processed.
+                            // Each matched property resets `value` for its own check; the earlier
+                            // state is restored afterwards.
+                            bool valorePrecedente = value;
                             value = false;
                             
                             value |= proprietaArticolo.ValueType != proprietaListaNuova.ValueType;
@@ -306,6 +307,7 @@ namespace velsaVex.DataExchange
                                 proprietaArticolo.LastUpdateVersion = brandRow.LastUpdateVersion;
                                 this.CurrentExchange.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(proprietaArticolo);
                             }
+                            value |= valorePrecedente;
                         }
                     }
                 }
