@@ -37,10 +37,9 @@ namespace velsaVex.DataExchange
                     {
                         case 1:
                             // Level 1 keeps rows with a Gruppo2, no Linea, and a Codice that is
-                            // null or starts with neither "T" nor "M". An empty Codice throws in
-                            // Substring, and the catch below then ends this call.
+                            // null or starts with neither "T" nor "M". An empty Codice is kept.
                             figlieFilter = figlie.Where(r => r.Field<string>("Gruppo2") != null &&
-                                                            ((r.Field<string>("Codice") != null && r.Field<string>("Codice").Substring(0, 1) != "T" && r.Field<string>("Codice").Substring(0, 1) != "M") ||
+                                                            ((r.Field<string>("Codice") != null && !r.Field<string>("Codice").StartsWith("T", StringComparison.Ordinal) && !r.Field<string>("Codice").StartsWith("M", StringComparison.Ordinal)) ||
                                                              (r.Field<string>("Codice") == null)) &&
                                                              (r.Field<string>("Linea") == null)).ToArray();
                             break;
@@ -50,8 +49,8 @@ namespace velsaVex.DataExchange
                             break;
                         case 3:
                             figlieFilter = figlie.Where(r => r.Field<string>("Codice") != null &&
-                                                             ((r.Field<string>("Codice").Substring(0, 1) == "T") ||
-                                                              (r.Field<string>("Codice").Substring(0, 1) == "M"))).ToArray();
+                                                             ((r.Field<string>("Codice").StartsWith("T", StringComparison.Ordinal)) ||
+                                                              (r.Field<string>("Codice").StartsWith("M", StringComparison.Ordinal)))).ToArray();
                             break;
                         case 4:
                             figlieFilter = figlie;
