@@ -17,8 +17,8 @@ namespace velsaVex.DataExchange
 
         /// <summary>
         /// Walks the fixed source folders under the private attachment area and syncs each
-        /// extension group into the library. A missing source folder makes Directory.EnumerateFiles
-        /// throw, which is not caught here, so the remaining folders are skipped.
+        /// extension group into the library. A missing source folder is skipped and the remaining
+        /// folders are still processed.
         /// </summary>
         internal void SynchronizeLibrary(DataTable dtResults, DataTable dtFabriche, DataTable dtRisorse, Brand brand, Guid? syncProcessID, IQuoteContext db)
         {
@@ -41,6 +41,10 @@ namespace velsaVex.DataExchange
                     pathFolder = Path.Combine(pathBase, folder, brand.Descrizione);
                 }
 
+                if (!Directory.Exists(pathFolder))
+                {
+                    continue;
+                }
                 // Keys are lower-cased extensions and the switch compares them upper-cased. Groups
                 // such as ".jpeg", ".docx" or ".xlsx" match no case but still reach
                 // CleanUpExchangeFiles.
@@ -89,7 +93,7 @@ namespace velsaVex.DataExchange
                             ArchiveFiles(successfulSynchronizationFile, DateTime.UtcNow.ToString("yyyyMMddHHmmss") + "_Document_" + brand.Descrizione);
                             break;
 
-                        case ".PDF_Scheda":
+                        case ".PDF_SCHEDA":
                             foundRows = dtFabriche.Select("InternalProductCode='" + @"Schede_prodotto" + "'");
                             try
                             {
