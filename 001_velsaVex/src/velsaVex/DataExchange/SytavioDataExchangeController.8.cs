@@ -179,7 +179,7 @@ namespace velsaVex.DataExchange
 
                 //DELETE NOT PRESENT ROWS
                 HashSet<string> fileKeys = new HashSet<string>(
-                    dataTable.Rows.Cast<DataRow>().Select(row => row.Field<string>("CodArticolo").ToUpper() + "$" + row.Field<string>("CodAllacciamento").ToUpper())
+                    dataTable.Rows.Cast<DataRow>().Select(row => (row.Field<string>("CodArticolo") ?? string.Empty).ToUpper() + "$" + (row.Field<string>("CodAllacciamento") ?? string.Empty).ToUpper())
                 );
 
                 // This query is tracked, unlike the preloads above, and includes Articolo and
