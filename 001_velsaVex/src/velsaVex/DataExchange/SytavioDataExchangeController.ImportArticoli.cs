@@ -50,10 +50,10 @@ namespace velsaVex.DataExchange
             foreach (DataRow row in listingDb.Rows)
             {
                 var code = row.Field<string>(Campi.ART_CODART).ToUpper();
-                if (!String.IsNullOrEmpty(row.Field<string>(Campi.ART_FREQUENZA_6X))) CodiceFrequenza.Add(code, row.Field<string>(Campi.ART_FREQUENZA_6X));
+                if (!String.IsNullOrEmpty(row.Field<string>(Campi.ART_FREQUENZA_6X))) CodiceFrequenza[code] = row.Field<string>(Campi.ART_FREQUENZA_6X);
             }
 
-            double progressIncrement = 100 / listingDb.Rows.Count;
+            double progressIncrement = 100d / listingDb.Rows.Count;
 
             // Loads only this brand's articles of Type 0, without tracking. Edits to these objects
             // reach the database only through CurrentExchange.Articolo.Lista.
@@ -92,7 +92,7 @@ namespace velsaVex.DataExchange
                     anagraficaByCodice[key] = Codice;
             }
 
-            var codiciArticoliFornitore = new HashSet<string>(listingDb.Rows.Cast<DataRow>().Select(k => k.Field<string>(Campi.ART_CODART)));
+            var codiciArticoliFornitore = new HashSet<string>(listingDb.Rows.Cast<DataRow>().Select(k => k.Field<string>(Campi.ART_CODART)), StringComparer.OrdinalIgnoreCase);
 
             foreach (DataRow row in listingDb.Rows)
             {
@@ -219,8 +219,8 @@ namespace velsaVex.DataExchange
                         art.PesoImballo = ConvertiDimensionale(row.Field<string>(Campi.ART_PESOLORDO_IMB));
                         changed = changed || art.VolumeImballo != ConvertiDimensionale(row.Field<string>(Campi.ART_VOLUME_IMB));
                         art.VolumeImballo = ConvertiDimensionale(row.Field<string>(Campi.ART_VOLUME_IMB));
-                        changed = changed || !art.CodPnc.Equals(row.Field<string>(Campi.ART_EANINTERNATIONALTRADEITEMCODEVALUE).TrimEnd());
-                        art.CodPnc = row.Field<string>(Campi.ART_EANINTERNATIONALTRADEITEMCODEVALUE).TrimEnd();
+                        changed = changed || !String.Equals(art.CodPnc, row.Field<string>(Campi.ART_EANINTERNATIONALTRADEITEMCODEVALUE)?.TrimEnd());
+                        art.CodPnc = row.Field<string>(Campi.ART_EANINTERNATIONALTRADEITEMCODEVALUE)?.TrimEnd();
                         art.KwRefrigerante = 0;
                         // A null stored value counts as a change, so the file names are filled in
                         // and saved on the first pass.
