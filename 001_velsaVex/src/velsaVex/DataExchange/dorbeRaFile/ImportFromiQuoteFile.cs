@@ -35,7 +35,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                     ArticleImport.CustomerLogger.DownloadFileWithRetry(immagine.PathComune, fileSave, tmpDeletedFiles, dataExchangeLogID);
                     try
                     {
-                        MediaController.LoadThumbnail(immagine.PathComune).Save(immagine.PathComune);
+                        MediaController.LoadThumbnail(fileSave).Save(fileSave);
                     }
                     catch (Exception ex)
                     {
