@@ -15,9 +15,8 @@ namespace velsaVex.DataExchange.iQuoteFile
         {
             
             // An empty, AGGIUNGI or MODIFICA operation is rewritten to DACONFRONTARE, so every
-            // later read of the column sees the new value; a null Operazione throws here, outside
-            // the try block.
-            if (row.Field<string>("Operazione").ToUpper().Length == 0 || row.Field<string>("Operazione").ToUpper() == "AGGIUNGI" || row.Field<string>("Operazione").ToUpper() == "MODIFICA")
+            // later read of the column sees the new value; a null Operazione is treated as empty.
+            if ((row.Field<string>("Operazione") ?? "").ToUpper().Length == 0 || row.Field<string>("Operazione").ToUpper() == "AGGIUNGI" || row.Field<string>("Operazione").ToUpper() == "MODIFICA")
             {
                 row["Operazione"] = "DACONFRONTARE";
             }
