@@ -269,7 +269,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                             ErrorID = 5502,
                             ErrorMessage = ex2.Message
                         }.writeData();
-
+                        outvalue++;
                     }
                     // If every row was rejected, the second pass is skipped. The result is then
                     // eStato.Error, because each rejection was counted.
@@ -389,7 +389,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                                                         DataRow[] siblings = QueryResult.Select(string.Format(query, iQuoteFileColumns.IDParent, parent.Replace("'", "''"))).Where(x => !string.IsNullOrEmpty(x.Field<string>(iQuoteFileColumns.Codice))).OrderBy(x => x.Field<int>(iQuoteFileColumns.Order)).ToArray();
                                                         DataRow sibling = null;
                                                         var siblingIndex = siblings.IndexOf(x => x.Field<string>(iQuoteFileColumns.ID) == a.Field<string>(iQuoteFileColumns.ID));
-                                                        if (siblingIndex + 1 < siblings.Length)
+                                                        if (siblingIndex >= 0 && siblingIndex + 1 < siblings.Length)
                                                         {
                                                             sibling = siblings.ElementAt(siblings.IndexOf(x => x.Field<string>(iQuoteFileColumns.ID) == a.Field<string>(iQuoteFileColumns.ID)) + 1);
                                                         }
@@ -460,6 +460,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                                     ErrorID = 5504,
                                     ErrorMessage = ex2.Message
                                 }.writeData();
+                                outvalue++;
                             }
                         }
                     }
