@@ -604,8 +604,9 @@ namespace velsaVex.DataExchange.iQuoteFile
 
                 var codiciNuovi = new HashSet<string>(
                     data.Rows.Cast<DataRow>()
-                             .Select(r => r.Field<string>(Glossario.Colonna_Articolo))
-                             .Where(c => !string.IsNullOrWhiteSpace(c)),
+                             .Select(r => r.Field<string>(Glossario.Colonna_Articolo)?.Trim())
+                             .Where(c => !string.IsNullOrWhiteSpace(c))
+                             .Select(c => (c.Length > 50 ? c.Substring(0, 50) : c).TrimEnd(' ')),
                     StringComparer.Ordinal);
 
                 foreach (var kv in existing)
