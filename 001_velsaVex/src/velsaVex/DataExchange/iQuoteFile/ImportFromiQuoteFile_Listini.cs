@@ -79,13 +79,11 @@ namespace velsaVex.DataExchange.iQuoteFile
                     }
                 }
 
-                // Grouping uses the raw code, with no trim and case kept, so only the first row
-                // per exact code is imported and later rows with the same code are dropped.
-                var righePerCodice = rows.GroupBy(r => r.Field<string>("Codice")).ToDictionary(g => g.Key, g => g.First());
+                // Grouping uses the normalised code, so only the first row per code is imported
+                // and later rows with the same code are dropped.
+                var righePerCodice = rows.GroupBy(r => r.Field<string>("Codice").TrimEnd(' ').ToUpper()).ToDictionary(g => g.Key, g => g.First());
 
-                // Only codes that match an articoli key exactly survive. The keys are then
-                // trimmed, so two raw codes differing only in trailing spaces would collide here
-                // and throw.
+                // Only codes that match an articoli key exactly survive.
                 var righeDaImportare = righePerCodice.Keys.Intersect(articoli.Keys).ToDictionary(a => a.TrimEnd(' '), a => righePerCodice[a]);
 
                 velsaVex.Models.Articolo articoloCorrente = null;
@@ -107,8 +105,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                     }
 
                     bool changed = false;
-                    // Lookup key is trimmed and upper-cased, unlike the raw key used to select the
-                    // row, so an article matched above can still be missed here and only logged.
+                    // Lookup key is trimmed and upper-cased, like the key used to select the row.
                     string codice = riga.Field<string>("Codice").TrimEnd(' ').ToUpper();
 
                     velsaVex.Models.Articolo articolo = null;
