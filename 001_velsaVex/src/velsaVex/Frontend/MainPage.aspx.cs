@@ -41,6 +41,7 @@ namespace velsaVex.Frontend {
 			{
 				if (_db == null)
 				{
+					lock (contextsBySession) {
 					var listOfSession = contextsBySession.Where(x => x.Key == this.Context.Session.SessionID);
 					if(listOfSession != null)
 					{
@@ -56,6 +57,7 @@ namespace velsaVex.Frontend {
 					{
 						_db = new IQuoteContext();
 						contextsBySession.Add(this.Context.Session.SessionID, _db);
+					}
 					}
 				}
 				return _db;
