@@ -288,7 +288,7 @@ namespace velsaVex.Frontend
                             }
                         }
                     }
-                    if (layouts != null)
+                    if (layouts != null && layouts.Count > 0)
                     {
                         // The session holds no layout yet. The user's stored default is used if
                         // one exists, otherwise the first layout in the data source.
