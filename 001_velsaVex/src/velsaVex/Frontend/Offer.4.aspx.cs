@@ -180,7 +180,7 @@ namespace velsaVex.Frontend
                         // The row id comes from the session, not the query string, so a ModifyRiga
                         // request needs iQuoteRigaId set beforehand. The quote is then taken from
                         // the row's parent offer.
-                        OffertaRiga riga = ((List<OffertaRiga>)ObjectDataSource2.Select()).Where(rec => rec.Id == ((Guid)Session["iQuoteRigaId"])).FirstOrDefault();
+                        OffertaRiga riga = ((List<OffertaRiga>)ObjectDataSource2.Select()).Where(rec => rec.Id == ((Guid?)Session["iQuoteRigaId"])).FirstOrDefault();
                         if (riga != null)
                         {
                             SetCodiceDescrizioneValutaLanguageFromOffertaTestataId(riga.RifIdOfferta.Id);
