@@ -30,7 +30,7 @@ namespace velsaVex.Frontend
                 {   
                     if(row.Childrens!=null)
                         if(row.Childrens.Count==0)
-                            GetRigaChildrens(row.RifIdOfferta_Id.Value, row.Id);
+                            row.Childrens = GetRigaChildrens(row.RifIdOfferta_Id.Value, row.Id);
                 }
                 // Children are fetched only when the row has none cached, so expanding the same
                 // line again reuses the list held on the row.
@@ -124,6 +124,8 @@ namespace velsaVex.Frontend
 
                             if (elem == null)
                             {
+                                nameAllacciamento = null;
+                                ProprieteAllacciamento = new List<CustomProprietaAllacciamento>();
                                 // InternoEsterno value 0 marks the internal side. Any value other
                                 // than 0 or Esterno sets neither flag, so the group gets no
                                 // property list.
