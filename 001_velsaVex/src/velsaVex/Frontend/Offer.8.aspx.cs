@@ -184,7 +184,7 @@ namespace velsaVex.Frontend
             // Sent as a culture-independent ISO date string.
             string DateToSend = DateToApply.ToString("yyyy-MM-dd");
 
-            Response.Redirect(ConfigurationManager.AppSettings["IQUOTE_BO_WS_HTTP"] + "/offer/iQuoteReport?idoffer=" + TemplateRifID.ToString() + (ShowSingleColumn ? "&applyiadi=true" : "") + "&datetoapply=" + Session["ObjectID"]?.ToString() + (ShowPairColumns == false ? "" : "&soloTotali=true") + "&applysafelist=" + DateToSend);
+            Response.Redirect(ConfigurationManager.AppSettings["IQUOTE_BO_WS_HTTP"] + "/offer/iQuoteReport?idoffer=" + Session["ObjectID"]?.ToString() + (ShowSingleColumn ? "&applyiadi=true" : "") + "&datetoapply=" + DateToSend + (ShowPairColumns == false ? "" : "&soloTotali=true") + "&applysafelist=" + TemplateRifID.ToString());
         }
 
         protected void CancelTemplate_Click(object sender, EventArgs e)
