@@ -20,7 +20,7 @@ namespace velsaVex.Helper
 
             string result = $"{integer}";
 
-            if (integer > 0)
+            if (integer != 0)
             {
                 if (numerator > 0)
                 {
@@ -29,7 +29,7 @@ namespace velsaVex.Helper
             }
             else if (numerator > 0)
             {
-                result = $"{numerator} / {denumerator}";
+                result = $"{(number < 0 ? "-" : "")}{numerator} / {denumerator}";
             }
 
             return result;
@@ -62,7 +62,7 @@ namespace velsaVex.Helper
             // A full step carries into the integer, as in 2.9 becoming 3.
             if (possibleDenominator == maximumDenominator)
             {
-                integer++;
+                integer += Math.Sign(value);
                 numerator = 0;
                 denominator = 1;
                 return;
