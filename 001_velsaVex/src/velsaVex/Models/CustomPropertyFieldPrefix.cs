@@ -113,7 +113,7 @@ namespace velsaVex.Models
                     return false;
                 }
 
-                int viewNameStart = columnFieldName.IndexOf('_');
+                int viewNameStart = columnFieldName.IndexOf('.');
                 string viewName = columnFieldName.Substring(viewNameStart + 1, guidStart - viewNameStart - 1);
                 prefix = $"CustomProperty.{viewName}";
                 return true;
