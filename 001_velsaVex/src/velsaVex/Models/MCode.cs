@@ -497,7 +497,7 @@ namespace velsaVex.Models {
                 if (string.IsNullOrEmpty(Code))
                     return false;
 
-                if (Details.Any(d => !d.IsValid))
+                if (Details != null && Details.Any(d => !d.IsValid))
                     return false;
 
                 return true;
