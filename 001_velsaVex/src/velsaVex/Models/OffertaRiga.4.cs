@@ -22,7 +22,7 @@ namespace velsaVex.Models
             OffertaRiga Row_Next = null;
             OffertaRiga Row_FirstArticle = null;
             
-            var a_SelRow = RifIdOfferta.Righe.Where(x => x == this);
+            var a_SelRow = RifIdOfferta.Righe.Where(x => x.Next == this).ToList();
             // Calcolo nuovo Next (se avevo un prossimo, mi metto in mezzo)
             if (a_SelRow != null)
                 if (a_SelRow.Count() > 0)
@@ -212,7 +212,7 @@ namespace velsaVex.Models
                {
                     // gestiamo il nextId della riga precedente
                     OffertaRiga Row_Pre = null;
-                    var lPre_Pre = RifIdOfferta.Righe.Where(x => x.Id == OffertaRigaId);
+                    var lPre_Pre = a_SelRow;
                     if (lPre_Pre != null)
                         if (lPre_Pre.Count() > 0)
                             Row_Pre = lPre_Pre.First();
@@ -268,6 +268,7 @@ namespace velsaVex.Models
                     // Splice order matters: read the predecessor's old successor first, then
                     // overwrite the predecessor's Next, or the rest of the chain is lost.
                     Next = Row_Next.Next;
+                    Next_Id = Next?.Id;
                     if (Next != null)
                         Next.Next_Id = Next.Next?.Id;
                     Row_Next.Next = this;
@@ -277,6 +278,7 @@ namespace velsaVex.Models
             else
             {
                 Next = Row_FirstArticle;
+                Next_Id = Next?.Id;
                 if (Next != null)
                     Next.Next_Id = Next.Next?.Id;
             }
