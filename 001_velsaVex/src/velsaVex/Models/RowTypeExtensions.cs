@@ -32,6 +32,12 @@ namespace velsaVex.Models
                     return RowType.Item_Alternative_Special;
                 case RowType.Item_Optional:
                     return RowType.Item_Optional_Special;
+                case RowType.Shelf:
+                    return RowType.Shelf_Special;
+                case RowType.Shelf_Alternative:
+                    return RowType.Shelf_Alternative_Special;
+                case RowType.Shelf_Optional:
+                    return RowType.Shelf_Optional_Special;
                 default:
                     return rowType;
             }
@@ -44,7 +50,7 @@ namespace velsaVex.Models
         /// <returns></returns>
         public static RowType SpecialRemove(this RowType rowType)
         {
-            // This is the exact inverse of SpecialOf for the six listed pairs, so SpecialOf
+            // This is the exact inverse of SpecialOf for the nine listed pairs, so SpecialOf
             // followed by SpecialRemove restores those kinds.
             switch (rowType)
             {
@@ -60,6 +66,12 @@ namespace velsaVex.Models
                     return RowType.Item_Alternative;
                 case RowType.Item_Optional_Special:
                     return RowType.Item_Optional;
+                case RowType.Shelf_Special:
+                    return RowType.Shelf;
+                case RowType.Shelf_Alternative_Special:
+                    return RowType.Shelf_Alternative;
+                case RowType.Shelf_Optional_Special:
+                    return RowType.Shelf_Optional;
                 default:
                     return rowType;
             }
