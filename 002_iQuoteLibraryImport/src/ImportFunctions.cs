@@ -205,7 +205,7 @@ namespace iQuoteLibraryImport
                 }
                 // Both keys are upper-cased, so "ab1" in "Retail" and "AB1" in "RETAIL" count as
                 // the same price. The log shows the upper-cased values.
-                var groupByItems = de.PrezzoListino.Lista.Where(ad => ad.Articolo != null && ad.Listino != null).GroupBy(x => new { Codice = x.Articolo.Codice.ToUpper(), Descrizione = x.Listino.Descrizione.ToUpper() });
+                var groupByItems = de.PrezzoListino.Lista.Where(ad => ad.Articolo != null && ad.Listino != null).GroupBy(x => new { Codice = x.Articolo.Codice == null ? null : x.Articolo.Codice.ToUpper(), Descrizione = x.Listino.Descrizione == null ? null : x.Listino.Descrizione.ToUpper() });
                 if (groupByItems != null && groupByItems.Where(g => g.Count() > 1).Any())
                 {
                     foreach (var dr in groupByItems)
