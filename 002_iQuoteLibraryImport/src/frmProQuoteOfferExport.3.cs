@@ -127,7 +127,7 @@ namespace iQuoteLibraryImport
 
                         OffertaTestata offerta = new OffertaTestata
                         {
-                            Id = new Guid(),
+                            Id = Guid.NewGuid(),
                             FromPQ = true,
                             Descrizione = ToNullableString(row["DES"]),
                             Codice = ToNullableString(row["QUOTENO"]),
@@ -150,8 +150,8 @@ namespace iQuoteLibraryImport
                         // the file name.
                         offerta.Codice = offerta.Codice.Trim(' ');
 
-                        // Convert.ToInt64 throws when LNG is DBNull, which is not caught here.
-                        offerta.RifLanguage = FindLingua(Convert.ToInt64(row["LNG"]));
+                        // A DBNull LNG gives no language, so the quote is logged and skipped below.
+                        offerta.RifLanguage = row["LNG"] == DBNull.Value ? null : FindLingua(Convert.ToInt64(row["LNG"]));
                         if (offerta.RifLanguage == null)
                         {
                             strMessage = string.Format(Resource1.ProQuoteExportLanguageMappingNotExistsMessage, idQuote, offerta.Codice);
