@@ -131,9 +131,9 @@ namespace iQuoteLibraryImport
                                 ListaRighe.Add(offRow);
                                 if (offRow.Tipo == RowType.RigaComplessa)
                                 {
-                                    // A complex line passes -1, which selects accessory rows whose
-                                    // codice equals -1.
-                                    GetRigheRec(ot, dt, offRow, -1, LayoutId, LayoutGruppo, ListaRighe, ref numeroriga, idOffer);
+                                    // A complex line passes its own codice, so the rows listed under
+                                    // it are those whose complex-line reference equals that codice.
+                                    GetRigheRec(ot, dt, offRow, rt.Field<long>($"{KeyMapping.codice}"), LayoutId, LayoutGruppo, ListaRighe, ref numeroriga, idOffer);
                                 }
                                 else if (offRow.Tipo == RowType.Accessory)
                                 {
