@@ -79,9 +79,9 @@ namespace iQuoteLibraryImport
 				else if (internalName == StringResources.GetString(6745))
 				{
 					if (String.IsNullOrEmpty(rigaOfferta.Notes)) continue;
-					// Unlike every other branch, this one never sets Proprieta on the created
-					// instance.
+					// Like every other branch, this one sets Proprieta on the created instance.
 					iRigaProprieta = CreaProprietaIstanza(itemTypeProperty.Proprieta.ValueType, rigaOfferta.Notes, RiferimentoOffertaRiga);
+					iRigaProprieta.Proprieta = itemTypeProperty.Proprieta;
 					if (iRigaProprieta != null) listaRigheProprietaRiga.Add(iRigaProprieta);
 				}
 				else if (internalName == StringResources.GetString(6770))
@@ -183,9 +183,8 @@ namespace iQuoteLibraryImport
 						oArticolo.Codice = dtArticolo.Rows[0].Field<string>(StringResources.GetString(1323));
 						oArticolo.Modello = dtArticolo.Rows[0].Field<string>(StringResources.GetString(6916));
 
-						// The brand is loaded with the same key that filtered the article query,
-						// not with a brand column from the row that was found.
-						oArticolo.RifBrand = LoadBrand(RifArticoloKey);
+						// The brand is loaded with the brand column from the row that was found.
+						oArticolo.RifBrand = LoadBrand(dtArticolo.Rows[0].Field<long>(StringResources.GetString(7187)));
 					}
 				}
 			}
