@@ -264,15 +264,15 @@ namespace iQuoteLibraryImport
                                                 // empty part, which ParseDouble turns into 0.
                                                 string[] sconti = xn.InnerText.Trim().Split(';');
                                                 s1 = ParseDouble(sconti[0]);
-                                                s2 = ParseDouble(sconti[0]);
-                                                s3 = ParseDouble(sconti[0]);
+                                                s2 = ParseDouble(sconti.Length > 1 ? sconti[1] : null);
+                                                s3 = ParseDouble(sconti.Length > 2 ? sconti[2] : null);
                                             }
                                             else if (nodeName == StringResources.GetString(8524))
                                             {
                                                 string[] magg = xn.InnerText.Trim().Split(';');
                                                 m1 = ParseDouble(magg[0]);
-                                                m2 = ParseDouble(magg[0]);
-                                                m3 = ParseDouble(magg[0]);
+                                                m2 = ParseDouble(magg.Length > 1 ? magg[1] : null);
+                                                m3 = ParseDouble(magg.Length > 2 ? magg[2] : null);
                                             }
                                             else if (nodeName == StringResources.GetString(8539))
                                             {
