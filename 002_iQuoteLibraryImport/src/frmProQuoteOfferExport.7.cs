@@ -163,16 +163,16 @@ namespace iQuoteLibraryImport
             {
                 foreach (OffertaRiga ori in ot.Righe)
                 {
-                    de.ProprietaIstanzaRigaOfferta.Lista = ori.Proprieta;
-                    de.CadHandleRigaOfferta.Lista = ori.CadHandles;
+                    AppendAll(de.ProprietaIstanzaRigaOfferta.Lista, ori.Proprieta);
+                    AppendAll(de.CadHandleRigaOfferta.Lista, ori.CadHandles);
                     if (ori.RifFornitore != null) de.Anagrafica.Lista.Add(ori.RifFornitore);
-                    de.AllacciamentoRigaOfferta.Lista = ori.Allacciamenti;
+                    AppendAll(de.AllacciamentoRigaOfferta.Lista, ori.Allacciamenti);
                     if (ori.Allacciamenti != null)
                     {
                         foreach (AllacciamentoRigaOfferta rigaPadre in ori.Allacciamenti)
                         {
-                            de.CadHandleAllacciamento.Lista = rigaPadre.CadHandles;
-                            de.ProprietaIstanzaAllacciamentoRigaOfferta.Lista = rigaPadre.Proprieta;
+                            AppendAll(de.CadHandleAllacciamento.Lista, rigaPadre.CadHandles);
+                            AppendAll(de.ProprietaIstanzaAllacciamentoRigaOfferta.Lista, rigaPadre.Proprieta);
                         }
                     }
                 }
@@ -182,6 +182,12 @@ namespace iQuoteLibraryImport
             // earlier; only the offer loses its link to them.
             ot.Righe = null;
             return codice;
+        }
+
+        private static void AppendAll<T>(ICollection<T> target, IEnumerable<T> source)
+        {
+            if (source == null) return;
+            foreach (T item in source) target.Add(item);
         }
 
         private void BrowseFolderClick(object sender, EventArgs e)
@@ -346,7 +352,7 @@ namespace iQuoteLibraryImport
             this.passwordTextBox.PasswordChar = '*';
             this.passwordTextBox.Size = new System.Drawing.Size(201, 20);
             this.passwordTextBox.TabIndex = 14;
-            this.passwordTextBox.Text = "123QWEasd*";
+            this.passwordTextBox.Text = "";
             // txtUsername
             this.textBoxDescription.Enabled = false;
             this.textBoxDescription.Location = new System.Drawing.Point(129, 191);
