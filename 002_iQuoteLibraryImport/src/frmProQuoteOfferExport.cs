@@ -279,9 +279,9 @@ namespace iQuoteLibraryImport
             var xml = new XmlDocument();
             xml.LoadXml(xmlCaricoLavoro);
 
-            // Only the children of the first top-level node are read, one ExportRow for each
-            // element. A first node with no children yields an empty list.
-            foreach (XmlElement elemento in xml.ChildNodes[0].ChildNodes)
+            // Only the children of the root element are read, one ExportRow for each child
+            // element. A root element with no child elements yields an empty list.
+            foreach (XmlElement elemento in xml.DocumentElement.ChildNodes.OfType<XmlElement>())
             {
                 var prop = new ExportRow();
                 foreach (var contenuto in elemento)
@@ -319,7 +319,7 @@ namespace iQuoteLibraryImport
                     {
                         try
                         {
-                            prop.Amount = Convert.ToDouble(((XmlNode)contenuto).InnerText.Trim());
+                            prop.Amount = Convert.ToDouble(((XmlNode)contenuto).InnerText.Trim(), System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
@@ -348,7 +348,7 @@ namespace iQuoteLibraryImport
                     {
                         try
                         {
-                            prop.Discount = Convert.ToDouble(((XmlNode)contenuto).InnerText.Trim());
+                            prop.Discount = Convert.ToDouble(((XmlNode)contenuto).InnerText.Trim(), System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
