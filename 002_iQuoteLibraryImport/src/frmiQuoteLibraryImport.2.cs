@@ -565,21 +565,19 @@ namespace iQuoteLibraryImport
                                 {
                                     string PriceListDescriptionError = string.Format("Listino ApplicationID: {0} non importato per mancanza della descrizione.", drPriceCav.Field<long>("D"));
                                     ImportValidator.AppendLog(FilePath, PriceListDescriptionError, false);
-                                    // This continue, and the one below, go to the next category.
-                                    // They skip this category's price rows, validation, JSON file,
-                                    // media archiving and the progress step, and they do not set
-                                    // bErrorMsg.
-                                    continue;
+                                    // A rejected price list, here or below, skips only this
+                                    // category's price rows and sets bErrorMsg. The rest of the
+                                    // category is still validated and written.
+                                    bErrorMsg = true;
                                 }
-
-                                if (ExtraOptionCheckBox.Checked)
+                                else if (ExtraOptionCheckBox.Checked)
                                 {
                                     if (CheckIfPriceListToAdd(de.Listino.Lista, listino, FilePath, drPriceCav.Field<long>("D")))
                                     {
                                         de.Listino.Lista.Add(listino);
                                     }
                                     else {                                        
-                                        continue;
+                                        bErrorMsg = true;
                                     }                                        
                                 }
                                 else {
@@ -589,6 +587,7 @@ namespace iQuoteLibraryImport
                                 //PQQPriceExportCavRows
                                 DataTable dtPriceCavRow = SqlAccess.getTable(string.Format(StringResources.GetString(35018), drPriceCav["AA1"]));                                    
 
+                                if (de.Listino.Lista.Contains(listino))
                                 foreach (DataRow drPriceCavRow in dtPriceCavRow.Rows)
                                 {
                                     // The lookup matches on code only. Every item in de belongs to
