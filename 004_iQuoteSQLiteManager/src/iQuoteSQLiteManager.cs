@@ -118,7 +118,9 @@ namespace iQuoteSQLiteManager
             {
                if (!String.IsNullOrEmpty(errorMessage))
                   throw new Exception(errorMessage);
-               List<string> TableNames = GetTables(cn, out errorMessage)??throw new Exception(errorMessage);
+               List<string> TableNames = GetTables(cn, out errorMessage);
+               if (!String.IsNullOrEmpty(errorMessage))
+                  throw new Exception(errorMessage);
                // sqlite_sequence is SQLite's internal table of AUTOINCREMENT counters, not user
                // data.
                TableNames.Remove("sqlite_sequence");

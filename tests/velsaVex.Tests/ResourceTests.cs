@@ -77,8 +77,8 @@ namespace velsaVex.Tests
             string error;
             var ds = new iQuoteSQLiteManager.iQuoteSQLiteManager().LoadAllTables(file, out error);
 
-            Assert.Empty(ds.Tables);
-            Assert.StartsWith("[5557] [5556] ", error);
+            Assert.Null(ds);
+            Assert.StartsWith("[5558] [5557] [5556] ", error);
         }
     }
 }
