@@ -196,6 +196,26 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void LightUpdateInformationThreadListsTheSetupsOfTheStandardRevision()
+        {
+            string dir = TestDatabase.Fresh(true);
+            using (var db = new IQuoteContext())
+            {
+                db.PreferenzeUtenti.Add(new PreferenzeUtente { Id = Guid.NewGuid(), Chiave = "LatestStandardRevisionIdentifier", Valore = "2.0.0.1" });
+                db.SaveChanges();
+            }
+            Directory.CreateDirectory(Path.Combine(dir, "Updates", "2.0.0.1"));
+            File.WriteAllText(Path.Combine(dir, "Updates", "2.0.0.1", "exeiQuoteCADSetup2024x64.msi"), "");
+
+            object result = RunThread(ThreadManagerController.ThreadInfo.ThreadMethods.ScaricaInfoAggiornamentiNewLight, new DataExchangeLiveUpdateController(),
+                "it-IT", new LoginUser { LogName = "mario" }, "");
+
+            var file = Assert.IsType<List<FileAggiornamento>>(result).Single();
+            Assert.Equal("exeiQuoteCADSetup2024x64", file.NomeFile);
+            Assert.Equal(TipoFileAggiornamento.SoftwareCAD, file.Tipo);
+        }
+
+        [Fact]
         public void DirectUpdateThreadReportsFailureWhenTheCentralServerRefuses()
         {
             TestDatabase.Fresh(true);
