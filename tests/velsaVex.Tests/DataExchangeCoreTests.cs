@@ -216,6 +216,22 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void AutomaticUpdateEndsWellWhenThereIsNothingToUpdate()
+        {
+            TestDatabase.Fresh(true);
+            using (var db = new IQuoteContext())
+            {
+                var user = new LoginUser { LogName = "u1" };
+                db.PermessiUtenti.Add(new PermessoUtente { Permesso = new Permesso { Codice = "LU", DisabilitaAggiornamenti = true }, Utente = user, AccessoConsentito = false });
+                db.SaveChanges();
+            }
+
+            object result = RunThread(ThreadManagerController.ThreadInfo.ThreadMethods.AvviaAggiornamentoAutomatico, new DataExchangeLiveUpdateController(), "u1");
+
+            Assert.Equal(true, result);
+        }
+
+        [Fact]
         public void DirectUpdateThreadReportsFailureWhenTheCentralServerRefuses()
         {
             TestDatabase.Fresh(true);
