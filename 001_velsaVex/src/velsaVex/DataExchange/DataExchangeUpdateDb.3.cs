@@ -60,12 +60,8 @@ namespace velsaVex.DataExchange
                 {
                     cmSqlCloud = new SqlConnection(ConfigurationManager.ConnectionStrings["QuoteCloudNetConnectionString"].ConnectionString);
                     bool isConnected = false;
-                    // The first Open sits outside the loop and outside any try, so a failure here
-                    // throws straight out of the method. The loop below only retries when the
-                    // connection is not open.
-                    cmSqlCloud.Open();
-                    // The loop makes up to 10 attempts. Each attempt reopens the connection if it
-                    // dropped and then runs a probe query. The loop ends at the first attempt
+                    // The loop makes up to 10 attempts. Each attempt opens the connection if it is
+                    // not open and then runs a probe query. The loop ends at the first attempt
                     // where the probe counts at least one row.
                     for (int i = 0; i < 10; i++)
                     {
