@@ -1636,6 +1636,7 @@ namespace velsaVex.DataExchange.Lanlalia
             foreach (ExportDataProduct prod in data.ProductList)
             {
                 string varsku = (GetValueString(prod.General.sku)).Length > 50 ? (GetValueString(prod.General.sku)).Substring(0, 50) : GetValueString(prod.General.sku);
+                if (varsku.Length < 2) continue;
                 string codiceForn = varsku.Substring(2);
                 string modello = GetValueString(prod.General.model);
                 Articolo ArtTec = db.Articoli.Include(b => b.RifBrand.Parent).Include(d => d.Descrizioni.Select(l => l.RifLanguage)).AsNoTracking().FirstOrDefault(a => a.Codice.Equals(codiceForn, StringComparison.OrdinalIgnoreCase) && a.Modello.Equals(modello, StringComparison.OrdinalIgnoreCase) && a.RifBrand.Descrizione.Equals(sourceBrand, StringComparison.OrdinalIgnoreCase));
