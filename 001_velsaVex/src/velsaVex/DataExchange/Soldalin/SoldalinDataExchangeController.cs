@@ -1136,11 +1136,9 @@ namespace velsaVex.DataExchange.Soldalin
                                 if (!lis.Descrizione.Contains("ZERO"))
                                 {
                                     Changed |= pl.Prezzo != StringToDouble((dr.Field<string>($"List Price {list.Item1}") ?? "0").Replace(',', '.'));
-                                    // The value is read again here without the comma replacement
-                                    // or the "0" default used in the comparison above. A
-                                    // comma-decimal price therefore parses differently from the
-                                    // value it was compared against.
-                                    pl.Prezzo = StringToDouble(dr.Field<string>($"List Price {list.Item1}"));
+                                    pl.Prezzo = StringToDouble((dr.Field<string>($"List Price {list.Item1}") ?? "0").Replace(',', '.'));
+                                    Changed |= pl.Status != Stato.Attivo;
+                                    pl.Status = Stato.Attivo;
                                     prezziInseriti.Add(pl);
                                     if (Changed)
                                     {
@@ -1520,13 +1518,11 @@ namespace velsaVex.DataExchange.Soldalin
             };
 
             List<DataRow> drTableToUse = new();
-            // colDescription is declared outside the language loop. Once a French or Spanish table
-            // sets it, later languages keep the localised column name unless another localised
-            // table resets it.
             string colDescription = "Product Sheet";
             foreach (var lingue in linguaLingua)
             {
                 drTableToUse.Clear();
+                colDescription = "Product Sheet";
                 foreach (DataTable table in tables.Tables)
                 {
                     // When several tables match a suffix, the last matching table wins. Column
