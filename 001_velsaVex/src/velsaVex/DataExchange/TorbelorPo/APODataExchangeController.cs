@@ -917,11 +917,11 @@ namespace velsaVex.DataExchange.TorbelorPo
                     if (depth == splitted.Length - 1)
                     {
                         // Rows with an empty Accessorio cell are main articles. Only "A", in any
-                        // case, marks an accessory. A null cell fails the Equals call below.
+                        // case, marks an accessory. A null cell counts as empty.
                         List<DataRow> artProdotti = prods.ToList().Where(o => (string.IsNullOrEmpty(o.Field<string>(Accessorio)))).ToList();
                         prev = InsertNavigationArticles(artProdotti, artsDB, de, next, nt, ref warnings);
 
-                        artProdotti = prods.ToList().Where(o => (o.Field<string>(Accessorio).Equals("A", StringComparison.OrdinalIgnoreCase))).ToList();
+                        artProdotti = prods.ToList().Where(o => (string.Equals(o.Field<string>(Accessorio), "A", StringComparison.OrdinalIgnoreCase))).ToList();
                         if (artProdotti.Count > 0)
                         {
                             Navigazione ramoAccessorio = null;
