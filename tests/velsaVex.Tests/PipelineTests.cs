@@ -12,6 +12,7 @@ using velsaVex.DataExchange;
 using velsaVex.DataExchange.Alrozo;
 using velsaVex.DataExchange.Belvenia;
 using velsaVex.DataExchange.Ixmelix;
+using velsaVex.DataExchange.Solderel;
 using velsaVex.Models;
 using Xunit;
 
@@ -268,6 +269,25 @@ namespace velsaVex.Tests
             // The deletion travels with the version the new article of the same run gets.
             Assert.Equal(4, deleted.LastUpdateVersion);
             Assert.Equal(4, controller.de.Articolo.Lista.Single(a => a.Codice == "BV-NEW").LastUpdateVersion);
+        }
+
+        [Fact]
+        public void SolderelArticleStepKeepsAStoredArticleTheCatalogueStillLists()
+        {
+            Brand brand = FreshBrand("SOLDEREL");
+            var stored = new Articolo { Id = Guid.NewGuid(), Codice = "SR-1", Modello = "", Filephoto = "SR-1.jpg", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(stored);
+                db.SaveChanges();
+            }
+            DataTable sheet = Sheet("Code", new[] { "Code", "Model", "Dimensions", "NetWeight", "ElectricPower", "PackagingDimensions" }, "SR-1", "SR-2");
+            var controller = new SolderelDataExchangeController { de = new DataExchange.DataExchange(DataExchangeType.Article) };
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, controller.CreateArticleDataTable(sheet, db.Brands.Single(b => b.Id == brand.Id), db, null));
+
+            Assert.DoesNotContain(controller.de.Articolo.Lista, a => a.Id == stored.Id && a.Status == Stato.Cancellato);
         }
 
         #endregion
