@@ -11,6 +11,7 @@ using velsaVex.DAL;
 using velsaVex.DataExchange;
 using velsaVex.DataExchange.Alrozo;
 using velsaVex.DataExchange.Belvenia;
+using velsaVex.DataExchange.Diamond;
 using velsaVex.DataExchange.Ixmelix;
 using velsaVex.DataExchange.Solderel;
 using velsaVex.Models;
@@ -288,6 +289,34 @@ namespace velsaVex.Tests
                 Assert.Equal(0, controller.CreateArticleDataTable(sheet, db.Brands.Single(b => b.Id == brand.Id), db, null));
 
             Assert.DoesNotContain(controller.de.Articolo.Lista, a => a.Id == stored.Id && a.Status == Stato.Cancellato);
+        }
+
+        [Fact]
+        public void DiamondNavigationHangsEachFolderAndDrawingUnderItsOwnBranch()
+        {
+            Brand brand = FreshBrand("DIAMOND");
+            Articolo oven = new Articolo { Id = Guid.NewGuid(), Codice = "DM-1", Modello = "DM-1", Filedwg = "DM-1.dwg", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            Articolo top = new Articolo { Id = Guid.NewGuid(), Codice = "DM-2", Modello = "DM-2", Filedwg = "DM-2.dwg", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            var controller = new DiamondDataExchangeController { de = new DataExchange.DataExchange(DataExchangeType.Navigation) };
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(oven);
+                db.Articoli.Add(top);
+                db.SaveChanges();
+                Brand br = db.Brands.Single(b => b.Id == brand.Id);
+                string folder = Path.Combine(db.PrivateAttachmentPath, "CustomerData", br.LibraryFolder, "CadBlocks", "1 Ovens");
+                Directory.CreateDirectory(Path.Combine(folder, "Tops"));
+                File.WriteAllText(Path.Combine(folder, "DM-1.dwg"), "");
+                File.WriteAllText(Path.Combine(folder, "Tops", "DM-2.dwg"), "");
+                controller.CreateNavigationDataTable(null, db, br, null);
+            }
+
+            Navigazione ovens = controller.de.Navigazione.Lista.Single(n => n.Parent == null);
+            Assert.NotNull(ovens.RadiceNavigazione);
+            Navigazione tops = controller.de.Navigazione.Lista.Single(n => n.Articolo.Type == TipoArticolo.Sezione && n.Parent != null);
+            Assert.Same(ovens, tops.Parent);
+            Assert.Same(ovens, controller.de.Navigazione.Lista.Single(n => n.Articolo.Id == oven.Id).Parent);
+            Assert.Same(tops, controller.de.Navigazione.Lista.Single(n => n.Articolo.Id == top.Id).Parent);
         }
 
         #endregion
