@@ -71,7 +71,7 @@ namespace ArticleImport
                 // l collects whether any compared field differs. Only then is the list given the
                 // brand's LastUpdateVersion and queued; Dataupdate, Status and RifIdBrand are set
                 // either way but do not queue the record on their own.
-                l |= (listino.Albero != albero);
+                l |= (listino.Albero_Id != albero?.Id);
                 listino.Albero = albero;
                 l |= (listino.TipoListino != tipoListino);
                 listino.TipoListino = tipoListino;
@@ -83,7 +83,7 @@ namespace ArticleImport
                 // differing values; two nulls count as unchanged.
                 l = (lj | (x.HasValue == y.HasValue ? x.HasValue ? (x.GetValueOrDefault() != y.GetValueOrDefault()) : false : true));
                 listino.DataValidita = dataValidita;
-                l |= (listino.Valuta != valuta);
+                l |= (listino.Valuta_Id != valuta?.Id);
                 listino.Valuta = valuta;
                 listino.Dataupdate = DateTime.UtcNow;
                 listino.Status = Stato.Attivo;
