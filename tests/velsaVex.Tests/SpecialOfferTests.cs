@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using velsaVex.DAL;
+using velsaVex.DataExchange.ImportSPecial;
+using velsaVex.Models;
 using Xunit;
 
 namespace velsaVex.Tests
@@ -80,6 +83,63 @@ namespace velsaVex.Tests
             SpecialOfferFile(lib, "OFF2", false);
 
             Assert.Null(SaleTerms("OFF2"));
+        }
+
+        #endregion
+
+        #region Special brand price lists
+
+        /// <summary>Brand SPECIAL at version 3 with its library folder, its tree, list L1 in EUR and the price of A1 at 10, both stored at version 2.</summary>
+        static Guid SpecialPriceList(Stato prezzoStatus)
+        {
+            Directory.CreateDirectory(Path.Combine(TestDatabase.Fresh(true), "Db", "SPECIAL"));
+            using (var db = new IQuoteContext())
+            {
+                var brand = new Brand { Descrizione = "SPECIAL", LastUpdateVersion = 3 };
+                var listino = new Listino { Descrizione = "L1", RifIdBrand = brand, TipoListino = TipoListino.Prezzo, Status = Stato.Attivo, LastUpdateVersion = 2,
+                    Albero = new NavigazioneTestata { Brand = brand }, Valuta = new Valuta { Sigla = "EUR", Descrizione = "Euro" } };
+                var articolo = new Articolo { Codice = "A1", Type = TipoArticolo.Articolo, RifBrand = brand, Status = Stato.Attivo };
+                db.PrezziListini.Add(new PrezzoListino { Listino = listino, Articolo = articolo, Prezzo = 10, Status = prezzoStatus, LastUpdateVersion = 2 });
+                db.SaveChanges();
+                return brand.Id;
+            }
+        }
+
+        /// <summary>Imports the feed row L1 / € / A1 / 10; gives the last list's exchange and the files written.</summary>
+        static (DataExchange.DataExchange exchange, List<string> files) ImportSpecialPrices(Guid brand)
+        {
+            var prices = new DataTable();
+            foreach (string column in new[] { "Pricelist", "Currency", "ProductCode", "Price" })
+                prices.Columns.Add(column, typeof(string));
+            prices.Rows.Add("L1", "€", "A1", "10");
+            var files = new List<string>();
+            using (var db = new IQuoteContext())
+            {
+                var controller = new ImportSPecialBrandController();
+                controller.CreatePriceListList(prices, db, db.Brands.Find(brand), null, ref files);
+                return (controller.de, files);
+            }
+        }
+
+        [Fact]
+        public void SpecialPriceListThatDidNotChangeWritesNoFile()
+        {
+            Guid brand = SpecialPriceList(Stato.Attivo);
+
+            Assert.Empty(ImportSpecialPrices(brand).files);
+        }
+
+        [Fact]
+        public void SpecialPriceDeletedBeforeIsSentActiveWhenTheFeedListsItAgain()
+        {
+            Guid brand = SpecialPriceList(Stato.Cancellato);
+
+            var (exchange, files) = ImportSpecialPrices(brand);
+
+            PrezzoListino prezzo = Assert.Single(exchange.PrezzoListino.Lista);
+            Assert.Equal(Stato.Attivo, prezzo.Status);
+            Assert.Equal(3, prezzo.LastUpdateVersion);
+            Assert.Single(files);
         }
 
         #endregion
