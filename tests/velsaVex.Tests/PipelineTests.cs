@@ -121,6 +121,44 @@ namespace velsaVex.Tests
             Assert.Contains("SECTION", log);
         }
 
+        [Fact]
+        public void JalrotroCsvWithTwoSectionsStoresBothTopLevelSectionsLinked()
+        {
+            Brand brand = FreshBrand("JALROTRO");
+            JalrotroCsv(brand, JalrotroColumns, "J-1", "J-2");
+            string csv = Path.Combine(IQuoteContext.LibPath, "DataExchange", brand.LibraryFolder, "LP_2_JALROTRO.csv");
+            string[] lines = File.ReadAllLines(csv);
+            lines[2] = lines[2].Replace(";FORNI;", ";LAVELLI;");
+            File.WriteAllLines(csv, lines);
+
+            ExportBrandFiles(brand, Guid.NewGuid());
+
+            using (var db = new IQuoteContext())
+            {
+                Guid header = db.NavigazioniTestate.Single(n => n.Brand_Id == brand.Id).Id;
+                Navigazione[] roots = db.Navigazioni.Where(n => n.RadiceNavigazione_Id == header && n.Parent_Id == null).ToArray();
+                Assert.Equal(2, roots.Length);
+                Assert.Single(roots, r => r.Next_Id != null && roots.Any(o => o.Id == r.Next_Id));
+            }
+        }
+
+        [Fact]
+        public void JalrotroPriceListWithACodeRepeatedInOtherCaseStoresThePrice()
+        {
+            Brand brand = FreshBrand("JALROTRO");
+            JalrotroCsv(brand, JalrotroColumns, "J-1");
+            File.WriteAllLines(Path.Combine(IQuoteContext.LibPath, "DataExchange", brand.LibraryFolder, "LP_1_JALROTRO.csv"),
+                new[] { "CODICE;DESCRIZIONE;PREZZO", "J-1;Forno;10", "j-1 ;Forno;20" });
+
+            ExportBrandFiles(brand, Guid.NewGuid());
+
+            using (var db = new IQuoteContext())
+            {
+                PrezzoListino price = db.PrezziListini.Single(p => p.Listino.Descrizione == "LP_1_JALROTRO" && p.Articolo.Codice == "J-1");
+                Assert.Equal(10d, price.Prezzo);
+            }
+        }
+
         #endregion
 
         #region Ixmelix (ImportBrandFiles, DataExchangeBaseController.20)
