@@ -194,7 +194,10 @@ namespace velsaVex.Tests
         /// The supplier's workbook in the brand's DataExchange folder, under the name the pipeline
         /// looks for (hidden: its token); its sheets carry the pipeline's sheet names (tokens).
         /// </summary>
-        static void IxmelixWorkbook(Brand brand, params string[] codes)
+        static void IxmelixWorkbook(Brand brand, params string[] codes) => IxmelixWorkbook(brand, new string[0][], codes);
+
+        /// <summary>The workbook with navigation rows: level-1, level-2 and level-3 codes, then the article code.</summary>
+        static void IxmelixWorkbook(Brand brand, string[][] navigation, params string[] codes)
         {
             string folder = Path.Combine(IQuoteContext.LibPath, "PrivateAttachments", "DataExchange", brand.Descrizione);
             Directory.CreateDirectory(folder);
@@ -211,7 +214,7 @@ namespace velsaVex.Tests
                 // A block row names the drawing of the first article instead of its article row.
                 AddSheet(wb, sheets, T(998152), new[] { IxmelixDataExchangeController.ArticoloBlocco_ItemCode, IxmelixDataExchangeController.ArticoloBlocco_Filedwg, IxmelixDataExchangeController.ArticoloBlocco_FileRfa },
                     new[] { new[] { codes[0], codes[0] + "-3D.dwg", codes[0] + ".rfa" } });
-                AddSheet(wb, sheets, T(998233), new[] { "Codice", IxmelixDataExchangeController.Articolo_Codice }, new string[0][]);
+                AddSheet(wb, sheets, T(998233), new[] { "Codice", "Codice2", "Codice3", IxmelixDataExchangeController.Articolo_Codice }, navigation);
                 wb.Workbook.Save();
             }
         }
@@ -243,6 +246,23 @@ namespace velsaVex.Tests
             {
                 Anagrafica supplier = db.Anagrafiche.Single(x => x.Ragionesociale == "Fornitore");
                 Assert.All(articles, a => Assert.Equal(supplier.Id, a.RifFornitore_Id));
+            }
+        }
+
+        [Fact]
+        public void IxmelixPipelineStoresTheNavigationOfTheCodedRows()
+        {
+            Brand brand = FreshBrand("IXM");
+            IxmelixWorkbook(brand, new[] { new[] { "G1", "M1", "S1", "IX-1" } }, "IX-1");
+
+            ImportBrandFiles(brand, Guid.NewGuid());
+
+            using (var db = new IQuoteContext())
+            {
+                Guid header = db.NavigazioniTestate.Single(n => n.Brand_Id == brand.Id).Id;
+                Navigazione[] nodes = db.Navigazioni.Where(n => n.RadiceNavigazione_Id == header).ToArray();
+                Assert.Equal(3, nodes.Length);
+                Assert.Single(nodes, n => n.Parent_Id == null);
             }
         }
 
