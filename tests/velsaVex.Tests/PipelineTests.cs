@@ -331,6 +331,26 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void SytavioArticleStepKeepsAnArticleWhoseListingCodeIsInLowerCase()
+        {
+            Brand brand = FreshBrand("SYTAVIO");
+            Articolo stored = StoredArticle(brand, "SY-1");
+            var columns = typeof(SytavioDataExchangeController.Campi).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Select(f => (string)f.GetValue(null))
+                .Concat(new[] { SytavioDataExchangeController.KEYMOD_KEY }).ToArray();
+            DataTable listing = Sheet(SytavioDataExchangeController.Campi.ART_CODART, columns, "sy-1");
+            listing.Rows[0][SytavioDataExchangeController.Campi.ART_STATUS] = "ATTIVO";
+            listing.Rows[0][SytavioDataExchangeController.Campi.ART_LINEA] = "Forni";
+            listing.Rows[0][SytavioDataExchangeController.KEYMOD_KEY] = "SY-1";
+            DataTable suppliers = Sheet(SytavioDataExchangeController.KEYCOD_KEY, new[] { SytavioDataExchangeController.KEYCOD_KEY, SytavioDataExchangeController.Campi.ART_CODART });
+            var controller = new SytavioDataExchangeController { de = new DataExchange.DataExchange(DataExchangeType.Article) };
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, controller.ImportArticles2(listing, suppliers, db.Brands.Single(b => b.Id == brand.Id), db, null));
+
+            Assert.DoesNotContain(controller.de.Articolo.Lista, a => a.Id == stored.Id && a.Status == Stato.Cancellato);
+        }
+
+        [Fact]
         public void SolderelArticleStepKeepsAStoredArticleTheCatalogueStillLists()
         {
             Brand brand = FreshBrand("SOLDEREL");
