@@ -141,6 +141,25 @@ namespace velsaVex.Tests
             Assert.Empty(importer.de.Articolo.Lista);
         }
 
+        [Fact]
+        public void IQuoteFileImportKeepsAStoredArticleWhoseSheetCodeHasTrailingSpaces()
+        {
+            string dir = TestDatabase.Fresh(true);
+            Brand brand = AddBrand("FORNI");
+            var stored = new Articolo { Id = Guid.NewGuid(), Codice = "F-1", Modello = "Forno F-1", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(stored);
+                db.SaveChanges();
+            }
+            var importer = Importer(brand);
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, importer.ImportBrandArticles(ArticlesSheet(dir, ArticleColumns, "F-1  "), db, null));
+
+            Assert.DoesNotContain(importer.de.Articolo.Lista, a => a.Id == stored.Id && a.Status == Stato.Cancellato);
+        }
+
         #endregion
 
         #region Database update from an exchange file (UpdateDbCore, the step of the price list import)
