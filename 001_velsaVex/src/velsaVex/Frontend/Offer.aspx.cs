@@ -132,6 +132,7 @@ namespace velsaVex.Frontend
             {
                 // The dictionary is static and keyed by session id, so every request of the same
                 // session reuses one IQuoteContext instead of opening a new one.
+                lock (MainPage.contextsBySession) {
                 var lista = MainPage.contextsBySession.Where(p => p.Key == Context.Session.SessionID);
 
                 if (lista != null && lista.Count() > 0)
@@ -140,6 +141,7 @@ namespace velsaVex.Frontend
                 {
                     dataContext = new IQuoteContext();
                     MainPage.contextsBySession.Add(Context.Session.SessionID, dataContext);
+                }
                 }
             }
             return dataContext;
