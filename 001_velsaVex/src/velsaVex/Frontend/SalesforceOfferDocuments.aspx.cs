@@ -31,12 +31,14 @@ namespace velsaVex.Frontend
         {
             if (db == null)
             {
+                lock (MainPage.contextsBySession) {
                 var match = MainPage.contextsBySession.Where(kv => kv.Key == Context.Session.SessionID);
                 if (match != null && match.Count() > 0) db = match.First().Value;
                 else
                 {
                     db = new IQuoteContext();
                     MainPage.contextsBySession.Add(Context.Session.SessionID, db);
+                }
                 }
 
             }
