@@ -168,5 +168,27 @@ namespace velsaVex.Tests
             Assert.Equal(new long?[] { 1, 2, 3, 4, 5 }, offerta.Righe.Select(r => r.NumeroRiga));
             Assert.Equal(new[] { "1", "1", "2", "2", "1" }, offerta.Righe.Select(r => r.PosizioneValore));
         }
+
+        [Fact]
+        public void MovingARowAfterAnotherKeepsTheChainWhole()
+        {
+            var offerta = new OffertaTestata { Righe = new List<OffertaRiga>() };
+            var a = RigaSenzaCostruttore(RowType.Item, 0, 1);
+            var b = RigaSenzaCostruttore(RowType.Item, 0, 2);
+            var c = RigaSenzaCostruttore(RowType.Item, 0, 3);
+            b.Next = a; b.Next_Id = a.Id;
+            c.Next = b; c.Next_Id = b.Id;
+            foreach (var r in new[] { a, b, c })
+            {
+                r.RifIdOfferta = offerta;
+                offerta.Righe.Add(r);
+            }
+
+            a.SpostaRiga(c.Id, 1, false);
+
+            Assert.Single(offerta.Righe, r => r.Next == null);
+            Assert.Equal(2, offerta.Righe.Where(r => r.Next != null).Select(r => r.Next).Distinct().Count());
+            Assert.All(offerta.Righe, r => Assert.Equal(r.Next?.Id, r.Next_Id));
+        }
     }
 }
