@@ -241,7 +241,7 @@ namespace EmbeddedResources {
                   }
                 // Both keys are upper-cased, so "abc"/"List" and "ABC"/"LIST" are counted as the
                 // same price row. The other duplicate checks compare case-sensitively.
-                var prezzoGroups = context.Exchange.PrezzoListino.Lista.Where(prezzo => (prezzo.Articolo != null) && (prezzo.Listino != null)).GroupBy(entry => new { Codice = entry.Articolo.Codice.ToUpper(), Descrizione = entry.Listino.Descrizione.ToUpper() }, entry => entry);
+                var prezzoGroups = context.Exchange.PrezzoListino.Lista.Where(prezzo => (prezzo.Articolo != null) && (prezzo.Listino != null)).GroupBy(entry => new { Codice = entry.Articolo.Codice == null ? null : entry.Articolo.Codice.ToUpper(), Descrizione = entry.Listino.Descrizione == null ? null : entry.Listino.Descrizione.ToUpper() }, entry => entry);
                 if (prezzoGroups != null)
                   {
                     if (prezzoGroups.Where(group => group.Count() > 1).Any())
