@@ -197,6 +197,19 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void APriceOfASectionWithoutACodeIsValidated()
+        {
+            var log = Path.Combine(folder, "import.log");
+            var section = new Articolo { Type = TipoArticolo.Sezione };
+            var listino = new Listino { Descrizione = "Retail" };
+            var exchange = Exchange(section);
+            exchange.Listino.Lista.Add(listino);
+            exchange.PrezzoListino.Lista.Add(new PrezzoListino { Articolo = section, Listino = listino });
+
+            Assert.True(ImportValidator.ValidateExchangeContents(exchange, log));
+        }
+
+        [Fact]
         public void ConnectionListsAreMappedOntoTheirTypesAndProperties()
         {
             var tipoId = Guid.NewGuid();
