@@ -171,9 +171,9 @@ namespace iQuoteLibraryImport
             // cost-list name stays empty.
             if (xdu != null && xdu.ChildNodes != null)
             {
-                if (xdu.ChildNodes.Count > 0)
+                if (xdu.DocumentElement != null)
                 {
-                    foreach (XmlElement x in xdu.ChildNodes[0].ChildNodes)
+                    foreach (XmlElement x in xdu.DocumentElement.ChildNodes.OfType<XmlElement>())
                     {
                         string name = x.Name.ToLower();
                         if (name == StringResources.GetString(7656))
@@ -201,9 +201,9 @@ namespace iQuoteLibraryImport
             // With no readable content in s the result is an empty list, never null.
             if (xd != null && xd.ChildNodes != null)
             {
-                if (xd.ChildNodes.Count > 0)
+                if (xd.DocumentElement != null)
                 {
-                    foreach (XmlElement x in xd.ChildNodes[0].ChildNodes)
+                    foreach (XmlElement x in xd.DocumentElement.ChildNodes.OfType<XmlElement>())
                     {
                         // These values are reset for each element, so one entry never inherits
                         // another's values.
@@ -382,11 +382,11 @@ namespace iQuoteLibraryImport
 
             if (xd != null && xd.ChildNodes != null)
             {
-                if (xd.ChildNodes.Count > 0)
+                if (xd.DocumentElement != null)
                 {
                     lstCa = new List<CostoAggiuntivo>();
 
-                    foreach (XmlElement xele in xd.ChildNodes[0].ChildNodes)
+                    foreach (XmlElement xele in xd.DocumentElement.ChildNodes.OfType<XmlElement>())
                     {
                         foreach (XmlNode x in xele)
                         {
@@ -431,7 +431,7 @@ namespace iQuoteLibraryImport
                 return 0;
             }
 
-            return Convert.ToDouble(s.Replace(StringResources.GetString(8474), CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator).Replace(StringResources.GetString(8477), CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator));
+            return Convert.ToDouble(s.Replace(StringResources.GetString(8474), CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator).Replace(StringResources.GetString(8477), CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator), CultureInfo.InvariantCulture);
         }
 
         /// <summary>
