@@ -200,9 +200,9 @@ namespace iQuoteLibraryImport
             xDocument.XmlResolver = null;
             xDocument.LoadXml(Contenuto_XML);
 
-            // Only the children of the first top-level node are read. Each child becomes exactly
+            // Only the child elements of the root element are read. Each becomes exactly
             // one row, even if none of its parts match a known name.
-            foreach (XmlElement node in xDocument.ChildNodes[0].ChildNodes)
+            foreach (XmlElement node in xDocument.DocumentElement.ChildNodes.OfType<XmlElement>())
             {
                 ConnectionRow nodePart = new ConnectionRow();
                 foreach (XmlNode part in node)
@@ -240,7 +240,7 @@ namespace iQuoteLibraryImport
                     {
                         try
                         {
-                            nodePart.DoubleValueOne = Convert.ToDouble(part.InnerText.Trim());
+                            nodePart.DoubleValueOne = Convert.ToDouble(part.InnerText.Trim(), System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
@@ -251,7 +251,7 @@ namespace iQuoteLibraryImport
                     {
                         try
                         {
-                            nodePart.DoubleValueTwo = Convert.ToDouble(part.InnerText.Trim());
+                            nodePart.DoubleValueTwo = Convert.ToDouble(part.InnerText.Trim(), System.Globalization.CultureInfo.InvariantCulture);
                         }
                         catch (Exception)
                         {
