@@ -159,7 +159,7 @@ namespace velsaVex.DataExchange
                         art.AltezzaImballo = ConvertiDimensionale(row.Field<string>(Campi.ART_ALTEZZA_IMB));
                         art.PesoImballo = ConvertiDimensionale(row.Field<string>(Campi.ART_PESOLORDO_IMB));
                         art.VolumeImballo = ConvertiDimensionale(row.Field<string>(Campi.ART_VOLUME_IMB));
-                        art.CodPnc = row.Field<string>(Campi.ART_EANINTERNATIONALTRADEITEMCODEVALUE).TrimEnd();
+                        art.CodPnc = row.Field<string>(Campi.ART_EANINTERNATIONALTRADEITEMCODEVALUE)?.TrimEnd();
                         art.KwRefrigerante = 0;
                         art.Filephoto = row.Field<string>(KEYMOD_KEY) + FILE_PDF;
                         art.Filedwg = String.Format(FILE_DWG, row.Field<string>(KEYMOD_KEY));
