@@ -1376,8 +1376,8 @@ namespace velsaVex.DataExchange.Lanlalia
                             Id = Guid.NewGuid()
                         };
                         ImportedPrezziList.Add(Prezzo);
-                        // A new price takes the list's version, not the brand's.
-                        Prezzo.LastUpdateVersion = lis.LastUpdateVersion;
+                        // A new price takes the brand's version, the one the file is named with.
+                        Prezzo.LastUpdateVersion = br.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(Prezzo);
                     }
                     else
@@ -1389,7 +1389,7 @@ namespace velsaVex.DataExchange.Lanlalia
                         ImportedPrezziList.Add(Prezzo);
                         if (isChanged)
                         {
-                            Prezzo.LastUpdateVersion = lis.LastUpdateVersion;
+                            Prezzo.LastUpdateVersion = br.LastUpdateVersion;
                             de.PrezzoListino.Lista.Add(Prezzo);
                         }
                     }
