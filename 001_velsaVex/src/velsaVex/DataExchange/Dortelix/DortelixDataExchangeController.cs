@@ -817,7 +817,7 @@ namespace velsaVex.DataExchange.Dortelix
                                 // changed or not. The pass below uses it to decide which prices to
                                 // keep.
                                 PriceToRemove.Add(PriceToAdd);
-                                PriceToAdd.LastUpdateVersion = lis.LastUpdateVersion;
+                                PriceToAdd.LastUpdateVersion = brand.LastUpdateVersion;
                                 de.PrezzoListino.Lista.Add(PriceToAdd);
                             }
                             else
@@ -829,7 +829,7 @@ namespace velsaVex.DataExchange.Dortelix
                                 PriceToRemove.Add(PriceToAdd);
                                 if (update)
                                 {
-                                    PriceToAdd.LastUpdateVersion = lis.LastUpdateVersion;
+                                    PriceToAdd.LastUpdateVersion = brand.LastUpdateVersion;
                                     de.PrezzoListino.Lista.Add(PriceToAdd);
                                 }
                             }
