@@ -1491,7 +1491,7 @@ namespace velsaVex.DataExchange.Alrozo
 
                         l_DB.Add(pl_DB);
 
-                        pl_DB.LastUpdateVersion = lis.LastUpdateVersion;
+                        pl_DB.LastUpdateVersion = brand.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(pl_DB);
                     }
                     else
@@ -1507,7 +1507,7 @@ namespace velsaVex.DataExchange.Alrozo
 
                         if (dataHasChanged)
                         {
-                            pl_DB.LastUpdateVersion = lis.LastUpdateVersion;
+                            pl_DB.LastUpdateVersion = brand.LastUpdateVersion;
                             de.PrezzoListino.Lista.Add(pl_DB);
                         }
                     }
