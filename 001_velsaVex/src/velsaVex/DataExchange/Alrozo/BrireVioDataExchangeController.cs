@@ -1607,7 +1607,7 @@ namespace velsaVex.DataExchange.Alrozo
                             Prezzo = StringToDouble(row.Field<string>("Prezzo variante")),
                             Id = Guid.NewGuid()
                         };
-                        Prezzo.LastUpdateVersion = lis.LastUpdateVersion;
+                        Prezzo.LastUpdateVersion = brand.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(Prezzo);
                     }
                     else
@@ -1618,7 +1618,7 @@ namespace velsaVex.DataExchange.Alrozo
                         Prezzo.Status = Stato.Attivo;
                         if (update)
                         {
-                            Prezzo.LastUpdateVersion = lis.LastUpdateVersion;
+                            Prezzo.LastUpdateVersion = brand.LastUpdateVersion;
                             de.PrezzoListino.Lista.Add(Prezzo);
                         }
                     }
