@@ -1360,7 +1360,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                             Id = Guid.NewGuid()
                         };
                         LPCorrente.Add(listinoPadre);
-                        listinoPadre.LastUpdateVersion = lis.LastUpdateVersion;
+                        listinoPadre.LastUpdateVersion = brand.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(listinoPadre);
                     }
                     else
@@ -1372,7 +1372,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                         LPCorrente.Add(listinoPadre);
                         if (isChanged)
                         {
-                            listinoPadre.LastUpdateVersion = lis.LastUpdateVersion;
+                            listinoPadre.LastUpdateVersion = brand.LastUpdateVersion;
                             de.PrezzoListino.Lista.Add(listinoPadre);
                         }
                     }
