@@ -1268,7 +1268,7 @@ namespace velsaVex.DataExchange.Alteza
                                     Id = Guid.NewGuid()
                                 };
                                 ListiniCaricati.Add(item);
-                                item.LastUpdateVersion = lis.LastUpdateVersion;
+                                item.LastUpdateVersion = brand.LastUpdateVersion;
                                 de.PrezzoListino.Lista.Add(item);
                             }
                             else
@@ -1279,7 +1279,7 @@ namespace velsaVex.DataExchange.Alteza
                                 ListiniCaricati.Add(item);
                                 if (imposta)
                                 {
-                                    item.LastUpdateVersion = lis.LastUpdateVersion;
+                                    item.LastUpdateVersion = brand.LastUpdateVersion;
                                     de.PrezzoListino.Lista.Add(item);
                                 }
                             }
