@@ -1127,7 +1127,7 @@ namespace velsaVex.DataExchange.Soldalin
                                     Id = Guid.NewGuid()
                                 };
                                 prezziInseriti.Add(pl);
-                                pl.LastUpdateVersion = lis.LastUpdateVersion;
+                                pl.LastUpdateVersion = brand.LastUpdateVersion;
                                 de.PrezzoListino.Lista.Add(pl);
                                 new DataExchangeWriteLog(ThreadID) { ProcessName = "CreatePriceListTable", RowNumber = rows, ErrorMessage = "Nuovo prezzo" }.WriteToLog();
                             }
@@ -1142,7 +1142,7 @@ namespace velsaVex.DataExchange.Soldalin
                                     prezziInseriti.Add(pl);
                                     if (Changed)
                                     {
-                                        pl.LastUpdateVersion = lis.LastUpdateVersion;
+                                        pl.LastUpdateVersion = brand.LastUpdateVersion;
                                         de.PrezzoListino.Lista.Add(pl);
                                     }
                                 }
@@ -1155,7 +1155,7 @@ namespace velsaVex.DataExchange.Soldalin
                                     prezziInseriti.Add(pl);
                                     if (Changed)
                                     {
-                                        pl.LastUpdateVersion = lis.LastUpdateVersion;
+                                        pl.LastUpdateVersion = brand.LastUpdateVersion;
                                         de.PrezzoListino.Lista.Add(pl);
                                     }
                                     new DataExchangeWriteLog(ThreadID) { ProcessName = "CreatePriceListTable", RowNumber = rows, ErrorMessage = "Modifica prezzo" }.WriteToLog();
