@@ -158,10 +158,10 @@ namespace ArticleImport
                                 Prezzo = new double?(ParsePrice(str)),
                                 Id = Guid.NewGuid()
                             };
-                            // New prices take the list's LastUpdateVersion, so they carry the same
-                            // version as the list they belong to.
+                            // New prices take the brand's LastUpdateVersion, the version the file
+                            // is named with.
                             prezziImportati.Add(prezzoListino2);
-                            prezzoListino2.LastUpdateVersion = listino.LastUpdateVersion;
+                            prezzoListino2.LastUpdateVersion = brand.LastUpdateVersion;
                             dataExchange.PrezzoListino.Lista.Add(prezzoListino2);
                         }
                         else
@@ -176,7 +176,7 @@ namespace ArticleImport
                             prezziImportati.Add(prezzoListino2);
                             if (l)
                             {
-                                prezzoListino2.LastUpdateVersion = listino.LastUpdateVersion;
+                                prezzoListino2.LastUpdateVersion = brand.LastUpdateVersion;
                                 dataExchange.PrezzoListino.Lista.Add(prezzoListino2);
                             }
                         }
