@@ -1111,7 +1111,7 @@ namespace velsaVex.DataExchange.Belvenia
                                 // Every price matched in this pass, changed or not, is recorded,
                                 // so the clean-up below keeps it.
                                 prezziattuali.Add(pr);
-                                pr.LastUpdateVersion = lis.LastUpdateVersion;
+                                pr.LastUpdateVersion = brand.LastUpdateVersion;
                                 de.PrezzoListino.Lista.Add(pr);
                             }
                             else
@@ -1122,7 +1122,7 @@ namespace velsaVex.DataExchange.Belvenia
                                 prezziattuali.Add(pr);
                                 if (modificato)
                                 {
-                                    pr.LastUpdateVersion = lis.LastUpdateVersion;
+                                    pr.LastUpdateVersion = brand.LastUpdateVersion;
                                     de.PrezzoListino.Lista.Add(pr);
                                 }
                             }
