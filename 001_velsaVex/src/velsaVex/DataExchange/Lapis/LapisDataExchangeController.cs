@@ -1701,7 +1701,7 @@ namespace velsaVex.DataExchange.Lapis
                             Id = Guid.NewGuid()
                         };
                         LastValueAdde.Add(TmpRow1);
-                        TmpRow1.LastUpdateVersion = lis.LastUpdateVersion;
+                        TmpRow1.LastUpdateVersion = brand.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(TmpRow1);
                     }
                     else
@@ -1715,7 +1715,7 @@ namespace velsaVex.DataExchange.Lapis
                         LastValueAdde.Add(TmpRow1);
                         if (isFound)
                         {
-                            TmpRow1.LastUpdateVersion = lis.LastUpdateVersion;
+                            TmpRow1.LastUpdateVersion = brand.LastUpdateVersion;
                             de.PrezzoListino.Lista.Add(TmpRow1);
                         }
                     }
