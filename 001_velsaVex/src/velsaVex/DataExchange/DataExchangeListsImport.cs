@@ -592,9 +592,7 @@ namespace velsaVex.DataExchange
                             Id = Guid.NewGuid()
                         };
                         listaPrezzi.Add(pl);
-                        // This is the brand version when the list is new or changed, and otherwise
-                        // the list's older version.
-                        pl.LastUpdateVersion = lis.LastUpdateVersion;
+                        pl.LastUpdateVersion = br.LastUpdateVersion;
                         de.PrezzoListino.Lista.Add(pl);
                     }
                 }
