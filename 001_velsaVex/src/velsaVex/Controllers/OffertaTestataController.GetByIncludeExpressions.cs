@@ -15,7 +15,7 @@ namespace velsaVex.Controllers
             // Include on a deeper path also loads every step before it, so the chain through
             // Proprieta also loads the header properties themselves. Each Include widens the
             // single generated SQL query.
-            var offTestata = query
+            return query
                 .Include(ot => ot.DefTipoCliente1_Informazione.Descrizione)
                 .Include(ot => ot.DefTipoCliente2_Informazione.Descrizione)
                 .Include(ot => ot.DefTipoPrezzo_Informazione)
@@ -29,8 +29,6 @@ namespace velsaVex.Controllers
                 .Include(ot => ot.Proprieta.Select(s => s.Proprieta.ValoriAmmissibiliProprieta))
                 .Include(ot => ot.Proprieta.Select(s => s.Proprieta))
                 .Include(ot => ot.Proprieta.Select(s => s.Proprieta.StrValue));
-
-            return offTestata;
         }
     }
 }

@@ -67,11 +67,10 @@ namespace velsaVex.Controllers
                 var sources = ReadAuthHeaders();
                 string ConnectionString = sources[Helpers.ConnectionStringHelper.DefaultStringConnectionName];
                 ThreadManagerController threadmanager = new ThreadManagerController(db.CurrentTenant?.Descrizione);
-                var result = threadmanager.StartBackgroundMethod((string)db.CurrentTenant?.Descrizione,
+                return threadmanager.StartBackgroundMethod(db.CurrentTenant?.Descrizione,
                         ThreadManagerController.ThreadInfo.ThreadMethods.CreazioneRigheDaCodiciArticoloInternalNew.ToString(),
                         this, new object[] {ConnectionString, ListaRighe, OffertaTestataId, UserId, 
                             FileDwg, SezioneId ?? Guid.Empty, (int)DataExchangeAzioneCampo.Upsert });
-                return result;
             }
             catch (Exception ex)
             {
@@ -97,10 +96,9 @@ namespace velsaVex.Controllers
                 var sources = ReadAuthHeaders();
                 string ConnectionString = sources[Helpers.ConnectionStringHelper.DefaultStringConnectionName];
                 ThreadManagerController threadmanager = new ThreadManagerController(db.CurrentTenant?.Descrizione);
-                var result = threadmanager.StartBackgroundMethod((string)db.CurrentTenant?.Descrizione,
+                return threadmanager.StartBackgroundMethod(db.CurrentTenant?.Descrizione,
                         ThreadManagerController.ThreadInfo.ThreadMethods.CreazioneRigheDaCodiciArticoloInternal.ToString(),
                         this, new object[] {ConnectionString, ListaRighe, OffertaTestataId, UserId, FileDwg, SezioneId });
-                return result;
             }
             catch (Exception ex)
             {

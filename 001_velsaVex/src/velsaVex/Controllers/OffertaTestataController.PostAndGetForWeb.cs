@@ -60,9 +60,7 @@ namespace velsaVex.Controllers
         public OffertaTestata GetOfferForWeb(Guid offertaTestataId)
         {
             
-            var offertaTestata= db.OfferteTestata.AsNoTracking().Include(c=>c.Listini.Select(d=>d.Listino)).Include(c => c.Listini.Select(d => d.ListinoCosto)).Include(c => c.RifLanguage).Include(c => c.RifConfigurazioneUnitaMisura).AsNoTracking().FirstOrDefault(o => o.Id == offertaTestataId);
-
-            return offertaTestata;
+            return db.OfferteTestata.AsNoTracking().Include(c=>c.Listini.Select(d=>d.Listino)).Include(c => c.Listini.Select(d => d.ListinoCosto)).Include(c => c.RifLanguage).Include(c => c.RifConfigurazioneUnitaMisura).AsNoTracking().FirstOrDefault(o => o.Id == offertaTestataId);
         }
         [HttpGet]
         [Route("api/OffertaTestata/GetOffertaFromDrawing/{OffertaTestataId}/{UserId}/{DrawingFileName}/{IncludeRows}")]
