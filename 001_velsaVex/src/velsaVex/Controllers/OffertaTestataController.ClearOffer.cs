@@ -50,13 +50,13 @@ namespace velsaVex.Controllers
                             IQueryable<OffertaRiga> result1 = db.OfferteRighe
                                 .Include(riga => riga.Next)
                                 .Where(riga => riga.Next != null && riga.Next.Id == row.Id);
-                            OffertaRiga solverow = result1.FirstOrDefault();
-                            if (solverow != null)
+                            OffertaRiga predecessor = result1.FirstOrDefault();
+                            if (predecessor != null)
                             {
                                 // Bridges the chain over the row being removed: with A -> row ->
                                 // B, A now points at B; if row was last, A becomes the tail.
-                                solverow.Next = row.Next == null ? null : row.Next;
-                                solverow.Next_Id = row.Next?.Id;
+                                predecessor.Next = row.Next == null ? null : row.Next;
+                                predecessor.Next_Id = row.Next?.Id;
                             }
                             // The relink is saved before the row is deleted, so no line is left
                             // pointing at a removed row when DeleteRowCascade runs.

@@ -124,7 +124,7 @@ namespace velsaVex.Controllers
 
                     // Connections are grouped by line id so they can be appended to the matching
                     // line in the next loop.
-                    var righeDataRigheData = righeData.GroupBy(g => g.RigaOfferta.Id);
+                    var connectionsByRow = righeData.GroupBy(g => g.RigaOfferta.Id);
 
 
 
@@ -145,10 +145,10 @@ namespace velsaVex.Controllers
                             e.CadHandles.AddRange(ch.ToList());
                         }
 
-                        var chh = righeDataRigheData.FirstOrDefault(g => g.Key == e.Id);
-                        if (chh != null)
+                        var rowConnections = connectionsByRow.FirstOrDefault(g => g.Key == e.Id);
+                        if (rowConnections != null)
                         {
-                            e.AllacciamentiRigaOfferta.AddRange(chh.ToList());
+                            e.AllacciamentiRigaOfferta.AddRange(rowConnections.ToList());
                         }
 
                     });

@@ -205,15 +205,15 @@ namespace velsaVex.Controllers
                                             if (!string.IsNullOrEmpty(technicsValue))
                                             {
                                                 string fileName = string.Format("{0}/{1}", currLanguage.DescrizioneBreve, technicsValue);
-                                                var myfi = new FileInformations()
+                                                var fileInfo = new FileInformations()
                                                 {
                                                     FileName = Path.Combine(rig.RifArticolo.RifBrand.LibraryFolder, fileName),
                                                     FileCategory = Enums.FileCategory.Technics
                                                 };
-                                                if (mediaController.FileExists(myfi, db?.CurrentTenant?.Descrizione))
+                                                if (mediaController.FileExists(fileInfo, db?.CurrentTenant?.Descrizione))
                                                 {
                                                     OffertaRigaTechnicsValues.Add(fileName); // Data sheet name - spot or technics - article location
-                                                    OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(myfi.Location));
+                                                    OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(fileInfo.Location));
                                                 }
                                             }
 
@@ -231,15 +231,15 @@ namespace velsaVex.Controllers
                                                         if (!string.IsNullOrEmpty(technicsValue))
                                                         {
                                                             string fileName = string.Format("{0}/{1}", currLanguage.DescrizioneBreve, technicsValue);
-                                                            var myfi = new FileInformations()
+                                                            var fileInfo = new FileInformations()
                                                             {
                                                                 FileName = Path.Combine(rig.RifArticolo.RifBrand.LibraryFolder, fileName),
                                                                 FileCategory = Enums.FileCategory.Technics
                                                             };
-                                                            if (mediaController.FileExists(myfi, db?.CurrentTenant?.Descrizione))
+                                                            if (mediaController.FileExists(fileInfo, db?.CurrentTenant?.Descrizione))
                                                             {
                                                                 OffertaRigaTechnicsValues.Add(fileName); // Data sheet name - spot or technic - article location
-                                                                OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(myfi.Location));
+                                                                OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(fileInfo.Location));
                                                             }
                                                         }
                                                     }
@@ -259,15 +259,15 @@ namespace velsaVex.Controllers
                                                 if (!string.IsNullOrEmpty(rig.Filetechnics))
                                                 {
                                                     string fileName = string.Format("{0}", rig.Filetechnics);
-                                                    var myfi = new FileInformations()
+                                                    var fileInfo = new FileInformations()
                                                     {
                                                         FileName = Path.Combine("Tecniche", fileName),
                                                         FileCategory = Enums.FileCategory.Technics
                                                     };
-                                                    if (mediaController.FileExists(myfi, db?.CurrentTenant?.Descrizione))
+                                                    if (mediaController.FileExists(fileInfo, db?.CurrentTenant?.Descrizione))
                                                     {
                                                         OffertaRigaTechnicsValues.Add(fileName); // Data sheet name - spot or technics - article location
-                                                        OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(myfi.Location));
+                                                        OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(fileInfo.Location));
                                                     }
                                                     else // no filename
                                                     {
@@ -291,15 +291,15 @@ namespace velsaVex.Controllers
                                         if (!string.IsNullOrEmpty(rig.FiletechnicsOverride))
                                         {
                                             var fileName = string.Format("{0}", rig.FiletechnicsOverride);
-                                            var myfi = new FileInformations()
+                                            var fileInfo = new FileInformations()
                                             {
                                                 FileName = fileName,
                                                 FileCategory = Enums.FileCategory.Technics
                                             };
-                                            if (mediaController.FileExists(myfi, db?.CurrentTenant?.Descrizione))
+                                            if (mediaController.FileExists(fileInfo, db?.CurrentTenant?.Descrizione))
                                             {
                                                 OffertaRigaTechnicsValues.Add(fileName); // Data sheet name - spot or technics - article location
-                                                OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(myfi.Location));
+                                                OffertaRigaTechnicsValues.Add(Path.GetDirectoryName(fileInfo.Location));
                                             }
                                             else // no filename
                                             {

@@ -49,7 +49,7 @@ namespace velsaVex.Controllers
                                         FileName = allegato.First().RelativeFileName
                                     };
 
-                                    var targByPass = new FileInformations()
+                                    var alternativeFile = new FileInformations()
                                     {
                                         FileCategory = FileCategory.Attachments,
                                         FileName = Path.Combine(Offerta.Id.ToString(), allegato.First().Filename)
@@ -57,7 +57,7 @@ namespace velsaVex.Controllers
 
                                     // The result of the delete is not checked, so the folder link
                                     // is cleared even when the file was not removed.
-                                    var check = mc.DeleteFile(fileItem, targByPass, db?.CurrentTenant?.Descrizione);
+                                    var check = mc.DeleteFile(fileItem, alternativeFile, db?.CurrentTenant?.Descrizione);
                                 }
 
                                 allegati.ForEach(x => x.OffertaAllegatoFolder = null);

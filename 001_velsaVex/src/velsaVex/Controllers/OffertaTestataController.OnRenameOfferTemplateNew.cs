@@ -92,14 +92,14 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var exx = new DataExchangeWriteLog
+                var log = new DataExchangeWriteLog
                 {
                     ErrorID = 3649,
                     ErrorMessage = ex.Message,
 
 
                 };
-                exx.EntryPoint();
+                log.EntryPoint();
 
                 return 0;
             }

@@ -330,8 +330,8 @@ namespace velsaVex.Controllers
                     if ((entity.Entity.RifConfigurazioneUnitaMisura != null && record.RifConfigurazioneUnitaMisura != null && entity.Entity.RifConfigurazioneUnitaMisura.Id != record.RifConfigurazioneUnitaMisura.Id) ||
                          (entity.Entity.RifConfigurazioneUnitaMisura == null && record.RifConfigurazioneUnitaMisura != null))
                     {
-                        var riconfm = record.RifConfigurazioneUnitaMisura?.Id;
-                        entity.Entity.RifConfigurazioneUnitaMisura = db.ConfigurazioniUnitaMisura.Where(n => n.Id == riconfm).FirstOrDefault();
+                        var configurazioneUnitaMisuraId = record.RifConfigurazioneUnitaMisura?.Id;
+                        entity.Entity.RifConfigurazioneUnitaMisura = db.ConfigurazioniUnitaMisura.Where(n => n.Id == configurazioneUnitaMisuraId).FirstOrDefault();
                     }
 
                     if (entity.Entity.ArrotondaDecimaliNormalized != record.ArrotondaDecimaliNormalized)

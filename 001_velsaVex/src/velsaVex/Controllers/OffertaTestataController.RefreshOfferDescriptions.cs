@@ -57,19 +57,19 @@ namespace velsaVex.Controllers
                                         var nuovaDescrBreve = descrizioniArticoloD.FirstOrDefault(x => x.RifLanguage?.Id == idLingua);
 
                                         var descrBreveNew = nuovaDescrBreve?.DescrizBreve;
-                                        string filetehicsNew = null;
+                                        string filetechnicsNew = null;
 
                                         ArticoloDescrizione articoloDescrizione = null;
                                         using (ArticoloDescrizioneController artDsCont = new ArticoloDescrizioneController(db))
                                         {
                                             // The technical sheet is read for the requested
                                             // language only, with no fallback. If no entry is
-                                            // found, filetehicsNew stays null and the row's sheet
+                                            // found, filetechnicsNew stays null and the row's sheet
                                             // is cleared below.
                                             articoloDescrizione = artDsCont.Get_DescrizioniArticolo(rigaOfferta.RifArticolo.Id, idLingua, db);
                                             if (articoloDescrizione != null)
                                             {
-                                                filetehicsNew = articoloDescrizione.Filetechnics;
+                                                filetechnicsNew = articoloDescrizione.Filetechnics;
                                             }
                                         }
 
@@ -161,9 +161,9 @@ namespace velsaVex.Controllers
                                         rigaOfferta.RifLinguaDescrizioneCompleta_Id = rigaOfferta.RifLinguaDescrizioneCompleta?.Id;
 
                                         // verifico Filetechnics
-                                        if (rigaOfferta.Filetechnics != filetehicsNew)
+                                        if (rigaOfferta.Filetechnics != filetechnicsNew)
                                         {
-                                            rigaOfferta.Filetechnics = filetehicsNew;
+                                            rigaOfferta.Filetechnics = filetechnicsNew;
                                         }
                                     }
                                 }
