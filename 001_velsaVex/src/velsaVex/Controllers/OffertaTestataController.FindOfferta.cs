@@ -53,7 +53,7 @@ namespace velsaVex.Controllers
                 {
                     return null;
                 }
-                var checkAnagrafica = db.Anagrafiche.Any(aa => aa.Id == buffer.AnaCliente_Id && aa.Type == (TipoAnagrafica)2);
+                var checkAnagrafica = db.Anagrafiche.Any(aa => aa.Id == buffer.AnaCliente_Id && aa.Type == TipoAnagrafica.Temporaneo);
                 if (checkAnagrafica)
                 {
                     itm = itm
