@@ -122,7 +122,7 @@ namespace velsaVex.Controllers
                 log.ErrorID = 5233;
                 log.ErrorMessage = exc.Message;
                 log.Write();
-                return Content(HttpStatusCode.InternalServerError, (int)log.ErrorID);
+                return Content(HttpStatusCode.InternalServerError, log.ErrorID);
             }
         }
 

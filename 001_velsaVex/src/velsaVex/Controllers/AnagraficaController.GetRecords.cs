@@ -19,8 +19,8 @@ namespace velsaVex.Controllers
 				try
 				{
 					Dictionary<string, string> parameters = ReadAuthHeaders();
-					string WorkgroupDesc_ = (string)parameters[ResourceStrings.StringTable.GetParameterName(26334)];
-					string UserName_ = (string)parameters[ResourceStrings.StringTable.GetParameterName(25028)];
+					string WorkgroupDesc_ = parameters[ResourceStrings.StringTable.GetParameterName(26334)];
+					string UserName_ = parameters[ResourceStrings.StringTable.GetParameterName(25028)];
                     Workgroup wkgUtente = (from wg in db.Workgroups where wg.Tenant.Id == db.CurrentTenant.Id && wg.Descrizione.Equals(WorkgroupDesc_, StringComparison.OrdinalIgnoreCase) select wg).FirstOrDefault();
                     if (wkgUtente == null)
                         return null;
