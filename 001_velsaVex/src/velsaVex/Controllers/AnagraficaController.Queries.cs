@@ -87,7 +87,7 @@ namespace velsaVex.Controllers
                 // returned, each with its addresses and their countries.
                 var listaAnagrafiche = db.Anagrafiche
                                         .Include(c => c.Indirizzi.Select(tipo => tipo.RifCountry))
-                                        .Where(c => (int)c.Type == 0
+                                        .Where(c => c.Type == TipoAnagrafica.Cliente
                                                     && !String.IsNullOrEmpty(c.Ragionesociale)
                                                     && (c.KeyAccountCode == null || c.KeyAccountCode != ExcludedKeyAccountCode)
                                                     && !(WorkgroupAnagraficaIds.Contains(c.Id))

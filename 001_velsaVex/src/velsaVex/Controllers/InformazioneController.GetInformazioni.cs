@@ -35,7 +35,7 @@ namespace velsaVex.Controllers
 
                 // A type value of 0 means no filter, so every entry type is returned; the enum is
                 // compared as its integer value.
-                if ((int)InfType != 0)
+                if (InfType != TipoInformazione.nonDefinita)
                 {
                     //controllo sul tipo di informazione
                     //se il tipo non è specificato restituisco tutto

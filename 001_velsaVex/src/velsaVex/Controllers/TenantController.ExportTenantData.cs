@@ -31,7 +31,7 @@ namespace velsaVex.Controllers
 					db.TenantsListini.AsNoTracking()
 					.Include(t => t.Tenant)
 					.Include(t => t.Listino)
-					.Where(t => t.Tenant != null && t.Listino != null && t.Tenant.Id == db.CurrentTenant.Id && (int)t.Listino.SourceType != 1 && t.Listino.RifIdBrand.Tipo == TipoBrand.System)
+					.Where(t => t.Tenant != null && t.Listino != null && t.Tenant.Id == db.CurrentTenant.Id && t.Listino.SourceType != ListinoSourceType.Custom && t.Listino.RifIdBrand.Tipo == TipoBrand.System)
 					.ToList()
 					);
 
