@@ -68,7 +68,7 @@ namespace velsaVex.Controllers
 
                         // The number of saved rows is not used; the branch returns true even when
                         // no cost line matched and nothing was written.
-                        int esitoC = db.SaveChanges();
+                        db.SaveChanges();
                         return true;
 
                     // Quote rows are matched on their short description entry, the same way cost
@@ -97,7 +97,7 @@ namespace velsaVex.Controllers
                         Righe.ForEach(x => x.RifIdOfferta.RifLanguage = x.DescrizBreve_Informazione.Descrizione.LinguaCorrente);
 
                         // As with cost lines, true is returned whatever SaveChanges reports.
-                        int esitoR = db.SaveChanges();
+                        db.SaveChanges();
                         return true;
                 }
 
@@ -137,7 +137,7 @@ namespace velsaVex.Controllers
 
                         // The save count is not used; the result does not depend on how many
                         // quotes were changed.
-                        int esito0 = db.SaveChanges();
+                        db.SaveChanges();
 
                         break;
 
@@ -162,7 +162,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta2.ForEach(x => x.RifLanguage = x.DefConsulente_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito2 = db.SaveChanges();
+                        db.SaveChanges();
 
                         break;
                     case TipoInformazione.DescrStatoOfferta:
@@ -174,7 +174,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta3.ForEach(x => x.RifLanguage = x.StatoOffertaDescr_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito3 = db.SaveChanges();
+                        db.SaveChanges();
 
                         break;
                     case TipoInformazione.Garanzia:
@@ -201,7 +201,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta5.ForEach(x => x.RifLanguage = x.DefImballo_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito5 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Installazione:
                         Offerte = Offerte.Where(x => x.DefInstallazione_Informazione.Id == guidOfferta);
@@ -212,7 +212,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta6.ForEach(x => x.RifLanguage = x.DefInstallazione_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito6 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.OneriBancari:
                         Offerte = Offerte.Where(x => x.DefOneriBancari_Informazione.Id == guidOfferta);
@@ -224,7 +224,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta7.ForEach(x => x.RifLanguage = x.DefOneriBancari_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito7 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.OperatoreAssegnato:
                         Offerte = Offerte.Where(x => x.DefOperatore_Informazione.Id == guidOfferta);
@@ -248,7 +248,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta9.ForEach(x => x.RifLanguage = x.DefPagamento_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito9 = db.SaveChanges();
+                        db.SaveChanges();
 
                         break;
                     case TipoInformazione.Personalizz1:
@@ -260,7 +260,7 @@ namespace velsaVex.Controllers
                         var RifOfferta10 = OffertaT10.ToList();
 
                         RifOfferta10.ForEach(x => x.RifLanguage = x.DefPersonalizz1_Informazione.Descrizione.LinguaCorrente);
-                        int esito10 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
 
                     case TipoInformazione.Personalizz2:
@@ -272,7 +272,7 @@ namespace velsaVex.Controllers
                         var RifOfferta11 = OffertaT11.ToList();
 
                         RifOfferta11.ForEach(x => x.RifLanguage = x.DefPersonalizz2_Informazione.Descrizione.LinguaCorrente);
-                        int esito11 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz3:
                         Offerte = Offerte.Where(x => x.DefPersonalizz3_Informazione.Id == guidOfferta);
@@ -283,7 +283,7 @@ namespace velsaVex.Controllers
                         var RifOfferta12 = OffertaT12.ToList();
 
                         RifOfferta12.ForEach(x => x.RifLanguage = x.DefPersonalizz3_Informazione.Descrizione.LinguaCorrente);
-                        int esito12 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz4:
 
@@ -295,7 +295,7 @@ namespace velsaVex.Controllers
                         var RifOfferta13 = OffertaT13.ToList();
 
                         RifOfferta13.ForEach(x => x.RifLanguage = x.DefPersonalizz4_Informazione.Descrizione.LinguaCorrente);
-                        int esito13 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz1_Etichetta:
                         // The label variants filter on the InfoEtichetta fields, which are
@@ -321,7 +321,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta15.ForEach(x => x.RifLanguage = x.DefPersonalizz2_InfoEtichetta.Descrizione.LinguaCorrente);
 
-                        int esito15 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz3_Etichetta:
                         Offerte = Offerte.Where(x => x.DefPersonalizz3_InfoEtichetta.Id == guidOfferta);
@@ -333,7 +333,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta16.ForEach(x => x.RifLanguage = x.DefPersonalizz3_InfoEtichetta.Descrizione.LinguaCorrente);
 
-                        int esito16 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Personalizz4_Etichetta:
                         Offerte = Offerte.Where(x => x.DefPersonalizz4_InfoEtichetta.Id == guidOfferta);
@@ -357,7 +357,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta18.ForEach(x => x.RifLanguage = x.DefPorto_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito18 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Resa:
                         Offerte = Offerte.Where(x => x.DefResa_Informazione.Id == guidOfferta);
@@ -369,7 +369,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta19.ForEach(x => x.RifLanguage = x.DefResa_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito19 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.RespCommerciale:
                         Offerte = Offerte.Where(x => x.DefCommerciale_Informazione.Id == guidOfferta);
@@ -393,7 +393,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta21.ForEach(x => x.RifLanguage = x.DefRicambistica_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito21 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Supervisione:
                         Offerte = Offerte.Where(x => x.DefSupervisione_Informazione.Id == guidOfferta);
@@ -417,7 +417,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta23.ForEach(x => x.RifLanguage = x.DefLavoroRichiesto_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito23 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.TipoPrezzo:
                         Offerte = Offerte.Where(x => x.DefTipoPrezzo_Informazione.Id == guidOfferta);
@@ -428,7 +428,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta24.ForEach(x => x.RifLanguage = x.DefTipoPrezzo_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito24 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.Trasporto:
                         Offerte = Offerte.Where(x => x.DefTrasporto_Informazione.Id == guidOfferta);
@@ -439,7 +439,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta25.ForEach(x => x.RifLanguage = x.DefTrasporto_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito25 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
                     case TipoInformazione.ValiditaOfferta:
 
@@ -454,7 +454,7 @@ namespace velsaVex.Controllers
 
                         RifOfferta26.ForEach(x => x.RifLanguage = x.Defvalidita_Informazione.Descrizione.LinguaCorrente);
 
-                        int esito26 = db.SaveChanges();
+                        db.SaveChanges();
                         break;
 
                 }
