@@ -116,29 +116,29 @@ namespace velsaVex.BLL
                         // when no request has Accettata false, including when the list is empty,
                         // it sets NonAttivo and clears the owner. Reordering these blocks changes
                         // the reported state.
-                        List<RichiestaBrand> Qry5 = Rbmc.ListBrandUserRequestsWithManager(myuser.Id, i.Id);
-                        RichiestaBrand Qry6 = Qry5.Where(p1 => p1.Accettata == true).FirstOrDefault();
-                        if (Qry6 != null)
+                        List<RichiestaBrand> brandRequests = Rbmc.ListBrandUserRequestsWithManager(myuser.Id, i.Id);
+                        RichiestaBrand acceptedRequest = brandRequests.Where(p1 => p1.Accettata == true).FirstOrDefault();
+                        if (acceptedRequest != null)
                         {
                             m.StatoBrand = BrandStateUser.Attivo;
-                            m.RichiestaAccettataId = Qry6.Id;
-                            m.RequestOwner = Qry6.RifManager.CognomeNome;
+                            m.RichiestaAccettataId = acceptedRequest.Id;
+                            m.RequestOwner = acceptedRequest.RifManager.CognomeNome;
                         }
                         // A pending request counts only when it has a manager. One without
                         // RifManager leaves the state as set so far.
-                        RichiestaBrand Qry7 = Qry5.Where(p1 => p1.Accettata == null).FirstOrDefault();
-                        if (Qry7 != null)
+                        RichiestaBrand pendingRequest = brandRequests.Where(p1 => p1.Accettata == null).FirstOrDefault();
+                        if (pendingRequest != null)
                         {
-                            if (Qry7.RifManager != null)
+                            if (pendingRequest.RifManager != null)
                             {
-                                m.RichiestaPendingId = Qry7.Id;
+                                m.RichiestaPendingId = pendingRequest.Id;
                                 m.StatoBrand = BrandStateUser.Pending;
-                                m.CognomeNomeRifManagerPending = Qry7.RifManager.CognomeNome;
-                                m.RequestOwner = Qry7.RifManager.CognomeNome;
-                                m.DataRichiestaPending = Qry7.Data_Richiesta;
+                                m.CognomeNomeRifManagerPending = pendingRequest.RifManager.CognomeNome;
+                                m.RequestOwner = pendingRequest.RifManager.CognomeNome;
+                                m.DataRichiestaPending = pendingRequest.Data_Richiesta;
                             }
                         }
-                        if (!Qry5.Where(dd => dd.Accettata == false).Any())
+                        if (!brandRequests.Where(dd => dd.Accettata == false).Any())
                         {
                             m.StatoBrand = BrandStateUser.NonAttivo;
                             m.RequestOwner = null;

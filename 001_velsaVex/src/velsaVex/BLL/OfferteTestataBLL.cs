@@ -98,13 +98,13 @@ namespace velsaVex.BLL
                         {
                             // The offer Guid is used as the search pattern, so this matches only a
                             // direct subfolder named exactly after the offer.
-                            var aa = di.EnumerateDirectories(offer.Id.ToString()).FirstOrDefault();
+                            var offerFolder = di.EnumerateDirectories(offer.Id.ToString()).FirstOrDefault();
 
-                            if (aa != null)
+                            if (offerFolder != null)
                             {
                                 // AllDirectories also counts files in nested subfolders of the
                                 // offer folder.
-                                size += aa.EnumerateFiles("*", SearchOption.AllDirectories).Sum(
+                                size += offerFolder.EnumerateFiles("*", SearchOption.AllDirectories).Sum(
                                     delegate (FileInfo file)
                                     {
                                         return file.Length;

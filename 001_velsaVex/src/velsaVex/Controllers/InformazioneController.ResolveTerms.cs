@@ -7,38 +7,38 @@ namespace velsaVex.Controllers
         /// <summary>
         /// Each Resolve method below follows this pattern for its own text field and linked record.
         /// </summary>
-        private void ResolveSupervisione(OffertaTestata rowsToReturn)
+        private void ResolveSupervisione(OffertaTestata offerta)
         {
             // Falls back to DescrizioneBase both when no translation is found and when the one
             // found has a null Descrizione. Only the lookup result is null-guarded, so the linked
             // record, its Descrizione and RifLanguage must all be non-null here.
-            rowsToReturn.DefSupervisione = ValoreLocalizzatoDescrizioneController.FindDescrizione(rowsToReturn.DefSupervisione_Informazione.Descrizione.Id, rowsToReturn.RifLanguage.Id, false, true, db)?.Descrizione ?? rowsToReturn.DefSupervisione_Informazione.Descrizione.DescrizioneBase;
+            offerta.DefSupervisione = ValoreLocalizzatoDescrizioneController.FindDescrizione(offerta.DefSupervisione_Informazione.Descrizione.Id, offerta.RifLanguage.Id, false, true, db)?.Descrizione ?? offerta.DefSupervisione_Informazione.Descrizione.DescrizioneBase;
             // Must stay after the lookup above, which reads this record.
-            rowsToReturn.DefSupervisione_Informazione = null;
+            offerta.DefSupervisione_Informazione = null;
         }
 
-        private void ResolveLavoroRichiesto(OffertaTestata rowsToReturn)
+        private void ResolveLavoroRichiesto(OffertaTestata offerta)
         {
-            rowsToReturn.DefLavoroRichiesto = ValoreLocalizzatoDescrizioneController.FindDescrizione(rowsToReturn.DefLavoroRichiesto_Informazione.Descrizione.Id, rowsToReturn.RifLanguage.Id, false, true, db)?.Descrizione ?? rowsToReturn.DefLavoroRichiesto_Informazione.Descrizione.DescrizioneBase;
-            rowsToReturn.DefLavoroRichiesto_Informazione = null;
+            offerta.DefLavoroRichiesto = ValoreLocalizzatoDescrizioneController.FindDescrizione(offerta.DefLavoroRichiesto_Informazione.Descrizione.Id, offerta.RifLanguage.Id, false, true, db)?.Descrizione ?? offerta.DefLavoroRichiesto_Informazione.Descrizione.DescrizioneBase;
+            offerta.DefLavoroRichiesto_Informazione = null;
         }
 
-        private void ResolveTipoPrezzo(OffertaTestata rowsToReturn)
+        private void ResolveTipoPrezzo(OffertaTestata offerta)
         {
-            rowsToReturn.DefTipoPrezzo = ValoreLocalizzatoDescrizioneController.FindDescrizione(rowsToReturn.DefTipoPrezzo_Informazione.Descrizione.Id, rowsToReturn.RifLanguage.Id, false, true, db)?.Descrizione ?? rowsToReturn.DefTipoPrezzo_Informazione.Descrizione.DescrizioneBase;
-            rowsToReturn.DefTipoPrezzo_Informazione = null;
+            offerta.DefTipoPrezzo = ValoreLocalizzatoDescrizioneController.FindDescrizione(offerta.DefTipoPrezzo_Informazione.Descrizione.Id, offerta.RifLanguage.Id, false, true, db)?.Descrizione ?? offerta.DefTipoPrezzo_Informazione.Descrizione.DescrizioneBase;
+            offerta.DefTipoPrezzo_Informazione = null;
         }
 
-        private void ResolveTrasporto(OffertaTestata rowsToReturn)
+        private void ResolveTrasporto(OffertaTestata offerta)
         {
-            rowsToReturn.DefTrasporto = ValoreLocalizzatoDescrizioneController.FindDescrizione(rowsToReturn.DefTrasporto_Informazione.Descrizione.Id, rowsToReturn.RifLanguage.Id, false, true, db)?.Descrizione ?? rowsToReturn.DefTrasporto_Informazione.Descrizione.DescrizioneBase;
-            rowsToReturn.DefTrasporto_Informazione = null;
+            offerta.DefTrasporto = ValoreLocalizzatoDescrizioneController.FindDescrizione(offerta.DefTrasporto_Informazione.Descrizione.Id, offerta.RifLanguage.Id, false, true, db)?.Descrizione ?? offerta.DefTrasporto_Informazione.Descrizione.DescrizioneBase;
+            offerta.DefTrasporto_Informazione = null;
         }
 
-        private void ResolveValidita(OffertaTestata rowsToReturn)
+        private void ResolveValidita(OffertaTestata offerta)
         {
-            rowsToReturn.Defvalidita = ValoreLocalizzatoDescrizioneController.FindDescrizione(rowsToReturn.Defvalidita_Informazione.Descrizione.Id, rowsToReturn.RifLanguage.Id, false, true, db)?.Descrizione ?? rowsToReturn.Defvalidita_Informazione.Descrizione.DescrizioneBase;
-            rowsToReturn.Defvalidita_Informazione = null;
+            offerta.Defvalidita = ValoreLocalizzatoDescrizioneController.FindDescrizione(offerta.Defvalidita_Informazione.Descrizione.Id, offerta.RifLanguage.Id, false, true, db)?.Descrizione ?? offerta.Defvalidita_Informazione.Descrizione.DescrizioneBase;
+            offerta.Defvalidita_Informazione = null;
         }
     }
 }

@@ -23,17 +23,17 @@ namespace velsaVex.Controllers
         {
             try
             {
-                DataExchange.DataExchange lxchange = new DataExchange.DataExchange(DataExchange.DataExchangeType.PriceList);
+                DataExchange.DataExchange exchange = new DataExchange.DataExchange(DataExchange.DataExchangeType.PriceList);
                 // Only the first id is exported. An empty list gives Guid.Empty, which matches
                 // nothing, so the catch returns an empty string.
                 Guid g = Listini.FirstOrDefault();
                 Listino listino = db.Listini.Include(x => x.Valuta).Include(x => x.RifIdBrand).Include(x => x.Albero).AsNoTracking().Include(x=>x.Parent).FirstOrDefault(x => x.Id.Equals(g));
-                lxchange.Listino.Lista.Add(listino);
+                exchange.Listino.Lista.Add(listino);
                 // Strips '<', '>' and ':' so the description can serve as the file name.
                 string d = listino.Descrizione.Replace("<", "").Replace(">", "").Replace(":", "");
                 string path = $@"{IQuoteContext.LibPath}\{d}.iqlp";
                 string file = string.Format("{0}|Listino Unico iQuote x64||2019||020||{1}", path, d);
-                MemoryStream result = lxchange.WriteXml(file);
+                MemoryStream result = exchange.WriteXml(file);
                 return Path.GetFileName(path);
             }
             catch (Exception f)

@@ -26,14 +26,14 @@ namespace velsaVex.Controllers
             {
                 // A level's first line has no Next, and each later line's Next points at the line
                 // before it. The Parent test keeps the search within this level.
-                OffertaRiga orn = rows.FirstOrDefault(xx => xx.RifIdOfferta.Id == idOfferta && (row == null && xx.Next == null || row != null && xx.Next != null && row.Id == xx.Next.Id) && (parent == null && xx.Parent == null || parent != null && xx.Parent != null && xx.Parent.Id == parent.Id));
-                while (orn != null)
+                OffertaRiga line = rows.FirstOrDefault(xx => xx.RifIdOfferta.Id == idOfferta && (row == null && xx.Next == null || row != null && xx.Next != null && row.Id == xx.Next.Id) && (parent == null && xx.Parent == null || parent != null && xx.Parent != null && xx.Parent.Id == parent.Id));
+                while (line != null)
                 {
-                    result.Add(orn);
-                    if (rows.Count(xx => xx.Parent != null && xx.Parent.Id == orn.Id) > 0) 
-                        CollectDescendantRighe(rows, ref result, null, orn, idOfferta);
+                    result.Add(line);
+                    if (rows.Count(xx => xx.Parent != null && xx.Parent.Id == line.Id) > 0) 
+                        CollectDescendantRighe(rows, ref result, null, line, idOfferta);
                     // The walk ends when no line's Next points at the line just added.
-                    orn = rows.FirstOrDefault(xx => xx.RifIdOfferta.Id == idOfferta && (orn == null && xx.Next == null || orn != null && xx.Next != null && orn.Id == xx.Next.Id) && (parent == null && xx.Parent == null || parent != null && xx.Parent != null && xx.Parent.Id == parent.Id));
+                    line = rows.FirstOrDefault(xx => xx.RifIdOfferta.Id == idOfferta && (line == null && xx.Next == null || line != null && xx.Next != null && line.Id == xx.Next.Id) && (parent == null && xx.Parent == null || parent != null && xx.Parent != null && xx.Parent.Id == parent.Id));
                 }
 
             }
