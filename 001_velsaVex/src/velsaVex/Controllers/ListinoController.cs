@@ -40,7 +40,7 @@ namespace velsaVex.Controllers
                     .Include(w => w.TenantListino.Listino.Valuta)
                     .Include(w => w.Workgroup)
                     .AsQueryable()
-                    .Where(w => w.Workgroup.Id == workgroup.Id && w.TenantListino.Listino.TipoListino != TipoListino.Dummy)
+                    .Where(w => w.Workgroup.Id == workgroup.Id && w.TenantListino.Listino.TipoListino != TipoListino.OFFERTA_COMMERCIALE)
                     .Select(w => w.TenantListino.Listino)
                     .ToList();
 
