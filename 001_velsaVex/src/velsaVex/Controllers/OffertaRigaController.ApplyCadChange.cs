@@ -76,7 +76,6 @@ namespace velsaVex.Controllers
                             // quantity negative.
                             if (savedRow.QuantitaAggiuntivaAccessori > 0)
                             {
-                                //Task: Inc #6524
                                 savedRow.QuantitaAggiuntivaAccessori = savedRow.QuantitaAggiuntivaAccessori - 1;
                             }
                         }
@@ -89,7 +88,6 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        //Task: Inc #6524
                         if (savedRow.QuantitaAggiuntivaAccessori.GetValueOrDefault() == 0)
                         {
                             if (savedRow.Quantita == 0)
@@ -98,7 +96,6 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        //Task: Inc #6524
                         savedStatus = savedRow.Status ?? Stato.Attivo;
                         // Children of a cancelled shelf row are cancelled with it. Restoring
                         // re-activates them in the mirrored branch.
@@ -163,7 +160,6 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        //Task: Inc #6524
                         if (savedRow.Status.GetValueOrDefault() == Stato.Cancellato && savedRow.Parent != null)
                         {
                             if (savedRow.Parent.TipoRigaGenerico == RowType.Configuration)
@@ -195,7 +191,6 @@ namespace velsaVex.Controllers
                         // saveAfter value took 1 from.
                         if (saveAfter)
                         {
-                            //Task: Inc #6524
                             savedRow.QuantitaAggiuntivaAccessori = savedRow.QuantitaAggiuntivaAccessori + 1;
                         }
                         else
@@ -203,12 +198,10 @@ namespace velsaVex.Controllers
                             savedRow.Quantita = savedRow.Quantita + 1;
                         }
 
-                        //Task: Inc #6524
                         if (savedRow.Status.GetValueOrDefault() == Stato.Cancellato)
                         {
                             savedRow.Status = Stato.Attivo;
                         }
-                        //Task: Inc #6524
                         biosRowStatus = savedRow.Status ?? Stato.Cancellato;
 
                         if (savedRow.TipoRigaGenerico == RowType.Shelf && biosRowStatus == Stato.Attivo)
