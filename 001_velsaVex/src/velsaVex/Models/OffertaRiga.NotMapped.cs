@@ -284,7 +284,7 @@ namespace velsaVex.Models
         /// </summary>
         /// </summary>
         [NotMapped]
-        public int Page { get => ordineVisualizzazioneValue; set => ordineVisualizzazioneValue = value; }
+        public int Page { get => pageValue; set => pageValue = value; }
 
         /// <summary>
         /// <summary>
@@ -552,7 +552,7 @@ namespace velsaVex.Models
                             {
                                 // An empty or null model is copied as is, so no prefix or suffix
                                 // is ever added to it.
-                                etichettaStampaText = this.Modello;
+                                modelloConAggiunteText = this.Modello;
                             }
                             else
                             {
@@ -567,7 +567,7 @@ namespace velsaVex.Models
                                     // Prefix "P", model "AB12" and suffix "S" give "P AB12 S".
                                     if (!string.IsNullOrEmpty(SimboloType.Prefisso)) { tmpModello = string.Format("{0} {1}", SimboloType.Prefisso, tmpModello); }
                                     if (!string.IsNullOrEmpty(SimboloType.Suffisso)) { tmpModello = string.Format("{0} {1}", tmpModello, SimboloType.Suffisso); }
-                                    etichettaStampaText = tmpModello;
+                                    modelloConAggiunteText = tmpModello;
 
                                 }
 
@@ -603,7 +603,7 @@ namespace velsaVex.Models
                             // With an empty row-type list, an inactive configuration or no
                             // configuration at all, both labels fall back to the plain model and
                             // code.
-                            etichettaStampaText = this.Modello;
+                            modelloConAggiunteText = this.Modello;
                             codiceConAggiunte = this.Codice;
                         }
 
@@ -612,20 +612,20 @@ namespace velsaVex.Models
                     }
                     else
                     {
-                        etichettaStampaText = this.Modello;
+                        modelloConAggiunteText = this.Modello;
                         codiceConAggiunte = this.Codice;
                     }
 
                 }
                 else
                 {
-                    etichettaStampaText = this.Modello;
+                    modelloConAggiunteText = this.Modello;
                     codiceConAggiunte = this.Codice;
                 }
             }
             else
             {
-                etichettaStampaText = this.Modello;
+                modelloConAggiunteText = this.Modello;
                 codiceConAggiunte = this.Codice;
             }
         }
@@ -641,7 +641,7 @@ namespace velsaVex.Models
             get
             {
                 // Holds only what LoadAggiunteRiga last wrote; it is not recalculated here.
-                return this.etichettaStampaText;
+                return this.modelloConAggiunteText;
             }
 
         }
@@ -765,7 +765,7 @@ namespace velsaVex.Models
             else
             {
                 // For ordinary rows this is the unit cost. Quantity is applied only when
-                // sogliaValue is computed below.
+                // totaleCostoValue is computed below.
                 totale = this.ImportoAcquisto.GetValueOrDefault();
             }
 
@@ -779,15 +779,15 @@ namespace velsaVex.Models
             // Alternative, optional and existing rows always cost 0, whatever their purchase
             // price.
             if (this.IsAlternativoOrOpzionale || this.IsEsistente)
-                this.sogliaValue = 0;
+                this.totaleCostoValue = 0;
             else
-                this.sogliaValue = totale * QuantitaExBase.GetValueOrDefault(1);
+                this.totaleCostoValue = totale * QuantitaExBase.GetValueOrDefault(1);
 
             if (RifIdOfferta != null)
             {
                 // Rounded again because multiplying by the quantity can move the value off the
                 // rounding step.
-                this.sogliaValue = Math.Round(sogliaValue.GetValueOrDefault() / RifIdOfferta.ArrotondaDecimaliNormalized, 0, MidpointRounding.AwayFromZero) * RifIdOfferta.ArrotondaDecimaliNormalized;
+                this.totaleCostoValue = Math.Round(totaleCostoValue.GetValueOrDefault() / RifIdOfferta.ArrotondaDecimaliNormalized, 0, MidpointRounding.AwayFromZero) * RifIdOfferta.ArrotondaDecimaliNormalized;
             }
         }
 
@@ -801,10 +801,10 @@ namespace velsaVex.Models
         {
             get
             {
-                // Every read recomputes the cost and overwrites sogliaValue, so this getter has a
+                // Every read recomputes the cost and overwrites totaleCostoValue, so this getter has a
                 // side effect on the stored value.
                 CalcolaImportiAcquistoTotale();
-                return sogliaValue;
+                return totaleCostoValue;
             }
 
         }
@@ -882,12 +882,11 @@ namespace velsaVex.Models
         {
             get
             {
-                // Dimensioni shares its storage with descrizioneExtraText.
-                return descrizioneExtraText;
+                return dimensioniText;
             }
             set
             {
-                descrizioneExtraText = value;
+                dimensioniText = value;
             }
         }
 

@@ -14,23 +14,23 @@ namespace velsaVex.Models
         public double? Sconto3 { get { return sconto3Value; } set { sconto3Value = value; } }
         public double? Maggiorazione1 { get { return maggiorazione1Value; } set { maggiorazione1Value = value; } }
         public double? Maggiorazione2 { get { return maggiorazione2Value; } set { maggiorazione2Value = value; } }
-        public double? Maggiorazione3 { get { return maggiorazione1Value2; } set { maggiorazione1Value2 = value; } }
+        public double? Maggiorazione3 { get { return maggiorazione3Value; } set { maggiorazione3Value = value; } }
         public double? ImportoUnitario { get { return importoUnitarioValue; } set { importoUnitarioValue = value; } }
-        public int? Quantita { get { return intValue1; } set { intValue1 = value; } }
-        public int? QuantitaAggiuntivaAccessori { get { return intValue2; } set { intValue2 = value; } }
+        public int? Quantita { get { return quantitaValue; } set { quantitaValue = value; } }
+        public int? QuantitaAggiuntivaAccessori { get { return quantitaAggiuntivaAccessoriValue; } set { quantitaAggiuntivaAccessoriValue = value; } }
         public double? BaseQuantity { get { return baseQuantityValue; } set { baseQuantityValue = value; } }
         [ForeignKey("BaseUnit")]
         public Guid? BaseUnit_Id { get { return baseUnitIdValue; } set { baseUnitIdValue = value; } }
         public virtual UnitaMisura BaseUnit { get { return baseUnitValue; } set { baseUnitValue = value; } }
-        public double? ImportoTotale { get { return dimensioneAValue; } set { dimensioneAValue = value; } }
-        public double? Peso { get { return dimensioneBValue; } set { dimensioneBValue = value; } }
-        public double? Volume { get { return dimensioneCValue; } set { dimensioneCValue = value; } }
+        public double? ImportoTotale { get { return importoTotaleValue; } set { importoTotaleValue = value; } }
+        public double? Peso { get { return pesoValue; } set { pesoValue = value; } }
+        public double? Volume { get { return volumeValue; } set { volumeValue = value; } }
         public double? Larghezza { get { return larghezzaValue; } set { larghezzaValue = value; } }
         public double? Altezza { get { return altezzaValue; } set { altezzaValue = value; } }
-        public double? Profondita { get { return altezzaValue2; } set { altezzaValue2 = value; } }
+        public double? Profondita { get { return profonditaValue; } set { profonditaValue = value; } }
         public double? KwGas { get { return kwGasValue; } set { kwGasValue = value; } }
         public double? KwElettrico { get { return kwElettricoValue; } set { kwElettricoValue = value; } }
-        public double? KwVapore { get { return costoUnitarioValue; } set { costoUnitarioValue = value; } }
+        public double? KwVapore { get { return kwVaporeValue; } set { kwVaporeValue = value; } }
         public double? KwRefrigerante { get { return kwRefrigeranteValue; } set { kwRefrigeranteValue = value; } }
         public double? CaloreLatente { get { return caloreLatenteValue; } set { caloreLatenteValue = value; } }
         public double? CaloreSensibile { get { return caloreSensibileValue; } set { caloreSensibileValue = value; } }
@@ -79,29 +79,29 @@ namespace velsaVex.Models
         {
             set
             {
-                fileNameText = value;
+                fileRfaConfigurationText = value;
                 // Clearing the cache here keeps the typed view in step with the string, whether it
                 // was set directly or loaded by Entity Framework.
                 fileRfaConfigurationObjectValue = null;
             }
             get
             {
-                return fileNameText;
+                return fileRfaConfigurationText;
             }
         }
         [MaxLength(260)]
-        public string OverridenCadBlock { get { return filePathText; } set { filePathText = value; } }
+        public string OverridenCadBlock { get { return overridenCadBlockText; } set { overridenCadBlockText = value; } }
         [MaxLength(260)]
-        public string OverridenRevitBlock { get { return codiceEsternoText; } set { codiceEsternoText = value; } }
+        public string OverridenRevitBlock { get { return overridenRevitBlockText; } set { overridenRevitBlockText = value; } }
         /// <summary>
         /// The index is non-unique, so many lines can refer to the same project drawing.
         /// </summary>
         [Index(IsUnique = false)]
         [MaxLength(255)]
-        public string FileDwgProgetto { get { return categoriaText; } set { categoriaText = value; } }
+        public string FileDwgProgetto { get { return fileDwgProgettoText; } set { fileDwgProgettoText = value; } }
         [Index(IsUnique = false)]
         [MaxLength(255)]
-        public string FileRvtProgetto { get { return famigliaText; } set { famigliaText = value; } }
+        public string FileRvtProgetto { get { return fileRvtProgettoText; } set { fileRvtProgettoText = value; } }
 
         public string Filetechnics { get { return filetechnicsValue; } set { filetechnicsValue = value; } }
         public string FiletechnicsOverride { get { return filetechnicsOverrideValue; } set { filetechnicsOverrideValue = value; } }
@@ -111,21 +111,21 @@ namespace velsaVex.Models
         [MaxLength(30)]
         public string CodiceRichiestaSpeciale { get { return codiceRichiestaSpecialeValue; } set { codiceRichiestaSpecialeValue = value; } }
 
-        public bool? Missingdata { get { return attivoValue; } set { attivoValue = value; } }
+        public bool? Missingdata { get { return missingdataValue; } set { missingdataValue = value; } }
         [MaxLength(25)]
-        public string Infoimporto { get { return etichettaText; } set { etichettaText = value; } }
+        public string Infoimporto { get { return infoimportoText; } set { infoimportoText = value; } }
         [ForeignKey("RifIdListino")]
         public Guid? RifIdListino_Id { get { return listinoId; } set { listinoId = value; } }
         public virtual Listino RifIdListino { get { return listinoValue; } set { listinoValue = value; } }
         [ForeignKey("RifIdListinoCosto")]
-        public Guid? RifIdListinoCosto_Id { get { return listinoAlternativoId; } set { listinoAlternativoId = value; } }
-        public virtual Listino RifIdListinoCosto { get { return listinoAlternativoValue; } set { listinoAlternativoValue = value; } }
+        public Guid? RifIdListinoCosto_Id { get { return listinoCostoId; } set { listinoCostoId = value; } }
+        public virtual Listino RifIdListinoCosto { get { return listinoCostoValue; } set { listinoCostoValue = value; } }
         [ForeignKey("RifScaffaleIstanza")]
         public Guid? RifScaffaleIstanza_Id { get { return rifScaffaleIstanzaIdValue; } set { rifScaffaleIstanzaIdValue = value; } }
         public virtual ScaffaleIstanza RifScaffaleIstanza { get { return rifScaffaleIstanzaValue; } set { rifScaffaleIstanzaValue = value; } }
-        public double? MaggiorazioneArticoloSpeciale { get { return larghezzaScaffaleValue; } set { larghezzaScaffaleValue = value; } }
-        public double? PesoImballo { get { return altezzaScaffaleValue; } set { altezzaScaffaleValue = value; } }
-        public double? VolumeImballo { get { return profonditaScaffaleValue; } set { profonditaScaffaleValue = value; } }
+        public double? MaggiorazioneArticoloSpeciale { get { return maggiorazioneArticoloSpecialeValue; } set { maggiorazioneArticoloSpecialeValue = value; } }
+        public double? PesoImballo { get { return pesoImballoValue; } set { pesoImballoValue = value; } }
+        public double? VolumeImballo { get { return volumeImballoValue; } set { volumeImballoValue = value; } }
         public double? LarghezzaImballo { get { return larghezzaImballoValue; } set { larghezzaImballoValue = value; } }
         public double? AltezzaImballo { get { return altezzaImballoValue; } set { altezzaImballoValue = value; } }
         public double? ProfonditaImballo { get { return profonditaImballoValue; } set { profonditaImballoValue = value; } }
@@ -206,15 +206,15 @@ namespace velsaVex.Models
         /// LoadAccessoryLocation again after loading a line if they are needed.
         /// </summary>
         [NotMapped]
-        public double? DeltaX { get { return costoAccessorioValue; } set { costoAccessorioValue = value; } }
+        public double? DeltaX { get { return deltaXValue; } set { deltaXValue = value; } }
         [NotMapped]
-        public double? DeltaY { get { return costoManodoperaValue; } set { costoManodoperaValue = value; } }
+        public double? DeltaY { get { return deltaYValue; } set { deltaYValue = value; } }
         [NotMapped]
-        public double? DeltaZ { get { return costoTrasportoValue; } set { costoTrasportoValue = value; } }
+        public double? DeltaZ { get { return deltaZValue; } set { deltaZValue = value; } }
         [NotMapped]
-        public double? Rotazione { get { return costoInstallazioneValue; } set { costoInstallazioneValue = value; } }
+        public double? Rotazione { get { return rotazioneValue; } set { rotazioneValue = value; } }
         [NotMapped]
-        public bool? Base { get { return accessorioAttivoValue; } set { accessorioAttivoValue = value; } }
+        public bool? Base { get { return baseValue; } set { baseValue = value; } }
         [NotMapped]
         public int? Ordine { get { return ordineAccessorioValue; } set { ordineAccessorioValue = value; } }
         [NotMapped]
@@ -223,9 +223,9 @@ namespace velsaVex.Models
         /// Not mapped. These values live only on the in-memory instance.
         /// </summary>
         [NotMapped]
-        public Guid? SourceOffer { get { return rigaPadreId; } set { rigaPadreId = value; } }
+        public Guid? SourceOffer { get { return sourceOfferId; } set { sourceOfferId = value; } }
         [NotMapped]
-        public Guid? SourceRow { get { return rigaRadiceId; } set { rigaRadiceId = value; } }
+        public Guid? SourceRow { get { return sourceRowId; } set { sourceRowId = value; } }
         [MaxLength(25)]
         public string CodPnc { get { return codPncValue; } set { codPncValue = value; } }
         public double? Arrotondamento { get { return arrotondamentoValue; } set { arrotondamentoValue = value; } }

@@ -345,12 +345,12 @@ namespace velsaVex.Models
 		{
 			get
 			{
-				return unitaBaseText;
+				return filetechnicsTemporaryText;
 			}
 
 			set
 			{
-				unitaBaseText = value;
+				filetechnicsTemporaryText = value;
 			}
 		}
 
