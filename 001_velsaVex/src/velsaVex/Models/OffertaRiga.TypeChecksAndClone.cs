@@ -256,21 +256,13 @@ namespace velsaVex.Models
 					{
 						return null;
 					}
-					double value = 1.0;
-					double? totaleCosto = TotaleCosto;
-					double value2 = totaleCosto.GetValueOrDefault();
-					totaleCosto = ImportoUnitario;
-					return (value - value2 / totaleCosto.Value) * 100.0;
+					return (1.0 - TotaleCosto.GetValueOrDefault() / ImportoUnitario.Value) * 100.0;
 				}
 				if (ImportoTotale.GetValueOrDefault() == 0.0)
 				{
 					return null;
 				}
-				double value3 = 1.0;
-				double? totaleCosto2 = TotaleCosto;
-				double value4 = totaleCosto2.GetValueOrDefault();
-				totaleCosto2 = ImportoTotale;
-				return (value3 - value4 / totaleCosto2.Value) * 100.0;
+				return (1.0 - TotaleCosto.GetValueOrDefault() / ImportoTotale.Value) * 100.0;
 			}
 		}
 
@@ -296,11 +288,7 @@ namespace velsaVex.Models
 				// Percentage on the total; null when the total is zero or missing.
 				if (importoTotale.GetValueOrDefault() != num && importoTotale.HasValue)
 				{
-					double value = 1.0;
-					double? totaleCosto = TotaleCosto;
-					double value2 = totaleCosto.GetValueOrDefault();
-					totaleCosto = ImportoTotale;
-					return (value - value2 / totaleCosto.Value) * 100.0;
+					return (1.0 - TotaleCosto.GetValueOrDefault() / ImportoTotale.Value) * 100.0;
 				}
 				return null;
 			}
@@ -408,24 +396,21 @@ namespace velsaVex.Models
 			if (RifLinguaDescrizioneBreve != null)
 			{
 				offertaRiga.RifLinguaDescrizioneBreve = RifLinguaDescrizioneBreve;
-				OffertaRiga offertaRiga2 = offertaRiga;
 				Lingua rifLinguaDescrizioneBreve = offertaRiga.RifLinguaDescrizioneBreve;
 				// The foreign key is set from the reference so both stay in step.
-				offertaRiga2.RifLinguaDescrizioneBreve_Id = ((rifLinguaDescrizioneBreve != null) ? new Guid?(rifLinguaDescrizioneBreve.Id) : ((Guid?)null));
+				offertaRiga.RifLinguaDescrizioneBreve_Id = ((rifLinguaDescrizioneBreve != null) ? new Guid?(rifLinguaDescrizioneBreve.Id) : ((Guid?)null));
 			}
 			if (RifLinguaDescrizioneCompleta != null)
 			{
 				offertaRiga.RifLinguaDescrizioneCompleta = RifLinguaDescrizioneCompleta;
-				OffertaRiga offertaRiga3 = offertaRiga;
 				Lingua rifLinguaDescrizioneCompleta = offertaRiga.RifLinguaDescrizioneCompleta;
-				offertaRiga3.RifLinguaDescrizioneCompleta_Id = ((rifLinguaDescrizioneCompleta != null) ? new Guid?(rifLinguaDescrizioneCompleta.Id) : ((Guid?)null));
+				offertaRiga.RifLinguaDescrizioneCompleta_Id = ((rifLinguaDescrizioneCompleta != null) ? new Guid?(rifLinguaDescrizioneCompleta.Id) : ((Guid?)null));
 			}
 			if (BaseUnit != null)
 			{
 				offertaRiga.BaseUnit = BaseUnit;
-				OffertaRiga offertaRiga4 = offertaRiga;
 				UnitaMisura baseUnit = offertaRiga.BaseUnit;
-				offertaRiga4.BaseUnit_Id = ((baseUnit != null) ? new Guid?(baseUnit.Id) : ((Guid?)null));
+				offertaRiga.BaseUnit_Id = ((baseUnit != null) ? new Guid?(baseUnit.Id) : ((Guid?)null));
 			}
 			return offertaRiga;
 		}
