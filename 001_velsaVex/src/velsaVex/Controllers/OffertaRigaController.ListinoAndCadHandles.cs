@@ -69,7 +69,7 @@ namespace velsaVex.Controllers
         /// 3107, and the catch in each nested call keeps one child's failure from stopping its
         /// siblings.
         /// </summary>
-        private void RemoveCadHandles(OffertaRiga offertaRigaRicevuto, bool RegistraAccessori, bool RegistraComponenti)
+        private void RemoveCadHandles(OffertaRiga offertaRigaRicevuto, bool removeAutoCadHandles, bool removeRevitHandles)
         {
             try
             {
@@ -80,13 +80,13 @@ namespace velsaVex.Controllers
                     {
                         // With both flags false nothing is removed, but the walk through
                         // connections and child rows still runs.
-                        if (RegistraComponenti)
+                        if (removeRevitHandles)
                         {
                             CadHandlesDaEliminare.AddRange(offertaRigaRicevuto.CadHandles
                             .Where(x => x.HandleType == TipoCad.Revit)
                             .ToList());
                         }
-                        if (RegistraAccessori)
+                        if (removeAutoCadHandles)
                         {
                             CadHandlesDaEliminare.AddRange(offertaRigaRicevuto.CadHandles
                                       .Where(x => x.HandleType == TipoCad.AutoCAD)
@@ -106,13 +106,13 @@ namespace velsaVex.Controllers
                     foreach (AllacciamentoRigaOfferta allacciamento in offertaRigaRicevuto.Allacciamenti)
                     {
                         List<CadHandleAllacciamento> CadHandlesDaEliminareAll = new List<CadHandleAllacciamento>();
-                        if (RegistraAccessori)
+                        if (removeAutoCadHandles)
                         {
                             CadHandlesDaEliminareAll.AddRange(allacciamento.CadHandles
                             .Where(x => x.HandleType == TipoCad.AutoCAD)
                             .ToList());
                         }
-                        if (RegistraComponenti)
+                        if (removeRevitHandles)
                         {
                             CadHandlesDaEliminareAll.AddRange(allacciamento.CadHandles
                             .Where(x => x.HandleType == TipoCad.Revit)
@@ -134,7 +134,7 @@ namespace velsaVex.Controllers
 
                 foreach (OffertaRiga _riga in righe)
                 {
-                    RemoveCadHandles(_riga, RegistraAccessori, RegistraComponenti);
+                    RemoveCadHandles(_riga, removeAutoCadHandles, removeRevitHandles);
                 }
             }
             catch (Exception e)

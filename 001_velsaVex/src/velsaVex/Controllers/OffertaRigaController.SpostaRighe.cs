@@ -53,8 +53,8 @@ namespace velsaVex.Controllers
                     }
                     else
                     {
-                        bool MettitiFile = false;
-                        bool MettitiFileRevit = false;
+                        bool ModificatoDwg = false;
+                        bool ModificatoRvt = false;
                         OffertaTestata? TeOff = null;
                         OffertaTestata? TestataOriginale = null;
                         Guid? NextIdOriginale = null;
@@ -92,8 +92,8 @@ namespace velsaVex.Controllers
                                     RigaOfferta.Parent_Id = RigaOfferta.Parent?.Id;
 
 
-                                    MettitiFile = true;
-                                    MettitiFileRevit = true;
+                                    ModificatoDwg = true;
+                                    ModificatoRvt = true;
 
                                 }
                             }
@@ -124,8 +124,8 @@ namespace velsaVex.Controllers
                                     RigaOfferta.Parent = null;
                                     RigaOfferta.Parent_Id = RigaOfferta.Parent?.Id;
 
-                                    MettitiFile = true;
-                                    MettitiFileRevit = true;
+                                    ModificatoDwg = true;
+                                    ModificatoRvt = true;
 
                                 }
                             }
@@ -142,7 +142,7 @@ namespace velsaVex.Controllers
                             {
                                 if (!RigaOfferta.FileDwgProgetto.Equals(oriInsert.FileDwgProgetto, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    MettitiFile = true;
+                                    ModificatoDwg = true;
                                 }
                             }
                         }
@@ -152,14 +152,14 @@ namespace velsaVex.Controllers
                             {
                                 if (!RigaOfferta.FileRvtProgetto.Equals(oriInsert.FileRvtProgetto, StringComparison.OrdinalIgnoreCase))
                                 {
-                                    MettitiFileRevit = true;
+                                    ModificatoRvt = true;
                                 }
                             }
                         }
 
-                        if (MettitiFile || MettitiFileRevit)
+                        if (ModificatoDwg || ModificatoRvt)
                         {
-                            RemoveCadHandles(RigaOfferta, MettitiFile, MettitiFileRevit);
+                            RemoveCadHandles(RigaOfferta, ModificatoDwg, ModificatoRvt);
                         }
 
                         RowType? Tipoincomig = RigaOfferta.Tipo;
