@@ -175,7 +175,7 @@ namespace velsaVex.Controllers
                     {
                         // This holds the row status once the increment is done. Linked remove
                         // events below are re-activated only when it is Attivo.
-                        Stato biosRowStatus = Stato.Cancellato;
+                        Stato savedRowStatus = Stato.Cancellato;
                         handleRiga.Status = Stato.Attivo;
 
                         // On restore, Revit returns the element under a new handle. The event
@@ -202,9 +202,9 @@ namespace velsaVex.Controllers
                         {
                             savedRow.Status = Stato.Attivo;
                         }
-                        biosRowStatus = savedRow.Status ?? Stato.Cancellato;
+                        savedRowStatus = savedRow.Status ?? Stato.Cancellato;
 
-                        if (savedRow.TipoRigaGenerico == RowType.Shelf && biosRowStatus == Stato.Attivo)
+                        if (savedRow.TipoRigaGenerico == RowType.Shelf && savedRowStatus == Stato.Attivo)
                         {
                             foreach (var subRow in db.OfferteRighe.Where(x => x.Parent != null && (x.Parent.Id == savedRow.Id)))
                             {
@@ -250,7 +250,7 @@ namespace velsaVex.Controllers
                                             handleRiga.Handle = model.Eventi.FirstOrDefault(x => x.NewEnt.Handle == item.NewEnt.Handle).NewEnt.Handle;
                                             handleRiga.HandleAlt = model.Eventi.FirstOrDefault(x => x.NewEnt.Handle == item.NewEnt.Handle).NewEnt.HandleAlt;
                                         }
-                                        if (biosRowStatus == Stato.Attivo)
+                                        if (savedRowStatus == Stato.Attivo)
                                         {
                                             subRow.Status = Stato.Attivo;
                                         }
@@ -266,12 +266,12 @@ namespace velsaVex.Controllers
 
                     // Direct children are recalculated with the parent's rounding setting, since
                     // their amounts can depend on the parent's quantity or status.
-                    List<OffertaRiga> offertaRige = db.OfferteRighe.Where(x => x.Parent != null && (x.Parent.Id == savedRow.Id)).ToList();
-                    if (offertaRige != null)
+                    List<OffertaRiga> childRows = db.OfferteRighe.Where(x => x.Parent != null && (x.Parent.Id == savedRow.Id)).ToList();
+                    if (childRows != null)
                     {
-                        if (offertaRige.Count() > 0)
+                        if (childRows.Count() > 0)
                         {
-                            foreach (var subRow in offertaRige)
+                            foreach (var subRow in childRows)
                             {
                                 subRow.CalcolaImportiUnitarioTotale(savedRow.RifIdOfferta.ArrotondaDecimaliNormalized);
                             }
