@@ -151,22 +151,22 @@ namespace velsaVex.Controllers
                                             // child has a quantity above 1.
                                             if (firstCollection.Childrens.Where(d => d.Quantita > 1).Any())
                                             {
-                                                var dataToDelete_ = new List<OffertaRiga>();
+                                                var copyChildrenToDelete = new List<OffertaRiga>();
 
-                                                foreach (OffertaRiga children_ in firstCollection.Childrens)
+                                                foreach (OffertaRiga copyChild in firstCollection.Childrens)
                                                 {
-                                                    children_.QuantitaAggiuntivaAccessori = 0;
-                                                    if (children_.Quantita.GetValueOrDefault() == 0 && children_.QuantitaAggiuntivaAccessori.GetValueOrDefault() == 0)
+                                                    copyChild.QuantitaAggiuntivaAccessori = 0;
+                                                    if (copyChild.Quantita.GetValueOrDefault() == 0 && copyChild.QuantitaAggiuntivaAccessori.GetValueOrDefault() == 0)
                                                     {
-                                                        dataToDelete_.Add(children_);
+                                                        copyChildrenToDelete.Add(copyChild);
                                                     }
                                                 }
 
-                                                if (dataToDelete_.Count > 0)
+                                                if (copyChildrenToDelete.Count > 0)
                                                 {
-                                                    foreach (OffertaRiga tempModel in dataToDelete_)
+                                                    foreach (OffertaRiga tempModel in copyChildrenToDelete)
                                                     {
-                                                        var result___ = SoftDelete(tempModel.Id);
+                                                        SoftDelete(tempModel.Id);
                                                     }
                                                 }
 
@@ -217,22 +217,22 @@ namespace velsaVex.Controllers
                                             {
                                                 if (firstCollection.Childrens.Where(d => d.Quantita > 1).Any())
                                                 {
-                                                    var dataToDelete_ = new List<OffertaRiga>();
+                                                    var copyChildrenToDelete = new List<OffertaRiga>();
 
-                                                    foreach (OffertaRiga children_ in firstCollection.Childrens)
+                                                    foreach (OffertaRiga copyChild in firstCollection.Childrens)
                                                     {
-                                                        children_.QuantitaAggiuntivaAccessori = 0;
-                                                        if (children_.Quantita.GetValueOrDefault() == 0 && children_.QuantitaAggiuntivaAccessori.GetValueOrDefault() == 0)
+                                                        copyChild.QuantitaAggiuntivaAccessori = 0;
+                                                        if (copyChild.Quantita.GetValueOrDefault() == 0 && copyChild.QuantitaAggiuntivaAccessori.GetValueOrDefault() == 0)
                                                         {
-                                                            dataToDelete_.Add(children_);
+                                                            copyChildrenToDelete.Add(copyChild);
                                                         }
                                                     }
 
-                                                    if (dataToDelete_.Count > 0)
+                                                    if (copyChildrenToDelete.Count > 0)
                                                     {
-                                                        foreach (OffertaRiga tempModel in dataToDelete_)
+                                                        foreach (OffertaRiga tempModel in copyChildrenToDelete)
                                                         {
-                                                            var result___ = SoftDelete(tempModel.Id);
+                                                            SoftDelete(tempModel.Id);
                                                         }
                                                     }
 
@@ -401,7 +401,7 @@ namespace velsaVex.Controllers
                         }
                     }
 
-                    int ___saveChangesID = this.db.SaveChanges();
+                    this.db.SaveChanges();
 
                     return true;
                 }
