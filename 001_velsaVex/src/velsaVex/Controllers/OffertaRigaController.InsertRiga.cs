@@ -31,7 +31,7 @@ namespace velsaVex.Controllers
         {
             // These keep the source line's code and position parts outside the try, so the catch
             // block can copy them onto the placeholder line.
-            String rigaProine = "";
+            String codice = "";
             String posizionePrefisso = "";
             String posizioneValore = "";
             String posizioneSuffisso = "";
@@ -45,7 +45,7 @@ namespace velsaVex.Controllers
                     return null;
                 }
 
-                rigaProine = rigaDaClonare.Codice;
+                codice = rigaDaClonare.Codice;
                 posizionePrefisso = rigaDaClonare.PosizionePrefisso;
                 posizioneValore = rigaDaClonare.PosizioneValore;
                 posizioneSuffisso = rigaDaClonare.PosizioneSuffisso;
@@ -292,14 +292,14 @@ namespace velsaVex.Controllers
 
                 // The placeholder has an empty Guid and the source line's code and position parts.
                 // This lets the caller see which line failed to copy.
-                OffertaRiga af = new OffertaRiga();
-                af.Id = Guid.Empty;
-                af.Codice = rigaProine;
-                af.PosizionePrefisso = posizionePrefisso;
-                af.PosizioneValore = posizioneValore;
-                af.PosizioneSuffisso = posizioneSuffisso;
+                OffertaRiga placeholder = new OffertaRiga();
+                placeholder.Id = Guid.Empty;
+                placeholder.Codice = codice;
+                placeholder.PosizionePrefisso = posizionePrefisso;
+                placeholder.PosizioneValore = posizioneValore;
+                placeholder.PosizioneSuffisso = posizioneSuffisso;
 
-                listaNuoveRighe.Add(af);
+                listaNuoveRighe.Add(placeholder);
                 return null;
             }
 
