@@ -187,7 +187,7 @@ namespace velsaVex.Controllers {
 
                     // Unit and total amounts are recomputed last so they reflect every price,
                     // discount and surcharge set above.
-                    Riga.CalcolaImportiUnitarioTotale((double?)Riga.RifIdOfferta.ArrotondaDecimaliNormalized);
+                    Riga.CalcolaImportiUnitarioTotale(Riga.RifIdOfferta.ArrotondaDecimaliNormalized);
                     // Deleted rows are still recalculated but left out of the response.
                     if (RigaOriginal.Status.GetValueOrDefault() != Stato.Cancellato)
                         Output.Add(Riga);

@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
 				var result = base._PostRecord(record);
 
 				var controller = new OffertaTestataController(this.db.CurrentTenant?.Descrizione);
-				controller.SyncOfferte((Guid?)record.RifIdOfferta.Id, false, true);
+				controller.SyncOfferte(record.RifIdOfferta.Id, false, true);
 
 				return result;
 			}
