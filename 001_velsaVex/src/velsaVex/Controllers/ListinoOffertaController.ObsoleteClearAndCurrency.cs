@@ -195,9 +195,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var result = db.ListiniOfferte.Include(x => x.Listino).Include(x => x.ListinoCosto.Valuta).Include(x => x.Listino.RifIdBrand).Include(x => x.ListinoCosto.RifIdBrand).Where(x => x.Offerta != null && x.Offerta.Id == IdOfferta).OrderBy(x => x.Sort).ToList();
-
-                return result;
+                return db.ListiniOfferte.Include(x => x.Listino).Include(x => x.ListinoCosto.Valuta).Include(x => x.Listino.RifIdBrand).Include(x => x.ListinoCosto.RifIdBrand).Where(x => x.Offerta != null && x.Offerta.Id == IdOfferta).OrderBy(x => x.Sort).ToList();
             }
 
 

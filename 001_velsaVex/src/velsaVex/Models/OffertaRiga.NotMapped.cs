@@ -411,8 +411,7 @@ namespace velsaVex.Models
                 // The third discount is applied as a divisor on the last step rather than in the
                 // same pattern as A and B, but the arithmetic is equivalent.
                 var C = (1 - (Sconto3.GetValueOrDefault() / 100f));
-                var risultato = (B / C);
-                return risultato;
+                return (B / C);
             }
         }
 
@@ -993,8 +992,7 @@ namespace velsaVex.Models
             get
             {
                 string conversionKey = StringsResource.VolumeImballo;
-                var um = UnitaMisura.GetUnitConversion(conversionKey, RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
-                return um;
+                return UnitaMisura.GetUnitConversion(conversionKey, RifIdOfferta?.ConfigurazioneUnitaMisuraItems);
             }
         }
 
