@@ -515,8 +515,7 @@ namespace velsaVex.Models
                     {
                         return null;
                     }
-                    var aa = (1 - (TotaleCosto.GetValueOrDefault() / ImportoTotale.GetValueOrDefault()));
-                    return aa * 100D;
+                    return (1 - (TotaleCosto.GetValueOrDefault() / ImportoTotale.GetValueOrDefault())) * 100D;
                 }
                 else
                 {
