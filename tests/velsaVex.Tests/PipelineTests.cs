@@ -20,7 +20,7 @@ using Xunit;
 namespace velsaVex.Tests
 {
     /// <summary>
-    /// The brand import pipelines as the ImportData dispatcher (DataExchangeBaseController.10)
+    /// The brand import pipelines as the ImportData dispatcher (DataExchangeBaseController.ImportData)
     /// runs them: the library path set, then the pipeline called with the brand, a context and the
     /// thread id. Each reads the brand's file, writes the exchange file and loads it into the
     /// database (BrandDataSyncController.TryImport).
@@ -57,7 +57,7 @@ namespace velsaVex.Tests
                 return db.Articoli.Where(a => a.RifBrand_Id == brandId && a.Type == TipoArticolo.Articolo).OrderBy(a => a.Codice).ToArray();
         }
 
-        #region Jalrotro (ExportBrandFiles, DataExchangeBaseController.21)
+        #region Jalrotro (ExportBrandFiles, DataExchangeBaseController.ExportBrandFiles)
 
         static readonly string[] JalrotroColumns = { "COD_ARTICOLO", "DESCA1", "LARGHEZZA", "ALTEZZA", "LUNGHEZZA", "SECTION", "GENDER", T(1053796), T(1053603) };
 
@@ -161,7 +161,7 @@ namespace velsaVex.Tests
 
         #endregion
 
-        #region Ixmelix (ImportBrandFiles, DataExchangeBaseController.20)
+        #region Ixmelix (ImportBrandFiles, DataExchangeBaseController.ImportBrandFiles)
 
         static void AddSheet(WorkbookPart wb, Sheets sheets, string name, string[] header, string[][] rows)
         {

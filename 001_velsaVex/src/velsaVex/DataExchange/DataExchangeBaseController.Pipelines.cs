@@ -31,7 +31,7 @@ namespace velsaVex.DataExchange
 
         /// <summary>
         /// After an exchange file is loaded, the pipelines record it before moving it to the
-        /// library: its hash, as DataExchangeBaseController.14 does at the same point.
+        /// library: its hash, as DataExchangeBaseController.ExportBrandData2 does at the same point.
         /// </summary>
         internal void RegisterExchangeFile(string path, IQuoteContext context) => RecordFileHash(path, context);
         internal void SaveBlobFile(string path, IQuoteContext context) => RecordFileHash(path, context);

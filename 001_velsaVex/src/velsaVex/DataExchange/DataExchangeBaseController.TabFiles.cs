@@ -4,7 +4,7 @@ using System.Text;
 
 namespace velsaVex.DataExchange
 {
-    /// <summary>The tab file routine of the price list import, moved out of DataExchangeBaseController.14 (ExportBrandData2, out).</summary>
+    /// <summary>The tab file routine of the price list import, moved out of DataExchangeBaseController.ExportBrandData2 (out).</summary>
     public partial class DataExchangeBaseController
     {
         /// <summary>

@@ -9,7 +9,7 @@ using velsaVex.Models;
 namespace velsaVex.DataExchange
 {
     /// <summary>
-    /// Members the Sytavio pipeline (RunBrandExchange, DataExchangeBaseController.38) calls that no
+    /// Members the Sytavio pipeline (RunBrandExchange, DataExchangeBaseController.RunBrandExchange) calls that no
     /// piece holds. Names of columns, files and messages whose values the code never shows hold
     /// their own name.
     /// </summary>

@@ -11,7 +11,7 @@ using velsaVex.Models;
 namespace velsaVex.DataExchange.Ixmelix
 {
     /// <summary>
-    /// The steps ImportBrandFiles (DataExchangeBaseController.20) runs on the sheets of the brand's
+    /// The steps ImportBrandFiles (DataExchangeBaseController.ImportBrandFiles) runs on the sheets of the brand's
     /// workbook, read by the headers of IxmelixDataExchangeController.cs: the articles sheet
     /// (Articolo_*), the sheet of rows by item code (blocks ArticoloBlocco_*, connection
     /// ArticoloAllacciamento_CodiceAllacciamento, prices Prezzolistino_*) and the accessory sheets

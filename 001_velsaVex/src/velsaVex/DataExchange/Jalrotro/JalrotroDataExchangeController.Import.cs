@@ -11,7 +11,7 @@ using velsaVex.Models;
 namespace velsaVex.DataExchange.Jalrotro
 {
     /// <summary>
-    /// The steps ExportBrandFiles (DataExchangeBaseController.21) runs on the brand's LP_2_ csv
+    /// The steps ExportBrandFiles (DataExchangeBaseController.ExportBrandFiles) runs on the brand's LP_2_ csv
     /// (one row per article: COD_ARTICOLO, DESCA1, LARGHEZZA, ALTEZZA, LUNGHEZZA, with the
     /// SECTION/GENDER tree ImportJalrotroData reads) and on its LP_1_ price lists (code in the
     /// first column, price in the third, as SyncPrices reads them). Rows go into CurrentExchange
