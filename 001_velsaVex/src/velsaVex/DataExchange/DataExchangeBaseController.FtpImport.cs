@@ -56,7 +56,7 @@ namespace velsaVex.DataExchange
                     throw new Exception();
                 }
                 List<string> listaArticoli = ZipUtils.ExtractAllNames(PathToSave, null, Path.Combine(IQuoteContext.LibPath, velsaVex.DAL.IQuoteContext.FtpArticoliPath), false, false);
-                double percentage = (double)(60d / listaArticoli.Count);
+                double percentage = 60d / listaArticoli.Count;
                 var articoliFolder = Path.Combine(IQuoteContext.LibPath, velsaVex.DAL.IQuoteContext.FtpArticoliPath);
                 foreach (var ArticoliZip in listaArticoli)
                 {

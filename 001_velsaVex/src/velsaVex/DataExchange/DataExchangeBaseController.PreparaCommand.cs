@@ -34,7 +34,7 @@ namespace velsaVex.DataExchange
                 // exactly.
                 myString = @"INSERT INTO " + obj.GetType().Name;
                 //Rendo dinamico l'insert parto dall'oggetto che dovrà arrivarmi già compilato 
-                var props = ((Type)obj.GetType()).GetRuntimeProperties();
+                var props = obj.GetType().GetRuntimeProperties();
                 foreach (var p in props)
                 {
                     if (!p.CustomAttributes.Any(IsIgnoredAttributeOne))
@@ -76,7 +76,7 @@ namespace velsaVex.DataExchange
                 myString = String.Format(@"UPDATE {0} SET ", obj.GetType().Name);
                 //aggiungo where clause
                 t6 = @" WHERE Id = @Id";
-                var props = ((Type)obj.GetType()).GetRuntimeProperties();
+                var props = obj.GetType().GetRuntimeProperties();
                 foreach (var p in props)
                 {
                     // Id stays out of the SET list because it only identifies the row, through the
@@ -110,11 +110,11 @@ namespace velsaVex.DataExchange
                 // For Nome on Risorsa this gives "UPDATE Risorsa SET Nome = @Nome WHERE Id = @Id".
                 myString = myString + t5.TrimEnd(',') + t6;
             }
-            ((dynamic)myCommand).CommandText = myString;//Set command to execute
+            myCommand.CommandText = myString;//Set command to execute
             myCommand.Parameters.Clear();//Wash params
             if (Insert)
             {
-                var props = ((Type)obj.GetType()).GetRuntimeProperties();
+                var props = obj.GetType().GetRuntimeProperties();
                 foreach (var p in props)
                 {
                     // Keep this filter aligned with the one that built the INSERT text, or
@@ -164,7 +164,7 @@ namespace velsaVex.DataExchange
             {
                 // Unlike the UPDATE text loop, this loop does not skip Id, so @Id gets bound for
                 // the WHERE clause.
-                var props = ((Type)obj.GetType()).GetRuntimeProperties();
+                var props = obj.GetType().GetRuntimeProperties();
                 foreach (var p in props)
                 {
                     // This filter must also skip the same properties as the UPDATE text loop,
