@@ -63,8 +63,7 @@ namespace velsaVex.DataExchange {
             }
           }
         } catch (Exception) {
-          List<FileAggiornamento> arrFiles = new List<FileAggiornamento>();
-          return arrFiles;
+          return new List<FileAggiornamento>();
         }
       }
     }
