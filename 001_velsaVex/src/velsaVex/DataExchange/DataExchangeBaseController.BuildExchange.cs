@@ -34,7 +34,7 @@ namespace velsaVex.DataExchange
                 CurrentExchange.Articolo = new DataExchangeElement<Articolo>();
                 CurrentExchange.Articolo.Lista = ctx.Articoli
                     .Include(a => a.RifBrand)
-                    .Where(a => a.RifBrand.Id == id && (int)a.Type == 0 && a.Status != Stato.Cancellato)
+                    .Where(a => a.RifBrand.Id == id && a.Type == TipoArticolo.Articolo && a.Status != Stato.Cancellato)
                     .AsNoTracking().ToList();
 
                 // Descrizioni
@@ -42,7 +42,7 @@ namespace velsaVex.DataExchange
                 CurrentExchange.ArticoloDescrizione.Lista = ctx.ArticoliDescrizione
                     .Include(ad => ad.RifArticolo)
                     .Include(ad => ad.RifLanguage)
-                    .Where(ad => ad.RifArticolo.RifBrand.Id == id && (int)ad.RifArticolo.Type == 0 && ad.RifArticolo.Status != Stato.Cancellato && ad.Status != Stato.Cancellato)
+                    .Where(ad => ad.RifArticolo.RifBrand.Id == id && ad.RifArticolo.Type == TipoArticolo.Articolo && ad.RifArticolo.Status != Stato.Cancellato && ad.Status != Stato.Cancellato)
                     .AsNoTracking().ToList();
                 CurrentExchange.ArticoloDescrizione.Lista.ForEach(ad => ad.RifLanguage.Descrizioni.Clear());
 

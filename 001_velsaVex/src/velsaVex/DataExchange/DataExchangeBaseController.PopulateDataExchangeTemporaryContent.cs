@@ -44,10 +44,10 @@ namespace velsaVex.DataExchange
                 ThreadManagerController.Progress(threadId, 14.4);
                 // Distinct makes each supplier appear once even when it supplies many articles of
                 // the brand.
-                foreach (var fornitore in context.Articoli.Where(x => (int)x.Type == 0 && x.Status != Models.Stato.Cancellato && x.RifBrand.Id == brandId && x.RifFornitore != null).Select(x => x.RifFornitore).Distinct().ToList())
+                foreach (var fornitore in context.Articoli.Where(x => x.Type == TipoArticolo.Articolo && x.Status != Models.Stato.Cancellato && x.RifBrand.Id == brandId && x.RifFornitore != null).Select(x => x.RifFornitore).Distinct().ToList())
                     CurrentExchange.Anagrafica.Lista.Add(fornitore);
                 ThreadManagerController.Progress(threadId, 19.2);
-                CurrentExchange.ArticoloDescrizione.Lista = context.ArticoliDescrizione.Include(x => x.RifArticolo.RifBrand).Include(x => x.RifLanguage).Where(x => x.RifArticolo.RifBrand.Id == brandId && (int)x.RifArticolo.Type == 0 && x.RifArticolo.Status != Models.Stato.Cancellato && x.Status != Models.Stato.Cancellato).AsNoTracking().ToList();
+                CurrentExchange.ArticoloDescrizione.Lista = context.ArticoliDescrizione.Include(x => x.RifArticolo.RifBrand).Include(x => x.RifLanguage).Where(x => x.RifArticolo.RifBrand.Id == brandId && x.RifArticolo.Type == TipoArticolo.Articolo && x.RifArticolo.Status != Models.Stato.Cancellato && x.Status != Models.Stato.Cancellato).AsNoTracking().ToList();
                 ThreadManagerController.Progress(threadId, 24d);
                 CurrentExchange.ArticoloLegameAccessorio.Lista = context.ArticoliLegamiAccessori.Include(x => x.RifAccessorio).Include(x => x.RifArticolo.RifBrand).Where(x => x.RifArticolo.RifBrand.Id == brandId && x.Status != Models.Stato.Cancellato && x.RifAccessorio.Status != Models.Stato.Cancellato && x.RifArticolo.Status != Models.Stato.Cancellato).AsNoTracking().ToList();
                 ThreadManagerController.Progress(threadId, 28.8);
