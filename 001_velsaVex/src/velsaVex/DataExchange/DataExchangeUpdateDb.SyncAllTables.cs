@@ -14,14 +14,14 @@ namespace velsaVex.DataExchange
         /// enabled, into the cloud one. Returns 0 when every table is copied and 1 on the first
         /// failure. A later table is reached only if every earlier table succeeded.
         /// </summary>
-        private int SyncAllTables(Guid? galsavikvers, bool Mute, DAL.IQuoteContext context)
+        private int SyncAllTables(Guid? threadId, bool Mute, DAL.IQuoteContext context)
         {
             #region Calcolo condivisione percentuale avanzamento            
-            // The progress share is computed only when galsavikvers is given and Mute is false,
+            // The progress share is computed only when threadId is given and Mute is false,
             // because progress is reported only in that case. Otherwise increment stays 0.
             int numberOfTables = 0;
             double increment = 0.0;
-            if (galsavikvers != null)
+            if (threadId != null)
             {
                 if (!Mute)
                 {
@@ -75,12 +75,12 @@ namespace velsaVex.DataExchange
                         }
                         catch (Exception ex)
                         {
-                            // A failed open is logged to the general log and, when galsavikvers has
+                            // A failed open is logged to the general log and, when threadId has
                             // a value, to its log too. The COUNT query below still runs for this
                             // attempt.
                             new DataExchangeWriteLog() { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_ConnectionCloud, ErrorMessage = ex.Message }.WriteLog();
-                            if (galsavikvers.HasValue)
-                                new DataExchangeWriteLog(galsavikvers) { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_ConnectionCloud, ErrorMessage = ex.Message }.WriteLog();
+                            if (threadId.HasValue)
+                                new DataExchangeWriteLog(threadId) { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_ConnectionCloud, ErrorMessage = ex.Message }.WriteLog();
                         }
                     }
 
@@ -109,8 +109,8 @@ namespace velsaVex.DataExchange
                         catch (Exception ex)
                         {
                             new DataExchangeWriteLog() { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_TableVersion, ErrorMessage = ex.Message }.WriteLog();
-                            if (galsavikvers.HasValue)
-                                new DataExchangeWriteLog(galsavikvers) { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_TableVersion, ErrorMessage = ex.Message }.WriteLog();
+                            if (threadId.HasValue)
+                                new DataExchangeWriteLog(threadId) { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_TableVersion, ErrorMessage = ex.Message }.WriteLog();
 
                             // A query error counts as a failed attempt and does not stop the
                             // method.
@@ -126,8 +126,8 @@ namespace velsaVex.DataExchange
                 if (!control)
                 {
                     new DataExchangeWriteLog() { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_TableVersion, ErrorMessage = "Tabella Versione non una riga" }.WriteLog();
-                    if (galsavikvers.HasValue)
-                        new DataExchangeWriteLog(galsavikvers) { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_TableVersion, ErrorMessage = "Tabella Versione non una riga" }.WriteLog();
+                    if (threadId.HasValue)
+                        new DataExchangeWriteLog(threadId) { ErrorID = (int)velsaVex.Enums.ErrorCode.DataMigration_TableVersion, ErrorMessage = "Tabella Versione non una riga" }.WriteLog();
 
                     cloud = null;
                     return 1;
@@ -148,13 +148,13 @@ namespace velsaVex.DataExchange
 
             int NRGERROR = 0;
             processed = 0;
-            // The general log always gets the start and end marker of each table. The galsavikvers
+            // The general log always gets the start and end marker of each table. The threadId
             // log gets these markers only when Mute is true.
             new DataExchangeWriteLog() { ProcessName = "UPDATE-DATABASE", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
             if (Mute)
             {
-                if(galsavikvers != null)
-                    new DataExchangeWriteLog(galsavikvers) { ProcessName = "UPDATE-DATABASE", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+                if(threadId != null)
+                    new DataExchangeWriteLog(threadId) { ProcessName = "UPDATE-DATABASE", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
             }
 
             // This takes a snapshot of the Ids already in the local table before any row of this
@@ -195,7 +195,7 @@ namespace velsaVex.DataExchange
                     {
                         // The local write happens first. If it fails, the item is not sent to the
                         // cloud.
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         // A false result is turned into an exception so that it follows the same
                         // failure path as a thrown error.
                         if (result == false)
@@ -205,7 +205,7 @@ namespace velsaVex.DataExchange
                         {
                             // The cloud write picks insert or update from the same local snapshot
                             // as the local write.
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico");
                         }
@@ -213,7 +213,7 @@ namespace velsaVex.DataExchange
                         // a progress share added.
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
@@ -222,16 +222,16 @@ namespace velsaVex.DataExchange
                         // A non-zero NRGERROR makes the check after this table return 1 and skips
                         // all later tables.
                         NRGERROR++;
-                        // Without galsavikvers, the error is not written to any job log here. Only
+                        // Without threadId, the error is not written to any job log here. Only
                         // the table-end marker records the row count.
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             // Without Mute, the error is reported through the thread manager. With
-                            // Mute, the exception message is written to the galsavikvers log.
+                            // Mute, the exception message is written to the threadId log.
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
                         }
                         // Copying of this table stops at the first failing row. The rows written
                         // before it are left in place.
@@ -249,8 +249,8 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "UPDATE-DATABASE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "UPDATE-DATABASE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "UPDATE-DATABASE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when any row of this table has failed.
             if (NRGERROR != 0) return 1;
@@ -259,8 +259,8 @@ namespace velsaVex.DataExchange
             // cloud, stop at the first failure, log the end and return 1 if an error was counted.
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "TIPI-ALLACCIAMENTI-LOCAL", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "TIPI-ALLACCIAMENTI-LOCAL", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "TIPI-ALLACCIAMENTI-LOCAL", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt1 = context.TipiAllacciamenti.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -294,31 +294,31 @@ namespace velsaVex.DataExchange
                         // The insert or update is decided per row against the snapshot taken
                         // before this loop. A duplicate Id within the same incoming list therefore
                         // gets the same command twice.
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella TIPI ALLACCIAMENTI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella TIPI ALLACCIAMENTI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         // The failing row is counted, as for the languages table.
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
 
                         }
                         // Stops this table at the first failing row.
@@ -334,15 +334,15 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "TIPI-ALLACCIAMENTI-LOCAL", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "TIPI-ALLACCIAMENTI-LOCAL", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "TIPI-ALLACCIAMENTI-LOCAL", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "TIPI-ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "TIPI-ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "TIPI-ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
             var localt2 = context.TipiAllacciamentiDescrizioni.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
             var localt2WithKey = localt2.ToDictionary(y => y.Id, y => 0);
@@ -370,30 +370,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella TIPI ALLACCIAMENTI DESCRIZIONI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella TIPI ALLACCIAMENTI DESCRIZIONI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
 
                         }
                         break;
@@ -408,16 +408,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "TIPI-ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "TIPI-ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "TIPI-ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "ALLACCIAMENTI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "ALLACCIAMENTI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "ALLACCIAMENTI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt3 = context.Allacciamenti.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -446,30 +446,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella ALLACCIAMENTI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella ALLACCIAMENTI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
                         }
                         break;
                     }
@@ -483,15 +483,15 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "ALLACCIAMENTI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "ALLACCIAMENTI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "ALLACCIAMENTI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt4 = context.AllacciamentiDescrizione.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -520,30 +520,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella ALLACCIAMENTI DESCRIZIONI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella ALLACCIAMENTI DESCRIZIONI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
                         }
                         break;
                     }
@@ -557,16 +557,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "ALLACCIAMENTI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "ALLACCIAMENTI-SIMBOLO", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "ALLACCIAMENTI-SIMBOLO", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "ALLACCIAMENTI-SIMBOLO", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt5 = context.AllacciamentiSimbolo.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -595,30 +595,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella ALLACCIAMENTI SIMBOLI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella ALLACCIAMENTI SIMBOLI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
 
                         }
                        
@@ -635,16 +635,16 @@ namespace velsaVex.DataExchange
 
             }
             new DataExchangeWriteLog() { ProcessName = "ALLACCIAMENTI-SIMBOLO", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "ALLACCIAMENTI-SIMBOLO", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "ALLACCIAMENTI-SIMBOLO", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "GRANDEZZE", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "GRANDEZZE", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "GRANDEZZE", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt6 = context.Grandezze.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -672,30 +672,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella GRANDEZZE");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella GRANDEZZE");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
                         }
                         break;
                     }
@@ -709,16 +709,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "GRANDEZZE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "GRANDEZZE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "GRANDEZZE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "UNITAMISURA", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "UNITAMISURA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "UNITAMISURA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt7 = context.UnitaMisura.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -746,30 +746,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella UNITA DI MISURA");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella UNITA DI MISURA");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
 
                         }
                         break;
@@ -784,8 +784,8 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "UNITAMISURA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "UNITAMISURA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "UNITAMISURA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
 
             // Stops before the next table when this table failed.
@@ -793,8 +793,8 @@ namespace velsaVex.DataExchange
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "CONFIGURAZIONE-UNITA-MISURA", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "CONFIGURAZIONE-UNITA-MISURA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "CONFIGURAZIONE-UNITA-MISURA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             
             // The unit-of-measure configuration is copied right after the units of measure.
@@ -824,30 +824,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella CONFIGURAZIONE UNITA DI MISURA");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella CONFIGURAZIONE UNITA DI MISURA");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
 
                         }
                         break;
@@ -863,16 +863,16 @@ namespace velsaVex.DataExchange
 
             }
             new DataExchangeWriteLog() { ProcessName = "CONFIGURAZIONE-UNITA-MISURA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "CONFIGURAZIONE-UNITA-MISURA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "CONFIGURAZIONE-UNITA-MISURA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "VALORI-LOCALIZZATI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "VALORI-LOCALIZZATI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "VALORI-LOCALIZZATI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt9 = context.ValoriLocalizzati.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -900,29 +900,29 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella VALORI LOCALIZZATI");
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella VALORI LOCALIZZATI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
                         }
                         break;
                     }
@@ -936,16 +936,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "VALORI-LOCALIZZATI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "VALORI-LOCALIZZATI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "VALORI-LOCALIZZATI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "VALORI-LOCALIZZATI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "VALORI-LOCALIZZATI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "VALORI-LOCALIZZATI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt10 = context.ValoriLocalizzatiDescrizioni.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -973,30 +973,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella VALORI LOCALIZZATI Descrizioni");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella VALORI LOCALIZZATI Descrizioni");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
                         }
                         break;
                     }
@@ -1010,16 +1010,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "VALORI-LOCALIZZATI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "VALORI-LOCALIZZATI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "VALORI-LOCALIZZATI-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "INFORMAZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "INFORMAZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "INFORMAZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt11 = context.Informazioni.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -1051,30 +1051,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella INFORMAZIONI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella INFORMAZIONI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
 
                         }
                         break;
@@ -1090,16 +1090,16 @@ namespace velsaVex.DataExchange
             }
 
             new DataExchangeWriteLog() { ProcessName = "INFORMAZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "INFORMAZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "INFORMAZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt12 = context.Proprieta.Select(y => new { Id = y.Id, Version = 0 });
             var localt12WithKey = localt12.ToDictionary(y => y.Id, y => 0);
@@ -1126,30 +1126,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella PROPRIETA");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella PROPRIETA");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
 
                         }
                         break;
@@ -1164,16 +1164,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt13 = context.ProprietaDescrizioni.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -1201,30 +1201,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella PROPRIETA DESCRIZIONI");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella PROPRIETA DESCRIZIONI");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
                         }
                         break;
                     }
@@ -1238,16 +1238,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA-DESCRIZIONI", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "VALORI-AMMISSIBILI-PROPRIETA", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "VALORI-AMMISSIBILI-PROPRIETA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "VALORI-AMMISSIBILI-PROPRIETA", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt14 = context.ValoriAmmissibiliProprieta.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -1275,30 +1275,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella VALORI AMMISSIBILI PROPRIETA");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella VALORI AMMISSIBILI PROPRIETA");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
 
                         }
                         break;
@@ -1314,16 +1314,16 @@ namespace velsaVex.DataExchange
 
             }
             new DataExchangeWriteLog() { ProcessName = "VALORI-AMMISSIBILI-PROPRIETA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "VALORI-AMMISSIBILI-PROPRIETA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "VALORI-AMMISSIBILI-PROPRIETA", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA-TIPO-ALLACCIAMENTO", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA-TIPO-ALLACCIAMENTO", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA-TIPO-ALLACCIAMENTO", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt15 = context.ProprietaTipiAllacciamenti.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -1351,30 +1351,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella PROPRIETA TIPO ALLACCIAMENTO");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella PROPRIETA TIPO ALLACCIAMENTO");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message }.WriteLog();
 
                         }
                         break;
@@ -1389,16 +1389,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA-TIPO-ALLACCIAMENTO", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA-TIPO-ALLACCIAMENTO", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA-TIPO-ALLACCIAMENTO", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA-REVIT", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA-REVIT", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA-REVIT", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt16 = context.ProprietaRevit.Select(y => new { Id = y.Id, Version = 0 })
                                             ;
@@ -1426,30 +1426,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella PROPRIETA REVIT");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella PROPRIETA REVIT");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
 
                         }
                         break;
@@ -1464,16 +1464,16 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "PROPRIETA-REVIT", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" , LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "PROPRIETA-REVIT", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "PROPRIETA-REVIT", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops before the next table when this table failed.
             if (NRGERROR != 0) return 1;
 
             processed = 0;
             new DataExchangeWriteLog() { ProcessName = "SWEEPPROFILES", RowNumber = processed, ErrorMessage = "Migrazione Dati", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "SWEEPPROFILES", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "SWEEPPROFILES", RowNumber = processed, ErrorMessage = "Migrazione Dati" }.WriteLog();
 
             var localt17 = context.SweepProfiles.Select(y => new { Id = y.Id, Version = 0 });
 
@@ -1503,30 +1503,30 @@ namespace velsaVex.DataExchange
                 {
                     try
                     {
-                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, galsavikvers);
+                        bool result = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateLocal : cmdInsertLocal, threadId);
                         if (result == false)
                             throw new Exception("Errore Generico tabella SWEEP PROFILES");
 
                         if (cloud != null)
                         {
-                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, galsavikvers);
+                            bool resultCloud = UpdateDatabase(item, localLookUp.ContainsKey(item.Id) ? cmdUpdateCloud : cmdInsertCloud, threadId);
                             if (resultCloud == false)
                                 throw new Exception("Errore Generico tabella SWEEP PROFILE");
                         }
                         processed++;
                         if (Mute == false)
-                            ThreadManagerController.CheckThreadCancelled(galsavikvers, increment);
+                            ThreadManagerController.CheckThreadCancelled(threadId, increment);
                     }
                     catch (Exception ex)
                     {
                         processed++;
                         NRGERROR++;
-                        if(galsavikvers.HasValue)
+                        if(threadId.HasValue)
                         {
                             if (Mute == false)
-                                ThreadManagerController.LogThreadError(galsavikvers, "Lingue");
+                                ThreadManagerController.LogThreadError(threadId, "Lingue");
                             else
-                                new DataExchangeWriteLog(galsavikvers) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
+                                new DataExchangeWriteLog(threadId) { ProcessName = "Lingue", ErrorMessage = ex.Message}.WriteLog();
                         }
                         break;
                     }
@@ -1540,8 +1540,8 @@ namespace velsaVex.DataExchange
                 }
             }
             new DataExchangeWriteLog() { ProcessName = "SWEEPPROFILES", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh}.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "SWEEPPROFILES", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "SWEEPPROFILES", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // Stops here when the last table failed.
             if (NRGERROR != 0) return 1;
@@ -1549,8 +1549,8 @@ namespace velsaVex.DataExchange
             // Written only when every table succeeded. RowNumber here holds the row count of the
             // sweep profile table alone.
             new DataExchangeWriteLog() { ProcessName = "FINALE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata", LivelloLogMessaggio = Enums.LivelloLog.VeryHigh }.WriteLog();
-            if (Mute && galsavikvers != null)
-                new DataExchangeWriteLog(galsavikvers) { ProcessName = "FINALE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
+            if (Mute && threadId != null)
+                new DataExchangeWriteLog(threadId) { ProcessName = "FINALE", RowNumber = processed, ErrorMessage = "Elaborazioni Lingue terminata" }.WriteLog();
 
             // The connections are closed here after all tables are done, and on every other exit
             // by the finally block below.
