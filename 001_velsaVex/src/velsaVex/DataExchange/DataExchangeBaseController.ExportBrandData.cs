@@ -66,22 +66,22 @@ namespace velsaVex.DataExchange
                 // Scrivo aggiornamento dataExchange
                 var bLogInAdd = DownloadLogInAdd(DataExchangeType.Article, gruppoLibrerie.Descrizione, (gruppoLibrerie.LastUpdateVersion ?? 0) + 1);
 
-                ArticleImportController2 dehp = new ArticleImportController2() { CurrentExchange = CurrentExchange };
-                if (!dehp.CheckAndClearOldSetsDataExchangeAction(iQuote_Globals.SetDataExchange.AllFields.MANUFACTURER_BRAND_FOR_ARTICLES, dbIQuote, currentThreadId))
+                ArticleImportController2 articleImporter = new ArticleImportController2() { CurrentExchange = CurrentExchange };
+                if (!articleImporter.CheckAndClearOldSetsDataExchangeAction(iQuote_Globals.SetDataExchange.AllFields.MANUFACTURER_BRAND_FOR_ARTICLES, dbIQuote, currentThreadId))
                     throw new Exception("Errore durante la pulizia dei dati precedenti.");
-                int stepCode = dehp.ImportArticles(ds.Tables["ARTICLES"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
+                int stepCode = articleImporter.ImportArticles(ds.Tables["ARTICLES"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
                 numWarnings = numWarnings | stepCode;
                 if (stepCode == 2)
                     throw new Exception("Foglio dati MAIN non trovato.");
-                stepCode = dehp.ImportArticleDescriptions(ds.Tables["PRICELIST"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
+                stepCode = articleImporter.ImportArticleDescriptions(ds.Tables["PRICELIST"], ds.Tables["MAIN"], dbIQuote, gruppoLibrerie, currentThreadId);
                 numWarnings = numWarnings | stepCode;
                 if (stepCode == 2)
                     throw new Exception("Foglio dati ARTICLES_DESCRIPTION non trovato.");
-                stepCode = dehp.ImportAccessories(ds.Tables["ARTICLES_DESCRIPTION"], dbIQuote, currentThreadId);
+                stepCode = articleImporter.ImportAccessories(ds.Tables["ARTICLES_DESCRIPTION"], dbIQuote, currentThreadId);
                 numWarnings = numWarnings | stepCode;
                 if (stepCode == 2)
                     throw new Exception("Foglio dati ARTICLES_DESCRIPTION non trovato.");
-                int numArticoli = dehp.ImportBrandRows(ds.Tables["ARTICLES"], gruppoLibrerie, dbIQuote, currentThreadId);
+                int numArticoli = articleImporter.ImportBrandRows(ds.Tables["ARTICLES"], gruppoLibrerie, dbIQuote, currentThreadId);
 
                 // Creo il xml per dataExchange
                 sbXMLOutput.Append(gruppoLibrerie.Descrizione + "_ver" + (gruppoLibrerie.LastUpdateVersion ?? 0).ToString() + "_ver" + ((gruppoLibrerie.LastUpdateVersion ?? 0) + 1).ToString() + ".xml");
@@ -132,7 +132,7 @@ namespace velsaVex.DataExchange
                 // Elimino i dati precedenti
                 var isOk = ClearAllNavigation(dbIQuote);
 
-                dehp.CurrentExchange = CurrentExchange;
+                articleImporter.CurrentExchange = CurrentExchange;
 
                 // Creo il xml per dataExchange
                 sbXMLOutput.Clear();
@@ -142,10 +142,10 @@ namespace velsaVex.DataExchange
                 bLogInAdd = DownloadLogInAdd(DataExchangeType.Article, gruppoLibrerie.Descrizione, (gruppoLibrerie.LastUpdateVersion ?? 0));
 
                 // Scrivo aggiornamento dataExchange
-                if (!dehp.CheckAndClearOldSetsDataExchangeAction(iQuote_Globals.SetDataExchange.AllFields.MANUFACTURER_BRAND_FOR_ARTICLES, dbIQuote, currentThreadId))
+                if (!articleImporter.CheckAndClearOldSetsDataExchangeAction(iQuote_Globals.SetDataExchange.AllFields.MANUFACTURER_BRAND_FOR_ARTICLES, dbIQuote, currentThreadId))
                     throw new Exception("Errore durante la pulizia dei dati precedenti.");
 
-                dehp.RememberMyDirectoryToContinue(ds.Tables["NAVIGATION"], dbIQuote, gruppoLibrerie, null);
+                articleImporter.RememberMyDirectoryToContinue(ds.Tables["NAVIGATION"], dbIQuote, gruppoLibrerie, null);
 
                 try
                 {
@@ -191,7 +191,7 @@ namespace velsaVex.DataExchange
                 // Preparo il dataexchange
                 CurrentExchange = new DataExchange(DataExchangeType.PriceList);
 
-                dehp.ImportaImmagini(ds.Tables["IMAGES"], dbIQuote, gruppoLibrerie, currentThreadId, ref aFilesImmNotDel);
+                articleImporter.ImportaImmagini(ds.Tables["IMAGES"], dbIQuote, gruppoLibrerie, currentThreadId, ref aFilesImmNotDel);
 
                 // Sposto le immagini
                 if (aFilesImmNotDel.Count > 0)
@@ -225,7 +225,7 @@ namespace velsaVex.DataExchange
                 #endregion
                 ThreadManagerController.NotifyLibraryUpdated(gruppoLibrerie.Descrizione);
 
-                dehp.ImportaDocumenti(ds.Tables["MAIN"], gruppoLibrerie, currentThreadId, dbIQuote);
+                articleImporter.ImportaDocumenti(ds.Tables["MAIN"], gruppoLibrerie, currentThreadId, dbIQuote);
                 GeneraFileListaFiles(gruppoLibrerie.Descrizione, false, null, dbIQuote);
             }
             catch (Exception ex)

@@ -88,7 +88,7 @@ namespace velsaVex.DataExchange
                             result++;
                             continue;
                         }
-                        var dfg = new BrandDataSyncController()
+                        var brandDataSync = new BrandDataSyncController()
                         {
                             de = new DataExchange(DataExchangeType.Article)
                             {
@@ -96,8 +96,8 @@ namespace velsaVex.DataExchange
                             }
                         };
 
-                        dfg.de.ArticoloDescrizione.Lista.AddRange(CurrentExchange.ArticoloDescrizione.Lista);
-                        if (dfg.SyncBrandData(null, false, instance) != 0)
+                        brandDataSync.de.ArticoloDescrizione.Lista.AddRange(CurrentExchange.ArticoloDescrizione.Lista);
+                        if (brandDataSync.SyncBrandData(null, false, instance) != 0)
                         {
                             new DataExchangeWriteLog()
                             {

@@ -76,30 +76,30 @@ namespace velsaVex.DataExchange
                 // name built further down.
                 SetIdEBEmpty(default(DataExchangeType), Brand.Descrizione, (Brand.LastUpdateVersion ?? 0) + 1);
 
-                var thsd = new AccessoryLinkImportController() { de = CurrentExchange };
+                var accessoryLinkImporter = new AccessoryLinkImportController() { de = CurrentExchange };
 
-                if (!thsd.ValidateArticoliTabelle(Costanti.PartsfileName, iQuoteEntities, PublicIdAgent))
+                if (!accessoryLinkImporter.ValidateArticoliTabelle(Costanti.PartsfileName, iQuoteEntities, PublicIdAgent))
                     throw new Exception(Costanti.XmlFileNotWritten);
 
                 // The |= keeps earlier step codes, while each step's own result is compared, so a
                 // step returning 2 stops the run whatever bits earlier steps have set.
-                int stepCode = thsd.ImportArticles2(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
+                int stepCode = accessoryLinkImporter.ImportArticles2(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
                 retCode |= stepCode;
                 if (stepCode == 2)
                     throw new Exception(Costanti.XmlModelsNotCreated);
 
-                stepCode = thsd.ImportArticles(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
+                stepCode = accessoryLinkImporter.ImportArticles(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
                 retCode |= stepCode;
                 if (stepCode == 2)
                     throw new Exception(Costanti.ArticlesDescriptionNotCreated);
 
-                stepCode = thsd.ImportAccessoryLinks(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
+                stepCode = accessoryLinkImporter.ImportAccessoryLinks(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent);
                 retCode |= stepCode;
                 if (stepCode == 2)
                     throw new Exception(Costanti.ArticlesNotWritten);
 
 
-                thsd.ImportLibraries(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], Brand, iQuoteEntities, PublicIdAgent);
+                accessoryLinkImporter.ImportLibraries(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], Brand, iQuoteEntities, PublicIdAgent);
 
 
                 // Name is description_old_new plus the XML suffix; for example, stored version 4
@@ -193,7 +193,7 @@ namespace velsaVex.DataExchange
 
                 bool success = CreaMediaSet(iQuoteEntities);
 
-                thsd.de = CurrentExchange;
+                accessoryLinkImporter.de = CurrentExchange;
 
                 // Uses the version captured at the start and the reloaded version, e.g. 4 and 5
                 // gives description_Product01_4_5.
@@ -202,10 +202,10 @@ namespace velsaVex.DataExchange
                 // one.
                 SetIdEBEmpty(default(DataExchangeType), Brand.Descrizione, (Brand.LastUpdateVersion ?? 0));
 
-                if (!thsd.ValidateArticoliTabelle(Costanti.PartsfileName, iQuoteEntities, PublicIdAgent))
+                if (!accessoryLinkImporter.ValidateArticoliTabelle(Costanti.PartsfileName, iQuoteEntities, PublicIdAgent))
                     throw new Exception(Costanti.XmlFileNotWritten);
 
-                thsd.CreaArticoliProduct01(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], dsArticolo.Tables[Costanti.XMLKeyReportXsdTableProduct], iQuoteEntities, Brand, null);
+                accessoryLinkImporter.CreaArticoliProduct01(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], dsArticolo.Tables[Costanti.XMLKeyReportXsdTableProduct], iQuoteEntities, Brand, null);
 
                 # region M.01
 
@@ -282,7 +282,7 @@ namespace velsaVex.DataExchange
 
                 // Fills filesToDelete with the path of each country price-list file it writes; the
                 // loop below imports and moves each one.
-                thsd.CreaArticoliNazioni(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent, ref filesToDelete);
+                accessoryLinkImporter.CreaArticoliNazioni(dsArticolo.Tables[Costanti.XMLKeyReportXsdTableArticolo], iQuoteEntities, Brand, PublicIdAgent, ref filesToDelete);
 
                 # region exUAC
 

@@ -83,9 +83,9 @@ namespace velsaVex.DataExchange
                         string checksum;
                         using (var md5 = MD5.Create())
                         {
-                            using (var pippo = File.OpenRead(fi.FullName))
+                            using (var fileStream = File.OpenRead(fi.FullName))
                             {
-                                checksum = BitConverter.ToString(md5.ComputeHash(pippo)).Replace("-", "");
+                                checksum = BitConverter.ToString(md5.ComputeHash(fileStream)).Replace("-", "");
                             }
                         }
 
@@ -167,9 +167,9 @@ namespace velsaVex.DataExchange
                         string checksum;
                         using (var md5 = MD5.Create())
                         {
-                            using (var pippo = File.OpenRead(fi.FullName))
+                            using (var fileStream = File.OpenRead(fi.FullName))
                             {
-                                checksum = BitConverter.ToString(md5.ComputeHash(pippo)).Replace("-", "");
+                                checksum = BitConverter.ToString(md5.ComputeHash(fileStream)).Replace("-", "");
                             }
                         }
 

@@ -28,8 +28,8 @@ namespace velsaVex.DataExchange
             string myString = "";
             if (Insert)
             {
-                string t1 = "";
-                string t2 = "";
+                string columnList = "";
+                string parameterList = "";
                 // The class name goes into the SQL unbracketed, so it must equal the table name
                 // exactly.
                 myString = @"INSERT INTO " + obj.GetType().Name;
@@ -51,13 +51,13 @@ namespace velsaVex.DataExchange
                                     if ((p.Name.IndexOf("Attributes", StringComparison.OrdinalIgnoreCase) > -1) || (ExportColumnNames.Contains(p.Name) || (!(obj.GetType().Name.Equals("Configuratore") || obj.GetType().Name.Equals("Servizio") || obj.GetType().Name.Equals("Risorsa") || obj.GetType().Name.Equals("CalcoloPrezzoMisto")) && p.Name.Equals("Id")) || (obj.GetType().Name.Equals("MenuVoce") && p.Name.Equals("Id")) || ((obj is Informazione) && p.Name.Equals("InformazioneAttributeID")) || ((obj is ValoreLocalizzatoDescrizione) && (p.Name.Equals("ValoreLocalizzatoDescrizioneAttributeId"))) || ((obj is PreferenzeLegendaAllacciamenti) && (p.Name.Equals("GestioneLegendaAllacciamentiID")))
 ))
                                     {
-                                        t1 = t1 + String.Format("[{0}],", p.Name);
-                                        t2 = t2 + String.Format("@{0},", p.Name);
+                                        columnList = columnList + String.Format("[{0}],", p.Name);
+                                        parameterList = parameterList + String.Format("@{0},", p.Name);
                                     }
                                     else
                                     {
-                                        t1 = t1 + String.Format("[{0}],", p.Name);
-                                        t2 = t2 + String.Format("@{0},", p.Name);
+                                        columnList = columnList + String.Format("[{0}],", p.Name);
+                                        parameterList = parameterList + String.Format("@{0},", p.Name);
                                     }
                                 }
                             }
@@ -67,15 +67,15 @@ namespace velsaVex.DataExchange
                 // TrimEnd drops the trailing comma. For Id and Nome on Risorsa this gives "INSERT
                 // INTO Risorsa ([Id],[Nome]) VALUES (@Id,@Nome)". If every property is skipped,
                 // the lists are empty and the SQL is "()".
-                myString = String.Format(@"{0} ({1}) VALUES ({2})", myString, t1.TrimEnd(','), t2.TrimEnd(','));
+                myString = String.Format(@"{0} ({1}) VALUES ({2})", myString, columnList.TrimEnd(','), parameterList.TrimEnd(','));
             }
             else
             {
-                string t5 = "";
-                string t6 = "";
+                string setList = "";
+                string whereClause = "";
                 myString = String.Format(@"UPDATE {0} SET ", obj.GetType().Name);
                 //aggiungo where clause
-                t6 = @" WHERE Id = @Id";
+                whereClause = @" WHERE Id = @Id";
                 var props = obj.GetType().GetRuntimeProperties();
                 foreach (var p in props)
                 {
@@ -95,11 +95,11 @@ namespace velsaVex.DataExchange
                                         // bare, so a bare name must be a valid unquoted column.
                                         if ((p.Name.IndexOf("Attributes", StringComparison.OrdinalIgnoreCase) > -1) || (ExportColumnNames.Contains(p.Name)) || (!(obj.GetType().Name.Equals("Configuratore") || obj.GetType().Name.Equals("Servizio") || obj.GetType().Name.Equals("Risorsa") || obj.GetType().Name.Equals("CalcoloPrezzoMisto")) && p.Name.Equals("Id")) || (obj.GetType().Name.Equals("MenuVoce") && p.Name.Equals("Id")) || ((obj is Informazione) && p.Name.Equals("InformazioneAttributeID")) || ((obj is ValoreLocalizzatoDescrizione) && (p.Name.Equals("ValoreLocalizzatoDescrizioneAttributeId"))) || ((obj is PreferenzeLegendaAllacciamenti) && (p.Name.Equals("GestioneLegendaAllacciamentiID"))))
                                         {
-                                            t5 = t5 + String.Format(@"[{0}] = @{1},", p.Name, p.Name);
+                                            setList = setList + String.Format(@"[{0}] = @{1},", p.Name, p.Name);
                                         }
                                         else
                                         {
-                                            t5 = t5 + String.Format(@"{0} = @{1},", p.Name, p.Name);
+                                            setList = setList + String.Format(@"{0} = @{1},", p.Name, p.Name);
                                         }
                                     }
                                 }
@@ -108,7 +108,7 @@ namespace velsaVex.DataExchange
                     }
                 }
                 // For Nome on Risorsa this gives "UPDATE Risorsa SET Nome = @Nome WHERE Id = @Id".
-                myString = myString + t5.TrimEnd(',') + t6;
+                myString = myString + setList.TrimEnd(',') + whereClause;
             }
             myCommand.CommandText = myString;//Set command to execute
             myCommand.Parameters.Clear();//Wash params

@@ -31,7 +31,7 @@ namespace velsaVex.DataExchange
         {
             CurrentExchange = new DataExchange(DataExchangeType.Article);
             IQuoteContext db = new IQuoteContext();
-            SytavioDataExchangeController eec = new SytavioDataExchangeController() { CurrentExchange = CurrentExchange };
+            SytavioDataExchangeController sytavioController = new SytavioDataExchangeController() { CurrentExchange = CurrentExchange };
             List<Brand> brands = new List<Brand>();
             if (IsParent)
             {
@@ -48,7 +48,7 @@ namespace velsaVex.DataExchange
                 ds.Tables.Add(CurrentExchange.GetDatatable(IQuoteContext.DataExchangeLibraryPath + @"\Elettr.EPR.AllegatiArticoli_Additional_" + Brand.LibraryFolder + ".xml"));
                 ds.Tables.Add(CurrentExchange.GetDatatable(IQuoteContext.DataExchangeLibraryPath + @"\Elettr.EPR.Taratura_Additional_" + Brand.LibraryFolder + ".xml"));
                 ds.Tables.Add(CurrentExchange.GetDatatable(IQuoteContext.DataExchangeLibraryPath + @"\Elettr.EPR.Situazionesoap_Root_" + Brand.LibraryFolder + ".xml"));
-                eec.SynchronizeLibrary(
+                sytavioController.SynchronizeLibrary(
                     ds.Tables["Situazionesoap"],
                     ds.Tables["Taratura"],
                     ds.Tables["AllegatiArticoli"],
@@ -65,7 +65,7 @@ namespace velsaVex.DataExchange
         public int CheckFileEmergenzaAPO()
         {
             IQuoteContext db = new IQuoteContext();
-            ArticleImportController2 eec = new ArticleImportController2() { CurrentExchange = CurrentExchange };
+            ArticleImportController2 articleImporter = new ArticleImportController2() { CurrentExchange = CurrentExchange };
             Brand brand= db.Brands.Include(x => x.Parent).FirstOrDefault(x => x.Descrizione.Equals("APO HOME",StringComparison.OrdinalIgnoreCase));
             var files = Directory.GetFiles(Path.Combine(IQuoteContext.LibPath, @"Configuratore\Setup\Brand", brand.LibraryFolder), "*.x*", SearchOption.AllDirectories).Where(x=> x.Contains("EmergenzaQuotazioni")).ToList();
             if (files.Count == 0)
@@ -73,7 +73,7 @@ namespace velsaVex.DataExchange
                 return 2;
             }
             CurrentExchange = new DataExchange(DataExchangeType.Article);
-            eec.CurrentExchange = CurrentExchange;
+            articleImporter.CurrentExchange = CurrentExchange;
             ReadExcelFiles annex = new ReadExcelFiles();
             DataSet boundObject = new DataSet();
             foreach (var item in files)
@@ -89,7 +89,7 @@ namespace velsaVex.DataExchange
                 }
 
             }
-            eec.ProcessLibraryBatches(boundObject.Tables["situazionesoap"], brand, null, db);
+            articleImporter.ProcessLibraryBatches(boundObject.Tables["situazionesoap"], brand, null, db);
             GeneraFileListaFiles(brand.Descrizione, false, null, db);
             return 0;
         }

@@ -94,7 +94,7 @@ namespace velsaVex.DataExchange
                 iQuoteExportModel aModel = new iQuoteExportModel();
                 aModel.DominioServer = DomainURL;
                 string DominioDownloadUpdate = Parametri[velsaVex.Enums.EnumParametriDiSistema.ServerDownloadAggiornamenti];
-                string chaivedaccesso = Parametri[velsaVex.Enums.EnumParametriDiSistema.DataExchange_ChiaveDiAutenticazioneSiDati];
+                string chiaveDiAccesso = Parametri[velsaVex.Enums.EnumParametriDiSistema.DataExchange_ChiaveDiAutenticazioneSiDati];
                 Controllers.WorkgroupUtenteController c = new Controllers.WorkgroupUtenteController();
 
                 // Tenants are looked up by the download-server parameter, not by the current user.
