@@ -2,7 +2,7 @@ namespace velsaVex.DataExchange.Jalrotro
 {
     /// <summary>
     /// Names the Jalrotro pipeline reads its csv and logs with. The article code column is the one
-    /// JalrotroDataExchangeController.2 reads (COD_ARTICOLO); the code never shows the other
+    /// JalrotroDataExchangeController.Properties reads (COD_ARTICOLO); the code never shows the other
     /// values, so each holds its own name.
     /// </summary>
     internal static class Constants
