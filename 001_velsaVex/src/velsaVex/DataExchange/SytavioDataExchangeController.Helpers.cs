@@ -15,23 +15,21 @@ public partial class SytavioDataExchangeController : DataExchangeBaseController
     Guid? recordId,
     string processName)
   {
-    List<IGrouping<RecordKey, ExchangeRecord>> list = source.GroupBy<ExchangeRecord, RecordKey>(keySelector).ToList<IGrouping<RecordKey, ExchangeRecord>>();
-    List<IGrouping<RecordKey, ExchangeRecord>> grouping = list;
-    Func<IGrouping<RecordKey, ExchangeRecord>, bool> predicate = g => g.Count<ExchangeRecord>() > 1;
-    List<IGrouping<RecordKey, ExchangeRecord>> list1 = grouping.Where<IGrouping<RecordKey, ExchangeRecord>>(predicate).ToList<IGrouping<RecordKey, ExchangeRecord>>();
+    List<IGrouping<RecordKey, ExchangeRecord>> groups = source.GroupBy<ExchangeRecord, RecordKey>(keySelector).ToList<IGrouping<RecordKey, ExchangeRecord>>();
+    List<IGrouping<RecordKey, ExchangeRecord>> duplicates = groups.Where<IGrouping<RecordKey, ExchangeRecord>>(g => g.Count<ExchangeRecord>() > 1).ToList<IGrouping<RecordKey, ExchangeRecord>>();
     // Only keys occurring more than once are logged, one log entry per call, showing at most 10
     // example keys.
-    if (list1.Count > 0)
+    if (duplicates.Count > 0)
     {
-      new DataExchangeWriteLog(recordId, (string) null, true)
+      new DataExchangeWriteLog(recordId, null, true)
       {
         ProcessName = processName,
-        ErrorMessage = $"È stata rilevata una duplicazione del valore per {list1.Count} elementi. Esempio valori duplicati: {string.Join<RecordKey>(", ", list1.Select<IGrouping<RecordKey, ExchangeRecord>, RecordKey>(g => keySelector(g.First<ExchangeRecord>())).Take<RecordKey>(10))}"
+        ErrorMessage = $"È stata rilevata una duplicazione del valore per {duplicates.Count} elementi. Esempio valori duplicati: {string.Join<RecordKey>(", ", duplicates.Select<IGrouping<RecordKey, ExchangeRecord>, RecordKey>(g => keySelector(g.First<ExchangeRecord>())).Take<RecordKey>(10))}"
       }.Write();
     }
     // The first record of each group wins, so duplicates are logged but never cause a ToDictionary
     // failure; the key is re-read from that record rather than g.Key, giving the same value.
-    return list.ToDictionary<IGrouping<RecordKey, ExchangeRecord>, RecordKey, ExchangeRecord>(g => keySelector(g.First<ExchangeRecord>()), g => g.First<ExchangeRecord>());
+    return groups.ToDictionary<IGrouping<RecordKey, ExchangeRecord>, RecordKey, ExchangeRecord>(g => keySelector(g.First<ExchangeRecord>()), g => g.First<ExchangeRecord>());
   }
 
   private static string ComputeSha256Signature(
@@ -39,14 +37,13 @@ public partial class SytavioDataExchangeController : DataExchangeBaseController
     string resourcePath,
     string apiKey)
   {
-    using (SHA256 shA256 = SHA256.Create())
+    using (SHA256 sha256 = SHA256.Create())
     {
-      Encoding utF8 = Encoding.UTF8;
       // Null parts become empty, so the joined text is always "method|path|key"; a null and an
       // empty part produce the same signature.
-      byte[] bytes = utF8.GetBytes((method ?? string.Empty) + "|" + (resourcePath ?? string.Empty) + "|" + (apiKey ?? string.Empty));
+      byte[] bytes = Encoding.UTF8.GetBytes((method ?? string.Empty) + "|" + (resourcePath ?? string.Empty) + "|" + (apiKey ?? string.Empty));
       // The 32-byte SHA-256 digest becomes a 44-character Base64 string.
-      return Convert.ToBase64String(shA256.ComputeHash(bytes));
+      return Convert.ToBase64String(sha256.ComputeHash(bytes));
     }
   }
 
@@ -65,17 +62,15 @@ public partial class SytavioDataExchangeController : DataExchangeBaseController
       while (enumerator.MoveNext())
       {
         ArticoloDescrizione current = enumerator.Current;
-        Guid? rifLanguageId1 = current.RifLanguage_Id;
+        Guid? languageId = current.RifLanguage_Id;
         // Descriptions with no language are left untouched.
-        if (rifLanguageId1.HasValue)
+        if (languageId.HasValue)
         {
-          rifLanguageId1 = current.RifLanguage_Id;
-          Guid guid = rifLanguageId1.Value;
-          if (supportedLanguages.Contains(guid))
+          if (supportedLanguages.Contains(languageId.Value))
             continue;
           // A cancelled description is queued for saving with the brand's update version, and its
           // article-language key is added to the updated set.
-          current.Status = new Stato?(Stato.Cancellato);
+          current.Status = Stato.Cancellato;
           current.LastUpdateVersion = brand.LastUpdateVersion;
           this.CurrentExchange.ArticoloDescrizione.Lista.Add(current);
           updated.Add(this.BuildDescriptionKey(current.RifArticolo_Id, current.RifLanguage_Id));
