@@ -231,13 +231,13 @@ namespace iQuoteLibraryImport {
         /// exist.
         /// </summary>
         public void DisableAllControls() {
-            object value = this.DataSourceTextBox.Invoke(new Action(this.DisableDataSourceTextBox));
-            object obj3 = this.ServiceTextBox.Invoke(new Action(this.DisableServiceTextBox));
+            this.DataSourceTextBox.Invoke(new Action(this.DisableDataSourceTextBox));
+            this.ServiceTextBox.Invoke(new Action(this.DisableServiceTextBox));
             this.FilePathTextBox.Invoke(new Action(this.DisableFilePathTextBox));
-            object obj4 = this.ExtraOptionCheckBox.Invoke(new Action(this.DisableExtraOptionCheckBox));
-            object obj5 = this.OverwriteCheckBox.Invoke(new Action(this.DisableUseCredentialsCheckBox));
-            object obj6 = this.ImportButton.Invoke(new Action(this.DisableImportButton));
-            object obj7 = this.ImportProgressBar.Invoke(new Action(this.ShowImportProgressBar));
+            this.ExtraOptionCheckBox.Invoke(new Action(this.DisableExtraOptionCheckBox));
+            this.OverwriteCheckBox.Invoke(new Action(this.DisableUseCredentialsCheckBox));
+            this.ImportButton.Invoke(new Action(this.DisableImportButton));
+            this.ImportProgressBar.Invoke(new Action(this.ShowImportProgressBar));
         }
 
         /// <summary>
@@ -245,13 +245,13 @@ namespace iQuoteLibraryImport {
         /// import ends.
         /// </summary>
         public void EnableAllControls() {
-            object value = this.DataSourceTextBox.Invoke(new Action(this.EnableDataSourceTextBox));
-            object obj3 = this.ServiceTextBox.Invoke(new Action(this.EnableServiceTextBox));
-            object obj4 = this.FilePathTextBox.Invoke(new Action(this.EnableFilePathTextBox));
-            object obj5 = this.ExtraOptionCheckBox.Invoke(new Action(this.EnableExtraOptionCheckBox));
-            object obj6 = this.OverwriteCheckBox.Invoke(new Action(this.EnableUseCredentialsCheckBox));
-            object obj7 = this.ImportButton.Invoke(new Action(this.EnableImportButton));
-            object obj8 = this.ImportProgressBar.Invoke(new Action(this.HideImportProgressBar));
+            this.DataSourceTextBox.Invoke(new Action(this.EnableDataSourceTextBox));
+            this.ServiceTextBox.Invoke(new Action(this.EnableServiceTextBox));
+            this.FilePathTextBox.Invoke(new Action(this.EnableFilePathTextBox));
+            this.ExtraOptionCheckBox.Invoke(new Action(this.EnableExtraOptionCheckBox));
+            this.OverwriteCheckBox.Invoke(new Action(this.EnableUseCredentialsCheckBox));
+            this.ImportButton.Invoke(new Action(this.EnableImportButton));
+            this.ImportProgressBar.Invoke(new Action(this.HideImportProgressBar));
         }
 
         private void BrowseSourceFolder(object sender, EventArgs e) {
