@@ -154,10 +154,10 @@ namespace velsaVex.DataExchange.ImportSPecial {
                                     // A stored null always counts as a change. Otherwise the text
                                     // is compared character by character under the invariant
                                     // culture.
-                                    ToInsert |= !((object)ArtDescr.DescrizBreve != null && ArtDescr.DescrizBreve.Equals(DescrBreve, StringComparison.InvariantCulture));
+                                    ToInsert |= !(ArtDescr.DescrizBreve != null && ArtDescr.DescrizBreve.Equals(DescrBreve, StringComparison.InvariantCulture));
                                     ArtDescr.DescrizBreve = DescrBreve;
                                     // This uses plain string equality, which is ordinal.
-                                    ToInsert |= !((object)ArtDescr.DescrizCompleta != null && ArtDescr.DescrizCompleta.Equals(r.Field<string>("LongDescription" + item.Key)));
+                                    ToInsert |= !(ArtDescr.DescrizCompleta != null && ArtDescr.DescrizCompleta.Equals(r.Field<string>("LongDescription" + item.Key)));
                                     ArtDescr.DescrizCompleta = r.Field<string>("LongDescription" + item.Key);
                                     ToInsert |= ArtDescr.Status != Art.Status;
                                     ArtDescr.Status = Art.Status;
