@@ -11,12 +11,12 @@ namespace velsaVex.DataExchange.Jalrotro
 {
     public partial class JalrotroDataExchangeController : DataExchangeBaseController
     {
-        internal int ImportJalrotroData(DataTable tabМincomeProgram, Brand brand, IQuoteContext db, Guid? processID)
+        internal int ImportJalrotroData(DataTable priceTable, Brand brand, IQuoteContext db, Guid? processID)
         {
 
             ThreadManagerController.SetStatus(processID, ResourceStrings.StringTable.GetParameterName(1016979));
 
-            bool override_value = ThreadManagerController.UpdateMainProgress(processID, 0d);
+            ThreadManagerController.UpdateMainProgress(processID, 0d);
 
             if (processID != null)
                 new DataExchangeWriteLog(processID, null, true) { ErrorID = 2000, ProcessName = Constants.ProcessType.Generale, ErrorMessage = "Avvio importazione navigazione testate...", parameters = brand.Descrizione }.WriteLogEntry();
@@ -33,8 +33,8 @@ namespace velsaVex.DataExchange.Jalrotro
 
             var sezioni = db.Articoli.Where(p => p.RifBrand_Id != null && p.RifBrand_Id == brand.Id && p.Type == TipoArticolo.Sezione).Distinct().AsNoTracking().ToDictionary(p => p.NumeroCatalogo, p => p);
 
-            var mincome1 = from row in tabМincomeProgram.Select() group row by row.Field<string>("SECTION") into g orderby g.Key descending select g;
-            foreach (var section in mincome1.Where(p => string.IsNullOrEmpty(p.Key)))
+            var sections = from row in priceTable.Select() group row by row.Field<string>("SECTION") into g orderby g.Key descending select g;
+            foreach (var section in sections.Where(p => string.IsNullOrEmpty(p.Key)))
             {
                 section.FirstOrDefault().SetField<string>(string.Format("{0}", ResourceStrings.StringTable.GetParameterName(1053603)), ResourceStrings.StringTable.GetParameterName(1044580));
                 section.FirstOrDefault().SetField<string>(string.Format("{0}", ResourceStrings.StringTable.GetParameterName(1053796)), ResourceStrings.StringTable.GetParameterName(1053805));
@@ -43,30 +43,30 @@ namespace velsaVex.DataExchange.Jalrotro
 
                 foreach (var item in section.Select(p => p).ToList().OrderByDescending(p => p.Field<string>("DESCA1")))
                 {
-                    var navigation3 = CreateNavigation(item, navigation, sezioni, radice, processID, ref errori);
+                    CreateNavigation(item, navigation, sezioni, radice, processID, ref errori);
                 }
             }
 
-            foreach (var section in mincome1.Where(p => !string.IsNullOrEmpty(p.Key)))
+            foreach (var section in sections.Where(p => !string.IsNullOrEmpty(p.Key)))
             {
                 var navigation = FindOrCreateNavigation(section.FirstOrDefault(), "{0}", null, radice, brand, db, ref errori, processID);
 
-                var mincome2 = from row in section.AsEnumerable() group row by row.Field<string>("GENDER") into g orderby g.Key descending select g;
-                foreach (var gender in mincome2.Where(p => string.IsNullOrEmpty(p.Key)))
+                var genders = from row in section.AsEnumerable() group row by row.Field<string>("GENDER") into g orderby g.Key descending select g;
+                foreach (var gender in genders.Where(p => string.IsNullOrEmpty(p.Key)))
                 {
                     foreach (var item in gender.Select(p => p).ToList().OrderByDescending(p => p.Field<string>("DESCA1")))
                     {
-                        var navigation3 = CreateNavigation(item, navigation, sezioni, radice, processID, ref errori);
+                        CreateNavigation(item, navigation, sezioni, radice, processID, ref errori);
                     }
                 }
 
-                foreach (var gender in mincome2.Where(p => !string.IsNullOrEmpty(p.Key)))
+                foreach (var gender in genders.Where(p => !string.IsNullOrEmpty(p.Key)))
                 {
                     var navigation2 = FindOrCreateNavigation(gender.FirstOrDefault(), ResourceStrings.StringTable.GetParameterName(1053836), navigation, radice, brand, db, ref errori, processID);
 
                     foreach (var item in gender.Select(p => p).ToList().OrderByDescending(p => p.Field<string>("DESCA1")))
                     {
-                        var navigation3 = CreateNavigation(item, navigation2, sezioni, radice, processID, ref errori);
+                        CreateNavigation(item, navigation2, sezioni, radice, processID, ref errori);
                     }
                 }
             }
