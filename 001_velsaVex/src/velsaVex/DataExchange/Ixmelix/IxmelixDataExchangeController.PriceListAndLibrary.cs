@@ -43,20 +43,20 @@ namespace velsaVex.DataExchange.Ixmelix
                         ThreadManagerController.IncrementMainProgress(dataExchangeId, perc);
                     }
 
-                    bool edit3 = false;
+                    bool priceItemChanged = false;
 
                     var codice = prezzo.Item1.TrimEnd(' ').ToUpper();
-                    Articolo articolo0 = null;
-                    var isOkArticolo = dicArticoli.TryGetValue(codice, out articolo0);
+                    Articolo matchedArticolo = null;
+                    dicArticoli.TryGetValue(codice, out matchedArticolo);
 
-                    if (articolo0 != null)
+                    if (matchedArticolo != null)
                     {
-                        articolo = articolo0;
+                        articolo = matchedArticolo;
 
                         if (prevArticolo != null && prevArticolo != articolo)
                         {
                             PrezzoListino priceToRem = null;
-                            var isOk = dicPrezziListini.TryGetValue(prevArticolo.Codice, out priceToRem);
+                            dicPrezziListini.TryGetValue(prevArticolo.Codice, out priceToRem);
 
                             if (priceToRem != null && !prezziListiniList.Any(p => p.Id == priceToRem.Id))
                             {
@@ -68,7 +68,7 @@ namespace velsaVex.DataExchange.Ixmelix
                         prevArticolo = articolo;
 
                         PrezzoListino priceItem = null;
-                        var isOk2 = dicPrezziListini.TryGetValue(codice, out priceItem);
+                        dicPrezziListini.TryGetValue(codice, out priceItem);
 
                         if (priceItem == null)
                         {
@@ -89,14 +89,14 @@ namespace velsaVex.DataExchange.Ixmelix
                         }
                         else
                         {
-                            edit3 = edit3 || priceItem.Prezzo != ParseDouble(prezzo.Item2.Replace(',', '.'));
+                            priceItemChanged = priceItemChanged || priceItem.Prezzo != ParseDouble(prezzo.Item2.Replace(',', '.'));
                             priceItem.Prezzo = ParseDouble(prezzo.Item2.Replace(',', '.'));
-                            edit3 = edit3 || ((priceItem.Status ?? Stato.Attivo) != articolo.Status);
+                            priceItemChanged = priceItemChanged || ((priceItem.Status ?? Stato.Attivo) != articolo.Status);
                             priceItem.Status = articolo.Status;
                             prezziListiniList.Add(priceItem);
                             retEmpty = false;
 
-                            if (edit3)
+                            if (priceItemChanged)
                             {
                                 priceItem.LastUpdateVersion = dataExchange.Brand.LastUpdateVersion;
                                 edit += 1;
@@ -109,8 +109,8 @@ namespace velsaVex.DataExchange.Ixmelix
                 // Set delete on the remaining prices.
                 foreach (var prezzo in dicPrezziListini.Values.Where(p => p.Status == Stato.Attivo))
                 {
-                    var pr2 = prezziListiniList.Any(p => p.Id == prezzo.Id);
-                    if (!pr2)
+                    var stillListed = prezziListiniList.Any(p => p.Id == prezzo.Id);
+                    if (!stillListed)
                     {
                         prezzo.Status = Stato.Cancellato;
                         prezzo.LastUpdateVersion = dataExchange.Brand.LastUpdateVersion;
