@@ -214,7 +214,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                             {
                                 Articolo theArticle = null;
                                 // Retrieve Codice!='' into a Dictionary for speed
-                                var cae = tempArtsDict.TryGetValue(codiceA, out theArticle);
+                                tempArtsDict.TryGetValue(codiceA, out theArticle);
                                 if (theArticle != null)
                                 {
                                     nav.Articolo = theArticle;
