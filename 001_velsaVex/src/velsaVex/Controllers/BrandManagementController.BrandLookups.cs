@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
         /// Returns shared brands (Tipo_Condivisione 1) with at least one non-cancelled list; each
         /// brand is queried once, so this issues one count query per brand.
         /// </summary>
-        private List<Brand> GetAvailableBrands2()
+        private List<Brand> GetBrandsForApiceManager()
         {
             List<Brand> list = new List<Brand>();
 

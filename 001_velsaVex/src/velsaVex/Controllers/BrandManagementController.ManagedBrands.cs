@@ -107,7 +107,7 @@ namespace velsaVex.Controllers
 				// a missing Tipo gets null.
 				if (myLogin.Tipo.GetValueOrDefault() == velsaVex.Enums.TipoUser.BrandManagerApice)
 				{
-					return GetAvailableBrands2();
+					return GetBrandsForApiceManager();
 				}
 				else if (myLogin.Tipo.GetValueOrDefault() == velsaVex.Enums.TipoUser.BrandManagerAdministrator)
 				{
