@@ -30,7 +30,7 @@ namespace velsaVex.Controllers
         }
 
         /// <summary>
-        /// Returns shared brands (Tipo_Condivisione 1) with at least one non-cancelled list; each
+        /// Returns shared brands (Tipo_Condivisione UnderRequest) with at least one non-cancelled list; each
         /// brand is queried once, so this issues one count query per brand.
         /// </summary>
         private List<Brand> GetBrandsForApiceManager()
@@ -38,7 +38,7 @@ namespace velsaVex.Controllers
             List<Brand> list = new List<Brand>();
 
             //Recupero la lista di tutti i brand
-            List<Brand> tmpListBrand = db.Brands.Include(x => x.Parent).Where(x => (int)x.Tipo_Condivisione == 1).ToList();
+            List<Brand> tmpListBrand = db.Brands.Include(x => x.Parent).Where(x => x.Tipo_Condivisione == velsaVex.Enums.TipoCondivisioneBrand.UnderRequest).ToList();
             if (tmpListBrand != null)
             {
                 if (tmpListBrand.Count > 0)
