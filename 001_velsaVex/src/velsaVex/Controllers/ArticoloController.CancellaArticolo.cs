@@ -158,12 +158,12 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                var debug1 = db.OfferteRighe.Include(m => m.RifArticolo).Include(m => m.RifIdListino).Include(m => m.RifIdListinoCosto).Where(m => m.RifArticolo.Id == item.Id).ToList();
-                if (debug1 != null)
+                var righeOfferta = db.OfferteRighe.Include(m => m.RifArticolo).Include(m => m.RifIdListino).Include(m => m.RifIdListinoCosto).Where(m => m.RifArticolo.Id == item.Id).ToList();
+                if (righeOfferta != null)
                 {
-                    if (debug1.Count > 0)
+                    if (righeOfferta.Count > 0)
                     {
-                        foreach (var x in debug1)
+                        foreach (var x in righeOfferta)
                         {
                             x.RifArticolo = null;
                             x.RifArticolo_Id = x.RifArticolo?.Id;

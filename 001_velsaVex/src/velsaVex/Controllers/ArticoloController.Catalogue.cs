@@ -14,7 +14,7 @@ namespace velsaVex.Controllers
             internal ExportContext Context;
             internal Guid LookupId;
             internal DataTable ArticoloIdTable;
-            internal Dictionary<Guid, Lingua> LinguaById2;
+            internal Dictionary<Guid, Lingua> LinguaById;
 
             private static int GetColumnOrdinal(string name, ref ReaderHolder holder) => holder.Reader.GetOrdinal(name);
         }

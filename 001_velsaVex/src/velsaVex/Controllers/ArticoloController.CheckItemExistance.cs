@@ -21,9 +21,9 @@ namespace velsaVex.Controllers
             bool FTrov = false;
             // Returns false when the navigation is missing or has no linked brand; the article
             // lookup only runs once a brand is found.
-            NavigazioneTestata TestTrov = db.NavigazioniTestate.Include(T => T.Brand).AsNoTracking().FirstOrDefault(T => T.Id == Navigazione);
-            if (TestTrov != null && TestTrov.Brand != null)
-                FTrov = db.Articoli.Include(T => T.RifBrand).Any(T => T.RifBrand != null && T.RifBrand.Id == TestTrov.Brand.Id && T.Codice.Equals(Codice, StringComparison.OrdinalIgnoreCase));
+            NavigazioneTestata testata = db.NavigazioniTestate.Include(T => T.Brand).AsNoTracking().FirstOrDefault(T => T.Id == Navigazione);
+            if (testata != null && testata.Brand != null)
+                FTrov = db.Articoli.Include(T => T.RifBrand).Any(T => T.RifBrand != null && T.RifBrand.Id == testata.Brand.Id && T.Codice.Equals(Codice, StringComparison.OrdinalIgnoreCase));
             return FTrov;
         }
     }

@@ -120,9 +120,9 @@ namespace velsaVex.Controllers
                                     if (!reader.IsDBNull(iTesto)) textC = reader.GetString(iTesto);
 
                                     // A description is written only when the row's language id is
-                                    // in LinguaById2; with an unknown or null language the article
+                                    // in LinguaById; with an unknown or null language the article
                                     // has no Descrizioni, even if it has text.
-                                    if (idA.HasValue && LinguaById2.ContainsKey(idA.Value))
+                                    if (idA.HasValue && LinguaById.ContainsKey(idA.Value))
                                     {
                                         jw.WritePropertyName("Descrizioni");
                                         jw.WriteStartArray();
