@@ -104,7 +104,7 @@ namespace velsaVex.Controllers
 
             // Siblings that the backward walk did not reach are appended after the tail in list
             // order, and each one becomes the new tail.
-            int jj = CloneSource.RemoveAll(x => menu.Where(y => y.Id == x.Id).Count() > 0);
+            CloneSource.RemoveAll(x => menu.Where(y => y.Id == x.Id).Count() > 0);
             if (CloneSource.Count > 0)
             {
                 foreach (var item in CloneSource)
@@ -135,7 +135,7 @@ namespace velsaVex.Controllers
                     if (Navigazione_Id.HasValue)
                     {
                         Navigazione.Parent = db.Navigazioni.FirstOrDefault(x => x.Id == Navigazione_Id.Value);
-                        int jjj = db.SaveChanges();
+                        db.SaveChanges();
                         return Navigazione;
                     }
                 }
@@ -156,7 +156,7 @@ namespace velsaVex.Controllers
                         LoginUser_Id = UserId
                     };
 
-                    var jj = db.NavigazioniTestate.Add(test);
+                    db.NavigazioniTestate.Add(test);
                 }
 
                 if (Navigazione == null)
@@ -171,7 +171,7 @@ namespace velsaVex.Controllers
                         Articolo = null,
                         Hidden = false
                     };
-                    var jy = db.Navigazioni.Add(Navigazione);
+                    db.Navigazioni.Add(Navigazione);
                 }
                 else
                 {
@@ -181,7 +181,7 @@ namespace velsaVex.Controllers
                 }
 
                 // A single save commits the new header and the entry together.
-                long yt = db.SaveChanges();
+                db.SaveChanges();
                 return Navigazione;
 
             }
