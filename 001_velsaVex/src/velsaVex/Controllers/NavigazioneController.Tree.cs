@@ -141,30 +141,30 @@ namespace velsaVex.Controllers
                 }
 
                 // There is one header per tenant, workgroup and user combination.
-                var test = db.NavigazioniTestate.FirstOrDefault(x =>
+                var testata = db.NavigazioniTestate.FirstOrDefault(x =>
                                                                                     x.Tenant_Id != null &&
                                                                                     x.Tenant_Id == Tenant_Id &&
                                                                                     x.Workgroup_Id == Workgroup_Id &&
                                                                                     x.LoginUser_Id == UserId);
 
-                if (test == null)
+                if (testata == null)
                 {
-                    test = new NavigazioneTestata()
+                    testata = new NavigazioneTestata()
                     {
                         Tenant_Id = Tenant_Id,
                         Workgroup_Id = Workgroup_Id,
                         LoginUser_Id = UserId
                     };
 
-                    db.NavigazioniTestate.Add(test);
+                    db.NavigazioniTestate.Add(testata);
                 }
 
                 if (Navigazione == null)
                 {
                     Navigazione = new Navigazione()
                     {
-                        RadiceNavigazione = test,
-                        RadiceNavigazione_Id = test.Id,
+                        RadiceNavigazione = testata,
+                        RadiceNavigazione_Id = testata.Id,
                         Parent = null,
                         Next = null,
                         OffertaTestata_Id = OffertaTestata_Id,
@@ -176,7 +176,7 @@ namespace velsaVex.Controllers
                 else
                 {
                     // An existing entry is moved under the current header.
-                    Navigazione.RadiceNavigazione_Id = test.Id;
+                    Navigazione.RadiceNavigazione_Id = testata.Id;
 
                 }
 
