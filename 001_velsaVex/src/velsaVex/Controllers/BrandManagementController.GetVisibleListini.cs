@@ -78,7 +78,7 @@ namespace velsaVex.Controllers
                     }
                 }
                 //cerco solo listini su tali brand
-                resultListini = db.Listini.Include(l => l.RifIdBrand).Where(l=>l.RifIdBrand != null && (ListBrandIds.Contains(l.RifIdBrand.Id) || (l.RifIdBrand.Parent != null && ListBrandIds.Contains(l.RifIdBrand.Parent.Id))) && l.Status != Stato.Cancellato && (int)l.TipoListino != 2).AsNoTracking().ToList();
+                resultListini = db.Listini.Include(l => l.RifIdBrand).Where(l=>l.RifIdBrand != null && (ListBrandIds.Contains(l.RifIdBrand.Id) || (l.RifIdBrand.Parent != null && ListBrandIds.Contains(l.RifIdBrand.Parent.Id))) && l.Status != Stato.Cancellato && (int)l.TipoListino != (int)TipoListino.Variazione).AsNoTracking().ToList();
             }
             else if (Apice == true)
             {
