@@ -30,7 +30,7 @@ namespace ArticleImport
                     ProcessName = StringTable.GetParameterName(1025316),
                     ErrorMessage = StringTable.GetParameterName(968555),
                     parameters = (brand?.Descrizione ?? StringTable.GetParameterName(932553)) + StringTable.GetParameterName(1049810)
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
 
                 new DataExchangeWriteLog(exchangeId)
                 {
@@ -44,7 +44,7 @@ namespace ArticleImport
                     ErrorID = 20000,
                     ProcessName = StringTable.GetParameterName(1025316),
                     ErrorMessage = StringTable.GetParameterName(968594)
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
 
                 new DataExchangeWriteLog()
                 {
@@ -52,7 +52,7 @@ namespace ArticleImport
                     ProcessName = StringTable.GetParameterName(1025316),
                     ErrorMessage = StringTable.GetParameterName(968555),
                     parameters = (brand?.Descrizione ?? StringTable.GetParameterName(932553)) + StringTable.GetParameterName(1049810)
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
 
                 new DataExchangeWriteLog()
                 {
@@ -66,12 +66,12 @@ namespace ArticleImport
                     ErrorID = 20000,
                     ProcessName = StringTable.GetParameterName(1025316),
                     ErrorMessage = StringTable.GetParameterName(968594)
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
 
                 return 2;
             }
             ThreadManagerController.LogThreadError(exchangeId, StringTable.GetParameterName(1018605) + brand.Descrizione + StringTable.GetParameterName(944260));
-            ThreadManagerController.c26855c9fcd5a178a5130bb81afda01c7(exchangeId, 0);
+            ThreadManagerController.UpdateMainProgress(exchangeId, 0);
             // Only articles of this brand with Type 0 are indexed, keyed by code. ToDictionary
             // throws if two such articles share a code. The entities are untracked, so changing
             // them would not be saved by this context.
@@ -145,7 +145,7 @@ namespace ArticleImport
                     {
                         ProcessName = StringTable.GetParameterName(1025316),
                         ErrorMessage = string.Format(StringTable.GetParameterName(1050559), languageCode, table.TableName)
-                    }.c49dd6d91d1f37d2e8113a00e8970462d();
+                    }.WriteLogEntry();
                     continue;
                 }
 
@@ -247,7 +247,7 @@ namespace ArticleImport
                                 ErrorID = 6028,
                                 RowNumber = rowNumber,
                                 ErrorMessage = ex.Message
-                            }.c49dd6d91d1f37d2e8113a00e8970462d();
+                            }.WriteLogEntry();
                         }
 
                         new DataExchangeWriteLog()
@@ -256,7 +256,7 @@ namespace ArticleImport
                             ErrorID = 6028,
                             RowNumber = rowNumber,
                             ErrorMessage = ex.Message
-                        }.c49dd6d91d1f37d2e8113a00e8970462d();
+                        }.WriteLogEntry();
                         // A failed row is counted and skipped, so one bad row never stops the rest
                         // of the table or the other tables.
                         errorCount++;
@@ -273,7 +273,7 @@ namespace ArticleImport
                     ErrorID = 20000,
                     ProcessName = StringTable.GetParameterName(1025316),
                     ErrorMessage = StringTable.GetParameterName(968594)
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
             }
 
             new DataExchangeWriteLog()
@@ -281,7 +281,7 @@ namespace ArticleImport
                 ErrorID = 20000,
                 ProcessName = StringTable.GetParameterName(1025316),
                 ErrorMessage = StringTable.GetParameterName(968594)
-            }.c49dd6d91d1f37d2e8113a00e8970462d();
+            }.WriteLogEntry();
 
             // Collapses the error count to a status: 1 for any failure, 0 for none.
             return errorCount > 0 ? 1 : errorCount;

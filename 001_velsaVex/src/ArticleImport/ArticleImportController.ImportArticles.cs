@@ -27,44 +27,44 @@ namespace ArticleImport
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorMessage = "Inizio funzione di import",
                     parameters = (brand?.Descrizione ?? "null") + " - "
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 new DataExchangeWriteLog(threadId)
                 {
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorID = 6025,
                     ErrorMessage = "Parametri _df== Nulli o " + (brand == null).ToString() + " or " +
                         ((context == null).ToString())
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 new DataExchangeWriteLog(threadId)
                 {
                     ErrorID = 20000,
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorMessage = "Fine funzione di import"
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 new DataExchangeWriteLog()
                 {
                     ErrorID = 2000,
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorMessage = "Inizio funzione di import",
                     parameters = (brand?.Descrizione ?? "null") + " - "
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 new DataExchangeWriteLog()
                 {
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorID = 6025,
                     ErrorMessage = "Parametri _df== Nulli o " + (brand == null).ToString() + " or " +
                         ((context == null).ToString())
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 new DataExchangeWriteLog()
                 {
                     ErrorID = 20000,
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorMessage = "Fine funzione di import"
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 return 2;
             }
             ThreadManagerController.LogThreadError(threadId, "Avvio import per il brand: " + brand.Descrizione);
-            ThreadManagerController.c26855c9fcd5a178a5130bb81afda01c7(threadId, 0);
+            ThreadManagerController.UpdateMainProgress(threadId, 0);
 
             if (threadId != null)
             {
@@ -74,7 +74,7 @@ namespace ArticleImport
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorMessage = "Inizio funzione di import",
                     parameters = brand.Descrizione
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
             }
 
             new DataExchangeWriteLog()
@@ -83,7 +83,7 @@ namespace ArticleImport
                 ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                 ErrorMessage = "Inizio funzione di import",
                 parameters = brand.Descrizione
-            }.c49dd6d91d1f37d2e8113a00e8970462d();
+            }.WriteLogEntry();
 
             // The supplier is resolved in this order: the current exchange list, then the stored
             // suppliers, then a new record. This keeps one supplier per run and avoids creating a
@@ -161,10 +161,10 @@ namespace ArticleImport
                             // Dimensions and weights go through the same conversion helper as the
                             // power value. Rows whose values it cannot convert end up in the row
                             // catch.
-                            articolo.Larghezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("larghezza"));
-                            articolo.Profondita = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("profondita"));
-                            articolo.Altezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("altezza"));
-                            articolo.Peso = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("peso"));
+                            articolo.Larghezza = ParseDouble(row.Field<string>("larghezza"));
+                            articolo.Profondita = ParseDouble(row.Field<string>("profondita"));
+                            articolo.Altezza = ParseDouble(row.Field<string>("altezza"));
+                            articolo.Peso = ParseDouble(row.Field<string>("peso"));
                             // Volume and the gas, steam and refrigerant power values are not in
                             // this catalogue, so new articles get zero for them.
                             articolo.Volume = Convert.ToDouble(0);
@@ -173,13 +173,13 @@ namespace ArticleImport
                             // The catalogue gives power in watts and the article stores kW. The
                             // value is cast to double before dividing so fractions are kept, for
                             // example 2500 W becomes 2.5 kW.
-                            articolo.KwElettrico = (double)ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("potenzawatt")) / 1000;
+                            articolo.KwElettrico = (double)ParseDouble(row.Field<string>("potenzawatt")) / 1000;
                             articolo.KwVapore = Convert.ToDouble(0);
 
-                            articolo.LarghezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("larghezza_imballo"));
-                            articolo.ProfonditaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("profondita_imballo"));
-                            articolo.AltezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("altezza_imballo"));
-                            articolo.PesoImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("peso_imballo"));
+                            articolo.LarghezzaImballo = ParseDouble(row.Field<string>("larghezza_imballo"));
+                            articolo.ProfonditaImballo = ParseDouble(row.Field<string>("profondita_imballo"));
+                            articolo.AltezzaImballo = ParseDouble(row.Field<string>("altezza_imballo"));
+                            articolo.PesoImballo = ParseDouble(row.Field<string>("peso_imballo"));
                             articolo.VolumeImballo = Convert.ToDouble(0);
 
 
@@ -218,28 +218,28 @@ namespace ArticleImport
                             articolo.Dataupdate = DateTime.UtcNow;
                             articolo.Type = TipoArticolo.Articolo;
 
-                            unchanged |= (articolo.Larghezza != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("larghezza")));
-                            articolo.Larghezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("larghezza"));
-                            unchanged |= (articolo.Profondita != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("profondita")));
-                            articolo.Profondita = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("profondita"));
-                            unchanged |= (articolo.Altezza != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("altezza")));
-                            articolo.Altezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("altezza"));
-                            unchanged |= (articolo.Peso != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("peso")));
-                            articolo.Peso = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("peso"));
+                            unchanged |= (articolo.Larghezza != ParseDouble(row.Field<string>("larghezza")));
+                            articolo.Larghezza = ParseDouble(row.Field<string>("larghezza"));
+                            unchanged |= (articolo.Profondita != ParseDouble(row.Field<string>("profondita")));
+                            articolo.Profondita = ParseDouble(row.Field<string>("profondita"));
+                            unchanged |= (articolo.Altezza != ParseDouble(row.Field<string>("altezza")));
+                            articolo.Altezza = ParseDouble(row.Field<string>("altezza"));
+                            unchanged |= (articolo.Peso != ParseDouble(row.Field<string>("peso")));
+                            articolo.Peso = ParseDouble(row.Field<string>("peso"));
 
 
-                            unchanged |= (articolo.KwElettrico != ((double)ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("potenzawatt")) / 1000));
-                            articolo.KwElettrico = (double)ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("potenzawatt")) / 1000;
+                            unchanged |= (articolo.KwElettrico != ((double)ParseDouble(row.Field<string>("potenzawatt")) / 1000));
+                            articolo.KwElettrico = (double)ParseDouble(row.Field<string>("potenzawatt")) / 1000;
 
 
-                            unchanged |= (articolo.LarghezzaImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("larghezza_imballo")));
-                            articolo.LarghezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("larghezza_imballo"));
-                            unchanged |= (articolo.ProfonditaImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("profondita_imballo")));
-                            articolo.ProfonditaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("profondita_imballo"));
-                            unchanged |= (articolo.AltezzaImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("altezza_imballo")));
-                            articolo.AltezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("altezza_imballo"));
-                            unchanged |= (articolo.PesoImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("peso_imballo")));
-                            articolo.PesoImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("peso_imballo"));
+                            unchanged |= (articolo.LarghezzaImballo != ParseDouble(row.Field<string>("larghezza_imballo")));
+                            articolo.LarghezzaImballo = ParseDouble(row.Field<string>("larghezza_imballo"));
+                            unchanged |= (articolo.ProfonditaImballo != ParseDouble(row.Field<string>("profondita_imballo")));
+                            articolo.ProfonditaImballo = ParseDouble(row.Field<string>("profondita_imballo"));
+                            unchanged |= (articolo.AltezzaImballo != ParseDouble(row.Field<string>("altezza_imballo")));
+                            articolo.AltezzaImballo = ParseDouble(row.Field<string>("altezza_imballo"));
+                            unchanged |= (articolo.PesoImballo != ParseDouble(row.Field<string>("peso_imballo")));
+                            articolo.PesoImballo = ParseDouble(row.Field<string>("peso_imballo"));
                             articolo.CodPnc = "";
                             articolo.KwRefrigerante = Convert.ToDouble(0);
 
@@ -282,7 +282,7 @@ namespace ArticleImport
                             ErrorID = 6026,
                             RowNumber = m,
                             ErrorMessage = e.Message,
-                        }.c49dd6d91d1f37d2e8113a00e8970462d();
+                        }.WriteLogEntry();
                     }
                     new DataExchangeWriteLog()
                     {
@@ -290,7 +290,7 @@ namespace ArticleImport
                         ErrorID = 6026,
                         RowNumber = m,
                         ErrorMessage = e.Message,
-                    }.c49dd6d91d1f37d2e8113a00e8970462d();
+                    }.WriteLogEntry();
                     // c counts the failed rows and only decides the return value.
                     c++;
                 }
@@ -334,7 +334,7 @@ namespace ArticleImport
                     ErrorID = 2000,
                     ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                     ErrorMessage = "Fine funzione di import"
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
             }
 
 
@@ -344,7 +344,7 @@ namespace ArticleImport
                 ErrorID = 20000,
                 ProcessName = "cb75c865b77e8ffd2ce3803acf6f1311d",
                 ErrorMessage = "Fine funzione di import",
-            }.c49dd6d91d1f37d2e8113a00e8970462d();
+            }.WriteLogEntry();
 
 
 

@@ -43,13 +43,13 @@ namespace ArticleImport
                 // error and for the closing entry.
                 ThreadManagerController.LogThreadError(threadId, StringTable.GetParameterName(1017744) + brand.Descrizione + StringTable.GetParameterName(944260));
                 // The returned flag is not read again in this method.
-                bool abortThread = ThreadManagerController.c26855c9fcd5a178a5130bb81afda01c7(threadId, 0);
+                bool abortThread = ThreadManagerController.UpdateMainProgress(threadId, 0);
                 new DataExchangeWriteLog(threadId)
                 {
                     ProcessName = StringTable.GetParameterName(1026961),
                     ErrorMessage = StringTable.GetParameterName(968555),
                     parameters = brand.Descrizione
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 if (threadId.HasValue)
                 {
                     new DataExchangeWriteLog(threadId, null, true)
@@ -58,7 +58,7 @@ namespace ArticleImport
                         ProcessName = StringTable.GetParameterName(1025060),
                         ErrorMessage = StringTable.GetParameterName(968555),
                         parameters = brand.Descrizione
-                    }.c49dd6d91d1f37d2e8113a00e8970462d();
+                    }.WriteLogEntry();
                 }
                 new DataExchangeWriteLog()
                 {
@@ -66,7 +66,7 @@ namespace ArticleImport
                     ProcessName = StringTable.GetParameterName(1025060),
                     ErrorMessage = StringTable.GetParameterName(968555),
                     parameters = brand.Descrizione
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 // The supplier name is taken from the first row only. An empty table makes Rows[0]
                 // throw, and the outer catch counts that as one error.
                 DataRow firstRow = table.Rows[0];
@@ -204,23 +204,23 @@ namespace ArticleImport
                             articolo.Dataupdate = DateTime.UtcNow;
                             articolo.Type = TipoArticolo.Articolo;
 
-                            articolo.Larghezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970244)));
-                            articolo.Profondita = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970255)));
-                            articolo.Altezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970266)));
-                            articolo.Peso = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970279)));
-                            articolo.Volume = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970292)));
+                            articolo.Larghezza = ParseDouble(row.Field<string>(StringTable.GetParameterName(970244)));
+                            articolo.Profondita = ParseDouble(row.Field<string>(StringTable.GetParameterName(970255)));
+                            articolo.Altezza = ParseDouble(row.Field<string>(StringTable.GetParameterName(970266)));
+                            articolo.Peso = ParseDouble(row.Field<string>(StringTable.GetParameterName(970279)));
+                            articolo.Volume = ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
                             // Gas, electric, steam and refrigerant power are always set to zero on
                             // a new article. The update branch does not touch them.
                             articolo.KwGas = 0;
                             articolo.KwElettrico = 0;
                             articolo.KwVapore = 0;
-                            articolo.LarghezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970357)));
-                            articolo.ProfonditaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970382)));
-                            articolo.AltezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970407)));
-                            articolo.PesoImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970434)));
+                            articolo.LarghezzaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970357)));
+                            articolo.ProfonditaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970382)));
+                            articolo.AltezzaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970407)));
+                            articolo.PesoImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970434)));
                             // The packing volume reads the same column as the volume, so both
                             // always hold the same value.
-                            articolo.VolumeImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970292)));
+                            articolo.VolumeImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
 
                             // CodPnc keeps at most 25 characters. Null or empty input is stored
                             // unchanged.
@@ -347,35 +347,35 @@ namespace ArticleImport
                             articolo.Dataupdate = DateTime.UtcNow;
                             articolo.Type = TipoArticolo.Articolo;
 
-                            changed = changed || articolo.Larghezza != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970244)));
-                            articolo.Larghezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970244)));
+                            changed = changed || articolo.Larghezza != ParseDouble(row.Field<string>(StringTable.GetParameterName(970244)));
+                            articolo.Larghezza = ParseDouble(row.Field<string>(StringTable.GetParameterName(970244)));
 
-                            changed = changed || articolo.Profondita != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970255)));
-                            articolo.Profondita = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970255)));
+                            changed = changed || articolo.Profondita != ParseDouble(row.Field<string>(StringTable.GetParameterName(970255)));
+                            articolo.Profondita = ParseDouble(row.Field<string>(StringTable.GetParameterName(970255)));
 
-                            changed = changed || articolo.Altezza != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970266)));
-                            articolo.Altezza = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970266)));
+                            changed = changed || articolo.Altezza != ParseDouble(row.Field<string>(StringTable.GetParameterName(970266)));
+                            articolo.Altezza = ParseDouble(row.Field<string>(StringTable.GetParameterName(970266)));
 
-                            changed = changed || articolo.Peso != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970279)));
-                            articolo.Peso = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970279)));
+                            changed = changed || articolo.Peso != ParseDouble(row.Field<string>(StringTable.GetParameterName(970279)));
+                            articolo.Peso = ParseDouble(row.Field<string>(StringTable.GetParameterName(970279)));
 
-                            changed = changed || articolo.Volume != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970292)));
-                            articolo.Volume = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970292)));
+                            changed = changed || articolo.Volume != ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
+                            articolo.Volume = ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
 
-                            changed = changed || articolo.LarghezzaImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970357)));
-                            articolo.LarghezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970357)));
+                            changed = changed || articolo.LarghezzaImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970357)));
+                            articolo.LarghezzaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970357)));
 
-                            changed = changed || articolo.ProfonditaImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970382)));
-                            articolo.ProfonditaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970382)));
+                            changed = changed || articolo.ProfonditaImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970382)));
+                            articolo.ProfonditaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970382)));
 
-                            changed = changed || articolo.AltezzaImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970407)));
-                            articolo.AltezzaImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970407)));
+                            changed = changed || articolo.AltezzaImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970407)));
+                            articolo.AltezzaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970407)));
 
-                            changed = changed || articolo.PesoImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970434)));
-                            articolo.PesoImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970434)));
+                            changed = changed || articolo.PesoImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970434)));
+                            articolo.PesoImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970434)));
 
-                            changed = changed || articolo.VolumeImballo != ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970292)));
-                            articolo.VolumeImballo = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(StringTable.GetParameterName(970292)));
+                            changed = changed || articolo.VolumeImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
+                            articolo.VolumeImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
 
                             string codPnc = string.IsNullOrEmpty(row.Field<string>(StringTable.GetParameterName(1036787))) || row.Field<string>(StringTable.GetParameterName(1036787)).Length <= 25
                                 ? row.Field<string>(StringTable.GetParameterName(1036787))
@@ -489,7 +489,7 @@ namespace ArticleImport
                             ProcessName = StringTable.GetParameterName(1026961),
                             RowNumber = rowNumber,
                             ErrorMessage = ex.Message
-                        }.c49dd6d91d1f37d2e8113a00e8970462d();
+                        }.WriteLogEntry();
                         if (threadId.HasValue)
                         {
                             new DataExchangeWriteLog(threadId, null, true)
@@ -498,7 +498,7 @@ namespace ArticleImport
                                 ErrorID = 5155,
                                 RowNumber = rowNumber,
                                 ErrorMessage = ex.Message
-                            }.c49dd6d91d1f37d2e8113a00e8970462d();
+                            }.WriteLogEntry();
                         }
                         new DataExchangeWriteLog()
                         {
@@ -506,7 +506,7 @@ namespace ArticleImport
                             ErrorID = 5155,
                             RowNumber = rowNumber,
                             ErrorMessage = ex.Message
-                        }.c49dd6d91d1f37d2e8113a00e8970462d();
+                        }.WriteLogEntry();
                         errorCount++;
                     }
                 }
@@ -552,7 +552,7 @@ namespace ArticleImport
                     {
                         ProcessName = StringTable.GetParameterName(1026961),
                         ErrorMessage = ex.Message
-                    }.c49dd6d91d1f37d2e8113a00e8970462d();
+                    }.WriteLogEntry();
                     if (threadId.HasValue)
                     {
                         new DataExchangeWriteLog(threadId, null, true)
@@ -560,14 +560,14 @@ namespace ArticleImport
                             ProcessName = StringTable.GetParameterName(1025227),
                             ErrorID = 5177,
                             ErrorMessage = ex.Message
-                        }.c49dd6d91d1f37d2e8113a00e8970462d();
+                        }.WriteLogEntry();
                     }
                     new DataExchangeWriteLog()
                     {
                         ProcessName = StringTable.GetParameterName(1025227),
                         ErrorID = 5177,
                         ErrorMessage = ex.Message
-                    }.c49dd6d91d1f37d2e8113a00e8970462d();
+                    }.WriteLogEntry();
                     errorCount++;
                 }
             }
@@ -577,7 +577,7 @@ namespace ArticleImport
                 {
                     ProcessName = StringTable.GetParameterName(1026961),
                     ErrorMessage = ex.Message
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 if (threadId.HasValue)
                 {
                     new DataExchangeWriteLog(threadId, null, true)
@@ -585,14 +585,14 @@ namespace ArticleImport
                         ProcessName = StringTable.GetParameterName(1025227),
                         ErrorID = 5156,
                         ErrorMessage = ex.Message
-                    }.c49dd6d91d1f37d2e8113a00e8970462d();
+                    }.WriteLogEntry();
                 }
                 new DataExchangeWriteLog()
                 {
                     ProcessName = StringTable.GetParameterName(1025227),
                     ErrorID = 5156,
                     ErrorMessage = ex.Message
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
                 errorCount++;
             }
 
@@ -603,7 +603,7 @@ namespace ArticleImport
                 ProcessName = StringTable.GetParameterName(1026961),
                 ErrorMessage = StringTable.GetParameterName(968594),
                 parameters = brand.Descrizione
-            }.c49dd6d91d1f37d2e8113a00e8970462d();
+            }.WriteLogEntry();
             if (threadId.HasValue)
             {
                 new DataExchangeWriteLog(threadId, null, true)
@@ -611,14 +611,14 @@ namespace ArticleImport
                     ErrorID = 20000,
                     ProcessName = StringTable.GetParameterName(1025060),
                     ErrorMessage = StringTable.GetParameterName(968594)
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
             }
             new DataExchangeWriteLog()
             {
                 ErrorID = 20000,
                 ProcessName = StringTable.GetParameterName(1025060),
                 ErrorMessage = StringTable.GetParameterName(968594)
-            }.c49dd6d91d1f37d2e8113a00e8970462d();
+            }.WriteLogEntry();
 
             #endregion
             // The result is 2 when any error was counted and 0 otherwise, so callers see a status

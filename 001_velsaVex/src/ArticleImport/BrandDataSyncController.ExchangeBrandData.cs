@@ -69,18 +69,18 @@ namespace ArticleImport
                             {
                                 try
                                 {
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import Lingue" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import Lingue" }.WriteLogEntry();
                                     // Ids already present in the target. ImportRows receives them
                                     // as the existing set, together with overwriteExisting.
                                     var existingLanguageIds = new HashSet<Guid>(context.Lingue.Select(item => item.Id));
                                     ImportRows(defaultConnection, targetConnection, targetTransaction, cloudConnection, cloudTransaction, CurrentExchange.Lingua.Lista, existingLanguageIds, logOwnerId, overwriteExisting, totalRows, null);
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import NavigazioneTestata" }.c49dd6d91d1f37d2e8113a00e8970462d();
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read NavigazioneTestata already present" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import NavigazioneTestata" }.WriteLogEntry();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read NavigazioneTestata already present" }.WriteLogEntry();
                                     // Only headers of this brand count as existing, so a header
                                     // with the same id under another brand is not treated as
                                     // present.
                                     var existingHeaderIds = new HashSet<Guid>(context.NavigazioniTestate.Where(header => (header.Brand_Id == brandId)).Select(item => item.Id));
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read NavigazioneTestata already present: " + existingHeaderIds.Count + " - New: " + CurrentExchange.NavigazioneTestata.Lista.Count }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read NavigazioneTestata already present: " + existingHeaderIds.Count + " - New: " + CurrentExchange.NavigazioneTestata.Lista.Count }.WriteLogEntry();
                                     // Language rows of the navigation details under each incoming
                                     // header are deleted before the headers are imported. Old
                                     // translations are therefore replaced rather than merged. The
@@ -106,37 +106,37 @@ namespace ArticleImport
                                             }
                                         }
                                     }
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Removed NavigazioneDettaglioLingua" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Removed NavigazioneDettaglioLingua" }.WriteLogEntry();
                                     ImportRows(defaultConnection, targetConnection, targetTransaction, cloudConnection, cloudTransaction, CurrentExchange.NavigazioneTestata.Lista, existingHeaderIds, logOwnerId, overwriteExisting, totalRows, null);
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import della navigazione" }.c49dd6d91d1f37d2e8113a00e8970462d();
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import Articoli" }.c49dd6d91d1f37d2e8113a00e8970462d();
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli already present" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import della navigazione" }.WriteLogEntry();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import Articoli" }.WriteLogEntry();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli already present" }.WriteLogEntry();
                                     // Only articles of this brand whose Type is 1 count as
                                     // existing. Descriptions below use the same filter through
                                     // their article.
                                     var existingArticleIds = new HashSet<Guid>(context.Articoli.Where(article => ((article.RifBrand_Id == brandId) && ((int)article.Type == 1))).Select(item => item.Id));
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli already present: " + existingArticleIds.Count }.c49dd6d91d1f37d2e8113a00e8970462d();
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli - ArticoliDescrizione " }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli already present: " + existingArticleIds.Count }.WriteLogEntry();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli - ArticoliDescrizione " }.WriteLogEntry();
                                     // This is read before the articles are imported, so it
                                     // reflects the state before this run.
                                     var existingDescriptionIds = new HashSet<Guid>(context.ArticoliDescrizione.Where(description => ((description.RifArticolo.RifBrand_Id == brandId) && ((int)description.RifArticolo.Type == 1))).Select(item => item.Id));
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read ArticoliDescrizioni already present " + existingDescriptionIds.Count }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read ArticoliDescrizioni already present " + existingDescriptionIds.Count }.WriteLogEntry();
                                     // Articles are imported before their descriptions, and
                                     // descriptions reference articles.
                                     ImportRows(defaultConnection, targetConnection, targetTransaction, cloudConnection, cloudTransaction, CurrentExchange.Articolo.Lista, existingArticleIds, logOwnerId, overwriteExisting, totalRows, null);
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import Articoli Descrizioni" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import Articoli Descrizioni" }.WriteLogEntry();
                                     ImportRows(defaultConnection, targetConnection, targetTransaction, cloudConnection, cloudTransaction, CurrentExchange.ArticoloDescrizione.Lista, existingDescriptionIds, logOwnerId, overwriteExisting, totalRows, null);
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import NavigazioneTestata" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Import NavigazioneTestata" }.WriteLogEntry();
                                     // An empty set is passed here, so no navigation node is
                                     // treated as already present.
                                     var existingNavigationIds = new HashSet<Guid>();
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Navigazioni" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Navigazioni" }.WriteLogEntry();
                                     // Navigation nodes are reordered with BuildNavigationList
                                     // before import rather than kept in the order received.
                                     var orderedNavigations = BuildNavigationList(CurrentExchange.Navigazione.Lista, logOwnerId);
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Navigazioni done " + orderedNavigations.Count }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Navigazioni done " + orderedNavigations.Count }.WriteLogEntry();
                                     ImportRows(defaultConnection, targetConnection, targetTransaction, cloudConnection, cloudTransaction, orderedNavigations, existingNavigationIds, logOwnerId, overwriteExisting, totalRows, null);
-                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Commit imports" }.c49dd6d91d1f37d2e8113a00e8970462d();
+                                    new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Commit imports" }.WriteLogEntry();
                                     // The target is committed first and the cloud copy second. A
                                     // failure in the cloud commit is caught by the catch below,
                                     // which then calls Rollback on the already committed target
@@ -166,7 +166,7 @@ namespace ArticleImport
                     }
                     catch (Exception exception)
                     {
-                        new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = exception.ToString() }.c49dd6d91d1f37d2e8113a00e8970462d();
+                        new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = exception.ToString() }.WriteLogEntry();
                         return 1;
                     }
                     finally
