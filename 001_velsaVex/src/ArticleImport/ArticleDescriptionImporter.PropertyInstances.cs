@@ -71,7 +71,7 @@ namespace ArticleImport
                                     {
                                         // The column is read as millimetres and stored in metres,
                                         // e.g. "25" becomes 0.025.
-                                        dbHeight = (double)ParseDouble(Record.Field<string>("Misura Spessore")) / 1000; /* sempre in metri */
+                                        dbHeight = ParseDouble(Record.Field<string>("Misura Spessore")) / 1000; /* sempre in metri */
                                     }
                                     break;
                                 case "COLOR":

@@ -173,7 +173,7 @@ namespace ArticleImport
                             // The catalogue gives power in watts and the article stores kW. The
                             // value is cast to double before dividing so fractions are kept, for
                             // example 2500 W becomes 2.5 kW.
-                            articolo.KwElettrico = (double)ParseDouble(row.Field<string>("potenzawatt")) / 1000;
+                            articolo.KwElettrico = ParseDouble(row.Field<string>("potenzawatt")) / 1000;
                             articolo.KwVapore = Convert.ToDouble(0);
 
                             articolo.LarghezzaImballo = ParseDouble(row.Field<string>("larghezza_imballo"));
@@ -228,8 +228,8 @@ namespace ArticleImport
                             articolo.Peso = ParseDouble(row.Field<string>("peso"));
 
 
-                            unchanged |= (articolo.KwElettrico != ((double)ParseDouble(row.Field<string>("potenzawatt")) / 1000));
-                            articolo.KwElettrico = (double)ParseDouble(row.Field<string>("potenzawatt")) / 1000;
+                            unchanged |= (articolo.KwElettrico != (ParseDouble(row.Field<string>("potenzawatt")) / 1000));
+                            articolo.KwElettrico = ParseDouble(row.Field<string>("potenzawatt")) / 1000;
 
 
                             unchanged |= (articolo.LarghezzaImballo != ParseDouble(row.Field<string>("larghezza_imballo")));

@@ -29,7 +29,7 @@ namespace ArticleImport
       ArticleImportController.NavigationLink locals = new ArticleImportController.NavigationLink();
       locals.Parent = parent;
       locals.Next = next;
-      Navigazione childNavigazione = (Navigazione) null;
+      Navigazione childNavigazione = null;
       try
       {
         // The first existing node accepted by IsChildOf is reused as it stands, so no second
@@ -83,7 +83,7 @@ namespace ArticleImport
           ProcessName = "GetNavigazioneRecursive",
           ErrorMessage = string.Format("Table {0} :, Error [{1}], Codice [{2}] - Descrizione [{3}]. Errore: {4}", (object) row.Field<string>("RifCatalogo"), (object) row.Field<string>("Error"), (object) row.Field<string>("Cod"), (object) row.Field<string>("TradDesc"), (object) ex.Message)
         }.WriteLogEntry();
-        return (Navigazione) null;
+        return null;
       }
       return childNavigazione;
     }
@@ -176,7 +176,7 @@ namespace ArticleImport
             {
               // For example, a level 2 row reads the column "Lingua_TRAD_DESCRIPTION_Liv2".
               string str3 = string.Format("Lingua_{0}", (object) str2);
-              DataRow dataRow = (DataRow) null;
+              DataRow dataRow = null;
               // Single quotes are doubled so the code stays a literal in the DataTable.Select
               // expression.
               DataRow[] dataRowArray = table.Select(string.Format("{0} = '{1}'", (object) str1, (object) idSupplier?.Replace("'", "''")));
@@ -230,7 +230,7 @@ namespace ArticleImport
       ref int errorCount,
       Guid? processId)
     {
-      Navigazione childNavigazione = (Navigazione) null;
+      Navigazione childNavigazione = null;
       try
       {
         // One try covers the whole loop, so an exception stops the remaining rows. Nodes already
@@ -255,7 +255,7 @@ namespace ArticleImport
             }
             Articolo articolo;
             if (!articlesByCode.TryGetValue(key, out articolo))
-              articolo = (Articolo) null;
+              articolo = null;
             // Next_Id points to the node created just before this one, so the first node has no
             // Next and each later node links back to its predecessor.
             childNavigazione = new Navigazione()

@@ -524,7 +524,7 @@ namespace ArticleImport
                         // Every row of the table is read here, including empty and duplicate codes
                         // skipped above. This keeps any article whose code appears anywhere in the
                         // file out of the deletion.
-                        string chiaveFile = ((string)rowNew.Field<string>(StringTable.GetParameterName(6454)));
+                        string chiaveFile = rowNew.Field<string>(StringTable.GetParameterName(6454));
                         if (chiaveFile == null)
                         {
                             continue;

@@ -318,7 +318,7 @@ namespace ArticleImport
                         // 100 * 10 = 200. The sign is kept here, while SetDiscountLabelText shows
                         // the absolute value. string.Format gets no arguments, so the joined text
                         // must not contain braces.
-                        label2.Text = string.Format(StringTable.GetParameterName(0x124358) + _reportUtils.FormatDec((row.ImportoListino / (double)100.0) * row.ScontoTotaleConMaggiorazioni, false), args);
+                        label2.Text = string.Format(StringTable.GetParameterName(0x124358) + _reportUtils.FormatDec((row.ImportoListino / 100.0) * row.ScontoTotaleConMaggiorazioni, false), args);
                     }
                 }
             }
