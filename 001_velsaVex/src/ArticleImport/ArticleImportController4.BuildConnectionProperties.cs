@@ -59,8 +59,7 @@ namespace ArticleImport
                 // Picks the first allowed value of the default-value property that has any
                 // translation equal to the input, in any language. If texts are duplicated, the list order
                 // decides which one is returned.
-                var valLoc = CurrentExchange.ValoreAmmissibileProprieta.Lista.Where(x => x.Proprieta_Id == PropertyIds.DatiTecnici.ValoreProprietaPredefinito && x.StrValue != null && x.StrValue.Descrizioni.Any(y => y.Descrizione == internalValue)).Select(x => x.StrValue).FirstOrDefault();
-                return valLoc;
+                return CurrentExchange.ValoreAmmissibileProprieta.Lista.Where(x => x.Proprieta_Id == PropertyIds.DatiTecnici.ValoreProprietaPredefinito && x.StrValue != null && x.StrValue.Descrizioni.Any(y => y.Descrizione == internalValue)).Select(x => x.StrValue).FirstOrDefault();
             };
             Func<string, double?> trovaValoreLocalizzatoDbl = (internalValue) =>
             {
