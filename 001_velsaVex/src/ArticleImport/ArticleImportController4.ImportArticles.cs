@@ -75,11 +75,11 @@ namespace ArticleImport
                 // The supplier is looked up first among objects already queued in this exchange,
                 // then in the database, and is created only if neither has it. This keeps one
                 // supplier per name when several brands are imported in the same exchange.
-                supplier = CurrentExchange.Anagrafica.Lista.FirstOrDefault(x => (int)x.Type == 1 && x.Ragionesociale == supplierName);
+                supplier = CurrentExchange.Anagrafica.Lista.FirstOrDefault(x => x.Type == TipoAnagrafica.Fornitore && x.Ragionesociale == supplierName);
                 if (supplier == null)
                 {
                     // da qui, vedere se un'anagrafica esiste nel DB
-                    supplier = context.Anagrafiche.FirstOrDefault(x => (int)x.Type == 1 && x.Ragionesociale == supplierName);
+                    supplier = context.Anagrafiche.FirstOrDefault(x => x.Type == TipoAnagrafica.Fornitore && x.Ragionesociale == supplierName);
                     if (supplier == null)
                     {
                         #region Anagrafica
@@ -96,7 +96,7 @@ namespace ArticleImport
                     // A supplier found in the database or newly created is queued only once. This
                     // check repeats the lookup above because the list may have been searched
                     // before the supplier was built.
-                    if (CurrentExchange.Anagrafica.Lista.FirstOrDefault(x => (int)x.Type == 1 && x.Ragionesociale == supplierName) == null)
+                    if (CurrentExchange.Anagrafica.Lista.FirstOrDefault(x => x.Type == TipoAnagrafica.Fornitore && x.Ragionesociale == supplierName) == null)
                     {
                         CurrentExchange.Anagrafica.Lista.Add(supplier);
                     }

@@ -82,7 +82,7 @@ namespace ArticleImport
         // Articles are keyed by a selector, so duplicate keys within the brand make ToDictionary
         // throw, and the outer catch then aborts the whole import.
         IDictionary<string, Articolo> articoliMap = context.Articoli
-          .Where(a => a.RifBrand_Id == brandCapture.brand.Id && (int) a.Type == 0)
+          .Where(a => a.RifBrand_Id == brandCapture.brand.Id && a.Type == TipoArticolo.Articolo)
           .AsNoTracking()
           .ToDictionary(
             DelegateCache.articoloKeySelector ?? (DelegateCache.articoloKeySelector = new Func<Articolo, string>(DelegateCache.Selectors.GetArticoloKey)),
