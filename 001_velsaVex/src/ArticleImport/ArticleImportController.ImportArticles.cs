@@ -296,25 +296,25 @@ namespace ArticleImport
                 }
             }
 
-            bool value7 = false;
+            bool foundInRows = false;
 
 
             {
                 foreach (var existing in datiesistenti)
                 {
-                    value7 = false;
+                    foundInRows = false;
                     // The continue only moves to the next row, so every row is still scanned. The
-                    // work is therefore existing articles times rows. value7 ends up true if any
+                    // work is therefore existing articles times rows. foundInRows ends up true if any
                     // row carries this code.
                     foreach (DataRow row in table.Rows)
                     {
                         if (existing.Key.Equals(row.Field<string>("codice_art")))
                         {
-                            value7 |= wa;
+                            foundInRows |= wa;
                             continue;
                         }
                     }
-                    if (!value7)
+                    if (!foundInRows)
                     {
                         // Stored articles whose code appears in no catalogue row are marked
                         // deleted and queued. This also applies to codes whose rows failed to

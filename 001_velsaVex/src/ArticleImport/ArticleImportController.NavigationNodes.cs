@@ -104,17 +104,17 @@ namespace ArticleImport
         for (int index = 0; index < dataSet.Tables.Count; ++index)
         {
           ArticleImportController.DescriptionColumnMap locals = new ArticleImportController.DescriptionColumnMap();
-          string str1 = "COD_SUPPLIER_Liv1";
+          string codeColumn = "COD_SUPPLIER_Liv1";
           if (level == 2)
-            str1 = "COD_SUPPLIER_Liv2";
+            codeColumn = "COD_SUPPLIER_Liv2";
           else if (level > 2)
-            str1 = "COD_SUPPLIER_Liv3";
-          string str2 = "TRAD_DESCRIPTION_Liv1";
+            codeColumn = "COD_SUPPLIER_Liv3";
+          string descriptionColumn = "TRAD_DESCRIPTION_Liv1";
           if (level == 2)
-            str2 = "TRAD_DESCRIPTION_Liv2";
+            descriptionColumn = "TRAD_DESCRIPTION_Liv2";
           else if (level > 2)
-            str2 = "TRAD_DESCRIPTION_Liv3";
-          string idSupplier = row.Field<string>(str1);
+            descriptionColumn = "TRAD_DESCRIPTION_Liv3";
+          string idSupplier = row.Field<string>(codeColumn);
           DataTable table = dataSet.Tables[index];
           // Sheets named with SOURCE or BRAND are skipped. A sheet matching no language name below
           // is treated as Italian.
@@ -126,30 +126,30 @@ namespace ArticleImport
               locals.Description = "eng";
               // At level 1, English and Spanish sheets use the unsuffixed COD_SUPPLIER and
               // TRAD_DESCRIPTION columns, while other language sheets keep the Liv1 names.
-              str1 = "COD_SUPPLIER";
+              codeColumn = "COD_SUPPLIER";
               if (level == 2)
-                str1 = "COD_SUPPLIER_Liv2";
+                codeColumn = "COD_SUPPLIER_Liv2";
               else if (level > 2)
-                str1 = "COD_SUPPLIER_Liv3";
-              str2 = "TRAD_DESCRIPTION";
+                codeColumn = "COD_SUPPLIER_Liv3";
+              descriptionColumn = "TRAD_DESCRIPTION";
               if (level == 2)
-                str2 = "TRAD_DESCRIPTION_Liv2";
+                descriptionColumn = "TRAD_DESCRIPTION_Liv2";
               else if (level > 2)
-                str2 = "TRAD_DESCRIPTION_Liv3";
+                descriptionColumn = "TRAD_DESCRIPTION_Liv3";
             }
             else if (table.TableName.ToUpper().Contains("SPANISH"))
             {
               locals.Description = "spa";
-              str1 = "COD_SUPPLIER";
+              codeColumn = "COD_SUPPLIER";
               if (level == 2)
-                str1 = "COD_SUPPLIER_Liv2";
+                codeColumn = "COD_SUPPLIER_Liv2";
               else if (level > 2)
-                str1 = "COD_SUPPLIER_Liv3";
-              str2 = "TRAD_DESCRIPTION";
+                codeColumn = "COD_SUPPLIER_Liv3";
+              descriptionColumn = "TRAD_DESCRIPTION";
               if (level == 2)
-                str2 = "TRAD_DESCRIPTION_Liv2";
+                descriptionColumn = "TRAD_DESCRIPTION_Liv2";
               else if (level > 2)
-                str2 = "TRAD_DESCRIPTION_Liv3";
+                descriptionColumn = "TRAD_DESCRIPTION_Liv3";
             }
             else if (table.TableName.ToUpper().Contains("FRENCH"))
             {
@@ -175,18 +175,18 @@ namespace ArticleImport
             if (lingua != null)
             {
               // For example, a level 2 row reads the column "Lingua_TRAD_DESCRIPTION_Liv2".
-              string str3 = string.Format("Lingua_{0}", (object) str2);
+              string languageDescriptionColumn = string.Format("Lingua_{0}", (object) descriptionColumn);
               DataRow dataRow = null;
               // Single quotes are doubled so the code stays a literal in the DataTable.Select
               // expression.
-              DataRow[] dataRowArray = table.Select(string.Format("{0} = '{1}'", (object) str1, (object) idSupplier?.Replace("'", "''")));
+              DataRow[] dataRowArray = table.Select(string.Format("{0} = '{1}'", (object) codeColumn, (object) idSupplier?.Replace("'", "''")));
               if (dataRowArray != null && ((IEnumerable<DataRow>) dataRowArray).Count<DataRow>() > 0)
               {
                 // Only the first matching row of each sheet supplies the description.
                 dataRow = ((IEnumerable<DataRow>) dataRowArray).First<DataRow>();
                 ArticoloDescrizione articoloDescrizione = new ArticoloDescrizione()
                 {
-                  DescrizBreve = dataRow.Field<string>(str3),
+                  DescrizBreve = dataRow.Field<string>(languageDescriptionColumn),
                   Status = articolo.Status,
                   Dataupdate = new DateTime?(DateTime.UtcNow),
                   RifLanguage_Id = new Guid?(lingua.Id),

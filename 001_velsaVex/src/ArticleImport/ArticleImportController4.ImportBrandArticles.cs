@@ -68,7 +68,7 @@ namespace ArticleImport
         }.Write();
         return 2;
       }
-      int num1 = 0;
+      int errorCount = 0;
       try
       {
         new DataExchangeWriteLog(exchangeId, (string) null, false)
@@ -187,9 +187,9 @@ namespace ArticleImport
                 if (linkRows != null || !string.IsNullOrEmpty(linkRow.Field<string>(column)))
                 {
                   AllacciamentoArticolo link = null;
-                  // num1 is passed by reference so ImportArticleLink can add its own failures to
+                  // errorCount is passed by reference so ImportArticleLink can add its own failures to
                   // the count.
-                  string message = this.ImportArticleLink(linkRow, row, column, allacciamentiMap, articolo, brandCapture.brand, linkPairs, ref num1, ref link);
+                  string message = this.ImportArticleLink(linkRow, row, column, allacciamentiMap, articolo, brandCapture.brand, linkPairs, ref errorCount, ref link);
                   if (link != null)
                     importedLinks.Add(link);
                   if (!string.IsNullOrEmpty(message))
@@ -247,7 +247,7 @@ namespace ArticleImport
               ErrorID = 5163,
               ErrorMessage = ex.ToString()
             }.Write();
-            ++num1;
+            ++errorCount;
           }
         }
       }
@@ -271,7 +271,7 @@ namespace ArticleImport
           ErrorID = 5180,
           ErrorMessage = ex.ToString()
         }.Write();
-        ++num1;
+        ++errorCount;
       }
       new DataExchangeWriteLog(exchangeId, (string) null, false)
       {
@@ -293,8 +293,8 @@ namespace ArticleImport
         ErrorMessage = StringTable.GetParameterName(968594)
       }.Write();
       // A negative count is returned unchanged; any positive count becomes 2.
-      if (num1 <= 0)
-        return num1;
+      if (errorCount <= 0)
+        return errorCount;
       return 2;
     }
   }
