@@ -102,10 +102,9 @@ namespace ArticleImport
                             {
                                 if (properties.ContainsKey(StringTable.GetParameterName(1045154)))
                                 {
-                                    // ParseNumber's result is cast to double; a field that fails
-                                    // to parse throws and is caught below, stopping the remaining
-                                    // properties.
-                                    doubleValue = new System.Nullable<double>((double)ParseNumber(properties[StringTable.GetParameterName(1045154)]));
+                                    // A field that fails to parse throws and is caught below,
+                                    // stopping the remaining properties.
+                                    doubleValue = new System.Nullable<double>(ParseNumber(properties[StringTable.GetParameterName(1045154)]));
                                 }
                             }
                             else if (name == StringTable.GetParameterName(971752))
@@ -118,12 +117,12 @@ namespace ArticleImport
                                         || (context.Code == StringTable.GetParameterName(929265))
                                     ) && properties.ContainsKey(StringTable.GetParameterName(966473)))
                                 {
-                                    doubleValue = new System.Nullable<double>((double)ParseNumber(properties[StringTable.GetParameterName(966473)]));
+                                    doubleValue = new System.Nullable<double>(ParseNumber(properties[StringTable.GetParameterName(966473)]));
                                 }
                                 else if ((context.Code == StringTable.GetParameterName(929288)) &&
                                          properties.ContainsKey(StringTable.GetParameterName(1047091)))
                                 {
-                                    doubleValue = new System.Nullable<double>((double)ParseNumber(properties[StringTable.GetParameterName(1047091)]));
+                                    doubleValue = new System.Nullable<double>(ParseNumber(properties[StringTable.GetParameterName(1047091)]));
                                 }
                             }
                             else if (name == StringTable.GetParameterName(971881))
