@@ -199,10 +199,9 @@ namespace ArticleImport
                     finalFileName = Path.GetFileName(libFileFulName).Replace(StringTable.GetParameterName(1046518), "");
                 }
 
-                string LocalFilefinalName = finalFileName;
                 // The target uses the cleaned name, so source names that differ only by a marker
                 // map to the same local file.
-                string finalFileFullName = Path.Combine(IQuoteContext.LibPath, libPath, producer.LibraryFolder.Replace('/', '\\'), LocalFilefinalName);
+                string finalFileFullName = Path.Combine(IQuoteContext.LibPath, libPath, producer.LibraryFolder.Replace('/', '\\'), finalFileName);
                 Directory.CreateDirectory(Path.GetDirectoryName(finalFileFullName));
 
                 ThreadManagerController.IncrementMainProgress(dataExchangeLogID, percentage);
