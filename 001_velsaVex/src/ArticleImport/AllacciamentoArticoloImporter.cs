@@ -52,38 +52,38 @@ namespace ArticleImport
                 array = dimension.Split(new char[] { 'x' });
             }
             Dictionary<string, double> result = new Dictionary<string, double>();
-            double res1;
+            double length;
             try
             {
                 // Double.Parse uses the current culture, so the decimal separator depends on the
                 // server's settings. Parts after the third are ignored.
-                res1 = Double.Parse(array[0]);
+                length = Double.Parse(array[0]);
             }
             catch
             {
-                res1 = 0.0;
+                length = 0.0;
             }
-            double res2;
+            double width;
             try
             {
-                res2 = Double.Parse(array[1]);
+                width = Double.Parse(array[1]);
             }
             catch
             {
-                res2 = 0.0;
+                width = 0.0;
             }
-            double res3;
+            double height;
             try
             {
-                res3 = Double.Parse(array[2]);
+                height = Double.Parse(array[2]);
             }
             catch
             {
-                res3 = 0.0;
+                height = 0.0;
             }
-            result.Add("l", res1);
-            result.Add("w", res2);
-            result.Add("h", res3);
+            result.Add("l", length);
+            result.Add("w", width);
+            result.Add("h", height);
             return result;
         }
 
@@ -116,36 +116,36 @@ namespace ArticleImport
             }
 
             Dictionary<string, double> result = new Dictionary<string, double>();
-            double res1;
+            double length;
             try
             {
-                res1 = Double.Parse(array[0]);
+                length = Double.Parse(array[0]);
             }
             catch
             {
-                res1 = 0.0;
+                length = 0.0;
             }
-            double res2;
+            double width;
             try
             {
-                res2 = Double.Parse(array[1]);
+                width = Double.Parse(array[1]);
             }
             catch
             {
-                res2 = 0.0;
+                width = 0.0;
             }
-            double res3;
+            double height;
             try
             {
-                res3 = Double.Parse(array[2]);
+                height = Double.Parse(array[2]);
             }
             catch
             {
-                res3 = 0.0;
+                height = 0.0;
             }
-            result.Add("l", res1);
-            result.Add("w", res2);
-            result.Add("h", res3);
+            result.Add("l", length);
+            result.Add("w", width);
+            result.Add("h", height);
             return result;
         }
 
