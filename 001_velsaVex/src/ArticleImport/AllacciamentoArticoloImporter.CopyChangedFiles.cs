@@ -46,30 +46,30 @@ namespace ArticleImport
                     arrivoFilesName.Add(nomefiledestinazione);
                     try
                     {
-                        String hashMyFile;
+                        String destinationHash;
                         using (var md5 = System.Security.Cryptography.MD5.Create())
                         {
                             using (var stream = File.OpenRead(myFile.FullName))
                             {
                                 // Both hashes are formatted the same way, so the string comparison
                                 // below is consistent.
-                                hashMyFile = (BitConverter.ToString(md5.ComputeHash(stream)).Replace(StringTable.GetParameterName(927094), ""));
+                                destinationHash = (BitConverter.ToString(md5.ComputeHash(stream)).Replace(StringTable.GetParameterName(927094), ""));
                             }
                         }
 
                         myFile = new FileInfo(file);
 
-                        String hashM2File;
+                        String sourceHash;
                         using (var md5 = System.Security.Cryptography.MD5.Create())
                         {
 
                             using (var stream = File.OpenRead(myFile.FullName))
                             {
-                                hashM2File = (BitConverter.ToString(md5.ComputeHash(stream)).Replace(StringTable.GetParameterName(927094), ""));
+                                sourceHash = (BitConverter.ToString(md5.ComputeHash(stream)).Replace(StringTable.GetParameterName(927094), ""));
                             }
                         }
                         // Only content decides; timestamps and sizes are ignored.
-                        if (!hashM2File.Equals(hashMyFile))
+                        if (!sourceHash.Equals(destinationHash))
                         {
 
                             copiedFiles.Add(nomefiledestinazione);
