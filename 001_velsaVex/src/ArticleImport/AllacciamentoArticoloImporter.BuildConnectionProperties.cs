@@ -23,8 +23,8 @@ namespace ArticleImport
         /// </summary>
         private System.Collections.Generic.List<velsaVex.Models.ProprietaIstanzaAllacciamentoArticolo> BuildConnectionProperties(System.Collections.Generic.Dictionary<string, string> properties, string connectionCode, ref int errorCount)
         {
-            AllacciamentoArticoloImporter.ImportContext2 context;
-            context = new AllacciamentoArticoloImporter.ImportContext2();
+            AllacciamentoArticoloImporter.ConnectionContext context;
+            context = new AllacciamentoArticoloImporter.ConnectionContext();
             context.Code = connectionCode;
             context.Connection = System.Linq.Enumerable.FirstOrDefault<velsaVex.Models.Allacciamento>(System.Linq.Enumerable.Where<velsaVex.Models.Allacciamento>((System.Collections.Generic.IEnumerable<velsaVex.Models.Allacciamento>)CurrentExchange.Allacciamento.Lista, new System.Func<velsaVex.Models.Allacciamento, bool>(context.MatchesConnection)));
 

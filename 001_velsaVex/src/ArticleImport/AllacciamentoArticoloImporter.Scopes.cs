@@ -5,7 +5,7 @@ namespace ArticleImport
     internal partial class AllacciamentoArticoloImporter
     {
         /// <summary>The connection type (by code) whose properties BuildConnectionProperties fills.</summary>
-        private sealed class ImportContext2
+        private sealed class ConnectionContext
         {
             public string Code;
             public Allacciamento Connection;
