@@ -32,7 +32,7 @@ namespace ArticleImport
             // or counted here; it propagates to the caller.
             if (context.Connection == null)
             {
-                throw new System.Exception(string.Format(StringTable.GetParameterName(971416), (object)context.Code));
+                throw new System.Exception(string.Format(StringTable.GetParameterName(971416), context.Code));
             }
 
             System.Collections.Generic.List<velsaVex.Models.ProprietaIstanzaAllacciamentoArticolo> result;
