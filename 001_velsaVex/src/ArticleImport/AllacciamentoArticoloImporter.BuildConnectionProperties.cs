@@ -62,7 +62,7 @@ namespace ArticleImport
                         {
                             throw new System.Exception(string.Format(
                                 StringTable.GetParameterName(971499),
-                                (object)propertyContext.PropertyType.Proprieta.Id));
+                                propertyContext.PropertyType.Proprieta.Id));
                         }
 
                         // Properties with an empty internal name are skipped without an instance
