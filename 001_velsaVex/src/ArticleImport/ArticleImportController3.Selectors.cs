@@ -15,7 +15,7 @@ namespace ArticleImport {
             
             public static Func<velsaVex.Models.Articolo, string> ArticleCodeSelector;
             
-            public static Func<velsaVex.Models.Articolo, velsaVex.Models.Articolo> ArticleSelector2;
+            public static Func<velsaVex.Models.Articolo, velsaVex.Models.Articolo> ArticleSelector;
             
             public static Func<velsaVex.Models.Articolo, string> ArticleCodeKeySelector;
             
