@@ -159,7 +159,7 @@ namespace ArticleImport
 
                 //Producendo alimenta il Dictionary di tutti gli Articoli del Brand che devono entrare nella navigazione
                 var articles = context.Articoli
-                    .Where(x => x.RifBrand_Id == brand.Id && x.Type == 0)
+                    .Where(x => x.RifBrand_Id == brand.Id && x.Type == TipoArticolo.Articolo)
                     .Distinct().AsNoTracking().ToDictionary(x => x.ArticleCodeShort, x => x);
                 // ToDictionary above throws on a duplicate or null ArticleCodeShort, because
                 // Distinct compares whole rows, not codes. The catch then counts one error, the

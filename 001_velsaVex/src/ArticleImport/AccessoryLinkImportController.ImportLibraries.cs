@@ -53,10 +53,10 @@ namespace ArticleImport
                 new DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(971140), DateTime.UtcNow, StringTable.GetParameterName(971267), brand.Descrizione));
                 CheckContext(context);
                 LoadExchangeData(context);
-                // Only articles of this brand with Type 0 are candidates. ToDictionary throws on a
+                // Only articles of this brand of type Articolo are candidates. ToDictionary throws on a
                 // duplicate key, which aborts the whole import through the outer catch.
                 IDictionary<string, Articolo> articles = context.Articoli
-                    .Where(a => a.RifBrand.Id == brand.Id && a.Type == 0)
+                    .Where(a => a.RifBrand.Id == brand.Id && a.Type == TipoArticolo.Articolo)
                     .AsNoTracking()
                     .ToDictionary(DelegateCache.articoloKeySelector ?? (DelegateCache.articoloKeySelector = new Func<Articolo, string>(DelegateCache.Selectors.GetArticoloKey)), DelegateCache.articoloSelector ?? (DelegateCache.articoloSelector = new Func<Articolo, Articolo>(DelegateCache.Selectors.SelectArticolo)));
                 // All link records are loaded untracked and keyed for lookup while building lines;
