@@ -86,9 +86,9 @@ namespace ArticleImport
                                     // instead of Referenza; other keys leave the value null.
                                     case "LINE.REF":
                                         if (allacciamentoKey == "AZZ0100730" || allacciamentoKey == "AZZ0100821" || allacciamentoKey == "AZZ0100830" || allacciamentoKey == "AZZ0100890")
-                                            doubleValue = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>(@"Referenza"));
+                                            doubleValue = ParseDouble(row.Field<string>(@"Referenza"));
                                         else if (allacciamentoKey == "AZZ0100930")
-                                            doubleValue = ced32dec2b5f8bc1c72daa51bd86eca9b(row.Field<string>("Minimo"));
+                                            doubleValue = ParseDouble(row.Field<string>("Minimo"));
                                         break;
 
                                     case "LINE.MAX":
@@ -134,7 +134,7 @@ namespace ArticleImport
                     ErrorID = 6032,
                     RowNumber = 0,
                     ErrorMessage = exc.Message + " - " + row.Field<string>("Capital")
-                }.c49dd6d91d1f37d2e8113a00e8970462d();
+                }.WriteLogEntry();
             }
 
 

@@ -14,7 +14,6 @@ namespace velsaVex.Controllers
         internal static bool SetThreadProgress(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);
         internal static bool UpdateThreadProgress(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);
         internal static bool SetProcessValue(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);
-        internal static bool c26855c9fcd5a178a5130bb81afda01c7(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);
         internal static bool IsTaskCancelled(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);
         internal static bool IsRunning(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);
         internal static bool CheckProcess(Guid? Id, double ProgressMain) => UpdateMainProgress(Id, ProgressMain);

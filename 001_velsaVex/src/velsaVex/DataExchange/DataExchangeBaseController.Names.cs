@@ -8,7 +8,6 @@ namespace velsaVex.DataExchange
     public partial class DataExchangeBaseController
     {
         internal double StringToDouble(string value) => ParseDouble(value);
-        internal double ced32dec2b5f8bc1c72daa51bd86eca9b(string value) => ParseDouble(value);
         internal double ConvertiDimensionale(string value) => ParseDouble(value);
         internal double DoubleConvert(string value) => ParseDouble(value);
         internal double ToNumber(string value) => ParseDouble(value);

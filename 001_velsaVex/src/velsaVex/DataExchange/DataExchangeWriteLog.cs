@@ -343,7 +343,6 @@ namespace velsaVex.DataExchange
         internal void WriteTraceLog() => WriteLogEntry();
         internal void _WriteToDB() => WriteLogEntry();
         internal void addData() => WriteLogEntry();
-        internal void c49dd6d91d1f37d2e8113a00e8970462d() => WriteLogEntry();
         internal void done() => WriteLogEntry();
         internal void save() => WriteLogEntry();
         internal void saveLog() => WriteLogEntry();
