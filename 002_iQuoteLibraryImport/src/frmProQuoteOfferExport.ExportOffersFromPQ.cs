@@ -107,7 +107,7 @@ namespace iQuoteLibraryImport
                 {
                     exportProgressBar.Invoke((Action)(() => exportProgressBar.Maximum = table.Rows.Count));
                     exportProgressBar.Invoke((Action)(() => exportProgressBar.Value = 0));
-                    exportProgressBar.Invoke((Action)(() => exportProgressBar.Refresh()));
+                    exportProgressBar.Invoke(() => exportProgressBar.Refresh());
 
                     // Lets the form repaint while the export runs on this thread.
                     Application.DoEvents();
@@ -121,7 +121,7 @@ namespace iQuoteLibraryImport
                         // The bar is advanced before any skip check, so skipped quotes still count
                         // toward the maximum set from the row count.
                         exportProgressBar.Invoke((Action)(() => exportProgressBar.Value++));
-                        exportProgressBar.Invoke((Action)(() => exportProgressBar.Refresh()));
+                        exportProgressBar.Invoke(() => exportProgressBar.Refresh());
 
                         long idQuote = row.Field<long>("ID_QUOTE");
 
@@ -141,7 +141,7 @@ namespace iQuoteLibraryImport
                         {
                             strMessage = string.Format(Resource1.ProQuoteExportOfferNullCodiceLogMessage, idQuote);
                             ImportValidator.AppendLog(logSource, strMessage, false);
-                            exportProgressBar.Invoke((Action)(() => exportProgressBar.Refresh()));
+                            exportProgressBar.Invoke(() => exportProgressBar.Refresh());
                             Application.DoEvents();
                             continue;
                         }
@@ -156,7 +156,7 @@ namespace iQuoteLibraryImport
                         {
                             strMessage = string.Format(Resource1.ProQuoteExportLanguageMappingNotExistsMessage, idQuote, offerta.Codice);
                             ImportValidator.AppendLog(logSource, strMessage, false);
-                            exportProgressBar.Invoke((Action)(() => exportProgressBar.Refresh()));
+                            exportProgressBar.Invoke(() => exportProgressBar.Refresh());
                             Application.DoEvents();
                             continue;
                         }
@@ -168,13 +168,13 @@ namespace iQuoteLibraryImport
                         {
                             strMessage = string.Format(Resource1.ProQuoteExportOfferStatusMappingNotExistsMessage, idQuote, offerta.Codice);
                             ImportValidator.AppendLog(logSource, strMessage, false);
-                            exportProgressBar.Invoke((Action)(() => exportProgressBar.Refresh()));
+                            exportProgressBar.Invoke(() => exportProgressBar.Refresh());
                             Application.DoEvents();
                             continue;
                         }
                         else if (pqStatus == Stato.Invalido)
                         {
-                            exportProgressBar.Invoke((Action)(() => exportProgressBar.Refresh()));
+                            exportProgressBar.Invoke(() => exportProgressBar.Refresh());
                             Application.DoEvents();
                             continue;
                         }

@@ -448,7 +448,7 @@ namespace iQuoteLibraryImport
             /// </summary>
             internal bool MatchesConnectionType(ProprietaTipoAllacciamento property)
             {
-                return ((TabellaBase)property.TipoAllacciamento).Id == ((TabellaBase)TargetConnection.Type).Id;
+                return property.TipoAllacciamento.Id == TargetConnection.Type.Id;
             }
         }
 

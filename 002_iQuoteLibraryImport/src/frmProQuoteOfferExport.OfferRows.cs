@@ -188,12 +188,12 @@ namespace iQuoteLibraryImport
                     // The three discounts and the three mark-ups come from semicolon-separated
                     // fields, positions 0 to 2; for example "10;5;2" gives Sconto1 10, Sconto2 5
                     // and Sconto3 2.
-                    or.Sconto1 = (double)GetSemicolonField(datarow[$"{KeyMapping.pricarDiscounts}"], 0);
-                    or.Sconto2 = (double)GetSemicolonField(datarow[$"{KeyMapping.pricarDiscounts}"], 1);
-                    or.Sconto3 = (double)GetSemicolonField(datarow[$"{KeyMapping.pricarDiscounts}"], 2);
-                    or.Maggiorazione1 = (double)GetSemicolonField(datarow[$"{KeyMapping.OpenMarkUpAmount}"], 0);
-                    or.Maggiorazione2 = (double)GetSemicolonField(datarow[$"{KeyMapping.OpenMarkUpAmount}"], 1);
-                    or.Maggiorazione3 = (double)GetSemicolonField(datarow[$"{KeyMapping.OpenMarkUpAmount}"], 2);
+                    or.Sconto1 = GetSemicolonField(datarow[$"{KeyMapping.pricarDiscounts}"], 0);
+                    or.Sconto2 = GetSemicolonField(datarow[$"{KeyMapping.pricarDiscounts}"], 1);
+                    or.Sconto3 = GetSemicolonField(datarow[$"{KeyMapping.pricarDiscounts}"], 2);
+                    or.Maggiorazione1 = GetSemicolonField(datarow[$"{KeyMapping.OpenMarkUpAmount}"], 0);
+                    or.Maggiorazione2 = GetSemicolonField(datarow[$"{KeyMapping.OpenMarkUpAmount}"], 1);
+                    or.Maggiorazione3 = GetSemicolonField(datarow[$"{KeyMapping.OpenMarkUpAmount}"], 2);
                     or.ImportoUnitario = ToNullableDouble(datarow[$"{KeyMapping.unitnetsalepri}"]);
                     or.Quantita = ToNullableInt32(datarow[$"{KeyMapping.quantity}"]);
                     // A missing, zero or negative quantity throws; the catch below turns that into
@@ -227,8 +227,8 @@ namespace iQuoteLibraryImport
                     or.ProfonditaImballo = ToNullableDouble(GetSemicolonField(datarow[$"{KeyMapping.IMBLARGHEZZA}"], 1));
                     or.CodPnc = ToNullableString(datarow[$"{KeyMapping.linunq}"]);
                 }
-                (or as CheckoutEnabledTable).ArchivedCheckout = null;
-                (or as CheckoutEnabledTable).CurrentCheckout = null;
+                or.ArchivedCheckout = null;
+                or.CurrentCheckout = null;
                 // Next is set to null just above, so Next_Id always ends up null as well.
                 or.Next = null;
                 or.Next_Id = or.Next?.Id;

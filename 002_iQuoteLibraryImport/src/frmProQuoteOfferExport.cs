@@ -261,7 +261,7 @@ namespace iQuoteLibraryImport
                     Descrizione = lingua.Descrizione,
                     DescrizioneBreve = lingua.DescrizioneBreve,
                     Id = new Guid(lingua.Id),
-                    Lcid = (int)lingua.Lcid,
+                    Lcid = lingua.Lcid,
                     ValoreDefault = lingua.ValoreDefault != 0
                 };
 

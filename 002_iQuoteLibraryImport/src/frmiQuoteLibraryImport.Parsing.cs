@@ -95,7 +95,7 @@ namespace iQuoteLibraryImport
 				if (o == DBNull.Value)
 					return null;
 				
-				return (byte?)Convert.ToByte(o);
+				return Convert.ToByte(o);
 			}catch(Exception){ return null; }
 		}
 		
@@ -104,7 +104,7 @@ namespace iQuoteLibraryImport
 				if (o == DBNull.Value)
 					return null;
 				
-				return (double?)Convert.ToDouble(o);
+				return Convert.ToDouble(o);
 			}catch(Exception){ return null; }
 		}
 		
@@ -113,7 +113,7 @@ namespace iQuoteLibraryImport
 				if (o == DBNull.Value)
 					return null;
 				
-				return (long?)Convert.ToInt64(o);
+				return Convert.ToInt64(o);
 			}catch(Exception){ return null; }
 		}
 		
@@ -162,7 +162,7 @@ namespace iQuoteLibraryImport
                     Descrizione = lingua.Descrizione,
                     DescrizioneBreve = lingua.DescrizioneBreve,
                     Id = Guid.Parse(lingua.Id),
-                    Lcid = (int?)lingua.Lcid,
+                    Lcid = lingua.Lcid,
                     ValoreDefault = (lingua.ValoreDefault != 0)
                 };
             // Null means no language has that id; callers must handle it.
