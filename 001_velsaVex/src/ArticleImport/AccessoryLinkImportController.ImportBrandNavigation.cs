@@ -106,7 +106,7 @@ namespace ArticleImport
                             IntValue = null,
                             DateValue = null,
                             Proprieta_Id = property.Id,
-                            StrValue_Id = lstr == null ? (Guid?)null : lstr.Id,
+                            StrValue_Id = lstr == null ? null : lstr.Id,
                             AllacciamentoArticolo_Id = null,
                             Id = Guid.NewGuid()
                         });

@@ -26,7 +26,7 @@ namespace ArticleImport
             AllacciamentoArticoloImporter.ConnectionContext context;
             context = new AllacciamentoArticoloImporter.ConnectionContext();
             context.Code = connectionCode;
-            context.Connection = System.Linq.Enumerable.FirstOrDefault<velsaVex.Models.Allacciamento>(System.Linq.Enumerable.Where<velsaVex.Models.Allacciamento>((System.Collections.Generic.IEnumerable<velsaVex.Models.Allacciamento>)CurrentExchange.Allacciamento.Lista, new System.Func<velsaVex.Models.Allacciamento, bool>(context.MatchesConnection)));
+            context.Connection = System.Linq.Enumerable.FirstOrDefault<velsaVex.Models.Allacciamento>(System.Linq.Enumerable.Where<velsaVex.Models.Allacciamento>(CurrentExchange.Allacciamento.Lista, new System.Func<velsaVex.Models.Allacciamento, bool>(context.MatchesConnection)));
 
             // This check sits outside the try block, so an unknown connection code is never logged
             // or counted here; it propagates to the caller.
@@ -43,7 +43,7 @@ namespace ArticleImport
             try
             {
                 System.Collections.Generic.IEnumerable<velsaVex.Models.ProprietaTipoAllacciamento> propertyTypes;
-                propertyTypes = System.Linq.Enumerable.Where<velsaVex.Models.ProprietaTipoAllacciamento>((System.Collections.Generic.IEnumerable<velsaVex.Models.ProprietaTipoAllacciamento>)CurrentExchange.ProprietaTipoAllacciamento.Lista, new System.Func<velsaVex.Models.ProprietaTipoAllacciamento, bool>(context.MatchesPropertyType));
+                propertyTypes = System.Linq.Enumerable.Where<velsaVex.Models.ProprietaTipoAllacciamento>(CurrentExchange.ProprietaTipoAllacciamento.Lista, new System.Func<velsaVex.Models.ProprietaTipoAllacciamento, bool>(context.MatchesPropertyType));
 
                 // Count() walks the filtered sequence once; ToList below walks it again, so both
                 // apply MatchesPropertyType to the whole list. With no matching types the result

@@ -25,8 +25,8 @@ namespace ArticleImport
         /// </summary>
         internal bool ImportLanguages(string fileName, velsaVex.DAL.IQuoteContext context)
         {
-            fileName = string.Format(StringTable.GetParameterName(969733), (object)velsaVex.DAL.IQuoteContext.LibPath, (object)fileName);
-            new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969762), (object)DateTime.UtcNow, (object)fileName));
+            fileName = string.Format(StringTable.GetParameterName(969733), IQuoteContext.LibPath, fileName);
+            new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969762), DateTime.UtcNow, fileName));
             // Both collections are replaced before the file is read, so nothing from an earlier
             // exchange survives, even if the file then fails to load.
             CurrentExchange.Lingua.Lista = new List<Lingua>();
@@ -71,10 +71,10 @@ namespace ArticleImport
                     ErrorMessage = ex.Message
                 }.WriteLogEntry();
                 // The closing message is written here too, so every run logs an end.
-                new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969923), (object)DateTime.UtcNow));
+                new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969923), DateTime.UtcNow));
                 return false;
             }
-            new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969923), (object)DateTime.UtcNow));
+            new DataExchangeWriteLog().WriteMessage(string.Format(StringTable.GetParameterName(969923), DateTime.UtcNow));
             return languagesImported && result;
         }
     }

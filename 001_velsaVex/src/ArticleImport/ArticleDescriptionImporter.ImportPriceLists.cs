@@ -23,9 +23,9 @@ namespace ArticleImport
                     velsaVex.DataExchange.DataExchangeWriteLog writeLog = new velsaVex.DataExchange.DataExchangeWriteLog();
                     writeLog.ProcessName = StringTable.GetParameterName(20627);
                     writeLog.RowNumber = new int?(-1);
-                    writeLog.ErrorMessage = string.Format(StringTable.GetParameterName(970006), (object) brand?.Descrizione);
+                    writeLog.ErrorMessage = string.Format(StringTable.GetParameterName(970006), brand?.Descrizione);
                     writeLog.Write();
-                    new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), (object) DateTime.UtcNow));
+                    new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), DateTime.UtcNow));
                 }
                 // The first navigation header of the brand becomes the tree (Albero_Id) of every
                 // list created or updated below.
@@ -35,9 +35,9 @@ namespace ArticleImport
                     velsaVex.DataExchange.DataExchangeWriteLog writeLog = new velsaVex.DataExchange.DataExchangeWriteLog();
                     writeLog.ProcessName = StringTable.GetParameterName(975582);
                     writeLog.RowNumber = new int?(-1);
-                    writeLog.ErrorMessage = string.Format(StringTable.GetParameterName(1026269), (object) brand.Id);
+                    writeLog.ErrorMessage = string.Format(StringTable.GetParameterName(1026269), brand.Id);
                     writeLog.Write();
-                    new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), (object) DateTime.UtcNow));
+                    new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), DateTime.UtcNow));
                 }
                 // Articles are read once, untracked, and reused for both lists and every row.
                 List<velsaVex.Models.Articolo> articles = context.Articoli.Where(a => a.RifBrand_Id == brand.Id).AsNoTracking().ToList();
@@ -58,9 +58,9 @@ namespace ArticleImport
                         velsaVex.DataExchange.DataExchangeWriteLog writeLog = new velsaVex.DataExchange.DataExchangeWriteLog();
                         writeLog.ProcessName = StringTable.GetParameterName(975682);
                         writeLog.RowNumber = new int?(-1);
-                        writeLog.ErrorMessage = string.Format(StringTable.GetParameterName(975707), (object) currencyCode);
+                        writeLog.ErrorMessage = string.Format(StringTable.GetParameterName(975707), currencyCode);
                         writeLog.Write();
-                        new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), (object) DateTime.UtcNow));
+                        new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), DateTime.UtcNow));
                     }
                     velsaVex.Models.Listino priceList = context.Listini.Where(x => x.Descrizione == priceListName && x.RifIdBrand_Id == brand.Id).AsNoTracking().FirstOrDefault();
                     // Records whether a list that already exists differs in tree, type, validity
@@ -201,14 +201,14 @@ namespace ArticleImport
                         // The name holds the list Id, the previous version and the current
                         // version. For example, version 7 gives 6 and 7. With no version, both
                         // values are empty.
-                        string fileName = string.Format(StringTable.GetParameterName(968925), (object) priceList.Id, (object) (brand.LastUpdateVersion.HasValue ? new int?(brand.LastUpdateVersion.GetValueOrDefault() - 1) : new int?()), (object) brand.LastUpdateVersion);
-                        string filePath = string.Format(StringTable.GetParameterName(968948), (object) velsaVex.DAL.IQuoteContext.LibPath, (object) brand.LibraryFolder, (object) fileName);
-                        this.CurrentExchange.WriteXml(filePath, false, "", "", priceListName, null, new Guid?(), false, (string) null);
+                        string fileName = string.Format(StringTable.GetParameterName(968925), priceList.Id, brand.LastUpdateVersion.HasValue ? new int?(brand.LastUpdateVersion.GetValueOrDefault() - 1) : new int?(), brand.LastUpdateVersion);
+                        string filePath = string.Format(StringTable.GetParameterName(968948), velsaVex.DAL.IQuoteContext.LibPath, brand.LibraryFolder, fileName);
+                        this.CurrentExchange.WriteXml(filePath, false, "", "", priceListName, null, new Guid?(), false, null);
                         exportedFiles.Add(filePath);
                     }
                 }
                 // The closing trace is written once, after both lists, with the current UTC time.
-                new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), (object) DateTime.UtcNow));
+                new velsaVex.DataExchange.DataExchangeWriteLog().WriteTrace(string.Format(StringTable.GetParameterName(975497), DateTime.UtcNow));
             }
             catch (Exception ex)
             {

@@ -235,7 +235,7 @@ namespace ArticleImport
             /// </summary>
             internal string FormatColumn(System.Data.DataRow row)
             {
-                return System.Data.DataRowExtensions.Field<string>(row, string.Format(StringTable.GetParameterName(1236962), (object)Index));
+                return System.Data.DataRowExtensions.Field<string>(row, string.Format(StringTable.GetParameterName(1236962), Index));
             }
         }
 

@@ -34,7 +34,7 @@ namespace ArticleImport
       {
         // The first existing node accepted by IsChildOf is reused as it stands, so no second
         // section article or description set is created for it.
-        Navigazione navigazione = ((IEnumerable<Navigazione>) this.CurrentExchange.Navigazione.Lista).Where<Navigazione>(locals.IsChildOf).FirstOrDefault<Navigazione>();
+        Navigazione navigazione = CurrentExchange.Navigazione.Lista.Where<Navigazione>(locals.IsChildOf).FirstOrDefault<Navigazione>();
         if (navigazione == null)
         {
           Articolo articolo = new Articolo()
@@ -76,12 +76,12 @@ namespace ArticleImport
         new DataExchangeWriteLog(processId)
         {
           ProcessName = "GetNavigazioneRecursive",
-          ErrorMessage = string.Format("Table {0} :, Error [{1}], Codice [{2}] - Descrizione [{3}]. Errore: {4}", (object) row.Field<string>("RifCatalogo"), (object) row.Field<string>("Error"), (object) row.Field<string>("Cod"), (object) row.Field<string>("TradDesc"), (object) ex.Message)
+          ErrorMessage = string.Format("Table {0} :, Error [{1}], Codice [{2}] - Descrizione [{3}]. Errore: {4}", row.Field<string>("RifCatalogo"), row.Field<string>("Error"), row.Field<string>("Cod"), row.Field<string>("TradDesc"), ex.Message)
         }.WriteLogEntry();
         new DataExchangeWriteLog()
         {
           ProcessName = "GetNavigazioneRecursive",
-          ErrorMessage = string.Format("Table {0} :, Error [{1}], Codice [{2}] - Descrizione [{3}]. Errore: {4}", (object) row.Field<string>("RifCatalogo"), (object) row.Field<string>("Error"), (object) row.Field<string>("Cod"), (object) row.Field<string>("TradDesc"), (object) ex.Message)
+          ErrorMessage = string.Format("Table {0} :, Error [{1}], Codice [{2}] - Descrizione [{3}]. Errore: {4}", row.Field<string>("RifCatalogo"), row.Field<string>("Error"), row.Field<string>("Cod"), row.Field<string>("TradDesc"), ex.Message)
         }.WriteLogEntry();
         return null;
       }
@@ -171,19 +171,19 @@ namespace ArticleImport
             {
               locals.Description = "por";
             }
-            Lingua lingua = ((IEnumerable<Lingua>) this.CurrentExchange.Lingua.Lista).Where<Lingua>(locals.MatchesLanguage).FirstOrDefault<Lingua>();
+            Lingua lingua = CurrentExchange.Lingua.Lista.Where<Lingua>(locals.MatchesLanguage).FirstOrDefault<Lingua>();
             if (lingua != null)
             {
               // For example, a level 2 row reads the column "Lingua_TRAD_DESCRIPTION_Liv2".
-              string languageDescriptionColumn = string.Format("Lingua_{0}", (object) descriptionColumn);
+              string languageDescriptionColumn = string.Format("Lingua_{0}", descriptionColumn);
               DataRow dataRow = null;
               // Single quotes are doubled so the code stays a literal in the DataTable.Select
               // expression.
-              DataRow[] dataRowArray = table.Select(string.Format("{0} = '{1}'", (object) codeColumn, (object) idSupplier?.Replace("'", "''")));
-              if (dataRowArray != null && ((IEnumerable<DataRow>) dataRowArray).Count<DataRow>() > 0)
+              DataRow[] dataRowArray = table.Select(string.Format("{0} = '{1}'", codeColumn, idSupplier?.Replace("'", "''")));
+              if (dataRowArray != null && dataRowArray.Count<DataRow>() > 0)
               {
                 // Only the first matching row of each sheet supplies the description.
-                dataRow = ((IEnumerable<DataRow>) dataRowArray).First<DataRow>();
+                dataRow = dataRowArray.First<DataRow>();
                 ArticoloDescrizione articoloDescrizione = new ArticoloDescrizione()
                 {
                   DescrizBreve = dataRow.Field<string>(languageDescriptionColumn),

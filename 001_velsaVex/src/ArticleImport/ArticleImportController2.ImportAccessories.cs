@@ -149,7 +149,7 @@ namespace ArticleImport {
                             // Compares references, not ids. Each code resolves to the same object
                             // from the in-memory list or the dictionary, so rows of one group
                             // share one instance and the sweep fires only between groups.
-                            if ((currentArticle != null) && ((object)currentArticle != (object)selectedArticle)) {
+                            if ((currentArticle != null) && (currentArticle != selectedArticle)) {
                                 // Existing links of the previous support article that no row of
                                 // its group matched are marked Cancellato and queued. For example,
                                 // if the database holds accessories A, B and C and the group lists

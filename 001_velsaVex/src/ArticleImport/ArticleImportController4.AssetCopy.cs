@@ -148,7 +148,7 @@ namespace ArticleImport
                                     // the plain log below, so it is written twice.
                                     if (LogDecorator != null)
                                     {
-                                        DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, (string)null, true)
+                                        DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, null, true)
                                         {
                                             ProcessName = StringTable.GetParameterName(993832) + brand.Descrizione,
                                             ErrorID = 5173,
@@ -181,7 +181,7 @@ namespace ArticleImport
                                 {
                                     if (LogDecorator != null)
                                     {
-                                        DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, (string)null, true)
+                                        DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, null, true)
                                         {
                                             ProcessName = StringTable.GetParameterName(993832) + brand.Descrizione,
                                             ErrorID = 5174,
@@ -304,7 +304,7 @@ namespace ArticleImport
                         {
                             if (LogDecorator != null)
                             {
-                                DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, (string)null, true)
+                                DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, null, true)
                                 {
                                     ProcessName = StringTable.GetParameterName(1017616) + brand.Descrizione,
                                     ErrorID = 5175,
@@ -335,7 +335,7 @@ namespace ArticleImport
                         {
                             if (LogDecorator != null)
                             {
-                                DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, (string)null, true)
+                                DataExchangeWriteLog log = new DataExchangeWriteLog(LogDecorator, null, true)
                                 {
                                     ProcessName = StringTable.GetParameterName(1017616) + brand.Descrizione,
                                     ErrorID = 5176,

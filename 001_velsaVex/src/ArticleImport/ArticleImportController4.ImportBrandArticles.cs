@@ -30,19 +30,19 @@ namespace ArticleImport
       brandCapture.brand = brand;
       if (brandCapture.brand == null || context == null)
       {
-        DataExchangeWriteLog logEntry = new DataExchangeWriteLog(exchangeId, (string) null, true);
+        DataExchangeWriteLog logEntry = new DataExchangeWriteLog(exchangeId, null, true);
         logEntry.ErrorID = 2000;
         logEntry.ProcessName = StringTable.GetParameterName(971373);
         logEntry.ErrorMessage = StringTable.GetParameterName(968555);
         logEntry.parameters = brandCapture.brand?.Descrizione == null ? StringTable.GetParameterName(932553) : brandCapture.brand.Descrizione;
         logEntry.Write();
-        new DataExchangeWriteLog(exchangeId, (string) null, true)
+        new DataExchangeWriteLog(exchangeId, null, true)
         {
           ProcessName = StringTable.GetParameterName(971373),
           ErrorID = 4308,
           ErrorMessage = StringTable.GetParameterName(1016905) + (brandCapture.brand == null).ToString() + StringTable.GetParameterName(1016936) + (context == null).ToString()
         }.Write();
-        new DataExchangeWriteLog(exchangeId, (string) null, true)
+        new DataExchangeWriteLog(exchangeId, null, true)
         {
           ErrorID = 20000,
           ProcessName = StringTable.GetParameterName(971373),
@@ -71,7 +71,7 @@ namespace ArticleImport
       int errorCount = 0;
       try
       {
-        new DataExchangeWriteLog(exchangeId, (string) null, false)
+        new DataExchangeWriteLog(exchangeId, null, false)
         {
           ProcessName = StringTable.GetParameterName(1030040),
           ErrorMessage = StringTable.GetParameterName(968555),
@@ -89,7 +89,7 @@ namespace ArticleImport
             DelegateCache.articoloSelector ?? (DelegateCache.articoloSelector = new Func<Articolo, Articolo>(DelegateCache.Selectors.SelectArticolo)));
         // Every link type is loaded regardless of brand; a duplicate key here also aborts the
         // import before any row is processed.
-        IDictionary<string, Allacciamento> allacciamentiMap = ((DbQuery<Allacciamento>) context.Allacciamenti)
+        IDictionary<string, Allacciamento> allacciamentiMap = context.Allacciamenti
           .AsNoTracking()
           .ToDictionary(
             DelegateCache.linkKeySelector ?? (DelegateCache.linkKeySelector = new Func<Allacciamento, string>(DelegateCache.Selectors.LinkKeyOf)),
@@ -169,7 +169,7 @@ namespace ArticleImport
             {
               articoliMap.TryGetValue(rowCodeFilter.rowCode, out articolo);
               if (articolo == null)
-                throw new Exception(string.Format(StringTable.GetParameterName(970657), (object) rowCodeFilter.rowCode, (object) brandCapture.brand.Id));
+                throw new Exception(string.Format(StringTable.GetParameterName(970657), rowCodeFilter.rowCode, brandCapture.brand.Id));
             }
             // When there is no links table, the article row is used as the link row. When there is
             // one and no entry matches the code, TryGetValue sets linkRow to null and no links are
@@ -204,7 +204,7 @@ namespace ArticleImport
               Directory.CreateDirectory(Path.Combine(IQuoteContext.LibPath, StringTable.GetParameterName(5945), brandCapture.brand.LibraryFolder));
               // The report is named after the article's drawing file with its extension replaced;
               // a later import of the same article overwrites it.
-              File.WriteAllLines(Path.Combine(IQuoteContext.LibPath, StringTable.GetParameterName(5945), brandCapture.brand.LibraryFolder, Path.GetFileNameWithoutExtension(articolo.Filedwg) + StringTable.GetParameterName(1017389)), (IEnumerable<string>) report);
+              File.WriteAllLines(Path.Combine(IQuoteContext.LibPath, StringTable.GetParameterName(5945), brandCapture.brand.LibraryFolder, Path.GetFileNameWithoutExtension(articolo.Filedwg) + StringTable.GetParameterName(1017389)), report);
             }
             List<AllacciamentoArticolo> existingLinks;
             // An existing link is marked deleted when none of this row's imported links matches
@@ -227,7 +227,7 @@ namespace ArticleImport
           }
           catch (Exception ex)
           {
-            new DataExchangeWriteLog(exchangeId, (string) null, false)
+            new DataExchangeWriteLog(exchangeId, null, false)
             {
               ProcessName = StringTable.GetParameterName(1030040),
               ErrorMessage = ex.ToString()
@@ -235,7 +235,7 @@ namespace ArticleImport
             // The entry tied to the exchange is written only when an exchange id exists; the entry
             // without an id is always written.
             if (exchangeId.HasValue)
-              new DataExchangeWriteLog(exchangeId, (string) null, true)
+              new DataExchangeWriteLog(exchangeId, null, true)
               {
                 ProcessName = StringTable.GetParameterName(1025851),
                 ErrorID = 5163,
@@ -253,13 +253,13 @@ namespace ArticleImport
       }
       catch (Exception ex)
       {
-        new DataExchangeWriteLog(exchangeId, (string) null, false)
+        new DataExchangeWriteLog(exchangeId, null, false)
         {
           ProcessName = StringTable.GetParameterName(1030040),
           ErrorMessage = ex.ToString()
         }.Write();
         if (exchangeId.HasValue)
-          new DataExchangeWriteLog(exchangeId, (string) null, true)
+          new DataExchangeWriteLog(exchangeId, null, true)
           {
             ProcessName = StringTable.GetParameterName(1025851),
             ErrorID = 5180,
@@ -273,14 +273,14 @@ namespace ArticleImport
         }.Write();
         ++errorCount;
       }
-      new DataExchangeWriteLog(exchangeId, (string) null, false)
+      new DataExchangeWriteLog(exchangeId, null, false)
       {
         ProcessName = StringTable.GetParameterName(1030040),
         ErrorMessage = StringTable.GetParameterName(968594),
         parameters = brandCapture.brand.Descrizione
       }.Write();
       if (exchangeId.HasValue)
-        new DataExchangeWriteLog(exchangeId, (string) null, true)
+        new DataExchangeWriteLog(exchangeId, null, true)
         {
           ErrorID = 20000,
           ProcessName = StringTable.GetParameterName(971373),

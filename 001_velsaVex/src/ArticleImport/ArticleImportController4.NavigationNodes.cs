@@ -22,7 +22,7 @@ namespace ArticleImport
                 {
                     // A null parent compares against a null Parent_Id, so at root level this
                     // matches only top-level nodes.
-                    if (CurrentExchange.Navigazione.Lista.FirstOrDefault(x => x.Parent_Id == (parent != null ? parent.Id as Guid? : null) && x.Articolo.Type == TipoArticolo.Sezione) == null)
+                    if (CurrentExchange.Navigazione.Lista.FirstOrDefault(x => x.Parent_Id == (parent != null ? parent.Id : null) && x.Articolo.Type == TipoArticolo.Sezione) == null)
                     {
                         Articolo art = new Articolo()
                         {

@@ -66,7 +66,7 @@ namespace ArticleImport
                         List<PrezzoListino> prezzi = CurrentExchange.PrezzoListino.Lista.GroupBy(CachedDelegates.Instance.BuildPriceKey).Select(CachedDelegates.Instance.LastPriceOfGroup).ToList();
                         if (prezzi.Count != CurrentExchange.PrezzoListino.Lista.Count)
                         {
-                            new DataExchangeWriteLog(logOwnerId, (string)null, true)
+                            new DataExchangeWriteLog(logOwnerId, null, true)
                             {
                                 ProcessName = StringTable.GetParameterName(1013807),
                                 ErrorMessage = string.Format(StringTable.GetParameterName(1013846), CurrentExchange.PrezzoListino.Lista.Count - prezzi.Count)
@@ -139,7 +139,7 @@ namespace ArticleImport
                                 }
                                 catch (Exception ex)
                                 {
-                                    new DataExchangeWriteLog(logOwnerId, (string)null, true)
+                                    new DataExchangeWriteLog(logOwnerId, null, true)
                                     {
                                         ProcessName = StringTable.GetParameterName(1014088),
                                         ErrorMessage = ex.Message
@@ -151,7 +151,7 @@ namespace ArticleImport
                     }
                     catch (Exception ex)
                     {
-                        new DataExchangeWriteLog(logOwnerId, (string)null, true)
+                        new DataExchangeWriteLog(logOwnerId, null, true)
                         {
                             ProcessName = StringTable.GetParameterName(1013807),
                             ErrorMessage = ex.ToString()
@@ -198,7 +198,7 @@ namespace ArticleImport
             }
             catch (Exception ex)
             {
-                new DataExchangeWriteLog(logOwnerId, (string)null, true)
+                new DataExchangeWriteLog(logOwnerId, null, true)
                 {
                     ProcessName = StringTable.GetParameterName(1014276),
                     ErrorMessage = ex.ToString()

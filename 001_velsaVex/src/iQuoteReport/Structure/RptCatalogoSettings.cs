@@ -225,18 +225,18 @@ namespace iQuoteReport.Structure
                     HasGroupTechnics = readObj.HasGroupTechnics; //nuovo parametro
                     // When the member is absent, this falls back to the enum's zero value, not to
                     // the value read.
-                    OfferCodeField = xml.Contains("OfferCodeField") ? (CodeFieldName)readObj.OfferCodeField : 0;//nuovo parametro - default Codice
+                    OfferCodeField = xml.Contains("OfferCodeField") ? readObj.OfferCodeField : 0;//nuovo parametro - default Codice
                     // When the member is absent, Medium is used, matching the constructor.
-                    PdfImageQuality = xml.Contains("PdfImageQuality") ? (PdfImageQuality)readObj.PdfImageQuality : PdfImageQuality.Medium; //nuovo parametro
+                    PdfImageQuality = xml.Contains("PdfImageQuality") ? readObj.PdfImageQuality : PdfImageQuality.Medium; //nuovo parametro
                     // This line and the next fall back to the enum's zero value when the member is
                     // missing from the text.
-                    PdfTagPosition = xml.Contains("PdfTagPosition") ? (TextAlign)readObj.PdfTagPosition : 0;
-                    PdfTagRotation = xml.Contains("PdfTagRotation") ? (TextRotation)readObj.PdfTagRotation : 0;
+                    PdfTagPosition = xml.Contains("PdfTagPosition") ? readObj.PdfTagPosition : 0;
+                    PdfTagRotation = xml.Contains("PdfTagRotation") ? readObj.PdfTagRotation : 0;
                     // String members copied without a check become null when absent from older
                     // XML.
                     PdfTagColor = readObj.PdfTagColor;
                     // When the member is absent, Bold is used, matching the constructor.
-                    PdfTagFontStyle = xml.Contains("PdfTagFontStyle") ? (System.Drawing.FontStyle)readObj.PdfTagFontStyle : System.Drawing.FontStyle.Bold;
+                    PdfTagFontStyle = xml.Contains("PdfTagFontStyle") ? readObj.PdfTagFontStyle : System.Drawing.FontStyle.Bold;
                     PdfTagFont = readObj.PdfTagFont;
                     PdfTagFontHeight = readObj.PdfTagFontHeight;
                     PdfTagPrefix = readObj.PdfTagPrefix;

@@ -37,7 +37,7 @@ namespace velsaVex.Administration
 			{
 				if (updJobGuid != Guid.Empty)
 				{
-					var controller = new Controllers.JobController((IQuoteContext)null, logName);
+					var controller = new Controllers.JobController(null, logName);
 					controller.RequeueJobInternal(updJobGuid);
 
 				}

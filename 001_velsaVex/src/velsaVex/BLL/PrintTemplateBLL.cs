@@ -598,7 +598,7 @@ namespace velsaVex.BLL
                     // Navigation and key are set together, so each row points back at the header
                     // it was loaded with.
                     riga.RifIdOfferta = offerta;
-                    riga.RifIdOfferta_Id = (riga.RifIdOfferta == null) ? null : (Guid?)offerta.Id;
+                    riga.RifIdOfferta_Id = (riga.RifIdOfferta == null) ? null : offerta.Id;
 
 
 

@@ -200,7 +200,7 @@ namespace velsaVex.BLL
         public Guid? GetLastOfferByCRMID(string crmId, IQuoteContext db)
         {
             var currentOffer = db.OfferteTestata.FirstOrDefault(p => p.CrmId == crmId && p.ArchivedCheckout == null && p.Status != Stato.Cancellato);
-            return (currentOffer == null ? (Guid?)null : currentOffer.Id);
+            return (currentOffer == null ? null : currentOffer.Id);
         }
 
         #endregion

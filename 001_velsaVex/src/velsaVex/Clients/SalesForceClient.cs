@@ -554,7 +554,7 @@ namespace velsaVex.Clients
                     // InvalidCastException, which is logged, and the method returns null. ToObject
                     // then needs each element to convert to a string.
                     var apiResponseString = (JArray)await httpResponseMessage.Content.ReadAsAsync<object>();
-                    var responseString = ((JToken)apiResponseString).ToObject<string[]>();
+                    var responseString = apiResponseString.ToObject<string[]>();
 
                     var exceptionLog1 = new DataExchangeWriteLog();
                     exceptionLog1.ProcessName = "SalesForce GetStatus";

@@ -23,7 +23,7 @@ namespace velsaVex.Controllers
             try {
                 // The query is not executed here. Failures while enumerating it surface at the
                 // caller, not in this catch.
-                return (IQueryable<AllacciamentoArticolo>)db.AllacciamentoArticolo;
+                return db.AllacciamentoArticolo;
             }
             catch (Exception ex) {
 

@@ -71,7 +71,7 @@ namespace velsaVex.Controllers
                 // The connection type is read through the stored article-connection row, not the
                 // passed object. If the row or its connection is not found, nothing is deleted.
                 Guid? allacciamentoId = db.AllacciamentoArticolo.Include(a => a.Allacciamento).FirstOrDefault(a => a.Id == allacciamento.Id)?.Allacciamento?.Id;
-                if (allacciamentoId != null) DeleteConfigurazioni(articoloId, (Guid?)allacciamentoId, LoggedUser, Workgroup);
+                if (allacciamentoId != null) DeleteConfigurazioni(articoloId, allacciamentoId, LoggedUser, Workgroup);
             }
             catch (Exception err) { DataExchange.DataExchangeWriteLog log = new DataExchange.DataExchangeWriteLog() { ErrorID = 5686, ErrorMessage = err.Message }; log.WriteLogEntry(); }
         }

@@ -55,8 +55,8 @@ namespace velsaVex.Controllers
         {
             anagrafica.Workgroup = null;
             anagrafica.Tenant = null;
-            anagrafica.Workgroup_Id = ambito == AmbitoImportAnagrafica.Workgroup ? (Guid?)workgroupId : null;
-            anagrafica.Tenant_Id = ambito == AmbitoImportAnagrafica.Tenant ? (Guid?)context.CurrentTenant.Id : null;
+            anagrafica.Workgroup_Id = ambito == AmbitoImportAnagrafica.Workgroup ? workgroupId : null;
+            anagrafica.Tenant_Id = ambito == AmbitoImportAnagrafica.Tenant ? context.CurrentTenant.Id : null;
             banche.ForEach(b => b.Anagrafica = anagrafica);
             contatti.ForEach(c => c.Anagrafica = anagrafica);
             indirizzi.ForEach(i => i.Anagrafica = anagrafica);

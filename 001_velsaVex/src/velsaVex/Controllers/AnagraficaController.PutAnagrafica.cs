@@ -86,7 +86,7 @@ namespace velsaVex.Controllers
 				// Banche
 				var bankInsert = new List<AnagraficaBanca>();
 				var bankDelete = new List<AnagraficaBanca>();
-				foreach (var item in (updated.Entity as Anagrafica).Banche)
+				foreach (var item in updated.Entity.Banche)
 				{
 					if (item == null || record.Banche == null) continue;
 
@@ -94,7 +94,7 @@ namespace velsaVex.Controllers
 
 					if (entryItems.Count() > 0)
 					{
-						var entryItem = (AnagraficaBanca)entryItems.First();
+						var entryItem = entryItems.First();
 						item.Abi = entryItem.Abi;
 						item.Annotazioni = entryItem.Annotazioni;
 						item.Cab = entryItem.Cab;
@@ -130,7 +130,7 @@ namespace velsaVex.Controllers
 					{
 						if (entryItem == null) continue;
 
-						if ((updated.Entity as Anagrafica).Banche.Where(x => x.Id == entryItem.Id).Count() == 0)
+						if (updated.Entity.Banche.Where(x => x.Id == entryItem.Id).Count() == 0)
 						{
 							if (entryItem.RifCountry != null)
 							{
@@ -148,19 +148,19 @@ namespace velsaVex.Controllers
 				foreach (var item in bankInsert)
 				{
 					item.Anagrafica = null;
-					(updated.Entity as Anagrafica).Banche.Add(item);
+					updated.Entity.Banche.Add(item);
 				}
 
 				foreach (var item in bankDelete)
 				{
-					(updated.Entity as Anagrafica).Banche.Remove(item);
+					updated.Entity.Banche.Remove(item);
 					db.Set<AnagraficaBanca>().Remove(item);
 				}
 
 				// Indirizzi
 				var indInsert = new List<AnagraficaIndirizzo>();
 				var indDelete = new List<AnagraficaIndirizzo>();
-				foreach (var item in (updated.Entity as Anagrafica).Indirizzi)
+				foreach (var item in updated.Entity.Indirizzi)
 				{
 					if (item == null || record.Indirizzi == null) continue;
 
@@ -168,7 +168,7 @@ namespace velsaVex.Controllers
 
 					if (entryItems.Count() > 0)
 					{
-						var entryItem = (AnagraficaIndirizzo)entryItems.First();
+						var entryItem = entryItems.First();
 						item.Annotazioni = entryItem.Annotazioni;
 						item.Cap = entryItem.Cap;
 						item.Indirizzo = entryItem.Indirizzo;
@@ -199,7 +199,7 @@ namespace velsaVex.Controllers
 					{
 						if (entryItem == null) continue;
 
-						if ((updated.Entity as Anagrafica).Indirizzi.Where(x => x.Id == entryItem.Id).Count() == 0)
+						if (updated.Entity.Indirizzi.Where(x => x.Id == entryItem.Id).Count() == 0)
 						{
 							if (entryItem.RifCountry != null)
 							{
@@ -217,19 +217,19 @@ namespace velsaVex.Controllers
 				foreach (var item in indInsert)
 				{
 					item.Anagrafica = null;
-					(updated.Entity as Anagrafica).Indirizzi.Add(item);
+					updated.Entity.Indirizzi.Add(item);
 				}
 
 				foreach (var item in indDelete)
 				{
-					(updated.Entity as Anagrafica).Indirizzi.Remove(item);
+					updated.Entity.Indirizzi.Remove(item);
 					db.Set<AnagraficaIndirizzo>().Remove(item);
 				}
 
 				// Contatti
 				var contInsert = new List<AnagraficaContatto>();
 				var contDelete = new List<AnagraficaContatto>();
-				foreach (var item in (updated.Entity as Anagrafica).Contatti)
+				foreach (var item in updated.Entity.Contatti)
 				{
 					if (item == null || record.Contatti == null) continue;
 
@@ -237,7 +237,7 @@ namespace velsaVex.Controllers
 
 					if (entryItems.Count() > 0)
 					{
-						var entryItem = (AnagraficaContatto)entryItems.First();
+						var entryItem = entryItems.First();
 						item.Annotazioni = entryItem.Annotazioni;
 						item.Cellulare = entryItem.Cellulare;
 						item.Email = entryItem.Email;
@@ -257,7 +257,7 @@ namespace velsaVex.Controllers
 					{
 						if (entryItem == null) continue;
 
-						if ((updated.Entity as Anagrafica).Contatti.Where(x => x.Id == entryItem.Id).Count() == 0)
+						if (updated.Entity.Contatti.Where(x => x.Id == entryItem.Id).Count() == 0)
 						{
 							contInsert.Add(entryItem);
 						}
@@ -267,12 +267,12 @@ namespace velsaVex.Controllers
 				foreach (var item in contInsert)
 				{
 					item.Anagrafica = null;
-					(updated.Entity as Anagrafica).Contatti.Add(item);
+					updated.Entity.Contatti.Add(item);
 				}
 
 				foreach (var item in contDelete)
 				{
-					(updated.Entity as Anagrafica).Contatti.Remove(item);
+					updated.Entity.Contatti.Remove(item);
 					db.Set<AnagraficaContatto>().Remove(item);
 				}
 
@@ -282,7 +282,7 @@ namespace velsaVex.Controllers
 				}
 				record.OffertaTestataTemplate = null;
 
-				(updated.Entity as Anagrafica).OffertaTestataTemplate_Id = record.OffertaTestataTemplate_Id;
+				updated.Entity.OffertaTestataTemplate_Id = record.OffertaTestataTemplate_Id;
 
 				updated.State = EntityState.Modified;
 

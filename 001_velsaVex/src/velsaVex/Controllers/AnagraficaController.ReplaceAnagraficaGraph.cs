@@ -48,10 +48,10 @@ namespace velsaVex.Controllers
                 // neither Workgroup nor Tenant clears both. When the flag is false, the existing
                 // scope is kept.
                 aAnagraficaTarget.Workgroup_Id = (ambitoImport == AmbitoImportAnagrafica.Workgroup)
-                    ? (Guid?)currentWorkgroupId : null;
+                    ? currentWorkgroupId : null;
 
                 aAnagraficaTarget.Tenant_Id = (ambitoImport == AmbitoImportAnagrafica.Tenant)
-                    ? (Guid?)db.CurrentTenant.Id : null;
+                    ? db.CurrentTenant.Id : null;
             }
 
             // === Collezioni figlie ===

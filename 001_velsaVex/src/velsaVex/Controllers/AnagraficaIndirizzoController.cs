@@ -35,11 +35,11 @@ namespace velsaVex.Controllers
 				// Id leaves both the reference and its foreign key null.
 				if (record.Anagrafica != null)
 				record.Anagrafica = db.Anagrafiche.FirstOrDefault(e => e.Id == record.Anagrafica.Id);
-				record.Anagrafica_Id = record.Anagrafica != null ? record.Anagrafica.Id : (Guid?) null;
+				record.Anagrafica_Id = record.Anagrafica != null ? record.Anagrafica.Id : null;
 
 				if (record.RifCountry != null)
 				record.RifCountry = db.Countries.FirstOrDefault(e => e.Id == record.RifCountry.Id);
-				record.RifCountry_Id = record.RifCountry != null ? record.RifCountry.Id : (Guid?) null;
+				record.RifCountry_Id = record.RifCountry != null ? record.RifCountry.Id : null;
 
 				var current = db.Entry(record);
 				// An untracked record is not saved as sent; the stored row is loaded and receives
@@ -99,11 +99,11 @@ namespace velsaVex.Controllers
 
 				if (record.Anagrafica != null)
 				record.Anagrafica = db.Anagrafiche.FirstOrDefault(e => e.Id == record.Anagrafica.Id);
-				record.Anagrafica_Id = record.Anagrafica != null ? record.Anagrafica.Id : (Guid?) null;
+				record.Anagrafica_Id = record.Anagrafica != null ? record.Anagrafica.Id : null;
 
 				if (record.RifCountry != null)
 				record.RifCountry = db.Countries.FirstOrDefault(e => e.Id == record.RifCountry.Id);
-				record.RifCountry_Id = record.RifCountry != null ? record.RifCountry.Id : (Guid?) null;
+				record.RifCountry_Id = record.RifCountry != null ? record.RifCountry.Id : null;
 
 
 				if (!ModelState.IsValid)

@@ -33,12 +33,12 @@ namespace velsaVex.Controllers
                     var letto = new Listino
                     {
                         Descrizione = riga.Field<string>("Descrizione"),
-                        DataValidita = string.IsNullOrWhiteSpace(riga.Field<string>("DataValidita")) ? (DateTime?)null : Convert.ToDateTime(riga.Field<string>("DataValidita")),
+                        DataValidita = string.IsNullOrWhiteSpace(riga.Field<string>("DataValidita")) ? null : Convert.ToDateTime(riga.Field<string>("DataValidita")),
                         Class = riga.Field<string>("Class"),
                     };
                     listini.ImportaListinoLetto(BrandId, letto, riga.Field<string>("Valuta"),
                         prezzi.Where(p => p.Field<string>("ListinoDescrizione") == letto.Descrizione)
-                              .Select(p => new KeyValuePair<string, double?>(p.Field<string>("Articolo"), string.IsNullOrWhiteSpace(p.Field<string>("Prezzo")) ? (double?)null : Convert.ToDouble(p.Field<string>("Prezzo")))),
+                              .Select(p => new KeyValuePair<string, double?>(p.Field<string>("Articolo"), string.IsNullOrWhiteSpace(p.Field<string>("Prezzo")) ? null : Convert.ToDouble(p.Field<string>("Prezzo")))),
                         AggiornaEsistenti, WorkGroupID);
                 }
                 ThreadManagerController.CompleteThread(ThreadId, true);

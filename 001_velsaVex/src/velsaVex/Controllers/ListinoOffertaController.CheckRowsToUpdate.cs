@@ -133,7 +133,7 @@ namespace velsaVex.Controllers {
                                 // With only a cost list, the list price is rebuilt from cost and
                                 // the kept margin: cost 60 with a 40% margin gives 60 / (1 - 0.4)
                                 // = 100. A margin of 100 divides by zero.
-                                if (ListinoNew.Listino == null && ListinoNew.ListinoCosto != null) Riga.ImportoListino = Riga.ImportoAcquisto / (1 - ((Nullable<double>)(MargineAcquisto / 100)));
+                                if (ListinoNew.Listino == null && ListinoNew.ListinoCosto != null) Riga.ImportoListino = Riga.ImportoAcquisto / (1 - MargineAcquisto / 100);
                                 else if (ListinoNew.Listino != null) {
                                     // With only a sales list, cost is taken back from the list
                                     // price by the same margin: list 100 with a 40% margin gives

@@ -167,7 +167,7 @@ namespace velsaVex.Controllers
                         var rows = new List<OffertaRiga>();
 
                         rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                       }
 
                       else
@@ -212,7 +212,7 @@ namespace velsaVex.Controllers
                       var rows = new List<OffertaRiga>();
 
                       rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                      newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                      newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                     }
 
                     else
@@ -249,16 +249,16 @@ namespace velsaVex.Controllers
                     {
                       if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
-                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ });
+                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ });
                       }
                       else
                       {
-                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
+                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
                       }
                     }
                     else
                     {
-                      locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
+                      locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
                     }
                     
                     newRigaOfferta.SetLocations(locationsC);
@@ -391,7 +391,7 @@ namespace velsaVex.Controllers
                         var rows = new List<OffertaRiga>();
 
                         rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                       }
 
                       else
@@ -437,7 +437,7 @@ namespace velsaVex.Controllers
                       var rows = new List<OffertaRiga>();
 
                       rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                      newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                      newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                     }
 
                     else
@@ -475,16 +475,16 @@ namespace velsaVex.Controllers
                     {
                       if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
-                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ });
+                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ });
                       }
                       else
                       {
-                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
+                        locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
                       }
                     }
                     else
                     {
-                      locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
+                      locationsC.Add(new Location() { Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ });
                     }
 
                     newRigaOfferta.SetLocations(locationsC);
@@ -625,7 +625,7 @@ namespace velsaVex.Controllers
                           var rows = new List<OffertaRiga>();
 
                           rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                          newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                          newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                         }
                         else
                         {
@@ -670,7 +670,7 @@ namespace velsaVex.Controllers
                         var rows = new List<OffertaRiga>();
 
                         rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                       }
                       else
                       {
@@ -722,16 +722,16 @@ namespace velsaVex.Controllers
                     {
                       if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
-                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
+                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : null) : Stato.Nascosto, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                       }
                       else
                       {
-                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
+                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                       }
                     }
                     else
                     {
-                      locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
+                      locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                     }
 
                     newRigaOfferta.SetLocations(locationsC);
@@ -776,11 +776,11 @@ namespace velsaVex.Controllers
 
                         if (riga.PlaceAccessoriesRelative && rigaCad != null)
                         {
-                          locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
+                          locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                         }
                         else
                         {
-                          locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
+                          locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.XpModular });
                         }
 
 
@@ -919,7 +919,7 @@ namespace velsaVex.Controllers
                           var rows = new List<OffertaRiga>();
 
                           rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                          newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                          newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                         }
                         else
                         {
@@ -963,7 +963,7 @@ namespace velsaVex.Controllers
                         var rows = new List<OffertaRiga>();
 
                         rows.Add(new OffertaRiga() { Tipo = rigainterna.Type, RifArticolo = new Articolo { Id = artId }, Quantita = rigainterna.Quantity });
-                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                        newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                       }
                       else
                       {
@@ -1017,16 +1017,16 @@ namespace velsaVex.Controllers
                     {
                       if (rigainterna.Type.IsAccessory() && rigaCad != null)
                       {
-                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
+                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : null) : Stato.Nascosto, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                       }
                       else
                       {
-                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
+                        locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                       }
                     }
                     else
                     {
-                      locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : (Stato?)null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
+                      locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, Stato = rigainterna.CADVisibility ? (rigainterna.Mirror ? Stato.Specchiato : null) : Stato.Nascosto, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                     }
 
 
@@ -1075,11 +1075,11 @@ namespace velsaVex.Controllers
 
                           if (riga.PlaceAccessoriesRelative && rigaCad != null)
                           {
-                            locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
+                            locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigaCad.X + rigainterna.X, Y = rigaCad.Y + rigainterna.Y, Z = rigaCad.Z + rigainterna.Z, Rotation = rigaCad.RotationZ + rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                           }
                           else
                           {
-                            locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : (Stato?)null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
+                            locationsC.Add(new Location() { FileCAD = fileExist ? String.Format("{0}/{1}", rigainterna.Brand.ToBrandDescritpion(), rigainterna.FileCad) : null, TipoLocation = Enums.TipoLocation.HiddenItem, Stato = rigainterna.Mirror ? Stato.Specchiato : null, X = rigainterna.X, Y = rigainterna.Y, Z = rigainterna.Z, Rotation = rigainterna.RotationZ, ConfiguratorType = Enums.Configurators.Therma });
                           }
 
 
@@ -1171,7 +1171,7 @@ namespace velsaVex.Controllers
                       var rows = new List<OffertaRiga>();
 
                       rows.Add(new OffertaRiga() { Tipo = mCodeDetail.Type, RifArticolo = new Articolo { Id = artId }, Quantita = mCodeDetail.Quantity });
-                      newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, (Guid?)null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
+                      newRigaOfferta = BuildOfferRow(tenantValute, OffertaTestataId, null, UserId, rows, referenceRowForNewRow, ChildState, FileDwg, false);
                     }
                     else
                     {
@@ -1224,16 +1224,16 @@ namespace velsaVex.Controllers
                         {
                           if (detailInternal.Type.IsAccessory() && rigacollegata != null)
                           {
-                            locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : (Stato?)null, X = rigacollegata.X + detailInternal.X, Y = rigacollegata.Y + detailInternal.Y, Z = rigacollegata.Z + detailInternal.Z, Rotation = rigacollegata.RotationZ + detailInternal.RotationZ });
+                            locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : null, X = rigacollegata.X + detailInternal.X, Y = rigacollegata.Y + detailInternal.Y, Z = rigacollegata.Z + detailInternal.Z, Rotation = rigacollegata.RotationZ + detailInternal.RotationZ });
                           }
                           else
                           {
-                            locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : (Stato?)null, X = detailInternal.X, Y = detailInternal.Y, Z = detailInternal.Z, Rotation = detailInternal.RotationZ });
+                            locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : null, X = detailInternal.X, Y = detailInternal.Y, Z = detailInternal.Z, Rotation = detailInternal.RotationZ });
                           }
                         }
                         else
                         {
-                          locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : (Stato?)null, X = detailInternal.X, Y = detailInternal.Y, Z = detailInternal.Z, Rotation = detailInternal.RotationZ });
+                          locations.Add(new Location() { MCodeDetail = new MCodeDetail() { Codice = detailInternal.Code, FileCad = detailInternal.FileCad, TipoRiga = detailInternal.Type, Brand = detailInternal.Brand != BrandName.NotInList ? detailInternal.Brand.ToBrandDescritpion() : detailInternal.BrandNameFromTxt }, Stato = detailInternal.Mirror ? Stato.Specchiato : null, X = detailInternal.X, Y = detailInternal.Y, Z = detailInternal.Z, Rotation = detailInternal.RotationZ });
                         }
                       }
 

@@ -78,7 +78,7 @@ namespace velsaVex.Controllers
 
                         try
                         {
-                            returnValue = (int)db.SaveChanges();
+                            returnValue = db.SaveChanges();
                             return 2;
                         }
                         catch (Exception ex)

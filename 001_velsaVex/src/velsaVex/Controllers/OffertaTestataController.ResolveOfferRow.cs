@@ -69,7 +69,7 @@ public partial class OffertaTestataController : ControllerBase<OffertaTestata>
             // CambioValuta / RapportoUnita further down works out to 1 and leaves amounts
             // unchanged.
             if (CambioValuta == null)
-                CambioValuta = (double?)(exist.RifIdOfferta.Valuta?.RapportoUnita ?? 1.0);
+                CambioValuta = exist.RifIdOfferta.Valuta?.RapportoUnita ?? 1.0;
 
 
             // Zone and configuration rows skip every refresh and count as returned even when

@@ -26,7 +26,7 @@ namespace velsaVex.Controllers
 					p => new
 					{
 						Id = p.Id,
-						ParentId = p.Parent != null ? (Guid?)p.Parent.Id : (Guid?)null,
+						ParentId = p.Parent != null ? p.Parent.Id : (Guid?)null,
 					}
 				).ToList();
 

@@ -93,7 +93,7 @@ namespace velsaVex.Controllers
                 return null;
             }
             List<OffertaRiga> righe = new List<OffertaRiga>();
-            Guid? zona = zonaId == Guid.Empty ? (Guid?)null : zonaId;
+            Guid? zona = zonaId == Guid.Empty ? null : zonaId;
             string file = isCad ? fileDwg ?? "" : "";
             if (IQuoteContext.UseNewGetRowsFast)
                 LoadOfferRows2(zona, file, TipoCad.Indefinito, idOfferta, true, false, isCad, true, ref righe, false, false);

@@ -123,7 +123,7 @@ namespace velsaVex.Controllers
 
                 if (CheckOnlyCode) return (int)TemplateActionResult.OnlyCodeUniqueness;
 
-                var Offerta2 =  CreateOffer(UtenteId, null, OffertaTestataId == Guid.Empty ? (Guid?)null : OffertaTestataId, false, true, false, null, null, true, null, null);
+                var Offerta2 =  CreateOffer(UtenteId, null, OffertaTestataId == Guid.Empty ? null : OffertaTestataId, false, true, false, null, null, true, null, null);
                 if (Offerta2 != null)
                 {
                     Offerta2.Codice = Descrizione;

@@ -27,7 +27,7 @@ namespace velsaVex.Controllers
         {
             Func<StatisticItem, DateTime> data = filterDateType == FilterDateType.OfferCreateDate ? s => s.OfferCreateDate
                 : filterDateType == FilterDateType.OfferModDate ? s => s.OfferModDate
-                : filterDateType == FilterDateType.RowCreateDate ? (Func<StatisticItem, DateTime>)(s => s.RowCreateDate) : s => s.RowModDate;
+                : filterDateType == FilterDateType.RowCreateDate ? (s => s.RowCreateDate) : s => s.RowModDate;
             var items = db.StatisticItems.Where(s => s.CurrencyId == currencyId && (brandId == null || s.BrandId == brandId)
                     && (itemId == null || s.ItemId == itemId) && (countryId == null || s.CountryId == countryId)).ToList()
                 .Where(s => (startDate == null || data(s) >= startDate) && (endDate == null || data(s) <= endDate)).ToList();

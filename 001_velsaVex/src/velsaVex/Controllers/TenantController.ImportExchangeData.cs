@@ -99,7 +99,7 @@ namespace velsaVex.Controllers
                                         var genericType = tipoLista.GetGenericArguments()[0];
                                         List<PropertyInfo> properti = genericType.GetProperties().ToList();
 
-                                        foreach (var obj2 in d as IList)
+                                        foreach (var obj2 in d)
                                         {
                                             if (obj2 is velsaVex.Models.Brand && (obj2 as velsaVex.Models.Brand).Descrizione.Equals("Iper", StringComparison.OrdinalIgnoreCase))
                                             {

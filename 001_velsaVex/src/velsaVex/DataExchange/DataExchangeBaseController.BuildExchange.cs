@@ -102,14 +102,14 @@ namespace velsaVex.DataExchange
                 bool find = false;
                 void ricerca(Navigazione current)
                 {
-                    if (((Navigazione)current).Articolo.Id == ((Navigazione)obj).Next.Id)
+                    if (current.Articolo.Id == ((Navigazione)obj).Next.Id)
                     {
                         find = true;
                     }
                 }
                 void primo(Navigazione current)
                 {
-                    if (((Navigazione)current).Articolo.Id == ((Navigazione)obj).Articolo.Id)
+                    if (current.Articolo.Id == ((Navigazione)obj).Articolo.Id)
                     {
                         find = true;
                     }

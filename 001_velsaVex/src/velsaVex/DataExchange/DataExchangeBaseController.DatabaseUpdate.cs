@@ -242,7 +242,7 @@ namespace velsaVex.DataExchange
                                 (obj is PreferenzeLegendaAllacciamenti && property.Name.Equals("__$update_mask")))
                             {
                                 tenantIdDbg = (property.Name.Equals("TenantId")) ? tenantId : GetEntityId(property.GetValue(obj));
-                                insert.Parameters["@" + property.Name + "Dbg"].SqlValue = (tenantIdDbg != null) ? (object)tenantIdDbg : DBNull.Value;
+                                insert.Parameters["@" + property.Name + "Dbg"].SqlValue = (tenantIdDbg != null) ? tenantIdDbg : DBNull.Value;
 
                             }
                             else
@@ -307,7 +307,7 @@ namespace velsaVex.DataExchange
                                 (obj is PreferenzeLegendaAllacciamenti && property.Name.Equals("__$update_mask")))
                             {
                                 tenantIdDbg = GetEntityId(property.GetValue(obj));
-                                update.Parameters["@" + property.Name + "Dbg"].SqlValue = (tenantIdDbg != null) ? (object)tenantIdDbg : DBNull.Value;
+                                update.Parameters["@" + property.Name + "Dbg"].SqlValue = (tenantIdDbg != null) ? tenantIdDbg : DBNull.Value;
                             }
                             else
                             {

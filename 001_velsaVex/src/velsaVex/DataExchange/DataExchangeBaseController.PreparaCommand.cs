@@ -133,14 +133,14 @@ namespace velsaVex.DataExchange
                                     // value, DBNull is bound and the column is written as NULL.
                                     if ((p.Name.IndexOf("Attributes", StringComparison.OrdinalIgnoreCase) > -1) || (ExportColumnNames.Contains(p.Name) || (!(obj.GetType().Name.Equals("Configuratore") || obj.GetType().Name.Equals("Servizio") || obj.GetType().Name.Equals("Risorsa") || obj.GetType().Name.Equals("CalcoloPrezzoMisto")) && p.Name.Equals("Id")) || (obj.GetType().Name.Equals("MenuVoce") && p.Name.Equals("Id")) || ((obj is Informazione) && p.Name.Equals("InformazioneAttributeID")) || ((obj is ValoreLocalizzatoDescrizione) && (p.Name.Equals("ValoreLocalizzatoDescrizioneAttributeId"))) || ((obj is PreferenzeLegendaAllacciamenti) && (p.Name.Equals("GestioneLegendaAllacciamentiID")))))
                                     {
-                                        var id = GetEntityId(p.GetValue(obj as Object));
+                                        var id = GetEntityId(p.GetValue(obj));
                                         myCommand.Parameters.Add(String.Format("@{0}", p.Name), id.HasValue ? (object)id : System.DBNull.Value);
                                     }
                                     else
                                     {
                                         if (p.PropertyType.Name.Equals("Byte[]"))
                                         {
-                                            var file = (p.GetValue(obj as Object) as Byte[]);
+                                            var file = (p.GetValue(obj) as Byte[]);
                                             // A size of -1 binds the bytes as varbinary(max), so
                                             // large files are not truncated.
                                             dynamic param = myCommand.Parameters.Add("@" + p.Name, SqlDbType.VarBinary, -1);
@@ -151,7 +151,7 @@ namespace velsaVex.DataExchange
 
                                             // SqlParameter infers the SQL type from the runtime
                                             // type of the value.
-                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj as Object) ?? System.DBNull.Value)));
+                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj) ?? System.DBNull.Value)));
                                         }
                                     }
                                 }
@@ -181,20 +181,20 @@ namespace velsaVex.DataExchange
                                     // through GetEntityId.
                                     if ((p.Name.IndexOf("Attributes", StringComparison.OrdinalIgnoreCase) > -1) || (ExportColumnNames.Contains(p.Name)) || (!(obj.GetType().Name.Equals("Configuratore") || obj.GetType().Name.Equals("Servizio") || obj.GetType().Name.Equals("Risorsa") || obj.GetType().Name.Equals("CalcoloPrezzoMisto")) && p.Name.Equals("Id")) || (obj.GetType().Name.Equals("MenuVoce") && p.Name.Equals("Id")) || ((obj is Informazione) && p.Name.Equals("InformazioneAttributeID")) || ((obj is ValoreLocalizzatoDescrizione) && (p.Name.Equals("ValoreLocalizzatoDescrizioneAttributeId"))) || ((obj is PreferenzeLegendaAllacciamenti) && (p.Name.Equals("GestioneLegendaAllacciamentiID"))))
                                     {
-                                        var id = GetEntityId(p.GetValue(obj as Object));
+                                        var id = GetEntityId(p.GetValue(obj));
                                         myCommand.Parameters.Add(String.Format("@{0}", p.Name), id.HasValue ? (object)id : System.DBNull.Value);
                                     }
                                     else
                                     {
                                         if (p.PropertyType.Name.Equals("Byte[]"))
                                         {
-                                            var file = (p.GetValue(obj as Object) as Byte[]);
+                                            var file = (p.GetValue(obj) as Byte[]);
                                             dynamic param = myCommand.Parameters.Add("@" + p.Name, SqlDbType.VarBinary, -1);
                                             param.Value = (object)file ?? System.DBNull.Value;
                                         }
                                         else
                                         {
-                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj as Object) ?? System.DBNull.Value)));
+                                            myCommand.Parameters.Add(new SqlParameter("@" + p.Name, (p.GetValue(obj) ?? System.DBNull.Value)));
                                         }
                                     }
                                 }

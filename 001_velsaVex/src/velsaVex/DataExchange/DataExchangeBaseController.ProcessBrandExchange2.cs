@@ -108,7 +108,7 @@ namespace velsaVex.DataExchange
                 {
                     if (idStoricoImportCSV != null)
                     {
-                        new DataExchangeWriteLog(idStoricoImportCSV, (string)null, true) { ProcessName = ResourceStrings.StringTable.GetParameterName(996250) + b.Descrizione, ErrorID = 5150, ErrorMessage = ex.Message }.AddNew();
+                        new DataExchangeWriteLog(idStoricoImportCSV, null, true) { ProcessName = ResourceStrings.StringTable.GetParameterName(996250) + b.Descrizione, ErrorID = 5150, ErrorMessage = ex.Message }.AddNew();
                     }
                     new DataExchangeWriteLog() { ProcessName = ResourceStrings.StringTable.GetParameterName(996250) + b.Descrizione, ErrorID = 5150, ErrorMessage = ex.Message }.AddNew();
                     throw new Exception(ex.Message);
@@ -136,7 +136,7 @@ namespace velsaVex.DataExchange
                 {
                     if (idStoricoImportCSV != null)
                     {
-                        new DataExchangeWriteLog(idStoricoImportCSV, (string)null, true) { ProcessName = "Load XML Brand Structure: ", RowNumber = 5151, ErrorMessage = ex.Message }.AddNew();
+                        new DataExchangeWriteLog(idStoricoImportCSV, null, true) { ProcessName = "Load XML Brand Structure: ", RowNumber = 5151, ErrorMessage = ex.Message }.AddNew();
                     }
                     new DataExchangeWriteLog() { ProcessName = "Load XML Brand Structure: ", RowNumber = 5151, ErrorMessage = ex.Message }.AddNew();
                     throw new Exception(ex.Message);
@@ -179,7 +179,7 @@ namespace velsaVex.DataExchange
                 {
                     if (idStoricoImportCSV != null)
                     {
-                        new DataExchangeWriteLog(idStoricoImportCSV, (string)null, true) { ProcessName = "Create XML Brand Navigation structure: " + b.Descrizione, ErrorID = 5152, ErrorMessage = ex.Message }.AddNew();
+                        new DataExchangeWriteLog(idStoricoImportCSV, null, true) { ProcessName = "Create XML Brand Navigation structure: " + b.Descrizione, ErrorID = 5152, ErrorMessage = ex.Message }.AddNew();
                     }
                     new DataExchangeWriteLog() { ProcessName = "Create XML Brand Navigation structure: " + b.Descrizione, ErrorID = 5152, ErrorMessage = ex.Message }.AddNew();
                     throw new Exception(ex.Message);
@@ -207,7 +207,7 @@ namespace velsaVex.DataExchange
                 {
                     if (idStoricoImportCSV != null)
                     {
-                        new DataExchangeWriteLog(idStoricoImportCSV, (string)null, true) { ProcessName = ResourceStrings.StringTable.GetParameterName(996034) + b.Descrizione, ErrorID = 5153, ErrorMessage = ex.Message }.AddNew();
+                        new DataExchangeWriteLog(idStoricoImportCSV, null, true) { ProcessName = ResourceStrings.StringTable.GetParameterName(996034) + b.Descrizione, ErrorID = 5153, ErrorMessage = ex.Message }.AddNew();
                     }
                     new DataExchangeWriteLog() { ProcessName = ResourceStrings.StringTable.GetParameterName(996034) + b.Descrizione, ErrorID = 5153, ErrorMessage = ex.Message }.AddNew();
                     throw new Exception(ex.Message);
@@ -247,7 +247,7 @@ namespace velsaVex.DataExchange
                             returnCode++;
                             if (idStoricoImportCSV != null)
                             {
-                                new DataExchangeWriteLog(idStoricoImportCSV, (string)null, true) { ProcessName = "Load PriceList XML Structure: " + file, ErrorID = 5154, ErrorMessage = ex.Message }.AddNew();
+                                new DataExchangeWriteLog(idStoricoImportCSV, null, true) { ProcessName = "Load PriceList XML Structure: " + file, ErrorID = 5154, ErrorMessage = ex.Message }.AddNew();
                             }
 
                             new DataExchangeWriteLog() { ProcessName = "Load PriceList XML Structure: " + file, ErrorID = 5154, ErrorMessage = ex.Message }.AddNew();
@@ -270,7 +270,7 @@ namespace velsaVex.DataExchange
             {
                 if (idStoricoImportCSV != null)
                 {
-                    new DataExchangeWriteLog(idStoricoImportCSV, (string)null, true) { ProcessName = ".xlsx", ErrorID = 5751, ErrorMessage = ex.ToString() }.AddNew();
+                    new DataExchangeWriteLog(idStoricoImportCSV, null, true) { ProcessName = ".xlsx", ErrorID = 5751, ErrorMessage = ex.ToString() }.AddNew();
                 }
 
                 new DataExchangeWriteLog() { ProcessName = ".xlsx", ErrorID = 5751, ErrorMessage = ex.ToString() }.AddNew();

@@ -45,7 +45,7 @@ namespace velsaVex.DataExchange
                 if(unitaMisura == null)
                     throw new Exception(string.Format("load UnitaMisura failed on proprieta Id {0}", idToLoad));
                 
-                Guid? idGrandezza = unitaMisura.Grandezza == null ? null : (Guid?)unitaMisura.Grandezza.Id;
+                Guid? idGrandezza = unitaMisura.Grandezza == null ? null : unitaMisura.Grandezza.Id;
                 if(!ImportQuantity(idGrandezza, context))
                     throw new Exception(string.Format("load Grandezza failed on Grandezza Id {0}", idGrandezza));
 
@@ -128,7 +128,7 @@ namespace velsaVex.DataExchange
                 foreach (ValoreAmmissibileProprieta vap in context.ValoriAmmissibiliProprieta.Include(x => x.StrValue).Include(x => x.Proprieta).
                     Where(x => x.Proprieta != null && x.Proprieta.Id == idToLoad).ToList())
                 {
-                    Guid? propId = vap.StrValue == null? null : (Guid?)vap.StrValue.Id;
+                    Guid? propId = vap.StrValue == null? null : vap.StrValue.Id;
                     if (!ImportValoreLocalizzato(propId, context))
                         throw new Exception(string.Format("load proprietaDescrizione failed on proprieta Id {0}", propId));
                     CurrentExchange.ValoreAmmissibileProprieta.Lista.Add(vap);

@@ -146,8 +146,8 @@ namespace velsaVex.DataExchange
                         // unknown size.
                         if (threadId != null && (size * percentMultiplier) != 0.0)
                         {
-                            ThreadManagerController.UpdateMainProgress(threadId, (double)initialProgress + ((double)bytesReadTotal / (double)size) * percentMultiplier);
-                            bool isStopped = ThreadManagerController.UpdateMinorProgress(threadId, ((double)bytesReadTotal / (double)size) * 100.0);
+                            ThreadManagerController.UpdateMainProgress(threadId, (double)initialProgress + (bytesReadTotal / (double)size) * percentMultiplier);
+                            bool isStopped = ThreadManagerController.UpdateMinorProgress(threadId, (bytesReadTotal / (double)size) * 100.0);
                         }
 
                         // Reading stops once the expected size is reached; when size is 0 this

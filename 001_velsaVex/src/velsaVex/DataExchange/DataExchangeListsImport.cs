@@ -261,7 +261,7 @@ namespace velsaVex.DataExchange
             {
                 // Saved prices are keyed by the article code as stored. A duplicate code makes
                 // ToDictionary throw, and no bundle is processed.
-                Dictionary<string, PrezzoListino> listini_salvati = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino).Where(a => a.Listino.Id == lis.Id && a.Articolo != null).AsNoTracking().ToDictionary(art => art.Articolo.Codice, art => (PrezzoListino)art);
+                Dictionary<string, PrezzoListino> listini_salvati = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino).Where(a => a.Listino.Id == lis.Id && a.Articolo != null).AsNoTracking().ToDictionary(art => art.Articolo.Codice, art => art);
                 // Composition rows are grouped by bundle code. Each group holds that bundle's
                 // component codes and quantities.
                 Dictionary<string, List<DataRow>> componenti_pacchi = c_codes.AsEnumerable().GroupBy(row => row.Field<string>("CodComposition")).ToDictionary(group => group.Key, group => group.ToList());
@@ -375,7 +375,7 @@ namespace velsaVex.DataExchange
         {
             try
             {
-                Dictionary<string, PrezzoListino> listini_salvati = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino).Where(a => a.Listino.Id == lis.Id && a.Articolo != null).AsNoTracking().ToDictionary(art => art.Articolo.Codice, art => (PrezzoListino)art); ;
+                Dictionary<string, PrezzoListino> listini_salvati = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino).Where(a => a.Listino.Id == lis.Id && a.Articolo != null).AsNoTracking().ToDictionary(art => art.Articolo.Codice, art => art); ;
                 List<PrezzoListino> lista = new List<PrezzoListino>();
                 //Creato dizionario per non dover utilizzare Select e velocizzo il codice
                 var DictPrezzi = prezzi.GroupBy(p => p["PRODUCT_CODE"]).ToDictionary(g => g.First()["PRODUCT_CODE"].ToString().TrimEnd(' ').ToUpper(), g => g.First());
@@ -572,7 +572,7 @@ namespace velsaVex.DataExchange
                 }
 
                 IQueryable<PrezzoListino> allPriceLists = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino);
-                var Prices = allPriceLists.Where(a => a.Listino.Id == lis.Id && a.Status != Stato.Cancellato).AsNoTracking().ToDictionary(art => art.Articolo.Codice, art => (PrezzoListino)art);
+                var Prices = allPriceLists.Where(a => a.Listino.Id == lis.Id && a.Status != Stato.Cancellato).AsNoTracking().ToDictionary(art => art.Articolo.Codice, art => art);
 
                 //Aggiungo nuovi prezzi mancanti e imposto il LastUpdateVersion
                 foreach (Articolo art in artsDB)

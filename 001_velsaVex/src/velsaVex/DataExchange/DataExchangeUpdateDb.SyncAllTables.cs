@@ -43,7 +43,7 @@ namespace velsaVex.DataExchange
                     numberOfTables += CurrentExchange.ProprietaRevit.Lista.Count();
                     // Each copied row adds the same share, so all counted rows together add up to
                     // 99. For example, 198 rows give 1/198*99 = 0.5 per row.
-                    increment = 1.0d / (double)numberOfTables * 99.0d;
+                    increment = 1.0d / numberOfTables * 99.0d;
                 }
             }
             #endregion

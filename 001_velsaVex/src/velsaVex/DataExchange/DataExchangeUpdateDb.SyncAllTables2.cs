@@ -36,7 +36,7 @@ namespace velsaVex.DataExchange
                 tabelleDaProcessare += CurrentExchange.Navigazione.Lista.Count;
                 // Each processed item is worth an equal share of 99 percent. For example, 5 + 120
                 // + 60 + 3 + 12 = 200 items gives about 0.495 per item.
-                percentuale = (double)1 / (double)tabelleDaProcessare * 99;
+                percentuale = 1 / (double)tabelleDaProcessare * 99;
             }
 
             DataExchangeWriteLog log = new DataExchangeWriteLog(idThread, null, true) { ProcessName = "Inserimento database", ErrorID = 999999, ErrorMessage = "Inizio programma" };

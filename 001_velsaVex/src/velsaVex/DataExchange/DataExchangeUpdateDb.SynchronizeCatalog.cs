@@ -34,7 +34,7 @@ namespace velsaVex.DataExchange
 					nTipoEsecuzioni += CurrentExchange.Valuta.Lista.Count;          // Craro Valute
 					nTipoEsecuzioni += CurrentExchange.Listino.Lista.Count;         // Craro Listini
 					nTipoEsecuzioni += CurrentExchange.PrezzoListino.Lista.Count;   // Craro Prezzi
-					progress = ((((double)(1) / (double)(nTipoEsecuzioni)) * 99d));
+					progress = (((1 / (double)(nTipoEsecuzioni)) * 99d));
 				}
 			}
 

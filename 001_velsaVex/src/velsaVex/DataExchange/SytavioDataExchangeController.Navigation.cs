@@ -183,7 +183,7 @@ namespace velsaVex.DataExchange
                         {
                             Id = Guid.NewGuid(),
                             Type = TipoArticolo.Sezione,
-                            RifBrand_Id = CurrentExchange.Brand == null ? null : (Guid?)CurrentExchange.Brand.Id,
+                            RifBrand_Id = CurrentExchange.Brand == null ? null : CurrentExchange.Brand.Id,
                             LastUpdateVersion = Version,
                         };
                         Articolo newNodeDsiBrand = newNodeDsiBrand_info;
@@ -218,10 +218,10 @@ namespace velsaVex.DataExchange
                         Navigazione newNodeDsiBrandNav = new Navigazione()
                         {
                             Id = Guid.NewGuid(),
-                            RadiceNavigazione_Id = TestataAlbero == null ? null : (Guid?)TestataAlbero.Id,
-                            Articolo_Id = newNodeDsiBrand == null ? null : (Guid?)newNodeDsiBrand.Id,
-                            Parent_Id = parentRow == null ? null : (Guid?)parentRow.Id,
-                            Next_Id = currNode == null ? null : (Guid?)currNode.Id,
+                            RadiceNavigazione_Id = TestataAlbero == null ? null : TestataAlbero.Id,
+                            Articolo_Id = newNodeDsiBrand == null ? null : newNodeDsiBrand.Id,
+                            Parent_Id = parentRow == null ? null : parentRow.Id,
+                            Next_Id = currNode == null ? null : currNode.Id,
                         };
                         returnValue = newNodeDsiBrandNav;
                         // The node carries Gruppo2 as its supplier identifier.

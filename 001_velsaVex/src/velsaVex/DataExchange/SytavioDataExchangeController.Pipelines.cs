@@ -179,7 +179,7 @@ namespace velsaVex.DataExchange
         internal static class Outils
         {
             internal static double? DoubleToDouble(string value) =>
-                double.TryParse((value ?? "").Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : (double?)null;
+                double.TryParse((value ?? "").Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double d) ? d : null;
         }
     }
 }

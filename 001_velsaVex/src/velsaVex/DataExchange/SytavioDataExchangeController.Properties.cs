@@ -198,7 +198,7 @@ namespace velsaVex.DataExchange
                             IntValue = null,
                             DateValue = null,
                             Proprieta_Id = proprieta.Id,
-                            StrValue_Id = valoreLocalizzato == null ? (Guid?)null : valoreLocalizzato.Id,
+                            StrValue_Id = valoreLocalizzato == null ? null : valoreLocalizzato.Id,
                             AllacciamentoArticolo_Id = null,
                             Id = Guid.NewGuid()
                         });

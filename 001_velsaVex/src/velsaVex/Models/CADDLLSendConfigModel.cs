@@ -26,12 +26,12 @@ namespace velsaVex.Models
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(ServerProxy));
-                xmlSerializer.Serialize((Stream)memoryStream, (object)this);
+                xmlSerializer.Serialize(memoryStream, this);
                 memoryStream.Flush();
                 // Rewind after writing, otherwise ReadToEnd starts at the end of the stream and
                 // returns an empty string.
                 memoryStream.Position = 0L;
-                using (StreamReader streamReader = new StreamReader((Stream)memoryStream))
+                using (StreamReader streamReader = new StreamReader(memoryStream))
                     return streamReader.ReadToEnd();
             }
         }
@@ -46,12 +46,12 @@ namespace velsaVex.Models
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(ServerProxy));
-                StreamWriter streamWriter = new StreamWriter((Stream)memoryStream);
+                StreamWriter streamWriter = new StreamWriter(memoryStream);
                 streamWriter.Write(xml);
                 streamWriter.Flush();
                 // Rewind so the serializer reads the XML just written from its start.
                 memoryStream.Position = 0L;
-                ServerProxy serverProxy1 = (ServerProxy)xmlSerializer.Deserialize((Stream)memoryStream);
+                ServerProxy serverProxy1 = (ServerProxy)xmlSerializer.Deserialize(memoryStream);
                 this.UseProxy = serverProxy1.UseProxy;
                 this.ProxyServer = serverProxy1.ProxyServer;
                 this.ProxyServerPort = serverProxy1.ProxyServerPort;
@@ -82,10 +82,10 @@ namespace velsaVex.Models
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(AggiunteTipoRiga));
-                xmlSerializer.Serialize((Stream)memoryStream, (object)this);
+                xmlSerializer.Serialize(memoryStream, this);
                 memoryStream.Flush();
                 memoryStream.Position = 0L;
-                using (StreamReader streamReader = new StreamReader((Stream)memoryStream))
+                using (StreamReader streamReader = new StreamReader(memoryStream))
                     return streamReader.ReadToEnd();
             }
         }
@@ -99,17 +99,17 @@ namespace velsaVex.Models
             try
             {
                 XmlSerializer xmlSerializer = new XmlSerializer(typeof(AggiunteTipoRiga));
-                StreamWriter streamWriter = new StreamWriter((Stream)memoryStream);
+                StreamWriter streamWriter = new StreamWriter(memoryStream);
                 streamWriter.Write(xml);
                 streamWriter.Flush();
                 memoryStream.Position = 0L;
-                AggiunteTipoRiga aggiunteTipoRiga1 = (AggiunteTipoRiga)xmlSerializer.Deserialize((Stream)memoryStream);
+                AggiunteTipoRiga aggiunteTipoRiga1 = (AggiunteTipoRiga)xmlSerializer.Deserialize(memoryStream);
                 this.Attivo = aggiunteTipoRiga1.Attivo;
                 // After deserializing, TipiRighe is always a new non-null list, empty when the XML
                 // has no entries.
                 this.TipiRighe = new List<SimboloTipoRiga>();
                 if (aggiunteTipoRiga1.TipiRighe != null)
-                    this.TipiRighe.AddRange((IEnumerable<SimboloTipoRiga>)aggiunteTipoRiga1.TipiRighe);
+                    this.TipiRighe.AddRange(aggiunteTipoRiga1.TipiRighe);
             }
             finally
             {

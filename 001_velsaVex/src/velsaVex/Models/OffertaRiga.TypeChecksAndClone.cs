@@ -398,19 +398,19 @@ namespace velsaVex.Models
 				offertaRiga.RifLinguaDescrizioneBreve = RifLinguaDescrizioneBreve;
 				Lingua rifLinguaDescrizioneBreve = offertaRiga.RifLinguaDescrizioneBreve;
 				// The foreign key is set from the reference so both stay in step.
-				offertaRiga.RifLinguaDescrizioneBreve_Id = ((rifLinguaDescrizioneBreve != null) ? new Guid?(rifLinguaDescrizioneBreve.Id) : ((Guid?)null));
+				offertaRiga.RifLinguaDescrizioneBreve_Id = ((rifLinguaDescrizioneBreve != null) ? new Guid?(rifLinguaDescrizioneBreve.Id) : null);
 			}
 			if (RifLinguaDescrizioneCompleta != null)
 			{
 				offertaRiga.RifLinguaDescrizioneCompleta = RifLinguaDescrizioneCompleta;
 				Lingua rifLinguaDescrizioneCompleta = offertaRiga.RifLinguaDescrizioneCompleta;
-				offertaRiga.RifLinguaDescrizioneCompleta_Id = ((rifLinguaDescrizioneCompleta != null) ? new Guid?(rifLinguaDescrizioneCompleta.Id) : ((Guid?)null));
+				offertaRiga.RifLinguaDescrizioneCompleta_Id = ((rifLinguaDescrizioneCompleta != null) ? new Guid?(rifLinguaDescrizioneCompleta.Id) : null);
 			}
 			if (BaseUnit != null)
 			{
 				offertaRiga.BaseUnit = BaseUnit;
 				UnitaMisura baseUnit = offertaRiga.BaseUnit;
-				offertaRiga.BaseUnit_Id = ((baseUnit != null) ? new Guid?(baseUnit.Id) : ((Guid?)null));
+				offertaRiga.BaseUnit_Id = ((baseUnit != null) ? new Guid?(baseUnit.Id) : null);
 			}
 			return offertaRiga;
 		}

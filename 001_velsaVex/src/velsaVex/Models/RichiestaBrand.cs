@@ -31,6 +31,6 @@ namespace velsaVex.Models
 
         /// <summary>Null while the request is pending (no Stato), true when accepted, false otherwise.</summary>
         [NotMapped]
-        public bool? Accettata => Stato == null ? (bool?)null : Stato == StatoRichiesta.Accettato;
+        public bool? Accettata => Stato == null ? null : Stato == StatoRichiesta.Accettato;
     }
 }

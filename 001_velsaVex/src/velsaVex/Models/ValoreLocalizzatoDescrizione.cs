@@ -68,8 +68,8 @@ namespace velsaVex.Models
 
             // Uses the loaded Lingua navigation rather than Lingua_Id, so an unloaded language
             // reads as null.
-            Guid? LinguaId = (Guid?)this.Lingua?.Id;
-            Guid? CompareLinguaId = (Guid?)CompareItem.Lingua?.Id;
+            Guid? LinguaId = this.Lingua?.Id;
+            Guid? CompareLinguaId = CompareItem.Lingua?.Id;
 
             // Two descriptions without a loaded language count as the same language.
             return LinguaId == CompareLinguaId;

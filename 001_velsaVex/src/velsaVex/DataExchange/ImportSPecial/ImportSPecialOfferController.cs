@@ -659,7 +659,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                             if (isForfettario && newRow.TipoRigaGenerico != RowType.Area && newRow.TipoRigaGenerico != RowType.Note)
                             {
                                 var importoForfait = offerRowsDataRow.Field<object>(ResourceStrings.StringTable.GetParameterName(1043578));
-                                newRow.ImportoUnitario = Convert.ToDouble(importoForfait) / (double?)newRow.Quantita;
+                                newRow.ImportoUnitario = Convert.ToDouble(importoForfait) / newRow.Quantita;
                                 newRow.Arrotondamento = newRow.ImportoUnitario - newRow.ImportoListino;
                             }
                             else

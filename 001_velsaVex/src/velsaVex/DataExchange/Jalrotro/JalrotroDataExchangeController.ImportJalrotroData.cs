@@ -120,7 +120,7 @@ namespace velsaVex.DataExchange.Jalrotro
                         Id = Guid.NewGuid(),
                         RadiceNavigazione_Id = p_navigazioneTestata.Id,
                         Articolo_Id = Articolo.Id,
-                        Parent_Id = p_navigazioneDet == null ? (Guid?)null : p_navigazioneDet.Id,
+                        Parent_Id = p_navigazioneDet == null ? null : p_navigazioneDet.Id,
                         Next_Id = parent?.Id,
                     };
 

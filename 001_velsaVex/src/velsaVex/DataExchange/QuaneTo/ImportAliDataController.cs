@@ -263,7 +263,7 @@ namespace velsaVex.DataExchange.QuaneTo
                     {
                         try
                         {       
-                            string codice = ((String)row.Field<string>("CODICE"));
+                            string codice = row.Field<string>("CODICE");
                             // Empty codes mark filler rows. A code already queued in this run is
                             // skipped, so the first table that lists a code wins.
                             if (codice == "")

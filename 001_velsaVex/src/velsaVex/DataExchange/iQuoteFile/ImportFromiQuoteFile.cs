@@ -77,7 +77,7 @@ namespace velsaVex.DataExchange.iQuoteFile
 
                 ///Creo Dictionary di controllo
                 var existing = db.Articoli
-                                .Where(a => a.RifBrand_Id == CurrentExchange.Brand.Id && (int)a.Type == (int)TipoArticolo.Articolo
+                                .Where(a => a.RifBrand_Id == CurrentExchange.Brand.Id && a.Type == (int)TipoArticolo.Articolo
                                 )
                                 .AsNoTracking()
                                 .ToDictionary(a => a.Codice, a => a);
