@@ -214,16 +214,16 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRSubreport sub = (XRSubreport)sender;
-				var temp1 = ((RptOffertaDataSource)sub.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)sub.Report.GetCurrentRow());
 				// The else branch runs only when the offer has no child rows. If GetOnlyZone fails
 				// instead, ReportSource is left as it was.
-				if (temp1.Offerta.Childrens != null && temp1.Offerta.Childrens.Count > 0)
+				if (currRow.Offerta.Childrens != null && currRow.Offerta.Childrens.Count > 0)
 				{
 					List<OffertaRiga> subSource = new List<OffertaRiga>();
 					// The flag passed is "only first level", the inverse of the IncludeSubArea
 					// setting. With sub-areas off, only top-level areas and the made-up zone are
 					// listed.
-					if (GetOnlyZone(temp1.Offerta.Childrens, _reportUtils.prt.SettingsOfferta.IncludeSubArea == false, subSource, true))
+					if (GetOnlyZone(currRow.Offerta.Childrens, _reportUtils.prt.SettingsOfferta.IncludeSubArea == false, subSource, true))
 					{
 						// A new subreport instance is built for each print. The layout override is
 						// applied before the events object is created, because that constructor
@@ -252,13 +252,13 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRSubreport sub = (XRSubreport)sender;
-                var temp = ((RptOffertaDataSource)sub.Report.GetCurrentRow());
+                var currRow = ((RptOffertaDataSource)sub.Report.GetCurrentRow());
                 List<CostoAggiuntivo> subSource = new List<CostoAggiuntivo>();
-                subSource = temp.Offerta.CostiAggiuntivi;
+                subSource = currRow.Offerta.CostiAggiuntivi;
 
                 // The subreport is attached only when the rights flag is set and there is at least
                 // one extra cost. Otherwise ReportSource is cleared so nothing prints.
-                if (_reportUtils.prt.SettingsOfferta.HasCostiAggiuntiviWithRights && temp.Offerta.CostiAggiuntivi.Count > 0)
+                if (_reportUtils.prt.SettingsOfferta.HasCostiAggiuntiviWithRights && currRow.Offerta.CostiAggiuntivi.Count > 0)
                 {
                     RptOffertaCostiAggiuntivi pReport = new RptOffertaCostiAggiuntivi() { DataSource = subSource };
 
@@ -287,7 +287,7 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRTable table = (XRTable)sender;
-				var temp1 = ((RptOffertaDataSource)table.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)table.Report.GetCurrentRow());
 
 				// The totals are nullable. If any child returns null, the whole sum becomes null
 				// under lifted arithmetic. Example: 10 + null + 5 gives null, and that row is then
@@ -300,31 +300,31 @@ namespace iQuoteReport.Report
 				double? pVapore = 0;
 				double? pRefrigerante = 0;
 
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pPesoTotale = (pPesoTotale + item.GetTotalePesoWithChildrens());
 				}
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pPesoImballoTotale = (pPesoImballoTotale + item.GetTotalePesoImballoWithChildrens());
 				}
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pVolume = (pVolume + item.GetTotaleVolumeWithChildrens());
 				}
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pElettrico = (pElettrico + item.GetTotaleKwElettricoWithChildrens());
 				}
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pGas = (pGas + item.GetTotaleGasWithChildrens());
 				}
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pVapore = (pVapore + item.GetTotaleVaporeWithChildrens());
 				}
-				foreach (var item in temp1.Offerta.Childrens)
+				foreach (var item in currRow.Offerta.Childrens)
 				{
 					pRefrigerante = (pRefrigerante + item.GetTotaleRefrigeranteWithChildrens());
 				}
@@ -345,14 +345,14 @@ namespace iQuoteReport.Report
 					// Each unit is looked up by its key in the offer's unit configuration. A unit
 					// that is not found, which is returned here as null, just leaves the label
 					// without a suffix.
-					UnitaMisura csPeso = UnitaMisura.GetUnitConversion("#Peso", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
-					UnitaMisura csPesoImballo = UnitaMisura.GetUnitConversion("#PesoImballo", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
-					UnitaMisura csVolumeImballo = UnitaMisura.GetUnitConversion("#VolumeImballo", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
-					UnitaMisura csPotenzaElettrica = UnitaMisura.GetUnitConversion("#PotenzaElettrica", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
-					UnitaMisura csPotenzaGas = UnitaMisura.GetUnitConversion("#PotenzaGas", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
-					UnitaMisura csConsumoVapore = UnitaMisura.GetUnitConversion("#ConsumoVapore", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csPeso = UnitaMisura.GetUnitConversion("#Peso", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csPesoImballo = UnitaMisura.GetUnitConversion("#PesoImballo", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csVolumeImballo = UnitaMisura.GetUnitConversion("#VolumeImballo", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csPotenzaElettrica = UnitaMisura.GetUnitConversion("#PotenzaElettrica", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csPotenzaGas = UnitaMisura.GetUnitConversion("#PotenzaGas", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csConsumoVapore = UnitaMisura.GetUnitConversion("#ConsumoVapore", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
 
-					UnitaMisura csPotenzaRefrigerante = UnitaMisura.GetUnitConversion("#PotenzaRefrigerante", temp1.Offerta.ConfigurazioneUnitaMisuraItems);
+					UnitaMisura csPotenzaRefrigerante = UnitaMisura.GetUnitConversion("#PotenzaRefrigerante", currRow.Offerta.ConfigurazioneUnitaMisuraItems);
 
 					((XRControl)table.Rows[1].Cells[0]).Text = _reportUtils.GetEtichetta("RPT_TotalVolumes", _reportUtils.Culture);
 					((XRControl)table.Rows[2].Cells[0]).Text = _reportUtils.GetEtichetta("RPT_TotalPowerSupply", _reportUtils.Culture);
@@ -596,7 +596,7 @@ namespace iQuoteReport.Report
 				((XRControl)table.Rows[0]).Visible = _reportUtils.prt.SettingsOfferta.HasTotaleTecnico;
 				if (((XRControl)table.Rows[0]).Visible)
 				{
-					var temp1 = ((RptOffertaDataSource)table.Report.GetCurrentRow());
+					var currRow = ((RptOffertaDataSource)table.Report.GetCurrentRow());
 					// Data holds seven slots in this order: gross weight, volume, electric, gas,
 					// steam, refrigerant, net weight. A null from any child makes its slot null,
 					// which counts the same as zero in the check below.
@@ -609,32 +609,32 @@ namespace iQuoteReport.Report
 					Data.Add(0);
 					Data.Add(0);
 
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[0] = Data[0] + item.GetTotalePesoImballoWithChildrens();
 					}
 
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[1] = (Data[1] + item.GetTotaleVolumeWithChildrens());
 					}
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[2] = (Data[2] + item.GetTotaleKwElettricoWithChildrens());
 					}
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[3] = (Data[3] + item.GetTotaleGasWithChildrens());
 					}
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[4] = (Data[4] + item.GetTotaleVaporeWithChildrens());
 					}
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[5] = (Data[5] + item.GetTotaleRefrigeranteWithChildrens());
 					}
-					foreach (var item in temp1.Offerta.Childrens)
+					foreach (var item in currRow.Offerta.Childrens)
 					{
 						Data[6] = (Data[6] + item.GetTotalePesoWithChildrens());
 					}
@@ -655,8 +655,8 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
-				((XRControl)label).Text = string.Format("- {0}", _reportUtils.FormatDec(temp1.Offerta.ScontoCassa, false));
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				((XRControl)label).Text = string.Format("- {0}", _reportUtils.FormatDec(currRow.Offerta.ScontoCassa, false));
 
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
@@ -675,12 +675,12 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRTable table = (XRTable)sender;
-				var temp1 = ((RptOffertaDataSource)table.Report.GetCurrentRow());
-				if (temp1.Offerta.GetScontoTotale() == 0)
+				var currRow = ((RptOffertaDataSource)table.Report.GetCurrentRow());
+				if (currRow.Offerta.GetScontoTotale() == 0)
 					((XRControl)table.Rows[0]).Visible = false;
-				if ((temp1.Offerta.ScontoCassa ?? 0) == 0)
+				if ((currRow.Offerta.ScontoCassa ?? 0) == 0)
 					((XRControl)table.Rows[1]).Visible = false;
-				if (temp1.Offerta.GetScontoTotale() == 0 && (temp1.Offerta.ScontoCassa ?? 0) == 0)
+				if (currRow.Offerta.GetScontoTotale() == 0 && (currRow.Offerta.ScontoCassa ?? 0) == 0)
 					((XRControl)table.Rows[2]).Visible = false;
 
 			}
@@ -695,10 +695,10 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRTable table = (XRTable)sender;
-				var temp1 = ((RptOffertaDataSource)table.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)table.Report.GetCurrentRow());
 				// A null or zero VAT rate hides both VAT rows whatever the rights say. With a rate
 				// set, the rows follow the HasTotaleIvatoWithRights setting.
-				if ((temp1.Offerta.AliquotaIva ?? 0) == 0)
+				if ((currRow.Offerta.AliquotaIva ?? 0) == 0)
 				{
 					((XRControl)table.Rows[0]).Visible = false;
 					((XRControl)table.Rows[1]).Visible = false;
@@ -721,9 +721,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text = _reportUtils.FormatDec(temp1.Offerta.GetTotaleSenzaIva() + temp1.Offerta.GetIva(_reportUtils.prt.SettingsOfferta.HasIvaArrotondata), false);
+				((XRControl)label).Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleSenzaIva() + currRow.Offerta.GetIva(_reportUtils.prt.SettingsOfferta.HasIvaArrotondata), false);
 				// The font is set after the text for each value label, and that order is the same
 				// in all the label handlers here.
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
@@ -739,9 +739,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text = _reportUtils.FormatDec(temp1.Offerta.GetIva(_reportUtils.prt.SettingsOfferta.HasIvaArrotondata), false);
+				((XRControl)label).Text = _reportUtils.FormatDec(currRow.Offerta.GetIva(_reportUtils.prt.SettingsOfferta.HasIvaArrotondata), false);
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
@@ -755,9 +755,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text += string.Format("({0}%)", temp1.Offerta.AliquotaIva ?? 0);
+				((XRControl)label).Text += string.Format("({0}%)", currRow.Offerta.AliquotaIva ?? 0);
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
@@ -771,9 +771,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text = _reportUtils.FormatDec(temp1.Offerta.GetTotaleSenzaIva(), false);
+				((XRControl)label).Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleSenzaIva(), false);
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
@@ -787,9 +787,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text = string.Format("- " + _reportUtils.FormatDec(temp1.Offerta.GetTotaleImportoVendita() / 100 * temp1.Offerta.GetScontoTotale(), false));
+				((XRControl)label).Text = string.Format("- " + _reportUtils.FormatDec(currRow.Offerta.GetTotaleImportoVendita() / 100 * currRow.Offerta.GetScontoTotale(), false));
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
@@ -803,9 +803,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text = string.Format(_reportUtils.FormatDec(temp1.Offerta.GetTotaleScontato(), false));
+				((XRControl)label).Text = string.Format(_reportUtils.FormatDec(currRow.Offerta.GetTotaleScontato(), false));
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
@@ -819,14 +819,14 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
 				// A unified discount prints a single percentage, for example " (15 %)". Otherwise
 				// the three sales discounts are listed, for example " (10%, 5%, 0%)".
 				if (_reportUtils.prt.SettingsOfferta.HasScontiUnitiWithRights)
-					((XRControl)label).Text += string.Format(" ({0} %)", temp1.Offerta.GetScontoTotale());
+					((XRControl)label).Text += string.Format(" ({0} %)", currRow.Offerta.GetScontoTotale());
 				else
-					((XRControl)label).Text += string.Format(" ({0}%, {1}%, {2}%)", temp1.Offerta.Scontovendita1, temp1.Offerta.Scontovendita2, temp1.Offerta.Scontovendita3);
+					((XRControl)label).Text += string.Format(" ({0}%, {1}%, {2}%)", currRow.Offerta.Scontovendita1, currRow.Offerta.Scontovendita2, currRow.Offerta.Scontovendita3);
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
@@ -840,9 +840,9 @@ namespace iQuoteReport.Report
 			try
 			{
 				XRLabel label = (XRLabel)sender;
-				var temp1 = ((RptOffertaDataSource)label.Report.GetCurrentRow());
+				var currRow = ((RptOffertaDataSource)label.Report.GetCurrentRow());
 
-				((XRControl)label).Text = _reportUtils.FormatDec(temp1.Offerta.GetTotaleImportoVendita(), false);
+				((XRControl)label).Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleImportoVendita(), false);
 				_reportUtils.SetFont(sender as XRControl, _reportUtils.prt.SettingsOfferta.Font);
 			}
 			catch (Exception ex)
