@@ -253,8 +253,7 @@ namespace iQuoteReport.Report
 			{
 				XRSubreport sub = (XRSubreport)sender;
                 var currRow = ((RptOffertaDataSource)sub.Report.GetCurrentRow());
-                List<CostoAggiuntivo> subSource = new List<CostoAggiuntivo>();
-                subSource = currRow.Offerta.CostiAggiuntivi;
+                List<CostoAggiuntivo> subSource = currRow.Offerta.CostiAggiuntivi;
 
                 // The subreport is attached only when the rights flag is set and there is at least
                 // one extra cost. Otherwise ReportSource is cleared so nothing prints.
