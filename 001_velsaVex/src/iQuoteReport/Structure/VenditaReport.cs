@@ -80,7 +80,7 @@ namespace iQuoteReport.Structure
                             velsaVex.Models.LoginUser currentUser = _RUtils.ReportPreferences.LoginUser;
                             // Opens a new context on each load. The key match ignores case, and
                             // preferences with no user are skipped.
-                            velsaVex.Models.PreferenzeUtente preferenza = new velsaVex.DAL.IQuoteContext(false, 300, (string)null, (Guid?)null).PreferenzeUtenti
+                            velsaVex.Models.PreferenzeUtente preferenza = new velsaVex.DAL.IQuoteContext(false, 300, null, null).PreferenzeUtenti
                                 .FirstOrDefault(p => p.Chiave.Equals("1151682", StringComparison.OrdinalIgnoreCase) && p.Utente != null && p.Utente.Id == currentUser.Id);
                             string appoCFHC = preferenza?.Valore;
                             bool PreferenzaCFHC;
