@@ -339,11 +339,11 @@ namespace iQuoteReport.Report
                             SetVisibleState(cell, Colore, ColoreSfondo);
                             if (!string.IsNullOrEmpty(cell.Tag.ToString()))
                                 cell.Text = _reportUtils.GetEtichetta(cell.Tag.ToString(), _reportUtils.Culture);
-                            foreach (XRControl row2 in cell)
+                            foreach (XRControl cellControl in cell)
                             {
-                                SetVisibleState(row2, Colore, ColoreSfondo);
-                                if (!string.IsNullOrEmpty(row2.Tag.ToString()))
-                                    row2.Text = _reportUtils.GetEtichetta(row2.Tag.ToString(), _reportUtils.Culture);
+                                SetVisibleState(cellControl, Colore, ColoreSfondo);
+                                if (!string.IsNullOrEmpty(cellControl.Tag.ToString()))
+                                    cellControl.Text = _reportUtils.GetEtichetta(cellControl.Tag.ToString(), _reportUtils.Culture);
                             }
                         }
                     }
