@@ -11,7 +11,7 @@ namespace iQuoteLibraryImport
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
     public class LingueList
     {
-        private LingueListLingua[] temp;
+        private LingueListLingua[] linguaField;
 
         /// <summary>
         /// Each repeated Lingua element becomes one array entry; with none present the property
@@ -22,11 +22,11 @@ namespace iQuoteLibraryImport
         {
             get
             {
-                return this.temp;
+                return this.linguaField;
             }
             set
             {
-                this.temp = value;
+                this.linguaField = value;
             }
         }
 
