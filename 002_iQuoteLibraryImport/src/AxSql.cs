@@ -94,7 +94,7 @@ namespace iQuoteLibraryImport
         {
             if (this.connection != null)
             {
-                string text = this.CloseConnection(this.connection);
+                this.CloseConnection(this.connection);
             }
             this.connection = null;
             string connectionString = "";
@@ -211,7 +211,7 @@ namespace iQuoteLibraryImport
                 DataTable dataTable = new DataTable();
                 selectCommand.CommandTimeout = 240;
                 dataTable.Locale = System.Globalization.CultureInfo.InvariantCulture;
-                int num = dataAdapter.Fill(dataTable);
+                dataAdapter.Fill(dataTable);
                 result = dataTable;
             }
             catch
