@@ -183,8 +183,8 @@ namespace iQuoteLibraryImport
             cmd.CommandType = CommandType.Text;
             try
             {
-                int num = cmd.ExecuteNonQuery();
-                if (num == 0)
+                int rowsAffected = cmd.ExecuteNonQuery();
+                if (rowsAffected == 0)
                 {
                     return StringResources.GetString(582) + cmd.CommandText;
                 }
