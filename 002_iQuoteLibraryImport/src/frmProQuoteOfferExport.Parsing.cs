@@ -207,12 +207,12 @@ namespace iQuoteLibraryImport
                     {
                         // These values are reset for each element, so one entry never inherits
                         // another's values.
-                        double s1 = 0;
-                        double s2 = 0;
-                        double s3 = 0;
-                        double m1 = 0;
-                        double m2 = 0;
-                        double m3 = 0;
+                        double sconto1 = 0;
+                        double sconto2 = 0;
+                        double sconto3 = 0;
+                        double maggiorazione1 = 0;
+                        double maggiorazione2 = 0;
+                        double maggiorazione3 = 0;
                         double margine = 0;
                         string nomeListino = "";
                         double cambioValutaListino = 0;
@@ -263,16 +263,16 @@ namespace iQuoteLibraryImport
                                                 // The text is split on ';'. Empty text gives one
                                                 // empty part, which ParseDouble turns into 0.
                                                 string[] sconti = xn.InnerText.Trim().Split(';');
-                                                s1 = ParseDouble(sconti[0]);
-                                                s2 = ParseDouble(sconti.Length > 1 ? sconti[1] : null);
-                                                s3 = ParseDouble(sconti.Length > 2 ? sconti[2] : null);
+                                                sconto1 = ParseDouble(sconti[0]);
+                                                sconto2 = ParseDouble(sconti.Length > 1 ? sconti[1] : null);
+                                                sconto3 = ParseDouble(sconti.Length > 2 ? sconti[2] : null);
                                             }
                                             else if (nodeName == StringResources.GetString(8524))
                                             {
                                                 string[] magg = xn.InnerText.Trim().Split(';');
-                                                m1 = ParseDouble(magg[0]);
-                                                m2 = ParseDouble(magg.Length > 1 ? magg[1] : null);
-                                                m3 = ParseDouble(magg.Length > 2 ? magg[2] : null);
+                                                maggiorazione1 = ParseDouble(magg[0]);
+                                                maggiorazione2 = ParseDouble(magg.Length > 1 ? magg[1] : null);
+                                                maggiorazione3 = ParseDouble(magg.Length > 2 ? magg[2] : null);
                                             }
                                             else if (nodeName == StringResources.GetString(8539))
                                             {
@@ -317,12 +317,12 @@ namespace iQuoteLibraryImport
                                         lis = new ListinoOfferta()
                                         {
                                             CalcType = CalculationType.Sconti,
-                                            Sconto1 = s1,
-                                            Sconto2 = s2,
-                                            Sconto3 = s3,
-                                            Maggiorazione1 = m1,
-                                            Maggiorazione2 = m2,
-                                            Maggiorazione3 = m3,
+                                            Sconto1 = sconto1,
+                                            Sconto2 = sconto2,
+                                            Sconto3 = sconto3,
+                                            Maggiorazione1 = maggiorazione1,
+                                            Maggiorazione2 = maggiorazione2,
+                                            Maggiorazione3 = maggiorazione3,
                                             Margine = margine,
                                             Listino = string.IsNullOrEmpty(nomeListino) ? null : new Listino { Descrizione = nomeListino, TipoListino = TipoListino.Vendita },
                                             ListinoCosto = string.IsNullOrEmpty(nomeListinoCostoU) ? null : new Listino { Descrizione = nomeListinoCostoU, TipoListino = TipoListino.CostoUnitario },
