@@ -224,17 +224,17 @@ namespace iQuoteLibraryImport
                                 // The first attribute must parse as a 64-bit integer. If it does
                                 // not, the element is skipped without a log entry.
                                 long l = -9999;
-                                bool e = false;
+                                bool parseFailed = false;
                                 try
                                 {
                                     l = Convert.ToInt64(x.Attributes[0].Value);
                                 }
                                 catch
                                 {
-                                    e = true;
+                                    parseFailed = true;
                                 }
 
-                                if (e == false)
+                                if (parseFailed == false)
                                 {
                                     string marca = null;
 
