@@ -292,9 +292,7 @@ internal class RptVenditaSubRigheEventi : RptBaseEventi, IDisposable
 
             graphics.Dispose();
 
-            float width = textSizeF.Width * oneInch;
-
-            return width;
+            return textSizeF.Width * oneInch;
         }
         catch (Exception ex)
         {
