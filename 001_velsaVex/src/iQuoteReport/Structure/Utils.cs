@@ -75,8 +75,7 @@ namespace iQuoteReport.Structure
                 // GDI+ needs the source stream to stay open for the Image's lifetime, so it is not
                 // disposed here.
                 MemoryStream ms = new MemoryStream(byteArrayIn);
-                System.Drawing.Image returnImage = System.Drawing.Image.FromStream(ms);
-                return returnImage;
+                return System.Drawing.Image.FromStream(ms);
             }
             catch (Exception ex)
             {
@@ -95,8 +94,7 @@ namespace iQuoteReport.Structure
                     return null;
                 if (!File.Exists(FileName))
                     return null;
-                byte[] fileData = File.ReadAllBytes(FileName);
-                return fileData;
+                return File.ReadAllBytes(FileName);
             }
             catch (Exception ex)
             {
