@@ -166,12 +166,11 @@ namespace iQuoteLibraryImport
         /// </summary>
         public static int? GetColumnIndexFromName(string columnName)
         {
-            string name = columnName;
             int number = 0;
             int pow = 1;
-            for (int i = name.Length - 1; i >= 0; i--)
+            for (int i = columnName.Length - 1; i >= 0; i--)
             {
-                number += (name[i] - 'A' + 1) * pow;
+                number += (columnName[i] - 'A' + 1) * pow;
                 pow *= 26;
             }
             return number;
