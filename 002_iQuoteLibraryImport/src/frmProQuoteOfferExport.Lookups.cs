@@ -195,13 +195,11 @@ namespace iQuoteLibraryImport
         }
         public Anagrafica GetFornitoreFromPQ(string FornitorePQ, List<Anagrafica> Fornitori)
         {
-            string cercaFornitore = FornitorePQ;
-
             // A null or empty name gives null, and no supplier is created.
-            if (string.IsNullOrEmpty(cercaFornitore)) return null;
+            if (string.IsNullOrEmpty(FornitorePQ)) return null;
 
             // The match on company name is exact and case-sensitive, and the first match wins.
-            Anagrafica tmpAnag = Fornitori.Where(r => r.Ragionesociale.Equals(cercaFornitore)).FirstOrDefault();
+            Anagrafica tmpAnag = Fornitori.Where(r => r.Ragionesociale.Equals(FornitorePQ)).FirstOrDefault();
 
             if (tmpAnag != null) return tmpAnag;
 
@@ -213,7 +211,7 @@ namespace iQuoteLibraryImport
                 ,
                 Status = Stato.Attivo
                 ,
-                Ragionesociale = cercaFornitore
+                Ragionesociale = FornitorePQ
             };
 
             // The new supplier is added to the caller's list, so a later call with the same name
