@@ -193,12 +193,11 @@ namespace iQuoteLibraryImport
             if (string.IsNullOrEmpty(valori))
                 return caratteristicheInterno;
 
-            string Contenuto_XML = valori;
             XmlDocument xDocument = new XmlDocument();
             // With no resolver, external entities and DTD references in the imported text are not
             // fetched.
             xDocument.XmlResolver = null;
-            xDocument.LoadXml(Contenuto_XML);
+            xDocument.LoadXml(valori);
 
             // Only the child elements of the root element are read. Each becomes exactly
             // one row, even if none of its parts match a known name.
