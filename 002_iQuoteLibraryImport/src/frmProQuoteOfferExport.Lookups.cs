@@ -199,9 +199,9 @@ namespace iQuoteLibraryImport
             if (string.IsNullOrEmpty(FornitorePQ)) return null;
 
             // The match on company name is exact and case-sensitive, and the first match wins.
-            Anagrafica tmpAnag = Fornitori.Where(r => r.Ragionesociale.Equals(FornitorePQ)).FirstOrDefault();
+            Anagrafica fornitoreEsistente = Fornitori.Where(r => r.Ragionesociale.Equals(FornitorePQ)).FirstOrDefault();
 
-            if (tmpAnag != null) return tmpAnag;
+            if (fornitoreEsistente != null) return fornitoreEsistente;
 
             Anagrafica newAnag = new Anagrafica()
             {
