@@ -46,8 +46,7 @@ namespace iQuoteSQLiteManager
          errorMessage = null;
          try
          {
-            SQLiteCommand sqlcmd = null;
-            sqlcmd = new SQLiteCommand(SelectQuery, cn);
+            SQLiteCommand sqlcmd = new SQLiteCommand(SelectQuery, cn);
             SQLiteDataAdapter sda = new SQLiteDataAdapter(sqlcmd);
             var dt = new DataTable();
             // Allows up to 240 seconds per query so that large tables can finish loading.
