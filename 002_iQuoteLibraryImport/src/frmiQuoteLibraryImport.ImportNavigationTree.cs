@@ -108,7 +108,7 @@ namespace iQuoteLibraryImport
 
                     // Looks up the contained articles by the same folder key that is passed on as
                     // the subfolder id below.
-                    var dataTable2 = SqlAccess.getTable(
+                    var containedArticles = SqlAccess.getTable(
                         string.Format(StringResources.GetString(38063), 
                             dataRow.Field<long>(StringResources.GetString(5668))));
 
@@ -116,11 +116,11 @@ namespace iQuoteLibraryImport
                     // when the folder links no contained articles.
                     Navigazione navigazione = null;
 
-                    if (dataTable2?.Rows.Count > 0)
+                    if (containedArticles?.Rows.Count > 0)
                     {
-                        foreach (DataRow dataRow2 in dataTable2.Rows)
+                        foreach (DataRow containedArticleRow in containedArticles.Rows)
                         {
-                            var matcher = new ArticleCodeMatcher { Row = dataRow2 };
+                            var matcher = new ArticleCodeMatcher { Row = containedArticleRow };
                             // A fresh id is drawn per row even when no article matches, so
                             // unmatched rows consume a Guid that is never used.
                             var childNavigationId = Guid.NewGuid();
