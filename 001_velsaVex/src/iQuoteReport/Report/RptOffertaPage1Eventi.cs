@@ -141,7 +141,7 @@ namespace iQuoteReport.Report
                 // ReportSource is assigned, so handlers and printing see the overridden layout.
                 _reportUtils.OverrideReportLayout("RPTOFFERTATOS.REPX", r);
 
-                RptOffertaTOSEventi e1 = new RptOffertaTOSEventi(r, _reportUtils);
+                RptOffertaTOSEventi eventi = new RptOffertaTOSEventi(r, _reportUtils);
                 sr.ReportSource = r;
             }
             catch (Exception ex)
