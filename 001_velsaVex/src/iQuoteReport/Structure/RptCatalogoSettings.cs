@@ -199,14 +199,14 @@ namespace iQuoteReport.Structure
                 if (xml.Contains(workString))
                     xml = xml.Replace(workString, replaceString);
 
-                using (var b = new StringReader(xml))
+                using (var stringReader = new StringReader(xml))
                 {
-                    var r = XmlReader.Create(b);
+                    var reader = XmlReader.Create(stringReader);
                     DataContractSerializer ser = new DataContractSerializer(this.GetType());
                     // DataContractSerializer builds readObj without running the constructor.
                     // Members absent from the text therefore come back as false, zero or null, not
                     // as the defaults above.
-                    var readObj = (RptCatalogoSettings)ser.ReadObject(r);
+                    var readObj = (RptCatalogoSettings)ser.ReadObject(reader);
 
                     ColoreLineaHex = readObj.ColoreLineaHex;
                     ColoreSfondoTitoliHex = readObj.ColoreSfondoTitoliHex;
