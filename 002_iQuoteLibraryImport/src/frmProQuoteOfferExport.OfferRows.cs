@@ -93,14 +93,14 @@ namespace iQuoteLibraryImport
                                     // this group id, which ties the pair together.
                                     Guid currentGuid = Guid.NewGuid();
                                     //secondo e terzo allacciamento
-                                    AllacciamentoRigaOfferta Type2 = new AllacciamentoRigaOfferta()
+                                    AllacciamentoRigaOfferta allaccInterno = new AllacciamentoRigaOfferta()
                                     {
                                         Allacciamento = allaccRigaOffIQuote.Allacciamento,
                                         RigaOfferta = offRow,
                                         InternoEsterno = InternoEsterno.Interno,
                                         IdGruppo = currentGuid
                                     };
-                                    AllacciamentoRigaOfferta Type3 = new AllacciamentoRigaOfferta()
+                                    AllacciamentoRigaOfferta allaccEsterno = new AllacciamentoRigaOfferta()
                                     {
                                         Allacciamento = allaccRigaOffIQuote.Allacciamento,
                                         RigaOfferta = offRow,
@@ -112,12 +112,12 @@ namespace iQuoteLibraryImport
                                     var proprietaRelativeAllDaOggettoPq = new List<ProprietaIstanzaAllacciamentoRigaOfferta>();
                                     // Each of the two entries gets its own property instance list
                                     // built against itself, so the two lists are separate.
-                                    proprietaRelativeAllDaOggettoPq = CreateLinkPropertyInstances(allaccRigaOffIQuote.Allacciamento, allacc, Type2);
-                                    Type2.Proprieta = proprietaRelativeAllDaOggettoPq;
-                                    proprietaRelativeAllDaOggettoPq = CreateLinkPropertyInstances(allaccRigaOffIQuote.Allacciamento, allacc, Type3);
-                                    Type3.Proprieta = proprietaRelativeAllDaOggettoPq;
-                                    offRow.Allacciamenti.Add(Type2);
-                                    offRow.Allacciamenti.Add(Type3);
+                                    proprietaRelativeAllDaOggettoPq = CreateLinkPropertyInstances(allaccRigaOffIQuote.Allacciamento, allacc, allaccInterno);
+                                    allaccInterno.Proprieta = proprietaRelativeAllDaOggettoPq;
+                                    proprietaRelativeAllDaOggettoPq = CreateLinkPropertyInstances(allaccRigaOffIQuote.Allacciamento, allacc, allaccEsterno);
+                                    allaccEsterno.Proprieta = proprietaRelativeAllDaOggettoPq;
+                                    offRow.Allacciamenti.Add(allaccInterno);
+                                    offRow.Allacciamenti.Add(allaccEsterno);
                                 }
                                 // Passed by ref, so AssignListini may replace the row object; it
                                 // runs before the row is added to ListaRighe.
