@@ -258,8 +258,8 @@ namespace iQuoteLibraryImport
 			}
 			catch (Exception ex)
 			{
-				string queryaa = string.Format(StringResources.GetString(7780), riga.Codice, ex.Message);
-				ImportValidator.AppendLog(logSource, queryaa, false);
+				string logMessage = string.Format(StringResources.GetString(7780), riga.Codice, ex.Message);
+				ImportValidator.AppendLog(logSource, logMessage, false);
 
 				riga.RifIdListino = null;
 				riga.RifIdListino_Id = riga.RifIdListino?.Id;
