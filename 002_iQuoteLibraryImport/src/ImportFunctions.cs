@@ -116,11 +116,11 @@ namespace iQuoteLibraryImport
                 var groupByItems = de.Articolo.Lista.Where(i => i.Codice != null).GroupBy(i => i.Codice);
                 if (groupByItems != null && groupByItems.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByItems)
+                    foreach (var group in groupByItems)
                     {
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
-                            log = String.Format("Error: Items with the Code '{0}' are present {1} times, the Code field cannot be repeated", dr.Key, dr.Count());
+                            log = String.Format("Error: Items with the Code '{0}' are present {1} times, the Code field cannot be repeated", group.Key, group.Count());
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
                             noGravErrors = false;
                         }
@@ -150,13 +150,13 @@ namespace iQuoteLibraryImport
                 var groupByItems = de.ArticoloDescrizione.Lista.Where(ad => ad.RifArticolo != null && ad.RifArticolo.Type != TipoArticolo.Navigazione && ad.RifLanguage != null).GroupBy(x => new { x.RifArticolo.Codice, x.RifLanguage.DescrizioneBreve });
                 if (groupByItems != null && groupByItems.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByItems)
+                    foreach (var group in groupByItems)
                     {
                         // 3.14
                         // un solo record per coppia di riferimenti ( ArticoloDescrizione.RifArticolo ) + ( ArticoloDescrizione.RifLanguage )
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
-                            log = String.Format("Error: The Item '{0}' has {1} descriptions for the language '{2}', only one description for language is allowed", dr.Key.Codice, dr.Count(), dr.Key.DescrizioneBreve);
+                            log = String.Format("Error: The Item '{0}' has {1} descriptions for the language '{2}', only one description for language is allowed", group.Key.Codice, group.Count(), group.Key.DescrizioneBreve);
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
                             noGravErrors = false;
                         }
@@ -176,11 +176,11 @@ namespace iQuoteLibraryImport
                 var groupByListini = de.Listino.Lista.Where(l => l.Descrizione != null).GroupBy(l => l.Descrizione);
                 if (groupByListini != null && groupByListini.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByListini)
+                    foreach (var group in groupByListini)
                     {
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
-                            log = String.Format("Error: Price Lists with the description '{0}' are present {1} times, the Description field cannot be repeated", dr.Key, dr.Count());
+                            log = String.Format("Error: Price Lists with the description '{0}' are present {1} times, the Description field cannot be repeated", group.Key, group.Count());
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
                             noGravErrors = false;
                         }
@@ -208,11 +208,11 @@ namespace iQuoteLibraryImport
                 var groupByItems = de.PrezzoListino.Lista.Where(ad => ad.Articolo != null && ad.Listino != null).GroupBy(x => new { Codice = x.Articolo.Codice == null ? null : x.Articolo.Codice.ToUpper(), Descrizione = x.Listino.Descrizione == null ? null : x.Listino.Descrizione.ToUpper() });
                 if (groupByItems != null && groupByItems.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByItems)
+                    foreach (var group in groupByItems)
                     {
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
-                            log = String.Format("Error: The Item '{0}' has {1} prices for the Price List '{2}', only one price for a Price List is allowed", dr.Key.Codice, dr.Count(), dr.Key.Descrizione);
+                            log = String.Format("Error: The Item '{0}' has {1} prices for the Price List '{2}', only one price for a Price List is allowed", group.Key.Codice, group.Count(), group.Key.Descrizione);
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
                             noGravErrors = false;
                         }
@@ -247,9 +247,9 @@ namespace iQuoteLibraryImport
                 var groupByNavigation = de.Navigazione.Lista.Where(ad => ad.Next != null).GroupBy(ad => ad.Next.Id);
                 if (groupByNavigation != null && groupByNavigation.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByNavigation)
+                    foreach (var group in groupByNavigation)
                     {
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
                             log = String.Format("Error: Two or more navigations are pointing to the same next navigation");
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
@@ -279,13 +279,13 @@ namespace iQuoteLibraryImport
                 var groupByItems = de.ArticoloLegameAccessorio.Lista.Where(ad => ad.RifArticolo != null && ad.RifAccessorio != null).GroupBy(x => new { x.RifArticolo.Codice, AccessoryCode = x.RifAccessorio.Codice });
                 if (groupByItems != null && groupByItems.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByItems)
+                    foreach (var group in groupByItems)
                     {
                         // 3.3
                         // l'accessorio del relativo articolo non deve essere ripetuto
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
-                            log = String.Format("Error: The Item '{0}' has as accessory the Item '{1}' {2} times, multiple accessories with the same code for the same item can't exist", dr.Key.Codice, dr.Key.AccessoryCode, dr.Count());
+                            log = String.Format("Error: The Item '{0}' has as accessory the Item '{1}' {2} times, multiple accessories with the same code for the same item can't exist", group.Key.Codice, group.Key.AccessoryCode, group.Count());
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
                             noGravErrors = false;
                         }
@@ -330,11 +330,11 @@ namespace iQuoteLibraryImport
                 var groupByItems = de.ProprietaIstanzaArticolo.Lista.Where(ad => ad.Articolo != null && ad.Proprieta != null).GroupBy(x => new { x.Articolo.Codice, x.Proprieta.InternalName });
                 if (groupByItems != null && groupByItems.Where(g => g.Count() > 1).Any())
                 {
-                    foreach (var dr in groupByItems)
+                    foreach (var group in groupByItems)
                     {
-                        if (dr != null && dr.Count() > 1)
+                        if (group != null && group.Count() > 1)
                         {
-                            log = String.Format("Error: The Property '{0}' is set {1} times on the item '{2}', multiple same properties cannot be set on an item", dr.Key.InternalName, dr.Count(), dr.Key.Codice);
+                            log = String.Format("Error: The Property '{0}' is set {1} times on the item '{2}', multiple same properties cannot be set on an item", group.Key.InternalName, group.Count(), group.Key.Codice);
                             ImportFunctions.WriteOnLogFile(LogFileName, log);
                             noGravErrors = false;
                         }
