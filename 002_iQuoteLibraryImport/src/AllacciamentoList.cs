@@ -41,10 +41,10 @@ namespace iQuoteLibraryImport
             System.IO.StreamReader reader = new System.IO.StreamReader(xmlFileName);
             // If Deserialize throws, the Close below is skipped and the reader stays open until it
             // is finalized.
-            AllacciamentoList t = (AllacciamentoList)serializer.Deserialize(reader);
+            AllacciamentoList result = (AllacciamentoList)serializer.Deserialize(reader);
             reader.Close();
 
-            return t;
+            return result;
         }
 
         /// <summary>

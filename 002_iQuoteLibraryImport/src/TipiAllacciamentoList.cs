@@ -39,10 +39,10 @@ namespace iQuoteLibraryImport
             System.IO.StreamReader reader = new System.IO.StreamReader(xmlFileName);
             // If Deserialize throws, the reader below is not closed and keeps the file open until
             // finalized.
-            TipiAllacciamentoList t = (TipiAllacciamentoList)serializer.Deserialize(reader);
+            TipiAllacciamentoList result = (TipiAllacciamentoList)serializer.Deserialize(reader);
             reader.Close();
 
-            return t;
+            return result;
         }
 
         /// <summary>
