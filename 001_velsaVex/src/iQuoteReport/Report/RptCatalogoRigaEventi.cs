@@ -101,8 +101,8 @@ namespace iQuoteReport.Report
                 XRTableCell cellaLabelZona = (XRTableCell)sender;
                 // GetCurrentRow is cast to OffertaRiga, so this handler assumes the report's data
                 // source yields OffertaRiga items. A different row type throws and is only logged.
-                OffertaRiga RiepilogoTaglio = (OffertaRiga)cellaLabelZona.Report.GetCurrentRow();
-                cellaLabelZona.Text = RiepilogoTaglio.GetPosizioneZona(); 
+                OffertaRiga riga = (OffertaRiga)cellaLabelZona.Report.GetCurrentRow();
+                cellaLabelZona.Text = riga.GetPosizioneZona(); 
             }
             catch (Exception ex)
             {
@@ -115,10 +115,10 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel labelDescrizioneOfferta = (XRLabel)sender;
-                OffertaRiga RiepilogoTaglio = (OffertaRiga)labelDescrizioneOfferta.Report.GetCurrentRow();
+                OffertaRiga riga = (OffertaRiga)labelDescrizioneOfferta.Report.GetCurrentRow();
                 
                 // A null RifIdOfferta throws here, leaving the label with its previous text.
-                labelDescrizioneOfferta.Text = RiepilogoTaglio.RifIdOfferta.Descrizione;
+                labelDescrizioneOfferta.Text = riga.RifIdOfferta.Descrizione;
 
             }
             catch (Exception ex)
@@ -132,28 +132,28 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel labelCodiceOfferta = (XRLabel)sender;
-                OffertaRiga RiepilogoTaglio = (OffertaRiga)labelCodiceOfferta.Report.GetCurrentRow();
+                OffertaRiga riga = (OffertaRiga)labelCodiceOfferta.Report.GetCurrentRow();
 
-                string offertCode = RiepilogoTaglio.RifIdOfferta.Codice;
+                string offertCode = riga.RifIdOfferta.Codice;
 
                 // With CrmId chosen the code comes from CrmId instead of Codice. A null CrmId
                 // yields a code that starts with the dash.
                 if (_reportUtils.prt.SettingsCatalogo.OfferCodeField == Utils.CodeFieldName.CrmId)
-                    offertCode = RiepilogoTaglio.RifIdOfferta.CrmId;
+                    offertCode = riga.RifIdOfferta.CrmId;
 
                 // The revision is padded to at least two digits, for example code "A1" with
                 // RevSequenza 3 gives "A1-03", 12 gives "A1-12", and no revision gives "A1-00".
                 // Revisions of 100 or more are printed in full, and negative values are also below
                 // 10, so -1 gives "A1-0-1".
-                if (!RiepilogoTaglio.RifIdOfferta.RevSequenza.HasValue)
+                if (!riga.RifIdOfferta.RevSequenza.HasValue)
                     labelCodiceOfferta.Text = offertCode + "-00";
                 else
                 {
                     String revNumber = "";
-                    if (RiepilogoTaglio.RifIdOfferta.RevSequenza.HasValue && RiepilogoTaglio.RifIdOfferta.RevSequenza.Value < 10)
-                        revNumber = "0" + RiepilogoTaglio.RifIdOfferta.RevSequenza.ToString();
+                    if (riga.RifIdOfferta.RevSequenza.HasValue && riga.RifIdOfferta.RevSequenza.Value < 10)
+                        revNumber = "0" + riga.RifIdOfferta.RevSequenza.ToString();
                     else
-                        revNumber = RiepilogoTaglio.RifIdOfferta.RevSequenza.ToString();
+                        revNumber = riga.RifIdOfferta.RevSequenza.ToString();
 
                     labelCodiceOfferta.Text = labelCodiceOfferta.Text = offertCode + "-" + revNumber;
                 }
@@ -239,12 +239,12 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel labelDataMod = (XRLabel)sender;
-                OffertaRiga RiepilogoTaglio = (OffertaRiga)labelDataMod.Report.GetCurrentRow();
+                OffertaRiga riga = (OffertaRiga)labelDataMod.Report.GetCurrentRow();
 
                 // A chosen report date overrides the offer's modification date. Without it the
                 // date comes from the offer of the current row, and a missing DataModifica gives
                 // DateTime.MinValue.
-                DateTime DataDaMostrare = _reportUtils.OffertaReportChoosenDateTime.HasValue ? _reportUtils.OffertaReportChoosenDateTime.Value : RiepilogoTaglio.RifIdOfferta.DataModifica.GetValueOrDefault();
+                DateTime DataDaMostrare = _reportUtils.OffertaReportChoosenDateTime.HasValue ? _reportUtils.OffertaReportChoosenDateTime.Value : riga.RifIdOfferta.DataModifica.GetValueOrDefault();
                 // The forced format ignores culture, for example 5 March 2024 prints as
                 // "05/03/2024".
                 if (_reportUtils.prt.SettingsCatalogo.HasForceDDMMYYYYDateFormat)
@@ -254,7 +254,7 @@ namespace iQuoteReport.Report
                     // In culture mode the label is only set when the row's offer has a
                     // DataModifica, even though the printed value may be the chosen date.
                     // Otherwise the label keeps its existing text.
-                    if (RiepilogoTaglio.RifIdOfferta.DataModifica != null)
+                    if (riga.RifIdOfferta.DataModifica != null)
                     {             
                         System.Globalization.CultureInfo cultureDateTime = null;
                         try
@@ -271,7 +271,7 @@ namespace iQuoteReport.Report
                         if (cultureDateTime != null && cultureDateTime.DateTimeFormat != null && cultureDateTime.DateTimeFormat.ShortDatePattern != null)
                             labelDataMod.Text = DataDaMostrare.ToString(cultureDateTime.DateTimeFormat.ShortDatePattern);
                         else
-                            labelDataMod.Text = labelDataMod.Text = RiepilogoTaglio.RifIdOfferta.DataModifica != null ? String.Format("{0:dd/MM/yyyy}", RiepilogoTaglio.RifIdOfferta.DataModifica) : null;
+                            labelDataMod.Text = labelDataMod.Text = riga.RifIdOfferta.DataModifica != null ? String.Format("{0:dd/MM/yyyy}", riga.RifIdOfferta.DataModifica) : null;
                     }                        
                 }                   
             }
