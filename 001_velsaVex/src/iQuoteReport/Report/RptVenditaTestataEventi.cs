@@ -304,28 +304,28 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
                 // With no Offerta on the row, the label keeps its design-time text.
-                if (Ris.Offerta != null)
+                if (currRow.Offerta != null)
                 {
 
-                    string Code = Ris.Offerta.Codice;
+                    string Code = currRow.Offerta.Codice;
                     // The printed code comes from either Codice or CrmId, depending on the
                     // OfferCodeField setting. CrmId is used as it is, even when it is empty.
                     if (_reportUtils.prt.SettingsVendita.OfferCodeField == Utils.CodeFieldName.CrmId)
-                        Code = Ris.Offerta.CrmId;
+                        Code = currRow.Offerta.CrmId;
                     // An offer with no revision prints as the first one, with suffix "-00".
-                    if (!Ris.Offerta.RevSequenza.HasValue)
+                    if (!currRow.Offerta.RevSequenza.HasValue)
                         rpt.Text = Code + "-00";
                     else
                     {
                         string revSequenzaStr = "";
                         // The revision is padded to at least two digits: 7 gives "CODE-07" and 12
                         // gives "CODE-12". A revision of 100 or more prints all its digits.
-                        if (Ris.Offerta.RevSequenza < 10)
-                            revSequenzaStr = "0" + Ris.Offerta.RevSequenza;
+                        if (currRow.Offerta.RevSequenza < 10)
+                            revSequenzaStr = "0" + currRow.Offerta.RevSequenza;
                         else
-                            revSequenzaStr = Ris.Offerta.RevSequenza.ToString();
+                            revSequenzaStr = currRow.Offerta.RevSequenza.ToString();
                         rpt.Text = rpt.Text = Code + "-" + revSequenzaStr;
                     }
                 }
@@ -348,9 +348,9 @@ namespace iQuoteReport.Report
                 }
                 else
                 {
-                    RptOffertaDataSource Ris = (RptOffertaDataSource)subreport.Report.GetCurrentRow();
+                    RptOffertaDataSource currRow = (RptOffertaDataSource)subreport.Report.GetCurrentRow();
 
-                    var fornitoriAggiunti = Ris.Offerta.ListaFornitoriReport();
+                    var fornitoriAggiunti = currRow.Offerta.ListaFornitoriReport();
 
                     // An empty supplier list clears ReportSource, so the subreport prints nothing
                     // rather than an empty table with headers.
@@ -393,18 +393,18 @@ namespace iQuoteReport.Report
             try
             {
                 XRSubreport subreport = (XRSubreport)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)subreport.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)subreport.Report.GetCurrentRow();
 
 
                 //===========================================COSTI  AGGIUNTIVI
 
                 List<CostoAggiuntivo> lista = new List<CostoAggiuntivo>();
-                lista = Ris.Offerta.CostiAggiuntivi;
+                lista = currRow.Offerta.CostiAggiuntivi;
 
 
                 // With no additional costs, ReportSource is cleared and the subreport prints
                 // nothing.
-                if (Ris.Offerta.CostiAggiuntivi.Count > 0)
+                if (currRow.Offerta.CostiAggiuntivi.Count > 0)
                 {
                     RptVenditaCostiAggiuntivi rpt = new RptVenditaCostiAggiuntivi();
                     rpt.DataSource = lista;
@@ -456,11 +456,11 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
 
                 // Item cost plus the summed Costo of every additional cost. Null costs count as
                 // zero.
-                rpt.Text = _reportUtils.FormatDec(Ris.Offerta.GetTotaleImportoCosto() + SommaCostoCostiAggiuntivi(Ris)).ToString();
+                rpt.Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleImportoCosto() + SommaCostoCostiAggiuntivi(currRow)).ToString();
             }
             catch (Exception ex) { new WriteLog().WriteToLog("04739", "", ex); }
         }
@@ -469,9 +469,9 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
                 // Item cost only, with additional costs left out.
-                rpt.Text = _reportUtils.FormatDec(Ris.Offerta.GetTotaleImportoCosto()).ToString();
+                rpt.Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleImportoCosto()).ToString();
             }
             catch (Exception ex) { new WriteLog().WriteToLog("04739", "", ex); }
         }
@@ -481,10 +481,10 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
 
                 // The list-price total, with no discounts or additions applied.
-                rpt.Text = _reportUtils.FormatDec(Ris.Offerta.GetTotaleImportoListino()).ToString();
+                rpt.Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleImportoListino()).ToString();
             }
             catch (Exception ex) { new WriteLog().WriteToLog("04739", "", ex); }
         }
@@ -494,9 +494,9 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
 
-                rpt.Text = _reportUtils.FormatDec(Ris.Offerta.GetTotaleImportoListino()).ToString();
+                rpt.Text = _reportUtils.FormatDec(currRow.Offerta.GetTotaleImportoListino()).ToString();
             }
             catch (Exception ex) { new WriteLog().WriteToLog("04739", "", ex); }
         }
@@ -666,13 +666,13 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
 
                 // The sum of Vendita over every additional cost, with nulls counted as zero.
-                double TotaleImportoVenditaCostiAggiuntivi = SommaVenditaCostiAggiuntivi(Ris);
+                double TotaleImportoVenditaCostiAggiuntivi = SommaVenditaCostiAggiuntivi(currRow);
 
                 //====================== PENULTIMA RIGA DOPO SCONTO
-                double TotaleImportoVenditaScontato = Ris.Offerta.GetTotaleImportoVendita() + TotaleImportoVenditaCostiAggiuntivi - ((Ris.Offerta.GetTotaleImportoVendita() / 100) * Ris.Offerta.GetScontoTotale()) - (Ris.Offerta.ScontoCassa ?? 0);
+                double TotaleImportoVenditaScontato = currRow.Offerta.GetTotaleImportoVendita() + TotaleImportoVenditaCostiAggiuntivi - ((currRow.Offerta.GetTotaleImportoVendita() / 100) * currRow.Offerta.GetScontoTotale()) - (currRow.Offerta.ScontoCassa ?? 0);
 
 
                 rpt.Text = _reportUtils.FormatDec(TotaleImportoVenditaScontato).ToString();
@@ -685,9 +685,9 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
                 //====================== PENULTIMA RIGA DOPO SCONTO
-                double TotaleImportoVenditaScontato = Ris.Offerta.GetTotaleImportoVendita() - ((Ris.Offerta.GetTotaleImportoVendita() / 100) * Ris.Offerta.GetScontoTotale()) - (Ris.Offerta.ScontoCassa ?? 0);
+                double TotaleImportoVenditaScontato = currRow.Offerta.GetTotaleImportoVendita() - ((currRow.Offerta.GetTotaleImportoVendita() / 100) * currRow.Offerta.GetScontoTotale()) - (currRow.Offerta.ScontoCassa ?? 0);
 
                 rpt.Text = _reportUtils.FormatDec(TotaleImportoVenditaScontato).ToString();
             }
@@ -1021,27 +1021,27 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
                 // With forced formatting the date always prints as dd/MM/yyyy, whatever the
                 // offer's language. A null date clears the label.
                 if (_reportUtils.prt.SettingsVendita.HasForceDDMMYYYYDateFormat)
-                    rpt.Text = Ris.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", Ris.Offerta.DataModifica);
+                    rpt.Text = currRow.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", currRow.Offerta.DataModifica);
                 else
                 {
                     // Without forced formatting, a null date leaves the label with its design-time
                     // text.
-                    if (Ris.Offerta.DataModifica != null)
+                    if (currRow.Offerta.DataModifica != null)
                     {
                         // The fallback to now is never used, because the date was checked for null
                         // just above.
-                        DateTime date = Ris.Offerta.DataModifica ?? DateTime.Now;
+                        DateTime date = currRow.Offerta.DataModifica ?? DateTime.Now;
                         System.Globalization.CultureInfo ci = null;
                         try
                         {
                             // The date pattern follows the offer language's LCID, and a null LCID
                             // uses 1033. An LCID the runtime does not know throws
                             // CultureNotFoundException, which falls back to 1033.
-                            ci = System.Globalization.CultureInfo.GetCultureInfo(Ris.Offerta.RifLanguage.Lcid ?? 1033);
+                            ci = System.Globalization.CultureInfo.GetCultureInfo(currRow.Offerta.RifLanguage.Lcid ?? 1033);
                         }
                         catch
                         {
@@ -1050,7 +1050,7 @@ namespace iQuoteReport.Report
                         if (ci != null && ci.DateTimeFormat != null && ci.DateTimeFormat.ShortDatePattern != null)
                             rpt.Text = date.ToString(ci.DateTimeFormat.ShortDatePattern);
                         else
-                            rpt.Text = Ris.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", Ris.Offerta.DataModifica);
+                            rpt.Text = currRow.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", currRow.Offerta.DataModifica);
                     }
                 }
             }
@@ -1062,19 +1062,19 @@ namespace iQuoteReport.Report
             try
             {
                 XRLabel rpt = (XRLabel)sender;
-                RptOffertaDataSource Ris = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
+                RptOffertaDataSource currRow = (RptOffertaDataSource)rpt.Report.GetCurrentRow();
                 // Same formatting rules as LabelDataModifica, applied to the footer date.
                 if (_reportUtils.prt.SettingsVendita.HasForceDDMMYYYYDateFormat)
-                    rpt.Text = Ris.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", Ris.Offerta.DataModifica);
+                    rpt.Text = currRow.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", currRow.Offerta.DataModifica);
                 else
                 {
-                    if (Ris.Offerta.DataModifica != null)
+                    if (currRow.Offerta.DataModifica != null)
                     {
-                        DateTime date = Ris.Offerta.DataModifica ?? DateTime.Now;
+                        DateTime date = currRow.Offerta.DataModifica ?? DateTime.Now;
                         System.Globalization.CultureInfo ci = null;
                         try
                         {
-                            ci = System.Globalization.CultureInfo.GetCultureInfo(Ris.Offerta.RifLanguage.Lcid ?? 1033);
+                            ci = System.Globalization.CultureInfo.GetCultureInfo(currRow.Offerta.RifLanguage.Lcid ?? 1033);
                         }
                         catch
                         {
@@ -1083,7 +1083,7 @@ namespace iQuoteReport.Report
                         if (ci != null && ci.DateTimeFormat != null && ci.DateTimeFormat.ShortDatePattern != null)
                             rpt.Text = date.ToString(ci.DateTimeFormat.ShortDatePattern);
                         else
-                            rpt.Text = Ris.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", Ris.Offerta.DataModifica);
+                            rpt.Text = currRow.Offerta.DataModifica == null ? null : string.Format("{0:dd/MM/yyyy}", currRow.Offerta.DataModifica);
                     }
                 }
             }
