@@ -23,17 +23,17 @@ namespace iQuoteLibraryImport {
             // The three passes run in this order and each one reads the list after the previous
             // pass has removed its entries, so a nested or duplicated entry already dropped as
             // orphan is not counted again.
-            List<Navigazione> lstDescFilleResetratte = Navigazioni.Where(filterState.HasOrphanNavigation).ToList();
-            if (lstDescFilleResetratte != null) {
-                if (lstDescFilleResetratte.Count > 0) {
-                    RemoveItemsFromCollections(lstDescFilleResetratte, Navigazioni, Articoli, ArticoliDescrizione, NavigationRemoveType.WithoutReferences, LogFileName);
+            List<Navigazione> orphanNavigations = Navigazioni.Where(filterState.HasOrphanNavigation).ToList();
+            if (orphanNavigations != null) {
+                if (orphanNavigations.Count > 0) {
+                    RemoveItemsFromCollections(orphanNavigations, Navigazioni, Articoli, ArticoliDescrizione, NavigationRemoveType.WithoutReferences, LogFileName);
                 }
             }
 
-            List<Navigazione> lstDescFilleResetratteSub = Navigazioni.Where(filterState.HasArticleChildNavigation).ToList();
-            if (lstDescFilleResetratteSub != null) {
-                if (lstDescFilleResetratteSub.Count > 0) {
-                    RemoveItemsFromCollections(lstDescFilleResetratteSub, Navigazioni, Articoli, ArticoliDescrizione, NavigationRemoveType.SubNavigations, LogFileName);
+            List<Navigazione> articleChildNavigations = Navigazioni.Where(filterState.HasArticleChildNavigation).ToList();
+            if (articleChildNavigations != null) {
+                if (articleChildNavigations.Count > 0) {
+                    RemoveItemsFromCollections(articleChildNavigations, Navigazioni, Articoli, ArticoliDescrizione, NavigationRemoveType.SubNavigations, LogFileName);
                 }
             }
 
