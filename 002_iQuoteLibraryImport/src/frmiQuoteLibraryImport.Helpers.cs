@@ -40,23 +40,23 @@ namespace iQuoteLibraryImport {
             // Entries are grouped by the id of their next entry. GroupBy keeps the source order,
             // so the first entry in each group survives and only the later ones are removed. For
             // example, three entries pointing to the same next id leave one and remove two.
-            IEnumerable<IGrouping<Guid, Navigazione>> lstdescLineDuplicated = Navigazioni.Where(DelegateCache.Instance.HasNext).GroupBy(DelegateCache.Instance.GetNextId);
-            if (lstdescLineDuplicated != null) {
+            IEnumerable<IGrouping<Guid, Navigazione>> navigationsByNextId = Navigazioni.Where(DelegateCache.Instance.HasNext).GroupBy(DelegateCache.Instance.GetNextId);
+            if (navigationsByNextId != null) {
                 // The grouping is lazy and is evaluated again by the foreach below. The list is
                 // not changed in between, so both evaluations see the same groups.
-                if (lstdescLineDuplicated.Where(x => x.Count() >= 2).Any()) {
+                if (navigationsByNextId.Where(x => x.Count() >= 2).Any()) {
                     List<Navigazione> lstNavigationToRemove = new List<Navigazione>();
-                    foreach (IGrouping<Guid, Navigazione> item in lstdescLineDuplicated) {
+                    foreach (IGrouping<Guid, Navigazione> item in navigationsByNextId) {
                         int i = 0;
 
                         if (item != null) {
                             if (item != null && item.Count() >= 2) {
-                                foreach (Navigazione itemInerinitem in item) {
+                                foreach (Navigazione navigation in item) {
                                     if (i == 0) {
                                         i = i + 1;
                                     }
                                     else {
-                                        lstNavigationToRemove.Add(itemInerinitem);
+                                        lstNavigationToRemove.Add(navigation);
                                         i = i + 1;
                                     }
                                 }
