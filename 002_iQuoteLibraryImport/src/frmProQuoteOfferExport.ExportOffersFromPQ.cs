@@ -193,7 +193,7 @@ namespace iQuoteLibraryImport
                                 // TryParse leaves revSequenza at 0 whenever parsing fails, so a missing
                                 // revision ("-1"), a fractional one such as 2.5 or anything above
                                 // 255 becomes revision 0, while 3 becomes 3.
-                                bool is_parsed = Byte.TryParse((decRev == null ? "-1" : decRev.ToString()), out revSequenza);
+                                Byte.TryParse((decRev == null ? "-1" : decRev.ToString()), out revSequenza);
                                 offerta.RevSequenza = revSequenza;
                             }
                             catch { }
