@@ -21,13 +21,13 @@ namespace velsaVex.DIM
         #region Pre Init, Imit, Load
         protected void Page_PreInit(object sender, EventArgs e)
         {
-            //HELIOS-192 METODO FIRMA CON UN LINK
+            //METODO FIRMA CON UN LINK
             //Del LINK mi prendo solo le informazioni del username e password, tutto il resto rimane invariato
             SetDimUserFromQueryParams();
         }
 
         /// <summary>
-        /// HELIOS-192 METODO FIRMA CON UN LINK
+        /// METODO FIRMA CON UN LINK
         /// Del LINK mi prendo solo le informazioni del username e password, tutto il resto rimane invariato
         /// </summary>
         public void SetDimUserFromQueryParams()
