@@ -351,17 +351,16 @@ namespace velsaVex.DIM
                                 RifManager_Id = BrandManager.Id,
                                 RifCountry_Id = paese.Id,
                             };
-                            var result = managerCountriesController.PostCountryManagement(Guid.Empty, managerCountry) as OkNegotiatedContentResult<CountryManagement>;
+                            managerCountriesController.PostCountryManagement(Guid.Empty, managerCountry);
                             ris = true;
                         }
                     }
-                    var temp = paese.CountryManagementId;
                     if (paese.CountryManagementId != Guid.Empty)
                     {
                         if (!paese.Grant)
                         {
                             ris = true;
-                            var result = managerCountriesController.DeleteRecord(paese.CountryManagementId) as OkResult;
+                            managerCountriesController.DeleteRecord(paese.CountryManagementId);
                         }
                     }
                 }
