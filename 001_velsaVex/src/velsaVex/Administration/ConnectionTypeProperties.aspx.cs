@@ -381,8 +381,7 @@ namespace velsaVex.Administration
                                 // First throws if the row's property is missing from the full
                                 // list. The combo is then locked so editing cannot switch the
                                 // property.
-                                int temp = proplista.IndexOf(proplista.First(p => p.Id == proprieta.Proprieta.Id));
-                                ComboboxProprieta.SelectedIndex = temp;
+                                ComboboxProprieta.SelectedIndex = proplista.IndexOf(proplista.First(p => p.Id == proprieta.Proprieta.Id));
                                 ComboboxProprieta.Enabled = false;
                                 return;
                             }
