@@ -216,8 +216,7 @@ namespace velsaVex.DIM
 							}
 						
 						var Text=Resources.velsaVexResource.TempMailSendTo + HttpUtility.JavaScriptStringEncode(Loginuser.Email);
-                        String temp = Text;			
-                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + temp + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Text + "');", true);
 						}
 					ClearValues();
 						Response.Redirect(Request.RawUrl);
