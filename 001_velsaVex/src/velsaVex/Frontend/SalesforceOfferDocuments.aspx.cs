@@ -189,11 +189,11 @@ namespace velsaVex.Frontend
                 switch ((byte?)decimali)
                 {
                     case 0:
-                        return formato = "n0";
+                        return "n0";
                     case 1:
-                        return formato = "n1";
+                        return "n1";
                     case 2:
-                        return formato = "n2";
+                        return "n2";
                     default:
                         this.Session["QuoteDecimali"] = decimali;
                         break;
