@@ -65,7 +65,7 @@ namespace velsaVex.Clients
 				using (HttpClient client = new HttpClient())
 				{
 					var response = await client.PostAsync(credentials.Url, content);
-					var responseString = response.EnsureSuccessStatusCode();
+					response.EnsureSuccessStatusCode();
 					token = (await response.Content.ReadAsAsync<AuthenticationObject>()).access_token;
 				}
 			}
@@ -98,7 +98,7 @@ namespace velsaVex.Clients
 				{
 					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer",token);
 					var response = await client.GetAsync(requestUri);
-					var responseString = response.EnsureSuccessStatusCode();
+					response.EnsureSuccessStatusCode();
 					opp = (await response.Content.ReadAsAsync<Opportunity>());
 				}
 			}
@@ -131,7 +131,7 @@ namespace velsaVex.Clients
 				{
 					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
 					var response = await client.GetAsync(requestUri);
-					var responseString = response.EnsureSuccessStatusCode();
+					response.EnsureSuccessStatusCode();
 					opp = (await response.Content.ReadAsAsync<DataExchange.Account>());
 				}
 			}
@@ -158,7 +158,7 @@ namespace velsaVex.Clients
 				// ConfigureAwait(false) lets the continuation run without the ASP.NET request
 				// context.
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false); ;
-				var responseString = response.EnsureSuccessStatusCode();
+				response.EnsureSuccessStatusCode();
 				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
 				return result;
 			}
@@ -182,7 +182,7 @@ namespace velsaVex.Clients
 			{
 				var combinedPath = string.Format(Prefix + "?opportunityid={1}",ApiUrl, CrmId);
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false);
-				var responseString = response.EnsureSuccessStatusCode();
+				response.EnsureSuccessStatusCode();
 				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
 				return result;
 			}
@@ -205,7 +205,7 @@ namespace velsaVex.Clients
 				// send opportunityid.
 				var combinedPath = string.Format(Prefix + "?opportunityId={1}",ApiUrl, CrmId);
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false); ;
-				var responseString = response.EnsureSuccessStatusCode();
+				response.EnsureSuccessStatusCode();
 				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
 				return result;
 			}
@@ -368,7 +368,7 @@ namespace velsaVex.Clients
 				string json = JsonConvert.SerializeObject(lstDataItemList, Newtonsoft.Json.Formatting.None, new JsonSerializerSettings { ReferenceLoopHandling = ReferenceLoopHandling.Ignore , PreserveReferencesHandling = PreserveReferencesHandling.Objects, NullValueHandling = NullValueHandling.Ignore});
 				var content = new StringContent(json, Encoding.UTF8, "application/json");
 				HttpResponseMessage response = await client.PostAsync(combinedPath, content).ConfigureAwait(false);
-				var responseString = response.EnsureSuccessStatusCode();
+				response.EnsureSuccessStatusCode();
 				// The response body must be a JSON string holding a GUID. Anything else throws and
 				// ends in Guid.Empty.
 				var jobid = await response.Content.ReadAsAsync<Guid>().ConfigureAwait(false);
