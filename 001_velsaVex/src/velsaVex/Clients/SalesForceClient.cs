@@ -159,8 +159,7 @@ namespace velsaVex.Clients
 				// context.
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false); ;
 				response.EnsureSuccessStatusCode();
-				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
-				return result;
+				return await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
 			}
 			catch (Exception e)
 			{
@@ -183,8 +182,7 @@ namespace velsaVex.Clients
 				var combinedPath = string.Format(Prefix + "?opportunityid={1}",ApiUrl, CrmId);
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false);
 				response.EnsureSuccessStatusCode();
-				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
-				return result;
+				return await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
 			}
 			catch (Exception e)
 			{
@@ -206,8 +204,7 @@ namespace velsaVex.Clients
 				var combinedPath = string.Format(Prefix + "?opportunityId={1}",ApiUrl, CrmId);
 				HttpResponseMessage response = await client.GetAsync(combinedPath).ConfigureAwait(false); ;
 				response.EnsureSuccessStatusCode();
-				var result = await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
-				return result;
+				return await response.Content.ReadAsAsync<SalesForceData>().ConfigureAwait(false);
 			}
 			catch (Exception e)
 			{
@@ -371,8 +368,7 @@ namespace velsaVex.Clients
 				response.EnsureSuccessStatusCode();
 				// The response body must be a JSON string holding a GUID. Anything else throws and
 				// ends in Guid.Empty.
-				var jobid = await response.Content.ReadAsAsync<Guid>().ConfigureAwait(false);
-				return jobid;
+				return await response.Content.ReadAsAsync<Guid>().ConfigureAwait(false);
 			}
 			catch (Exception e)
 			{
@@ -420,12 +416,10 @@ namespace velsaVex.Clients
 					// returns null.
 					var responseString = await httpResponseMessage.Content.ReadAsStringAsync();
 
-					var xml = responseString;
-					using (MemoryStream memStream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
+					using (MemoryStream memStream = new MemoryStream(Encoding.UTF8.GetBytes(responseString)))
 					{
 						var serializer = new XmlSerializer(typeof(jobInfo));
-						var result = (jobInfo)serializer.Deserialize(memStream);
-						return result;
+						return (jobInfo)serializer.Deserialize(memStream);
 					}
 				}
 			}
@@ -468,8 +462,7 @@ namespace velsaVex.Clients
 
                     // The status code is not checked, so an error reply is read into
                     // BatchAdditionResult as far as its fields match.
-                    var responseString = await httpResponseMessage.Content.ReadAsAsync<BatchAdditionResult>();
-                    return responseString;
+                    return await httpResponseMessage.Content.ReadAsAsync<BatchAdditionResult>();
                 }
             }
             catch (Exception e)
@@ -596,8 +589,7 @@ namespace velsaVex.Clients
 				using (var httpClient = new HttpClient())
 				{
 					httpResponseMessage = await httpClient.SendAsync(httpRequestMessage);
-					var responseString = await httpResponseMessage.Content.ReadAsAsync<List<DataExchange.Account>>();
-					return responseString;
+					return await httpResponseMessage.Content.ReadAsAsync<List<DataExchange.Account>>();
 				}
 			}
 			catch (Exception e)
