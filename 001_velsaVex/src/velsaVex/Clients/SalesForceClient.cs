@@ -498,16 +498,16 @@ namespace velsaVex.Clients
 				{
 					httpResponseMessage = await httpClient.SendAsync(httpRequestMessage);
 
-					var responseString = await httpResponseMessage.Content.ReadAsAsync<JobStatus>();
+					var jobStatus = await httpResponseMessage.Content.ReadAsAsync<JobStatus>();
 
 					var exceptionLog1 = new DataExchangeWriteLog();
 					exceptionLog1.ProcessName = "SalesForce GetStatus";
 					exceptionLog1.ErrorID = 5414;
 					// If the body deserialises to null, this dereference throws. The catch then
 					// logs it under the same ErrorID and returns null.
-					exceptionLog1.ErrorMessage = responseString.numberBatchesCompleted.ToString();
+					exceptionLog1.ErrorMessage = jobStatus.numberBatchesCompleted.ToString();
 					exceptionLog1.WriteLogEntry();
-					return responseString;
+					return jobStatus;
 				}
 			}
             catch (Exception e)
@@ -546,15 +546,15 @@ namespace velsaVex.Clients
                     // The cast needs a top-level JSON array. An object or error body throws
                     // InvalidCastException, which is logged, and the method returns null. ToObject
                     // then needs each element to convert to a string.
-                    var apiResponseString = (JArray)await httpResponseMessage.Content.ReadAsAsync<object>();
-                    var responseString = apiResponseString.ToObject<string[]>();
+                    var responseArray = (JArray)await httpResponseMessage.Content.ReadAsAsync<object>();
+                    var batchIds = responseArray.ToObject<string[]>();
 
                     var exceptionLog1 = new DataExchangeWriteLog();
                     exceptionLog1.ProcessName = "SalesForce GetStatus";
                     exceptionLog1.ErrorID = 5415;
                     exceptionLog1.ErrorMessage = "Estrazione dati completata correttamente!";
                     exceptionLog1.WriteLogEntry();
-                    return responseString;
+                    return batchIds;
                 }
             }
             catch (Exception e)
