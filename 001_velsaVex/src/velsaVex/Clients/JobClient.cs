@@ -83,9 +83,7 @@ namespace velsaVex.Clients
                 response.EnsureSuccessStatusCode();
                 // The body must be a JSON boolean; any other content throws and is reported as
                 // false.
-                var result = await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
-
-                return result;
+                return await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
             }
             catch (Exception exc)
             {
@@ -105,9 +103,7 @@ namespace velsaVex.Clients
             {
                 HttpResponseMessage response = await client.GetAsync(String.Format(Prefix + "{0}/{1}?action=requeue", ApiUrl, JobId)).ConfigureAwait(false);
                 response.EnsureSuccessStatusCode();
-                var result = await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
-
-                return result;
+                return await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
             }
             catch (Exception exc)
             {
@@ -134,9 +130,7 @@ namespace velsaVex.Clients
                 HttpResponseMessage response = await client.PostAsync(String.Format(Prefix + "{0}?jobName={1}", ApiUrl, jobName), httpContent).ConfigureAwait(false);
 
                 response.EnsureSuccessStatusCode();
-                var result = await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
-
-                return result;
+                return await response.Content.ReadAsAsync<bool>().ConfigureAwait(false);
             }
             catch (Exception exc)
             {
