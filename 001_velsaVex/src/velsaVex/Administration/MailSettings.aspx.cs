@@ -275,7 +275,7 @@ namespace velsaVex.Administration
                 StoreSettingsMail(ImpostazioneCorrente);
                 try
                 {
-                    var Risultato1 = Controller.PutPreferenzeUtente(ImpostazioneCorrente.Id, ImpostazioneCorrente);
+                    Controller.PutPreferenzeUtente(ImpostazioneCorrente.Id, ImpostazioneCorrente);
                 }
                 catch
                 {
@@ -289,7 +289,7 @@ namespace velsaVex.Administration
                 StoreSettingsMail(ImpostazioneCorrente);
                 try
                 {
-                    var Risultato1 = Controller.PostPreferenzeUtente(Guid.Empty, ImpostazioneCorrente);
+                    Controller.PostPreferenzeUtente(Guid.Empty, ImpostazioneCorrente);
                 }
                 catch
                 {
@@ -304,7 +304,7 @@ namespace velsaVex.Administration
                 UserMailBody.Valore = NewUserEmailBody.Html.Trim();
                 try
                 {
-                    var Risultato1 = Controller.PutPreferenzeUtente(UserMailBody.Id, UserMailBody);
+                    Controller.PutPreferenzeUtente(UserMailBody.Id, UserMailBody);
                 }
                 catch
                 {
@@ -318,7 +318,7 @@ namespace velsaVex.Administration
                 UserMailBody.Valore = NewUserEmailBody.Html.Trim();
                 try
                 {
-                    var Risultato1 = Controller.PostPreferenzeUtente(Guid.Empty, UserMailBody);
+                    Controller.PostPreferenzeUtente(Guid.Empty, UserMailBody);
                 }
                 catch
                 {
@@ -333,7 +333,7 @@ namespace velsaVex.Administration
                 ResetMail.Valore = ResetPasswordEmailBody.Html.Trim();
                 try
                 {
-                    var Risultato1 = Controller.PutPreferenzeUtente(ResetMail.Id, ResetMail);
+                    Controller.PutPreferenzeUtente(ResetMail.Id, ResetMail);
                 }
                 catch
                 {
@@ -348,7 +348,7 @@ namespace velsaVex.Administration
                 ResetMail.Valore = ResetPasswordEmailBody.Html.Trim();
                 try
                 {
-                    var Risultato1 = Controller.PostPreferenzeUtente(Guid.Empty, ResetMail);
+                    Controller.PostPreferenzeUtente(Guid.Empty, ResetMail);
                 }
                 catch
                 {
@@ -363,7 +363,7 @@ namespace velsaVex.Administration
                 UserMailFilePath.Valore = NewUserFileLabel.Text;
                 try
                 {
-                    var Risultato1 = Controller.PutPreferenzeUtente(UserMailFilePath.Id, UserMailFilePath);
+                    Controller.PutPreferenzeUtente(UserMailFilePath.Id, UserMailFilePath);
                 }
                 catch
                 {
@@ -377,7 +377,7 @@ namespace velsaVex.Administration
                 UserMailFilePath.Valore = UserMailFilePath.Valore = NewUserFileLabel.Text;
                 try
                 {
-                    var Risultato1 = Controller.PostPreferenzeUtente(Guid.Empty, UserMailFilePath);
+                    Controller.PostPreferenzeUtente(Guid.Empty, UserMailFilePath);
                 }
                 catch
                 {
@@ -392,7 +392,7 @@ namespace velsaVex.Administration
                 ResetPasswordFilePath.Valore = ResetPasswordFileLabel.Text;
                 try
                 {
-                    var Risultato1 = Controller.PutPreferenzeUtente(ResetPasswordFilePath.Id, ResetPasswordFilePath);
+                    Controller.PutPreferenzeUtente(ResetPasswordFilePath.Id, ResetPasswordFilePath);
                 }
                 catch
                 {
@@ -406,7 +406,7 @@ namespace velsaVex.Administration
                 ResetPasswordFilePath.Valore = ResetPasswordFilePath.Valore = ResetPasswordFileLabel.Text;
                 try
                 {
-                    var Risultato1 = Controller.PostPreferenzeUtente(Guid.Empty, ResetPasswordFilePath);
+                    Controller.PostPreferenzeUtente(Guid.Empty, ResetPasswordFilePath);
                 }
                 catch
                 {
