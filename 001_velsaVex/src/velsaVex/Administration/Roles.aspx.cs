@@ -137,20 +137,20 @@ namespace velsaVex.Administration
 					}
 					if (!string.IsNullOrEmpty(this.IdEditedObject.Value))
 					{
-						Ruolo ruolo2 = this.GetEditedObject(this.IdEditedObject.Value);
+						Ruolo editedRole = this.GetEditedObject(this.IdEditedObject.Value);
 						bool checkname = false;
 						// The duplicate-name check runs only when the name changed, so a role can
 						// keep its own name.
-						if (ruolo2.Descrizione != this.TextBoxName.Text)
+						if (editedRole.Descrizione != this.TextBoxName.Text)
 						{
 							checkname = true;
 						}
 						if (this.ValidateTextBoxes(checkname))
 						{
-							ruolo2.Descrizione = this.TextBoxName.Text;
-							ruolo2.Tenant = tenantController.FindTenantByDescription((this.Session["CodTenantUtenza"] != null) ? this.Session["CodTenantUtenza"].ToString() : null);
-							this.SetPermissions(ruolo2, selectedPermissionIds);
-							IHttpActionResult result = ruoloController.PutRuolo(ruolo2.Id, ruolo2);
+							editedRole.Descrizione = this.TextBoxName.Text;
+							editedRole.Tenant = tenantController.FindTenantByDescription((this.Session["CodTenantUtenza"] != null) ? this.Session["CodTenantUtenza"].ToString() : null);
+							this.SetPermissions(editedRole, selectedPermissionIds);
+							IHttpActionResult result = ruoloController.PutRuolo(editedRole.Id, editedRole);
 							this.ClearValues();
 							return;
 						}
