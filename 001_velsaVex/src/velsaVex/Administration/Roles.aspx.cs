@@ -150,7 +150,7 @@ namespace velsaVex.Administration
 							editedRole.Descrizione = this.TextBoxName.Text;
 							editedRole.Tenant = tenantController.FindTenantByDescription((this.Session["CodTenantUtenza"] != null) ? this.Session["CodTenantUtenza"].ToString() : null);
 							this.SetPermissions(editedRole, selectedPermissionIds);
-							IHttpActionResult result = ruoloController.PutRuolo(editedRole.Id, editedRole);
+							ruoloController.PutRuolo(editedRole.Id, editedRole);
 							this.ClearValues();
 							return;
 						}
