@@ -154,13 +154,12 @@ namespace velsaVex.DIM
 						}
 
 						Brand Brand2 = (new BrandController()).FindBrandById(ParentBrand);
-						Brand Brand1 = Brand2;
-						if (Brand1 != null)
+						if (Brand2 != null)
 						{
 							bool IsCoAdmin = (new BrandManagementController().HasBrandManagement(ParentBrand));
 							if (IsCoAdmin == false)
 							{
-								Brand = Brand1;
+								Brand = Brand2;
 							}
 						}
 					}
