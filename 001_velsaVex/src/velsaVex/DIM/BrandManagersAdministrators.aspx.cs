@@ -153,13 +153,13 @@ namespace velsaVex.DIM
 						{
 						}
 
-						Brand Brand2 = (new BrandController()).FindBrandById(ParentBrand);
-						if (Brand2 != null)
+						Brand parent = (new BrandController()).FindBrandById(ParentBrand);
+						if (parent != null)
 						{
 							bool IsCoAdmin = (new BrandManagementController().HasBrandManagement(ParentBrand));
 							if (IsCoAdmin == false)
 							{
-								Brand = Brand2;
+								Brand = parent;
 							}
 						}
 					}
