@@ -1029,7 +1029,7 @@ namespace velsaVex.Frontend {
 						var currentOffer = lista.Where(cc => cc.Id == ofr.Id).FirstOrDefault();
 						if (currentOffer != null)
 						{
-							var resp1 = lista.Remove(currentOffer);
+							lista.Remove(currentOffer);
 						}
 
 						if (lista != null)
@@ -1361,7 +1361,7 @@ namespace velsaVex.Frontend {
 						var resp1 = prc.VerificaNamingLayout(TextBoxNameEditLayoutWindow.Text, (Guid)Session["userId"], current, TipoReport.WebClientMainPageLayout);
 						if (resp1) {
 							selectedLayout.Codice = TextBoxNameEditLayoutWindow.Text;
-							var resp2 = prc.PutPreferenzeReport(current, selectedLayout);
+							prc.PutPreferenzeReport(current, selectedLayout);
 							EditLayoutWindow.ShowOnPageLoad = false;
 							TextBoxNameEditLayoutWindow.Text = "";
 							ReloadAndSelectLayout(selectedLayout.Id, true);
