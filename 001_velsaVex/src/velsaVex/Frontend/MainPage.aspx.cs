@@ -1358,8 +1358,8 @@ namespace velsaVex.Frontend {
 				if (Session["userId"] != null) {
 					if (Session["userId"] is Guid) {
 						PreferenzeReportController prc = new PreferenzeReportController();
-						var resp1 = prc.VerificaNamingLayout(TextBoxNameEditLayoutWindow.Text, (Guid)Session["userId"], current, TipoReport.WebClientMainPageLayout);
-						if (resp1) {
+						var isValidName = prc.VerificaNamingLayout(TextBoxNameEditLayoutWindow.Text, (Guid)Session["userId"], current, TipoReport.WebClientMainPageLayout);
+						if (isValidName) {
 							selectedLayout.Codice = TextBoxNameEditLayoutWindow.Text;
 							prc.PutPreferenzeReport(current, selectedLayout);
 							EditLayoutWindow.ShowOnPageLoad = false;
