@@ -60,7 +60,7 @@ namespace velsaVex.DIM
         public string Res_BrandSelected => GetLocalizedString("LibraryRequest.Selected0");
         // ===== Helpers =====
         // pagina corrente(0 - based) salvata in ViewState
-        private int CurrentPageIndex2
+        private int CurrentPageIndex
         {
             get => (ViewState["LR_CurPage"] as int?) ?? 0;
             set => ViewState["LR_CurPage"] = value;
@@ -207,7 +207,7 @@ namespace velsaVex.DIM
             Session["LR_onRequest"] = this.chkRefused.Checked;
             Session["LR_acquired"] = this.chkAccepted.Checked;
             // dopo un cambio filtro, torna a pagina 0
-            CurrentPageIndex2 = 0;
+            CurrentPageIndex = 0;
             LoadRequestsListView();
         }
 
@@ -215,7 +215,7 @@ namespace velsaVex.DIM
         protected void BtnSearch_Click(object sender, EventArgs e)
         {
             // ripartiamo dalla prima pagina
-            CurrentPageIndex2 = 0;
+            CurrentPageIndex = 0;
             LoadRequestsListView();
         }
 
@@ -290,7 +290,7 @@ namespace velsaVex.DIM
         }
         protected void ddlPageSize_SelectedIndexChanged(object sender, EventArgs e)
         {
-            CurrentPageIndex2 = 0;
+            CurrentPageIndex = 0;
             LoadRequestsListView();
         }
         protected void BtnGoPage_Click(object sender, EventArgs e)
@@ -298,7 +298,7 @@ namespace velsaVex.DIM
             int pg;
             if (int.TryParse(hdnPageIndex.Value, out pg))
             {
-                CurrentPageIndex2 = pg;
+                CurrentPageIndex = pg;
             }
             LoadRequestsListView();
         }
@@ -402,11 +402,11 @@ namespace velsaVex.DIM
             int totalPages = Math.Max(1, (int)Math.Ceiling((double)totalItems / pageSz));
 
             // 6) correggi pageIndex se fuori range (dopo filtro o cambio page size)
-            if (CurrentPageIndex2 >= totalPages) CurrentPageIndex2 = 0;
+            if (CurrentPageIndex >= totalPages) CurrentPageIndex = 0;
 
             // 7) fetta il sottoinsieme che appare nella pagina corrente
             var pageRows = treeRows
-                .Skip(CurrentPageIndex2 * pageSz)
+                .Skip(CurrentPageIndex * pageSz)
                 .Take(pageSz)
                 .ToList();
 
@@ -434,10 +434,10 @@ namespace velsaVex.DIM
             // 9) aggiorna etichette/paginazione con il numero di brand e “totalPages”
             int count = children.Count;
             litPageInfo.Text = count > 0
-                ? string.Format(Resources.velsaVexResource.PageInfo, CurrentPageIndex2 + 1, totalPages, count)
+                ? string.Format(Resources.velsaVexResource.PageInfo, CurrentPageIndex + 1, totalPages, count)
                 : Resources.velsaVexResource.NoRequests;
 
-            BuildPaginationForPager(totalPages, CurrentPageIndex2);
+            BuildPaginationForPager(totalPages, CurrentPageIndex);
         }
 
         private void BuildPaginationForPager(int totalPages, int current)
