@@ -352,8 +352,8 @@ namespace velsaVex.Clients
             }
             catch (Exception ex)
             {
-                DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 5084, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                log1.WriteLogEntry();
+                DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 5084, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                log.WriteLogEntry();
             }
             return result;
         }
@@ -373,8 +373,8 @@ namespace velsaVex.Clients
             }
             catch (Exception ex)
             {
-                DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 4456, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                log1.WriteLogEntry();
+                DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4456, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                log.WriteLogEntry();
                 result = new T[0];
             }
             return result;
@@ -391,8 +391,8 @@ namespace velsaVex.Clients
             }
             catch (Exception ex)
             {
-                DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 4457, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                log1.WriteLogEntry();
+                DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4457, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                log.WriteLogEntry();
                 // T is a TabellaBase, a class, so null is the "not found or failed" result.
                 result = null;
             }
@@ -434,8 +434,8 @@ namespace velsaVex.Clients
                 }
                 catch (Exception ex)
                 {
-                    DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 4457, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                    log1.WriteLogEntry();
+                    DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4457, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                    log.WriteLogEntry();
                     // A serialization failure returns null without any request being sent.
                     return default(Guid?);
                 }
@@ -468,8 +468,8 @@ namespace velsaVex.Clients
             }
             catch (Exception ex)
             {
-                DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 4375, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                log1.WriteLogEntry();
+                DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4375, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                log.WriteLogEntry();
                 return default(Guid?);
             }
             return id;
@@ -498,8 +498,8 @@ namespace velsaVex.Clients
             }
             catch (Exception ex)
             {
-                DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 4376, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                log1.WriteLogEntry();
+                DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4376, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                log.WriteLogEntry();
                 return new T[0];
             }
             finally
@@ -522,8 +522,8 @@ namespace velsaVex.Clients
             }
             catch (Exception ex)
             {
-                DataExchangeWriteLog log1 = new DataExchangeWriteLog { ErrorID = 4377, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
-                log1.WriteLogEntry();
+                DataExchangeWriteLog log = new DataExchangeWriteLog { ErrorID = 4377, ProcessName = "velsaVex:BaseClient", ErrorMessage = ex.Message };
+                log.WriteLogEntry();
                 return false;
             }
             return true;
