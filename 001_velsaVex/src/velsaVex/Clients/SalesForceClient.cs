@@ -500,13 +500,13 @@ namespace velsaVex.Clients
 
 					var jobStatus = await httpResponseMessage.Content.ReadAsAsync<JobStatus>();
 
-					var exceptionLog1 = new DataExchangeWriteLog();
-					exceptionLog1.ProcessName = "SalesForce GetStatus";
-					exceptionLog1.ErrorID = 5414;
+					var statusLog = new DataExchangeWriteLog();
+					statusLog.ProcessName = "SalesForce GetStatus";
+					statusLog.ErrorID = 5414;
 					// If the body deserialises to null, this dereference throws. The catch then
 					// logs it under the same ErrorID and returns null.
-					exceptionLog1.ErrorMessage = jobStatus.numberBatchesCompleted.ToString();
-					exceptionLog1.WriteLogEntry();
+					statusLog.ErrorMessage = jobStatus.numberBatchesCompleted.ToString();
+					statusLog.WriteLogEntry();
 					return jobStatus;
 				}
 			}
@@ -549,11 +549,11 @@ namespace velsaVex.Clients
                     var responseArray = (JArray)await httpResponseMessage.Content.ReadAsAsync<object>();
                     var batchIds = responseArray.ToObject<string[]>();
 
-                    var exceptionLog1 = new DataExchangeWriteLog();
-                    exceptionLog1.ProcessName = "SalesForce GetStatus";
-                    exceptionLog1.ErrorID = 5415;
-                    exceptionLog1.ErrorMessage = "Estrazione dati completata correttamente!";
-                    exceptionLog1.WriteLogEntry();
+                    var statusLog = new DataExchangeWriteLog();
+                    statusLog.ProcessName = "SalesForce GetStatus";
+                    statusLog.ErrorID = 5415;
+                    statusLog.ErrorMessage = "Estrazione dati completata correttamente!";
+                    statusLog.WriteLogEntry();
                     return batchIds;
                 }
             }
