@@ -301,8 +301,8 @@ namespace velsaVex.Clients
 			{
 				// The whole local file is loaded into memory before chunking. A read error is
 				// logged under this overload and returns false.
-				byte[] tmp = File.ReadAllBytes(LocalFile);
-				return await UploadFileToFTP(cat, tmp, RemoteFile).ConfigureAwait(false);
+				byte[] fileBytes = File.ReadAllBytes(LocalFile);
+				return await UploadFileToFTP(cat, fileBytes, RemoteFile).ConfigureAwait(false);
 
 			}
 			catch (Exception ex)
