@@ -126,10 +126,10 @@ namespace velsaVex.DIM
 
             if (Session["LoggedUser"] != null)
             {
-                LoginUser LU1 = (LoginUser)Session["LoggedUser"];
+                LoginUser loginUser = (LoginUser)Session["LoggedUser"];
 
                 UserAnagraficaWorkgroupController UAWG_Controller = new UserAnagraficaWorkgroupController();
-                UserAnagraficaWorkgroup UserAnag = UAWG_Controller.FindWorkgroupById(LU1.Id);
+                UserAnagraficaWorkgroup UserAnag = UAWG_Controller.FindWorkgroupById(loginUser.Id);
 
                 if (UserAnag.RifAnagrafica != null)
                 {
@@ -170,13 +170,13 @@ namespace velsaVex.DIM
                                     {
 
                                         RichiestaBrandController RBController = new RichiestaBrandController();
-                                        List<RichiestaBrand> Richieste = RBController.GetRequestsByBrandAndUser(BrandId_NEW != null ? BrandId_NEW.GetValueOrDefault() : Guid.Empty, LU1.Id, true);
+                                        List<RichiestaBrand> Richieste = RBController.GetRequestsByBrandAndUser(BrandId_NEW != null ? BrandId_NEW.GetValueOrDefault() : Guid.Empty, loginUser.Id, true);
                                         if (Richieste == null || Richieste.Count == 0)
                                         {
                                             RichiestaBrand RB = new RichiestaBrand();
                                             RB.RifBrand = Brand;
                                             RB.RifManager = RichiestoDa;
-                                            RB.RifUser = LU1;
+                                            RB.RifUser = loginUser;
                                             RB.Stato = null;
                                             RB.Data_Richiesta = DateTime.UtcNow;
 
@@ -189,7 +189,7 @@ namespace velsaVex.DIM
                                             else
                                             {
                                                 ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestSent + "');</script>", false);
-                                                var vm = SendNewRequestMail(RB, RichiestoDa, LU1, UserAnag.RifAnagrafica);
+                                                var vm = SendNewRequestMail(RB, RichiestoDa, loginUser, UserAnag.RifAnagrafica);
                                                 ReloadBrands();
                                                 return;
                                             }
@@ -211,7 +211,7 @@ namespace velsaVex.DIM
                                                 RichiestaBrand RB = new RichiestaBrand();
                                                 RB.RifBrand = Brand;
                                                 RB.RifManager = RichiestoDa;
-                                                RB.RifUser = LU1;
+                                                RB.RifUser = loginUser;
                                                 RB.Stato = null;
                                                 RB.Data_Richiesta = DateTime.UtcNow;
 
@@ -224,7 +224,7 @@ namespace velsaVex.DIM
                                                 else
                                                 {
                                                     ClientScript.RegisterStartupScript(this.GetType(), "alertMessageConfirmation", "<script language='javascript'>alert('" + Resources.velsaVexResource.RequestSent + "');</script>", false);
-                                                    var vm = SendNewRequestMail(RB, RichiestoDa, LU1, UserAnag.RifAnagrafica);
+                                                    var vm = SendNewRequestMail(RB, RichiestoDa, loginUser, UserAnag.RifAnagrafica);
                                                     ReloadBrands();
                                                     return;
                                                 }
