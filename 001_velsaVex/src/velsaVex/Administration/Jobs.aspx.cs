@@ -950,7 +950,7 @@ namespace velsaVex.Administration
                                 // The download name is built from the execution date and the
                                 // localized status, then passed through the same replacements as
                                 // the cloud branch.
-                                String Fliename = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus((object)Job.JobStatus, (object)Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
+                                String Fliename = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus(Job.JobStatus, Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
                                 CreateLogFileToDownload(Fliename, Content);
                             }
                             catch
@@ -972,7 +972,7 @@ namespace velsaVex.Administration
                         // than with the DIM account. Empty content is treated as a failure.
                         GenericClient oGenericClient = new GenericClient(context.GroupUser, context.GroupPassword);
 
-                        String Fliename = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus((object)Job.JobStatus, (object)Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
+                        String Fliename = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus(Job.JobStatus, Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
                         String FileContent = await oGenericClient.GetJobLogContent(CurrentJobId.ToString());
 
                         if (!String.IsNullOrEmpty(FileContent))
