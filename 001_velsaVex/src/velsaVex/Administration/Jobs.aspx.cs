@@ -950,8 +950,8 @@ namespace velsaVex.Administration
                                 // The download name is built from the execution date and the
                                 // localized status, then passed through the same replacements as
                                 // the cloud branch.
-                                String Fliename = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus(Job.JobStatus, Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
-                                CreateLogFileToDownload(Fliename, Content);
+                                String fileName = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus(Job.JobStatus, Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
+                                CreateLogFileToDownload(fileName, Content);
                             }
                             catch
                             {
@@ -972,12 +972,12 @@ namespace velsaVex.Administration
                         // than with the DIM account. Empty content is treated as a failure.
                         GenericClient oGenericClient = new GenericClient(context.GroupUser, context.GroupPassword);
 
-                        String Fliename = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus(Job.JobStatus, Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
+                        String fileName = String.Format(Resources.LocalCompileErrorFileName, Job.ExecutionDate, LocalizeJobStatus(Job.JobStatus, Job.ReturnCode)).Replace(Resources.LocalCompileErrorFileExtended, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileNameToReplace, Resources.LocalCompileErrorFileExtendedReplaced).Replace(Resources.LocalCompileErrorFileText, Resources.LocalCompileErrorFileTextReplaced);
                         String FileContent = await oGenericClient.GetJobLogContent(CurrentJobId.ToString());
 
                         if (!String.IsNullOrEmpty(FileContent))
                         {
-                            CreateLogFileToDownload(Fliename, FileContent);
+                            CreateLogFileToDownload(fileName, FileContent);
                         }
                         else
                         {
