@@ -653,8 +653,8 @@ namespace velsaVex.DIM {
                         this.IdEditedObject4.Value = brandStateId.ToString();
                         this.IdEditedObject5.Value = brandStateRequestPendingId.ToString();
                         this.SessionGuid.Value = System.Guid.NewGuid().ToString();
-                        Session[("ListiniWithGrantRevoke_" + this.SessionGuid.Value)] = ((object)(((List<ListinoWithGrantRevoke>)(this.ListsDataSource.Select()))));
-                        this.GridListini.DataSource = ((object)(((List<ListinoWithGrantRevoke>)(this.ListsDataSource.Select()))));
+                        Session[("ListiniWithGrantRevoke_" + this.SessionGuid.Value)] = ((List<ListinoWithGrantRevoke>)(this.ListsDataSource.Select()));
+                        this.GridListini.DataSource = ((List<ListinoWithGrantRevoke>)(this.ListsDataSource.Select()));
                         this.GridListini.DataBind();
                         this.PopupListiniWindow.ShowOnPageLoad = true;
                     }
