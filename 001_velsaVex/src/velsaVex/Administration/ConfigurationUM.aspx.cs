@@ -162,7 +162,7 @@ namespace velsaVex.Administration
                         }
                         else
                         {
-                            var result = controller.DeleteRecord(new Guid(linkButton.CommandName));
+                            controller.DeleteRecord(new Guid(linkButton.CommandName));
 
                             ClearValues();
                         }
