@@ -169,7 +169,7 @@ namespace velsaVex.Administration
                     try
                     {
                         // Guid.Empty is passed as the id of a record that does not exist yet.
-                        var result = unitaMController.PostUnitaMisura(Guid.Empty, unitaM);
+                        unitaMController.PostUnitaMisura(Guid.Empty, unitaM);
                     }
                     catch
                     {
@@ -205,7 +205,7 @@ namespace velsaVex.Administration
 
                     try
                     {
-                        var result = unitaMController.PutUnitaMisura(unitaM.Id, unitaM);
+                        unitaMController.PutUnitaMisura(unitaM.Id, unitaM);
                     }
                     catch
                     {
