@@ -220,7 +220,7 @@ namespace velsaVex.Administration
                     try
                     {
                         // A new property is posted with Guid.Empty as the id.
-                        var result = proprietaController.PostProprieta(Guid.Empty, p);
+                        proprietaController.PostProprieta(Guid.Empty, p);
                     }
                     catch
                     {
