@@ -514,7 +514,7 @@ namespace velsaVex.Administration
                     try
                     {
                         ProprietaAnagraficaController psC = new ProprietaAnagraficaController();
-                        var resp = psC.DeleteById(new Guid(bt.CommandName));
+                        psC.DeleteById(new Guid(bt.CommandName));
                     }
                     catch (Exception)
                     {
