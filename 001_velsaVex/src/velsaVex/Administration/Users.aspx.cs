@@ -777,7 +777,7 @@ namespace velsaVex.Administration
                         };
                         try
                         {
-                            var response = controller.PostPreferenzeUtente(Guid.Empty, loginUser);
+                            controller.PostPreferenzeUtente(Guid.Empty, loginUser);
                         }
                         catch
                         {
@@ -793,7 +793,7 @@ namespace velsaVex.Administration
                         };
                         try
                         {
-                            var response = controller.PostPreferenzeUtente(Guid.Empty, loginUser);
+                            controller.PostPreferenzeUtente(Guid.Empty, loginUser);
                         }
                         catch
                         {
@@ -914,7 +914,7 @@ namespace velsaVex.Administration
                                         if (selectedLayout != null)
                                         {
                                             preference.PreferenzeReport = selectedLayout;
-                                            var response = preferenceController.PutLoginUserPreferenzeReport(preference.Id, preference);
+                                            preferenceController.PutLoginUserPreferenzeReport(preference.Id, preference);
                                         }
                                     }
                                 }
@@ -946,7 +946,7 @@ namespace velsaVex.Administration
                                             LoginUserPreferenzeReport preference = new LoginUserPreferenzeReport();
                                             preference.LoginUser = LoginUser;
                                             preference.PreferenzeReport = selectedLayout;
-                                            var response = preferenceController.PostLoginUserPreferenzeReport(Guid.Empty, preference);
+                                            preferenceController.PostLoginUserPreferenzeReport(Guid.Empty, preference);
                                         }
                                     }
                                 }
