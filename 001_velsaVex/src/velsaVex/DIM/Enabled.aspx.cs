@@ -270,7 +270,7 @@ namespace velsaVex.DIM
 
                                                 if (dataController.FindByWorkgroupAndListino(wtl.Workgroup.Id, wtl.TenantListino.Listino.Id) == null)
                                                 {
-                                                    var result = dataController.PostWorkgroupTenantListino(Guid.Empty, wtl);
+                                                    dataController.PostWorkgroupTenantListino(Guid.Empty, wtl);
                                                     if (wtl.Id == Guid.Empty)
                                                     {
                                                         ScriptManager.RegisterClientScriptBlock(this, GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.InsertError + "')", true);
@@ -308,7 +308,7 @@ namespace velsaVex.DIM
                                                         List<WorkgroupTenantListino> wtl = dataController.GetByBrandAndWorkgroup((Guid)richiestaBrand.RifBrand.Id, (Guid)uw.RifWorkgroup.Id);
                                                         if (wtl == null || (wtl != null && wtl.Count == 0))
                                                         {
-                                                            try { var result = richiestaBrandController.DeleteRecord((Guid)richiestaBrand.Id); }
+                                                            try { richiestaBrandController.DeleteRecord((Guid)richiestaBrand.Id); }
                                                             catch { }
 
                                                             ScriptManager.RegisterClientScriptBlock(this, GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.RequestDeleted + "')", true);
