@@ -492,7 +492,7 @@ namespace velsaVex.DIM
                                             br.Data_Richiesta = DateTime.UtcNow;
 
 
-                                            var result = reqbrandcontr.PostRichiestaBrand(Guid.Empty, br);
+                                            reqbrandcontr.PostRichiestaBrand(Guid.Empty, br);
                                             if (br.Id == Guid.Empty)
                                             {
                                                 ClientScript.RegisterStartupScript(GetType(), "callalert", "alert('" + Resources.velsaVexResource.RequestError + "');", true);
@@ -525,7 +525,7 @@ namespace velsaVex.DIM
                                             br.Stato = null;
                                             br.Data_Richiesta = DateTime.UtcNow;
 
-                                            var result = reqbrandcontr.PostRichiestaBrand(Guid.Empty, br);
+                                            reqbrandcontr.PostRichiestaBrand(Guid.Empty, br);
                                             if (br.Id == Guid.Empty)
                                             {
                                                 ClientScript.RegisterStartupScript(GetType(), "callalert", "alert('" + Resources.velsaVexResource.RequestError + "');", true);
@@ -590,12 +590,12 @@ namespace velsaVex.DIM
                                                             tcntl = new TenantListino();
                                                             tcntl.Listino = listino;
                                                             tcntl.Tenant = tenant;
-                                                            var result = tlc.PostTenantListino(Guid.Empty, tcntl);
+                                                            tlc.PostTenantListino(Guid.Empty, tcntl);
                                                         }
                                                         rel_upd.Add(new Tuple<Guid, bool>(tcntl.Listino.Id, true));
 
                                                         WorkgroupTenantListino relation = new WorkgroupTenantListino() { TenantListino = tcntl, Workgroup = uwag.RifWorkgroup };
-                                                        var result2 = wtlc.PostWorkgroupTenantListino(Guid.Empty, relation);
+                                                        wtlc.PostWorkgroupTenantListino(Guid.Empty, relation);
 
                                                         if (relation.Id == Guid.Empty)
                                                         {
