@@ -234,7 +234,7 @@ namespace velsaVex.DIM
 
 
 
-                var res = scontroller.PostSupportTicket(System.Guid.Empty, newObject);
+                scontroller.PostSupportTicket(System.Guid.Empty, newObject);
                 if (newObject.Id == System.Guid.Empty)
                 {
                     ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
@@ -249,7 +249,7 @@ namespace velsaVex.DIM
                     newObjectDetail.DataCreazione = DateTime.UtcNow;
                     newObjectDetail.RifSupportTicket = newObject;
 
-                    var res1 = dController.PostSupportTicketDetail(newObjectDetail.Id, newObjectDetail);
+                    dController.PostSupportTicketDetail(newObjectDetail.Id, newObjectDetail);
 
                     // Salvataggio files
                     this.AddUploadedFiles(newObject.Id);
@@ -340,7 +340,7 @@ namespace velsaVex.DIM
                     editedObject.PhoneTicket = -1;
                 }
 
-                var res = scontroller.PutSupportTicket(editedObject.Id, editedObject);
+                scontroller.PutSupportTicket(editedObject.Id, editedObject);
                 this.AddUploadedFiles(editedObject.Id);
 
 
@@ -1143,7 +1143,7 @@ namespace velsaVex.DIM
                     if (!Directory.Exists(actualstorepath))
                     {
                         try { 
-                            var res = Directory.CreateDirectory(actualstorepath); // Create directory if not existing
+                            Directory.CreateDirectory(actualstorepath); // Create directory if not existing
                         }
                         catch
                         {
@@ -1204,7 +1204,7 @@ namespace velsaVex.DIM
             {
                 try
                 {
-                    var res = Directory.CreateDirectory(actualstorepath); // Create directory if not existing
+                    Directory.CreateDirectory(actualstorepath); // Create directory if not existing
                 }
                 catch
                 {
@@ -1291,7 +1291,7 @@ namespace velsaVex.DIM
                     editedDetail.Content = this.CloseTicketMessageMemo.Text;
 
                     SupportTicketDetailController detailController = new SupportTicketDetailController();
-                    var res1 = detailController.PostSupportTicketDetail(Guid.NewGuid(), editedDetail);
+                    detailController.PostSupportTicketDetail(Guid.NewGuid(), editedDetail);
 
                     SupportTicketController ticketController = new SupportTicketController();
                     ticketController.PutSupportTicket(ticket.Id, ticket);
