@@ -217,7 +217,7 @@ namespace velsaVex.DIM
 
                 obj.RifSupportTicket = ticket;
 
-                var response = contoller.PostSupportTicketDetail(Guid.Empty, obj);
+                contoller.PostSupportTicketDetail(Guid.Empty, obj);
 
                 if (obj.Id == Guid.Empty)
                 {
@@ -278,7 +278,7 @@ namespace velsaVex.DIM
                         }
                     }
                 }
-                var response = contoller.PutSupportTicketDetail(obj.Id, obj);
+                contoller.PutSupportTicketDetail(obj.Id, obj);
 
                 ClearValues();
             }
@@ -893,7 +893,7 @@ namespace velsaVex.DIM
             obj.RifSupportTicket = ticket;
 
            
-            var response = contoller.PostSupportTicketDetail(Guid.Empty, obj);
+            contoller.PostSupportTicketDetail(Guid.Empty, obj);
 
             if (obj.Id == Guid.Empty)
             {
