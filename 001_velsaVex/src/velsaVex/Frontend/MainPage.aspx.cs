@@ -588,7 +588,7 @@ namespace velsaVex.Frontend {
 				} else {
 					pr.LoginUser = lu;
 				}
-				var resp = pc.PostPreferenzeReport(Guid.Empty, pr);
+				pc.PostPreferenzeReport(Guid.Empty, pr);
 				if(pr.Id == Guid.Empty) 
 				{
 					ScriptManager.RegisterClientScriptBlock(this, GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
