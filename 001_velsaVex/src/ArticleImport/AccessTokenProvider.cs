@@ -77,16 +77,16 @@ namespace ArticleImport
                 {
                     resp.EnsureSuccessStatusCode();
                     var json = await resp.Content.ReadAsStringAsync();
-                    var obj = JsonConvert.DeserializeObject<TokenResponse>(json);
+                    var tokenResponse = JsonConvert.DeserializeObject<TokenResponse>(json);
 
                     // A null body, a non-zero errcode or an empty token all throw, and the cached
                     // token and expiry stay unchanged.
-                    if (obj == null || obj.errcode != 0 || string.IsNullOrEmpty(obj.access_token))
-                        throw new InvalidOperationException($"WeCom gettoken failed. errcode={obj?.errcode}, errmsg={obj?.errmsg}");
+                    if (tokenResponse == null || tokenResponse.errcode != 0 || string.IsNullOrEmpty(tokenResponse.access_token))
+                        throw new InvalidOperationException($"WeCom gettoken failed. errcode={tokenResponse?.errcode}, errmsg={tokenResponse?.errmsg}");
 
-                    _accessToken = obj.access_token;
+                    _accessToken = tokenResponse.access_token;
                     // A missing or non-positive lifetime falls back to 1500 seconds (25 minutes).
-                    var ttl = obj.access_token_expire_time > 0 ? obj.access_token_expire_time : 1500; // 默认 25 分钟
+                    var ttl = tokenResponse.access_token_expire_time > 0 ? tokenResponse.access_token_expire_time : 1500; // 默认 25 分钟
                     _tokenExpireAt = DateTime.UtcNow.AddSeconds(ttl);
                     return _accessToken;
                 }

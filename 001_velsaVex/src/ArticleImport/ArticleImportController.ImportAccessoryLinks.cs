@@ -60,11 +60,11 @@ if (currentArticle != null && currentArticle != foundArticle) {
 // Links are read with AsNoTracking and changes are only queued in the CachedData list, so nothing
 // is saved through the context here.
 var previousLinks = context.ArticoliLegamiAccessori.AsNoTracking().Where(AL => AL.RifArticolo_Id == currentArticle.Id);
-foreach (ArticoloLegameAccessorio oArtLAVec in previousLinks.ToList()) {
-if (!processedLinkIds.Contains(oArtLAVec.Id)) {
- oArtLAVec.Status = Stato.Cancellato;
- oArtLAVec.LastUpdateVersion = brand.LastUpdateVersion;
- CachedData.ArticoloLegameAccessorio.Lista.Add(oArtLAVec);
+foreach (ArticoloLegameAccessorio oldLink in previousLinks.ToList()) {
+if (!processedLinkIds.Contains(oldLink.Id)) {
+ oldLink.Status = Stato.Cancellato;
+ oldLink.LastUpdateVersion = brand.LastUpdateVersion;
+ CachedData.ArticoloLegameAccessorio.Lista.Add(oldLink);
 }
 }
 currentArticle = foundArticle;
@@ -110,11 +110,11 @@ if (changed == true) {accessoryLink.LastUpdateVersion = brand.LastUpdateVersion;
 CachedData.ArticoloLegameAccessorio.Lista.Add(accessoryLink);}
 }}}}}
 if (currentArticle != null) {
-foreach (ArticoloLegameAccessorio oArtLAVec in context.ArticoliLegamiAccessori.AsNoTracking().Where(AL => AL.RifArticolo_Id == currentArticle.Id).ToList()) {
-if (!processedLinkIds.Contains(oArtLAVec.Id)) {
- oArtLAVec.Status = Stato.Cancellato;
- oArtLAVec.LastUpdateVersion = brand.LastUpdateVersion;
- CachedData.ArticoloLegameAccessorio.Lista.Add(oArtLAVec);
+foreach (ArticoloLegameAccessorio oldLink in context.ArticoliLegamiAccessori.AsNoTracking().Where(AL => AL.RifArticolo_Id == currentArticle.Id).ToList()) {
+if (!processedLinkIds.Contains(oldLink.Id)) {
+ oldLink.Status = Stato.Cancellato;
+ oldLink.LastUpdateVersion = brand.LastUpdateVersion;
+ CachedData.ArticoloLegameAccessorio.Lista.Add(oldLink);
 }
 }
 }

@@ -185,11 +185,11 @@ namespace ArticleImport
         {
             bool upd = true;
             int perc = 100;
-            int difm = sources.Count == 0 ? 1 : sources.Count;
+            int stepCount = sources.Count == 0 ? 1 : sources.Count;
 
             // Integer division happens before widening. With 3 sources each step is 33, so a full
-            // run adds 99. With no sources difm is 1, which avoids dividing by zero.
-            double perczip = perc / difm;
+            // run adds 99. With no sources stepCount is 1, which avoids dividing by zero.
+            double stepPercent = perc / stepCount;
 
             ThreadManagerController.SetStatus(processId, StringTable.GetParameterName(994045));
 
@@ -242,7 +242,7 @@ namespace ArticleImport
 
                             // Progress counts every matched SKU, including those skipped by the
                             // checks below.
-                            bool checkMaxThread = ThreadManagerController.IncrementMainProgress(processId, perczip);
+                            bool checkMaxThread = ThreadManagerController.IncrementMainProgress(processId, stepPercent);
 
                             if (Path.GetFileNameWithoutExtension(target) != "")
                             {

@@ -69,7 +69,7 @@ namespace ArticleImport {
                         if (control.Name == StringTable.GetParameterName(1201467)) {
                             // PREZZO CON SCONTO:
                             if (control is DevExpress.XtraReports.UI.XRTable) {
-                                var negative2 = (DevExpress.XtraReports.UI.XRTable) control;
+                                var discountedPriceTable = (DevExpress.XtraReports.UI.XRTable) control;
                                 double scontoInt = 0;
                                 // A zero list price forces the discount to zero, so the
                                 // discounted-price row is hidden.
@@ -90,9 +90,9 @@ namespace ArticleImport {
                                 // even when a discount exists.
                                 if (scontoInt == 0 || _reportUtils.ReportPreferences.SettingsOfferta.HasPrezzoConScontoWithRights != true) {
                                     // Relies on the discounted price being the table's last row.
-                                    negative2.Rows.LastRow.Visible = false;
+                                    discountedPriceTable.Rows.LastRow.Visible = false;
                                 } else {
-                                    negative2.Rows.LastRow.Visible = true;
+                                    discountedPriceTable.Rows.LastRow.Visible = true;
                                 }
                             }
                         }

@@ -121,21 +121,21 @@ namespace ArticleImport
                 // A revision of 10 or more is used as it is, and one below 10 gets a prefix from
                 // the string table, so 3 prints as that prefix followed by "3". Without a revision
                 // a fixed text is used instead.
-                string str = currentRow.RifIdOfferta.RevSequenza.HasValue ? ((int?)currentRow.RifIdOfferta.RevSequenza).Value >= 10 ? currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(27727) + currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(1191751);
+                string revision = currentRow.RifIdOfferta.RevSequenza.HasValue ? ((int?)currentRow.RifIdOfferta.RevSequenza).Value >= 10 ? currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(27727) + currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(1191751);
                 // For code-plus-CRM the label is built as code, separator, revision, then the CRM
                 // id with its own separator, and the CRM id part is added only when it is
                 // non-empty.
                 if (_reportUtils.ReportPreferences.SettingsCatalogo.OfferCodeField == Utils.CodeFieldName.CodiceECrmId)
                 {
                     string crmId = currentRow.RifIdOfferta.CrmId;
-                    xrLabel.Text = currentRow.RifIdOfferta.Codice + StringTable.GetParameterName(927094) + str + (!string.IsNullOrEmpty(crmId) ? StringTable.GetParameterName(1191756) + crmId : "");
+                    xrLabel.Text = currentRow.RifIdOfferta.Codice + StringTable.GetParameterName(927094) + revision + (!string.IsNullOrEmpty(crmId) ? StringTable.GetParameterName(1191756) + crmId : "");
                 }
                 else
                 {
                     // The CRM id is used only for the CrmId setting; every other setting falls
                     // back to the offer code.
-                    string str2 = _reportUtils.ReportPreferences.SettingsCatalogo.OfferCodeField == Utils.CodeFieldName.CrmId ? currentRow.RifIdOfferta.CrmId : currentRow.RifIdOfferta.Codice;
-                    xrLabel.Text = str2 + StringTable.GetParameterName(927094) + str;
+                    string offerCode = _reportUtils.ReportPreferences.SettingsCatalogo.OfferCodeField == Utils.CodeFieldName.CrmId ? currentRow.RifIdOfferta.CrmId : currentRow.RifIdOfferta.Codice;
+                    xrLabel.Text = offerCode + StringTable.GetParameterName(927094) + revision;
                 }
             }
             catch (Exception ex)

@@ -33,18 +33,18 @@ namespace ArticleImport
 
 
                 // The top margin band prints only for rows that have children.
-                Band band16582 = (Band)report.FindControl("TopMargin", false); if (band16582 != null)
+                Band topMargin = (Band)report.FindControl("TopMargin", false); if (topMargin != null)
                 {
-                    band16582.BeforePrint += TopMargin_BeforePrint;
+                    topMargin.BeforePrint += TopMargin_BeforePrint;
                 }
 
                 // The detail band prints only zone or configuration rows.
-                Band band17732 = (Band)report.FindControl("Detail", false); if (band17732 != null)
-                { band17732.BeforePrint += Detail_BeforePrint; }
+                Band detailBand = (Band)report.FindControl("Detail", false); if (detailBand != null)
+                { detailBand.BeforePrint += Detail_BeforePrint; }
 
-                Band band18437 = (Band)report.FindControl("ReportHeader", false); if (band18437 != null)
+                Band reportHeader = (Band)report.FindControl("ReportHeader", false); if (reportHeader != null)
                 {
-                    band18437.BeforePrint += ReportHeader_BeforePrint;
+                    reportHeader.BeforePrint += ReportHeader_BeforePrint;
                 }
 
                 // Each row with children gets its own nested copy of this report through this
@@ -1152,17 +1152,17 @@ namespace ArticleImport
 
                     _report.BeforePrint -= Report_BeforePrint;
 
-                    Band band16582 = (Band)_report.FindControl("TopMargin", false); if (band16582 != null)
+                    Band topMargin = (Band)_report.FindControl("TopMargin", false); if (topMargin != null)
                     {
-                        band16582.BeforePrint -= TopMargin_BeforePrint;
+                        topMargin.BeforePrint -= TopMargin_BeforePrint;
                     }
 
-                    Band band17732 = (Band)_report.FindControl("Detail", false); if (band17732 != null)
-                    { band17732.BeforePrint -= Detail_BeforePrint; }
+                    Band detailBand = (Band)_report.FindControl("Detail", false); if (detailBand != null)
+                    { detailBand.BeforePrint -= Detail_BeforePrint; }
 
-                    Band band18437 = (Band)_report.FindControl("ReportHeader", false); if (band18437 != null)
+                    Band reportHeader = (Band)_report.FindControl("ReportHeader", false); if (reportHeader != null)
                     {
-                        band18437.BeforePrint -= ReportHeader_BeforePrint;
+                        reportHeader.BeforePrint -= ReportHeader_BeforePrint;
                     }
 
                     XRSubreport subRighe = (XRSubreport)_report.FindControl("SubrigheRighe", false);

@@ -139,21 +139,21 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRLabel)sender;
+                var label = (XRLabel)sender;
                 // This assumes the band holding the label is bound to OffertaRiga items. Any other
                 // row type throws, and the outer catch logs it.
-                OffertaRiga dtRow = (OffertaRiga)_paste.Report.GetCurrentRow();
+                OffertaRiga dtRow = (OffertaRiga)label.Report.GetCurrentRow();
                 try
                 {
                     // Margin on sale is (1 - purchase / sale) * 100, with a missing amount treated
                     // as 0. For example, purchase 60 and sale 80 give 25. Purchase 0 gives 100.
-                    _paste.Text = this._reportUtils.FormatDec((1 - dtRow.ImportoAcquisto.GetValueOrDefault() / dtRow.ImportoTotale.GetValueOrDefault()) * 100, false).ToString();
+                    label.Text = this._reportUtils.FormatDec((1 - dtRow.ImportoAcquisto.GetValueOrDefault() / dtRow.ImportoTotale.GetValueOrDefault()) * 100, false).ToString();
                 }
                 catch (Exception)
                 {
                     // If the division throws, the label shows 0 rather than keeping stale text. An
                     // example is a zero sale with decimal amounts.
-                    _paste.Text = this._reportUtils.FormatDec(0, false).ToString();
+                    label.Text = this._reportUtils.FormatDec(0, false).ToString();
                 }
             }
             catch (Exception ex)
@@ -166,20 +166,20 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRTableCell)sender;
+                var cell = (XRTableCell)sender;
                 // The totals assume the report's DataSource is the List<OffertaRiga> itself. Any
                 // other source type throws here and the error is only logged.
-                List<OffertaRiga> lista = (List<OffertaRiga>)_paste.Report.DataSource;
+                List<OffertaRiga> lista = (List<OffertaRiga>)cell.Report.DataSource;
                 try
                 {
                     // Missing amounts count as 0 in both sums. For example, purchases 60 + 30 over
                     // sales 80 + 40 give (1 - 90/120) * 100 = 25. An empty list or a zero sale
                     // total falls back to 0 through the catch when the division throws.
-                    _paste.Text = this._reportUtils.FormatDec((1 - (lista.Sum(x => x.ImportoAcquisto == null ? 0 : x.ImportoAcquisto) / lista.Sum(x => x.ImportoTotale == null ? 0 : x.ImportoTotale)) * 100), false).ToString();
+                    cell.Text = this._reportUtils.FormatDec((1 - (lista.Sum(x => x.ImportoAcquisto == null ? 0 : x.ImportoAcquisto) / lista.Sum(x => x.ImportoTotale == null ? 0 : x.ImportoTotale)) * 100), false).ToString();
                 }
                 catch (Exception)
                 {
-                    _paste.Text = this._reportUtils.FormatDec(0, false).ToString();
+                    cell.Text = this._reportUtils.FormatDec(0, false).ToString();
                 }
             }
             catch (Exception ex)
@@ -192,11 +192,11 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRLabel)sender;
-                OffertaRiga dtRow = (OffertaRiga)_paste.Report.GetCurrentRow();
+                var label = (XRLabel)sender;
+                OffertaRiga dtRow = (OffertaRiga)label.Report.GetCurrentRow();
                 // A null purchase amount is passed straight to FormatDec. No default is applied
                 // here.
-                _paste.Text = this._reportUtils.FormatDec(dtRow.ImportoAcquisto, false).ToString();
+                label.Text = this._reportUtils.FormatDec(dtRow.ImportoAcquisto, false).ToString();
             }
             catch (Exception ex)
             {
@@ -208,10 +208,10 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRTableCell)sender;
-                List<OffertaRiga> lista = (List<OffertaRiga>)_paste.Report.DataSource;
+                var cell = (XRTableCell)sender;
+                List<OffertaRiga> lista = (List<OffertaRiga>)cell.Report.DataSource;
                 // Summing nullable values skips null rows. An empty list sums to 0.
-                _paste.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoTotale), false).ToString();
+                cell.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoTotale), false).ToString();
             }
             catch (Exception ex)
             {
@@ -223,9 +223,9 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRLabel)sender;
-                OffertaRiga dtRow = (OffertaRiga)_paste.Report.GetCurrentRow();
-                _paste.Text = this._reportUtils.FormatDec(dtRow.ImportoListino, false).ToString();
+                var label = (XRLabel)sender;
+                OffertaRiga dtRow = (OffertaRiga)label.Report.GetCurrentRow();
+                label.Text = this._reportUtils.FormatDec(dtRow.ImportoListino, false).ToString();
             }
             catch (Exception ex)
             {
@@ -237,9 +237,9 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRTableCell)sender;
-                List<OffertaRiga> lista = (List<OffertaRiga>)_paste.Report.DataSource;
-                _paste.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoListino), false).ToString();
+                var cell = (XRTableCell)sender;
+                List<OffertaRiga> lista = (List<OffertaRiga>)cell.Report.DataSource;
+                cell.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoListino), false).ToString();
             }
             catch (Exception ex)
             {
@@ -251,14 +251,14 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRLabel)sender;
-                OffertaRiga dtRow = (OffertaRiga)_paste.Report.GetCurrentRow();
+                var label = (XRLabel)sender;
+                OffertaRiga dtRow = (OffertaRiga)label.Report.GetCurrentRow();
                 // If either amount is null, the lifted arithmetic yields null. Deviation is (sale
                 // / list - 1) * 100, so sale 90 against list 100 gives -10. There is no inner
                 // fallback here: if the division throws, only the log records it and the label
                 // is left empty.
-                _paste.Text = string.Empty;
-                _paste.Text = this._reportUtils.FormatDec((dtRow.ImportoTotale / dtRow.ImportoListino - 1) * 100, false).ToString();
+                label.Text = string.Empty;
+                label.Text = this._reportUtils.FormatDec((dtRow.ImportoTotale / dtRow.ImportoListino - 1) * 100, false).ToString();
             }
             catch (Exception ex)
             {
@@ -270,11 +270,11 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRTableCell)sender;
-                List<OffertaRiga> lista = (List<OffertaRiga>)_paste.Report.DataSource;
+                var cell = (XRTableCell)sender;
+                List<OffertaRiga> lista = (List<OffertaRiga>)cell.Report.DataSource;
                 // Both sums skip null rows on their own. A row with a sale but no list price
                 // therefore still raises the sale total. For example, totals 180 / 200 give -10.
-                _paste.Text = this._reportUtils.FormatDec(((lista.Sum(x => x.ImportoTotale) / lista.Sum(x => x.ImportoListino))-1) * 100, false).ToString();
+                cell.Text = this._reportUtils.FormatDec(((lista.Sum(x => x.ImportoTotale) / lista.Sum(x => x.ImportoListino))-1) * 100, false).ToString();
             }
             catch (Exception ex)
             {
@@ -286,9 +286,9 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRLabel)sender;
-                OffertaRiga dtRow = (OffertaRiga)_paste.Report.GetCurrentRow();
-                _paste.Text = this._reportUtils.FormatDec(dtRow.ImportoTotale, false).ToString();
+                var label = (XRLabel)sender;
+                OffertaRiga dtRow = (OffertaRiga)label.Report.GetCurrentRow();
+                label.Text = this._reportUtils.FormatDec(dtRow.ImportoTotale, false).ToString();
             }
             catch (Exception ex)
             {
@@ -300,9 +300,9 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRTableCell)sender;
-                List<OffertaRiga> lista = (List<OffertaRiga>)_paste.Report.DataSource;
-                _paste.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoAcquisto), false).ToString();
+                var cell = (XRTableCell)sender;
+                List<OffertaRiga> lista = (List<OffertaRiga>)cell.Report.DataSource;
+                cell.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoAcquisto), false).ToString();
             }
             catch (Exception ex)
             {
@@ -314,11 +314,11 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRLabel)sender;
-                OffertaRiga dtRow = (OffertaRiga)_paste.Report.GetCurrentRow();
+                var label = (XRLabel)sender;
+                OffertaRiga dtRow = (OffertaRiga)label.Report.GetCurrentRow();
                 // Gross profit is sale minus purchase, for example 80 - 60 = 20. If either amount
                 // is null, the result is null.
-                _paste.Text = this._reportUtils.FormatDec(dtRow.ImportoTotale - dtRow.ImportoAcquisto, false).ToString();
+                label.Text = this._reportUtils.FormatDec(dtRow.ImportoTotale - dtRow.ImportoAcquisto, false).ToString();
             }
             catch (Exception ex)
             {
@@ -330,12 +330,12 @@ namespace ArticleImport
         {
             try
             {
-                var _paste = (XRTableCell)sender;
-                List<OffertaRiga> lista = (List<OffertaRiga>)_paste.Report.DataSource;
+                var cell = (XRTableCell)sender;
+                List<OffertaRiga> lista = (List<OffertaRiga>)cell.Report.DataSource;
                 // Each row's difference is null when either amount is missing, and Sum skips it. A
                 // row missing one amount therefore adds nothing here, unlike the margin total,
                 // which treats the missing amount as 0.
-                _paste.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoTotale - x.ImportoAcquisto), false).ToString();
+                cell.Text = this._reportUtils.FormatDec(lista.Sum(x => x.ImportoTotale - x.ImportoAcquisto), false).ToString();
             }
             catch (Exception ex)
             {
