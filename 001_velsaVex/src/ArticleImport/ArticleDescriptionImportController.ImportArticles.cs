@@ -27,7 +27,7 @@ namespace ArticleImport
             try
             {
                 ThreadManagerController.LogThreadError(idProcess, $"{MessageBase.GetWord(112360)} {brand.Descrizione} {MessageBase.GetWord(112255)}");
-                bool pippo = ThreadManagerController.IsTaskCancelled(idProcess, 0);
+                ThreadManagerController.IsTaskCancelled(idProcess, 0);
                 if (idProcess.HasValue)
                     new DataExchangeWriteLog(idProcess)
                     {
