@@ -174,9 +174,9 @@ namespace ArticleImport {
 								// with the current culture, so the decimal separator depends on
 								// the thread's culture. AwayFromZero rounding turns 1.125 at 2
 								// digits into 1.13, not 1.12.
-								dimensionValues[0] = ((!offerLine.U_Larghezza.ShowAsFraction) ? ((!offerLine.U_Larghezza.UseDecimalNumber) ? ((double)(offerLine.UC_Larghezza.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Larghezza.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Larghezza.GetValueOrDefault().ToFractions(fractionDenominator));
-								dimensionValues[1] = ((!offerLine.U_Profondita.ShowAsFraction) ? ((!offerLine.U_Profondita.UseDecimalNumber) ? ((double)(offerLine.UC_Profondita.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Profondita.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Profondita.GetValueOrDefault().ToFractions(fractionDenominator));
-								dimensionValues[2] = ((!offerLine.U_Altezza.ShowAsFraction) ? ((!offerLine.U_Altezza.UseDecimalNumber) ? ((double)(offerLine.UC_Altezza.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Altezza.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Altezza.GetValueOrDefault().ToFractions(fractionDenominator));
+								dimensionValues[0] = ((!offerLine.U_Larghezza.ShowAsFraction) ? ((!offerLine.U_Larghezza.UseDecimalNumber) ? offerLine.UC_Larghezza.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_Larghezza.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Larghezza.GetValueOrDefault().ToFractions(fractionDenominator));
+								dimensionValues[1] = ((!offerLine.U_Profondita.ShowAsFraction) ? ((!offerLine.U_Profondita.UseDecimalNumber) ? offerLine.UC_Profondita.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_Profondita.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Profondita.GetValueOrDefault().ToFractions(fractionDenominator));
+								dimensionValues[2] = ((!offerLine.U_Altezza.ShowAsFraction) ? ((!offerLine.U_Altezza.UseDecimalNumber) ? offerLine.UC_Altezza.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_Altezza.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) : offerLine.UC_Altezza.GetValueOrDefault().ToFractions(fractionDenominator));
 								dimensionValues[3] = dimensionUnit.Sigla ?? string.Empty;
 								// The formatted text is written back onto the entity, so anything
 								// later reading Dimensioni in the same report sees this display
@@ -209,18 +209,18 @@ namespace ArticleImport {
 								// unit, the separator, then the package value and its unit.
 								string weightText = "";
 								if ((null != offerLine.UC_Peso)) {
-									weightText += ((offerLine.U_Peso?.UseDecimalNumber != true) ? ((double)(offerLine.UC_Peso.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_Peso.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
+									weightText += ((offerLine.U_Peso?.UseDecimalNumber != true) ? offerLine.UC_Peso.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_Peso.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
 									weightText += StringTable.GetParameterName(944013) + (weightUnit?.Sigla ?? string.Empty);
 								}
 								if ((null != offerLine.UC_PesoImballo)) {
 									// weightText can be empty here only when UC_Peso was null,
 									// because a set net weight always contributes digits.
 									if ((string.IsNullOrEmpty(weightText))) {
-										weightText += ((offerLine.U_PesoImballo?.UseDecimalNumber != true) ? ((double)(offerLine.UC_PesoImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_PesoImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
+										weightText += ((offerLine.U_PesoImballo?.UseDecimalNumber != true) ? offerLine.UC_PesoImballo.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_PesoImballo.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
 										weightText += StringTable.GetParameterName(944013) + (packageWeightUnit?.Sigla ?? string.Empty);
 									}
 									else {
-										weightText += StringTable.GetParameterName(921167) + ((offerLine.U_PesoImballo?.UseDecimalNumber != true) ? ((double)(offerLine.UC_PesoImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_PesoImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
+										weightText += StringTable.GetParameterName(921167) + ((offerLine.U_PesoImballo?.UseDecimalNumber != true) ? offerLine.UC_PesoImballo.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_PesoImballo.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString());
 										weightText += StringTable.GetParameterName(944013) + (packageWeightUnit?.Sigla ?? string.Empty);
 									}
 								}
@@ -232,29 +232,29 @@ namespace ArticleImport {
 							// Otherwise cell 5 keeps its previous text.
 							if ((offerLine.UC_VolumeImballo.HasValue 
 										&& (offerLine.UC_VolumeImballo != 0))) {
-								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[5])).Text = ((!offerLine.U_VolumeImballo.UseDecimalNumber) ? ((double)(offerLine.UC_VolumeImballo.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_VolumeImballo.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
+								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[5])).Text = ((!offerLine.U_VolumeImballo.UseDecimalNumber) ? offerLine.UC_VolumeImballo.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_VolumeImballo.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
 										+ StringTable.GetParameterName(944013) + (packageVolumeUnit.Sigla ?? string.Empty);
 							}
 							// The power texts are written only for non-zero values, matching the
 							// visibility checks above, which use the unconverted fields.
 							if ((offerLine.UC_KwElettrico.HasValue 
 										&& (offerLine.UC_KwElettrico != 0))) {
-								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[9])).Text = ((!offerLine.U_KwElettrico.UseDecimalNumber) ? ((double)(offerLine.UC_KwElettrico.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_KwElettrico.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
+								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[9])).Text = ((!offerLine.U_KwElettrico.UseDecimalNumber) ? offerLine.UC_KwElettrico.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_KwElettrico.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
 										+ StringTable.GetParameterName(944013) + (electricPowerUnit.Sigla ?? string.Empty);
 							}
 							if ((offerLine.UC_KwGas.HasValue 
 										&& (offerLine.UC_KwGas != 0))) {
-								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[11])).Text = ((!offerLine.U_KwGas.UseDecimalNumber) ? ((double)(offerLine.UC_KwGas.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_KwGas.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
+								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[11])).Text = ((!offerLine.U_KwGas.UseDecimalNumber) ? offerLine.UC_KwGas.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_KwGas.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
 										+ StringTable.GetParameterName(944013) + (gasPowerUnit.Sigla ?? string.Empty);
 							}
 							if ((offerLine.UC_KwVapore.HasValue 
 										&& (offerLine.UC_KwVapore != 0))) {
-								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[13])).Text = ((!offerLine.U_KwVapore.UseDecimalNumber) ? ((double)(offerLine.UC_KwVapore.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_KwVapore.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
+								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[13])).Text = ((!offerLine.U_KwVapore.UseDecimalNumber) ? offerLine.UC_KwVapore.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_KwVapore.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
 										+ StringTable.GetParameterName(944013) + (steamPowerUnit.Sigla ?? string.Empty);
 							}
 							if ((offerLine.UC_KwRefrigerante.HasValue 
 										&& (offerLine.UC_KwRefrigerante != 0))) {
-								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[15])).Text = ((!offerLine.U_KwRefrigerante.UseDecimalNumber) ? ((double)(offerLine.UC_KwRefrigerante.GetValueOrDefault())).ToString() : System.Math.Round((double)(offerLine.UC_KwRefrigerante.GetValueOrDefault()), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
+								((DevExpress.XtraReports.UI.XRControl)(((DevExpress.XtraReports.UI.XRTableRow)(((DevExpress.XtraReports.UI.XRControlCollection)(table.Rows))[StringTable.GetParameterName(1202812)])).Cells[15])).Text = ((!offerLine.U_KwRefrigerante.UseDecimalNumber) ? offerLine.UC_KwRefrigerante.GetValueOrDefault().ToString() : System.Math.Round(offerLine.UC_KwRefrigerante.GetValueOrDefault(), decimalDigits, System.MidpointRounding.AwayFromZero).ToString()) 
 										+ StringTable.GetParameterName(944013) + (refrigerantPowerUnit.Sigla ?? string.Empty);
 							}
 							// The offer settings run after the per-value checks so they take

@@ -378,7 +378,7 @@ namespace ArticleImport {
 
                         ls.Add(drs);
 
-                        iQuoteReport.Report.RptOffertaPdfDocument rpt = new iQuoteReport.Report.RptOffertaPdfDocument() { DataSource = (object) ls };
+                        iQuoteReport.Report.RptOffertaPdfDocument rpt = new iQuoteReport.Report.RptOffertaPdfDocument() { DataSource = ls };
 
                         // The custom layout is applied before the binder attaches the PDF; the
                         // binder works on the overridden layout.
@@ -410,7 +410,7 @@ namespace ArticleImport {
                         ((DevExpress.XtraReports.UI.XRControl) xrsub).Visible = true;
 
                         iQuoteReport.Report.RptOffertaAccessoriInclusi rpt = new iQuoteReport.Report.RptOffertaAccessoriInclusi() {
-                            DataSource = (object) row.RifArticolo.Accessori
+                            DataSource = row.RifArticolo.Accessori
                         };
 
                         _reportUtils.OverrideReportLayout(StringTable.GetParameterName(1203288)//"Report_Offerta_AccessoriInclusi"

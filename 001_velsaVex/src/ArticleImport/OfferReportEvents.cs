@@ -309,17 +309,17 @@ namespace ArticleImport
                                 ApplyColors(cell, colLinea, colTitoli);
                                 // A non-empty Tag is a caption key, and the cell text is replaced
                                 // by its translation in the report culture.
-                                if (!string.IsNullOrEmpty(((object)cell.Tag).ToString()))
+                                if (!string.IsNullOrEmpty(cell.Tag.ToString()))
                                 {
-                                    cell.Text = _reportUtils.GetEtichetta(((object)cell.Tag).ToString(), _reportUtils.Culture);
+                                    cell.Text = _reportUtils.GetEtichetta(cell.Tag.ToString(), _reportUtils.Culture);
                                 }
                                 foreach (XRControl childControl in cell)
                                 {
 
                                     ApplyColors(childControl, colLinea, colTitoli);
-                                    if (!string.IsNullOrEmpty(((object)childControl.Tag).ToString()))
+                                    if (!string.IsNullOrEmpty(childControl.Tag.ToString()))
                                     {
-                                        childControl.Text = _reportUtils.GetEtichetta(((object)childControl.Tag).ToString(), _reportUtils.Culture);
+                                        childControl.Text = _reportUtils.GetEtichetta(childControl.Tag.ToString(), _reportUtils.Culture);
                                     }
                                 }
                             }

@@ -121,7 +121,7 @@ namespace ArticleImport
                 // A revision of 10 or more is used as it is, and one below 10 gets a prefix from
                 // the string table, so 3 prints as that prefix followed by "3". Without a revision
                 // a fixed text is used instead.
-                string revision = currentRow.RifIdOfferta.RevSequenza.HasValue ? ((int?)currentRow.RifIdOfferta.RevSequenza).Value >= 10 ? currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(27727) + currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(1191751);
+                string revision = currentRow.RifIdOfferta.RevSequenza.HasValue ? currentRow.RifIdOfferta.RevSequenza.Value >= 10 ? currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(27727) + currentRow.RifIdOfferta.RevSequenza.ToString() : StringTable.GetParameterName(1191751);
                 // For code-plus-CRM the label is built as code, separator, revision, then the CRM
                 // id with its own separator, and the CRM id part is added only when it is
                 // non-empty.

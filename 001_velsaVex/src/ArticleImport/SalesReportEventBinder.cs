@@ -509,7 +509,7 @@ namespace ArticleImport
           {
             RptVenditaFornitori supplierReport = new RptVenditaFornitori()
             {
-              DataSource = (object) suppliers
+              DataSource = suppliers
             };
             // The layout override and the binder are applied to the new report before it becomes
             // the ReportSource; the binder works on whatever layout the report holds at that
@@ -564,7 +564,7 @@ namespace ArticleImport
         {
           RptVenditaCostiAggiuntivi extraCostsReport = new RptVenditaCostiAggiuntivi()
           {
-            DataSource = (object) extraCosts
+            DataSource = extraCosts
           };
           this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221198), (XtraReport) extraCostsReport);
           new SalesCostReportBinder(extraCostsReport, this._reportUtils);
@@ -691,7 +691,7 @@ namespace ArticleImport
           // with an empty symbol.
           UnitaMisura unitaMisuraFromId = reportUtilities.GetUnitaMisuraFromId(Enumerable.FirstOrDefault(defaultUnits, item => item.Chiave == StringTable.GetParameterName(3499)).Valore, this._reportUtils.ReportPreferences?.TenantName);
           string sigla = unitaMisuraFromId != null ? unitaMisuraFromId.Sigla : "";
-          cell.Text = iQuoteResource.RPT_Dimensions + string.Format(StringTable.GetParameterName(1140366), (object) sigla);
+          cell.Text = iQuoteResource.RPT_Dimensions + string.Format(StringTable.GetParameterName(1140366), sigla);
         }
       }
       catch (Exception ex)
@@ -949,7 +949,7 @@ namespace ArticleImport
         XRTableCell cell = (XRTableCell) sender;
         RptOffertaDataSource dataSource = (RptOffertaDataSource) cell.Report.GetCurrentRow();
         // The cash discount is formatted into a string-table pattern and replaces the cell text.
-        cell.Text = string.Format(StringTable.GetParameterName(1196787), (object) this._reportUtils.FormatDec(dataSource.Offerta.ScontoCassa, false));
+        cell.Text = string.Format(StringTable.GetParameterName(1196787), this._reportUtils.FormatDec(dataSource.Offerta.ScontoCassa, false));
       }
       catch (Exception ex)
       {
@@ -967,7 +967,7 @@ namespace ArticleImport
         // prefix and the formatted value are joined before string.Format is called. The joined
         // text is therefore itself the format string, with no arguments, and any brace in it is
         // read as a format item.
-        cell.Text = string.Format(StringTable.GetParameterName(1196888) + (object) this._reportUtils.FormatDec(dataSource.Offerta.GetTotaleImportoVendita() / 100.0 * dataSource.Offerta.GetScontoTotale(), false));
+        cell.Text = string.Format(StringTable.GetParameterName(1196888) + this._reportUtils.FormatDec(dataSource.Offerta.GetTotaleImportoVendita() / 100.0 * dataSource.Offerta.GetScontoTotale(), false));
       }
       catch (Exception ex)
       {
@@ -983,7 +983,7 @@ namespace ArticleImport
         RptOffertaDataSource dataSource = (RptOffertaDataSource) cell.Report.GetCurrentRow();
         // Appends to the cell's current text instead of replacing it, so whatever caption the cell
         // holds at this point stays in front of the percentage.
-        cell.Text = cell.Text + string.Format(StringTable.GetParameterName(1196934), (object) dataSource.Offerta.GetScontoTotale());
+        cell.Text = cell.Text + string.Format(StringTable.GetParameterName(1196934), dataSource.Offerta.GetScontoTotale());
       }
       catch (Exception ex)
       {
@@ -1017,7 +1017,7 @@ namespace ArticleImport
         RptOffertaDataSource dataSource = (RptOffertaDataSource) subreport.Report.GetCurrentRow();
         RptVenditaListini priceListReport = new RptVenditaListini()
         {
-          DataSource = (object) dataSource.Offerta.Listini
+          DataSource = dataSource.Offerta.Listini
         };
         this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221468), (XtraReport) priceListReport);
         new PriceListFormatter(priceListReport, this._reportUtils);
@@ -1040,7 +1040,7 @@ namespace ArticleImport
         {
           RptVenditaSubRighe subRowsReport = new RptVenditaSubRighe()
           {
-            DataSource = (object) this.GroupRowsByZone(dataSource.Offerta)
+            DataSource = this.GroupRowsByZone(dataSource.Offerta)
           };
           this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1215478), (XtraReport) subRowsReport);
           new SalesSubRowsFormatter(subRowsReport, this._reportUtils);
@@ -1069,7 +1069,7 @@ namespace ArticleImport
         RptOffertaDataSource dataSource = (RptOffertaDataSource) subreport.Report.GetCurrentRow();
         RptVenditaTotaliZone zoneTotalsReport = new RptVenditaTotaliZone()
         {
-          DataSource = (object) this.GroupRowsByZone(dataSource.Offerta)
+          DataSource = this.GroupRowsByZone(dataSource.Offerta)
         };
         this._reportUtils.OverrideReportLayout(StringTable.GetParameterName(1221535), (XtraReport) zoneTotalsReport);
         new SalesTotalsReportBinder(zoneTotalsReport, this._reportUtils);
@@ -1260,7 +1260,7 @@ namespace ArticleImport
         RptOffertaDataSource dataSource = (RptOffertaDataSource) label.Report.GetCurrentRow();
         if (this._reportUtils.ReportPreferences.SettingsVendita.HasForceDDMMYYYYDateFormat)
         {
-          label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), (object) dataSource.Offerta.DataModifica) : (string) null;
+          label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), dataSource.Offerta.DataModifica) : null;
         }
         else
         {
@@ -1286,7 +1286,7 @@ namespace ArticleImport
             if (cultureInfo != null && cultureInfo.DateTimeFormat != null && cultureInfo.DateTimeFormat.ShortDatePattern != null)
               label.Text = dateTime.ToString(cultureInfo.DateTimeFormat.ShortDatePattern);
             else
-              label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), (object) dataSource.Offerta.DataModifica) : (string) null;
+              label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), dataSource.Offerta.DataModifica) : null;
           }
         }
       }
@@ -1307,7 +1307,7 @@ namespace ArticleImport
         RptOffertaDataSource dataSource = (RptOffertaDataSource) label.Report.GetCurrentRow();
         if (this._reportUtils.ReportPreferences.SettingsVendita.HasForceDDMMYYYYDateFormat)
         {
-          label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), (object) dataSource.Offerta.DataModifica) : (string) null;
+          label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), dataSource.Offerta.DataModifica) : null;
         }
         else
         {
@@ -1330,7 +1330,7 @@ namespace ArticleImport
             if (cultureInfo != null && cultureInfo.DateTimeFormat != null && cultureInfo.DateTimeFormat.ShortDatePattern != null)
               label.Text = dateTime.ToString(cultureInfo.DateTimeFormat.ShortDatePattern);
             else
-              label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), (object) dataSource.Offerta.DataModifica) : (string) null;
+              label.Text = dataSource.Offerta.DataModifica.HasValue ? string.Format(StringTable.GetParameterName(929396), dataSource.Offerta.DataModifica) : null;
           }
         }
       }

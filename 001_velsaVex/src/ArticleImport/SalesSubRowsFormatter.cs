@@ -208,9 +208,9 @@ namespace ArticleImport
                 // 10.125 -> 10.13. A missing dimension prints as 0.
                 var loc = 16; var digitsCount = 2;
                 row.Dimensioni = string.Format("{0} x {1} x {2}",
-                    row.U_Larghezza.ShowAsFraction ? ((double)row.UC_Larghezza.GetValueOrDefault()).ToFractions(loc) : row.U_Larghezza.UseDecimalNumber ? Math.Round(row.UC_Larghezza.GetValueOrDefault(), digitsCount, MidpointRounding.AwayFromZero).ToString() : row.UC_Larghezza.GetValueOrDefault().ToString(),
-                    row.U_Profondita.ShowAsFraction ? ((double)row.UC_Profondita.GetValueOrDefault()).ToFractions(loc) : row.U_Profondita.UseDecimalNumber ? Math.Round(row.UC_Profondita.GetValueOrDefault(), digitsCount, MidpointRounding.AwayFromZero).ToString() : row.UC_Profondita.GetValueOrDefault().ToString(),
-                    row.U_Altezza.ShowAsFraction ? ((double)row.UC_Altezza.GetValueOrDefault()).ToFractions(loc) : row.U_Altezza.UseDecimalNumber ? Math.Round(row.UC_Altezza.GetValueOrDefault(), digitsCount, MidpointRounding.AwayFromZero).ToString() : row.UC_Altezza.GetValueOrDefault().ToString());
+                    row.U_Larghezza.ShowAsFraction ? row.UC_Larghezza.GetValueOrDefault().ToFractions(loc) : row.U_Larghezza.UseDecimalNumber ? Math.Round(row.UC_Larghezza.GetValueOrDefault(), digitsCount, MidpointRounding.AwayFromZero).ToString() : row.UC_Larghezza.GetValueOrDefault().ToString(),
+                    row.U_Profondita.ShowAsFraction ? row.UC_Profondita.GetValueOrDefault().ToFractions(loc) : row.U_Profondita.UseDecimalNumber ? Math.Round(row.UC_Profondita.GetValueOrDefault(), digitsCount, MidpointRounding.AwayFromZero).ToString() : row.UC_Profondita.GetValueOrDefault().ToString(),
+                    row.U_Altezza.ShowAsFraction ? row.UC_Altezza.GetValueOrDefault().ToFractions(loc) : row.U_Altezza.UseDecimalNumber ? Math.Round(row.UC_Altezza.GetValueOrDefault(), digitsCount, MidpointRounding.AwayFromZero).ToString() : row.UC_Altezza.GetValueOrDefault().ToString());
                 cell.Text = row.Dimensioni;
             }
             catch (Exception ex)
