@@ -114,12 +114,12 @@ namespace ArticleImport
                                     // Only articles of this brand whose Type is 1 count as
                                     // existing. Descriptions below use the same filter through
                                     // their article.
-                                    var existingArticleIds = new HashSet<Guid>(context.Articoli.Where(article => ((article.RifBrand_Id == brandId) && ((int)article.Type == 1))).Select(item => item.Id));
+                                    var existingArticleIds = new HashSet<Guid>(context.Articoli.Where(article => ((article.RifBrand_Id == brandId) && (article.Type == TipoArticolo.Sezione))).Select(item => item.Id));
                                     new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli already present: " + existingArticleIds.Count }.WriteLogEntry();
                                     new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read Articoli - ArticoliDescrizione " }.WriteLogEntry();
                                     // This is read before the articles are imported, so it
                                     // reflects the state before this run.
-                                    var existingDescriptionIds = new HashSet<Guid>(context.ArticoliDescrizione.Where(description => ((description.RifArticolo.RifBrand_Id == brandId) && ((int)description.RifArticolo.Type == 1))).Select(item => item.Id));
+                                    var existingDescriptionIds = new HashSet<Guid>(context.ArticoliDescrizione.Where(description => ((description.RifArticolo.RifBrand_Id == brandId) && (description.RifArticolo.Type == TipoArticolo.Sezione))).Select(item => item.Id));
                                     new velsaVex.DataExchange.DataExchangeWriteLog(logOwnerId, null, true) { ProcessName = "iQuoteExportDataController.Rebuild", ErrorMessage = "Attachment: Process Guid: " + logOwnerId + " - Read ArticoliDescrizioni already present " + existingDescriptionIds.Count }.WriteLogEntry();
                                     // Articles are imported before their descriptions, and
                                     // descriptions reference articles.

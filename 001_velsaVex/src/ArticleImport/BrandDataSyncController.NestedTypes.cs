@@ -180,7 +180,7 @@ using velsaVex.DataExchange;
                         return true;
                     }
                 }
-                return item.Type != 0;
+                return item.Type != TipoArticolo.Articolo;
             }
             
             /// <summary>

@@ -103,27 +103,27 @@ namespace ArticleImport
 
                         //importiamo sempre gli ARTICOLI
                         var articoliBrandEsistenti = db.Articoli
-                            .Where(p => p.RifBrand_Id == brandId && p.Type == 0)
+                            .Where(p => p.RifBrand_Id == brandId && p.Type == TipoArticolo.Articolo)
                             .Select(p => new { p.Id, p.LastUpdateVersion })
                             .ToDictionary(p => p.Id, p => p.LastUpdateVersion ?? 0);
                         // Only this brand's Type 0 articles are imported. The known-id set uses
                         // the same filter, so stored articles of other brands or types are not in
                         // it.
                         var nrRemovedArticoli = CurrentExchange.Articolo.Lista.RemoveAll(
-                            p => p.RifBrand_Id != brandId || p.Type != 0);
+                            p => p.RifBrand_Id != brandId || p.Type != TipoArticolo.Articolo);
                         SyncEntities(defaultConnection, connection, connectionClient, CurrentExchange.Articolo.Lista,
                             new HashSet<Guid>(articoliBrandEsistenti.Keys), guidSistemaRichiedente, eliminaDatiEsistenti, totalSteps, null);
 
                         // porto in import la descrizione degli articoli
                         var descrizioniArticoliBrandEsistenti = db.ArticoliDescrizione
-                            .Where(p => p.RifArticolo.RifBrand_Id == brandId && p.RifArticolo.Type == 0)
+                            .Where(p => p.RifArticolo.RifBrand_Id == brandId && p.RifArticolo.Type == TipoArticolo.Articolo)
                             .Select(p => new { p.Id, p.LastUpdateVersion })
                             .ToDictionary(p => p.Id, p => p.LastUpdateVersion ?? 0);
 
                         // Escludo la descrizione della famiglia in quanto i DATO non devono avere una ArticoloDescrizione
                         // corrispondente alla famiglia di un BRAND
                         CurrentExchange.ArticoloDescrizione.Lista.RemoveAll(p =>
-                            p.RifArticolo.RifBrand_Id != brandId || p.RifArticolo.Type != 0);
+                            p.RifArticolo.RifBrand_Id != brandId || p.RifArticolo.Type != TipoArticolo.Articolo);
 
                         // This lookup is read before the descriptions are synced, so it holds only
                         // descriptions that were already empty (no short text, full text or
@@ -137,7 +137,7 @@ namespace ArticleImport
                                 .Where(p => string.IsNullOrEmpty(p.DescrizBreve) &&
                                             string.IsNullOrEmpty(p.DescrizCompleta) &&
                                             string.IsNullOrEmpty(p.Filetechnics) &&
-                                            p.RifArticolo.Type == 0 &&
+                                            p.RifArticolo.Type == TipoArticolo.Articolo &&
                                             p.RifArticolo.RifBrand_Id == brandId)
                                 .Select(p => new { p.Id, ArticoloId = p.RifArticolo_Id, LinguaId = p.RifLanguage_Id })
                                 .ToList(),
@@ -294,7 +294,7 @@ namespace ArticleImport
                             // This runs only when existing data is not being deleted. It targets
                             // blocks whose article is Type 0 and that are present in the package
                             // after the brand filter.
-                            var idArticoliDatoImportati = CurrentExchange.ArticoloBlocco.Lista.Where(p => p.Articolo.Type == 0).Select(p => p.RifArticolo_Id).ToList();
+                            var idArticoliDatoImportati = CurrentExchange.ArticoloBlocco.Lista.Where(p => p.Articolo.Type == TipoArticolo.Articolo).Select(p => p.RifArticolo_Id).ToList();
                             // This is skipped when the list is empty, because an empty IN () is
                             // not valid SQL. Each id is quoted into the IN list. The delete runs
                             // on the source connection, not through the context.
@@ -417,7 +417,7 @@ WHERE RifArticolo_Id_Interno IN ({sqlIn})", connection))
                         {
                             // Normalization is started only when existing data is kept and the
                             // package has connections on Type 0 articles.
-                            var allacciamentiArticoli = CurrentExchange.AllacciamentoArticolo.Lista.Where(p => p.Articolo.Type == 0).ToList();
+                            var allacciamentiArticoli = CurrentExchange.AllacciamentoArticolo.Lista.Where(p => p.Articolo.Type == TipoArticolo.Articolo).ToList();
                             if (allacciamentiArticoli.Count > 0)
                             {
                                 // The helper receives the same context passed in by the caller,
