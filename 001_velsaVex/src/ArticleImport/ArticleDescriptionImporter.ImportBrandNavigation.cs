@@ -100,7 +100,7 @@ namespace ArticleImport
                 groups.Reverse();//Inverto l'ordine dell'array
 
                 //Recupero tutti gli ecode già presenti su tabella Articolo e sono delle testate (Type = 0)
-                var existingHeaders = context.Articoli.AsNoTracking().Where(article => article.RifBrand_Id == brand.Id && article.Type == 0).Distinct().ToDictionary(article => article.Cod, article => article);
+                var existingHeaders = context.Articoli.AsNoTracking().Where(article => article.RifBrand_Id == brand.Id && article.Type == TipoArticolo.Articolo).Distinct().ToDictionary(article => article.Cod, article => article);
 
                 //Faccio l'import dei dati delle testate (Type = 0), sarà eseguita la funzione richiamata che a sua volta richiamerà i vari import dei record certi e ormai comstanti alle navigazioni
                 //navStg e nav saranno null nell'import delle testate

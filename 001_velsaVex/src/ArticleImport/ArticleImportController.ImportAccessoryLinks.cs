@@ -24,7 +24,7 @@ new velsaVex.DataExchange.DataExchangeWriteLog{ ErrorID = 2000, ProcessName = St
 double progress = 0;
 int result = 0;
 var articleQuery = from art in context.Articoli.AsNoTracking()
-                                          where art.RifBrand_Id == brand.Id && art.Type == 0
+                                          where art.RifBrand_Id == brand.Id && art.Type == TipoArticolo.Articolo
                                           select art;
 // ToDictionary throws if two type-0 articles of this brand share the same Codice.
 IDictionary<string, Articolo> AcArticoli = articleQuery.ToDictionary(a => a.Codice, a => a);
@@ -42,7 +42,7 @@ var cArtCodeED = oArtRow.Field<string>(StringTable.GetParameterName(6454)).ToUpp
 //simple local cache
 if(!Cod_Art_Old.Equals(cArtCodeED)) {
 bool? allowAddQtyDefault = null;
-Articolo oArt = CachedData.Articolo.Lista.Where(art => art.Codice == cArtCodeED && art.RifBrand_Id == brand.Id && art.Type == 0).FirstOrDefault();
+Articolo oArt = CachedData.Articolo.Lista.Where(art => art.Codice == cArtCodeED && art.RifBrand_Id == brand.Id && art.Type == TipoArticolo.Articolo).FirstOrDefault();
 if (oArt == null) {
 // The shared cache is searched first and this brand's loaded articles second, so a cached entry
 // wins over the database row.
@@ -77,7 +77,7 @@ if (currentArticle == null) {
 foreach (string footerCode in footer_codes) {
 // Accessory codes are trimmed and upper-cased when the list is split. A code matching
 // no article is skipped without logging.
-Articolo cArtCodED_Val = CachedData.Articolo.Lista.Where(art => art.Codice == footerCode && art.RifBrand_Id == brand.Id && art.Type == 0).FirstOrDefault();
+Articolo cArtCodED_Val = CachedData.Articolo.Lista.Where(art => art.Codice == footerCode && art.RifBrand_Id == brand.Id && art.Type == TipoArticolo.Articolo).FirstOrDefault();
 if (cArtCodED_Val == null) {
 AcArticoli.TryGetValue(footerCode, out cArtCodED_Val);
 if (cArtCodED_Val == null) {

@@ -77,7 +77,7 @@ namespace ArticleImport
             // them would not be saved by this context.
             var articlesByCode = context.Articoli
                 .AsNoTracking()
-                .Where(a => a.RifBrand.Id == brand.Id && a.Type == 0)
+                .Where(a => a.RifBrand.Id == brand.Id && a.Type == TipoArticolo.Articolo)
                 .ToDictionary(d => d.Codice, d => d);
             int errorCount = 0;
             foreach (DataTable table in dataSet.Tables)

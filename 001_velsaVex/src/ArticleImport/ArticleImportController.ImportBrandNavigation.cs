@@ -130,7 +130,7 @@ namespace ArticleImport {
                 IDictionary<string, Articolo> dizArticoli = db.Articoli
                     .AsNoTracking()
                     .Distinct() // Optional: Removes duplicates if needed //
-                    .Where(m => m.RifBrand_Id == br.Id && m.Type == 0)
+                    .Where(m => m.RifBrand_Id == br.Id && m.Type == TipoArticolo.Articolo)
                     .ToDictionary(m => m.CodArticolo, m => m);
 
                 //Processo dedicato a riempire le colonne parent per la csotruzione dell'albero

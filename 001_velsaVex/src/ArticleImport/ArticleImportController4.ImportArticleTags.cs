@@ -71,7 +71,7 @@ namespace ArticleImport
                     // an unparsable Guid throws, so the whole brand ends in the catch block.
                     var azzeraLista = System.IO.File.ReadAllLines(fileCsv).Select(x => x.Split(DataExchangeTag.SEPARATOR)).ToDictionary(x => $"{x[5].Trim().ToLower()}-{x[3].Trim().ToLower()}{(DataExchangeTag.ForceZeroCode ? "" : ("-" + x[12].Trim().ToLower()))}", x => Guid.Parse(x[0].Trim().ToLower()));
                 //METTO TUTTI I DATI IN CACHE ED ELABORO LA LISTA
-                IDictionary<string, Articolo> articoloDict = context.Articoli.Where(x => x.RifBrand_Id == brand.Id && x.Type == 0).AsNoTracking().ToDictionary(x => x.IdJoin, x => x);
+                IDictionary<string, Articolo> articoloDict = context.Articoli.Where(x => x.RifBrand_Id == brand.Id && x.Type == TipoArticolo.Articolo).AsNoTracking().ToDictionary(x => x.IdJoin, x => x);
                         IDictionary<Guid, List<ArticoloTag>> articoloTagak = context.ArticoliTag.Include(x => x.Articolo).Where(x => x.Articolo.RifBrand_Id == brand.Id).AsNoTracking().ToList().GroupBy(x => x.Articolo_Id.Value).ToDictionary(x => x.Key, x => x.ToList());
 
                 foreach (DataRow itm in tabella.Rows)

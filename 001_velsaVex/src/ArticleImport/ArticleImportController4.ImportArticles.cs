@@ -107,7 +107,7 @@ namespace ArticleImport
                 // A duplicate Codice for the same brand and type would make ToDictionary throw,
                 // and the outer catch would end the whole import.
                 existingArticles = context.Articoli.AsNoTracking()
-                    .Where(x => x.RifBrand_Id == brand.Id && x.Type == 0)
+                    .Where(x => x.RifBrand_Id == brand.Id && x.Type == TipoArticolo.Articolo)
                     .ToDictionary(x => x.Codice, x => x);
 
                 Int32 rowNumber = 0;

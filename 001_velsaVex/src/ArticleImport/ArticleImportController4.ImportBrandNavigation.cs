@@ -96,7 +96,7 @@ namespace ArticleImport
             groups.Reverse();
 
             Dictionary<string, velsaVex.Models.Articolo> arts =
-                    context.Articoli.Where(x => x.RifBrand_Id == brand.Id && x.Type == 0)
+                    context.Articoli.Where(x => x.RifBrand_Id == brand.Id && x.Type == velsaVex.Models.TipoArticolo.Articolo)
                     .Distinct()
                         .AsNoTracking()
                     .ToDictionary(article => article.Path, article => article);
