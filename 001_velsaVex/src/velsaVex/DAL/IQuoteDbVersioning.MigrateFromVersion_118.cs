@@ -21,15 +21,15 @@ namespace velsaVex.DAL
 
                 // The outcomes of the next four scripts never stop the step, so the required
                 // scripts below still run after any of them fails.
-                var result1 = RunCommand(
+                RunCommand(
                 ResourceStrings.StringTable.GetParameterName(488673), CommandType.Text);
-                var result2 = RunCommand(
+                RunCommand(
                 ResourceStrings.StringTable.GetParameterName(489049), CommandType.Text);
 
                 RunCommand(
                 ResourceStrings.StringTable.GetParameterName(489421), CommandType.Text);
 
-                var result4 = RunCommand(
+                RunCommand(
                 ResourceStrings.StringTable.GetParameterName(489783), CommandType.Text);
 
                 // From here on, the first failing script ends the step with false, and the scripts

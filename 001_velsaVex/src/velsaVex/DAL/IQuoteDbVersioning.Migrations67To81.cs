@@ -410,7 +410,7 @@ namespace velsaVex.DAL
 
                 // Rows whose ConfID is the single character '-' get NULL. The result is not
                 // checked and the step returns true regardless.
-                var objUpdateCondition = RunCommand(H.HC($"UPDATE [dbo].[ExportConditioningInfo] SET ConfID = NULL WHERE ConfID + '' = '-'"), CommandType.Text);                
+                RunCommand(H.HC($"UPDATE [dbo].[ExportConditioningInfo] SET ConfID = NULL WHERE ConfID + '' = '-'"), CommandType.Text);                
                 return true;
             }
             catch (Exception objEx)
@@ -431,9 +431,9 @@ namespace velsaVex.DAL
             {
                 // None of these results are checked, so the step returns true even when a column
                 // could not be added, for example because it already exists.
-                var objUpdateCondition = RunCommand(H.HC($"ALTER TABLE [dbo].[IXNEZO_ES_INTERNAL_USERS] ADD [RoleValue] varchar(20) null"), CommandType.Text);
-                objUpdateCondition = RunCommand(H.HC($"ALTER TABLE [dbo].[IXNEZO_ES_INTERNAL_USERS] ADD [RoleDescription] varchar(50) null"), CommandType.Text);
-                objUpdateCondition = RunCommand(H.HC($"ALTER TABLE [dbo].[IXNEZO_ES_INTERNAL_USERS] ADD [Section] varchar(50) null"), CommandType.Text);
+                RunCommand(H.HC($"ALTER TABLE [dbo].[IXNEZO_ES_INTERNAL_USERS] ADD [RoleValue] varchar(20) null"), CommandType.Text);
+                RunCommand(H.HC($"ALTER TABLE [dbo].[IXNEZO_ES_INTERNAL_USERS] ADD [RoleDescription] varchar(50) null"), CommandType.Text);
+                RunCommand(H.HC($"ALTER TABLE [dbo].[IXNEZO_ES_INTERNAL_USERS] ADD [Section] varchar(50) null"), CommandType.Text);
                 return true;
             }
             catch (Exception objEx)
@@ -524,7 +524,7 @@ namespace velsaVex.DAL
                     }.WriteLogEntry();
                 }
                 //Pulizia della cache delle offerte
-                var objCacheUpdateCondition = RunCommand(H.HC($"DELETE FROM Cache_Offers WHERE 1=1"), CommandType.Text);
+                RunCommand(H.HC($"DELETE FROM Cache_Offers WHERE 1=1"), CommandType.Text);
                 //fine pulizia della cache delle offerte
                 if (!RunCommand(H.HC($"drop table if exists [dbo].[ExportConditioningInfo]"), CommandType.Text)) return false;
                 if (!RunCommand(ResourceStrings.StringTable.GetParameterName(272227), CommandType.Text)) return false;

@@ -591,8 +591,7 @@ namespace velsaVex.DAL
         {
             try
             {
-                var mRows = RunCommand(ResourceStrings.StringTable.GetParameterName(312020), CommandType.Text);
-                return mRows;
+                return RunCommand(ResourceStrings.StringTable.GetParameterName(312020), CommandType.Text);
             }
             catch (Exception ex)
             {

@@ -304,7 +304,7 @@ namespace velsaVex.DAL
         // CreateDirectory also creates any missing parent folders under the base path.
         if (!Directory.Exists(sDestinationFolder))
         {
-          DirectoryInfo sDirectoryInfo = Directory.CreateDirectory(sDestinationFolder);
+          Directory.CreateDirectory(sDestinationFolder);
         }
 
         // Sposto i file all'interno della cartella SharedFolder

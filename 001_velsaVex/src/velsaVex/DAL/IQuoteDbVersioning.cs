@@ -127,7 +127,7 @@ namespace velsaVex.DAL
                 string Vers = Convert.ToString(dt.Rows[0]["LibPath"], CultureInfo.InvariantCulture);
                 Int64 result = 0;
                 // On a failed parse TryParse leaves result at 0, and that 0 is what gets returned.
-                var ret = Int64.TryParse(Vers, out result);
+                Int64.TryParse(Vers, out result);
                 return result;
             }
         }
@@ -211,9 +211,8 @@ namespace velsaVex.DAL
                 var r = cmd.ExecuteReader();
                 if (r.HasRows)
                 {
-                    var res = r.Read();
-                    var str = r[0].ToString();
-                    return str;
+                    r.Read();
+                    return r[0].ToString();
                 }
                 else
                 {
@@ -315,7 +314,7 @@ namespace velsaVex.DAL
                     CommandType = commandType
                 };
                 cmd.Parameters.Clear();
-                var il = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
             }
             catch (Exception ex)
             {
@@ -1015,7 +1014,7 @@ end try
 begin catch
 end catch;
 ";
-                var res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
             }
             catch (Exception ex)
             {
@@ -1068,7 +1067,7 @@ end try
 begin catch
 end catch;
 ";
-                var res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
             }
             catch (Exception ex)
             {
@@ -1099,7 +1098,7 @@ end try
 begin catch
 end catch;
 ";
-                var res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
 
                 cmdStr =
         @"
@@ -1113,7 +1112,7 @@ end try
 begin catch
 end catch;
 ";
-                res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
 
                 cmdStr =
         @"
@@ -1127,7 +1126,7 @@ end try
 begin catch
 end catch;
 ";
-                res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
 
                 cmdStr =
         @"
@@ -1141,7 +1140,7 @@ end try
 begin catch
 end catch;
 ";
-                res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
 
             }
             catch (Exception ex)
@@ -1173,7 +1172,7 @@ end try
 begin catch
 end catch;
 ";
-                var res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
             }
             catch (Exception ex)
             {
@@ -1205,8 +1204,8 @@ end try
 begin catch
 end catch;
 ";
-                var res = RunCommand(cmdStr, CommandType.Text);
-                res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
             }
             catch (Exception ex)
             {
@@ -1230,7 +1229,7 @@ end catch;
 @"
 update [dbo].[MatrixControl] set Enabled = 0 where Description = 'SI_FarmOwnersMSProductMapping' ;
 ";
-                var res = RunCommand(cmdStr, CommandType.Text);
+                RunCommand(cmdStr, CommandType.Text);
             }
             catch (Exception ex)
             {
