@@ -142,9 +142,7 @@ namespace velsaVex.BLL
         public List<Models.ProprietaRigaOfferta> GetProprietaRigaOfferta()
         {
             ProprietaRigaOffertaController o = new ProprietaRigaOffertaController();
-            List<Models.ProprietaRigaOfferta> list = o.ListRecordsOrdered();
-
-            return list;
+            return o.ListRecordsOrdered();
         }
 
         #endregion
@@ -154,9 +152,7 @@ namespace velsaVex.BLL
         public List<Models.ProprietaTestataOfferta> GetProprietaTestataOfferta()
         {
             ProprietaTestataOffertaController o = new ProprietaTestataOffertaController();
-            List<Models.ProprietaTestataOfferta> list = o.LoadRecordsOrdered();
-
-            return list;
+            return o.LoadRecordsOrdered();
         }
 
         #endregion
@@ -166,9 +162,7 @@ namespace velsaVex.BLL
         public List<Models.ProprietaArticolo> GetProprietaArticolo()
         {
             ProprietaArticoloController o = new ProprietaArticoloController();
-            List<Models.ProprietaArticolo> list = o.GetRecordList();
-
-            return list;
+            return o.GetRecordList();
         }
 
         #endregion
@@ -178,9 +172,7 @@ namespace velsaVex.BLL
         public List<Models.ProprietaAnagrafica> GetProprietaAnagrafica()
         {
             ProprietaAnagraficaController o = new ProprietaAnagraficaController();
-            List<Models.ProprietaAnagrafica> list = o.GetAll();
-
-            return list;
+            return o.GetAll();
         }
 
         #endregion
@@ -201,17 +193,13 @@ namespace velsaVex.BLL
         public List<Models.Allacciamento> GetAllacciamenti(int Lang)
         {
             AllacciamentoController oController = new AllacciamentoController();
-            List<Models.Allacciamento> records = oController.GetAllacciamentiByLcid(Lang);
-
-            return records;
+            return oController.GetAllacciamentiByLcid(Lang);
         }
 
         public List<Models.ProprietaTipoAllacciamento> GetProprietaTipoAllacciamento(Guid Id)
         {
             ProprietaTipoAllacciamentoController oController = new ProprietaTipoAllacciamentoController();
-            List<Models.ProprietaTipoAllacciamento> records = oController.GetRecordsByTipo(Id);
-
-            return records;
+            return oController.GetRecordsByTipo(Id);
         }
 
         #endregion

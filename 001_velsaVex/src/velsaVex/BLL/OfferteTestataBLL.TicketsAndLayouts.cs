@@ -268,9 +268,7 @@ namespace velsaVex.BLL
     {
       IQueryable<Job> _jobs = await JobClient.RetrieveAzureJobs(TerminatedJobs);
 
-      List<JobSerializable> jobList = OrderJobs(_jobs);
-
-      return jobList;
+      return OrderJobs(_jobs);
     }
   }
 }

@@ -245,7 +245,6 @@ namespace velsaVex.BLL
         [DataObjectMethod(DataObjectMethodType.Select, true)]
         public List<OffertaRiga> GetRighe(Guid OffertaTestataId, string IsZona, string SessionId)
         {
-            var OutRows = new List<OffertaRiga>();
             IQuoteContext db = null;
 
             var dbquery = MainPage.contextsBySession.Where(x => x.Key == SessionId);
@@ -312,7 +311,7 @@ namespace velsaVex.BLL
                 var systemUser = users.Where(item => item.Id == Guid.Empty).FirstOrDefault();
                 if (systemUser != null)
                 {
-                    bool foundUser = users.Remove(systemUser);
+                    users.Remove(systemUser);
                 }
             }
             return users;
@@ -351,9 +350,7 @@ namespace velsaVex.BLL
             }
             else
             {
-                List<Workgroup> OutWorkgroup = new List<Workgroup> { ctr.FindWorkgroup(WorkgroupId.Value) };
-
-                return OutWorkgroup;
+                return new List<Workgroup> { ctr.FindWorkgroup(WorkgroupId.Value) };
             }
         }
 

@@ -223,7 +223,7 @@ namespace velsaVex.BLL
                                     // mapped directly, other text goes to bool.TryParse, which
                                     // leaves false when it fails. A missing master row or a NULL
                                     // also leaves false.
-                                    if (o is bool) { bool existingIsPublicTemp = (bool)o; existingIsPublic = existingIsPublicTemp; }
+                                    if (o is bool) { existingIsPublic = (bool)o; }
                                     else
                                     {
                                         var s = o.ToString();
@@ -263,17 +263,17 @@ namespace velsaVex.BLL
                     if (existingIsPublic)
                     {
                         cmdLogInsert = new System.Data.SqlClient.SqlCommand("INSERT INTO [dbo].[tenant_listini_log] (log_id, log_listino_id) VALUES (@log_id, @log_listino_id)", conn, tx);
-                        var pLogId = cmdLogInsert.Parameters.Add("@log_id", System.Data.SqlDbType.UniqueIdentifier);
-                        var pLogListinoId = cmdLogInsert.Parameters.Add("@log_listino_id", System.Data.SqlDbType.UniqueIdentifier);
+                        cmdLogInsert.Parameters.Add("@log_id", System.Data.SqlDbType.UniqueIdentifier);
+                        cmdLogInsert.Parameters.Add("@log_listino_id", System.Data.SqlDbType.UniqueIdentifier);
                         cmdLogInsert.Prepare();
                     }
 
                     var cmdUpdate = new System.Data.SqlClient.SqlCommand("UPDATE tenant_listini SET conf_active = 1 WHERE id = @id", conn, tx);
-                    var pUpdId = cmdUpdate.Parameters.Add("@id", System.Data.SqlDbType.UniqueIdentifier);
+                    cmdUpdate.Parameters.Add("@id", System.Data.SqlDbType.UniqueIdentifier);
                     cmdUpdate.Prepare();
 
                     var cmdReset = new System.Data.SqlClient.SqlCommand("UPDATE tenant_listini SET conf_active = 0 WHERE id = @id AND conf_active = 1", conn, tx);
-                    var pResetId = cmdReset.Parameters.Add("@id", System.Data.SqlDbType.UniqueIdentifier);
+                    cmdReset.Parameters.Add("@id", System.Data.SqlDbType.UniqueIdentifier);
                     cmdReset.Prepare();
 
                     // Insert only those pairs (tenant,listino) that are true and don't already exist
@@ -304,7 +304,7 @@ namespace velsaVex.BLL
                                 {
                                     cmdLogInsert.Parameters["@log_id"].Value = newId;
                                     cmdLogInsert.Parameters["@log_listino_id"].Value = logListinoId;
-                                    var logAffected = cmdLogInsert.ExecuteNonQuery();
+                                    cmdLogInsert.ExecuteNonQuery();
                                 }
                             }
                         }
@@ -322,7 +322,7 @@ namespace velsaVex.BLL
                             // These two updates run in this order, so a matched row always ends
                             // with conf_active = 0.
                             cmdUpdate.Parameters["@id"].Value = matching.Item1;
-                            var affected = cmdUpdate.ExecuteNonQuery();
+                            cmdUpdate.ExecuteNonQuery();
                             cmdReset.Parameters["@id"].Value = matching.Item1;
                             cmdReset.ExecuteNonQuery();
                         }
