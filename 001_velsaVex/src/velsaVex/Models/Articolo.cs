@@ -117,17 +117,17 @@ namespace velsaVex.Models
                     a.Proprieta = new List<ProprietaIstanzaAllacciamentoArticolo>();
                     // Property values are copied from the chosen quote row onto the new
                     // connection, which owns them.
-                    foreach (ProprietaIstanzaAllacciamentoRigaOfferta item2 in RigaAllacciamento.Proprieta)
+                    foreach (ProprietaIstanzaAllacciamentoRigaOfferta proprietaRiga in RigaAllacciamento.Proprieta)
                     {
                         var prop = new ProprietaIstanzaAllacciamentoArticolo()
                         {
                             AllacciamentoArticolo = a,
 
-                            Proprieta = item2.Proprieta,
-                            DateValue = item2.DateValue,
-                            DblValue = item2.DblValue,
-                            IntValue = item2.IntValue,
-                            StrValue = item2.StrValue,
+                            Proprieta = proprietaRiga.Proprieta,
+                            DateValue = proprietaRiga.DateValue,
+                            DblValue = proprietaRiga.DblValue,
+                            IntValue = proprietaRiga.IntValue,
+                            StrValue = proprietaRiga.StrValue,
                         };
 
                         a.Proprieta.Add(prop);
@@ -758,11 +758,11 @@ namespace velsaVex.Models
 
             // If the destination brand already holds an article with this code, that article is
             // returned as is, and nothing is copied.
-            var existingArticoloController = ac.FindArticoloByCodeAndBrand(CodiceArticolo, DestinationBrand != null ? DestinationBrand.Id : Guid.Empty);
+            var existingArticolo = ac.FindArticoloByCodeAndBrand(CodiceArticolo, DestinationBrand != null ? DestinationBrand.Id : Guid.Empty);
 
-            if (existingArticoloController != null)
+            if (existingArticolo != null)
             {
-                return existingArticoloController;
+                return existingArticolo;
             }
 
 

@@ -51,14 +51,14 @@ namespace velsaVex.Models
                 streamWriter.Flush();
                 // Rewind so the serializer reads the XML just written from its start.
                 memoryStream.Position = 0L;
-                ServerProxy serverProxy1 = (ServerProxy)xmlSerializer.Deserialize(memoryStream);
-                this.UseProxy = serverProxy1.UseProxy;
-                this.ProxyServer = serverProxy1.ProxyServer;
-                this.ProxyServerPort = serverProxy1.ProxyServerPort;
-                this.RequiresAuthentication = serverProxy1.RequiresAuthentication;
-                this.Username = serverProxy1.Username;
-                this.Password = serverProxy1.Password;
-                this.GetInfoFromIE = serverProxy1.GetInfoFromIE;
+                ServerProxy deserialized = (ServerProxy)xmlSerializer.Deserialize(memoryStream);
+                this.UseProxy = deserialized.UseProxy;
+                this.ProxyServer = deserialized.ProxyServer;
+                this.ProxyServerPort = deserialized.ProxyServerPort;
+                this.RequiresAuthentication = deserialized.RequiresAuthentication;
+                this.Username = deserialized.Username;
+                this.Password = deserialized.Password;
+                this.GetInfoFromIE = deserialized.GetInfoFromIE;
             }
             finally
             {
@@ -103,13 +103,13 @@ namespace velsaVex.Models
                 streamWriter.Write(xml);
                 streamWriter.Flush();
                 memoryStream.Position = 0L;
-                AggiunteTipoRiga aggiunteTipoRiga1 = (AggiunteTipoRiga)xmlSerializer.Deserialize(memoryStream);
-                this.Attivo = aggiunteTipoRiga1.Attivo;
+                AggiunteTipoRiga deserialized = (AggiunteTipoRiga)xmlSerializer.Deserialize(memoryStream);
+                this.Attivo = deserialized.Attivo;
                 // After deserializing, TipiRighe is always a new non-null list, empty when the XML
                 // has no entries.
                 this.TipiRighe = new List<SimboloTipoRiga>();
-                if (aggiunteTipoRiga1.TipiRighe != null)
-                    this.TipiRighe.AddRange(aggiunteTipoRiga1.TipiRighe);
+                if (deserialized.TipiRighe != null)
+                    this.TipiRighe.AddRange(deserialized.TipiRighe);
             }
             finally
             {

@@ -75,8 +75,8 @@ namespace velsaVex.Models
 			{
 				// A missing check-in counts as still checked out, measured to the local current
 				// time.
-				DateTime ref2 = CheckInDate ?? DateTime.Now;
-				return ref2.Subtract(CheckOutDate);
+				DateTime checkInOrNow = CheckInDate ?? DateTime.Now;
+				return checkInOrNow.Subtract(CheckOutDate);
 			}
 		}
 		public string UserLogName { get; set; }
@@ -130,8 +130,8 @@ namespace velsaVex.Models
 			XmlSerializer serializer = new XmlSerializer(typeof(StatisticHistory));
 			using (StringReader reader = new StringReader(xml))
 			{
-				StatisticHistory obj = (StatisticHistory)serializer.Deserialize(reader);
-				History = obj.History;
+				StatisticHistory deserialized = (StatisticHistory)serializer.Deserialize(reader);
+				History = deserialized.History;
 			}
 		}
 		public List<StatisticCheckout> History { get; set; }

@@ -368,9 +368,9 @@ namespace velsaVex.Models
 				offertaRiga.CadHandles = new List<CadHandleRigaOfferta>();
 				if (CloneCadHandle)
 				{
-					foreach (CadHandleRigaOfferta item2 in CadHandles.ToList())
+					foreach (CadHandleRigaOfferta cadHandle in CadHandles.ToList())
 					{
-						CadHandleRigaOfferta cadHandleRigaOfferta = item2.Clone();
+						CadHandleRigaOfferta cadHandleRigaOfferta = cadHandle.Clone();
 						cadHandleRigaOfferta.RigaOfferta = offertaRiga;
 						offertaRiga.CadHandles.Add(cadHandleRigaOfferta);
 					}
@@ -379,9 +379,9 @@ namespace velsaVex.Models
 			if (Proprieta != null)
 			{
 				offertaRiga.Proprieta = new List<ProprietaIstanzaRigaOfferta>();
-				foreach (ProprietaIstanzaRigaOfferta item3 in Proprieta.ToList())
+				foreach (ProprietaIstanzaRigaOfferta proprietaRiga in Proprieta.ToList())
 				{
-					ProprietaIstanzaRigaOfferta proprietaIstanzaRigaOfferta = item3.Clone();
+					ProprietaIstanzaRigaOfferta proprietaIstanzaRigaOfferta = proprietaRiga.Clone();
 					proprietaIstanzaRigaOfferta.RigaOfferta = offertaRiga;
 					offertaRiga.Proprieta.Add(proprietaIstanzaRigaOfferta);
 				}

@@ -54,9 +54,9 @@ namespace velsaVex.Models {
         /// with the original.
         /// </summary>
         public ValoreLocalizzato Clone() {
-            ValoreLocalizzato neItm = (ValoreLocalizzato)MemberwiseClone();
-            neItm.Id = Guid.NewGuid();
-            return neItm;
+            ValoreLocalizzato newItem = (ValoreLocalizzato)MemberwiseClone();
+            newItem.Id = Guid.NewGuid();
+            return newItem;
         }
         /// <summary>
         /// True when the base texts match and either both lists are null or both hold equally many
@@ -71,16 +71,16 @@ namespace velsaVex.Models {
                 if (this.Descrizioni != null || CompareItem.Descrizioni != null) {
                     if (this.Descrizioni != null && CompareItem.Descrizioni != null) {
                         if (this.Descrizioni.Count() == CompareItem.Descrizioni.Count()) {
-                            List<ValoreLocalizzatoDescrizione> listtemp1 = this.Descrizioni.OrderBy(x => x.Lingua.Id).ToList();
-                            List<ValoreLocalizzatoDescrizione> listtemp2 = CompareItem.Descrizioni.OrderBy(x => x.Lingua.Id).ToList();
-                            if (listtemp1.Count() == listtemp2.Count()) {
-                                int tt = 0;
-                                foreach (ValoreLocalizzatoDescrizione item1 in listtemp1) {
-                                    if (!item1.Similar(listtemp2[tt])) {
+                            List<ValoreLocalizzatoDescrizione> ownSorted = this.Descrizioni.OrderBy(x => x.Lingua.Id).ToList();
+                            List<ValoreLocalizzatoDescrizione> otherSorted = CompareItem.Descrizioni.OrderBy(x => x.Lingua.Id).ToList();
+                            if (ownSorted.Count() == otherSorted.Count()) {
+                                int index = 0;
+                                foreach (ValoreLocalizzatoDescrizione descrizione in ownSorted) {
+                                    if (!descrizione.Similar(otherSorted[index])) {
                                         ris = false;
                                         break;
                                     }
-                                    tt++;
+                                    index++;
                                 }
                             } else {
                                 ris = false;
