@@ -711,13 +711,12 @@ namespace velsaVex.Models
             // children stays hidden.
             if (isHidden == false || Childrens == null || Childrens.Count == 0)
                 return isHidden;
-            foreach (var it in Childrens)
+            foreach (var child in Childrens)
             {
-                var ic = it;
                 // A hidden parent becomes visible as soon as one non-area, non-configuration child
                 // reports itself not hidden. Area and configuration children never rescue the
                 // parent.
-                if (ic.TipoRigaGenerico != RowType.Area && ic.TipoRigaGenerico != RowType.Configuration && IsRowIncluded(ic) == false)
+                if (child.TipoRigaGenerico != RowType.Area && child.TipoRigaGenerico != RowType.Configuration && IsRowIncluded(child) == false)
                 {
                     return false;
                 }

@@ -284,9 +284,8 @@ namespace velsaVex.Models
 			get
 			{
 				double? importoTotale = ImportoTotale;
-				double num = 0.0;
 				// Percentage on the total; null when the total is zero or missing.
-				if (importoTotale.GetValueOrDefault() != num && importoTotale.HasValue)
+				if (importoTotale.GetValueOrDefault() != 0.0 && importoTotale.HasValue)
 				{
 					return (1.0 - TotaleCosto.GetValueOrDefault() / ImportoTotale.Value) * 100.0;
 				}

@@ -41,7 +41,7 @@ namespace velsaVex.Models
             {
                 var RifElemento = appo.FirstOrDefault();
                 list.Insert(0, RifElemento);
-                var removed = Elementi.Remove(RifElemento);
+                Elementi.Remove(RifElemento);
 
                 while (Elementi.Count > 0)
                 {
@@ -49,7 +49,7 @@ namespace velsaVex.Models
                     list.Insert(0,appoPrev);
                     RifElemento = appoPrev;
                 
-                    removed = Elementi.Remove(appoPrev);
+                    Elementi.Remove(appoPrev);
                 };
             }
 
