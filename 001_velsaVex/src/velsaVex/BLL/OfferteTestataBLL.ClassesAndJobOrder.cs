@@ -383,8 +383,8 @@ namespace velsaVex.BLL
             BrandManagementController brandController = new BrandManagementController();
             // The result is projected without a null check, so a null list from the controller
             // would throw here.
-            List<Listino> listinoTest = brandController.GetVisibleListini(UserIdDIM);
-            return listinoTest.Select(l => l.ToListinoWrapperLight()).ToList();
+            List<Listino> visibleListini = brandController.GetVisibleListini(UserIdDIM);
+            return visibleListini.Select(l => l.ToListinoWrapperLight()).ToList();
 
         }
 
