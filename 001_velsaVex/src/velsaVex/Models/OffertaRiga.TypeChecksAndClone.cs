@@ -423,9 +423,9 @@ namespace velsaVex.Models
 			}
 			FileDwgProgetto = selectedFilePath;
 			// Every child row, not only direct ones, is visited.
-			foreach (OffertaRiga or2 in RifIdOfferta.Righe.Where(IsChildOfThis).ToList())
+			foreach (OffertaRiga child in RifIdOfferta.Righe.Where(IsChildOfThis).ToList())
 			{
-				or2.PropagateDwgFile(selectedFilePath);
+				child.PropagateDwgFile(selectedFilePath);
 			}
 		}
 
@@ -437,9 +437,9 @@ namespace velsaVex.Models
 			}
 			FileRvtProgetto = selectedFilePath;
 			// Only direct children are visited; each passes the path on to its own.
-			foreach (OffertaRiga or2 in RifIdOfferta.Righe.Where(IsDirectChildOfThis).ToList())
+			foreach (OffertaRiga child in RifIdOfferta.Righe.Where(IsDirectChildOfThis).ToList())
 			{
-				or2.PropagateRvtFile(selectedFilePath);
+				child.PropagateRvtFile(selectedFilePath);
 			}
 		}
 	}
