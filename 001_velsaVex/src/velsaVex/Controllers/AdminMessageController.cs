@@ -60,7 +60,7 @@ namespace velsaVex.Controllers
                 var record = db.AdminMessages.FirstOrDefault(x => x.Id == id);
                 if (record == null) return NotFound();
                 record.Status = Stato.Cancellato;
-                var done = db.SaveChanges();
+                db.SaveChanges();
             return Ok(record);
             }
             catch (Exception ex)
@@ -174,7 +174,7 @@ namespace velsaVex.Controllers
                         // already present are not touched by this pull.
                         if (!ids.Contains(m.Id))
                         {
-                            var res = db.Database.ExecuteSqlCommand("EXEC [dbo].[CancellaMessaggioAdmin] @Id,@Titolo,@Dettaglio,@Dal,@Al,@IsSystem,@Stato",
+                            db.Database.ExecuteSqlCommand("EXEC [dbo].[CancellaMessaggioAdmin] @Id,@Titolo,@Dettaglio,@Dal,@Al,@IsSystem,@Stato",
                                 new System.Data.SqlClient.SqlParameter() { ParameterName = "@Id", SqlValue = m.Id, SqlDbType = System.Data.SqlDbType.UniqueIdentifier, Direction = System.Data.ParameterDirection.Input },
                                 new System.Data.SqlClient.SqlParameter() { ParameterName = "@Titolo", SqlValue = m.Title, SqlDbType = System.Data.SqlDbType.NVarChar, Direction = System.Data.ParameterDirection.Input },
                                 new System.Data.SqlClient.SqlParameter() { ParameterName = "@Dettaglio", SqlValue = m.DetailMessage, SqlDbType = System.Data.SqlDbType.NVarChar, Direction = System.Data.ParameterDirection.Input },

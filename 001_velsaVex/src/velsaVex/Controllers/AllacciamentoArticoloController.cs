@@ -314,7 +314,7 @@ namespace velsaVex.Controllers
                     if(p.StrValue != null) c_VL.DeleteRecord(p.StrValue.Id);
                 }
 
-                var returned = DeleteRecord(id); // cancello il record
+                DeleteRecord(id); // cancello il record
             }
             catch (Exception ex) {
 

@@ -111,7 +111,7 @@ namespace velsaVex.Controllers
                         // localized value, is removed before the detail that owns it.
                         foreach (ProprietaIstanzaAllacciamentoConfigurazioneDettaglio Proprieta in Dettaglio.Proprieta)
                         {
-                            var deleteProp = ProprietaIstanzaAllacciamentoConfigurazioneDettaglioController.DeleteRecord(Proprieta.Id);
+                            ProprietaIstanzaAllacciamentoConfigurazioneDettaglioController.DeleteRecord(Proprieta.Id);
                             if (Proprieta.ValueType == ValueTypes.TypeString) ValoreLocalizzatoController.DeleteRecord(Proprieta.StrValue.Id);
                         }
 

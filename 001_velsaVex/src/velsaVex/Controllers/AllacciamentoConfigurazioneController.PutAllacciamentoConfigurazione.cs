@@ -167,16 +167,16 @@ namespace velsaVex.Controllers
                     }
                     foreach (var item in toRemove)
                     {
-                        bool removed = dbEntry.Entity.Dettaglio.Remove(item);
+                        dbEntry.Entity.Dettaglio.Remove(item);
                         foreach (var pi in item.Proprieta.ToList())
                         {
                             if (pi.StrValue != null)
                             {
-                                var sv = db.ValoriLocalizzati.Remove(db.ValoriLocalizzati.Where(x => x.Id == pi.StrValue.Id).FirstOrDefault());
+                                db.ValoriLocalizzati.Remove(db.ValoriLocalizzati.Where(x => x.Id == pi.StrValue.Id).FirstOrDefault());
                             }
-                            var t = db.ProprietaIstanzeAllacciamentiConfigurazioniDettaglio.Remove(db.ProprietaIstanzeAllacciamentiConfigurazioniDettaglio.Where(x => x.Id == pi.Id).FirstOrDefault());
+                            db.ProprietaIstanzeAllacciamentiConfigurazioniDettaglio.Remove(db.ProprietaIstanzeAllacciamentiConfigurazioniDettaglio.Where(x => x.Id == pi.Id).FirstOrDefault());
                         }
-                        var p = db.AllacciamentoConfigurazioneDettagli.Remove(db.AllacciamentoConfigurazioneDettagli.Where(x => x.Id == item.Id).FirstOrDefault());
+                        db.AllacciamentoConfigurazioneDettagli.Remove(db.AllacciamentoConfigurazioneDettagli.Where(x => x.Id == item.Id).FirstOrDefault());
                     }
                 }
 
@@ -185,7 +185,7 @@ namespace velsaVex.Controllers
                 dbEntry.State = System.Data.Entity.EntityState.Modified;
                 try
                 {
-                    int r = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateConcurrencyException)
                 {

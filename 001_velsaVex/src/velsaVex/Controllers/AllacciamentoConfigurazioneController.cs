@@ -67,13 +67,13 @@ namespace velsaVex.Controllers
                 }
 
 
-                AllacciamentoConfigurazione attachedRecord = db.Set<AllacciamentoConfigurazione>().Attach(record);
+                db.Set<AllacciamentoConfigurazione>().Attach(record);
                 db.Entry(record).State = db.AllacciamentoConfigurazioni.AsNoTracking().Any(rec => rec.Id == recordId) ? System.Data.Entity.EntityState.Modified : System.Data.Entity.EntityState.Added;
 
 
                 try
                 {
-                    int i = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {

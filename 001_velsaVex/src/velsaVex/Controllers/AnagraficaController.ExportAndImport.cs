@@ -85,7 +85,7 @@ namespace velsaVex.Controllers
                 else
                 {
                     Esito = ImportAnagrafiche(_db, dataExchange, WorkgroupId, Ambito, Disposizione, null, false, null);
-                    int res = _db.SaveChanges();
+                    _db.SaveChanges();
                 }
 
                 if (Esito.Doppioni.Count > 0)

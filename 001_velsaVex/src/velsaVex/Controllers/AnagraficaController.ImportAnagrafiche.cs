@@ -53,7 +53,7 @@ namespace velsaVex.Controllers
                         state.Ambito, null, Decisioni, false, selfTest);
                     // Nothing is written to the database until here. If ImportAnagrafiche throws,
                     // the whole batch is discarded and the caller receives null.
-                    int SaveResult = ContextIQuote.SaveChanges();
+                    ContextIQuote.SaveChanges();
                     ThreadManagerController.SetImportAnagraficaResult(ThreadId, Esito);
                 }
                 catch (Exception ex)

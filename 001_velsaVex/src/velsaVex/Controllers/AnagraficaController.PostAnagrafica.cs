@@ -117,7 +117,7 @@ namespace velsaVex.Controllers
 
                     try
                     {
-                        int res = db.SaveChanges();
+                        db.SaveChanges();
                     }
                     catch (DbUpdateConcurrencyException)
                     {

@@ -288,7 +288,7 @@ namespace velsaVex.Controllers
 
 				try
 				{
-					int sc = db.SaveChanges();
+					db.SaveChanges();
 				}
 				catch (DbUpdateConcurrencyException)
 				{

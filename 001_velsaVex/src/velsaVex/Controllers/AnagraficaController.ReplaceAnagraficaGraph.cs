@@ -68,7 +68,7 @@ namespace velsaVex.Controllers
                 lAnagraficaBanca.Anagrafica = null;
                 lAnagraficaBanca.Anagrafica_Id = aAnagraficaTarget.Id;
                     
-                var new_banca = db.AnagraficheBanche.Add(lAnagraficaBanca);
+                db.AnagraficheBanche.Add(lAnagraficaBanca);
             }
 
             // Contatti
@@ -80,7 +80,7 @@ namespace velsaVex.Controllers
                 lAnagraficaContatto.Anagrafica = null;
                 lAnagraficaContatto.Anagrafica_Id = aAnagraficaTarget.Id;
 
-                var new_contatto = db.AnagraficheContatti.Add(lAnagraficaContatto);
+                db.AnagraficheContatti.Add(lAnagraficaContatto);
             }
 
             // Indirizzi
@@ -92,7 +92,7 @@ namespace velsaVex.Controllers
                 lAnagraficaIndirizzo.Anagrafica = null;
                 lAnagraficaIndirizzo.Anagrafica_Id = aAnagraficaTarget.Id;
 
-                var new_indirizzo = db.AnagraficheIndirizzi.Add(lAnagraficaIndirizzo);
+                db.AnagraficheIndirizzi.Add(lAnagraficaIndirizzo);
             }
         }
 

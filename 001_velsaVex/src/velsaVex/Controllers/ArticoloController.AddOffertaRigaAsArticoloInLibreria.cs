@@ -202,7 +202,7 @@ namespace velsaVex.Controllers
             }
 
             // The article is saved before the prices and the links, because those reference it.
-            var retVal = PostArticolo(Guid.Empty, record);
+            PostArticolo(Guid.Empty, record);
 
             //Dopo aver inserito l'articolo, si inseriscono i prezzi per tutti i listini del brand selezionato
             var listini = db.Listini.Where(lis => lis.RifIdBrand.Id == brand.Id).ToList();
@@ -221,7 +221,7 @@ namespace velsaVex.Controllers
                     listino.Prezzo = rigaOfferta.ImportoListino;
                 listino.Listino = item;
 
-                var res = prezzoCtrl.PostPrezzoListino(Guid.Empty, listino);
+                prezzoCtrl.PostPrezzoListino(Guid.Empty, listino);
             }
 
             // Every other price list of the brand gets a zero price, but only when the article has
@@ -236,7 +236,7 @@ namespace velsaVex.Controllers
                     listino.Prezzo = 0.0;
                     listino.Listino = item;
 
-                    var res = prezzoCtrl.PostPrezzoListino(Guid.Empty, listino);
+                    prezzoCtrl.PostPrezzoListino(Guid.Empty, listino);
                 }
             }
 

@@ -90,7 +90,7 @@ namespace velsaVex.Controllers
                         var controller = new ArticoloDescrizioneController(db?.CurrentTenant?.Descrizione);
                         foreach (var descrizione in item.Descrizioni)
                         {
-                            bool success1 = RemoveLibraryFile(descrizione.Id, FileCategory.Technics);
+                            RemoveLibraryFile(descrizione.Id, FileCategory.Technics);
                             controller.DeleteRecord(descrizione.Id);
                         }
                         item.Descrizioni = null;
@@ -150,9 +150,9 @@ namespace velsaVex.Controllers
                         foreach (var block in item.Blocchi)
                         {
                             var dto = block;
-                            var successCad = DeleteArticoloFile(dto.Id, FileCategory.CadBlocks);
-                            var successRevit = DeleteArticoloFile(dto.Id, FileCategory.RevitFamilies);
-                            var result = controller.DeleteRecord(dto.Id);
+                            DeleteArticoloFile(dto.Id, FileCategory.CadBlocks);
+                            DeleteArticoloFile(dto.Id, FileCategory.RevitFamilies);
+                            controller.DeleteRecord(dto.Id);
                         }
                         item.Blocchi = null;
                     }
@@ -187,19 +187,18 @@ namespace velsaVex.Controllers
 
                 #endregion
                 #region File types
-                var itemType = item.Type;
-                var result1 = RemoveLibraryFile(item.Id, FileCategory.CadBlocks);
-                var result2 = RemoveLibraryFile(item.Id, FileCategory.Pictures);
-                var result3 = RemoveLibraryFile(item.Id, FileCategory.RevitFamilies);
-                int elementiCancellati = db.SaveChanges();
+                RemoveLibraryFile(item.Id, FileCategory.CadBlocks);
+                RemoveLibraryFile(item.Id, FileCategory.Pictures);
+                RemoveLibraryFile(item.Id, FileCategory.RevitFamilies);
+                db.SaveChanges();
 
                 #endregion
                 #region Effettuo la cancellazione con current tenant a NULL LOGIN
                 var bag = new velsaVex.DAL.IQuoteContext(false, 300, db?.CurrentTenant?.Descrizione, null);
                 item = bag.Articoli.FirstOrDefault(m => m.Id == item.Id);
                 if (item == null) return (1);
-                var removedItem = bag.Articoli.Remove(item);
-                var rows1 = bag.SaveChanges();
+                bag.Articoli.Remove(item);
+                bag.SaveChanges();
                 bag.Dispose();
                 #endregion
 

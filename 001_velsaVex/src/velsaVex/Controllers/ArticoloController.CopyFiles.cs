@@ -48,7 +48,7 @@ namespace velsaVex.Controllers
                                     // copy. A null db or tenant passes a null tenant name.
                                     using (MediaController mc = new MediaController())
                                     {
-                                        var tempRetTechnics = mc.CopyFile(fileSourceTechnics, fileTargetTechnics, db?.CurrentTenant?.Descrizione);
+                                        mc.CopyFile(fileSourceTechnics, fileTargetTechnics, db?.CurrentTenant?.Descrizione);
                                     }
                                 }
                             }
@@ -59,7 +59,6 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                string error = ex.Message;
                 new DataExchangeWriteLog() { ErrorID = 2973, ErrorMessage = ex.Message }.WriteLogEntry();
             }
 
@@ -184,7 +183,7 @@ namespace velsaVex.Controllers
                 using (MediaController mc = new MediaController())
                 {
                     // Only exceptions reach the log; the value returned is not examined.
-                    var tempRetDwg = mc.CopyFile(fileSourceDwg, fileTargetDwg, db?.CurrentTenant?.Descrizione);
+                    mc.CopyFile(fileSourceDwg, fileTargetDwg, db?.CurrentTenant?.Descrizione);
                 }
             }
             catch (Exception ex)
@@ -214,7 +213,7 @@ namespace velsaVex.Controllers
                 };
                 using (MediaController mc = new MediaController())
                 {
-                    var tempRetDwg = mc.CopyFile(fileSourceDwg, fileTargetDwg, db?.CurrentTenant?.Descrizione);
+                    mc.CopyFile(fileSourceDwg, fileTargetDwg, db?.CurrentTenant?.Descrizione);
                 }
             }
             catch (Exception ex)
@@ -294,7 +293,7 @@ namespace velsaVex.Controllers
                 };
                 using (MediaController mc = new MediaController())
                 {
-                    var tempRetPhotos = mc.CopyFile(fileSourcePhotos, fileTargetPhotos, db?.CurrentTenant?.Descrizione);
+                    mc.CopyFile(fileSourcePhotos, fileTargetPhotos, db?.CurrentTenant?.Descrizione);
                 }
             }
             catch (Exception ex)
@@ -330,7 +329,7 @@ namespace velsaVex.Controllers
                     };
                     using (MediaController mc = new MediaController())
                     {
-                        var tempRetDwg = mc.CopyFile(fileSourceDwg, fileTargetDwg, db?.CurrentTenant?.Descrizione);
+                        mc.CopyFile(fileSourceDwg, fileTargetDwg, db?.CurrentTenant?.Descrizione);
                     }
                 }
 
@@ -363,7 +362,7 @@ namespace velsaVex.Controllers
                     };
                     using (MediaController mc = new MediaController())
                     {
-                        var tempRetPhotos = mc.CopyFile(fileSourcePhotos, fileTargetPhotos, db?.CurrentTenant?.Descrizione);
+                        mc.CopyFile(fileSourcePhotos, fileTargetPhotos, db?.CurrentTenant?.Descrizione);
                     }
                 }
             }
@@ -394,7 +393,7 @@ namespace velsaVex.Controllers
                     };
                     using (MediaController mc = new MediaController())
                     {
-                        var tempRetRfa = mc.CopyFile(fileSourceRfa, fileTargetRfa, db?.CurrentTenant?.Descrizione);
+                        mc.CopyFile(fileSourceRfa, fileTargetRfa, db?.CurrentTenant?.Descrizione);
                     }
                 }
             }
@@ -443,7 +442,7 @@ namespace velsaVex.Controllers
                                     };
                                     using (MediaController mc = new MediaController())
                                     {
-                                        var tempRetTechnics = mc.CopyFile(fileSourceTechnics, fileTargetTechnics, db?.CurrentTenant?.Descrizione);
+                                        mc.CopyFile(fileSourceTechnics, fileTargetTechnics, db?.CurrentTenant?.Descrizione);
                                     }
                                 }
                             }
@@ -454,7 +453,6 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                string err = ex.Message;
                 new DataExchangeWriteLog() { ErrorID = 5868, ErrorMessage = ex.Message }.WriteLogEntry();
             }
         }

@@ -114,7 +114,7 @@ namespace velsaVex.Controllers
                     {
                         db.Navigazioni.Add(NewNavigazione);
                         db.Articoli.Add(NewArticolo);
-                        var i = db.SaveChanges();
+                        db.SaveChanges();
                     }
                     catch (Exception Ex)
                     {

@@ -40,7 +40,7 @@ namespace velsaVex.Controllers
                     cmd.Parameters.Add(new SqlParameter("@IdVersioneCorrente", SqlDbType.UniqueIdentifier) { Value = LookupId });
                     // The table-valued parameter's columns must match the database type
                     // dbo.ArticoloDescrizioneType, or the call fails before any row is read.
-                    SqlParameter paramDescrizioni = cmd.Parameters.Add(
+                    cmd.Parameters.Add(
                         new SqlParameter("@IdDescrizioniRichieste", SqlDbType.Structured)
                         {
                             TypeName = "dbo.ArticoloDescrizioneType",
@@ -74,10 +74,10 @@ namespace velsaVex.Controllers
                             int iAlt = GetColumnOrdinal("AltezzaMax", ref holder);
                             int iPrezzoC = GetColumnOrdinal("PrezzoCosto", ref holder);
                             int iPrezzoV = GetColumnOrdinal("PrezzoVendita", ref holder);
-                            int iCub = GetColumnOrdinal("Cubatura", ref holder);
-                            int iGest = GetColumnOrdinal("GestioneArticolo_Tipo", ref holder);
-                            int iIdArt = GetColumnOrdinal("IdArticolo", ref holder);
-                            int iIdDes = GetColumnOrdinal("IdDescrizione", ref holder);
+                            GetColumnOrdinal("Cubatura", ref holder);
+                            GetColumnOrdinal("GestioneArticolo_Tipo", ref holder);
+                            GetColumnOrdinal("IdArticolo", ref holder);
+                            GetColumnOrdinal("IdDescrizione", ref holder);
                             int iOrd = GetColumnOrdinal("Ordine", ref holder);
                             int iIdCat = GetColumnOrdinal("IdCategoriaArticolo", ref holder);
 

@@ -191,7 +191,7 @@ namespace velsaVex.Controllers
 
                     foreach (var removedItem in removed)
                     {
-                        bool removeResult = entry.Entity.Descrizioni.Remove(removedItem);
+                        entry.Entity.Descrizioni.Remove(removedItem);
                     }
                 }
 
@@ -330,7 +330,7 @@ namespace velsaVex.Controllers
 
                     foreach (var removedItem in removed)
                     {
-                        bool removeResult = entry.Entity.Accessori.Remove(removedItem);
+                        entry.Entity.Accessori.Remove(removedItem);
                     }
                 }
 
@@ -473,7 +473,7 @@ namespace velsaVex.Controllers
 
                                             foreach (var lastedRemovedItem in lastedVLDremoved)
                                             {
-                                                bool lastedRemoveResult = actPI.StrValue.Descrizioni.Remove(lastedRemovedItem);
+                                                actPI.StrValue.Descrizioni.Remove(lastedRemovedItem);
                                             }
                                         }
                                         else
@@ -523,7 +523,7 @@ namespace velsaVex.Controllers
 
                                 foreach (ProprietaIstanzaAllacciamentoArticolo lastremovedItem in lastremovedPI)
                                 {
-                                    bool lastedRemoveResult = actAllac.Proprieta.Remove(lastremovedItem);
+                                    actAllac.Proprieta.Remove(lastremovedItem);
                                 }
                             }
                             else
@@ -576,7 +576,7 @@ namespace velsaVex.Controllers
                     foreach (var removedItem in removed)
                     {
                         aqc.ManageAllacciamentoConfigurazione(record.Id, removedItem, userRequested, workgroup);
-                        bool removeResult = entry.Entity.Allacciamenti.Remove(removedItem);
+                        entry.Entity.Allacciamenti.Remove(removedItem);
                     }
                 }
                 else
@@ -640,7 +640,7 @@ namespace velsaVex.Controllers
 
                     foreach (var removedItem in removed)
                     {
-                        IHttpActionResult delaActionResult = atc.DeleteRecord(removedItem.Id);
+                        atc.DeleteRecord(removedItem.Id);
                     }
                 }
 
@@ -695,9 +695,9 @@ namespace velsaVex.Controllers
                     foreach (var removedItem in removed)
                     {
                         DeleteArticoloFile(removedItem.Id, FileCategory.CadBlocks);
-                        bool removeResult = DeleteArticoloFile(removedItem.Id, FileCategory.RevitFamilies);
+                        DeleteArticoloFile(removedItem.Id, FileCategory.RevitFamilies);
 
-                        IHttpActionResult delaActionResult = abc.DeleteRecord(removedItem.Id);
+                        abc.DeleteRecord(removedItem.Id);
                     }
                 }
 

@@ -131,7 +131,7 @@ namespace velsaVex.Controllers
                         // right after the call.
                         using (MediaController mediaController = new MediaController())
                         {
-                            var result = mediaController.DeleteFile(itemFi);
+                            mediaController.DeleteFile(itemFi);
                         }
                     }
                     deleteFileInformations.Clear();

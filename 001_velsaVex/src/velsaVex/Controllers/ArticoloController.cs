@@ -58,7 +58,7 @@ namespace velsaVex.Controllers {
                     record.Status = Stato.Cancellato;
                 }
 
-                int i = db.SaveChanges ();
+                db.SaveChanges ();
 
                 return Ok (record);
             }
@@ -119,7 +119,7 @@ namespace velsaVex.Controllers {
                 db.Entry(record).State = esiste ? EntityState.Modified : EntityState.Added;
 
                 try {
-                    var v = db.SaveChanges ();
+                    db.SaveChanges ();
                 }
                 catch (DbUpdateException) {
                     // A failed update of an existing article returns 409; otherwise the exception
@@ -142,7 +142,7 @@ namespace velsaVex.Controllers {
 
                         descrizione.RifArticolo = record;
                         // Each description is inserted as a new row linked to this article.
-                        ArticoloDescrizione subVal = db.ArticoliDescrizione.Add (descrizione);
+                        db.ArticoliDescrizione.Add (descrizione);
                     }
                 }
                 record.Descrizioni = descrizioni;
@@ -167,20 +167,20 @@ namespace velsaVex.Controllers {
                                             // The localized value and its descriptions are
                                             // inserted as new rows together with the property
                                             // instance.
-                                            ValoreLocalizzatoDescrizione subVal = db.ValoriLocalizzatiDescrizioni.Add (descr);
+                                            db.ValoriLocalizzatiDescrizioni.Add (descr);
                                         }
                                     }
 
                                     db.ValoriLocalizzati.Add (prop.StrValue);
                                 }
 
-                                ProprietaIstanzaAllacciamentoArticolo subVal2 = db.ProprietaIstanzeAllacciamentiArticoli.Add (prop);
+                                db.ProprietaIstanzeAllacciamentiArticoli.Add (prop);
                             }
                         }
 
                         // The connection group is inserted under this article along with its
                         // property instances.
-                        AllacciamentoArticolo subVal3 = db.AllacciamentoArticolo.Add (gruppo);
+                        db.AllacciamentoArticolo.Add (gruppo);
                     }
                 }
                 record.Allacciamenti = gruppi;
@@ -194,14 +194,14 @@ namespace velsaVex.Controllers {
                         if (prop.StrValue != null) {
                             if (prop.StrValue.Descrizioni != null) {
                                 foreach (var descrizione in prop.StrValue.Descrizioni) {
-                                    ValoreLocalizzatoDescrizione subVal = db.ValoriLocalizzatiDescrizioni.Add (descrizione);
+                                    db.ValoriLocalizzatiDescrizioni.Add (descrizione);
                                 }
                             }
 
                             db.ValoriLocalizzati.Add (prop.StrValue);
                         }
 
-                        ProprietaIstanzaArticolo subVal3 = db.ProprietaIstanzeArticoli.Add (prop);
+                        db.ProprietaIstanzeArticoli.Add (prop);
                     }
                 }
                 record.Proprieta = props;

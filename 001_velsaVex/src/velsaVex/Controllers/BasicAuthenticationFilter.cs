@@ -275,7 +275,7 @@ namespace velsaVex.Controllers
                         if (trovata == true)
                         {
                             connection.Open();
-                            int count = command1.ExecuteNonQuery();
+                            command1.ExecuteNonQuery();
                             connection.Close();
                         }
 

@@ -253,7 +253,7 @@ namespace velsaVex.Controllers
 
                     DataExchange.WriteXmlPartial(fullName, CanZip, Password, String.Empty, String.Empty, BrandDescrizione, BrandId, null, ThreadId);
 
-                    var res = ThreadManagerController.IncrementMainProgress(ThreadId, ProgressShare);
+                    ThreadManagerController.IncrementMainProgress(ThreadId, ProgressShare);
 
                     // Technical files, DWG, RFA and images are packaged only for Custom brands.
                     // For any other type, the caller's flags are overridden here.

@@ -169,7 +169,7 @@ namespace velsaVex.Controllers
                             Tenant = Tenant,
                             Listino = item
                         };
-                        var t = TecnicaController.PostTenantListino(Guid.Empty, TenantListino);
+                        TecnicaController.PostTenantListino(Guid.Empty, TenantListino);
                     }
 
                     WorkgroupTenantListino WorkgroupTecnica = WorkgroupTecnicaController.FindByWorkgroupAndListino(Workgroup.Id, item.Id);
@@ -181,7 +181,7 @@ namespace velsaVex.Controllers
                             Workgroup = Workgroup,
                             TenantListino = TenantListino
                         };
-                        var w = WorkgroupTecnicaController.PostWorkgroupTenantListino(Guid.Empty, WorkgroupTecnica);
+                        WorkgroupTecnicaController.PostWorkgroupTenantListino(Guid.Empty, WorkgroupTecnica);
                     }
 
                 }
@@ -225,7 +225,7 @@ namespace velsaVex.Controllers
                 {
                     path = Path.Combine(IQuoteContext.LibPath, "Temp", Guid.NewGuid().ToString(), item.LibraryFolder);
                     useTempDirectory = true;
-                    bool response = mediaController.CopyFolder( tempInformations, path, db?.CurrentTenant?.Descrizione); 
+                    mediaController.CopyFolder( tempInformations, path, db?.CurrentTenant?.Descrizione); 
                 }
             }
             return path;

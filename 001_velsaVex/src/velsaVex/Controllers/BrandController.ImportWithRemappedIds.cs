@@ -204,7 +204,7 @@ namespace velsaVex.Controllers
 
                     using (MediaController Controller = new MediaController())
                     {
-                        bool uploaded = Controller.UploadFileFromStreamOnCloudMedia(SrcIconsFolder,
+                        Controller.UploadFileFromStreamOnCloudMedia(SrcIconsFolder,
                             fileInformation, db?.CurrentTenant?.Descrizione);
                     }
 
@@ -212,7 +212,7 @@ namespace velsaVex.Controllers
 
                     using (MediaController Controller = new MediaController())
                     {
-                        bool uploaded = Controller.UploadFileFromStreamOnCloudMedia(SrcLibFolder,
+                        Controller.UploadFileFromStreamOnCloudMedia(SrcLibFolder,
                             fileInformation, db?.CurrentTenant?.Descrizione);
                     }
 
@@ -220,7 +220,7 @@ namespace velsaVex.Controllers
 
                     using (MediaController Controller = new MediaController())
                     {
-                        bool uploaded = Controller.UploadFileFromStreamOnCloudMedia(SrcRevitFamilyDocument,
+                        Controller.UploadFileFromStreamOnCloudMedia(SrcRevitFamilyDocument,
                             fileInformation,
                             db?.CurrentTenant?.Descrizione);
                     }
@@ -229,7 +229,6 @@ namespace velsaVex.Controllers
 
                     using (MediaController Controller = new MediaController())
                     {
-                        bool uploaded =
                             Controller.UploadFileFromStreamOnCloudMedia(SrcTechnicsFolder, fileInformation,
                                 db?.CurrentTenant?.Descrizione);
                     }

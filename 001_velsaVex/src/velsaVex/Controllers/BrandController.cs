@@ -50,7 +50,7 @@ namespace velsaVex.Controllers
 
                         // Rows without a TenantListino are dropped here, because the brand match
                         // below reads TenantListino.Listino and would throw on them.
-                        var numremoved = workgroupslistini.RemoveAll(w => w.TenantListino == null);
+                        workgroupslistini.RemoveAll(w => w.TenantListino == null);
 
                         var brands = new List<Brand>();
 
@@ -149,7 +149,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int retVal = db.SaveChanges();
+                    db.SaveChanges();
 
                 }
                 catch (DbUpdateException)

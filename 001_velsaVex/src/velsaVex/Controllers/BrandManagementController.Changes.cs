@@ -59,7 +59,7 @@ namespace velsaVex.Controllers
                 {
                     if (cmItem.Id != Guid.Empty)
                     {
-                        var result = DeleteRecord(cmItem.Id);
+                        DeleteRecord(cmItem.Id);
                     }
                 }
                 catch (Exception) { return false; }

@@ -72,7 +72,7 @@ namespace velsaVex.Controllers
                         throw;
                     }
                 }
-                var updatedRows = db.SaveChanges();
+                db.SaveChanges();
                 return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
@@ -131,7 +131,7 @@ namespace velsaVex.Controllers
                 entry.Entity.RifManager = record.RifManager;
                 try
                 {
-                    var updatedRows = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch { throw; }
                 // Marking the entry Modified makes the second save write every scalar column.
@@ -139,7 +139,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    var updatedRows = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (Exception) { throw; }
 

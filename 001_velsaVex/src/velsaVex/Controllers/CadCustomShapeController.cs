@@ -45,7 +45,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int res = this.db.SaveChanges();
+                    this.db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {
@@ -59,7 +59,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                int result = db.SaveChanges();
+                db.SaveChanges();
 
                 return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
@@ -106,7 +106,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int res = this.db.SaveChanges();
+                    this.db.SaveChanges();
                 }
                 catch (Exception ex01)
                 {

@@ -157,7 +157,7 @@ namespace velsaVex.Controllers
                             CadHandleAllacciamento.Status = Stato.Cancellato;
                     }
 
-                    int res = this.db.SaveChanges();
+                    this.db.SaveChanges();
                 }
 
                 return Ok();

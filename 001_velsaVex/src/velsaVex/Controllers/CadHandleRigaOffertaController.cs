@@ -208,7 +208,7 @@ namespace velsaVex.Controllers
 							// Only items that carry a RigaOfferta are posted. Each _PostRecord
 							// result is discarded, so the reply is Ok unless an exception is
 							// thrown.
-							IHttpActionResult res = _PostRecord(item);
+							_PostRecord(item);
 						}
 					}
 				}

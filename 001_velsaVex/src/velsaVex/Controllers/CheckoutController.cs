@@ -178,7 +178,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var response = DeleteRecord(id);
+                DeleteRecord(id);
             }
             catch (Exception ex)
             {

@@ -70,7 +70,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int i = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {
@@ -138,7 +138,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int i = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (Exception)
                 {
@@ -282,8 +282,8 @@ namespace velsaVex.Controllers
         {
             try
             {
-                int i = db.Database.ExecuteSqlCommand($"UPDATE dbo.OfferteTestata SET RifConfigurazioneUnitaMisura_Id = @p0 WHERE RifConfigurazioneUnitaMisura_Id = @p1", IdNew, Id);
-                int j = db.Database.ExecuteSqlCommand($"UPDATE dbo.PreferenzeUtente SET Descrizione = @p0 WHERE IDTIPOPREFERENZAUTENTE = 1 AND Descrizione = @p1", IdNew, Id);
+                db.Database.ExecuteSqlCommand($"UPDATE dbo.OfferteTestata SET RifConfigurazioneUnitaMisura_Id = @p0 WHERE RifConfigurazioneUnitaMisura_Id = @p1", IdNew, Id);
+                db.Database.ExecuteSqlCommand($"UPDATE dbo.PreferenzeUtente SET Descrizione = @p0 WHERE IDTIPOPREFERENZAUTENTE = 1 AND Descrizione = @p1", IdNew, Id);
             }
             catch (Exception)
             {

@@ -243,7 +243,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int inserted = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateConcurrencyException)
                 {

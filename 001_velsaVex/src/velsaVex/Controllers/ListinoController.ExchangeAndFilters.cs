@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
                 string d = listino.Descrizione.Replace("<", "").Replace(">", "").Replace(":", "");
                 string path = $@"{IQuoteContext.LibPath}\{d}.iqlp";
                 string file = string.Format("{0}|Listino Unico iQuote x64||2019||020||{1}", path, d);
-                MemoryStream result = exchange.WriteXml(file);
+                exchange.WriteXml(file);
                 return Path.GetFileName(path);
             }
             catch (Exception f)
@@ -52,7 +52,7 @@ namespace velsaVex.Controllers
                 // example, a requested width of 80 keeps an article of 90 with tolerance 5 and
                 // drops one of 70. The caller's list is changed in place, and any exception is
                 // logged and yields an empty list.
-                int removed = listPrezzi.RemoveAll(x => x.Articolo.Larghezza < obj.Larghezza || obj.Larghezza > x.Articolo.Larghezza + obj.TolleranzaLarghezza || x.Articolo.Profondita < obj.Profondita || obj.Profondita > x.Articolo.Profondita + obj.TolleranzaProfondita);
+                listPrezzi.RemoveAll(x => x.Articolo.Larghezza < obj.Larghezza || obj.Larghezza > x.Articolo.Larghezza + obj.TolleranzaLarghezza || x.Articolo.Profondita < obj.Profondita || obj.Profondita > x.Articolo.Profondita + obj.TolleranzaProfondita);
 
                 foreach (var item in listPrezzi)
                 {
@@ -88,7 +88,7 @@ namespace velsaVex.Controllers
 
                 // Both width tests drop the same articles, so only articles at least as wide and
                 // deep as requested remain.
-                int removed = listArticoli.RemoveAll(x => x.Larghezza < obj.Larghezza || obj.Larghezza > x.Larghezza || x.Profondita < obj.Profondita || obj.Profondita > x.Profondita);
+                listArticoli.RemoveAll(x => x.Larghezza < obj.Larghezza || obj.Larghezza > x.Larghezza || x.Profondita < obj.Profondita || obj.Profondita > x.Profondita);
 
                 foreach (var item in listArticoli)
                 {

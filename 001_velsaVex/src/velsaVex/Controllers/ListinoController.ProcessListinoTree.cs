@@ -46,7 +46,7 @@ namespace velsaVex.Controllers
                             command.CommandType = CommandType.Text;
                             command.Parameters.Clear();
 
-                            int result = command.ExecuteNonQuery();
+                            command.ExecuteNonQuery();
 
                             if (isSimulate == false)
                             {
@@ -61,7 +61,7 @@ namespace velsaVex.Controllers
                                 commandParent.CommandType = CommandType.Text;
                                 commandParent.Parameters.Clear();
 
-                                int updated2 = commandParent.ExecuteNonQuery();
+                                commandParent.ExecuteNonQuery();
                             }
 
                             connection.Close();
@@ -91,7 +91,7 @@ namespace velsaVex.Controllers
                             command.CommandType = CommandType.Text;
                             command.Parameters.Clear();
 
-                            int result = command.ExecuteNonQuery();
+                            command.ExecuteNonQuery();
                             
                             if (isSimulate == false)
                             {

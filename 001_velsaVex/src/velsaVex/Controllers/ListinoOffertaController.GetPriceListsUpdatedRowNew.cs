@@ -36,7 +36,7 @@ namespace velsaVex.Controllers
                 // ids are skipped, and the result of each save is ignored.
                 foreach (ListinoOfferta itListinoOfferta in Listini) {
                     if (db.ListiniOfferte.FirstOrDefault(p => p.Id == itListinoOfferta.Id) != null) {
-                        IHttpActionResult httpata = this.PutListinoOfferta(itListinoOfferta.Id, itListinoOfferta);
+                        this.PutListinoOfferta(itListinoOfferta.Id, itListinoOfferta);
                     }
                 }
                 // Every row is read from the quote of the first price list, so all lists in the

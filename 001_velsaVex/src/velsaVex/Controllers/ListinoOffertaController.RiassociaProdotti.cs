@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
                         ListinoOfferta Listino = db.ListiniOfferte.FirstOrDefault(l => l.Id == ListinoOff.Id);
                         if (Listino != null)
                         {
-                            IHttpActionResult res = PutListinoOfferta(ListinoOff.Id,ListinoOff);
+                            PutListinoOfferta(ListinoOff.Id,ListinoOff);
                         }                             
                     }
                     // The quote id comes from the first submitted price list only, so every

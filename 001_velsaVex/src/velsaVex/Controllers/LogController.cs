@@ -36,7 +36,7 @@ namespace velsaVex.Controllers
                 log.Utente_Id = loginUser.Id;
 
                 this.db.Logs.Add(log);
-                int num = this.db.SaveChanges();
+                this.db.SaveChanges();
             }
             catch (Exception ex)
             {

@@ -81,7 +81,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                int i = db.SaveChanges();
+                db.SaveChanges();
                 return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
@@ -144,7 +144,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int i = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch
                 {
@@ -190,7 +190,7 @@ namespace velsaVex.Controllers
 
         internal void DeleteById(Guid id)
         {
-            var reportDelete = DeleteRecord(id);
+            DeleteRecord(id);
         }
 
         #endregion

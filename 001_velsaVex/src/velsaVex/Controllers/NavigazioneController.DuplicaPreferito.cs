@@ -88,7 +88,7 @@ namespace velsaVex.Controllers
                     {
                         try
                         {
-                            var result = db.SaveChanges();
+                            db.SaveChanges();
                             return new_Attivo;
                         }
                         catch
@@ -131,7 +131,7 @@ namespace velsaVex.Controllers
 
             try
             {
-                var result = db.SaveChanges();
+                db.SaveChanges();
             }
             catch (Exception)
             {

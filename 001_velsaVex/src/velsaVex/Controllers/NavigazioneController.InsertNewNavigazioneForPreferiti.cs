@@ -89,7 +89,7 @@ namespace velsaVex.Controllers
                     anagrafica.Indirizzi = new List<AnagraficaIndirizzo>();
                     anagrafica.Indirizzi.Add(anaindirizzo);
                     AnagraficaController anagraficaController = new AnagraficaController(db.CurrentTenant?.Descrizione);
-                    var res = anagraficaController.PostAnagrafica(Guid.Empty, anagrafica);
+                    anagraficaController.PostAnagrafica(Guid.Empty, anagrafica);
                     offertatestata.AnaCliente_Id = anagrafica.Id;
                     offertatestata.AnaClienteIndirizzo_Id = anaindirizzo.Id;
 
@@ -103,7 +103,7 @@ namespace velsaVex.Controllers
                         return null;
                     }
 
-                    var resSave = db.SaveChanges();
+                    db.SaveChanges();
 
                     // inserisco i listini nell'offerta
                     List<ListinoOfferta> listini = new List<ListinoOfferta>();
@@ -131,7 +131,7 @@ namespace velsaVex.Controllers
                             listino.Offerta_Id = offertatestata.Id;
                             listino.Listino_Id = listino.Listino?.Id;
                             listino.ListinoCosto_Id = listino.ListinoCosto?.Id;
-                            var res_insertListino = listinoOffertaController.PostListinoOfferta(listino.Id, listino);
+                            listinoOffertaController.PostListinoOfferta(listino.Id, listino);
                             listini.Add(listino);
                         }
                     }
@@ -171,11 +171,11 @@ namespace velsaVex.Controllers
                     if (curr != null)
                     {
                         // c'è già un elemento nella tabella
-                        IHttpActionResult resNew = PostNavigazione(navigazione.Id, navigazione);
+                        PostNavigazione(navigazione.Id, navigazione);
                         curr.Next = navigazione;
                         if (navigazione.Id != Guid.Empty)
                         {
-                            IHttpActionResult resCp = PutNavigazione(curr.Id, curr);
+                            PutNavigazione(curr.Id, curr);
                             return navigazione;
                         }
                         return null;
@@ -183,7 +183,7 @@ namespace velsaVex.Controllers
                     else
                     {
                         // e' il primo elemento della tabella
-                        IHttpActionResult resNew = PostNavigazione(navigazione.Id, navigazione);
+                        PostNavigazione(navigazione.Id, navigazione);
                         return navigazione;
                     }
                 }
@@ -240,7 +240,7 @@ namespace velsaVex.Controllers
                         {
                             if(prev != null)
                             {
-                                IHttpActionResult resCp = PutNavigazione(prev.Id, prev);
+                                PutNavigazione(prev.Id, prev);
                             }
                             
                             return navigazione;
@@ -254,10 +254,10 @@ namespace velsaVex.Controllers
                             navigazione.Parent = curr.Parent;
                             navigazione.Next = curr.Next;
                             curr.Next = navigazione;
-                            IHttpActionResult resNew = PostNavigazione(navigazione.Id, navigazione);
+                            PostNavigazione(navigazione.Id, navigazione);
                             if (navigazione.Id != Guid.Empty)
                             {
-                                IHttpActionResult resCp = PutNavigazione(curr.Id, curr);
+                                PutNavigazione(curr.Id, curr);
                                 return navigazione;
                             }
                             return null;
@@ -289,12 +289,12 @@ namespace velsaVex.Controllers
                                     prev.Next = navigazione;
                                 }
 
-                                IHttpActionResult resNew = PostNavigazione(navigazione.Id, navigazione);
+                                PostNavigazione(navigazione.Id, navigazione);
                                 if (navigazione.Id != Guid.Empty)
                                 {
                                     if (prev != null)
                                     {
-                                        IHttpActionResult resCp = PutNavigazione(prev.Id, prev);
+                                        PutNavigazione(prev.Id, prev);
                                     }
 
                                     return navigazione;

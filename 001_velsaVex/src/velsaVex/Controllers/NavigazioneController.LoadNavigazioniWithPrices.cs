@@ -61,7 +61,7 @@ namespace velsaVex.Controllers {
                             articolo.CostoCorrente = costo;
                         }
                         if (lista.Count() > 0) { 
-							var lingua = db.Lingue
+							db.Lingue
 												.Where(x => x.ValoreDefault).FirstOrDefault();
 						
 							foreach (Navigazione nav in lista)
@@ -110,7 +110,7 @@ namespace velsaVex.Controllers {
 						{
 							// E' una sezione, quindi devo cancellare anche l'articolo...
 							ArticoloController ctl = new ArticoloController(db.CurrentTenant?.Descrizione);
-							int R = ctl.CancellaArticolo(navigazione.Articolo.Id);
+							ctl.CancellaArticolo(navigazione.Articolo.Id);
 						}
 					} // if != null
 

@@ -121,7 +121,7 @@ namespace velsaVex.Controllers
                         try
                         {
                             // Chiamo il Resave con il Child passato
-                            int intresult = db.SaveChanges();
+                            db.SaveChanges();
                             return true;
                         }
                         catch
@@ -199,7 +199,7 @@ namespace velsaVex.Controllers
                         try
                         {
                             // Chiamo il Resave con il Child passato
-                            int intresult = db.SaveChanges();
+                            db.SaveChanges();
                             return true;
                         }
                         catch
@@ -320,7 +320,7 @@ namespace velsaVex.Controllers
                         try
                         {
                             // Chiamo il Resave con il Child passato
-                            int intresult = db.SaveChanges();
+                            db.SaveChanges();
                             return true;
                         }
                         catch

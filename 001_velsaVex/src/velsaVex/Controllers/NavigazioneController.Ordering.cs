@@ -32,7 +32,7 @@ namespace velsaVex.Controllers
                 {
                     navigazioneItem.Next = navigazioneNext;
                 }
-                var resp = db.SaveChanges();
+                db.SaveChanges();
             }
             catch (Exception ex)
             {
@@ -128,7 +128,7 @@ namespace velsaVex.Controllers
                 //Add item missing!     
                 if(count != ltSource.Count)
                 {
-                    var removeRes = ltSource.RemoveAll(x => processedItem.Any(i => i.Id == x.Id));
+                    ltSource.RemoveAll(x => processedItem.Any(i => i.Id == x.Id));
                     foreach (var data in ltSource)
                     {
                         processedItem.Add(data);
@@ -224,7 +224,7 @@ namespace velsaVex.Controllers
                 result = db.NavigazioniTestate.Add(newValue);
                 try
                 {
-                    var x = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (Exception)
                 {

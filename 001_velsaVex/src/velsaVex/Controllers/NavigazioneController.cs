@@ -37,7 +37,7 @@ namespace velsaVex.Controllers
                     {
                         // Section articles are saved first through a separate controller for the
                         // same tenant. Its result is not checked.
-                        var resultArticolo = articoloController.PostArticolo(record.Articolo.Id, record.Articolo);
+                        articoloController.PostArticolo(record.Articolo.Id, record.Articolo);
                     }
                 }
                 if (record.Articolo != null)
@@ -93,11 +93,11 @@ namespace velsaVex.Controllers
                 // UPDATE of every mapped column; any field left empty in the payload overwrites the
                 // stored value. A new node (InsertNewNavigazioneForPreferiti posts them) is inserted.
                 bool esiste = RecordExists(record.Id);
-                var xRecord = db.Set<Navigazione>().Attach(record);
+                db.Set<Navigazione>().Attach(record);
                 db.Entry(record).State = esiste ? EntityState.Modified : EntityState.Added;
                 try
                 {
-                    int result = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {

@@ -32,7 +32,7 @@ namespace velsaVex.Controllers
                     var articoli = db.Articoli.Where(p => p.RifBrand.Id == nt.Brand.Id && p.Type == TipoArticolo.Sezione).ToList();
                     foreach (Articolo articolo in articoli)
                     {
-                        int res = articoloController.CancellaArticolo(articolo.Id);
+                        articoloController.CancellaArticolo(articolo.Id);
                     }
                 }
             }

@@ -43,7 +43,7 @@ namespace velsaVex.Controllers
                     DeleteArticoliOfNavigazione(Id);
                     // Deletes the tree header itself; runs after the nodes and price lists so
                     // nothing still references it.
-                    IHttpActionResult result = DeleteRecord(Id);
+                    DeleteRecord(Id);
                     BrandController BrandController = new BrandController(db.CurrentTenant?.Descrizione);
                     // Throws when no header was found for Id, since entityToDelete is then null;
                     // the inner catch turns that into a 500 with the exception.
@@ -110,7 +110,7 @@ namespace velsaVex.Controllers
 
                 if (node != null)
                 {
-                    IHttpActionResult res = this.DeleteRecord(node.Id);
+                    this.DeleteRecord(node.Id);
                     if (node.Articolo != null)
                     {
                         if (node.Articolo.Type == Models.TipoArticolo.Sezione)
