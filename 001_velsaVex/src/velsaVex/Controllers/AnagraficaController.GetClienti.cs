@@ -72,15 +72,13 @@ namespace velsaVex.Controllers
 
                 // The query is returned unexecuted, so it runs when the caller enumerates it; a
                 // database error at that point is not caught by this method's catch block.
-                var result = db.Anagrafiche
+                return db.Anagrafiche
                     .Include(x => x.Workgroup)
                     .Include(x => x.Indirizzi.Select(i => i.RifCountry))
                     .Include(x => x.OffertaTestataTemplate)
                     .Where(e => e.Workgroup.Id == currWorkgroup.Id
                              || (e.Tenant_Id == db.CurrentTenant.Id && e.Workgroup == null))
                     .AsQueryable();
-
-                return result;
             }
             catch (Exception ex)
             {

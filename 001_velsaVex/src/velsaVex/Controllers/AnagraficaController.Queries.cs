@@ -26,13 +26,11 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var listaIndirizzi = db.AnagraficheIndirizzi
+                return db.AnagraficheIndirizzi
                                         .Include(c => c.Anagrafica.Indirizzi)
                                         .Include(c => c.RifCountry)
                                         .Where(c => c.Anagrafica != null)
                                         .ToList();
-
-                return listaIndirizzi;
             }
             catch (Exception ex)
             {
@@ -85,7 +83,7 @@ namespace velsaVex.Controllers
                 var ExcludedKeyAccountCode = Guid.Empty.ToString();
                 // Only type 0 customers with a non-empty company name and no workgroup row are
                 // returned, each with its addresses and their countries.
-                var listaAnagrafiche = db.Anagrafiche
+                return db.Anagrafiche
                                         .Include(c => c.Indirizzi.Select(tipo => tipo.RifCountry))
                                         .Where(c => c.Type == TipoAnagrafica.Cliente
                                                     && !String.IsNullOrEmpty(c.Ragionesociale)
@@ -93,8 +91,6 @@ namespace velsaVex.Controllers
                                                     && !(WorkgroupAnagraficaIds.Contains(c.Id))
                                                 )
                                         .ToList();
-
-                return listaAnagrafiche;
             }
             catch (Exception ex)
             {
@@ -111,11 +107,9 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var anagrafica = db.Anagrafiche
+                return db.Anagrafiche
                                     .Where(c => c.Id == AnagraficaId)
                                     .Any();
-
-                return anagrafica;
             }
             catch (Exception ex)
             {

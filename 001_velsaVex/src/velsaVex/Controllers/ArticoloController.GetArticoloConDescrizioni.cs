@@ -68,9 +68,8 @@ namespace velsaVex.Controllers
       {
         // All language descriptions are loaded together with their language, for editing in every
         // language.
-        var item = db.Articoli.Include(a => a.Descrizioni.Select(aa => aa.RifLanguage))
+        return db.Articoli.Include(a => a.Descrizioni.Select(aa => aa.RifLanguage))
                    .Where(a => a.Id == ArticoloId).FirstOrDefault();
-        return item;
       }
       catch (Exception ex)
       {

@@ -29,10 +29,8 @@ namespace velsaVex.Controllers
                 // ToList runs the query here, inside the try, so database failures are caught and
                 // logged instead of reaching the caller. Matching is a substring test on the code,
                 // limited to the given brand.
-                List<Articolo> listMatchArticoli = db.Articoli
+                return db.Articoli
                         .Where(sca => sca.Codice.Contains(codice) && sca.RifBrand.Id == Brand).ToList();
-
-                return listMatchArticoli;
             }
             catch (Exception Ex)
             {

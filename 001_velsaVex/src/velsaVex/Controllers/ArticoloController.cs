@@ -28,9 +28,7 @@ namespace velsaVex.Controllers {
         public override bool CanSoftDelete () {
             try {
                 // Always returns false as written.
-                Boolean retVal = false;
-
-                return retVal;
+                return false;
             }
             catch (Exception ex) {
                 int ErrorId = 2960;

@@ -131,15 +131,12 @@ namespace velsaVex.Controllers
 			try
 			{
 				// No tracking, so edits to these records are not saved by this context.
-				List<BrandManagement> VectorResult =
-					db.BrandManagements
+				return db.BrandManagements
 					.AsNoTracking()
 					.Include(p => p.RifBrand.Parent)
 					.Where(p => p.RifManager != null && p.RifManager.Id == managerId)
 
 					.ToList();
-
-				return VectorResult;
 			}
 			catch (Exception e)
 			{
@@ -155,14 +152,11 @@ namespace velsaVex.Controllers
 			try
 			{
 				//PROVO CON LINQ PURO
-				BrandManagement VectorResult =
-					db.BrandManagements
+				return db.BrandManagements
 					.Include(p => p.RifBrand.Parent)
 					.Include(p => p.RifManager)
 					.Where(p => p.Id == managementId)
 					.FirstOrDefault();
-
-				return VectorResult;
 			}
 			catch (Exception e)
 			{

@@ -96,11 +96,10 @@ namespace velsaVex.Controllers
         {
             try
             {
-                Informazione info = this.db.Informazioni
+                return this.db.Informazioni
                                             .Include(x => x.Parent)
                                             .Where(x => x.Id == informazioneId)   
                                             .FirstOrDefault();
-                return info;
             }
             catch (Exception ex)
             {
@@ -117,10 +116,9 @@ namespace velsaVex.Controllers
         {
             try
             {
-                Informazione info = this.db.Informazioni
+                return this.db.Informazioni
                                             .Include(x => x.Workgroup)
                                             .FirstOrDefault(x => x.Descrizione.Id == descrizioneId);
-                return info;
             }
             catch (Exception ex)
             {

@@ -33,8 +33,7 @@ namespace velsaVex.Controllers
                             // The accessory query is composed into this one as a subquery and
                             // nothing runs here; it executes when the caller enumerates the
                             // result, after this method and its catch have returned.
-                            var prezzi = db.PrezziListini.Include(pl => pl.Articolo).Where(pl => pl.Listino.Id == ListinoId && accessori.Any(a => a.Id == pl.Articolo.Id));
-                            return prezzi;
+                            return db.PrezziListini.Include(pl => pl.Articolo).Where(pl => pl.Listino.Id == ListinoId && accessori.Any(a => a.Id == pl.Articolo.Id));
                             
                     }
                 }

@@ -60,11 +60,9 @@ namespace velsaVex.Controllers
             try
             {
                 // Returns null when no list has this id; tenant and status are not checked here.
-                Listino model = db.Listini
+                return db.Listini
                                 .Where(t => t.Id == id)
                                 .FirstOrDefault();
-
-                return model;
             }
             catch (Exception ex1)
             {
@@ -77,13 +75,11 @@ namespace velsaVex.Controllers
         {
             try
             {
-                Listino model = db.Listini
+                return db.Listini
                                 // Precaricamento delle tabelle relative
                                 .Include(l => l.RifIdBrand)
                                 .Where(t => t.Id == id)
                                 .FirstOrDefault();
-
-                return model;
             }
             catch (Exception ex1)
             {
