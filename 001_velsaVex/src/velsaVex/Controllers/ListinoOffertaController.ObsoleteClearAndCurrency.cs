@@ -33,7 +33,7 @@ namespace velsaVex.Controllers
                     // The copy keeps both price-list ids but sets the navigation properties to
                     // null, so the returned rows no longer carry the loaded price-list objects.
                     // Status is not copied.
-                    OffertaRiga tmp = new OffertaRiga
+                    OffertaRiga copia = new OffertaRiga
                     {
                         ImportoAcquisto = record.ImportoAcquisto,
                         ImportoListino = record.ImportoListino,
@@ -68,7 +68,7 @@ namespace velsaVex.Controllers
                     if (record.Status == Stato.Cancellato)
                         continue;
 
-                    newList.Add(tmp);
+                    newList.Add(copia);
                 }
 
                 return Ok(newList.ToArray());

@@ -63,7 +63,7 @@ namespace velsaVex.Controllers
                 foreach (OffertaRiga Riga in ListRighe)
                 {
                     // creo copia della riga 
-                    OffertaRiga tmp = new OffertaRiga() {
+                    OffertaRiga copia = new OffertaRiga() {
                                                         ImportoAcquisto = Riga.ImportoAcquisto,
                                                         ImportoListino = Riga.ImportoListino,
                                                         ImportoTotale = Riga.ImportoTotale,
@@ -93,7 +93,7 @@ namespace velsaVex.Controllers
                                                        };
                     // riporto a 0 importoListino se null per calcolo successivo
                     if (Riga.ImportoListino == null || Riga.ImportoListino == 0)
-                        tmp.ImportoListino = 0;
+                        copia.ImportoListino = 0;
                     // cerco i listini a testata applicabili anche per il marchio dell'articolo
                     ListinoOfferta Lista = null;
                     if (Riga.RifArticolo != null)
@@ -144,14 +144,14 @@ namespace velsaVex.Controllers
                                 Prezzo = PrezzoArticolo.Prezzo.GetValueOrDefault();
                         }
                         
-                        tmp.ImportoListino = ConvertFromListinoCurrency(Lista, Prezzo, false);
+                        copia.ImportoListino = ConvertFromListinoCurrency(Lista, Prezzo, false);
                         // The row stays linked to the list only if the article was found in it;
                         // otherwise the link is cleared, so a list without this article leaves the
                         // row with no list.
                         if (PrezzoArticolo != null)
-                            tmp.RifIdListino = Lista.Listino;
+                            copia.RifIdListino = Lista.Listino;
                         else
-                            tmp.RifIdListino = null;
+                            copia.RifIdListino = null;
                     }
                     else
                     {
@@ -170,13 +170,13 @@ namespace velsaVex.Controllers
                             }
                         }
                         
-                        tmp.ImportoListino = ConvertFromListinoCurrency(Lista, Prezzo, false);
+                        copia.ImportoListino = ConvertFromListinoCurrency(Lista, Prezzo, false);
                         if (PrezzoArticolo != null)
-                            tmp.RifIdListino = Lista.Listino;
+                            copia.RifIdListino = Lista.Listino;
                         else
-                            tmp.RifIdListino = null;
+                            copia.RifIdListino = null;
                     }
-                    tmp.RifIdListino_Id = tmp.RifIdListino?.Id;
+                    copia.RifIdListino_Id = copia.RifIdListino?.Id;
 
                     // Cost side mirrors the sale side, using the cost list and ImportoAcquisto.
                     if (Riga.RifIdListinoCosto == null)
@@ -190,11 +190,11 @@ namespace velsaVex.Controllers
                             if (PrezzoArticoloCosto != null)
                                 Prezzo = PrezzoArticoloCosto.Prezzo.GetValueOrDefault();
                         }
-                        tmp.ImportoAcquisto = ConvertFromListinoCurrency(Lista, Prezzo, true);
+                        copia.ImportoAcquisto = ConvertFromListinoCurrency(Lista, Prezzo, true);
                         if (PrezzoArticoloCosto != null)
-                            tmp.RifIdListinoCosto = Lista.ListinoCosto;
+                            copia.RifIdListinoCosto = Lista.ListinoCosto;
                         else
-                            tmp.RifIdListinoCosto = null;
+                            copia.RifIdListinoCosto = null;
                     }
                     else
                     {
@@ -215,35 +215,35 @@ namespace velsaVex.Controllers
                                 }
                             }
                         }
-                        tmp.ImportoAcquisto = ConvertFromListinoCurrency(Lista, Prezzo, true);
+                        copia.ImportoAcquisto = ConvertFromListinoCurrency(Lista, Prezzo, true);
                         if (PrezzoArticoloCosto != null)
-                            tmp.RifIdListinoCosto = Lista.ListinoCosto;
+                            copia.RifIdListinoCosto = Lista.ListinoCosto;
                         else
-                            tmp.RifIdListinoCosto = null;
+                            copia.RifIdListinoCosto = null;
                     }
-                    tmp.RifIdListinoCosto_Id = tmp.RifIdListinoCosto?.Id;
+                    copia.RifIdListinoCosto_Id = copia.RifIdListinoCosto?.Id;
                     // Calculation type, discounts and markups of the row are always overwritten
                     // from the chosen list, whatever the row held before.
-                    tmp.CalcType = Lista.CalcType;
-                    tmp.Sconto1 = Lista.Sconto1;
-                    tmp.Sconto2 = Lista.Sconto2;
-                    tmp.Sconto3 = Lista.Sconto3;
-                    tmp.Maggiorazione1 = Lista.Maggiorazione1;
-                    tmp.Maggiorazione2 = Lista.Maggiorazione2;
-                    tmp.Maggiorazione3 = Lista.Maggiorazione3;
+                    copia.CalcType = Lista.CalcType;
+                    copia.Sconto1 = Lista.Sconto1;
+                    copia.Sconto2 = Lista.Sconto2;
+                    copia.Sconto3 = Lista.Sconto3;
+                    copia.Maggiorazione1 = Lista.Maggiorazione1;
+                    copia.Maggiorazione2 = Lista.Maggiorazione2;
+                    copia.Maggiorazione3 = Lista.Maggiorazione3;
 
                     // Margin is derived from the list settings together with the ImportoAcquisto
                     // and ImportoListino set above, so it has to follow both price steps.
-                    tmp.GetMargineAcquisto(Lista);
+                    copia.GetMargineAcquisto(Lista);
                     // Unit and total amounts are computed after margin, discounts and markups have
                     // been copied from the list, so this call must stay last in the per-row
                     // sequence.
-                    tmp.CalcolaImportiUnitarioTotale(tmp.RifIdOfferta.ArrotondaDecimaliNormalized);
+                    copia.CalcolaImportiUnitarioTotale(copia.RifIdOfferta.ArrotondaDecimaliNormalized);
 
                     // Cancelled rows are still recalculated but are left out of the response, so
                     // the caller receives only live rows.
                     if (Riga.Status.GetValueOrDefault() != Stato.Cancellato)
-                        ListAggiornata.Add(tmp);
+                        ListAggiornata.Add(copia);
                 }
                 // The recalculated rows are new objects that are never attached to the context, so
                 // they are returned to the caller and not saved.
