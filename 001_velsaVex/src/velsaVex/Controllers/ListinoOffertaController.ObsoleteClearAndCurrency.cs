@@ -26,10 +26,8 @@ namespace velsaVex.Controllers
 
                 List<OffertaRiga> newList = new List<OffertaRiga>();
 
-                foreach (OffertaRiga item in result)
+                foreach (OffertaRiga record in result)
                 {
-                    OffertaRiga record = item;
-
                     // The copy keeps both price-list ids but sets the navigation properties to
                     // null, so the returned rows no longer carry the loaded price-list objects.
                     // Status is not copied.
