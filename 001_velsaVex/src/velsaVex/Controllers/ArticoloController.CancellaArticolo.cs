@@ -149,10 +149,9 @@ namespace velsaVex.Controllers
                         var controller = new ArticoloBloccoController(db?.CurrentTenant?.Descrizione);
                         foreach (var block in item.Blocchi)
                         {
-                            var dto = block;
-                            DeleteArticoloFile(dto.Id, FileCategory.CadBlocks);
-                            DeleteArticoloFile(dto.Id, FileCategory.RevitFamilies);
-                            controller.DeleteRecord(dto.Id);
+                            DeleteArticoloFile(block.Id, FileCategory.CadBlocks);
+                            DeleteArticoloFile(block.Id, FileCategory.RevitFamilies);
+                            controller.DeleteRecord(block.Id);
                         }
                         item.Blocchi = null;
                     }

@@ -416,9 +416,8 @@ namespace velsaVex.Controllers
                 {
                     if (target.Descrizioni != null)
                     {
-                        foreach (var item in target.Descrizioni)
+                        foreach (var articoloDesc in target.Descrizioni)
                         {
-                            ArticoloDescrizione articoloDesc = item;
                             if (articoloDesc != null)
                             {
                                 // Languages with no sheet name or no language are skipped. The

@@ -112,9 +112,8 @@ namespace velsaVex.Controllers
                                         if (rel.Proprieta != null && rel.Proprieta.Count > 0)
                                         {
                                             //Proprieta
-                                            foreach (var prop in rel.Proprieta)
+                                            foreach (var currPropDef in rel.Proprieta)
                                             {
-                                                var currPropDef = prop;
                                                 if (currPropDef.Proprieta != null)
                                                 {
                                                     //Descrizione della proprieta

@@ -48,8 +48,6 @@ namespace velsaVex.Controllers
 
                 string userLogin = requestParameters[ResourceStrings.StringTable.GetParameterName(25028)];
 
-                Workgroup workgroup = wgRequested;
-
                 LoginUser userRequested = (from wg in db.LoginUsers.AsNoTracking()
                                   where wg.LogName.Equals(userLogin, StringComparison.OrdinalIgnoreCase)
                                            select wg).FirstOrDefault();
@@ -575,7 +573,7 @@ namespace velsaVex.Controllers
 
                     foreach (var removedItem in removed)
                     {
-                        aqc.ManageAllacciamentoConfigurazione(record.Id, removedItem, userRequested, workgroup);
+                        aqc.ManageAllacciamentoConfigurazione(record.Id, removedItem, userRequested, wgRequested);
                         entry.Entity.Allacciamenti.Remove(removedItem);
                     }
                 }

@@ -62,11 +62,10 @@ namespace velsaVex.Controllers
                         Stato = Stato.Attivo,
                         Utente = db.LoginUsers.FirstOrDefault(x => x.Id == UtenteId)
                     };
-                    Checkout cur_checkout = checkout;
-                    db.Checkouts.Add(cur_checkout);
+                    db.Checkouts.Add(checkout);
                     RigaCheckout riga_checkout = new RigaCheckout()
                     {
-                        CheckoutId = cur_checkout,
+                        CheckoutId = checkout,
                         Chiave = offertatestata.Id,
                         Tabella = "OffertaTestata"
                     };
