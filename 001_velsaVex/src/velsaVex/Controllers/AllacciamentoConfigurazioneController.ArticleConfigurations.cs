@@ -55,7 +55,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                DeleteConfigurazioni(articoloId, (Guid?)TipoAllacciamentoId, LoggedUser, Workgroup);
+                DeleteConfigurazioni(articoloId, TipoAllacciamentoId, LoggedUser, Workgroup);
             }
             catch (Exception err) { DataExchange.DataExchangeWriteLog log = new DataExchange.DataExchangeWriteLog() { ErrorID = 5357, ErrorMessage = err.Message }; log.WriteLogEntry(); }
         }
