@@ -24,7 +24,7 @@ namespace velsaVex.Controllers
                 if (NavigazioneId == null)
                     RadiceNavigazione = db.Navigazioni.Include(n => n.Articolo).Include(n => n.Articolo.Accessori)
                                                              .AsNoTracking<Navigazione>().Where(n => n.RadiceNavigazione.Id == RadiceNavigazioneId &&
-                                                                                                      n.Parent == null && n.Articolo != null && n.Articolo.Type == 0);
+                                                                                                      n.Parent == null && n.Articolo != null && n.Articolo.Type == TipoArticolo.Articolo);
                 else
                     RadiceNavigazione = db.Navigazioni.Include(n => n.Articolo).Include(n => n.Articolo.Accessori)
                                                              .AsNoTracking<Navigazione>().Where(n => n.RadiceNavigazione.Id == RadiceNavigazioneId &&
