@@ -24,8 +24,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3068, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3068, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
                 return null;
             }
         }
