@@ -190,7 +190,7 @@ namespace velsaVex.Controllers
                 // Only the end date and the status are checked here, against local DateTime.Now.
                 // Messages whose DateTimeFrom is still in the future are returned too, and so are
                 // system messages.
-                var res2 = db.AdminMessages.Where(x => x.DateTimeTo >= DateTime.Now && x.Status!=Stato.Cancellato).ToList();
+                var messages = db.AdminMessages.Where(x => x.DateTimeTo >= DateTime.Now && x.Status!=Stato.Cancellato).ToList();
                 // Controllo stato replica
 
                 try
@@ -209,7 +209,7 @@ namespace velsaVex.Controllers
                         {
                             // Warning messages are only added to the returned list and are never
                             // saved.
-                            res2.Add(new AdminMessage()
+                            messages.Add(new AdminMessage()
                             {
                                 DateTimeFrom = DateTime.MinValue,
                                 DateTimeTo = DateTime.MaxValue,
@@ -228,7 +228,7 @@ namespace velsaVex.Controllers
                 // can appear together.
                 if (DAL.IQuoteContext.DbVersion != 130L)
                 {
-                    res2.Add(new AdminMessage()
+                    messages.Add(new AdminMessage()
                     {
                         DateTimeFrom = DateTime.MinValue,
                         DateTimeTo = DateTime.MaxValue,
@@ -238,7 +238,7 @@ namespace velsaVex.Controllers
                         DetailMessage = $"La versione del database ({DAL.IQuoteContext.DbVersion}) non è quella attesa ({130L}). Questa situazione è prevista se è in corso un aggiornamento del software."
                     });
                  }
-                return res2;
+                return messages;
             }
             catch (Exception ex)
             {
