@@ -37,16 +37,16 @@ namespace velsaVex.Controllers
                     if (BrandManagement[0].RifBrand != null && BrandManagement[0].RifBrand.Tipo == TipoBrand.SystemGroup)
                     {
 
-                        List<Brand> lsTmp1 = new List<Brand>();
+                        List<Brand> groupWithLists = new List<Brand>();
                         // A group qualifies if any direct child has a price list that is neither a
                         // Variazione nor Cancellato. The group itself is returned, not its
                         // children.
                         if (db.Listini.Any(c => c.RifIdBrand != null && c.RifIdBrand.Parent != null && c.RifIdBrand.Parent.Id == BrandManagement[0].RifBrand.Id && (int)c.TipoListino != (int)TipoListino.Variazione && (int?)c.Status != (int?)Stato.Cancellato))
                         {
-                            lsTmp1.Add(BrandManagement[0].RifBrand);
+                            groupWithLists.Add(BrandManagement[0].RifBrand);
                         }
 
-                        return lsTmp1;
+                        return groupWithLists;
                     }
 
                 }
@@ -70,7 +70,7 @@ namespace velsaVex.Controllers
                         }
                     }
                 }
-                List<Brand> lsTmp = new List<Brand>();
+                List<Brand> brandsWithLists = new List<Brand>();
                 if (childBrands != null)
                 {
                     if (childBrands.Count > 0)
@@ -81,12 +81,12 @@ namespace velsaVex.Controllers
                             // Cancellato ones are ignored.
                             if (db.Listini.Any(c => c.RifIdBrand != null && c.RifIdBrand.Id == item.Id && (int?)c.Status != (int?)Stato.Cancellato))
                             {
-                                lsTmp.Add(item);
+                                brandsWithLists.Add(item);
                             }
                         }
                     }
                 }
-                return lsTmp;
+                return brandsWithLists;
             }
         }
     }
