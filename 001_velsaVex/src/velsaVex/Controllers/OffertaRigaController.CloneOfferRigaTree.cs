@@ -145,7 +145,7 @@ namespace velsaVex.Controllers
                         }
                     }
 
-                    OffertaRiga ret = db.OfferteRighe.Add(clon);
+                    db.OfferteRighe.Add(clon);
 
 
                     Clonate.Add(clon);

@@ -83,7 +83,7 @@ namespace velsaVex.Controllers
                 int autoNumZonaStartFrom = lastModifiedHeader.AutoNumZonaStartFrom.GetValueOrDefault(1) - 1;
                 lastModifiedHeader.OrdinaNumeroRiga(ref autoNumStartFrom, ref autoNumStartFromZoned, ref autoNumZonaStartFrom, null, autoNumZonaStartFrom);
 
-                int result = db.SaveChanges();
+                db.SaveChanges();
                 OffertaTestataController offCtrl = new OffertaTestataController(db.CurrentTenant?.Descrizione);
                 offCtrl.SyncOfferte(RifOffertaTestataId, false, true);
                 return Ok(ret);                

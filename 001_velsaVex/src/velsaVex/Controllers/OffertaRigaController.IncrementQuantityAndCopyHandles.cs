@@ -243,7 +243,7 @@ namespace velsaVex.Controllers
                                                         HandleArticoloAlt = dicCads[allAcc.HandleArticolo].Item2,
                                                         Status = Stato.Attivo
                                                     };
-                                                    var ac = db.CadHandlesAllacciamento.Add(cadAllacciamento);
+                                                    db.CadHandlesAllacciamento.Add(cadAllacciamento);
 
                                                 }
 

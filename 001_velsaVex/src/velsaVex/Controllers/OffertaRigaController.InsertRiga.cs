@@ -181,10 +181,10 @@ namespace velsaVex.Controllers
                     SyncDescriptions(listaRighe, offAttuale.RifLanguage.Id, aggiungiArticoloADesc);
                 }
 
-                OffertaRiga resultGet = db.OfferteRighe.Add(nuovaTable);
+                db.OfferteRighe.Add(nuovaTable);
                 // The insert is saved before SpostaRiga, so the new line already exists in the
                 // database when it is moved and linked.
-                int inserted1 = db.SaveChanges();
+                db.SaveChanges();
                 //spostamento riga
                 if (idPadreInSeconda != null)
                 {
@@ -269,7 +269,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                int modRec = db.SaveChanges();
+                db.SaveChanges();
 
                 OffertaTestata retDom = nuovaTable.RifIdOfferta;
 

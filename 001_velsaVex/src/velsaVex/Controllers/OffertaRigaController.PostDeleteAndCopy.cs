@@ -76,7 +76,7 @@ namespace velsaVex.Controllers
 						this.EliminaIcReRicorsiva(OffertaRiga.Parent.Id, OffertaRiga.RifIdOfferta.Id, Elements);
 				}
 
-				int risultato = db.SaveChanges();
+				db.SaveChanges();
 
 				var controller = new OffertaTestataController(this.db.CurrentTenant?.Descrizione);
 				controller.SyncOfferte(offertaId, true, true);

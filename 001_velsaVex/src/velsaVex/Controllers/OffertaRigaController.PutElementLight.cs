@@ -118,7 +118,7 @@ namespace velsaVex.Controllers
                     {
                         foreach (var record_todelete in ToDelete)
                         {
-                            var del = SoftDelete(record_todelete.Id);
+                            SoftDelete(record_todelete.Id);
                         }
                     }
                     if (record.RifIdOfferta != null)

@@ -23,7 +23,7 @@ namespace velsaVex.Controllers
                 OffertaRiga newRow = db.OfferteRighe.Include(r => r.RifIdOfferta).Include(r => r.Next).Where(r => r.Next.Id == idRow && r.RifIdOfferta == null).FirstOrDefault();
                 if (newRow != null)
                 {
-                    bool deleted = DeleteRowCascade(newRow.Id);
+                    DeleteRowCascade(newRow.Id);
                 }
             }
             catch (Exception ex)
@@ -86,7 +86,7 @@ namespace velsaVex.Controllers
 
                 WalkRowChain(_list, parentId, _source.Id);
 
-                bool _execute = TrySaveRowById(_source.Id, true);
+                TrySaveRowById(_source.Id, true);
             }
         }
     }

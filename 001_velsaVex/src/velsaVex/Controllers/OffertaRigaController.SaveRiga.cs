@@ -127,7 +127,7 @@ namespace velsaVex.Controllers
 					}
 					foreach (var item in handleRemove)
 					{
-						var res = existingEntity.Entity.CadHandles.Remove(item);
+						existingEntity.Entity.CadHandles.Remove(item);
 					}
 				}
 				else
@@ -231,7 +231,7 @@ namespace velsaVex.Controllers
                                 }
 								foreach(var item in handleRemove)
                                 {
-									var res = allacciamento.CadHandles.Remove(item);
+									allacciamento.CadHandles.Remove(item);
                                 }
 
 
@@ -319,7 +319,7 @@ namespace velsaVex.Controllers
                                                             }
 															foreach (var item in remove)
 															{
-																var res = ppp.StrValue.Descrizioni.Remove(item);
+																ppp.StrValue.Descrizioni.Remove(item);
 															}
 
 														}
@@ -423,7 +423,7 @@ namespace velsaVex.Controllers
                                 }
 								foreach (var item in proprietaRemove)
                                 {
-                                    var res = allacciamento.Proprieta.Remove(item);
+                                    allacciamento.Proprieta.Remove(item);
                                 }
 							}
                             else
@@ -467,7 +467,7 @@ namespace velsaVex.Controllers
 					}
 					foreach (var item in allacciamentiRemove)
 					{
-						var res = existingEntity.Entity.Allacciamenti.Remove(item);
+						existingEntity.Entity.Allacciamenti.Remove(item);
 					}
 
 				}

@@ -71,7 +71,7 @@ namespace velsaVex.Controllers
                         }
                         // All rows are saved in one SaveChanges call. If any Id is not found, the
                         // exception comes before saving, nothing is written and false is returned.
-                        var res = db.SaveChanges();
+                        db.SaveChanges();
                     }
                 }
             }

@@ -97,7 +97,7 @@ namespace velsaVex.Controllers
 
                             // Changes are saved before the children are reloaded, so the query no
                             // longer returns the rows just marked Cancellato.
-                            int saveChangesID = this.db.SaveChanges();
+                            this.db.SaveChanges();
 
                             offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id && d.Status != Stato.Cancellato).ToList();
                         }
@@ -117,7 +117,7 @@ namespace velsaVex.Controllers
                         }
                     }
 
-                    int _saveChangesID = this.db.SaveChanges();
+                    this.db.SaveChanges();
 
                     if (eventDetails != null)
                     {
@@ -170,7 +170,7 @@ namespace velsaVex.Controllers
                                                     }
                                                 }
 
-                                                int saveChangesID = this.db.SaveChanges();
+                                                this.db.SaveChanges();
 
                                                 firstCollection.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == firstCollection.Id && d.Status != Stato.Cancellato).ToList();
                                             }
@@ -236,7 +236,7 @@ namespace velsaVex.Controllers
                                                         }
                                                     }
 
-                                                    int saveChangesID = this.db.SaveChanges();
+                                                    this.db.SaveChanges();
 
                                                     firstCollection.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == firstCollection.Id && d.Status != Stato.Cancellato).ToList();
 

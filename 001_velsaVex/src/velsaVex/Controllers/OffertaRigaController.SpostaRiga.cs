@@ -138,7 +138,7 @@ namespace velsaVex.Controllers
                 eModificato.RifUtenteModifica_Id = eModificato.RifUtenteModifica?.Id;
                 eModificato.DataModifica = DateTime.Now;
 
-                int n = db.SaveChanges();
+                db.SaveChanges();
 
                 #region riallineamento chiave esterna offerta desinazione
                 if (oDestinazione != null)

@@ -30,7 +30,7 @@ namespace velsaVex.Controllers
 
                 // Saving happens only after the chosen branch succeeds; a false result returns
                 // with nothing written here.
-                int results = db.SaveChanges();
+                db.SaveChanges();
 
                 return true;
             }

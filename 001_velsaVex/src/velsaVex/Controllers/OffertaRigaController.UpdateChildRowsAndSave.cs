@@ -60,7 +60,7 @@ namespace velsaVex.Controllers {
 				var offerta = db.OfferteRighe.Include(x => x.RifIdOfferta).Where(x => x.Id == idOfferta).FirstOrDefault();
 				if(DeleteRowCascade(offerta.Id) == false)
 					return false;
-				var cntSave = db.SaveChanges();
+				db.SaveChanges();
 				return true;
 
 			} catch (Exception ex) {

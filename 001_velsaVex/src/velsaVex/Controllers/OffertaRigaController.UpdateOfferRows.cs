@@ -253,7 +253,7 @@ namespace velsaVex.Controllers
                     } // end for copia
 
                     // All row changes are saved in a single call. The returned count is not used.
-                    int saves = db.SaveChanges();
+                    db.SaveChanges();
 
                     // The totals controller is built for the current tenant's description. A null
                     // tenant passes null.
