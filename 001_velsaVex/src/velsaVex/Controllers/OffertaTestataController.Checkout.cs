@@ -81,8 +81,7 @@ namespace velsaVex.Controllers
 
         internal OffertaTestata GetOffer(Guid OffertaID, Guid impersonateUserId)
         {
-            string errore;
-            return CancelOffertaCheckout(OffertaID, impersonateUserId, out errore);
+            return CancelOffertaCheckout(OffertaID, impersonateUserId, out _);
         }
 
         /// <summary>

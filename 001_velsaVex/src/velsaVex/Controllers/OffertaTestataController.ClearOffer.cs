@@ -60,10 +60,10 @@ namespace velsaVex.Controllers
                             }
                             // The relink is saved before the row is deleted, so no line is left
                             // pointing at a removed row when DeleteRowCascade runs.
-                            int i1 = db.SaveChanges();
+                            db.SaveChanges();
                             //adesso devo cancellare definitivamente le righe orfane
                             OffertaRigaController c = new OffertaRigaController(db.CurrentTenant?.Descrizione);
-                            bool cancellataRigaOrfana = c.DeleteRowCascade(row.Id);
+                            c.DeleteRowCascade(row.Id);
                         }
                     }
                 }
@@ -98,7 +98,7 @@ namespace velsaVex.Controllers
                 }
                 // One save covers both kinds of CAD link removed above, and it runs only when at
                 // least one was found.
-                if (DatiCad) { int i2 = db.SaveChanges(); }
+                if (DatiCad) { db.SaveChanges(); }
 
 
 
@@ -145,7 +145,7 @@ namespace velsaVex.Controllers
                     int zona = model.AutoNumZonaStartFrom == null ? 0 : (int)(model.AutoNumZonaStartFrom - 1);
 
                     model.OrdinaNumeroRiga(ref maxLivello, ref pos, ref zona, null, zona);
-                    int i = db.SaveChanges();
+                    db.SaveChanges();
 
                     if (RicalcolaOfferta)
                     {

@@ -44,7 +44,7 @@ namespace velsaVex.Controllers
 
                 // One save for all rows: if a row throws, nothing is saved and the error is only
                 // logged.
-                int iRetVal = db.SaveChanges();
+                db.SaveChanges();
             }
             catch (Exception ex)
             {

@@ -507,7 +507,7 @@ namespace velsaVex.Controllers
 
                 if (ThreadId.HasValue)
                 {
-                  bool exit = ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
+                  ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
                 }
               }
             }
@@ -802,7 +802,7 @@ namespace velsaVex.Controllers
 
                 if (ThreadId.HasValue)
                 {
-                  bool exit = ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
+                  ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
                 }
               }
             }
@@ -1103,7 +1103,7 @@ namespace velsaVex.Controllers
 
                 if (ThreadId.HasValue)
                 {
-                  bool exit = ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
+                  ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
                 }
               }
             }
@@ -1295,7 +1295,7 @@ namespace velsaVex.Controllers
 
                 if (ThreadId.HasValue)
                 {
-                  bool exit = ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
+                  ThreadManagerController.CheckThreadCancelled(ThreadId, percentageAddColum);
                 }
               }
             }

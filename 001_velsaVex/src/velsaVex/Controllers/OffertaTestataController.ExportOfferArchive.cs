@@ -51,7 +51,7 @@ namespace velsaVex.Controllers
 				{
 					if (!Directory.Exists(directory))
 					{
-						DirectoryInfo di = Directory.CreateDirectory(directory);
+						Directory.CreateDirectory(directory);
 					}
 
 					// This selects every offer whose MasterId is idOfferta, so attachments of all
@@ -131,13 +131,13 @@ namespace velsaVex.Controllers
 				default:
 					break;
 				case AccessScope.Global:
-					Navigazione navigazioneAbstractOperation = navigazioneController.GetOrCreateNavigazione(idNavigazione, default(Guid?), default(Guid?), idScheda, idAnagrafica);
+					navigazioneController.GetOrCreateNavigazione(idNavigazione, default(Guid?), default(Guid?), idScheda, idAnagrafica);
 					break;
 				case AccessScope.Workgroup:
-					Navigazione navigazioneOperationWorkGroup = navigazioneController.GetOrCreateNavigazione(idNavigazione, new Guid?(idWorkgroup), default(Guid?), idScheda, idAnagrafica);
+					navigazioneController.GetOrCreateNavigazione(idNavigazione, new Guid?(idWorkgroup), default(Guid?), idScheda, idAnagrafica);
 					break;
 				case AccessScope.User:
-					Navigazione navigazioneOperationUser = navigazioneController.GetOrCreateNavigazione(idNavigazione, new Guid?(idWorkgroup), new Guid?(idUser), idScheda, idAnagrafica);
+					navigazioneController.GetOrCreateNavigazione(idNavigazione, new Guid?(idWorkgroup), new Guid?(idUser), idScheda, idAnagrafica);
 					break;
 			}
 		}

@@ -118,7 +118,7 @@ namespace velsaVex.Controllers
                     {
                         foreach (var favorite in favoritesTestate)
                             db.OfferteTestata.FirstOrDefault(m => m.Id == favorite.Id).LocationsParse = favorite.LocationsParse;
-                        int i = db.SaveChanges();
+                        db.SaveChanges();
                     }
             }
             catch (Exception ex)

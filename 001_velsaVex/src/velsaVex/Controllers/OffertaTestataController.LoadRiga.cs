@@ -169,7 +169,7 @@ namespace velsaVex.Controllers
           : null;
         riga.RifIdListinoCosto_Id = riga.RifIdListinoCosto?.Id;
 
-        int ret = db.SaveChanges();
+        db.SaveChanges();
 
         // Only the id and the two list references are returned. The tracked entity and its
         // navigation graph are not sent back.

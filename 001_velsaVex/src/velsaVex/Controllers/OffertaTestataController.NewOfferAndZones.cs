@@ -158,7 +158,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                int resultsp = this.db.SaveChanges();
+                this.db.SaveChanges();
                 return zona_nuova;
             }
             catch (Exception ex)
@@ -212,7 +212,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                int resultsp = this.db.SaveChanges();
+                this.db.SaveChanges();
                 return Ok(zona_nuova);
             }
             catch (Exception ex)

@@ -185,7 +185,7 @@ namespace velsaVex.Controllers
                                 row.CalcolaImportiUnitarioTotale(offerta.ArrotondaDecimaliNormalized); // prima totali
 
                                 row.Missingdata = false;
-                                var result = db.SaveChanges();
+                                db.SaveChanges();
                             }
                             else
                             {

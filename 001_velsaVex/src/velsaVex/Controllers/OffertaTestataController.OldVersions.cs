@@ -57,7 +57,7 @@ namespace velsaVex.Controllers
 
                                     // The result of the delete is not checked, so the folder link
                                     // is cleared even when the file was not removed.
-                                    var check = mc.DeleteFile(fileItem, alternativeFile, db?.CurrentTenant?.Descrizione);
+                                    mc.DeleteFile(fileItem, alternativeFile, db?.CurrentTenant?.Descrizione);
                                 }
 
                                 allegati.ForEach(x => x.OffertaAllegatoFolder = null);
@@ -67,7 +67,7 @@ namespace velsaVex.Controllers
 
                 }
 
-                var convert = db.SaveChanges();
+                db.SaveChanges();
             }
             catch (Exception ex)
             {
@@ -156,7 +156,7 @@ namespace velsaVex.Controllers
             // Everything in the keep list is removed here, so from this point ListaOfferte holds
             // only archived versions that were not kept. The keep list itself is still needed
             // below to relink the Chiave values.
-            int sizer = ListaOfferte.RemoveAll(x => ListaOffeteDaMantenere.Contains(x));
+            ListaOfferte.RemoveAll(x => ListaOffeteDaMantenere.Contains(x));
             //Se però abbiamo earlyexistingoffice
             int earlyexistingoffice = 0;
             if (setdateimport != DateTime.Today)
@@ -176,11 +176,11 @@ namespace velsaVex.Controllers
             }
             else if ((earlyexistingoffice != 0 && quantipreservati != 0 && earlyexistingoffice < quantipreservati) || (earlyexistingoffice != 0 && quantipreservati == 0))
             {
-                int sizeri = ListaOfferte.RemoveAll(x => x.DataCreazione < setdateimport);
+                ListaOfferte.RemoveAll(x => x.DataCreazione < setdateimport);
             }
             else if ((earlyexistingoffice == 0 && quantipreservati != 0) || (earlyexistingoffice != 0 && quantipreservati == 0))
             {
-                int sizeri = ListaOfferte.RemoveAll(x => x.Id != DaClonare);
+                ListaOfferte.RemoveAll(x => x.Id != DaClonare);
             }
 
 
@@ -222,7 +222,7 @@ namespace velsaVex.Controllers
                         using (var mc = new MediaController())
                         {
                             var fileItem = new FileInformations() { FileName = offerta.Id.ToString(), FileCategory = FileCategory.Attachments };
-                            var convert = mc.IQDeleteForderAndAllItems(fileItem, db?.CurrentTenant?.Descrizione);
+                            mc.IQDeleteForderAndAllItems(fileItem, db?.CurrentTenant?.Descrizione);
                         }
                     }
                     catch (Exception ex)
@@ -250,7 +250,7 @@ namespace velsaVex.Controllers
                     // take longer than the default command timeout.
                     command.CommandTimeout = 5 * 60;
                     connection.Open();
-                    int result = command.ExecuteNonQuery();
+                    command.ExecuteNonQuery();
                     // The output value is read but not acted on. Success depends only on no
                     // exception being thrown.
                     int returnValue = (int)command.Parameters["@ret"].Value;
@@ -292,10 +292,9 @@ namespace velsaVex.Controllers
 
         internal OffertaTestata FindOffertaByStato(Guid OffertaID, Guid impersonateUserId, Stato stato)
         {
-            string StatoDiversoDaNuovo;
             // The output string from ChangeCheckoutState is discarded, and only the offer it
             // returns is passed back.
-            return ChangeCheckoutState(OffertaID, impersonateUserId, stato, out StatoDiversoDaNuovo);
+            return ChangeCheckoutState(OffertaID, impersonateUserId, stato, out _);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace velsaVex.Controllers
                     // rinomino i modelli cancellati che hanno il codice nuovo, mettendoci il codice libero
                     foreach (OffertaTestata item in exist)
                         item.Codice = tmpNewCode;
-                    int save = db.SaveChanges();
+                    db.SaveChanges();
                 }
 
 

@@ -24,7 +24,7 @@ namespace velsaVex.Controllers
                 record.DataCreazione = DateTime.Now;
                 record.DataModifica = DateTime.Now;
               var result=  _PostRecord(record);
-                var x = db.SaveChanges();
+                db.SaveChanges();
                 SyncOfferte(record.Id, false, true);
                 return result;
             }

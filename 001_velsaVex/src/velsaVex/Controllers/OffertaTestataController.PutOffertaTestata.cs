@@ -224,8 +224,8 @@ namespace velsaVex.Controllers
                         }
                         record.AnaCliente.Workgroup = workgroup;
                         record.AnaCliente.Tenant = db.CurrentTenant;
-                        var clientOffer = db.Anagrafiche.Add(record.AnaCliente);
-                        var num = db.SaveChanges();
+                        db.Anagrafiche.Add(record.AnaCliente);
+                        db.SaveChanges();
                         record.AnaCliente = db.Anagrafiche.Where(n => n.Id == record.AnaCliente.Id).FirstOrDefault();
                         record.AnaCliente_Id = record.AnaCliente.Id;
 
@@ -237,9 +237,9 @@ namespace velsaVex.Controllers
                             var reCountry1 = record.AnaClienteIndirizzo?.RifCountry?.Id;
                             el.RifCountry = db.Countries.Where(n => (Guid?)n.Id == reCountry1).FirstOrDefault();
                             el.RifCountry_Id = el.RifCountry?.Id;
-                            var cAdd = db.AnagraficheIndirizzi.Add(el);
+                            db.AnagraficheIndirizzi.Add(el);
                         }
-                        var num1 = db.SaveChanges();
+                        db.SaveChanges();
                         if (record.AnaClienteIndirizzo == null || record.AnaClienteIndirizzo.Id == Guid.Empty)
                         {
                             record.AnaClienteIndirizzo = db.AnagraficheIndirizzi.Where(n => n.Anagrafica.Id == record.AnaCliente.Id && n.Type == 0).FirstOrDefault();
@@ -256,7 +256,7 @@ namespace velsaVex.Controllers
                         {
                             el.Anagrafica = record.AnaCliente;
                             el.Anagrafica_Id = record.AnaCliente.Id;
-                            var cCont = db.AnagraficheContatti.Add(el);
+                            db.AnagraficheContatti.Add(el);
                         }
 
                         //sposto banche su testata
@@ -267,10 +267,10 @@ namespace velsaVex.Controllers
                             var reCountry1 = record.AnaClienteIndirizzo?.RifCountry?.Id;
                             el.RifCountry = db.Countries.Where(n => (Guid?)n.Id == reCountry1).FirstOrDefault();
                             el.RifCountry_Id = el.RifCountry?.Id;
-                            var cBanc = db.AnagraficheBanche.Add(el);
+                            db.AnagraficheBanche.Add(el);
                         }
 
-                        int Abanche = db.SaveChanges();
+                        db.SaveChanges();
 
                         record.AnaCliente.Banche = addBancheClienti;
                         record.AnaCliente.Contatti = addContattiClienti;
@@ -427,7 +427,7 @@ namespace velsaVex.Controllers
 
                         foreach (var e in proprietaToRemove)
                         {
-                            var res = entity.Entity.Proprieta.Remove(e);
+                            entity.Entity.Proprieta.Remove(e);
                         }
                     }
 
@@ -493,7 +493,7 @@ namespace velsaVex.Controllers
 
                         foreach (var e in ccRem)
                         {
-                            var res2 = entity.Entity.CostiAggiuntivi.Remove(e);
+                            entity.Entity.CostiAggiuntivi.Remove(e);
                         }
                     }
 
@@ -572,7 +572,7 @@ namespace velsaVex.Controllers
 
                         foreach (var e in permRem)
                         {
-                            var res2 = entity.Entity.PermessiUtente.Remove(e);
+                            entity.Entity.PermessiUtente.Remove(e);
                         }
                     }
 
@@ -706,7 +706,7 @@ namespace velsaVex.Controllers
                         {
                             e.OffertaAllegatoFolder_Id = null;
                             e.OffertaAllegatoFolder = null;
-                            var res3 = entity.Entity.Allegati.Remove(e);
+                            entity.Entity.Allegati.Remove(e);
                         }
                     }
 
@@ -797,7 +797,7 @@ namespace velsaVex.Controllers
 
                         foreach (var e in listiniOffertaRem)
                         {
-                            var res4 = entity.Entity.Listini.Remove(e);
+                            entity.Entity.Listini.Remove(e);
                         }
                     }
 
@@ -806,7 +806,7 @@ namespace velsaVex.Controllers
 
                     try
                     {
-                        var ret = db.SaveChanges();
+                        db.SaveChanges();
                         SyncOfferte(record.Id, false, true);
 
                         if (record.Status == Stato.Preferito)

@@ -172,7 +172,7 @@ namespace velsaVex.Controllers
                         }
                         // All rows are written in one SaveChanges call, which Entity Framework
                         // runs in a single transaction, so a failure stores none of the changes.
-                        int count = db.SaveChanges();
+                        db.SaveChanges();
                     } // righe.Count() > 0
                 }
             }

@@ -23,7 +23,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                string SF_Status = await DataExchangeSalesForceSvc.DataExchangeOverrideCheckSfOffer(Offer_Id);
+                await DataExchangeSalesForceSvc.DataExchangeOverrideCheckSfOffer(Offer_Id);
 
                 return true;
             }
@@ -106,7 +106,7 @@ namespace velsaVex.Controllers
                     R.CalcolaImportiUnitarioTotale(Offerta_Testata.ArrotondaDecimaliNormalized);
                 }
 
-                int itemsaved = db.SaveChanges();
+                db.SaveChanges();
 
                 SyncOfferte(IdOfferta, false, true);
 
@@ -130,7 +130,7 @@ namespace velsaVex.Controllers
             {
                 string OfferId = Offer_Id.ToString();
 
-                string SF_Status = await DataExchangeSalesForceSvc.DataExchangeOverrideCheckSfOffer(Offer_Id);
+                await DataExchangeSalesForceSvc.DataExchangeOverrideCheckSfOffer(Offer_Id);
 
                 return true;
             }

@@ -73,7 +73,7 @@ namespace velsaVex.Controllers
                 // Change detection is explicit, so edits to loaded entities are found even if
                 // automatic detection is off.
                 db.ChangeTracker.DetectChanges();
-                var ret = db.SaveChanges();
+                db.SaveChanges();
             }
             catch (Exception ex)
             {

@@ -53,7 +53,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                var res = db.SaveChanges();
+                db.SaveChanges();
 
                 return Ok();
             }
@@ -114,7 +114,7 @@ namespace velsaVex.Controllers
 
                  
 
-                    var res = db.SaveChanges();
+                    db.SaveChanges();
                 }
 
                 var CheckPresence = db.OfferteTestata.AsNoTracking().Where(t => t.Status == Stato.Template && t.Workgroup.Id == WorkgroupEntity.Id && !String.IsNullOrEmpty(t.Codice) && t.Codice.ToUpper() == Descrizione.ToUpper()).Any();
@@ -138,14 +138,14 @@ namespace velsaVex.Controllers
 
                     this.ApplyNavigationScope(Offerta2.Id, db.CurrentTenant.Id, NewWorkgroup.Id, LoginUser.Id, scope, null);
                     var checko = new Checkout() { Data = DateTime.Now, Descrizione = "", Stato = Stato.Attivo, Utente = LoginUser };
-                    var CheckUl = db.Checkouts.Add(checko);
+                    db.Checkouts.Add(checko);
                     var CheckoutRow = new RigaCheckout() { CheckoutId = checko, Chiave = Offerta2.Id, Tabella = velsaVex.Enums.NamesOfTables.OffertaTestata };
-                    var CheckoutRowUL = db.RigheCheckout.Add(CheckoutRow);
+                    db.RigheCheckout.Add(CheckoutRow);
                     Offerta2.CurrentCheckout = CheckoutRow;
                     
                     try
                     {
-                        var res = db.SaveChanges();
+                        db.SaveChanges();
                     }
                     catch (Exception)
                     {

@@ -84,7 +84,7 @@ namespace velsaVex.Controllers
                 }
                 // One SaveChanges call writes the cancelled header and every collected revision
                 // together, so an exception before this point leaves nothing cancelled.
-                int responseOC = db.SaveChanges();
+                db.SaveChanges();
 
 
                 return Ok<OffertaTestata>(i);
