@@ -181,7 +181,7 @@ namespace velsaVex.Controllers
 
                 // Keeps only the current tenant's entries in the loaded list, so other tenants'
                 // permissions never reach the caller.
-                int cRem = user.Permessi.RemoveAll(p => p.Tenant.Id != this.db.CurrentTenant.Id);
+                user.Permessi.RemoveAll(p => p.Tenant.Id != this.db.CurrentTenant.Id);
 
                 //Leggo i permessi del workgroup
                 WorkgroupUtente claims = db.WorkgroupsUtenti

@@ -199,9 +199,9 @@ namespace velsaVex.Controllers
             // Entries with no Offerta are never removed here; all removals are saved together.
             foreach (var entity in db.PermessiUtentiOfferte.Where(t => t.Offerta != null && t.Offerta.Id == offertaId))
             {
-                var dbm = db.Set<PermessoUtenteOfferta>().Remove(entity);
+                db.Set<PermessoUtenteOfferta>().Remove(entity);
             }
-            int updates = db.SaveChanges();
+            db.SaveChanges();
         }
 
         #endregion

@@ -208,7 +208,7 @@ namespace velsaVex.Controllers
                     if (proprRiga != null)
                     {
                         var proprRigaController = new ProprietaRigaOffertaController(db.CurrentTenant?.Descrizione);
-                        var result = proprRigaController.DeleteRecordWithValues(proprRiga.Id);
+                        proprRigaController.DeleteRecordWithValues(proprRiga.Id);
                     }
 
                     return true;

@@ -338,7 +338,7 @@ namespace velsaVex.Controllers
                     {
                         // Only an exception stops the removal; the returned result is not
                         // examined.
-                        IHttpActionResult result = DeleteRecord(id);
+                        DeleteRecord(id);
                     }
                     catch (Exception)
                     {
@@ -445,7 +445,7 @@ namespace velsaVex.Controllers
 
             db.Proprieta.Add(record);
 
-            int done = db.SaveChanges();
+            db.SaveChanges();
 
             return record;
         }

@@ -178,7 +178,7 @@ namespace velsaVex.Controllers
 			try
 			{
 				// The delete result is ignored; errors are only logged as 5245.
-				IHttpActionResult tResult = DeleteRecord(id);
+				DeleteRecord(id);
 			}
 			catch (Exception ex)
 			{

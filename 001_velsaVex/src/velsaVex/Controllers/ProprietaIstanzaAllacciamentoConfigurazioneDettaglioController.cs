@@ -205,7 +205,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                IHttpActionResult res = base.DeleteRecord(id);
+                base.DeleteRecord(id);
             }
             catch (Exception ex)
             {

@@ -111,7 +111,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int save = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {
@@ -247,7 +247,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int save = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateConcurrencyException)
                 {
@@ -296,7 +296,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                IHttpActionResult response = DeleteRecord(id);
+                DeleteRecord(id);
             }
             catch (Exception ex)
             {

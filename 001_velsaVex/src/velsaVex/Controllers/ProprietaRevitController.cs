@@ -91,7 +91,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int records = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {

@@ -255,7 +255,7 @@ namespace velsaVex.Controllers
                     {
                         // RIMUOVI viene GESTITO AUTOMATICAMENTE DAL CONTROLLER ESISTENTE
                         // In caso di failure il valore non viene eliminato
-                        IHttpActionResult res = DeleteRecord(RigaOffertaProprietaId);
+                        DeleteRecord(RigaOffertaProprietaId);
                     }
                     catch
                     {

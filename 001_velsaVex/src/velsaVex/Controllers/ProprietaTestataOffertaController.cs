@@ -292,7 +292,7 @@ namespace velsaVex.Controllers
 
                     try
                     {
-                        IHttpActionResult deleteProprietaTestata = DeleteRecord(idProprietaOfferta);
+                        DeleteRecord(idProprietaOfferta);
                     }
                     catch (Exception)
                     {

@@ -57,7 +57,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int result = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (DbUpdateException)
                 {
@@ -73,7 +73,7 @@ namespace velsaVex.Controllers
                     }
                 }
 
-                int rowCount = db.SaveChanges();
+                db.SaveChanges();
                 return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
             catch (Exception ex)
@@ -121,7 +121,7 @@ namespace velsaVex.Controllers
                 item.State = System.Data.Entity.EntityState.Unchanged;
                 try
                 {
-                    int result = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch (Exception) { };
                 return StatusCode(HttpStatusCode.NoContent);

@@ -103,12 +103,12 @@ namespace velsaVex.Controllers
                     }
 
                     firstElemento = e;
-                    var elmPres = db.ScaffaliIstanzeDettagli.Add(e);
+                    db.ScaffaliIstanzeDettagli.Add(e);
                 }
 
                 record.Elementi = list;
                 record.GraphicId = Guid.NewGuid();
-                var res = db.SaveChanges();
+                db.SaveChanges();
 
                 return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
             }
@@ -159,7 +159,7 @@ namespace velsaVex.Controllers
                 _oldRecord.CurrentValues.SetValues(record);
                 try
                 {
-                    var res = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch
                 {
@@ -285,7 +285,7 @@ namespace velsaVex.Controllers
                 _oldRecord.State = EntityState.Modified;
                 try 
                 { 
-                    var res = db.SaveChanges();
+                    db.SaveChanges();
                 }
                 catch 
                 {
@@ -439,7 +439,7 @@ namespace velsaVex.Controllers
                 }
                 //FIX Ripristino devo ricreare contesto per chiusura transazioni lato client 
                 db = new IQuoteContext(false, 300, db?.CurrentTenant?.Descrizione);
-                var res = this.DeleteRecord(record.Id);
+                this.DeleteRecord(record.Id);
             }
             catch (Exception e)
             {

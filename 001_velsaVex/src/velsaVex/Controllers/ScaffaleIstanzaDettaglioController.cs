@@ -42,7 +42,7 @@ namespace velsaVex.Controllers
                     record.Next = null;
                 }
 
-                var result = DeleteRecord(id);
+                DeleteRecord(id);
             }
             catch (Exception ex)
             { new DataExchangeWriteLog() { ErrorID = 3496, ErrorMessage = ex.Message }.WriteLogEntry(); }

@@ -323,7 +323,7 @@ namespace velsaVex.Controllers
 				if (!Directory.Exists(libPath))
 				{
 					// Try to create the directory.
-					DirectoryInfo di = Directory.CreateDirectory(libPath);
+					Directory.CreateDirectory(libPath);
 				}
 
 				String filePath = String.Format(ResourceStrings.StringTable.GetParameterName(949112), libPath, ResourceStrings.StringTable.GetParameterName(1086073));

@@ -81,7 +81,7 @@ namespace velsaVex.Controllers
                                                         {
                                                             if (!ids.Contains(item.Id))
                                                             {
-                                                                int i = d.Add(item);
+                                                                d.Add(item);
                                                             }
                                                         }
                                                     }

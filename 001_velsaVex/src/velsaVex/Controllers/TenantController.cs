@@ -149,11 +149,11 @@ namespace velsaVex.Controllers
                 // Backup/<threadId>.zip, so deleting the folder below keeps the archive.
                 String ExportFile = ExportFolder + ".zip";
 
-                bool Result1 = ThreadManagerController.IncrementMainProgress(threadId, 15d);
+                ThreadManagerController.IncrementMainProgress(threadId, 15d);
                 ZipUtils.CreateZipFromDirectories(ExportFile, password, new List<String>()
                 {  ExportFolder
                 }, null);
-                bool Result2 = ThreadManagerController.IncrementMainProgress(threadId, 15d);
+                ThreadManagerController.IncrementMainProgress(threadId, 15d);
                 // A failure to remove the working folder is ignored, so an archive that was
                 // written still completes the job.
                 try { System.IO.Directory.Delete(ExportFolder, true); } catch { }

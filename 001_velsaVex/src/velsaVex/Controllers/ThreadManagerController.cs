@@ -69,8 +69,7 @@ namespace velsaVex.Controllers
         {
             if (!string.IsNullOrEmpty(brandLabel))
             {
-                Guid tmp;
-                var rem = brandsProcessingDictionary.TryRemove(brandLabel, out tmp); //non è un errore se non ci riesce, perché può darsi proprio che non vi sia più il record nel dizionario
+                brandsProcessingDictionary.TryRemove(brandLabel, out _); //non è un errore se non ci riesce, perché può darsi proprio che non vi sia più il record nel dizionario
             }
         }
 

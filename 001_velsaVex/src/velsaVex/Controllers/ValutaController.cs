@@ -167,7 +167,7 @@ namespace velsaVex.Controllers
             {
                 // The DeleteRecord result is discarded, and exceptions are only logged with 3577,
                 // so the caller cannot tell whether the delete happened.
-                var response = DeleteRecord(id);
+                DeleteRecord(id);
             }
             catch (Exception exc)
             {

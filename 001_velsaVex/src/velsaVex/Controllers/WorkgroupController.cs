@@ -50,7 +50,7 @@ namespace velsaVex.Controllers
                 }
 
                 // Inserimento del record
-                var Itmp = db.Set<Workgroup>().Attach(record);
+                db.Set<Workgroup>().Attach(record);
                 db.Entry(record).State = EntityState.Added;
 
                 try
@@ -65,7 +65,7 @@ namespace velsaVex.Controllers
                         throw;
                 }
 
-                int iDiff = this.db.SaveChanges();
+                this.db.SaveChanges();
 
                 return CreatedAtRoute("DefaultApi", new { id = record.Id }, record);
 
@@ -138,7 +138,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    int iDiff = this.db.SaveChanges();
+                    this.db.SaveChanges();
                 }
                 catch (Exception)
                 {
@@ -202,7 +202,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var OActionResult = DeleteRecord(id);
+                DeleteRecord(id);
             }
             catch (Exception e)
             {
@@ -326,7 +326,7 @@ namespace velsaVex.Controllers
                     {
                         try
                         {
-                            var OActionResult = TblInner.DeleteRecord(record.Id);
+                            TblInner.DeleteRecord(record.Id);
                         }
                         catch
                         {
@@ -342,7 +342,7 @@ namespace velsaVex.Controllers
 
                 try
                 {
-                    var OActionResult = DeleteRecord(id);
+                    DeleteRecord(id);
                 }
                 catch (Exception)
                 {
