@@ -99,101 +99,101 @@ namespace velsaVex.Controllers
                                         var genericType = tipoLista.GetGenericArguments()[0];
                                         List<PropertyInfo> properti = genericType.GetProperties().ToList();
 
-                                        foreach (var obj2 in d)
+                                        foreach (var record in d)
                                         {
-                                            if (obj2 is velsaVex.Models.Brand && (obj2 as velsaVex.Models.Brand).Descrizione.Equals("Iper", StringComparison.OrdinalIgnoreCase))
+                                            if (record is velsaVex.Models.Brand && (record as velsaVex.Models.Brand).Descrizione.Equals("Iper", StringComparison.OrdinalIgnoreCase))
                                             {
                                             }
                                             else
                                             {
-                                                if (obj2 is velsaVex.Models.LoginUser && (obj2 as velsaVex.Models.LoginUser).Id == new Guid("79DC11A2-E30D-462D-B380-5344BFB710F8"))
+                                                if (record is velsaVex.Models.LoginUser && (record as velsaVex.Models.LoginUser).Id == new Guid("79DC11A2-E30D-462D-B380-5344BFB710F8"))
                                                 {
                                                 }
                                                 else
                                                 {
-                                                    if (obj2 is velsaVex.Models.Workgroup && (obj2 as velsaVex.Models.Workgroup).Id == new Guid("A74B0A3C-9DA5-4E69-B330-91F128FD6314"))
+                                                    if (record is velsaVex.Models.Workgroup && (record as velsaVex.Models.Workgroup).Id == new Guid("A74B0A3C-9DA5-4E69-B330-91F128FD6314"))
                                                     {
                                                     }
                                                     else
                                                     {
-                                                        if (obj2 is velsaVex.Models.Tenant && (obj2 as velsaVex.Models.Tenant).Id == new Guid("27BAE9C2-4F89-44C1-A3A2-C92B097CC184"))
+                                                        if (record is velsaVex.Models.Tenant && (record as velsaVex.Models.Tenant).Id == new Guid("27BAE9C2-4F89-44C1-A3A2-C92B097CC184"))
                                                         {
                                                         }
                                                         else
                                                         {
-                                                            foreach (var prop2 in appoggio)
+                                                            foreach (var remap in appoggio)
                                                             {
 
                                                                 foreach (var pagg in properti.Where(c => c.Name.EndsWith("Id")).ToList())
                                                                 {
                                                                     var prop11 = pagg;
-                                                                    var prop1 = genericType.GetProperty(prop11.Name);
-                                                                    if (prop1 != null)
+                                                                    var idProperty = genericType.GetProperty(prop11.Name);
+                                                                    if (idProperty != null)
                                                                     {
-                                                                        object id1 = prop1.GetValue(obj2);
-                                                                        if (id1 != null)
+                                                                        object referenced = idProperty.GetValue(record);
+                                                                        if (referenced != null)
                                                                         {
-                                                                            if (prop2.Item1 == "Tenant")
+                                                                            if (remap.Item1 == "Tenant")
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.Tenant)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.Tenant)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new Tenant() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new Tenant() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if (prop2.Item1 == "Workgroup" && id1 != null)
+                                                                            if (remap.Item1 == "Workgroup" && referenced != null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.Workgroup)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.Workgroup)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new Workgroup() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new Workgroup() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if (prop2.Item1 == "LoginUser" && id1 != null)
+                                                                            if (remap.Item1 == "LoginUser" && referenced != null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.LoginUser)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.LoginUser)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new LoginUser() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new LoginUser() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if(prop2.Item1 == "Ruolo" && id1!=null)
+                                                                            if(remap.Item1 == "Ruolo" && referenced!=null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.Ruolo)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.Ruolo)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new Ruolo() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new Ruolo() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if (prop2.Item1 == "WorkgroupUtente" && id1 != null)
+                                                                            if (remap.Item1 == "WorkgroupUtente" && referenced != null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.WorkgroupUtente)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.WorkgroupUtente)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new WorkgroupUtente() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new WorkgroupUtente() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if (prop2.Item1 == "NavigazioneTestata" && id1 != null)
+                                                                            if (remap.Item1 == "NavigazioneTestata" && referenced != null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.NavigazioneTestata)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.NavigazioneTestata)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new NavigazioneTestata() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new NavigazioneTestata() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if (prop2.Item1 == "PermessoRuolo" && id1 != null)
+                                                                            if (remap.Item1 == "PermessoRuolo" && referenced != null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.PermessoRuolo)?.Id.ToString() == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.PermessoRuolo)?.Id.ToString() == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new PermessoRuolo() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new PermessoRuolo() { Id = remap.Item3 });
                                                                                     continue;
                                                                                 }
                                                                             }
-                                                                            if (prop2.Item1 == "Permesso" && id1 != null)
+                                                                            if (remap.Item1 == "Permesso" && referenced != null)
                                                                             {
-                                                                                if ((id1 as velsaVex.Models.Permesso)?.Codice == prop2.Item2)
+                                                                                if ((referenced as velsaVex.Models.Permesso)?.Codice == remap.Item2)
                                                                                 {
-                                                                                    prop1.SetValue(obj2, new Permesso() { Id = prop2.Item3 });
+                                                                                    idProperty.SetValue(record, new Permesso() { Id = remap.Item3 });
                                                                                 }
                                                                             }
                                                                         }
@@ -203,21 +203,21 @@ namespace velsaVex.Controllers
 
                                                             if (obj.Type == DataExchange.DataExchangeType.Configuration)
                                                             {
-                                                                var idResult = ControllaIdReadonly(obj2, command);
+                                                                var idResult = ControllaIdReadonly(record, command);
                                                                 if (idResult != null)
                                                                 {
-                                                                    var prop1 = genericType.GetProperty("Id");
-                                                                    if (prop1 != null)
+                                                                    var idProperty = genericType.GetProperty("Id");
+                                                                    if (idProperty != null)
                                                                     {
-                                                                        var iD = prop1.GetValue(obj2, null);
-                                                                        prop1.SetValue(obj2, idResult.Item2, null);
-                                                                        appoggio.Add(new Tuple<string, string, Guid>(obj2.GetType().Name, iD.ToString(), idResult.Item2));
+                                                                        var iD = idProperty.GetValue(record, null);
+                                                                        idProperty.SetValue(record, idResult.Item2, null);
+                                                                        appoggio.Add(new Tuple<string, string, Guid>(record.GetType().Name, iD.ToString(), idResult.Item2));
                                                                     }
                                                                     if (idResult.Item1)
                                                                     {
                                                                         try
                                                                         {
-                                                                            appo.NewAggiornaDatabase(obj2, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(obj2.GetType().Name))?.Item3);
+                                                                            appo.NewAggiornaDatabase(record, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(record.GetType().Name))?.Item3);
                                                                         }
                                                                         catch (Exception)
                                                                         {
@@ -230,8 +230,8 @@ namespace velsaVex.Controllers
                                                                 Int32 count = 0;
                                                                 if (prop != "Ruolo")
                                                                 {
-                                                                    var prop1 = genericType.GetProperty("Id");
-                                                                    param.SqlValue = (Guid)prop1.GetValue(obj2, null);
+                                                                    var idProperty = genericType.GetProperty("Id");
+                                                                    param.SqlValue = (Guid)idProperty.GetValue(record, null);
                                                                     count = (int)command.ExecuteScalar();
                                                                 }
 
@@ -240,7 +240,7 @@ namespace velsaVex.Controllers
                                                                     try
                                                                     {
 
-                                                                        appo.NewAggiornaDatabase(obj2, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(obj2.GetType().Name))?.Item3);
+                                                                        appo.NewAggiornaDatabase(record, true, insertCommand, updateCommand, CallerId, appoggio.FirstOrDefault(c => c.Item1.Equals(record.GetType().Name))?.Item3);
                                                                     }
                                                                     catch (Exception) { }
                                                                 }
