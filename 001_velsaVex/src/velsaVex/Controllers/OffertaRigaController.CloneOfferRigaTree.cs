@@ -122,13 +122,13 @@ namespace velsaVex.Controllers
                             RecalculatePrices(myValute, clon, newParent.RifUtenteCreazione.Id, newTestata);
 
 
-                            List<OffertaRiga> list1 = new List<OffertaRiga>();
-                            list1.Add(clon);
+                            List<OffertaRiga> rowsToSync = new List<OffertaRiga>();
+                            rowsToSync.Add(clon);
                             if (newTestata != null)
                             {
                                 if (newTestata.RifLanguage != null)
                                 {
-                                    SyncDescriptions(list1, newTestata.RifLanguage.Id, false);
+                                    SyncDescriptions(rowsToSync, newTestata.RifLanguage.Id, false);
                                 }
                             }
                         }

@@ -166,10 +166,10 @@ namespace velsaVex.Controllers
                             // Only the child's active handles already tied to this drawing handle
                             // are copied; each copy is re-tied to the handles from the dictionary
                             // for cadHandle.
-                            var cadHandle2 = db.CadHandlesRigaOfferta.Where(x => x.RigaOfferta != null && x.RigaOfferta.Id == rigaFigB.Id && x.HandleArticolo == cadHandle && x.Status != Stato.Cancellato);
-                            if (cadHandle2 != null)
-                                if (cadHandle2.Count() > 0)
-                                    foreach (var cadHandleFiglio in cadHandle2)
+                            var childHandles = db.CadHandlesRigaOfferta.Where(x => x.RigaOfferta != null && x.RigaOfferta.Id == rigaFigB.Id && x.HandleArticolo == cadHandle && x.Status != Stato.Cancellato);
+                            if (childHandles != null)
+                                if (childHandles.Count() > 0)
+                                    foreach (var cadHandleFiglio in childHandles)
                                     {
 
                                         var h = dicCads.GetValueOrDefault(cadHandleFiglio.Handle)?.Item1;
