@@ -47,10 +47,10 @@ namespace velsaVex.Controllers
                             // Finds the predecessor whose Next points at this row. Only the first
                             // match is relinked, so the chain is assumed to have at most one
                             // predecessor per row.
-                            IQueryable<OffertaRiga> result1 = db.OfferteRighe
+                            IQueryable<OffertaRiga> predecessors = db.OfferteRighe
                                 .Include(riga => riga.Next)
                                 .Where(riga => riga.Next != null && riga.Next.Id == row.Id);
-                            OffertaRiga predecessor = result1.FirstOrDefault();
+                            OffertaRiga predecessor = predecessors.FirstOrDefault();
                             if (predecessor != null)
                             {
                                 // Bridges the chain over the row being removed: with A -> row ->

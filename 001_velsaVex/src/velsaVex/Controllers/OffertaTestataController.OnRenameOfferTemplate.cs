@@ -52,21 +52,21 @@ namespace velsaVex.Controllers
 
 
                 //----- cerco i modelli con il codice del modello da rinominare
-                List<OffertaTestata> exist1 = db.OfferteTestata.Include(t => t.RifUtenteCreazione).Where(x => !string.IsNullOrEmpty(x.Codice) && x.Codice.ToUpper() == modello.Codice.ToUpper()).ToList();
-                if (exist1 == null || (exist1 != null && exist1.Count == 0)) return 0;
+                List<OffertaTestata> templatesToRename = db.OfferteTestata.Include(t => t.RifUtenteCreazione).Where(x => !string.IsNullOrEmpty(x.Codice) && x.Codice.ToUpper() == modello.Codice.ToUpper()).ToList();
+                if (templatesToRename == null || (templatesToRename != null && templatesToRename.Count == 0)) return 0;
 
 
 
                 #region salvo i pv
 
-                List<Guid> ListagiaUsatiDaIModelli = exist1.Select(a => a.Id).ToList();
+                List<Guid> ListagiaUsatiDaIModelli = templatesToRename.Select(a => a.Id).ToList();
 
                 if (db.OfferteTestata.Where(x => !string.IsNullOrEmpty(x.Codice)
                          && x.Codice.ToUpper() == NuovoCodice.ToUpper()
                          && !ListagiaUsatiDaIModelli.Where(m1 => m1 == x.Id).Any()).Any())
                     return 1;
 
-                if (exist1 != null)
+                if (templatesToRename != null)
                 {
                     var foundWG = db.Workgroups.Where(a => a.Descrizione.Equals(userReceiving, StringComparison.OrdinalIgnoreCase) && a.Tenant_Id == db.CurrentTenant.Id).FirstOrDefault();
                     var tenant = db.CurrentTenant;
@@ -75,10 +75,10 @@ namespace velsaVex.Controllers
 
 
                     // salvo di nuovo ogni modello trovato e gli assegno il codice nuovo
-                    foreach (OffertaTestata exist2 in exist1)
+                    foreach (OffertaTestata template in templatesToRename)
                     {
-                        ApplyNavigationScope(exist2.Id, tenant.Id, foundWG.Id, foundUser.Id, scope, null);
-                        exist2.Codice = NuovoCodice;
+                        ApplyNavigationScope(template.Id, tenant.Id, foundWG.Id, foundUser.Id, scope, null);
+                        template.Codice = NuovoCodice;
                     }
                     //salva le modifiche
                     try

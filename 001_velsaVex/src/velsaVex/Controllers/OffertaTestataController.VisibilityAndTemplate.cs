@@ -123,25 +123,25 @@ namespace velsaVex.Controllers
 
                 if (CheckOnlyCode) return (int)TemplateActionResult.OnlyCodeUniqueness;
 
-                var Offerta2 =  CreateOffer(UtenteId, null, OffertaTestataId == Guid.Empty ? null : OffertaTestataId, false, true, false, null, null, true, null, null);
-                if (Offerta2 != null)
+                var newTemplate =  CreateOffer(UtenteId, null, OffertaTestataId == Guid.Empty ? null : OffertaTestataId, false, true, false, null, null, true, null, null);
+                if (newTemplate != null)
                 {
-                    Offerta2.Codice = Descrizione;
-                    Offerta2.Status = Stato.Template;
-                    Offerta2.ImportoCosto = null;
-                    Offerta2.Importo = null;
-                    Offerta2.ImportoListino = null;
+                    newTemplate.Codice = Descrizione;
+                    newTemplate.Status = Stato.Template;
+                    newTemplate.ImportoCosto = null;
+                    newTemplate.Importo = null;
+                    newTemplate.ImportoListino = null;
 
                     
                     var NewWorkgroup = db.Workgroups
                         .Where(x => x.Descrizione.Equals(Workgroup, StringComparison.OrdinalIgnoreCase) && x.Tenant_Id == db.CurrentTenant.Id).FirstOrDefault();
 
-                    this.ApplyNavigationScope(Offerta2.Id, db.CurrentTenant.Id, NewWorkgroup.Id, LoginUser.Id, scope, null);
+                    this.ApplyNavigationScope(newTemplate.Id, db.CurrentTenant.Id, NewWorkgroup.Id, LoginUser.Id, scope, null);
                     var checko = new Checkout() { Data = DateTime.Now, Descrizione = "", Stato = Stato.Attivo, Utente = LoginUser };
                     db.Checkouts.Add(checko);
-                    var CheckoutRow = new RigaCheckout() { CheckoutId = checko, Chiave = Offerta2.Id, Tabella = velsaVex.Enums.NamesOfTables.OffertaTestata };
+                    var CheckoutRow = new RigaCheckout() { CheckoutId = checko, Chiave = newTemplate.Id, Tabella = velsaVex.Enums.NamesOfTables.OffertaTestata };
                     db.RigheCheckout.Add(CheckoutRow);
-                    Offerta2.CurrentCheckout = CheckoutRow;
+                    newTemplate.CurrentCheckout = CheckoutRow;
                     
                     try
                     {
