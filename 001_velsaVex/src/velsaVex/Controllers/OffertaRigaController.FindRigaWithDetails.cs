@@ -33,10 +33,8 @@ namespace velsaVex.Controllers
 
                 // AsNoTracking leaves the entity detached, so edits to it are not saved through
                 // this context.
-                OffertaRiga item = query.AsNoTracking()
+                return query.AsNoTracking()
                                         .FirstOrDefault(i => i.Id == id);
-
-                return item;
             }
             catch (Exception ex)
             {

@@ -155,18 +155,17 @@ namespace velsaVex.Controllers
                     if (RigaOffertaFigLast.Count() > 0)
                         foreach (var rigaFig in RigaOffertaFigLast)
                         {
-                            var rigaFigB = rigaFig;
 
                             // A child that only carries accessory quantity is skipped and receives
                             // no copied handles.
-                            if (rigaFigB.Quantita == 0 && rigaFigB.QuantitaAggiuntivaAccessori > 0)
+                            if (rigaFig.Quantita == 0 && rigaFig.QuantitaAggiuntivaAccessori > 0)
                             {
                                 continue;
                             }
                             // Only the child's active handles already tied to this drawing handle
                             // are copied; each copy is re-tied to the handles from the dictionary
                             // for cadHandle.
-                            var childHandles = db.CadHandlesRigaOfferta.Where(x => x.RigaOfferta != null && x.RigaOfferta.Id == rigaFigB.Id && x.HandleArticolo == cadHandle && x.Status != Stato.Cancellato);
+                            var childHandles = db.CadHandlesRigaOfferta.Where(x => x.RigaOfferta != null && x.RigaOfferta.Id == rigaFig.Id && x.HandleArticolo == cadHandle && x.Status != Stato.Cancellato);
                             if (childHandles != null)
                                 if (childHandles.Count() > 0)
                                     foreach (var cadHandleFiglio in childHandles)
@@ -186,7 +185,7 @@ namespace velsaVex.Controllers
                                                 HandleType = cadHandleFiglio.HandleType,
                                                 HandleArticolo = dicCads[cadHandle].Item1,
                                                 HandleArticoloAlt = dicCads[cadHandle].Item2,
-                                                RigaOfferta = rigaFigB,
+                                                RigaOfferta = rigaFig,
                                                 Status = Stato.Attivo
                                             };
                                             db.CadHandlesRigaOfferta.Add(cadHandleFiglioModel);
@@ -198,10 +197,10 @@ namespace velsaVex.Controllers
                             // child's external connections are copied as well. CadHandles is not
                             // in the Include above, so it is read through lazy loading; without it
                             // the call would throw and end in the catch.
-                            var cadHandleRiga = rigaFigB.CadHandles.FirstOrDefault(x => x.HandleType == TipoCad.Articoli && (x.HandleArticolo == cadHandle || x.HandleArticoloAlt == cadHandle));
-                            if (rigaFigB.Allacciamenti != null && cadHandleRiga != null)
+                            var cadHandleRiga = rigaFig.CadHandles.FirstOrDefault(x => x.HandleType == TipoCad.Articoli && (x.HandleArticolo == cadHandle || x.HandleArticoloAlt == cadHandle));
+                            if (rigaFig.Allacciamenti != null && cadHandleRiga != null)
                             {
-                                foreach (var allFiglioOff in rigaFigB.Allacciamenti)
+                                foreach (var allFiglioOff in rigaFig.Allacciamenti)
                                 {
                                     // Selects the active external connection handles tied to the
                                     // child's own article handle.

@@ -407,8 +407,7 @@ namespace velsaVex.Controllers
 												// An incoming value that matches a stored one but is
 												// empty for its type is removed, so clearing a field
 												// in the request deletes its value.
-												var valprop = ppp;
-												if ((valprop.ValueType == ValueTypes.TypeString && (valprop.StrValue == null || ((valprop.StrValue.Descrizioni == null || valprop.StrValue.Descrizioni.All(t => t != null && string.IsNullOrWhiteSpace(t.Descrizione))) && string.IsNullOrWhiteSpace(valprop.StrValue.DescrizioneBase)))) || (valprop.ValueType == ValueTypes.TypeDate && valprop.DateValue == null) || (valprop.ValueType == ValueTypes.TypeDouble && valprop.DblValue == null) || (valprop.ValueType == ValueTypes.TypeInt && valprop.IntValue == null))
+												if ((ppp.ValueType == ValueTypes.TypeString && (ppp.StrValue == null || ((ppp.StrValue.Descrizioni == null || ppp.StrValue.Descrizioni.All(t => t != null && string.IsNullOrWhiteSpace(t.Descrizione))) && string.IsNullOrWhiteSpace(ppp.StrValue.DescrizioneBase)))) || (ppp.ValueType == ValueTypes.TypeDate && ppp.DateValue == null) || (ppp.ValueType == ValueTypes.TypeDouble && ppp.DblValue == null) || (ppp.ValueType == ValueTypes.TypeInt && ppp.IntValue == null))
                                                     {
                                                         proprietaRemove.Add(ppp);
                                                     }

@@ -36,8 +36,7 @@ namespace velsaVex.Controllers
                 while (sca != null)
                 {
                     scaffali.Add(sca);
-                    var sca2 = scaffaleIstanza.Elementi.FirstOrDefault(p => p.IdPadre == sca.Id);
-                    sca = sca2;
+                    sca = scaffaleIstanza.Elementi.FirstOrDefault(p => p.IdPadre == sca.Id);
                 }
                 // The walk starts at the root element and follows each child, so the list is built
                 // root first; reversing returns it leaf first, with the root last.
