@@ -75,7 +75,6 @@ namespace velsaVex.Controllers
                     var myData = db.OfferteRighe
                     .Where(e => e.RifIdOfferta != null && e.RifIdOfferta.Id == id).Select(e => e.Id).ToList();
 
-                    var itmMyData = buffer;
                     var myDataend = db.OfferteRighe
                            .Include(e => e.Next)
                            .Include(e => e.Proprieta)
@@ -91,7 +90,7 @@ namespace velsaVex.Controllers
                         {
                             // Righe is replaced only when the quote has at least one line. With no
                             // lines it keeps whatever the first query loaded.
-                            itmMyData.Righe = myDataend.ToList();
+                            buffer.Righe = myDataend.ToList();
                         }
                     }
                     var righeData = db.AllacciamentiRigheOfferte

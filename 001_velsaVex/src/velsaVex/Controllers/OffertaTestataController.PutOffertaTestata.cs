@@ -370,9 +370,8 @@ namespace velsaVex.Controllers
                     {
                         var proprietaToAdd = new List<ProprietaIstanzaTestataOfferta>();
                         var proprietaToRemove = new List<ProprietaIstanzaTestataOfferta>();
-                        foreach (var tmpContProp in entity.Entity.Proprieta)
+                        foreach (var persProp in entity.Entity.Proprieta)
                         {
-                            var persProp = tmpContProp;
                             if (persProp != null)
                             {
                                 var resultCheck = record.Proprieta.Where(n => n.Proprieta?.Id == persProp.Proprieta?.Id);
@@ -436,9 +435,8 @@ namespace velsaVex.Controllers
                     {
                         var ccAdd = new List<CostoAggiuntivo>();
                         var ccRem = new List<CostoAggiuntivo>();
-                        foreach (var tmpConta in entity.Entity.CostiAggiuntivi)
+                        foreach (var costiAggiuntivi in entity.Entity.CostiAggiuntivi)
                         {
-                            var costiAggiuntivi = tmpConta;
                             if (costiAggiuntivi != null)
                             {
                                 var resultCheck = record.CostiAggiuntivi.Where(n => n.Descrizione_Informazione?.Id == costiAggiuntivi.Descrizione_Informazione?.Id);
@@ -469,9 +467,8 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        foreach (var tmpConta in record.CostiAggiuntivi)
+                        foreach (var costiAggiuntivi in record.CostiAggiuntivi)
                         {
-                            var costiAggiuntivi = tmpConta;
                             if (costiAggiuntivi != null)
                             {
                                 if (entity.Entity.CostiAggiuntivi.Where(n => n.Descrizione_Informazione?.Id == costiAggiuntivi.Descrizione_Informazione?.Id).Count() == 0)
@@ -504,8 +501,7 @@ namespace velsaVex.Controllers
                         var permRem = new List<PermessoUtenteOfferta>();
                         for (int i = 0; i < entity.Entity.PermessiUtente.Count; ++i)
                         {
-                            var tmpConta = entity.Entity.PermessiUtente.ElementAt(i);
-                            var permessoUtente = tmpConta;
+                            var permessoUtente = entity.Entity.PermessiUtente.ElementAt(i);
                             if (permessoUtente != null)
                             {
                                 var resultCheck = record.PermessiUtente.Where(n => n.Utente?.Id == permessoUtente.Utente?.Id && n.Permesso?.Id == permessoUtente.Permesso?.Id);
@@ -544,9 +540,8 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        foreach (var tmpConta in record.PermessiUtente)
+                        foreach (var permessoUtente in record.PermessiUtente)
                         {
-                            var permessoUtente = tmpConta;
                             if (permessoUtente != null)
                             {
                                 if (entity.Entity.PermessiUtente.Where(n => n.Utente?.Id == permessoUtente.Utente?.Id && n.Permesso?.Id == permessoUtente.Permesso?.Id).Count() == 0)
@@ -581,9 +576,8 @@ namespace velsaVex.Controllers
                     {
                         var allegatiAdd = new List<Allegato>();
                         var allegatiRem = new List<Allegato>();
-                        foreach (var tmpConta in entity.Entity.Allegati)
+                        foreach (var allegato in entity.Entity.Allegati)
                         {
-                            var allegato = tmpConta;
                             if (allegato != null)
                             {
                                 var resultCheck = record.Allegati.Where(n => n.Id == allegato.Id);
@@ -656,9 +650,8 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        foreach (var tmpConta in record.Allegati)
+                        foreach (var allegato in record.Allegati)
                         {
-                            var allegato = tmpConta;
                             if (allegato != null)
                             {
                                 if (entity.Entity.Allegati.Where(n => n.Id == allegato.Id).Count() == 0)
@@ -715,9 +708,8 @@ namespace velsaVex.Controllers
                     {
                         var listiniOffertaAdd = new List<ListinoOfferta>();
                         var listiniOffertaRem = new List<ListinoOfferta>();
-                        foreach (var tmpConta in entity.Entity.Listini)
+                        foreach (var listiniOfferta in entity.Entity.Listini)
                         {
-                            var listiniOfferta = tmpConta;
                             if (listiniOfferta != null)
                             {
                                 var resultCheck = record.Listini.Where(n => n.Id == listiniOfferta.Id);
@@ -767,9 +759,8 @@ namespace velsaVex.Controllers
                             }
                         }
 
-                        foreach (var tmpConta in record.Listini)
+                        foreach (var listiniOfferta in record.Listini)
                         {
-                            var listiniOfferta = tmpConta;
                             if (listiniOfferta != null)
                             {
                                 if (entity.Entity.Listini.Where(n => n.Listino?.Id == listiniOfferta.Listino?.Id).Count() == 0)
