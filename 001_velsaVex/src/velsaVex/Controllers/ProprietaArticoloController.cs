@@ -228,9 +228,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                List<ProprietaArticolo> prop = db.ProprietaArticoli.Include(a => a.Proprieta).Include(a => a.StrValue).ToList();
-
-                return prop;
+                return db.ProprietaArticoli.Include(a => a.Proprieta).Include(a => a.StrValue).ToList();
             }
             catch (Exception Ex)
             {

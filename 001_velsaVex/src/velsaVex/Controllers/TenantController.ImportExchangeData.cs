@@ -126,8 +126,7 @@ namespace velsaVex.Controllers
 
                                                                 foreach (var pagg in properti.Where(c => c.Name.EndsWith("Id")).ToList())
                                                                 {
-                                                                    var prop11 = pagg;
-                                                                    var idProperty = genericType.GetProperty(prop11.Name);
+                                                                    var idProperty = genericType.GetProperty(pagg.Name);
                                                                     if (idProperty != null)
                                                                     {
                                                                         object referenced = idProperty.GetValue(record);

@@ -26,10 +26,9 @@ namespace velsaVex.Controllers
             try
             {
                 ThreadManagerController TM = new ThreadManagerController(TenantName);
-                string InstantlyToken = TenantName;
                 ThreadManagerController.ThreadInfo.ThreadMethods ThreadMethod = ThreadManagerController.ThreadInfo.ThreadMethods.ImportTenantInternal;
 
-                return TM.StartBackgroundMethod(InstantlyToken, ThreadMethod.ToString(), this, new object[] { TenantName, FileName, Password });
+                return TM.StartBackgroundMethod(TenantName, ThreadMethod.ToString(), this, new object[] { TenantName, FileName, Password });
             }
             catch (Exception ex)
             {

@@ -528,8 +528,7 @@ namespace velsaVex.Controllers
                 {
                     if (Threads.ContainsKey((Guid)Id))
                     {
-                        var thread = Threads[(Guid)Id];
-                        return thread;
+                        return Threads[(Guid)Id];
                     }
                 }
                 return null;

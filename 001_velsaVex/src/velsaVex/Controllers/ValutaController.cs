@@ -180,8 +180,7 @@ namespace velsaVex.Controllers
         {
             try
             {
-                var record = db.Valute.Any(e => e.Sigla == sigla);
-                return record;
+                return db.Valute.Any(e => e.Sigla == sigla);
             }
             catch (Exception exc)
             {
