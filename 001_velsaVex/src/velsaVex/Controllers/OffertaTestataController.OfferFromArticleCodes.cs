@@ -44,7 +44,7 @@ namespace velsaVex.Controllers
             List<string> codici = new List<string>();
 
             var idBrand = offerta.Listini.FirstOrDefault().Listino.RifIdBrand.Id;
-            var artList = db.Articoli.AsNoTracking().Where(x => x.RifBrand.Id == idBrand && x.Type == 0 && x.Status != Stato.Cancellato).Select(x => x.Codice).ToList();
+            var artList = db.Articoli.AsNoTracking().Where(x => x.RifBrand.Id == idBrand && x.Type == TipoArticolo.Articolo && x.Status != Stato.Cancellato).Select(x => x.Codice).ToList();
 
 
             var r1 = new Random();

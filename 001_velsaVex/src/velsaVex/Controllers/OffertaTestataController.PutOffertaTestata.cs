@@ -242,7 +242,7 @@ namespace velsaVex.Controllers
                         db.SaveChanges();
                         if (record.AnaClienteIndirizzo == null || record.AnaClienteIndirizzo.Id == Guid.Empty)
                         {
-                            record.AnaClienteIndirizzo = db.AnagraficheIndirizzi.Where(n => n.Anagrafica.Id == record.AnaCliente.Id && n.Type == 0).FirstOrDefault();
+                            record.AnaClienteIndirizzo = db.AnagraficheIndirizzi.Where(n => n.Anagrafica.Id == record.AnaCliente.Id && n.Type == TipoIndirizzo.Principale).FirstOrDefault();
                             record.AnaClienteIndirizzo_Id = record.AnaClienteIndirizzo?.Id;
                         }
                         else
