@@ -26,8 +26,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3467, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3467, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
 
                 return null;
             }
@@ -78,8 +78,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3468, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3468, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
 
                 return Content(HttpStatusCode.InternalServerError, 3468);
             }
@@ -128,8 +128,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3469, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3469, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
 
                 return Content(HttpStatusCode.InternalServerError, 3469);
             }
@@ -145,8 +145,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3470, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3470, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
 
                 return false;
             }
@@ -164,8 +164,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3471, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3471, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
 
                 return null;
             }
@@ -183,8 +183,8 @@ namespace velsaVex.Controllers
             }
             catch (Exception ex)
             {
-                var hmmm = new DataExchangeWriteLog { ErrorID = 3472, ErrorMessage = ex.Message };
-                hmmm.WriteLogEntry();
+                var log = new DataExchangeWriteLog { ErrorID = 3472, ErrorMessage = ex.Message };
+                log.WriteLogEntry();
 
             }
         }
