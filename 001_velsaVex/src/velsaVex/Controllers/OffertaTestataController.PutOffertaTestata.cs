@@ -126,9 +126,9 @@ namespace velsaVex.Controllers
 
                     if (record.CostiAggiuntivi != null)
                     {
-                        foreach (var el1 in record.CostiAggiuntivi)
+                        foreach (var costo in record.CostiAggiuntivi)
                         {
-                            addInformazioni(el1?.Descrizione_Informazione);
+                            addInformazioni(costo?.Descrizione_Informazione);
                         }
                     }
 
