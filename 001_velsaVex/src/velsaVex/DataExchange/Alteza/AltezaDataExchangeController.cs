@@ -534,13 +534,13 @@ namespace velsaVex.DataExchange.Alteza
             if (allacciamenti.Columns.Count > 0)
             {
                 // SCANSIONE RECORD - ALLACCIAMENTI DA FILE XLS
-                double kk = 100 / (allacciamenti.Rows.Count == 0 ? 1 : allacciamenti.Rows.Count);
+                double progressStep = 100 / (allacciamenti.Rows.Count == 0 ? 1 : allacciamenti.Rows.Count);
                 var count = 0;
                 foreach (DataRow dr in allacciamenti.Rows)
                 {
                     Allacciamento All = null;
                     AllacciamentoArticolo AllArt = null;
-                    ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, kk);
+                    ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, progressStep);
                     try
                     {
                         count++;
@@ -983,15 +983,15 @@ namespace velsaVex.DataExchange.Alteza
                         // livello is raised for the recursive call and restored afterwards, so
                         // sibling groups keep the current level.
                         livello++;
-                        List<IGrouping<string, DataRow>> pippo = level.GroupBy(a => a.Field<string>(string.Format("Level{0}", livello))).OrderBy(a => a.Key).ToList();
-                        pippo.RemoveAll(a => string.IsNullOrWhiteSpace(a.Key)); // successivamenre vanno gestiti come "others"
-                        if (pippo.Count() > 0)
+                        List<IGrouping<string, DataRow>> subLevels = level.GroupBy(a => a.Field<string>(string.Format("Level{0}", livello))).OrderBy(a => a.Key).ToList();
+                        subLevels.RemoveAll(a => string.IsNullOrWhiteSpace(a.Key)); // successivamenre vanno gestiti come "others"
+                        if (subLevels.Count() > 0)
                         {
-                            pippo.Reverse();
+                            subLevels.Reverse();
                             // The recursion gets the level node as Parent and the first article
                             // node as Next. Sub-branches then chain in front of the articles of
                             // the same parent.
-                            CreaStrutturaNavigazione(pippo, childs, de, nt, db, versione, artsDB, livello, next/*la Navigazione diventa la padre dei prossimi record*/, Firstnav, ref warnings, ThreadId);
+                            CreaStrutturaNavigazione(subLevels, childs, de, nt, db, versione, artsDB, livello, next/*la Navigazione diventa la padre dei prossimi record*/, Firstnav, ref warnings, ThreadId);
                         }
                         livello--;
                     }
@@ -1110,9 +1110,9 @@ namespace velsaVex.DataExchange.Alteza
                 foreach (DataRow Art in Articoli)
                 {
                     //Ricerca dell'articolo nel databse e individuazione del suo id
-                    string cd = Art.Field<string>("Codice").Length > 50 ? Art.Field<string>("Codice").Substring(0, 50) : Art.Field<string>("Codice");
+                    string codice = Art.Field<string>("Codice").Length > 50 ? Art.Field<string>("Codice").Substring(0, 50) : Art.Field<string>("Codice");
                     Articolo r = null;
-                    artsDB.TryGetValue(cd, out r);
+                    artsDB.TryGetValue(codice, out r);
                     //inserimento della navigazione
                     retNav = new Navigazione
                     {
@@ -1316,14 +1316,14 @@ namespace velsaVex.DataExchange.Alteza
                         string paramdata;
                         // The file name is list id, previous version and current version, for
                         // example "<id>_4_5" when LastUpdateVersion is 5.
-                        string bares = "{0}_{1}_{2}";
-                        paramdata = string.Format(bares,
+                        string fileNameFormat = "{0}_{1}_{2}";
+                        paramdata = string.Format(fileNameFormat,
                            lis.Id,
                            brand.LastUpdateVersion - 1,
                            brand.LastUpdateVersion);
 
-                        string bares9 = "{0}/Db/{1}/{2}.iql";
-                        string percorsoFile = string.Format(bares9,
+                        string filePathFormat = "{0}/Db/{1}/{2}.iql";
+                        string percorsoFile = string.Format(filePathFormat,
                             IQuoteContext.LibPath,
                             brand.LibraryFolder,
                             paramdata);
@@ -1379,13 +1379,13 @@ namespace velsaVex.DataExchange.Alteza
                         }
                         var Originalfolder = ("CadBlocks");
 
-                        var mmm = item.ToList().First();
-                        mmm = mmm.Substring(CartellaClienteSorgente.Length + 1);
-                        mmm = Path.GetDirectoryName(mmm);
+                        var cadSourceFolder = item.ToList().First();
+                        cadSourceFolder = cadSourceFolder.Substring(CartellaClienteSorgente.Length + 1);
+                        cadSourceFolder = Path.GetDirectoryName(cadSourceFolder);
 
                         List<string> files = item.ToList().Distinct().ToList();
 
-                        CheckCadBlockFiles(tables.Tables[0], files, ref ListaFile, Originalfolder, mmm, brand, ref ListaFiledaConvertire, ref ListaFileOriginali, ThreadID);
+                        CheckCadBlockFiles(tables.Tables[0], files, ref ListaFile, Originalfolder, cadSourceFolder, brand, ref ListaFiledaConvertire, ref ListaFileOriginali, ThreadID);
                         CreaFileZipStorico(ListaFiledaConvertire, DateTime.UtcNow.ToString("yyyyMMdd_HHmm") + "_CadBlocks_" + brand.Descrizione);
                         SoldalinCadBlocksConversion(ListaFiledaConvertire);
                         break;
@@ -1399,9 +1399,9 @@ namespace velsaVex.DataExchange.Alteza
                         catch
                         {
                         }
-                        var mmmm = item.ToList().First();
-                        mmmm = mmmm.Substring(CartellaClienteSorgente.Length + 1);
-                        mmmm = Path.GetDirectoryName(mmmm);
+                        var pdfSourceFolder = item.ToList().First();
+                        pdfSourceFolder = pdfSourceFolder.Substring(CartellaClienteSorgente.Length + 1);
+                        pdfSourceFolder = Path.GetDirectoryName(pdfSourceFolder);
 
                         var ListaFiledaControllare = item.ToList();
                         // PDFs whose file name starts with "._" are removed before matching, so
@@ -1421,10 +1421,10 @@ namespace velsaVex.DataExchange.Alteza
                         catch
                         {
                         }
-                        var mmmmm = item.ToList().First();
-                        mmmmm = mmmmm.Substring(CartellaClienteSorgente.Length + 1);
-                        mmmmm = Path.GetDirectoryName(mmmmm);
-                        mmmmm = Path.GetDirectoryName(mmmmm);
+                        var jpgSourceFolder = item.ToList().First();
+                        jpgSourceFolder = jpgSourceFolder.Substring(CartellaClienteSorgente.Length + 1);
+                        jpgSourceFolder = Path.GetDirectoryName(jpgSourceFolder);
+                        jpgSourceFolder = Path.GetDirectoryName(jpgSourceFolder);
                         // Adds a synthetic row whose Jpeg2 is "Logo.jpg", so the brand logo is
                         // copied along with product pictures. The row stays in tables.Tables[0]
                         // for later passes over that table.
@@ -1448,9 +1448,9 @@ namespace velsaVex.DataExchange.Alteza
         internal bool CheckCadBlockFiles(DataTable products, List<string> listaFileCustomer, ref List<string> listaFileControllati, string CartellaDestinazione, string CartellaOrigine, Brand brand, ref List<string> listaFiledaConvertire, ref List<string> listaFileOriginali, Guid? ThreadID)
         {
             bool retval = true;
-            // This is integer division before the double conversion: for 3 files kk is 33, not
-            // 33.33. With more than 100 files kk is 0.
-            double kk = 100 / (listaFileCustomer.Count == 0 ? 1 : listaFileCustomer.Count);
+            // This is integer division before the double conversion: for 3 files progressStep is 33, not
+            // 33.33. With more than 100 files progressStep is 0.
+            double progressStep = 100 / (listaFileCustomer.Count == 0 ? 1 : listaFileCustomer.Count);
             ThreadManagerController.SetThreadStato(ThreadID, "Moving CadBlock Files...");
             var modificato = false;
             foreach (DataRow dr in products.Rows)
@@ -1477,7 +1477,7 @@ namespace velsaVex.DataExchange.Alteza
                 else DestinationPath = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(IQuoteContext.LibPath)), "Originali", CartellaOrigine, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(FileCustomer));
 
                 Directory.CreateDirectory(Path.GetDirectoryName(DestinationPath));
-                ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, kk);
+                ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, progressStep);
                 if (Path.GetFileNameWithoutExtension(DestinationPath) != "" && Path.GetExtension(DestinationPath).Equals(".dwg", StringComparison.OrdinalIgnoreCase))
                 {
                     // When an original already exists, the file is copied only if its MD5 differs
