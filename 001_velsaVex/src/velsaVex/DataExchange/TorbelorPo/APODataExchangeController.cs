@@ -100,8 +100,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                 ThreadManagerController.SetThreadStato(ThreadID, "Processing Brand Registry: " + brand.Descrizione + "...");
                 ThreadManagerController.SetThreadProgressMain(ThreadID, 0);
                 if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ErrorID = 2000, ProcessName = "CreateArticleList", ErrorMessage = "****** START ******", parameters = brand.Descrizione }; WriteLog.WriteToLog(); }
-                var obj00 = new DataExchangeWriteLog() { ErrorID = 2000, ProcessName = "CreateArticleList", ErrorMessage = "****** START ******", parameters = brand.Descrizione };
-                obj00.WriteToLog();
+                new DataExchangeWriteLog() { ErrorID = 2000, ProcessName = "CreateArticleList", ErrorMessage = "****** START ******", parameters = brand.Descrizione }.WriteToLog();
 
                 string NomeFornitore = brand.Descrizione;
 
@@ -227,8 +226,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                     catch (Exception e)
                     {
                         if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5953, RowNumber = indexProduct, ErrorMessage = e.Message }; WriteLog.WriteToLog(); }
-                        var obj = new DataExchangeWriteLog() { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5953, RowNumber = indexProduct, ErrorMessage = e.Message };
-                        obj.WriteToLog();
+                        new DataExchangeWriteLog() { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5953, RowNumber = indexProduct, ErrorMessage = e.Message }.WriteToLog();
                         LastWarningId++;
                     }
                 }
@@ -266,8 +264,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                 catch (Exception e)
                 {
                     if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5954, ErrorMessage = e.Message }; WriteLog.WriteToLog(); }
-                    var obj = new DataExchangeWriteLog() { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5954, ErrorMessage = e.Message };
-                    obj.WriteToLog();
+                    new DataExchangeWriteLog() { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5954, ErrorMessage = e.Message }.WriteToLog();
                     LastWarningId++;
                 }
 
@@ -276,17 +273,14 @@ namespace velsaVex.DataExchange.TorbelorPo
             catch (Exception e)
             {
                 if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5955, ErrorMessage = e.Message }; WriteLog.WriteToLog(); }
-                var obj = new DataExchangeWriteLog() { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5955, ErrorMessage = e.Message };
-                obj.WriteToLog();
+                new DataExchangeWriteLog() { ProcessName = "Create Article Table: Adding/Editing Product", ErrorID = 5955, ErrorMessage = e.Message }.WriteToLog();
                 LastWarningId++;
             }
             if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ErrorID = 20000, ProcessName = "CreateArticleList", ErrorMessage = "****** END ******" }; WriteLog.WriteToLog(); }
-            var obj0 = new DataExchangeWriteLog() { ErrorID = 20000, ProcessName = "CreateArticleList", ErrorMessage = "****** END ******" };
-            obj0.WriteToLog();
+            new DataExchangeWriteLog() { ErrorID = 20000, ProcessName = "CreateArticleList", ErrorMessage = "****** END ******" }.WriteToLog();
             // Any warning maps to return code 2. With no warnings LastWarningId is still 0, so 0
             // is returned.
-            int RetVal = (LastWarningId > 0 ? 2 : LastWarningId);
-            return RetVal;
+            return (LastWarningId > 0 ? 2 : LastWarningId);
         }
         /// <summary>
         /// Writes per-language short and long descriptions and the data-sheet name for each
@@ -458,8 +452,7 @@ namespace velsaVex.DataExchange.TorbelorPo
             }
             if (ThreadID != null) { new DataExchangeWriteLog(ThreadID) { ErrorID = 20000, ProcessName = "CreateArticleList", ErrorMessage = "****** END ******" }.WriteToLog(); }
             new DataExchangeWriteLog() { ErrorID = 20000, ProcessName = "CreateArticleList", ErrorMessage = "****** END ******" }.WriteToLog();
-            int RetVal = (LastWarningId > 0 ? 2 : LastWarningId);
-            return RetVal;
+            return (LastWarningId > 0 ? 2 : LastWarningId);
         }
 
         /// <summary>
@@ -553,8 +546,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                 LastWarningId++;
             }
 
-            int RetVal = (LastWarningId > 0 ? 2 : LastWarningId);
-            return RetVal;
+            return (LastWarningId > 0 ? 2 : LastWarningId);
         }
 
         /// <summary>
@@ -883,8 +875,7 @@ namespace velsaVex.DataExchange.TorbelorPo
             }
             if (ThreadID != null) { new DataExchangeWriteLog(ThreadID) { ErrorID = 20000, ProcessName = "CreateNavigationTable", ErrorMessage = "****** END ******" }.WriteToLog(); }
             new DataExchangeWriteLog() { ErrorID = 20000, ProcessName = "CreateNavigationTable", ErrorMessage = "****** END ******" }.WriteToLog();
-            int RetVal = (LastWarningId > 0 ? 2 : LastWarningId);
-            return RetVal;
+            return (LastWarningId > 0 ? 2 : LastWarningId);
         }
 
         /// <summary>
@@ -1690,8 +1681,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                         catch (Exception ex)
                         {
                             if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check cadblocks file for brand: " + brand.Descrizione, ErrorID = 5979, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                            var obj = new DataExchangeWriteLog() { ProcessName = "Error on check cadblocks file for brand: " + brand.Descrizione, ErrorID = 5979, ErrorMessage = ex.Message };
-                            obj.WriteToLog();
+                            new DataExchangeWriteLog() { ProcessName = "Error on check cadblocks file for brand: " + brand.Descrizione, ErrorID = 5979, ErrorMessage = ex.Message }.WriteToLog();
                         }
                     }
                     else
@@ -1708,8 +1698,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                         catch (Exception ex)
                         {
                             if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check cadblocks file for brand: " + brand.Descrizione, ErrorID = 5980, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                            var obj = new DataExchangeWriteLog() { ProcessName = "Error on check cadblocks file for brand: " + brand.Descrizione, ErrorID = 5980, ErrorMessage = ex.Message };
-                            obj.WriteToLog();
+                            new DataExchangeWriteLog() { ProcessName = "Error on check cadblocks file for brand: " + brand.Descrizione, ErrorID = 5980, ErrorMessage = ex.Message }.WriteToLog();
                         }
                     }
                 }
@@ -1761,8 +1750,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                     catch (Exception ex)
                     {
                         if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check revit file for brand: " + brand.Descrizione, ErrorID = 5981, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                        var obj = new DataExchangeWriteLog() { ProcessName = "Error on check revit file for brand: " + brand.Descrizione, ErrorID = 5981, ErrorMessage = ex.Message };
-                        obj.WriteToLog();
+                        new DataExchangeWriteLog() { ProcessName = "Error on check revit file for brand: " + brand.Descrizione, ErrorID = 5981, ErrorMessage = ex.Message }.WriteToLog();
                     }
                 }
                 else
@@ -1777,8 +1765,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                     catch (Exception ex)
                     {
                         if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check revit file for brand: " + brand.Descrizione, ErrorID = 5982, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                        var obj = new DataExchangeWriteLog() { ProcessName = "Error on check revit file for brand: " + brand.Descrizione, ErrorID = 5982, ErrorMessage = ex.Message };
-                        obj.WriteToLog();
+                        new DataExchangeWriteLog() { ProcessName = "Error on check revit file for brand: " + brand.Descrizione, ErrorID = 5982, ErrorMessage = ex.Message }.WriteToLog();
                     }
                 }
             }
@@ -1814,8 +1801,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                     catch (Exception ex)
                     {
                         if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check pictures file for brand: " + brand.Descrizione, ErrorID = 5984, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                        var obj = new DataExchangeWriteLog() { ProcessName = "Error on check pictures file for brand: " + brand.Descrizione, ErrorID = 5984, ErrorMessage = ex.Message };
-                        obj.WriteToLog();
+                        new DataExchangeWriteLog() { ProcessName = "Error on check pictures file for brand: " + brand.Descrizione, ErrorID = 5984, ErrorMessage = ex.Message }.WriteToLog();
                     }
                 }
             }
@@ -1879,8 +1865,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                         catch (Exception ex)
                         {
                             if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5985, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                            var obj = new DataExchangeWriteLog() { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5985, ErrorMessage = ex.Message };
-                            obj.WriteToLog();
+                            new DataExchangeWriteLog() { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5985, ErrorMessage = ex.Message }.WriteToLog();
                         }
                     }
                     else
@@ -1895,8 +1880,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                         catch (Exception ex)
                         {
                             if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5986, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                            var obj = new DataExchangeWriteLog() { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5986, ErrorMessage = ex.Message };
-                            obj.WriteToLog();
+                            new DataExchangeWriteLog() { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5986, ErrorMessage = ex.Message }.WriteToLog();
                         }
                     }
                 }
@@ -1904,8 +1888,7 @@ namespace velsaVex.DataExchange.TorbelorPo
             catch (Exception ex)
             {
                 if (ThreadID != null) { var WriteLog = new DataExchangeWriteLog(ThreadID) { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5987, ErrorMessage = ex.Message }; WriteLog.WriteToLog(); }
-                var obj = new DataExchangeWriteLog() { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5987, ErrorMessage = ex.Message };
-                obj.WriteToLog();
+                new DataExchangeWriteLog() { ProcessName = "Error on check data sheet file for brand: " + brand.Descrizione, ErrorID = 5987, ErrorMessage = ex.Message }.WriteToLog();
             }
         }
     }
