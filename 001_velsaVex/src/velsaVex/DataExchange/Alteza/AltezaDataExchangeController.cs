@@ -1574,8 +1574,7 @@ namespace velsaVex.DataExchange.Alteza
                     }
                 }
             }
-            bool retError = modificato;
-            return retError;
+            return modificato;
         }
 
         private void CheckPicturesFile(DataTable products, List<string> listaFileCustomer, ref List<string> listaFileControllati, string Cartella, Brand brand, ref List<string> listaFileDaConvertire, Guid? ThreadID)
