@@ -1660,8 +1660,7 @@ namespace velsaVex.DataExchange.Lanlalia
         /// </summary>
         private string GetNamePictureFile(string file)
         {
-            string sBrandFilder = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(file))).Split('\\').Last();
-            return sBrandFilder;
+            return Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(file))).Split('\\').Last();
         }
 
     }
