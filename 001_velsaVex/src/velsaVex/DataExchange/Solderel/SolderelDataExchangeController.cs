@@ -707,8 +707,7 @@ namespace velsaVex.DataExchange.Solderel
             // The source path is expected to look like ...\CODE\x\y\file.jpg. Three
             // GetDirectoryName calls reach the CODE folder, whose name becomes the picture name,
             // e.g. ABC123 gives ABC123.jpg.
-            var codice = Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(file))).Split('\\').Last();
-            return codice;
+            return Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(file))).Split('\\').Last();
         }
     }
 }
