@@ -141,7 +141,7 @@ namespace velsaVex.DataExchange.Alteza
                             art.Volume = 0;
                             art.KwGas = 0;
                             // The Watt column is stored as kW, for example "2500" becomes 2.5.
-                            art.KwElettrico = (double)StringToDouble(prod.Field<string>("Watt")) / 1000;
+                            art.KwElettrico = StringToDouble(prod.Field<string>("Watt")) / 1000;
                             art.KwVapore = 0;
                             art.PesoImballo = StringToDouble(prod.Field<string>("Total Package Weight (kg)"));
                             art.VolumeImballo = StringToDouble(prod.Field<string>("Total Volume Package (mc)"));
@@ -173,8 +173,8 @@ namespace velsaVex.DataExchange.Alteza
                             art.Altezza = StringToDouble(prod.Field<string>("Height01 (mm)"));
                             imposta |= art.Peso != StringToDouble(prod.Field<string>("Weight01 (kg)"));
                             art.Peso = StringToDouble(prod.Field<string>("Weight01 (kg)"));
-                            imposta |= art.KwElettrico != (double)StringToDouble(prod.Field<string>("Watt")) / 1000;
-                            art.KwElettrico = (double)StringToDouble(prod.Field<string>("Watt")) / 1000;
+                            imposta |= art.KwElettrico != StringToDouble(prod.Field<string>("Watt")) / 1000;
+                            art.KwElettrico = StringToDouble(prod.Field<string>("Watt")) / 1000;
                             imposta |= art.PesoImballo != StringToDouble(prod.Field<string>("Total Package Weight (kg)"));
                             art.PesoImballo = StringToDouble(prod.Field<string>("Total Package Weight (kg)"));
                             imposta |= art.VolumeImballo != StringToDouble(prod.Field<string>("Total Volume Package (mc)"));
@@ -708,7 +708,7 @@ namespace velsaVex.DataExchange.Alteza
                                 break;
                             case "POWER":
                                 if (tipo == "ELE1" || tipo == "ELE2" || tipo == "ELE3" || tipo == "FMS")
-                                    Dvalue = (double)StringToDouble(dr.Field<string>("Watt")) / 1000;
+                                    Dvalue = StringToDouble(dr.Field<string>("Watt")) / 1000;
                                 break;
                             case "VOLTAGE":
                                 if (tipo == "ELE1" || tipo == "ELE2" || tipo == "ELE3" || tipo == "FMS")
