@@ -994,7 +994,7 @@ namespace velsaVex.DataExchange.Alrozo
                                 // Height is always stored as 0. The Height ref parameter is never
                                 // set, so it stays 0.0.
                                 s = "0";
-                                value = (double)StringToDouble(s);
+                                value = StringToDouble(s);
                                 break;
                             case "MAX_PRESSURE":
                                 break;
