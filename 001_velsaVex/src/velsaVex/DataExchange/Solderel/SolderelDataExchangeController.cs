@@ -129,7 +129,7 @@ namespace velsaVex.DataExchange.Solderel
                             art.Volume = 0;
                             art.KwGas = 0;
                             // Power arrives in watts and is stored in kW, e.g. 350 W gives 0.35.
-                            art.KwElettrico = (double)GetPower(prod.Field<string>("ElectricPower")) / 1000; // viene fornito in Watt, lo salviamo in KW;
+                            art.KwElettrico = GetPower(prod.Field<string>("ElectricPower")) / 1000; // viene fornito in Watt, lo salviamo in KW;
                             art.KwVapore = 0;
 
                             values = GetMeasure(prod.Field<string>("PackagingDimensions"));
@@ -173,8 +173,8 @@ namespace velsaVex.DataExchange.Solderel
                             art.Altezza = values["H"];
                             modified = modified || art.Peso != StringToDouble(prod.Field<string>("NetWeight"));
                             art.Peso = StringToDouble(prod.Field<string>("NetWeight"));
-                            modified = modified || art.KwElettrico != (double)GetPower(prod.Field<string>("ElectricPower")) / 1000;
-                            art.KwElettrico = (double)GetPower(prod.Field<string>("ElectricPower")) / 1000; // viene fornito in Watt, lo salviamo in KW;
+                            modified = modified || art.KwElettrico != GetPower(prod.Field<string>("ElectricPower")) / 1000;
+                            art.KwElettrico = GetPower(prod.Field<string>("ElectricPower")) / 1000; // viene fornito in Watt, lo salviamo in KW;
 
                             values = GetMeasure(prod.Field<string>("PackagingDimensions"));
                             modified = modified || art.LarghezzaImballo != values["L"];
