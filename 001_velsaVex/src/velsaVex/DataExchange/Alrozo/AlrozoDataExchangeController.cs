@@ -1052,10 +1052,10 @@ namespace velsaVex.DataExchange.Alrozo
 
                 // The tree levels are Linea, Famiglia and Tipo, as given by GetColumnName. Rows
                 // are grouped level by level.
-                var arr = prodotti.GroupBy(b => b.Field<string>("Linea"));
+                var lineGroups = prodotti.GroupBy(b => b.Field<string>("Linea"));
                 IDictionary<string, Articolo> artsDB = db.Articoli.Include(a => a.RifBrand).AsNoTracking().Distinct().Where(a => a.RifBrand != null && a.RifBrand.Id == brand.Id && a.Type == TipoArticolo.Articolo).ToDictionary(a => a.Codice, a => a);
                 
-                CreaStrutturaNavigazione(arr, depth, de, nt, artsDB, null, null, ref warnings, ThreadID);
+                CreaStrutturaNavigazione(lineGroups, depth, de, nt, artsDB, null, null, ref warnings, ThreadID);
             }
             catch (Exception ex)
             {
