@@ -63,17 +63,17 @@ namespace velsaVex.DataExchange.Alrozo
                     // The long description is made of up to three columns joined with "\n",
                     // skipping empty parts. For example, "A", null and "C" give "A\nC". If only
                     // the second column is set, the result starts with "\n".
-                    string calcDescrx = dr.Field<string>($"Descrizione{lingua}");
+                    string calcDesc1 = dr.Field<string>($"Descrizione{lingua}");
                     string calcDesc2 = dr.Field<string>($"Descrizione 02{lingua}");
                     string calcDesc3 = dr.Field<string>($"Descrizione 03{lingua}");
-                    string separator = "";
-                    if (!string.IsNullOrEmpty(calcDescrx))
-                        separator += calcDescrx;
+                    string longDescription = "";
+                    if (!string.IsNullOrEmpty(calcDesc1))
+                        longDescription += calcDesc1;
                     if (!string.IsNullOrEmpty(calcDesc2))
-                        separator += "\n" + calcDesc2;
+                        longDescription += "\n" + calcDesc2;
                     if (!string.IsNullOrEmpty(calcDesc3))
-                        separator += "\n" + calcDesc3;
-                    descrizione = separator;
+                        longDescription += "\n" + calcDesc3;
+                    descrizione = longDescription;
                     break;
 
                 // This case leaves the result null, so callers always receive null for the
@@ -1130,12 +1130,12 @@ namespace velsaVex.DataExchange.Alrozo
                 var row = products.Select();
                 // Groups rows by uppercased "Linea" with trailing spaces trimmed. A null Linea
                 // throws and aborts the whole tree.
-                var B = row.GroupBy(b => b.Field<string>("Linea").ToUpper().TrimEnd(' '));
+                var lineGroups = row.GroupBy(b => b.Field<string>("Linea").ToUpper().TrimEnd(' '));
                 // Distinct runs before ToDictionary, but it compares whole rows, so duplicate
                 // codes still throw.
                 var artsDB = db.Articoli.Include(a => a.RifBrand).Where(a => a.RifBrand != null && a.RifBrand.Id == brand.Id && a.Type == TipoArticolo.Articolo).Distinct().AsNoTracking().ToDictionary(a => a.Codice, a => a);
 
-                CreaStrutturaNavigazione(B, depth, de, nt, artsDB, null, null, ref warnings, ThreadID);
+                CreaStrutturaNavigazione(lineGroups, depth, de, nt, artsDB, null, null, ref warnings, ThreadID);
             }
             catch (Exception ex)
             {
@@ -1197,11 +1197,11 @@ namespace velsaVex.DataExchange.Alrozo
                         var colonnaSucc = GetColumnName(depth + 1);
                         // The next level's column must be non-null for every row, or ToUpper
                         // throws and the rest of this level is skipped.
-                        var products1 = prod.ToList().GroupBy(r => r.Field<string>(colonnaSucc).ToUpper().TrimEnd(' '));
+                        var subGroups = prod.ToList().GroupBy(r => r.Field<string>(colonnaSucc).ToUpper().TrimEnd(' '));
                         // nv is passed as next, so the first child branch of a level-3 node would
                         // chain after its articles. Recursion stops at depth 3, so it only holds
                         // null here.
-                        CreaStrutturaNavigazione(products1, depth + 1, de, nt, artsDB, next, nv, ref warnings, ThreadId);
+                        CreaStrutturaNavigazione(subGroups, depth + 1, de, nt, artsDB, next, nv, ref warnings, ThreadId);
                     }
 
                 }
