@@ -245,21 +245,21 @@ namespace velsaVex.DataExchange.Belvenia
             }
             // Second pass: an article of this brand is marked deleted when no row in the table has
             // its code.
-            bool flag = false;
+            bool found = false;
             foreach (var a in Articoli)
             {
-                flag = false;
+                found = false;
                 foreach (DataRow r in data.Rows)
                 {
                     // The comparison is exact and case-sensitive. A code that differs from the
                     // stored one only in case or in spaces counts as missing, and that article is
                     // marked deleted.
                     if (a.Key.Equals(r.Field<string>("Code")))
-                        flag |= ti;
+                        found |= ti;
                     else
-                        flag = flag;
+                        found = found;
                 }
-                if (!flag)
+                if (!found)
                 {
                     a.Value.Status = Stato.Cancellato;
                     a.Value.LastUpdateVersion = br.LastUpdateVersion + 1;
@@ -1441,7 +1441,7 @@ namespace velsaVex.DataExchange.Belvenia
 
                 string filename = Path.GetFileName(dr.Field<string>("Link to image"));
                 string file2 = listaFileCustomer.FirstOrDefault(a => Path.GetFileName(a).Equals(filename, StringComparison.OrdinalIgnoreCase));
-                bool flag = false;
+                bool copied = false;
                 if (string.IsNullOrEmpty(file2) || string.IsNullOrEmpty(filename))
                     continue;
                 string file2dest = Path.Combine(DAL.IQuoteContext.LibPath, Cartella, brand.LibraryFolder.Replace('/', '\\'), Path.GetFileName(filename));
@@ -1478,7 +1478,7 @@ namespace velsaVex.DataExchange.Belvenia
 
                             listaFileDaConvertire.Add(file2dest);
                             File.Copy(file2, file2dest, true);
-                            flag |= modificato;
+                            copied |= modificato;
                         }
                     }
                     catch (Exception e)
@@ -1495,7 +1495,7 @@ namespace velsaVex.DataExchange.Belvenia
                         listaFileDaConvertire.Add(file2dest);
 
                         File.Copy(file2, file2dest, true);
-                        flag |= modificato;
+                        copied |= modificato;
                     }
                     catch (Exception e)
                     {
@@ -1534,7 +1534,7 @@ namespace velsaVex.DataExchange.Belvenia
                         // The customer file must contain the language code in its path and the
                         // sheet name without extension, ignoring case.
                         var file2 = listaFileCustomer.FirstOrDefault(a => a.Contains(lingua.Key) && a.ToUpper().Contains(Path.GetFileNameWithoutExtension(filename).ToUpper()));
-                        bool flag = false;
+                        bool copied = false;
 
                         if (string.IsNullOrEmpty(file2) || string.IsNullOrEmpty(filename))
                             continue;
@@ -1570,7 +1570,7 @@ namespace velsaVex.DataExchange.Belvenia
 
                                     listaFileDaConvertire.Add(file2dest);
                                     File.Copy(file2, file2dest, true);
-                                    flag |= modificato;
+                                    copied |= modificato;
                                 }
                             }
                             catch (Exception e)
@@ -1587,7 +1587,7 @@ namespace velsaVex.DataExchange.Belvenia
                                 listaFileDaConvertire.Add(file2dest);
 
                                 File.Copy(file2, file2dest, true);
-                                flag |= modificato;
+                                copied |= modificato;
                             }
                             catch (Exception e)
                             {
@@ -1620,7 +1620,7 @@ namespace velsaVex.DataExchange.Belvenia
                 // The match is a case-insensitive substring on the full path, and the first hit
                 // wins.
                 var file2 = listaFileCustomer.FirstOrDefault(a => a.ToUpper().Contains(filename.ToUpper()));
-                bool flag = false;
+                bool copied = false;
                 if (string.IsNullOrEmpty(file2) || string.IsNullOrEmpty(filename))
                     continue;
 
@@ -1656,7 +1656,7 @@ namespace velsaVex.DataExchange.Belvenia
 
                             listaFileDaConvertire.Add(file2dest);
                             File.Copy(file2, file2dest, true);
-                            flag |= modificato;
+                            copied |= modificato;
                         }
                     }
                     catch (Exception e)
@@ -1673,7 +1673,7 @@ namespace velsaVex.DataExchange.Belvenia
                         listaFileDaConvertire.Add(file2dest);
 
                         File.Copy(file2, file2dest, true);
-                        flag |= modificato;
+                        copied |= modificato;
                     }
                     catch (Exception e)
                     {
