@@ -1134,8 +1134,8 @@ namespace velsaVex.DataExchange.Lanlalia
             if (de.Navigazione.Lista.Count > 0)
             {
                 var lst = de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList();
-                var prova = de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList();
-                if (prova.Count > 0) return prova.Last();
+                var siblings = de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList();
+                if (siblings.Count > 0) return siblings.Last();
                 else return null;
             }
             else return null;
