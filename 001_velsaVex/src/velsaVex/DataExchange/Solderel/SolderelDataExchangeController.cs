@@ -559,7 +559,7 @@ namespace velsaVex.DataExchange.Solderel
         {
             if (de.Navigazione.Lista.Count > 0)
             {
-                var test = de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList();
+                var siblings = de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList();
                 if (de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList().Count > 0)
                     return de.Navigazione.Lista.Where(a => ((a.Parent == null && Parent == null) || (a.Parent != null && Parent != null && a.Parent.Id == Parent.Id))).ToList().Last();
                 else
