@@ -1137,15 +1137,15 @@ namespace velsaVex.DataExchange.Lapis
                             case "DIAMETER":
                                 try
                                 {
-                                    var test = dr.Field<string>($"{tipoColonna}_Diametro");
+                                    var diametro = dr.Field<string>($"{tipoColonna}_Diametro");
                                     // A diameter written with a leading inch quote is normalised
                                     // to a single trailing quote, so "\"1/2\"" becomes "1/2\"".
-                                    if (test.StartsWith("\""))
+                                    if (diametro.StartsWith("\""))
                                     {
-                                        test = test.TrimStart('"').TrimEnd("\"".ToCharArray());
-                                        test = test + "\"";
+                                        diametro = diametro.TrimStart('"').TrimEnd("\"".ToCharArray());
+                                        diametro = diametro + "\"";
                                     }
-                                    value = AddValoreLocalizzato(test);
+                                    value = AddValoreLocalizzato(diametro);
                                 }
                                 catch (Exception)
                                 {
