@@ -343,13 +343,11 @@ namespace velsaVex.DataExchange.Lapis
                         }
 
                         // cancellazione descrizioni di tabelle di riferimento di articoli non utilizzati
-                        var k = Art;
-
                         // Rows are expected to be grouped by article: when the code changes,
                         // descriptions of the previous article in a language not seen in its rows
                         // are marked as cancelled. If the same article shows up again further
                         // down, its languages are reset and checked a second time.
-                        if (ArtCorr != null && ArtCorr != k)
+                        if (ArtCorr != null && ArtCorr != Art)
                         {
                             // Only descriptions with a non-empty short text are candidates for
                             // cancellation.
@@ -363,11 +361,11 @@ namespace velsaVex.DataExchange.Lapis
                                     de.ArticoloDescrizione.Lista.Add(l);
                                 }
                             }
-                            ArtCorr = k;
+                            ArtCorr = Art;
                             linguePresenti.Clear();
                         }
                         if (ArtCorr == null)
-                            ArtCorr = k;
+                            ArtCorr = Art;
 
                         // Each group name is expanded to all of its culture codes, so one
                         // "Inglese" column feeds three language records (EN, en-US, en-GB).
