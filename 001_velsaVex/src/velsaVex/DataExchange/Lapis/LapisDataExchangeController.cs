@@ -1686,11 +1686,11 @@ namespace velsaVex.DataExchange.Lapis
                         continue;
                     }
 
-                    var TmpRow1 = db.PrezziListini.Include(a => a.Articolo).Include(l => l.Listino).Where(p => (p.Articolo != null && p.Articolo.Codice == CodiceArticolo && p.Listino.Id == lis.Id)).AsNoTracking().FirstOrDefault();
+                    var prezzoListino = db.PrezziListini.Include(a => a.Articolo).Include(l => l.Listino).Where(p => (p.Articolo != null && p.Articolo.Codice == CodiceArticolo && p.Listino.Id == lis.Id)).AsNoTracking().FirstOrDefault();
 
-                    if (TmpRow1 == null)
+                    if (prezzoListino == null)
                     {
-                        TmpRow1 = new PrezzoListino()
+                        prezzoListino = new PrezzoListino()
                         {
                             Articolo = ArtPadre,
                             Listino = lis,
@@ -1698,23 +1698,23 @@ namespace velsaVex.DataExchange.Lapis
 
                             Id = Guid.NewGuid()
                         };
-                        LastValueAdde.Add(TmpRow1);
-                        TmpRow1.LastUpdateVersion = brand.LastUpdateVersion;
-                        de.PrezzoListino.Lista.Add(TmpRow1);
+                        LastValueAdde.Add(prezzoListino);
+                        prezzoListino.LastUpdateVersion = brand.LastUpdateVersion;
+                        de.PrezzoListino.Lista.Add(prezzoListino);
                     }
                     else
                     {
-                        isFound |= TmpRow1.Prezzo != StringToDouble(pd.Field<string>((isCosto ? NomeListino + "_CostoAcquisto" : NomeListino + "_PrezzoUnit")).Replace(',', '.'));
+                        isFound |= prezzoListino.Prezzo != StringToDouble(pd.Field<string>((isCosto ? NomeListino + "_CostoAcquisto" : NomeListino + "_PrezzoUnit")).Replace(',', '.'));
                         // This assignment does not replace commas, unlike the comparison just
                         // above and the insert path.
-                        TmpRow1.Prezzo = StringToDouble(pd.Field<string>((isCosto ? NomeListino + "_CostoAcquisto" : NomeListino + "_PrezzoUnit")));
-                        isFound |= TmpRow1.Status.GetValueOrDefault() != Stato.Attivo;
-                        TmpRow1.Status = Stato.Attivo;
-                        LastValueAdde.Add(TmpRow1);
+                        prezzoListino.Prezzo = StringToDouble(pd.Field<string>((isCosto ? NomeListino + "_CostoAcquisto" : NomeListino + "_PrezzoUnit")));
+                        isFound |= prezzoListino.Status.GetValueOrDefault() != Stato.Attivo;
+                        prezzoListino.Status = Stato.Attivo;
+                        LastValueAdde.Add(prezzoListino);
                         if (isFound)
                         {
-                            TmpRow1.LastUpdateVersion = brand.LastUpdateVersion;
-                            de.PrezzoListino.Lista.Add(TmpRow1);
+                            prezzoListino.LastUpdateVersion = brand.LastUpdateVersion;
+                            de.PrezzoListino.Lista.Add(prezzoListino);
                         }
                     }
                 }
