@@ -422,8 +422,8 @@ namespace velsaVex.DataExchange.Belvenia
             {
                 // This is integer division before the conversion to double. With 3 rows each step
                 // is 33, so the bar ends at 99. With more than 100 rows the step is 0.
-                double yR = 100 / (allacciamenti.Rows.Count == 0 ? 1 : allacciamenti.Rows.Count);
-                int iR = 0;
+                double progressStep = 100 / (allacciamenti.Rows.Count == 0 ? 1 : allacciamenti.Rows.Count);
+                int rowNumber = 0;
                 foreach (DataRow prod in allacciamenti.Rows)
                 {
                     Allacciamento All = null;
@@ -431,13 +431,13 @@ namespace velsaVex.DataExchange.Belvenia
 
                     // Progress advances before the try block, so a skipped or failing row still
                     // moves the bar.
-                    ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, yR);
+                    ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, progressStep);
                     try
                     {
                         ///////////////////////////////////////////////////////////
                         //Per ora non gestiamo gas controbalanzato e sosfuco forzato
                         ///////////////////////////////////////////////////////////
-                        iR++;
+                        rowNumber++;
                         string code = prod.Field<string>("Code").ToUpper();
                         Articolo ArtPadre = de.Articolo.Lista.Where(a => string.Equals(a.Codice?.ToUpper(), code))?.FirstOrDefault();
                         if (ArtPadre == null)
@@ -550,8 +550,8 @@ namespace velsaVex.DataExchange.Belvenia
                     }
                     catch (Exception e)
                     {
-                        if (ThreadID != null) new DataExchangeWriteLog(ThreadID) { ProcessName = "Import products connections", ErrorID = 6031, RowNumber = iR, ErrorMessage = (e.Message) }.WriteToLog();
-                        new DataExchangeWriteLog() { ProcessName = "Import products connections", ErrorID = 6031, RowNumber = iR, ErrorMessage = (e.Message) }.WriteToLog();
+                        if (ThreadID != null) new DataExchangeWriteLog(ThreadID) { ProcessName = "Import products connections", ErrorID = 6031, RowNumber = rowNumber, ErrorMessage = (e.Message) }.WriteToLog();
+                        new DataExchangeWriteLog() { ProcessName = "Import products connections", ErrorID = 6031, RowNumber = rowNumber, ErrorMessage = (e.Message) }.WriteToLog();
                         warnings++;
                     }
 
@@ -1315,7 +1315,7 @@ namespace velsaVex.DataExchange.Belvenia
             bool modificato = true;
             // This is an integer percentage per customer file. With 3 files each step is 33, but
             // the bar moves once per matching catalogue row, not once per file.
-            var y = 100 / (listaFileCustomer.Count==0?1:listaFileCustomer.Count);
+            var progressStep = 100 / (listaFileCustomer.Count==0?1:listaFileCustomer.Count);
             ThreadManagerController.SetThreadStato(ThreadID, "Moving CadBlock Files...");
             bool ret = false;
             foreach (DataRow dr in products.Rows)
@@ -1344,7 +1344,7 @@ namespace velsaVex.DataExchange.Belvenia
                     file2origin = Path.Combine(Path.GetDirectoryName(Path.GetDirectoryName(DAL.IQuoteContext.LibPath)), "Originali", CartellaOrigine, brand.Descrizione, Path.GetFileName(file2));
                 Directory.CreateDirectory(Path.GetDirectoryName(file2origin));
                 
-                ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, y);
+                ThreadManagerController.SetThreadIncrementProgressMain(ThreadID, progressStep);
                 // Only files with a real name and a .dwg extension are processed. Other matches
                 // are ignored.
                 if (Path.GetFileNameWithoutExtension(file2origin) != "" && Path.GetExtension(file2origin).Equals(".dwg", StringComparison.OrdinalIgnoreCase))
