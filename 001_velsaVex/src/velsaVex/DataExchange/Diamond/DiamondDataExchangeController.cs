@@ -54,8 +54,8 @@ namespace velsaVex.DataExchange.Diamond
                     double.TryParse(retValue[1], out P); 
                     if (retValue.Length > 2)
                     {
-                        string tmp =  retValue[2].Split('/').First();
-                        double.TryParse(tmp, out H);
+                        string heightText =  retValue[2].Split('/').First();
+                        double.TryParse(heightText, out H);
                     }
                 }
             }
@@ -491,7 +491,7 @@ namespace velsaVex.DataExchange.Diamond
                         if (prop.InternalName == "") continue;
 
                         double? dblVal = null;
-                        ValoreLocalizzato tmp = null;
+                        ValoreLocalizzato strVal = null;
                         // Names listed with a bare break still produce an entry, with null values.
                         // Only names outside the list are skipped by the default branch.
                         switch (prop.InternalName.ToUpper())
@@ -500,11 +500,11 @@ namespace velsaVex.DataExchange.Diamond
                                 break;
                             case "DIAMETER":
                                 {
-                                    if (dr.Field<String>("Tipo".ToUpper()) == "HW")  tmp = AddValoreLocalizzato(dr.Field<String>("sWCInletHot"));
-                                    else if (dr.Field<String>("Tipo".ToUpper()) == "CW") tmp = AddValoreLocalizzato(dr.Field<String>("sWCInletCold"));
-                                 else if (dr.Field<String>("Tipo".ToUpper()) == "STEAM" || dr.Field<String>("Tipo".ToUpper()) == "GAS") tmp = AddValoreLocalizzato(dr.Field<String>("sGCInlet"));
+                                    if (dr.Field<String>("Tipo".ToUpper()) == "HW")  strVal = AddValoreLocalizzato(dr.Field<String>("sWCInletHot"));
+                                    else if (dr.Field<String>("Tipo".ToUpper()) == "CW") strVal = AddValoreLocalizzato(dr.Field<String>("sWCInletCold"));
+                                 else if (dr.Field<String>("Tipo".ToUpper()) == "STEAM" || dr.Field<String>("Tipo".ToUpper()) == "GAS") strVal = AddValoreLocalizzato(dr.Field<String>("sGCInlet"));
                                                                           
-                                    else if (dr.Field<String>("Tipo".ToUpper()) == "DR" || dr.Field<String>("Tipo".ToUpper()) == "DR1" || dr.Field<String>("Tipo".ToUpper()) == "DR2") tmp = AddValoreLocalizzato(dr.Field<String>("sWDOutlet"));
+                                    else if (dr.Field<String>("Tipo".ToUpper()) == "DR" || dr.Field<String>("Tipo".ToUpper()) == "DR1" || dr.Field<String>("Tipo".ToUpper()) == "DR2") strVal = AddValoreLocalizzato(dr.Field<String>("sWDOutlet"));
                                     break;
                                 }
                             case "ELECTRICAL_CURRENT":
@@ -542,13 +542,13 @@ namespace velsaVex.DataExchange.Diamond
 
                             case "VOLTAGE":
                                 {
-                                   if(tipo=="ELE1") tmp = AddValoreLocalizzato(dr.Field<String>("Voltaggio"));
-                                    else if (tipo == "ELE3") tmp = AddValoreLocalizzato(dr.Field<String>("Voltaggio tri"));
+                                   if(tipo=="ELE1") strVal = AddValoreLocalizzato(dr.Field<String>("Voltaggio"));
+                                    else if (tipo == "ELE3") strVal = AddValoreLocalizzato(dr.Field<String>("Voltaggio tri"));
                                 }
                                 break;
                             default: continue;
                         }
-                        Lista.Add(new ProprietaIstanzaAllacciamentoArticolo() { ValueType = prop.ValueType, DblValue = dblVal, IntValue = null, DateValue = null, Proprieta = prop, StrValue = tmp, AllacciamentoArticolo = null, Id = Guid.NewGuid() });
+                        Lista.Add(new ProprietaIstanzaAllacciamentoArticolo() { ValueType = prop.ValueType, DblValue = dblVal, IntValue = null, DateValue = null, Proprieta = prop, StrValue = strVal, AllacciamentoArticolo = null, Id = Guid.NewGuid() });
                     }
                 }
             }
