@@ -808,7 +808,7 @@ namespace velsaVex.DataExchange.TorbelorPo
                             p1.LastUpdateVersion = version;
                             de.ProprietaIstanzaAllacciamentoArticolo.Lista.Add(p1);
                         }
-                        else if (p1.ValueType == 0 && p1.StrValue != null)
+                        else if (p1.ValueType == ValueTypes.TypeString && p1.StrValue != null)
                         {
                             p1.AllacciamentoArticolo = AllArt;
                             p1.LastUpdateVersion = version;
