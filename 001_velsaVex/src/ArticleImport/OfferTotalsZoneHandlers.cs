@@ -116,10 +116,10 @@ namespace ArticleImport
                 // Top-level areas print in 9.75 bold. PositionLabel_BeforePrint and
                 // TotalLabel_BeforePrint use the same sizes, and all three should stay in sync.
                 if (offertaRiga.Parent != null) {
-                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 8.75f, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 8.75f, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                 }
                 else {
-                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 9.75f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 9.75f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                 }
                 // Uppercasing runs last so that the alternative-area suffix is uppercased too. The
                 // null-conditional stops a null description from throwing.
@@ -149,10 +149,10 @@ namespace ArticleImport
                 double totaleImportoVenditaWithChildrens = offertaRiga.GetTotaleImportoVenditaWithChildrens(importoListinoConOptionals, includeAlternativeChildren);
                 xrLabel.Text = _reportUtils.FormatDec(new double?(totaleImportoVenditaWithChildrens), false);
                 if (offertaRiga.Parent != null) {
-                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 8.75f, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 8.75f, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                 }
                 else {
-                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 9.75f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 9.75f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                 }
             } catch (System.Exception ex) {
                 new iQuoteReport.Structure.WriteLog().WriteToLog(StringTable.GetParameterName(1209726), "", ex, 1, true);
@@ -166,10 +166,10 @@ namespace ArticleImport
                 velsaVex.Models.OffertaRiga offertaRiga = (velsaVex.Models.OffertaRiga)xrLabel.Report.GetCurrentRow();
                 xrLabel.Text = offertaRiga.Posizione;
                 if (offertaRiga.Parent != null) {
-                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 8.75f, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 8.75f, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                 }
                 else {
-                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 9.75f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)0);
+                    xrLabel.Font = (DevExpress.Drawing.DXFont)new System.Drawing.Font(_reportUtils.ReportPreferences.SettingsOfferta.Font, 9.75f, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
                 }
             } catch (System.Exception ex) {
                 new iQuoteReport.Structure.WriteLog().WriteToLog(StringTable.GetParameterName(1209737), "", ex, 1, true);

@@ -682,7 +682,7 @@ namespace ArticleImport
       {
         XRTableCell cell = (XRTableCell) sender;
         // A new helper is built on every print of this cell.
-        ReportUtilities reportUtilities = new ReportUtilities(this._reportUtils, (OffertaTestata) null);
+        ReportUtilities reportUtilities = new ReportUtilities(this._reportUtils, null);
         List<ConfigurazioneUnitaMisuraItem> defaultUnits = reportUtilities.RetrieveUnitaMisuraDefault();
         if (defaultUnits != null && defaultUnits.Count > 0)
         {
@@ -1126,7 +1126,7 @@ namespace ArticleImport
         // A null offer or a null Childrens list ends up here, and the caller then gets null as its
         // sub-report data source.
         new WriteLog().WriteToLog(StringTable.GetParameterName(1221597), "", ex, 1, true);
-        return (List<OffertaRiga>) null;
+        return null;
       }
     }
 

@@ -118,7 +118,7 @@ namespace iQuoteReport.Report
             {
                 XRTable table = (XRTable)sender;
                 RptArticoloDataSource currRow = (RptArticoloDataSource)table.Report.GetCurrentRow();
-                Articolo currArticolo = (Articolo)currRow.Articolo;
+                Articolo currArticolo = currRow.Articolo;
                 if (currArticolo != null)
                 {
                     if (table != null && table.Rows != null)

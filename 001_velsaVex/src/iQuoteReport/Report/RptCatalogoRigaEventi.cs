@@ -302,8 +302,8 @@ namespace iQuoteReport.Report
                             // Tag is dereferenced without a null check. A null Tag throws, and the
                             // exception is logged after any earlier cells in this control are
                             // already changed.
-                            if (!string.IsNullOrEmpty(((Object)objWhateverCell.Tag).ToString()))
-                                objWhateverCell.Text = _reportUtils.GetEtichetta(((Object)objWhateverCell.Tag).ToString(), _reportUtils.Culture);
+                            if (!string.IsNullOrEmpty(objWhateverCell.Tag.ToString()))
+                                objWhateverCell.Text = _reportUtils.GetEtichetta(objWhateverCell.Tag.ToString(), _reportUtils.Culture);
 
                             // Each optional column is a header/value pair identified by name. Both
                             // cells of a pair follow the same print-setting flag, which keeps
@@ -321,8 +321,8 @@ namespace iQuoteReport.Report
 
                             foreach (XRControl obj in objWhateverCell)
                             {
-                                if (!string.IsNullOrEmpty(((Object)obj.Tag).ToString()))
-                                    obj.Text = _reportUtils.GetEtichetta(((Object)obj.Tag).ToString(), _reportUtils.Culture);
+                                if (!string.IsNullOrEmpty(obj.Tag.ToString()))
+                                    obj.Text = _reportUtils.GetEtichetta(obj.Tag.ToString(), _reportUtils.Culture);
                             }
                         }
                     }
@@ -330,8 +330,8 @@ namespace iQuoteReport.Report
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(((Object)control.Tag).ToString()))
-                        control.Text = _reportUtils.GetEtichetta(((Object)control.Tag).ToString(), _reportUtils.Culture);
+                    if (!string.IsNullOrEmpty(control.Tag.ToString()))
+                        control.Text = _reportUtils.GetEtichetta(control.Tag.ToString(), _reportUtils.Culture);
                 }
 
                 SetVisibleState(control, Colore, ColoreSfondo);

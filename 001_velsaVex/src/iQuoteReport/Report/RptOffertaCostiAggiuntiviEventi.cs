@@ -137,15 +137,15 @@ namespace iQuoteReport.Report
                     {
                         foreach (XRTableCell objWhateverCell in objWhateverRow)
                         {
-                            if (!string.IsNullOrEmpty(((Object)objWhateverCell.Tag).ToString()))
-                                objWhateverCell.Text = _reportUtils.GetEtichetta(((Object)objWhateverCell.Tag).ToString(), _reportUtils.Culture);
+                            if (!string.IsNullOrEmpty(objWhateverCell.Tag.ToString()))
+                                objWhateverCell.Text = _reportUtils.GetEtichetta(objWhateverCell.Tag.ToString(), _reportUtils.Culture);
                         }
                     }                    
                 }
                 else
                 {
-                    if (!string.IsNullOrEmpty(((Object)control.Tag).ToString()))
-                        control.Text = _reportUtils.GetEtichetta(((Object)control.Tag).ToString(), _reportUtils.Culture);
+                    if (!string.IsNullOrEmpty(control.Tag.ToString()))
+                        control.Text = _reportUtils.GetEtichetta(control.Tag.ToString(), _reportUtils.Culture);
                 }
 
                 SetVisibleState(control, Colore);

@@ -242,7 +242,7 @@ namespace velsaVex.Administration
                     // so they can be hidden without being edited.
                     if (Simbolo.Level != TipoLivello.Base)
                         Sc.PutAllacciamentoSimbolo(Simbolo.Id, Simbolo);
-                    Scv.UpsertVisibilityLink(Simbolo.Id, CheckBoxVisible.Checked, (Session["Menu_Datasource_Workgroup"] != null ? Guid.Parse(Session["Menu_Datasource_Workgroup"].ToString()) : (Guid?)null));
+                    Scv.UpsertVisibilityLink(Simbolo.Id, CheckBoxVisible.Checked, (Session["Menu_Datasource_Workgroup"] != null ? Guid.Parse(Session["Menu_Datasource_Workgroup"].ToString()) : null));
                 }
                 catch
                 {

@@ -135,7 +135,7 @@ namespace velsaVex.Administration
                         }
                         catch
                         {
-                            ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.ValueNotValidDouble + "');", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.ValueNotValidDouble + "');", true);
                             return false;
                         }
                         break;
@@ -147,7 +147,7 @@ namespace velsaVex.Administration
                         }
                         catch
                         {
-                            ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.ValueNotValidInt + "');", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.ValueNotValidInt + "');", true);
                             return false;
                         }
                         break;
@@ -159,7 +159,7 @@ namespace velsaVex.Administration
                         }
                         catch
                         {
-                            ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.ValueNotValidDateTime + "');", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.ValueNotValidDateTime + "');", true);
                             return false;
                         }
                         break;
@@ -190,13 +190,13 @@ namespace velsaVex.Administration
                 }
                 catch
                 {
-                    ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                     return;
                 }
             }
             else
             {
-                ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SelectProperty+ "');", true);
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SelectProperty+ "');", true);
                 return;
             }
             if (string.IsNullOrEmpty(IdEditedObject.Value))
@@ -214,7 +214,7 @@ namespace velsaVex.Administration
                     proprieta.TipoAllacciamento = new TipoAllacciamentoController().FindById(IdCorrente);
                     if (proprieta.TipoAllacciamento == null)
                     {
-                        ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                         return;
                     }
 
@@ -228,14 +228,14 @@ namespace velsaVex.Administration
                         }
                         else
                         {
-                            ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.PropertyAlreadyExists + "');", true);
+                            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.PropertyAlreadyExists + "');", true);
                             return;
                         }
                         
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                         return;
                     }
 
@@ -253,7 +253,7 @@ namespace velsaVex.Administration
                 proprieta = GetEditedObject(IdEditedObject.Value);
                 if(proprieta == null)
                 {
-                    ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                     return;
                 }
                 proprieta.Proprieta = proprietaScelta;
@@ -264,7 +264,7 @@ namespace velsaVex.Administration
                     proprieta.TipoAllacciamento = new TipoAllacciamentoController().FindById(IdCorrente);
                     if (proprieta.TipoAllacciamento == null)
                     {
-                        ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                         return;
                     }
 
@@ -276,7 +276,7 @@ namespace velsaVex.Administration
                     }
                     catch
                     {
-                        ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                         return;
                     }
 
@@ -493,7 +493,7 @@ namespace velsaVex.Administration
                     }
                     catch (Exception)
                     {
-                        ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.DeleteError + "');", true);
+                        ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.DeleteError + "');", true);
                     }
                     
                     // Runs whether or not the delete succeeded, and stays outside the try for the
@@ -536,7 +536,7 @@ namespace velsaVex.Administration
                 return;
             }
 
-            ScriptManager.RegisterClientScriptBlock((System.Web.UI.Page)this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.NoAvailableProperties + "');", true);
+            ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.NoAvailableProperties + "');", true);
 
         }
         /// <summary>

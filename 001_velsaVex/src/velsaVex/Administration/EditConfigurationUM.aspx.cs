@@ -92,7 +92,7 @@ namespace velsaVex.Administration
                 {
                     configs = ConfigurationsDataSource.Select() as List<ConfigurazioneUnitaMisuraItemWrapper>;
 
-                    var configXML = ConfigurazioneUnitaMisura.SerializeToXml((List<ConfigurazioneUnitaMisuraItemWrapper>)configs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
+                    var configXML = ConfigurazioneUnitaMisura.SerializeToXml(configs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
                     // This snapshot is written before the merge below reads
                     // Session["configurations"], so a fresh GET (including Undo and the redirect
                     // after Save) starts from stored data and drops edits from any earlier visit.
@@ -154,7 +154,7 @@ namespace velsaVex.Administration
 
             if (configs != null)
             {
-                var configXML = ConfigurazioneUnitaMisura.SerializeToXml((List<ConfigurazioneUnitaMisuraItemWrapper>)configs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
+                var configXML = ConfigurazioneUnitaMisura.SerializeToXml(configs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
                 // The merged list, which already includes session choices, replaces the session
                 // copy on every request. The next request therefore overlays from this result.
                 Session["configurations"] = configXML;
@@ -541,7 +541,7 @@ namespace velsaVex.Administration
             }
 
             // Edits go only to the session copy. Nothing is persisted until ButtonSave_Click.
-            var configurationsXML = ConfigurazioneUnitaMisura.SerializeToXml((List<ConfigurazioneUnitaMisuraItemWrapper>)confs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
+            var configurationsXML = ConfigurazioneUnitaMisura.SerializeToXml(confs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
             Session["configurations"] = configurationsXML;
             u.Dispose();
 
@@ -634,7 +634,7 @@ namespace velsaVex.Administration
                         xy.ConfUM.UseDecimalNumber = false;
                     }
 
-                    var configurationsXML = ConfigurazioneUnitaMisura.SerializeToXml((List<ConfigurazioneUnitaMisuraItemWrapper>)confs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
+                    var configurationsXML = ConfigurazioneUnitaMisura.SerializeToXml(confs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
                     Session["configurations"] = configurationsXML;
 
                     (GridConfigurations as ASPxGridView).DataSource = confs;
@@ -724,7 +724,7 @@ namespace velsaVex.Administration
                 xy.ConfUM.UseDecimalNumber = false;
             }
 
-            var configurationsXML = ConfigurazioneUnitaMisura.SerializeToXml((List<ConfigurazioneUnitaMisuraItemWrapper>)confs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
+            var configurationsXML = ConfigurazioneUnitaMisura.SerializeToXml(confs, typeof(List<ConfigurazioneUnitaMisuraItemWrapper>));
             Session["configurations"] = configurationsXML;
 
             (GridConfigurations as ASPxGridView).DataSource = confs;

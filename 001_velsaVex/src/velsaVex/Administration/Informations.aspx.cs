@@ -167,7 +167,7 @@ namespace velsaVex.Administration
                         IHttpActionResult _args1 = _informazioneController.PostInformazione(Guid.Empty, _informazione);
                         // Visibility is saved after the entry and keyed by its Id. The workgroup
                         // is null when none is in session.
-                        _informazioneVisibilityController.DeleteOrCreateRecord(_informazione.Id, CheckBoxVisible.Checked, Session["Session_Workgroup_Id"] != null ? (Guid?)Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null);
+                        _informazioneVisibilityController.DeleteOrCreateRecord(_informazione.Id, CheckBoxVisible.Checked, Session["Session_Workgroup_Id"] != null ? Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null);
                     }
                     catch
                     {
@@ -201,13 +201,13 @@ namespace velsaVex.Administration
                     // is always allowed.
                     if(CheckBoxVisible.Checked == false)
                     {
-                        if (_informazioneController.CheckInformazioneUsage(_informazione.Id, Session["Session_Workgroup_Id"] != null ? (Guid?)Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null, false))
+                        if (_informazioneController.CheckInformazioneUsage(_informazione.Id, Session["Session_Workgroup_Id"] != null ? Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null, false))
                         {
                             ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error, "Alert('" + Resources.velsaVexResource.SaveError + "');", true);
                             return;
                         }
                     }
-                    _informazioneVisibilityController.DeleteOrCreateRecord(_informazione.Id, CheckBoxVisible.Checked, Session["Session_Workgroup_Id"] != null ? (Guid?)Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null);
+                    _informazioneVisibilityController.DeleteOrCreateRecord(_informazione.Id, CheckBoxVisible.Checked, Session["Session_Workgroup_Id"] != null ? Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null);
                     ClearValues();
                 }
                 else 
@@ -231,7 +231,7 @@ namespace velsaVex.Administration
                         try
                         {
                             IHttpActionResult TestPut = _informazioneController.PutInformazione(_informazione.Id, _informazione);
-                            _informazioneVisibilityController.DeleteOrCreateRecord(_informazione.Id, CheckBoxVisible.Checked, Session["Session_Workgroup_Id"] != null ? (Guid?)Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null);
+                            _informazioneVisibilityController.DeleteOrCreateRecord(_informazione.Id, CheckBoxVisible.Checked, Session["Session_Workgroup_Id"] != null ? Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null);
                         }
                         catch
                         {
@@ -298,7 +298,7 @@ namespace velsaVex.Administration
                             }
                             else 
                             { 
-                                bool _isInfoInUse = _informazioneController.CheckInformazioneUsage(InformazioneTrovata.Id, Session["Session_Workgroup_Id"] != null ? (Guid?)Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null, false);
+                                bool _isInfoInUse = _informazioneController.CheckInformazioneUsage(InformazioneTrovata.Id, Session["Session_Workgroup_Id"] != null ? Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null, false);
 
                                 ButtonResetReferences.Visible = false;
                                 // An entry that is in use and visible gets its checkbox locked, so
@@ -352,7 +352,7 @@ namespace velsaVex.Administration
                             // Level 0 entries are read-only, and so are Tenant-level entries when
                             // a workgroup is in session. These rules must stay in line with
                             // PopupButton_Init, which hides the edit button in the same cases.
-                            if ((int)_editedObject.Level == 0)
+                            if (_editedObject.Level == 0)
                             {
                                 TextBoxDescrizione.ReadOnly = true;
                                 ComboboxLinkedInfo.ReadOnly = true;
@@ -441,7 +441,7 @@ namespace velsaVex.Administration
             var _tipoLivello = (TipoLivello)DataBinder.Eval(((GridViewDataItemTemplateContainer)_button.NamingContainer).DataItem, "Level");
   
             // Rows at level 0, the default, get no edit button.
-            if ((int)_tipoLivello == 0)
+            if (_tipoLivello == 0)
             {
                 // Default
                 _button.Visible = false;
@@ -484,7 +484,7 @@ namespace velsaVex.Administration
             InformazioneController InfoController = new InformazioneController();
             // This is the same call as the usage check, but with the last argument true. It resets
             // the entry's references instead of only reporting them.
-            InfoController.CheckInformazioneUsage(_informazione.Id, Session["Session_Workgroup_Id"] != null ? (Guid?)Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null, true);
+            InfoController.CheckInformazioneUsage(_informazione.Id, Session["Session_Workgroup_Id"] != null ? Guid.Parse(Session["Session_Workgroup_Id"].ToString()) : null, true);
             ClearValues();
         }
 

@@ -574,7 +574,7 @@ namespace velsaVex.Administration
                 return null;
             }
 
-            return new velsaVex.Controllers.JobController((IQuoteContext)null, CurrentUser);
+            return new velsaVex.Controllers.JobController(null, CurrentUser);
         }
 
         /// <summary>

@@ -412,7 +412,7 @@ namespace velsaVex.Administration
 
                             TextBoxInternalName.Text = p.InternalName;
                             TextBoxVincolo.Text = p.Vincolo;
-                            ComboboxObbligatorio.SelectedIndex = (int)p.Obbligatorio;
+                            ComboboxObbligatorio.SelectedIndex = p.Obbligatorio;
                             ComboboxValoriAmmessi.SelectedIndex = (int)p.UsoValoriAmmissibili;
 
                             ComboboxTipo.SelectedIndex = (int)p.ValueType;

@@ -46,7 +46,7 @@ namespace velsaVex.Administration
             Guid workgroup = Guid.Parse(e.Parameter);
 
             OfferteTestataBLL o = new OfferteTestataBLL();
-            SystemInformation systemInformation = o.GetSystemInformation(workgroup == Guid.Empty ? (Guid?)null : workgroup);
+            SystemInformation systemInformation = o.GetSystemInformation(workgroup == Guid.Empty ? null : workgroup);
 
             // Seven comma-separated values in a fixed positional order; the average is given to
             // two decimals, so 2.5 becomes "2.50".
@@ -88,7 +88,7 @@ namespace velsaVex.Administration
                 Task<string> task = Task.Run(
                         () => o.GetSystemInformation2(
                             Session["DTDataFinoAl"] != null ? Session["DTDataFinoAl"].ToString() : null, 
-                            workgroup == Guid.Empty ? (Guid?)null : (Guid?)workgroup,
+                            workgroup == Guid.Empty ? null : workgroup,
                             token: cts.Token
                         ),
                         cts.Token // Passa il token al task

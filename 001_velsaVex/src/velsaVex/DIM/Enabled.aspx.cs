@@ -230,7 +230,7 @@ namespace velsaVex.DIM
                                             WorkgroupTenantListino wgListino = dataController.GetById((Guid)listino.WorkgroupTenantListinoId);
                                             if (wgListino != null)
                                             {
-                                                try { dataController.DeleteRecord((Guid)wgListino.Id); }
+                                                try { dataController.DeleteRecord(wgListino.Id); }
                                                 catch (Exception abEx)
                                                 {
                                                     string strEx = abEx.Message;
@@ -300,15 +300,15 @@ namespace velsaVex.DIM
                                             {
                                                 UserAnagraficaWorkgroupController userAnagraficaWorkfgroupController = new UserAnagraficaWorkgroupController();
 
-                                                UserAnagraficaWorkgroup uw = userAnagraficaWorkfgroupController.FindWorkgroupById((Guid)richiestaBrand.RifUser.Id);
+                                                UserAnagraficaWorkgroup uw = userAnagraficaWorkfgroupController.FindWorkgroupById(richiestaBrand.RifUser.Id);
                                                 if (uw != null)
                                                 {
                                                     if (uw.RifWorkgroup != null)
                                                     {
-                                                        List<WorkgroupTenantListino> wtl = dataController.GetByBrandAndWorkgroup((Guid)richiestaBrand.RifBrand.Id, (Guid)uw.RifWorkgroup.Id);
+                                                        List<WorkgroupTenantListino> wtl = dataController.GetByBrandAndWorkgroup(richiestaBrand.RifBrand.Id, uw.RifWorkgroup.Id);
                                                         if (wtl == null || (wtl != null && wtl.Count == 0))
                                                         {
-                                                            try { richiestaBrandController.DeleteRecord((Guid)richiestaBrand.Id); }
+                                                            try { richiestaBrandController.DeleteRecord(richiestaBrand.Id); }
                                                             catch { }
 
                                                             ScriptManager.RegisterClientScriptBlock(this, GetType(), Resources.velsaVexResource.Error, "alert('" + Resources.velsaVexResource.RequestDeleted + "')", true);

@@ -131,7 +131,7 @@ namespace velsaVex.DIM
             if (Session["LoggedUser"] == null ||
                 (Session["LoggedUser"] != null && !(Session["LoggedUser"] is LoginUser)))
             {
-                ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
+                ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
                     "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                 ClearValues();
             }
@@ -215,7 +215,7 @@ namespace velsaVex.DIM
                     (String.IsNullOrWhiteSpace(newObject.PriorityMessage) ||
                     (String.IsNullOrWhiteSpace(newObject.PriorityMessage) || newObject.PriorityMessage.TrimEnd(' ').Length < 5)))
                 {
-                    ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
                     "alert('" + Resources.velsaVexResource.ErrorNotSetPriorityMessage + "');", true);
                     return;
                 }
@@ -226,7 +226,7 @@ namespace velsaVex.DIM
                     CustomerLogger.HasFewDistinctCharacters(newObject.Subject))
                 {
                     string message = HttpUtility.JavaScriptStringEncode(Resources.velsaVexResource.NoSubjectInserted);
-                    ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
                     "alert('" + message + "');", true);
                     return;
                 }
@@ -237,7 +237,7 @@ namespace velsaVex.DIM
                 scontroller.PostSupportTicket(System.Guid.Empty, newObject);
                 if (newObject.Id == System.Guid.Empty)
                 {
-                    ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
                     "alert('" + Resources.velsaVexResource.SaveError + "');", true);
                 }
                 else
@@ -1264,7 +1264,7 @@ namespace velsaVex.DIM
                 // verifica presenza messaggio
                 if (String.IsNullOrWhiteSpace(this.CloseTicketMessageMemo.Text))
                 {
-                    ScriptManager.RegisterClientScriptBlock((Page)this, this.GetType(), Resources.velsaVexResource.Error,
+                    ScriptManager.RegisterClientScriptBlock(this, this.GetType(), Resources.velsaVexResource.Error,
                         "alert('" + Resources.velsaVexResource.InsertMessage + "');", true);
                     return;
                 }

@@ -471,7 +471,7 @@ namespace velsaVex.Frontend {
 				if (Session["userId"] is Guid) {
 					PermessoUtenteController user = new PermessoUtenteController();
 					var parameters = user.GetUserWorkgroupPermessi((Guid)Session["userId"], (Guid)Session["ec633fc9-bce1-4574-87fd-75a2fdf520a5"]);
-					if (parameters != null && parameters.Count > 0 && parameters.Where(l => l.Permesso is Permesso ? ((Permesso)l.Permesso).Codice == "SaveLayoutAsPublic" : false).Any()) {
+					if (parameters != null && parameters.Count > 0 && parameters.Where(l => l.Permesso is Permesso ? l.Permesso.Codice == "SaveLayoutAsPublic" : false).Any()) {
 						CheckBoxPubblico.Enabled = true;
 					} else {
 						CheckBoxPubblico.Enabled = false;
@@ -904,11 +904,11 @@ namespace velsaVex.Frontend {
 			try {
 				if (value != null) {
 					switch (value) {
-						case (int)0:
+						case 0:
 							return String.Empty;
-						case (int)1:
+						case 1:
 							return Resources.velsaVexResource.Expiring;
-						case (int)2:
+						case 2:
 							return Resources.velsaVexResource.Expired;
 					}
 				}

@@ -54,7 +54,7 @@ namespace velsaVex.Frontend
                 OkNegotiatedContentResult<OffertaTestata> answer = (OkNegotiatedContentResult<OffertaTestata>)response;
                 if (answer.Content != null)
                 {
-                    ot = (OffertaTestata)answer.Content;
+                    ot = answer.Content;
                     Session["OffertaTestataGuid"] = ot.Id;
                     // The offer id is already in session at this point. A failed check only hides
                     // the grid; language and currency are still set below, but code and

@@ -479,7 +479,7 @@ namespace velsaVex.Frontend
             if (ImportoUnit == null || ImportoUnit == 0) return "";
 
             // Margin on the selling price: purchase 80, unit 120 gives (1 - 80/120) * 100 = 33.33.
-            double margine = (1 - ((double?)ImportoAq ?? 0) / ((double?)ImportoUnit ?? 0)) * 100;
+            double margine = (1 - (ImportoAq ?? 0) / (ImportoUnit ?? 0)) * 100;
             return AggiungiPercentuali(margine);
         }
 

@@ -180,7 +180,7 @@ namespace velsaVex.DataExchange.iQuoteFile
                             prezzo.Listino_Id = listino.Id;
 
                             changed = changed || prezzo.Articolo_Id != articolo?.Id;
-                            prezzo.Articolo_Id = articolo == null ? null : (Guid?)articolo.Id;
+                            prezzo.Articolo_Id = articolo == null ? null : articolo.Id;
 
                             prezziImportati.Add(prezzo);
                             // Any price kept or created in this run sets the caller's flag to
