@@ -31,7 +31,7 @@ namespace velsaVex.DAL
                 Cognome = "",
                 Nome = "",
                 LogName = "iquote_administrator",
-                LogPwd = "23574"
+                LogPwd = System.Configuration.ConfigurationManager.AppSettings["DefaultAdministratorPassword"]
             };
 
             // Default logins go in this list. Each entry is added to LoginUsers by the ForEach

@@ -137,7 +137,7 @@ namespace velsaVex.DIM
                         {
                             string val = ConfigurationManager.AppSettings["SubPage"] ?? "";
 
-                            if (redirectUrl.StartsWith("/iquote") || redirectUrl.StartsWith(val))
+                            if ((redirectUrl.StartsWith("/iquote") || redirectUrl.StartsWith(val)) && new Uri(Request.Url, redirectUrl.Replace('\\', '/')).Host == Request.Url.Host)
                             {
 
                                 string redirect = redirectUrl.StartsWith("/iquote") ? val + redirectUrl : redirectUrl;
