@@ -128,9 +128,9 @@ namespace velsaVex.DataExchange
         {
             SFCredentials sf = new SFCredentials();
             sf.client_id = @"<CLIENT_ID>";
-            sf.client_secret = @"<CLIENT_SECRET>";
+            sf.client_secret = System.Configuration.ConfigurationManager.AppSettings["SalesforceClientSecret"];
             sf.grant_type = @"password";
-            sf.password = @"<PASSWORD>";
+            sf.password = System.Configuration.ConfigurationManager.AppSettings["SalesforcePassword"];
             sf.Url = @"https://crm-sandbox.example/services/oauth2/token";
             sf.username = @"integration.user@crm-sandbox.example";
             return sf.JsonSerializer();
