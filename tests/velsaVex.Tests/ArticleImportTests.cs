@@ -184,6 +184,20 @@ namespace velsaVex.Tests
         }
 
         /// <summary>
+        /// The name,address list of the same controller (ParseLines): each line gives its name,
+        /// address and number, joined per recipient type in line order.
+        /// </summary>
+        [Fact]
+        public void NameAddressListGivesNamesAddressesAndNumbers()
+        {
+            var parsed = (System.Collections.Generic.Dictionary<string, string[]>)typeof(ArticleConnectionController)
+                .GetMethod("ParseLines", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(new ArticleConnectionController(), new object[] { "Mario Rossi,mario@rossi.it,12\nAnna Bianchi,anna@bianchi.it,14" });
+
+            Assert.Equal(new[] { "Mario Rossi, Anna Bianchi", "mario@rossi.it, anna@bianchi.it", "12, 14", "" }, parsed["to"]);
+        }
+
+        /// <summary>
         /// The accessory links step of the same import (ArticleImportController.ImportAccessoryLinks):
         /// each sheet row names an article and the comma-separated codes of its accessories; the
         /// links are queued in the exchange.

@@ -9,8 +9,9 @@ namespace ArticleImport
         {
         }
 
+        // A line is "[name,]address[,number[,selector]]"; the address may carry a "cc:" prefix.
         private static readonly Regex linePattern = new Regex(
-            @"^\w[-._+\w]*\w@\w[-._\w]*\w\.\w{2,}$", RegexOptions.IgnoreCase);
+            @"^(?:(?<descr>[^,]*),)?\s*(?<email>(?:\w+:)?\w[-._+\w]*\w@\w[-._\w]*\w\.\w{2,})\s*(?:,(?<no>[^,]*)(?:,(?<selector>[^,]*?))?)?\s*$", RegexOptions.IgnoreCase);
 
         private Dictionary<string, string[]> ParseLines(string emails)
         {
