@@ -125,8 +125,8 @@ namespace ArticleImport
           }           
           
           // The result is the drawing, layer, DeltaX, DeltaY and arc length, joined with one
-          // separator. It stays empty when the article has no drawing file.
-          if (!String.IsNullOrEmpty(allacciamentoArticolo.Articolo.Filedwg))
+          // separator. It stays empty when the row gives no link or the article has no drawing file.
+          if (allacciamentoArticolo != null && !String.IsNullOrEmpty(allacciamentoArticolo.Articolo.Filedwg))
               WBSString = allacciamentoArticolo.Articolo.Filedwg + StringTable.GetParameterName(930428) + allacciamentoArticolo.Allacciamento.Layer + StringTable.GetParameterName(930428) + DeltaX.ToString() + StringTable.GetParameterName(930428) + DeltaY + StringTable.GetParameterName(930428) + ArcLength;
               
 
