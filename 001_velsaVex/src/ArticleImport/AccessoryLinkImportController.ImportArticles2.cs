@@ -175,7 +175,7 @@ namespace ArticleImport
                             article.RifFornitore_Id = supplier.Id;
                             article.TipoAccessorio = null;
                             // Created and updated articles are stamped with the brand's version
-                            // plus one. Articles marked deleted below get 1 instead.
+                            // plus one. Articles marked deleted below get the same version.
                             article.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             CurrentExchange.Articolo.Lista.Add(article);
                         }
