@@ -34,11 +34,11 @@ namespace iQuoteReport.Report
                 rpt = report;
                 rpt.BeforePrint += new BeforePrintEventHandler(Rpt_BeforePrint);
 
-                XRLabel labelDescrizione = (XRLabel)rpt.FindControl("LabelNomeCosto", false);
+                XRLabel labelDescrizione = (XRLabel)rpt.FindControl("lbDescrizione", false);
                 if (labelDescrizione != null)
                     labelDescrizione.BeforePrint += new BeforePrintEventHandler(LabelNomeCosto_BeforePrint);
 
-                XRLabel labelValore = (XRLabel)rpt.FindControl("LabelValoreCosto", false);
+                XRLabel labelValore = (XRLabel)rpt.FindControl("lblPrezzo", false);
                 if (labelValore != null)
                     labelValore.BeforePrint += new BeforePrintEventHandler(LabelValoreCosto_BeforePrint);                
             }
@@ -181,10 +181,10 @@ namespace iQuoteReport.Report
                 {
                     rpt.BeforePrint -= new BeforePrintEventHandler(Rpt_BeforePrint);
 
-                    XRLabel labelDescrizione = (XRLabel)rpt.FindControl("LabelNomeCosto", false);
+                    XRLabel labelDescrizione = (XRLabel)rpt.FindControl("lbDescrizione", false);
                     if (labelDescrizione != null)
                         labelDescrizione.BeforePrint -= new BeforePrintEventHandler(LabelNomeCosto_BeforePrint);
-                    XRLabel labelValore = (XRLabel)rpt.FindControl("LabelValoreCosto", false);
+                    XRLabel labelValore = (XRLabel)rpt.FindControl("lblPrezzo", false);
                     if (labelValore != null)
                         labelValore.BeforePrint -= new BeforePrintEventHandler(LabelValoreCosto_BeforePrint);
                 }
