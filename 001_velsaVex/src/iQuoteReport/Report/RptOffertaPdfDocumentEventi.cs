@@ -31,9 +31,9 @@ namespace iQuoteReport.Report
                 PdfDocument = pdfDocument;
                 IsAgreement = isAgreement;
                 rpt.BeforePrint += Rpt_BeforePrint;
-                // The lookup is not recursive, so the control must sit directly in the report.
+                // The lookup searches all levels, so the control is found inside the detail band.
                 // Dispose removes this handler using the same lookup.
-                if ((XRPdfContent)rpt.FindControl("xrPdfDocument", false) != null) ((XRPdfContent)rpt.FindControl("xrPdfDocument", false)).BeforePrint += XRPdfContentAgreement_BeforePrint;
+                if ((XRPdfContent)rpt.FindControl("xrpdfContent1", false) != null) ((XRPdfContent)rpt.FindControl("xrpdfContent1", false)).BeforePrint += XRPdfContentAgreement_BeforePrint;
             }
             catch (Exception exc)
             {
@@ -50,7 +50,7 @@ namespace iQuoteReport.Report
                 float ReportHeight = IsAgreement ? _reportUtils.prt.ReportExtendedData.MaxAgreementHeight : _reportUtils.prt.ReportExtendedData.MaxDetailHeight;
                 if (!String.IsNullOrEmpty(_reportUtils.prt.Rtf1)) ReportHeight = ReportHeight - _reportUtils.prt.ReportExtendedData.HeaderHeight;
                 if (!String.IsNullOrEmpty(_reportUtils.prt.Rtf2)) ReportHeight = ReportHeight - _reportUtils.prt.ReportExtendedData.FooterHeight;
-                XRPdfContent PdfControl = (XRPdfContent)rpt.FindControl("xrPdfDocument", false);
+                XRPdfContent PdfControl = (XRPdfContent)rpt.FindControl("xrpdfContent1", false);
                 if (PdfControl != null)
                 {
                     PdfControl.HeightF = ReportHeight;
@@ -180,7 +180,7 @@ namespace iQuoteReport.Report
                 if (rpt != null)
                 {
                     rpt.BeforePrint -= Rpt_BeforePrint;
-                    if ((XRPdfContent)rpt.FindControl("xrPdfDocument", false) != null) ((XRPdfContent)rpt.FindControl("xrPdfDocument", false)).BeforePrint -= XRPdfContentAgreement_BeforePrint;
+                    if ((XRPdfContent)rpt.FindControl("xrpdfContent1", false) != null) ((XRPdfContent)rpt.FindControl("xrpdfContent1", false)).BeforePrint -= XRPdfContentAgreement_BeforePrint;
                 }
             }
             catch (Exception exc)
