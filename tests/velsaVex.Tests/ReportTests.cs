@@ -92,6 +92,35 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void ExtraCostSubReportPrintsTheNameAndPriceOfEachCost()
+        {
+            // The footer layout names its sub-reports by hidden strings, so the footer misses this one here; its handler object is built as the footer builds it.
+            var utils = new Utils { prt = new PreferenzeReportTemp(Preferences(TipoReport.Offerta, new RptOffertaSettings().WriteXmlDb()), TipoReport.Offerta) };
+            var report = new iQuoteReport.Report.RptOffertaCostiAggiuntivi { DataSource = new List<CostoAggiuntivo> { new CostoAggiuntivo { Descrizione = "Trasporto", Vendita = 120 } } };
+            Activator.CreateInstance(report.GetType().Assembly.GetType("iQuoteReport.Report.RptOffertaCostiAggiuntiviEventi"), report, utils);
+
+            var pdf = new MemoryStream();
+            report.ExportToPdf(pdf);
+            string text = PdfText(pdf.ToArray());
+
+            Assert.Contains("Trasporto", text);
+            Assert.Contains("120", text);
+        }
+
+        [Fact]
+        public void PdfDocumentSubReportShowsTheSuppliedPdf()
+        {
+            var utils = new Utils { prt = new PreferenzeReportTemp(Preferences(TipoReport.Offerta, new RptOffertaSettings().WriteXmlDb()), TipoReport.Offerta) };
+            var report = new iQuoteReport.Report.RptOffertaPdfDocument { DataSource = new List<RptOffertaDataSource> { new RptOffertaDataSource(OfferWithTwoRows()) } };
+            byte[] body = Encoding.ASCII.GetBytes("%PDF-1.4");
+            Activator.CreateInstance(report.GetType().Assembly.GetType("iQuoteReport.Report.RptOffertaPdfDocumentEventi"), report, utils, body, true);
+
+            report.CreateDocument(true);
+
+            Assert.Same(body, ((DevExpress.XtraReports.UI.XRPdfContent)report.FindControl("xrpdfContent1", false)).Source);
+        }
+
+        [Fact]
         public void OfferNumberCanJoinTheCodeRevisionAndCrmId()
         {
             var offer = OfferWithTwoRows();
