@@ -259,6 +259,35 @@ namespace velsaVex.Tests
         }
 
         /// <summary>
+        /// The navigation step of the same import (ArticleDescriptionImporter.ImportBrandNavigation):
+        /// each level-1 code of the sheet gives a section, and each section points to the one after it.
+        /// </summary>
+        [Fact]
+        public void NavigationImportChainsTheSectionsOfEveryLevelOneCode()
+        {
+            Brand brand = FreshBrand("MarcaNavigazione");
+            var table = new DataTable("Articoli");
+            foreach (string c in new[] { "ArticleCode_Level1", "ArticleCode_Level2", "L6C607612AUTOKEY", "DESCRIZ1" })
+                table.Columns.Add(c, typeof(string));
+            table.Rows.Add("A", null, "N1", "Sezione A");
+            table.Rows.Add("B", null, "N2", "Sezione B");
+
+            var exchange = new DataExchange.DataExchange(DataExchangeType.Navigation) { Brand = brand };
+            using (var db = new IQuoteContext())
+            {
+                db.Lingue.Add(new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true });
+                db.SaveChanges();
+                var importer = new ArticleDescriptionImporter { de = exchange };
+                Assert.True(importer.TryImportLanguages(db));
+                Assert.Equal(0, importer.ImportBrandNavigation(table, db, brand, null));
+            }
+
+            Navigazione[] sections = exchange.Navigazione.Lista.Where(n => n.Parent_Id == null).ToArray();
+            Assert.Equal(2, sections.Length);
+            Assert.Equal(sections[0].Id, sections[1].Next_Id);
+        }
+
+        /// <summary>
         /// The brand data sync (the FTP article import's last step) on a brand we made: it takes
         /// the brand's package and writes it through SQL Server connections, which can't run
         /// here; the test config names a closed port on this machine, so the sync stops there with

@@ -262,7 +262,7 @@ namespace ArticleImport
             try
             {
                 //Testata già presente
-                if (CurrentExchange.Navigazione.Lista.Where(navigation => navigation.Articolo.Cod == nextNavigation.Articolo.Cod.Substring(0, 4) && navigation.Parent_Id == nextNavigation.Parent_Id && navigation.Next_Id == nextNavigation.Next_Id).FirstOrDefault() == null)
+                if (CurrentExchange.Navigazione.Lista.Where(navigation => navigation.Parent_Id == parentNavigation?.Id && navigation.Next_Id == nextNavigation?.Id).FirstOrDefault() == null)
                 {
                     Articolo article = new Articolo()
                     {
