@@ -1666,7 +1666,7 @@ namespace velsaVex.DataExchange
                             prezzolistino = db.PrezziListini.Include(p => p.Articolo).Include(p => p.Listino).Where(p => p.Articolo.Id == art.Id && p.Listino.Id == lis.Id).AsNoTracking().FirstOrDefault();
                         Modificato = false;
 
-                        string number = row.Field<String>("Price").Contains(",99") ? "0" : row.Field<String>("Price").Replace(',', '.');
+                        string number = row.Field<String>("Price").Replace(',', '.');
 
                         if (prezzolistino == null)
                         {
