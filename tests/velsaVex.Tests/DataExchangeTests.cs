@@ -122,5 +122,32 @@ namespace velsaVex.Tests
         }
 
         #endregion
+
+        #region Price list table of a brand (DataExchangeImportData.CreatePriceListTable)
+
+        [Fact]
+        public void PriceListTableKeepsAPriceEndingInNinetyNineCents()
+        {
+            TestDatabase.Fresh(true);
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "LISTINI", Label = "LISTINI", LastUpdateVersion = 1 };
+            var tree = new NavigazioneTestata { Id = Guid.NewGuid(), Brand = brand };
+            using (var db = new IQuoteContext())
+            {
+                db.Valute.Add(new Valuta { Id = Guid.NewGuid(), Sigla = "EUR" });
+                db.NavigazioniTestate.Add(tree);
+                db.Articoli.Add(new Articolo { Id = Guid.NewGuid(), Codice = "A1", RifBrand = brand, Type = TipoArticolo.Articolo, Status = Stato.Attivo });
+                db.SaveChanges();
+            }
+            DataTable prices = Table(new[] { "Code", "Price" }, new[] { "A1", "12,99" });
+            var exchange = new DataExchange.DataExchange();
+
+            using (var db = new IQuoteContext())
+                new DataExchangeImportData().CreatePriceListTable(prices, "L1", tree.Id, new DateTime(2030, 12, 31), TipoListino.Prezzo, "EUR",
+                    db.Brands.Single(b => b.Id == brand.Id), exchange, db);
+
+            Assert.Equal(12.99, exchange.PrezzoListino.Lista.Single().Prezzo.Value, 6);
+        }
+
+        #endregion
     }
 }
