@@ -1635,13 +1635,13 @@ namespace velsaVex.DataExchange
                             continue;
                         }
 
-                        // When the article changes, stored prices of the previous article that
-                        // were not recorded in this run are queued as Cancellato. Rows must
-                        // therefore be grouped by Code.
+                        // When the article changes, stored prices of the previous article in this
+                        // list that were not recorded in this run are queued as Cancellato. Rows
+                        // must therefore be grouped by Code.
                         if (ArtCorr != null && ArtCorr != art) // è cambiato l'articolo
                         {
                             // Controllo Se devo cancellare listini che non trovo nel file di import
-                            List<velsaVex.Models.PrezzoListino> ListaPrezzi = db.PrezziListini.Where(a => a.Articolo.Id == ArtCorr.Id).AsNoTracking().ToList();
+                            List<velsaVex.Models.PrezzoListino> ListaPrezzi = db.PrezziListini.Where(a => a.Articolo.Id == ArtCorr.Id && a.Listino.Id == lis.Id).AsNoTracking().ToList();
 
                             {
                                 foreach (velsaVex.Models.PrezzoListino Art in ListaPrezzi) if (!PrezziInseriti.Any(p => p.Id == Art.Id))
