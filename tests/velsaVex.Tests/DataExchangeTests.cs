@@ -148,6 +148,34 @@ namespace velsaVex.Tests
             Assert.Equal(12.99, exchange.PrezzoListino.Lista.Single().Prezzo.Value, 6);
         }
 
+        [Fact]
+        public void PriceListTableLeavesThePricesOfAnotherListAlone()
+        {
+            TestDatabase.Fresh(true);
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "LISTINI", Label = "LISTINI", LastUpdateVersion = 1 };
+            var tree = new NavigazioneTestata { Id = Guid.NewGuid(), Brand = brand };
+            var euro = new Valuta { Id = Guid.NewGuid(), Sigla = "EUR" };
+            var a1 = new Articolo { Id = Guid.NewGuid(), Codice = "A1", RifBrand = brand, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+            var other = new Listino { Id = Guid.NewGuid(), Descrizione = "L2", RifIdBrand = brand, Albero = tree, Valuta = euro, TipoListino = TipoListino.Prezzo, Class = "C", Status = Stato.Attivo };
+            var kept = new PrezzoListino { Id = Guid.NewGuid(), Articolo = a1, Listino = other, Prezzo = 5, Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                db.PrezziListini.Add(kept);
+                db.Articoli.Add(new Articolo { Id = Guid.NewGuid(), Codice = "A2", RifBrand = brand, Type = TipoArticolo.Articolo, Status = Stato.Attivo });
+                db.SaveChanges();
+            }
+            DataTable prices = Table(new[] { "Code", "Price" }, new[] { "A1", "10" }, new[] { "A2", "20" });
+            var exchange = new DataExchange.DataExchange();
+
+            using (var db = new IQuoteContext())
+                new DataExchangeImportData().CreatePriceListTable(prices, "L1", tree.Id, new DateTime(2030, 12, 31), TipoListino.Prezzo, "EUR",
+                    db.Brands.Single(b => b.Id == brand.Id), exchange, db);
+
+            // Only the two new prices of L1: A1's price in L2 is not queued as deleted.
+            Assert.DoesNotContain(exchange.PrezzoListino.Lista, p => p.Id == kept.Id);
+            Assert.Equal(2, exchange.PrezzoListino.Lista.Count);
+        }
+
         #endregion
     }
 }
