@@ -62,6 +62,11 @@ namespace velsaVex.DataExchange
                 //Per ogni file da elaborare nella cartella di BU 
                 foreach (string f in System.IO.Directory.GetFiles(folderOriginalFile, "*.xml", System.IO.SearchOption.AllDirectories).ToList().Where(f => !f.Contains("Varianti")).ToList())
                 {
+                    // Each file starts from a new article exchange, and dig writes into that same
+                    // instance (the previous file's navigation step left CurrentExchange null).
+                    CurrentExchange = new DataExchange(DataExchangeType.Article);
+                    dig.CurrentExchange = CurrentExchange;
+
                     // Each file is read once and the same data feeds the article, navigation and
                     // resource steps.
                     ExportData EDdatafromFile = ExportData.FromXml(f);
