@@ -146,6 +146,34 @@ namespace velsaVex.Tests
             }
         }
 
+        /// <summary>
+        /// A row built without OffertaRiga's constructor, which parses a hidden GUID
+        /// (StringTable 929834) and throws here.
+        /// </summary>
+        static OffertaRiga RigaSenzaCostruttore(params CadHandleRigaOfferta[] handles)
+        {
+            var riga = (OffertaRiga)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(OffertaRiga));
+            riga.Id = Guid.NewGuid();
+            riga.CadHandles = handles.ToList();
+            return riga;
+        }
+
+        [Fact]
+        public void RowsMadeFromDrawingEventsTakeOnlyTheHandlesTheSourceRowHolds()
+        {
+            TestDatabase.Fresh(true);
+            var a = new CadHandleRigaOfferta { Handle = "A" };
+            OffertaRiga origine = RigaSenzaCostruttore(a, new CadHandleRigaOfferta { Handle = "B" });
+            OffertaRiga prima = RigaSenzaCostruttore(), seconda = RigaSenzaCostruttore();
+            var eventi = new System.Collections.Generic.List<EventDetail> { new EventDetail { Ent = new EntityDetail { Handle = "A" } }, new EventDetail { Ent = new EntityDetail { Handle = "Z" } } };
+            using (var controller = new OffertaRigaController(new IQuoteContext()))
+                typeof(OffertaRigaController).GetMethod("ApplyEventDetailsAndQuantity", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(controller, new object[] { new System.Collections.Generic.List<OffertaRiga> { prima, seconda }, origine, eventi, 1 });
+            Assert.Equal(new[] { a }, prima.CadHandles);
+            Assert.Empty(seconda.CadHandles);
+            Assert.Equal(new[] { "B" }, origine.CadHandles.Select(h => h.Handle));
+        }
+
         [Fact]
         public void GetLastModifiedDatesAnswersEveryIdAskedFor()
         {

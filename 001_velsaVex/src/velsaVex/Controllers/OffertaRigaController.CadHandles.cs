@@ -201,8 +201,13 @@ namespace velsaVex.Controllers
                 foreach (var d in details)
                 {
                     // A new row's handle list is rebuilt from the events alone, and any handles it
-                    // held before are discarded.
-                    newRiga.CadHandles.Add(riga.CadHandles.FirstOrDefault(w => w.Cad_Handle == d.Ent.Handle));
+                    // held before are discarded. An event whose handle riga no longer holds adds
+                    // nothing.
+                    var rigaHandle = riga.CadHandles.FirstOrDefault(w => w.Cad_Handle == d.Ent.Handle);
+                    if (rigaHandle != null)
+                    {
+                        newRiga.CadHandles.Add(rigaHandle);
+                    }
 
                     if (newRiga.Allacciamenti != null)
                     {
