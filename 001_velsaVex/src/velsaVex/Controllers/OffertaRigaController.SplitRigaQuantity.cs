@@ -314,32 +314,29 @@ namespace velsaVex.Controllers
                     {
                         // Handles are only handed out when the original has more than one. The
                         // original keeps handle 0. Each copy gets the handle right after it, and
-                        // that handle is then removed from the original.
+                        // that handle is then removed from the original, so the next copy again
+                        // takes the one at index 1.
                         if (offertaRigaDaAggiornare.CadHandles != null)
                         {
                             if (offertaRigaDaAggiornare.CadHandles.Count > 1)
                             {
-                                int order = 0;
                                 foreach (OffertaRiga offertaR in result)
                                 {
-                                    // After each RemoveAt the list gets shorter, but order + 1
-                                    // keeps moving forward. So copy n takes what is then at index
-                                    // n + 1, which skips entries. For example, with handles A B C
-                                    // D, the first copy gets B, leaving A C D, and the second copy
-                                    // gets D.
-                                    if (order + 1 < offertaRigaDaAggiornare.CadHandles.Count)
+                                    // For example, with handles A B C D, the first copy gets B,
+                                    // leaving A C D, and the second copy gets C, leaving A D.
+                                    if (offertaRigaDaAggiornare.CadHandles.Count > 1)
                                     {
                                         offertaR.CadHandles = new List<CadHandleRigaOfferta>();
-                                        offertaR.CadHandles.Add(offertaRigaDaAggiornare.CadHandles[order + 1]);
+                                        offertaR.CadHandles.Add(offertaRigaDaAggiornare.CadHandles[1]);
 
                                         if (offertaRigaDaAggiornare.Allacciamenti != null && offertaRigaDaAggiornare.Allacciamenti.Count > 0)
                                         {
                                             // The connection quantities tied to this handle are
                                             // moved from the original to the copy.
-                                            TransferNamedCadHandles(offertaR, offertaRigaDaAggiornare, offertaRigaDaAggiornare.CadHandles[order + 1].Handle);
+                                            TransferNamedCadHandles(offertaR, offertaRigaDaAggiornare, offertaRigaDaAggiornare.CadHandles[1].Handle);
                                         }
 
-                                        offertaRigaDaAggiornare.CadHandles.RemoveAt(order + 1);
+                                        offertaRigaDaAggiornare.CadHandles.RemoveAt(1);
                                     }
 
                                     if (offertaR.Childrens != null)
@@ -357,18 +354,15 @@ namespace velsaVex.Controllers
                                                 {
                                                     if (offertaRigaDaAggiornare.Childrens[childOrder].CadHandles.Count > 1)
                                                     {
-                                                        if (order + 1 < offertaRigaDaAggiornare.Childrens[childOrder].CadHandles.Count)
+                                                        childOffertaR.CadHandles = new List<CadHandleRigaOfferta>();
+                                                        childOffertaR.CadHandles.Add(offertaRigaDaAggiornare.Childrens[childOrder].CadHandles[1]);
+
+                                                        if (offertaRigaDaAggiornare.Childrens[childOrder].Allacciamenti != null && offertaRigaDaAggiornare.Childrens[childOrder].Allacciamenti.Count > 0)
                                                         {
-                                                            childOffertaR.CadHandles = new List<CadHandleRigaOfferta>();
-                                                            childOffertaR.CadHandles.Add(offertaRigaDaAggiornare.Childrens[childOrder].CadHandles[order + 1]);
-
-                                                            if (offertaRigaDaAggiornare.Childrens[childOrder].Allacciamenti != null && offertaRigaDaAggiornare.Childrens[childOrder].Allacciamenti.Count > 0)
-                                                            {
-                                                                TransferNamedCadHandles(childOffertaR, offertaRigaDaAggiornare.Childrens[childOrder], offertaRigaDaAggiornare.Childrens[childOrder].CadHandles[order + 1].Handle);
-                                                            }
-
-                                                            offertaRigaDaAggiornare.Childrens[childOrder].CadHandles.RemoveAt(order + 1);
+                                                            TransferNamedCadHandles(childOffertaR, offertaRigaDaAggiornare.Childrens[childOrder], offertaRigaDaAggiornare.Childrens[childOrder].CadHandles[1].Handle);
                                                         }
+
+                                                        offertaRigaDaAggiornare.Childrens[childOrder].CadHandles.RemoveAt(1);
                                                     }
                                                 }
 
@@ -376,8 +370,6 @@ namespace velsaVex.Controllers
                                             }
                                         }
                                     }
-
-                                    order++;
                                 }
                             }
                         }
