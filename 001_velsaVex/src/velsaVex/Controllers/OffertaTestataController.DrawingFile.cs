@@ -172,15 +172,15 @@ namespace velsaVex.Controllers
                 targetArticoloClone.KwVapore = NORM_articoloCloneValue.KwVapore;
                 targetArticoloClone.CaloreLatente = NORM_articoloCloneValue.CaloreLatente;
                 targetArticoloClone.CaloreSensibile = NORM_articoloCloneValue.CaloreSensibile;
-                targetArticoloClone.Proprieta = NORM_articoloCloneValue.Proprieta;
+                targetArticoloClone.Proprieta = NORM_articoloCloneValue.Proprieta?.Select(p => p.Clone()).ToList();
                 if (targetArticoloClone.Proprieta != null)
                     if (targetArticoloClone.Proprieta.Count > 0)
                     {
                         foreach (var proprietaIstanzaRigaOfferta in targetArticoloClone.Proprieta)
                         {
-                            // The property collection is shared by reference, not copied.
-                            // Re-pointing each item's RigaOfferta moves those items to the target
-                            // line, away from the source.
+                            // Each property is a clone with a new key, so re-pointing its
+                            // RigaOfferta gives the target line its own copy and the source line
+                            // keeps its properties.
                             proprietaIstanzaRigaOfferta.RigaOfferta = targetArticoloClone;
                         }
                     }
