@@ -127,6 +127,32 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void ArticlePostedAgainWithItsStoredDescriptionUpdatesIt()
+        {
+            TestDatabase.Fresh(true);
+            Guid brand, articolo, descrizione, lingua;
+            using (var db = new IQuoteContext())
+            {
+                brand = Catalogue(db, "Fornitore").brand;
+                var it = new Lingua { Descrizione = "Italiano", DescrizioneBreve = "IT", Lcid = 1040, ValoreDefault = true };
+                var forno = new Articolo { Codice = "F-1", RifBrand_Id = brand };
+                forno.Descrizioni = new List<ArticoloDescrizione> { new ArticoloDescrizione { RifArticolo = forno, RifLanguage = it, DescrizBreve = "Forno" } };
+                db.Articoli.Add(forno);
+                db.SaveChanges();
+                (articolo, descrizione, lingua) = (forno.Id, forno.Descrizioni[0].Id, it.Id);
+            }
+            var record = new Articolo { Id = articolo, Codice = "F-1", Modello = "Gas", RifBrand_Id = brand,
+                Descrizioni = new List<ArticoloDescrizione> { new ArticoloDescrizione { Id = descrizione, RifArticolo_Id = articolo, RifLanguage_Id = lingua, DescrizBreve = "Forno a gas" } } };
+            using (HttpClient client = TestDatabase.Host())
+                Assert.Equal(HttpStatusCode.Created, client.PostAsync("api/Articolo/" + articolo, new StringContent(JsonConvert.SerializeObject(record), Encoding.UTF8, "application/json")).Result.StatusCode);
+            using (var db = new IQuoteContext())
+            {
+                Assert.Equal("Gas", db.Articoli.Single(a => a.Id == articolo).Modello);
+                Assert.Equal("Forno a gas", db.ArticoliDescrizione.Single(d => d.RifArticolo_Id == articolo).DescrizBreve);
+            }
+        }
+
+        [Fact]
         public void CorrectingANavigationRelinksItsNodesIntoOneChain()
         {
             TestDatabase.Fresh(true);

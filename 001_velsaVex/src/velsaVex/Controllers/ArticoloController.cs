@@ -79,7 +79,7 @@ namespace velsaVex.Controllers {
             try {
                 var accessoriList = record.Accessori;
                 // Child collections are detached before the attach so that marking the article
-                // Modified updates only its own row; each collection is inserted after the first
+                // Modified updates only its own row; each collection is written after the first
                 // save.
                 record.Accessori = null;
 
@@ -139,8 +139,9 @@ namespace velsaVex.Controllers {
                         }
 
                         descrizione.RifArticolo = record;
-                        // Each description is inserted as a new row linked to this article.
-                        db.ArticoliDescrizione.Add (descrizione);
+                        // Each description is linked to this article: one already stored under an
+                        // existing article is updated, any other is inserted as a new row.
+                        db.Entry (descrizione).State = esiste && db.ArticoliDescrizione.Any (w => w.Id == descrizione.Id) ? EntityState.Modified : EntityState.Added;
                     }
                 }
                 record.Descrizioni = descrizioni;
@@ -164,21 +165,21 @@ namespace velsaVex.Controllers {
                                         foreach (var descr in prop.StrValue.Descrizioni) {
                                             // The localized value and its descriptions are
                                             // inserted as new rows together with the property
-                                            // instance.
-                                            db.ValoriLocalizzatiDescrizioni.Add (descr);
+                                            // instance, or updated when already stored.
+                                            db.Entry (descr).State = esiste && db.ValoriLocalizzatiDescrizioni.Any (w => w.Id == descr.Id) ? EntityState.Modified : EntityState.Added;
                                         }
                                     }
 
-                                    db.ValoriLocalizzati.Add (prop.StrValue);
+                                    db.Entry (prop.StrValue).State = esiste && db.ValoriLocalizzati.Any (w => w.Id == prop.StrValue.Id) ? EntityState.Modified : EntityState.Added;
                                 }
 
-                                db.ProprietaIstanzeAllacciamentiArticoli.Add (prop);
+                                db.Entry (prop).State = esiste && db.ProprietaIstanzeAllacciamentiArticoli.Any (w => w.Id == prop.Id) ? EntityState.Modified : EntityState.Added;
                             }
                         }
 
                         // The connection group is inserted under this article along with its
-                        // property instances.
-                        db.AllacciamentoArticolo.Add (gruppo);
+                        // property instances, or updated when already stored.
+                        db.Entry (gruppo).State = esiste && db.AllacciamentoArticolo.Any (w => w.Id == gruppo.Id) ? EntityState.Modified : EntityState.Added;
                     }
                 }
                 record.Allacciamenti = gruppi;
@@ -192,14 +193,14 @@ namespace velsaVex.Controllers {
                         if (prop.StrValue != null) {
                             if (prop.StrValue.Descrizioni != null) {
                                 foreach (var descrizione in prop.StrValue.Descrizioni) {
-                                    db.ValoriLocalizzatiDescrizioni.Add (descrizione);
+                                    db.Entry (descrizione).State = esiste && db.ValoriLocalizzatiDescrizioni.Any (w => w.Id == descrizione.Id) ? EntityState.Modified : EntityState.Added;
                                 }
                             }
 
-                            db.ValoriLocalizzati.Add (prop.StrValue);
+                            db.Entry (prop.StrValue).State = esiste && db.ValoriLocalizzati.Any (w => w.Id == prop.StrValue.Id) ? EntityState.Modified : EntityState.Added;
                         }
 
-                        db.ProprietaIstanzeArticoli.Add (prop);
+                        db.Entry (prop).State = esiste && db.ProprietaIstanzeArticoli.Any (w => w.Id == prop.Id) ? EntityState.Modified : EntityState.Added;
                     }
                 }
                 record.Proprieta = props;
