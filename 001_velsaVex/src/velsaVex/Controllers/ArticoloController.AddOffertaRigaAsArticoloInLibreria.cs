@@ -94,9 +94,6 @@ namespace velsaVex.Controllers
                     // Only connections that are not external become connections of the article.
                     if (allacciamento.InternoEsterno != InternoEsterno.Esterno)
                     {
-                        // This clears the symbol on the quote line's connection entity, which is
-                        // tracked by the same context.
-                        allacciamento.Simbolo = null;
                         AllacciamentoArticolo al = new AllacciamentoArticolo
                         {
                             Id = Guid.NewGuid(),
