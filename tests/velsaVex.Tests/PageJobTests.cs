@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using System.Web.Compilation;
@@ -41,6 +43,11 @@ namespace velsaVex.Tests
             return job();
         }
 
+        public T Call<A, T>(Func<A, T> job, A argument)
+        {
+            return job(argument);
+        }
+
         /// <summary>Creates the database from the shipped schema, as Global.Application_Start does.</summary>
         public void Start(string schema)
         {
@@ -63,13 +70,35 @@ namespace velsaVex.Tests
         /// <summary>GET of a page by user (none: an anonymous visitor), logged in as DIM/Login.aspx lets him in.</summary>
         public PageAnswer GetAs(string page, string query, Guid? user)
         {
-            var output = new StringWriter();
+            return Send(page, query, user, Guid.NewGuid().ToString("N"), null);
+        }
+
+        /// <summary>
+        /// A postback of a page as a browser sends it: the page is got, then posted in the same session with its hidden
+        /// fields and the given fields (each named by the end of its control's name, a button by its own name).
+        /// </summary>
+        public PageAnswer PostBackAs(string page, string query, Guid? user, Dictionary<string, string> fields)
+        {
             string session = Guid.NewGuid().ToString("N");
+            string body = Send(page, query, user, session, null).Body;
+            var form = Regex.Matches(body, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\"").Cast<Match>()
+                .ToDictionary(m => m.Groups[1].Value, m => WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (var field in fields)
+                form[Regex.Match(body, "name=\"([^\"]*" + Regex.Escape(field.Key) + ")\"").Groups[1].Value] = field.Value;
+            return Send(page, query, user, session, string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))));
+        }
+
+        readonly Dictionary<string, SessionStateItemCollection> sessions = new Dictionary<string, SessionStateItemCollection>();
+
+        PageAnswer Send(string page, string query, Guid? user, string session, string form)
+        {
+            var output = new StringWriter();
             // The browser's cookies: its session and, once logged in, the forms ticket DIM/Login.aspx issues.
             string cookies = "ASP.NET_SessionId=" + session + (user != null ? "; " + FormsAuthentication.FormsCookieName + "=" + FormsAuthentication.Encrypt(new FormsAuthenticationTicket("user", false, 120)) : "");
-            var context = new HttpContext(new BrowserRequest(page, query ?? "", output, cookies));
+            var context = new HttpContext(new BrowserRequest(page, query ?? "", output, cookies, form));
             HttpContext.Current = context;
-            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(session, new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+            if (!sessions.ContainsKey(session)) sessions[session] = new SessionStateItemCollection();
+            SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer(session, sessions[session], new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
             if (user != null) LogIn(context.Session, user.Value);
             var answer = new PageAnswer();
             try
@@ -96,15 +125,31 @@ namespace velsaVex.Tests
         class BrowserRequest : SimpleWorkerRequest
         {
             readonly string cookies;
+            readonly byte[] form;
 
-            public BrowserRequest(string page, string query, TextWriter output, string cookies) : base(page, query, output)
+            /// <summary>form: the urlencoded fields of a POST; null for a GET.</summary>
+            public BrowserRequest(string page, string query, TextWriter output, string cookies, string form) : base(page, query, output)
             {
                 this.cookies = cookies;
+                this.form = form == null ? null : System.Text.Encoding.UTF8.GetBytes(form);
             }
+
+            public override string GetHttpVerbName() => form == null ? base.GetHttpVerbName() : "POST";
+
+            public override byte[] GetPreloadedEntityBody() => form;
+
+            public override int GetPreloadedEntityBodyLength() => form?.Length ?? 0;
+
+            public override int GetTotalEntityBodyLength() => form?.Length ?? 0;
+
+            public override bool IsEntireEntityBodyIsPreloaded() => true;
 
             public override string GetKnownRequestHeader(int index)
             {
-                return index == HeaderCookie ? cookies : base.GetKnownRequestHeader(index);
+                if (index == HeaderCookie) return cookies;
+                if (form != null && index == HeaderContentType) return "application/x-www-form-urlencoded";
+                if (form != null && index == HeaderContentLength) return form.Length.ToString();
+                return base.GetKnownRequestHeader(index);
             }
         }
 
@@ -327,6 +372,39 @@ namespace velsaVex.Tests
             Assert.True(answer.Error == null, answer.Error);
             Assert.Equal(200, answer.Status);
             Assert.Contains("<td>" + job + "</td>", answer.Body);
+        }
+
+        /// <summary>A unit set of the installation's tenant; its id.</summary>
+        static Guid StoreTenantUnitSet()
+        {
+            using (var db = new IQuoteContext())
+            {
+                var tenant = db.CurrentTenant ?? db.Tenants.Add(new Tenant { Id = Guid.NewGuid(), Descrizione = IQuoteContext.TENANTIQUOTENAME });
+                var set = new ConfigurazioneUnitaMisura { Id = Guid.NewGuid(), Descrizione = "Metrico", Valore = "<Metrico />", Tenant = tenant };
+                db.ConfigurazioniUnitaMisura.Add(set);
+                db.SaveChanges();
+                return set.Id;
+            }
+        }
+
+        static string[] UnitSetsOfTheTenant(Guid set)
+        {
+            using (var db = new IQuoteContext())
+            {
+                return db.ConfigurazioniUnitaMisura.Where(c => c.Tenant != null).Select(c => c.Id == set ? c.Descrizione + " " + c.Valore : c.Descrizione).ToArray();
+            }
+        }
+
+        [Fact]
+        public void UnitSetsSaveTheNewDescriptionOfTheSetOpenedToEdit()
+        {
+            Guid set = pages.Call(StoreTenantUnitSet);
+            // The edit button (a grid template the page's stand-in markup lacks) fills the hidden id and the description.
+            var answer = pages.PostBackAs("Administration/ConfigurationUM.aspx", null, pages.Admin(),
+                new Dictionary<string, string> { { "IdEditedObject", set.ToString() }, { "TextBoxDescrizione", "Metrico cucina" }, { "ButtonOK", "ButtonOK" } });
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Equal(302, answer.Status);
+            Assert.Equal(new[] { "Metrico cucina <Metrico />" }, pages.Call(UnitSetsOfTheTenant, set));
         }
 
         static Guid StoreCustomerUser()

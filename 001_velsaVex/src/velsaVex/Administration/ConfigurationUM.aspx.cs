@@ -116,6 +116,8 @@ namespace velsaVex.Administration
                     }
                 }
             }
+            // Marks the save as an edit of this set, not a copy left from a cancelled one.
+            Session["IsCopy"] = false.ToString();
         }
 
         protected void Cancel_Click(object sender, EventArgs e)
@@ -191,8 +193,8 @@ namespace velsaVex.Administration
             if (this.IsPageRefresh == true)
                 return;
 
-            // Session["IsCopy"] holds "True" or "False", written by ButtonCopy_Click or
-            // ButtonNew_Click before the popup opens.
+            // Session["IsCopy"] holds "True" or "False", written by ButtonCopy_Click,
+            // ButtonNew_Click or PopupButton_Click before the popup opens.
             bool IsCopy = Session["IsCopy"] != null && bool.Parse(Session["IsCopy"].ToString());
 
             TenantController TenantController = new TenantController();
@@ -200,6 +202,7 @@ namespace velsaVex.Administration
 
             // Estraggo il valore corretto in base che si voglia creare un nuovo valore o modificarne uno esistente
             ConfigurazioneUnitaMisura ValoriUM = null;
+            ConfigurazioneUnitaMisuraController controller = new ConfigurazioneUnitaMisuraController();
 
             if (IsCopy == true)
             {
@@ -208,6 +211,14 @@ namespace velsaVex.Administration
                 ValoriUM = this.ConfigurationsDataSource.Select().Cast<ConfigurazioneUnitaMisura>().Where(w => w.Id == new Guid(IdEditedObject.Value)).FirstOrDefault().Clone();
                 ValoriUM.Tenant = Tenant;
                 ValoriUM.Descrizione = TextBoxDescrizione.Text;
+            }
+            else if (!string.IsNullOrEmpty(IdEditedObject.Value))
+            {
+                // A set opened with the edit button keeps its values; only its description
+                // changes.
+                ValoriUM = controller.FindById(new Guid(IdEditedObject.Value));
+                if (ValoriUM != null)
+                    ValoriUM.Descrizione = TextBoxDescrizione.Text;
             }
             else
             {
@@ -223,14 +234,16 @@ namespace velsaVex.Administration
                 ValoriUM.Valore = DefaultUMConfig;
             }
 
-            // Salvo il nuovo valore
+            // Salvo il nuovo valore, o aggiorno quello modificato
             if (ValoriUM != null)
             {
-                ConfigurazioneUnitaMisuraController controller = new ConfigurazioneUnitaMisuraController();
-                controller.PostConfigurazioneUnitaMisura(Guid.Empty, ValoriUM);
+                if (IsCopy || string.IsNullOrEmpty(IdEditedObject.Value))
+                    controller.PostConfigurazioneUnitaMisura(Guid.Empty, ValoriUM);
+                else
+                    controller.PutConfigurazioneUnitaMisura(ValoriUM.Id, ValoriUM);
             }
 
-            // Reset so the next save defaults to creating from the template.
+            // Reset so the next save is not taken for a copy.
             Session["IsCopy"] = false.ToString();
             // Ricarico la pagina
             Response.Redirect(Request.RawUrl);
