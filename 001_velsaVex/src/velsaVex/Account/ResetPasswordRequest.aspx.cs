@@ -24,10 +24,12 @@ namespace velsaVex.Account
             if (!IsPostBack)
             {
                 string UserNameParam = Request.QueryString["UserName"];
-                string AdminPortalParam = Request.QueryString["AdminPortal"];
                 txtUser.Text = UserNameParam;
-                bool.TryParse(AdminPortalParam, out AdminPortal);
             }
+            // The portal flag is read on every request: the confirm button's postback is a new
+            // page instance, and the form posts back to the link with its query string.
+            string AdminPortalParam = Request.QueryString["AdminPortal"];
+            bool.TryParse(AdminPortalParam, out AdminPortal);
         }
 
         protected void ConfirmPasswordBtn_Click(object sender, EventArgs e)
