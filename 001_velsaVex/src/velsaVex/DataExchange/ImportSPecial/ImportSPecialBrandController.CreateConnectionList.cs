@@ -318,11 +318,12 @@ namespace velsaVex.DataExchange.ImportSPecial
                         if (equals)
                         {
                             // Only changed records get the next version and are queued, so
-                            // unchanged ones stay out of the exchange list and out of AllArticoli.
+                            // unchanged ones stay out of the exchange list. Both go back to the
+                            // caller's AllArticoli, so neither is taken for a removed connection.
                             localAllArt.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             de.AllacciamentoArticolo.Lista.Add(localAllArt);
-                            allArt = localAllArt;
                         }
+                        allArt = localAllArt;
                     }
                 }
                 // Missing offsets are written as 0. z uses the current culture's number format.
@@ -426,8 +427,8 @@ namespace velsaVex.DataExchange.ImportSPecial
                         {
                             allart.LastUpdateVersion = brand.LastUpdateVersion + 1;
                             de.AllacciamentoArticolo.Lista.Add(allart);
-                            allArt = allart;
                         }
+                        allArt = allart;
                     }
                 }
             }
