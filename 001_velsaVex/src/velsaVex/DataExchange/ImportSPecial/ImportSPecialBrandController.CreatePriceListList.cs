@@ -92,7 +92,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                     {
                         lis = new Listino { Id = Guid.NewGuid() };
                         lis.Albero = testata;
-                        lis.Albero_Id = testata.Id;
+                        lis.Albero_Id = testata?.Id;
                         lis.Descrizione = nomeListino;
                         lis.RifIdBrand = brand;
                         lis.RifIdBrand_Id = brand.Id;
@@ -112,7 +112,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                         // Each |= records whether a field differs before it is overwritten.
                         // Dataupdate and Status are refreshed without setting the flag, so on
                         // their own they never cause the list to be written out.
-                        isUpdateListino |= (lis.Albero_Id != testata.Id); lis.Albero = testata; lis.Albero_Id = testata.Id;
+                        isUpdateListino |= (lis.Albero_Id != testata?.Id); lis.Albero = testata; lis.Albero_Id = testata?.Id;
                         isUpdateListino |= (lis.TipoListino != TipoListino.Prezzo); lis.TipoListino = TipoListino.Prezzo;
                         lis.RifIdBrand = brand;
                         lis.RifIdBrand_Id = brand.Id;
