@@ -142,6 +142,63 @@ namespace velsaVex.Tests
             Assert.Single(files);
         }
 
+        [Fact]
+        public void SpecialPriceListOfABrandWithoutTreeIsWrittenWithoutOne()
+        {
+            Directory.CreateDirectory(Path.Combine(TestDatabase.Fresh(true), "Db", "SPECIAL"));
+            Guid brand;
+            using (var db = new IQuoteContext())
+            {
+                var b = new Brand { Descrizione = "SPECIAL", LastUpdateVersion = 3 };
+                db.Valute.Add(new Valuta { Sigla = "EUR", Descrizione = "Euro" });
+                db.Articoli.Add(new Articolo { Codice = "A1", Type = TipoArticolo.Articolo, RifBrand = b, Status = Stato.Attivo });
+                db.SaveChanges();
+                brand = b.Id;
+            }
+
+            var (exchange, files) = ImportSpecialPrices(brand);
+
+            Listino listino = Assert.Single(exchange.Listino.Lista);
+            Assert.Equal("L1", listino.Descrizione);
+            Assert.Null(listino.Albero_Id);
+            Assert.Equal(10, Assert.Single(exchange.PrezzoListino.Lista).Prezzo);
+            Assert.Single(files);
+        }
+
+        #endregion
+
+        #region Special brand connections
+
+        [Fact]
+        public void SpecialConnectionThatDidNotChangeIsKept()
+        {
+            TestDatabase.Fresh(true);
+            Guid brand;
+            using (var db = new IQuoteContext())
+            {
+                var b = new Brand { Descrizione = "SPECIAL", LastUpdateVersion = 3 };
+                var tipo = new TipoAllacciamento { Codice = "GAS" };
+                db.ProprietaTipiAllacciamenti.Add(new ProprietaTipoAllacciamento { TipoAllacciamento = tipo, Proprieta = new Proprieta { InternalName = "HEIGHT" } });
+                db.AllacciamentoArticolo.Add(new AllacciamentoArticolo { Allacciamento = new Allacciamento { Codice = "GAS", Type = tipo },
+                    Articolo = new Articolo { Codice = "A1", Filedwg = "A1.dwg", Type = TipoArticolo.Articolo, RifBrand = b, Status = Stato.Attivo },
+                    DeltaX = 10, DeltaY = 20, Stato = Stato.Attivo });
+                db.SaveChanges();
+                brand = b.Id;
+            }
+            var products = new DataTable();
+            foreach (string column in new[] { "Code", "Gas_X", "Gas_Y", "Gas_Height" })
+                products.Columns.Add(column, typeof(string));
+            products.Rows.Add("A1", "10", "20", "90");
+
+            using (var db = new IQuoteContext())
+            {
+                var controller = new ImportSPecialBrandController { de = new DataExchange.DataExchange(DataExchange.DataExchangeType.Article) };
+                Assert.Equal(0, controller.CreateConnectionList(products, null, db, db.Brands.Find(brand), null));
+                // Same offsets, no stored property changed: nothing to send, and above all no deletion.
+                Assert.Empty(controller.de.AllacciamentoArticolo.Lista);
+            }
+        }
+
         #endregion
     }
 }
