@@ -99,7 +99,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                         lis.TipoListino = TipoListino.Prezzo;
                         lis.DataValidita = null;
                         lis.Valuta = valuta;
-                        lis.Valuta_Id = valuta.Id;
+                        lis.Valuta_Id = valuta?.Id;
                         lis.Dataupdate = DateTime.UtcNow;
                         lis.Status = Stato.Attivo;
                         lis.LastUpdateVersion = brand.LastUpdateVersion;
@@ -117,8 +117,8 @@ namespace velsaVex.DataExchange.ImportSPecial
                         lis.RifIdBrand = brand;
                         lis.RifIdBrand_Id = brand.Id;
                         isUpdateListino |= (lis.DataValidita != null); lis.DataValidita = null;
-                        isUpdateListino |= (lis.Valuta_Id != valuta.Id); lis.Valuta = valuta;
-                        lis.Valuta_Id = valuta.Id;
+                        isUpdateListino |= (lis.Valuta_Id != valuta?.Id); lis.Valuta = valuta;
+                        lis.Valuta_Id = valuta?.Id;
                         lis.Dataupdate = DateTime.UtcNow;
                         lis.Status = Stato.Attivo;
 
