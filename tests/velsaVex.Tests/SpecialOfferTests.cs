@@ -143,14 +143,13 @@ namespace velsaVex.Tests
         }
 
         [Fact]
-        public void SpecialPriceListOfABrandWithoutTreeIsWrittenWithoutOne()
+        public void SpecialPriceListOfABrandWithoutTreeOrStoredCurrencyIsWrittenWithoutThem()
         {
             Directory.CreateDirectory(Path.Combine(TestDatabase.Fresh(true), "Db", "SPECIAL"));
             Guid brand;
             using (var db = new IQuoteContext())
             {
                 var b = new Brand { Descrizione = "SPECIAL", LastUpdateVersion = 3 };
-                db.Valute.Add(new Valuta { Sigla = "EUR", Descrizione = "Euro" });
                 db.Articoli.Add(new Articolo { Codice = "A1", Type = TipoArticolo.Articolo, RifBrand = b, Status = Stato.Attivo });
                 db.SaveChanges();
                 brand = b.Id;
@@ -161,6 +160,7 @@ namespace velsaVex.Tests
             Listino listino = Assert.Single(exchange.Listino.Lista);
             Assert.Equal("L1", listino.Descrizione);
             Assert.Null(listino.Albero_Id);
+            Assert.Null(listino.Valuta_Id);
             Assert.Equal(10, Assert.Single(exchange.PrezzoListino.Lista).Prezzo);
             Assert.Single(files);
         }
