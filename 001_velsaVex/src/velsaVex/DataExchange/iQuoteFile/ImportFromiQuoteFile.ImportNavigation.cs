@@ -338,7 +338,8 @@ namespace velsaVex.DataExchange.iQuoteFile
                                             {
                                                 // An explicit next id must name a row kept in the
                                                 // first pass. If it names nothing, the failure is
-                                                // counted.
+                                                // counted and the row is taken back out of the
+                                                // exchange, with its section article.
                                                 theNavigation.Next_Id = items.Where(x => navigazioneNextSupplier.Equals(x.IdSupplier, StringComparison.OrdinalIgnoreCase)).FirstOrDefault()?.Id;
                                                 if (theNavigation.Next_Id == null)
                                                 {
@@ -355,6 +356,8 @@ namespace velsaVex.DataExchange.iQuoteFile
                                                         ErrorMessage = temp1
                                                     }.writeData();
                                                     theNavigation.Id = Guid.Empty;
+                                                    CurrentExchange.Navigazione.Lista.Remove(theNavigation);
+                                                    CurrentExchange.Articolo.Lista.Remove(theNavigation.Articolo);
                                                     outvalue++;
                                                 }
                                             }
