@@ -195,5 +195,25 @@ namespace velsaVex.Tests
             using (var db = new IQuoteContext())
                 Assert.Equal(new[] { "F-1" }, db.Articoli.Where(a => a.RifBrand_Id == brand.Id).Select(a => a.Codice).ToArray());
         }
+
+        [Fact]
+        public void IQuoteFileNavigationWithAMissingNextLeavesTheRowOutOfTheExchange()
+        {
+            FreshDatabase();
+            Brand brand = AddBrand("FORNI");
+            // The navigation sheet of an iQuote file: section N1 names a next section that the sheet lacks.
+            var sheet = new System.Data.DataTable();
+            foreach (string column in new[] { "Navigation code", "Parent Navigation", "Next Navigation", "Item code" })
+                sheet.Columns.Add(column, typeof(string));
+            sheet.Columns.Add("Order", typeof(int));
+            sheet.Rows.Add("N1", null, "N9", null, 1);
+            var importer = new velsaVex.DataExchange.iQuoteFile.ImportFromiQuoteFile { de = new velsaVex.DataExchange.DataExchange(DataExchangeType.Navigation) { Brand = brand } };
+
+            using (var db = new IQuoteContext())
+                Assert.NotEqual(0, importer.ImportNavigation(sheet, brand, db, null));
+
+            Assert.Empty(importer.de.Navigazione.Lista);
+            Assert.Empty(importer.de.Articolo.Lista);
+        }
     }
 }
