@@ -858,7 +858,7 @@ namespace velsaVex.DataExchange.QuaneTo
             {
                 warnings++;
             }
-            return 0;
+            return warnings > 0 ? 2 : warnings;
         }
 
         internal int CreateConnectionList(DataSet dataSet, IQuoteContext db, Guid? ThreadID)
