@@ -398,5 +398,30 @@ namespace velsaVex.Tests
         }
 
         #endregion
+
+        #region QuaneTo (ImportAliDataController)
+
+        [Fact]
+        public void QuaneToAccessoryRowThatFailsIsReported()
+        {
+            Brand brand = FreshBrand("QUANETO");
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(new Articolo { Id = Guid.NewGuid(), Codice = "Q-1", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo });
+                db.SaveChanges();
+            }
+            // Q-1's accessories are named in a table that the workbook lacks.
+            var data = new DataSet();
+            DataTable accessories = data.Tables.Add("ACCESSORI");
+            accessories.Columns.Add("Accessori", typeof(string));
+            accessories.Columns.Add("Codice", typeof(string));
+            accessories.Rows.Add("MANCANTE\\Forni", "Q-1");
+            var controller = new velsaVex.DataExchange.QuaneTo.ImportAliDataController { de = new DataExchange.DataExchange(DataExchangeType.Article) { Brand = brand } };
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(2, controller.CreateAccessoriesList(data, db));
+        }
+
+        #endregion
     }
 }
