@@ -151,9 +151,9 @@ namespace velsaVex.DataExchange
         /// <returns></returns>
         private bool ValidaCopiaCompCommon(FileAggiornamento file, List<ApplicazioniDisponibili> applicazioniAbilitate, TipoSoftware tipoSoftware)
         {
-            // The default is true, so a file that matches no enabled application keeps its
-            // selection, as do software types other than CAD and Revit.
-            var selected = true;
+            // A CAD or Revit file starts deselected and is kept only when it matches an enabled
+            // application. Software types other than CAD and Revit keep their selection.
+            var selected = tipoSoftware != TipoSoftware.Cad_App && tipoSoftware != TipoSoftware.Cad_OEM && tipoSoftware != TipoSoftware.Revit;
             var versione = "";
             foreach (var item in applicazioniAbilitate.Where(c => c.Selected))
             {
