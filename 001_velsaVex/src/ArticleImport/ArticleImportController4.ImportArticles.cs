@@ -124,6 +124,9 @@ namespace ArticleImport
                     .ToDictionary(g => g.Key, g => g.ToList());
 
                 bool hasFileRfaColumn = table.Columns.Contains(StringTable.GetParameterName(1036741));
+                // The packing volume has its own column; a sheet without it (validation does not
+                // require it) keeps the volume as the packing volume.
+                int packingVolumeColumn = table.Columns.Contains(StringTable.GetParameterName(970461)) ? 970461 : 970292;
 
                 // Blocks that are not deleted are loaded once for the whole brand and indexed by
                 // article id, so each row needs no query of its own. The two conditions together
@@ -218,9 +221,7 @@ namespace ArticleImport
                             articolo.ProfonditaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970382)));
                             articolo.AltezzaImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970407)));
                             articolo.PesoImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970434)));
-                            // The packing volume reads the same column as the volume, so both
-                            // always hold the same value.
-                            articolo.VolumeImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
+                            articolo.VolumeImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(packingVolumeColumn)));
 
                             // CodPnc keeps at most 25 characters. Null or empty input is stored
                             // unchanged.
@@ -374,8 +375,8 @@ namespace ArticleImport
                             changed = changed || articolo.PesoImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970434)));
                             articolo.PesoImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970434)));
 
-                            changed = changed || articolo.VolumeImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
-                            articolo.VolumeImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(970292)));
+                            changed = changed || articolo.VolumeImballo != ParseDouble(row.Field<string>(StringTable.GetParameterName(packingVolumeColumn)));
+                            articolo.VolumeImballo = ParseDouble(row.Field<string>(StringTable.GetParameterName(packingVolumeColumn)));
 
                             string codPnc = string.IsNullOrEmpty(row.Field<string>(StringTable.GetParameterName(1036787))) || row.Field<string>(StringTable.GetParameterName(1036787)).Length <= 25
                                 ? row.Field<string>(StringTable.GetParameterName(1036787))
