@@ -96,6 +96,21 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void ArticleImportStoresThePackingVolumeOfItsOwnColumn()
+        {
+            Brand brand = FreshBrand("MarcaImballo");
+            DataTable sheet = ArticlesSheet("V1");
+            sheet.Columns.Add(T(970461), typeof(string));
+            sheet.Rows[0][T(970461)] = "25";
+
+            Assert.Equal(0, ImportArticles(brand, sheet));
+
+            Articolo article = StoredArticles(brand.Id).Single();
+            Assert.Equal(10, article.Volume);
+            Assert.Equal(25, article.VolumeImballo);
+        }
+
+        [Fact]
         public void ArticleImportSkipsARowWithoutItsCodeAndKeepsTheOthers()
         {
             Brand brand = FreshBrand("MarcaSenzaCodice");
