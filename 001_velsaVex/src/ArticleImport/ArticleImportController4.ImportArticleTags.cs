@@ -119,7 +119,7 @@ namespace ArticleImport
                                                     if (azzeraLista.ContainsKey(tg))
                                                     {
                                                         var joinTag = CurrentExchange.Informazione.Lista.FirstOrDefault(x => x.Id == azzeraLista[tg]);
-                                                        var at = Lol.FirstOrDefault(x => x.InformazioneTag_Id == joinTag.Id);
+                                                        var at = Lol.FirstOrDefault(x => x.InformazioneTag_Id == azzeraLista[tg]);
                                                         if (at == null && joinTag != null)
                                                         {
 
