@@ -133,12 +133,13 @@ namespace ArticleImport
                                                                 LastUpdateVersion = brand.LastUpdateVersion + 1,
                                                                 Id = Guid.NewGuid(),
                                                             };
-                                                            // checkTag holds only the tags added in this row;
-                                                            // the deletion pass below reads it.
-                                                            checkTag.Add(tg);
                                                             CurrentExchange.ArticoloTag.Lista.Add(at);
 
                                                         }
+                                                        // checkTag holds the tags this row links, new or
+                                                        // stored; the deletion pass below reads it.
+                                                        if (at != null)
+                                                            checkTag.Add(tg);
                                                     }
 
                                        
@@ -146,7 +147,7 @@ namespace ArticleImport
 
                                            foreach (var idTag in Lol)
                                             {
-                                                var fnTag = azzeraLista.FirstOrDefault(x => x.Value == idTag.Articolo_Id);
+                                                var fnTag = azzeraLista.FirstOrDefault(x => x.Value == idTag.InformazioneTag_Id);
                                                 if (!fnTag.Equals(default(KeyValuePair<string, Guid>)) )
                                                 {
                                                 if (!checkTag.Contains(fnTag.Key))
