@@ -136,6 +136,14 @@ namespace ArticleImport
                                                             CurrentExchange.ArticoloTag.Lista.Add(at);
 
                                                         }
+                                                        else if (at != null && at.Status == Stato.Cancellato)
+                                                        {
+                                                            // A stored link whose tag is listed again is made
+                                                            // active with the next version.
+                                                            at.Status = Stato.Attivo;
+                                                            at.LastUpdateVersion = brand.LastUpdateVersion + 1;
+                                                            CurrentExchange.ArticoloTag.Lista.Add(at);
+                                                        }
                                                         // checkTag holds the tags this row links, new or
                                                         // stored; the deletion pass below reads it.
                                                         if (at != null)
