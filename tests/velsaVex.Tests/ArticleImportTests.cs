@@ -136,6 +136,51 @@ namespace velsaVex.Tests
         }
 
         /// <summary>
+        /// The tag step of the same import (ArticleImportController4.ImportArticleTags), with the
+        /// tag list file on IQuoteContext.Disk and, as in ProcessBrandExchange2, no tags loaded into
+        /// the exchange: a stored link whose tag the row no longer lists is marked deleted, one it
+        /// lists again is made active, one it still lists is left as it is.
+        /// </summary>
+        [Fact]
+        public void TagImportKeepsTheListedLinksAndMarksTheOthersDeleted()
+        {
+            Brand brand = FreshBrand("MarcaTag");
+            Guid article = StoreArticles(brand, "G1")[0];
+            Guid[] tags = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+            var links = new[] { Stato.Attivo, Stato.Attivo, Stato.Cancellato }.Select((s, i) =>
+                new ArticoloTag { Id = Guid.NewGuid(), Articolo_Id = article, InformazioneTag_Id = tags[i], Status = s, LastUpdateVersion = 0 }).ToArray();
+            using (var db = new IQuoteContext())
+            {
+                db.ArticoliTag.AddRange(links);
+                db.SaveChanges();
+            }
+            string disk = IQuoteContext.Disk;
+            IQuoteContext.Disk = Path.Combine(IQuoteContext.LibPath, "Disco");
+            try
+            {
+                Directory.CreateDirectory(IQuoteContext.Disk + ":\\Temp");
+                File.WriteAllLines(IQuoteContext.Disk + DataExchangeTag.FILE_TO_USE,
+                    tags.Select((t, i) => string.Join(";", t, "", "", "T" + i, "", "Tag", "", "", "", "", "", "", "0")));
+                var table = new DataTable("Articoli");
+                table.Columns.Add("Articolo", typeof(string));
+                table.Columns.Add(DataExchangeTag.ART_TAG, typeof(string));
+                table.Rows.Add("G1", "tag-t0-0;tag-t2-0");
+
+                var exchange = new DataExchange.DataExchange(DataExchangeType.Article);
+                using (var db = new IQuoteContext())
+                    Assert.Equal(0, new ArticleImportController4 { de = exchange }.ImportArticleTags(table, db, brand, null));
+
+                Assert.DoesNotContain(exchange.ArticoloTag.Lista, l => l.Id == links[0].Id);
+                Assert.Equal(Stato.Cancellato, exchange.ArticoloTag.Lista.Single(l => l.Id == links[1].Id).Status);
+                Assert.Equal(Stato.Attivo, exchange.ArticoloTag.Lista.Single(l => l.Id == links[2].Id).Status);
+            }
+            finally
+            {
+                IQuoteContext.Disk = disk;
+            }
+        }
+
+        /// <summary>
         /// The models step of the brand import (AccessoryLinkImportController.ImportArticles2): an
         /// article marked deleted that is back in the sheet with a new model is queued active with
         /// that model.
