@@ -217,12 +217,12 @@ namespace iQuoteReport.Structure
                     // the whole XML.
                     HasCatalogueIndex = !xml.Contains("HasCatalogueIndex") || readObj.HasCatalogueIndex;
                     HasIntroductiveSheet = !xml.Contains("HasIntroductiveSheet") || readObj.HasIntroductiveSheet;// nuovo parametro
-                    // This line and the next three have no presence check, so a missing member
-                    // reads as false.
-                    HasExistingItems = readObj.HasExistingItems;
+                    // The same check for the flags whose default is true. UseUpperCaseDesc has no
+                    // presence check, so a missing member reads as false, its default.
+                    HasExistingItems = !xml.Contains("HasExistingItems") || readObj.HasExistingItems;
                     UseUpperCaseDesc = readObj.UseUpperCaseDesc; // nuovo parametro
-                    SearchPDFInDefaultLanguage = readObj.SearchPDFInDefaultLanguage; //nuovo parametro
-                    HasGroupTechnics = readObj.HasGroupTechnics; //nuovo parametro
+                    SearchPDFInDefaultLanguage = !xml.Contains("SearchPDFInDefaultLanguage") || readObj.SearchPDFInDefaultLanguage; //nuovo parametro
+                    HasGroupTechnics = !xml.Contains("HasGroupTechnics") || readObj.HasGroupTechnics; //nuovo parametro
                     // When the member is absent, this falls back to the enum's zero value, not to
                     // the value read.
                     OfferCodeField = xml.Contains("OfferCodeField") ? readObj.OfferCodeField : 0;//nuovo parametro - default Codice
