@@ -121,6 +121,19 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void CatalogueSettingsSavedBeforeTheNewFlagsKeepThemOn()
+        {
+            // Stored before the existing-items, default-language PDF and grouped-technics flags existed.
+            string xml = Regex.Replace(new RptCatalogoSettings().WriteXmlDb(), @"\s*<(HasExistingItems|SearchPDFInDefaultLanguage|HasGroupTechnics)>\w+</\1>", "");
+
+            var settings = new PreferenzeReportTemp(Preferences(TipoReport.Catalogo, xml), TipoReport.Catalogo).SettingsCatalogo;
+
+            Assert.True(settings.HasExistingItems);
+            Assert.True(settings.SearchPDFInDefaultLanguage);
+            Assert.True(settings.HasGroupTechnics);
+        }
+
+        [Fact]
         public void OfferNumberCanJoinTheCodeRevisionAndCrmId()
         {
             var offer = OfferWithTwoRows();
