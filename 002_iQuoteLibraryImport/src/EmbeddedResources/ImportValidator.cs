@@ -150,7 +150,7 @@ namespace EmbeddedResources {
                   }
               }
           }
-        if (context.Exchange.ArticoloDescrizione != null)
+        if (context.Exchange.ArticoloDescrizione?.Lista != null)
           {
             if (context.Exchange.ArticoloDescrizione.Lista.Count > 0)
               {
