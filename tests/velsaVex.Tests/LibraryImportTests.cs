@@ -210,6 +210,15 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void ADescriptionSectionWithoutItsListIsSkipped()
+        {
+            var exchange = Exchange(new Articolo { Codice = "A1", Type = TipoArticolo.Articolo });
+            exchange.ArticoloDescrizione.Lista = null;
+
+            Assert.True(ImportValidator.ValidateExchangeContents(exchange, Path.Combine(folder, "import.log")));
+        }
+
+        [Fact]
         public void ConnectionListsAreMappedOntoTheirTypesAndProperties()
         {
             var tipoId = Guid.NewGuid();
