@@ -149,13 +149,13 @@ namespace iQuoteLibraryImport
         #region Metodi di Ricerca Valori
         
         /// <summary>
-        /// Languages stores Id as text, so the numeric id is compared through its string form. The
-        /// stored Id must still be a valid Guid, or Guid.Parse throws, because that call is outside
-        /// any catch.
+        /// The numeric id is ProQuote's language id (IdLinguaPq); Id is the language's Guid as
+        /// text. The stored Id must be a valid Guid, or Guid.Parse throws, because that call is
+        /// outside any catch.
         /// </summary>
         private Lingua FindLingua(long IdLingua)
         {
-            var lingua = this.Languages.Lingua.FirstOrDefault(i => i.Id == IdLingua.ToString());
+            var lingua = this.Languages.Lingua.FirstOrDefault(i => i.IdLinguaPq == IdLingua);
             if (lingua != null)
                 return new Lingua()
                 {
