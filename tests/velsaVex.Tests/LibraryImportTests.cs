@@ -218,6 +218,23 @@ namespace velsaVex.Tests
             Assert.True(ImportValidator.ValidateExchangeContents(exchange, Path.Combine(folder, "import.log")));
         }
 
+        /// <summary>The ProQuote language id of a description or tree row finds its language in the list (needs a display, as the form does).</summary>
+        [Fact]
+        public void ALanguageIsFoundByItsProQuoteId()
+        {
+            var id = Guid.NewGuid();
+            using (var form = new frmiQuoteLibraryImport())
+            {
+                var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+                typeof(frmiQuoteLibraryImport).GetField("Languages", flags).SetValue(form,
+                    new LingueList { Lingua = new[] { new LingueListLingua { Id = id.ToString(), DescrizioneBreve = "EN", Lcid = 1033, IdLinguaPq = 2 } } });
+
+                var lingua = (Lingua)typeof(frmiQuoteLibraryImport).GetMethod("FindLingua", flags).Invoke(form, new object[] { 2L });
+
+                Assert.Equal(id, lingua.Id);
+            }
+        }
+
         [Fact]
         public void ConnectionListsAreMappedOntoTheirTypesAndProperties()
         {
