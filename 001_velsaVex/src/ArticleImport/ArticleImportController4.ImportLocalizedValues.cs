@@ -145,7 +145,7 @@ namespace ArticleImport
                 }
                 catch (Exception e)
                 {
-                    break;
+                    throw;
                 }
             }
             aSqlCommand.Dispose();
@@ -164,7 +164,7 @@ namespace ArticleImport
                 }
                 catch (Exception e)
                 {
-                    break;
+                    throw;
                 }
             }
             aSqlCommand.Dispose();
