@@ -65,7 +65,7 @@ namespace velsaVex.Controllers
                     }
                     // Rows without an article get no price list and fall to the plain rate
                     // division below.
-                    var matchingPriceList = item.RifArticolo != null ? Listini.Where(p => p.Id == item.RifIdOfferta.Listini.FirstOrDefault(o => o.Id == p.Id).Id).FirstOrDefault() : null;
+                    var matchingPriceList = item.RifArticolo != null ? Listini.Where(p => item.RifIdOfferta.Listini.Any(o => o.Id == p.Id)).FirstOrDefault() : null;
                     if (matchingPriceList != null) {
                         // Before any price is read, both the sale and the cost currency of the
                         // matched list are converted against the tenant's rates.
