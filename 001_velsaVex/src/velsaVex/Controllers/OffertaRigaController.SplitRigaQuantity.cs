@@ -138,12 +138,13 @@ namespace velsaVex.Controllers
                                     {
                                         var firstCollection = collection.FirstOrDefault();
 
-                                        // The first element is taken off the list. The rest become
-                                        // the copy's children, sorted by DescrizioneEstesa. This
-                                        // is the same order the original's children get below,
-                                        // which the index pairing of CAD handles relies on.
+                                        // The first element is taken off the list. The rest that
+                                        // are not Cancellato become the copy's children, sorted by
+                                        // DescrizioneEstesa. This is the same choice and order the
+                                        // original's children get below, which the index pairing
+                                        // of CAD handles relies on.
                                         collection.RemoveAt(0);
-                                        firstCollection.Childrens = collection.OrderBy(d => d.DescrizioneEstesa).ToList<OffertaRiga>();
+                                        firstCollection.Childrens = collection.Where(d => d.Status != Stato.Cancellato).OrderBy(d => d.DescrizioneEstesa).ToList<OffertaRiga>();
 
                                         if (firstCollection.Childrens != null)
                                         {
@@ -211,7 +212,7 @@ namespace velsaVex.Controllers
                                             var firstCollection = collection.FirstOrDefault();
 
                                             collection.RemoveAt(0);
-                                            firstCollection.Childrens = collection.OrderBy(d => d.DescrizioneEstesa).ToList<OffertaRiga>();
+                                            firstCollection.Childrens = collection.Where(d => d.Status != Stato.Cancellato).OrderBy(d => d.DescrizioneEstesa).ToList<OffertaRiga>();
 
                                             if (firstCollection.Childrens != null)
                                             {
@@ -272,10 +273,10 @@ namespace velsaVex.Controllers
 
                     // The original's CAD handles, connections and children are reloaded together
                     // with their related data. They are needed here to hand handles over to the
-                    // copies. This child query does not filter out Cancellato rows.
+                    // copies. Cancellato children are left out, as they are from the copies'.
                     offertaRigaDaAggiornare.CadHandles = db.CadHandlesRigaOfferta.Where(d => d.RigaOfferta != null && d.RigaOfferta.Id == offertaRigaDaAggiornare.Id).ToList();
                     offertaRigaDaAggiornare.Allacciamenti = db.AllacciamentiRigheOfferte.Where(d => d.RigaOfferta != null && d.RigaOfferta.Id == offertaRigaDaAggiornare.Id).Include(d => d.CadHandles).Include(d => d.Allacciamento).ToList();
-                    offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id).Include(d => d.CadHandles).Include(d => d.Allacciamenti.Select(d1 => d1.CadHandles)).Include(d => d.Allacciamenti.Select(d1 => d1.Allacciamento)).ToList();
+                    offertaRigaDaAggiornare.Childrens = db.OfferteRighe.Where(d => d.Parent != null && d.Parent.Id == offertaRigaDaAggiornare.Id && d.Status != Stato.Cancellato).Include(d => d.CadHandles).Include(d => d.Allacciamenti.Select(d1 => d1.CadHandles)).Include(d => d.Allacciamenti.Select(d1 => d1.Allacciamento)).ToList();
 
                     if (offertaRigaDaAggiornare.Childrens != null)
                     {
