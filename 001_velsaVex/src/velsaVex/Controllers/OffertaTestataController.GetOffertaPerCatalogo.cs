@@ -39,14 +39,13 @@ namespace velsaVex.Controllers
                         Listino id_ = db.OfferteRighe.Include(r => r.RifIdListino).AsNoTracking().FirstOrDefault(r => r.Id == orT_id.Id)?.RifIdListino;
                         Listino id_Costo_ = db.OfferteRighe.Include(r => r.RifIdListinoCosto).AsNoTracking().FirstOrDefault(r => r.Id == orT_id.Id)?.RifIdListinoCosto;
 
-                        or.RifLinguaDescrizioneBreve = db.OfferteRighe.Include(r => r.RifLinguaDescrizioneBreve).FirstOrDefault(r => r.Id == orT_id.Id)?.RifLinguaDescrizioneBreve;
-                        or.RifLinguaDescrizioneBreve_Id = or.RifLinguaDescrizioneBreve?.Id;
-                        or.RifLinguaDescrizioneCompleta = db.OfferteRighe.Include(r => r.RifLinguaDescrizioneCompleta).FirstOrDefault(r => r.Id == orT_id.Id)?.RifLinguaDescrizioneCompleta;
-                        or.RifLinguaDescrizioneCompleta_Id = or.RifLinguaDescrizioneCompleta?.Id;
-
                         // Lines that GetRiga cannot return are left out of the result.
                         if (or != null)
                         {
+                            or.RifLinguaDescrizioneBreve = db.OfferteRighe.Include(r => r.RifLinguaDescrizioneBreve).FirstOrDefault(r => r.Id == orT_id.Id)?.RifLinguaDescrizioneBreve;
+                            or.RifLinguaDescrizioneBreve_Id = or.RifLinguaDescrizioneBreve?.Id;
+                            or.RifLinguaDescrizioneCompleta = db.OfferteRighe.Include(r => r.RifLinguaDescrizioneCompleta).FirstOrDefault(r => r.Id == orT_id.Id)?.RifLinguaDescrizioneCompleta;
+                            or.RifLinguaDescrizioneCompleta_Id = or.RifLinguaDescrizioneCompleta?.Id;
                             or.RifIdListino = id_;
                             or.RifIdListino_Id = or.RifIdListino?.Id;
                             or.RifIdListinoCosto = id_Costo_;
