@@ -175,6 +175,21 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void GetOffertaPerCatalogoLeavesOutALineThatIsNotFound()
+        {
+            Guid userId = TestDatabase.FreshWithUserMario();
+            Guid id;
+            using (HttpClient client = Host())
+                id = NuovaOfferta(client, userId);
+            using (var controller = new OffertaTestataController(new IQuoteContext()))
+            {
+                OffertaTestata offerta = controller.GetOffertaPerCatalogo(new OffertaTestata { Id = id, Righe = new System.Collections.Generic.List<OffertaRiga> { RigaSenzaCostruttore() } });
+                Assert.Equal(id, offerta?.Id);
+                Assert.Empty(offerta.Righe);
+            }
+        }
+
+        [Fact]
         public void GetLastModifiedDatesAnswersEveryIdAskedFor()
         {
             Guid userId = TestDatabase.FreshWithUserMario();
