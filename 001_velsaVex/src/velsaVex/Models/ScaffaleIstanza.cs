@@ -27,7 +27,7 @@ namespace velsaVex.Models
 		/// Sorts Elementi along the Next chain. The one element without Next goes last, and each
 		/// pass puts the element that points at the current one in front of it. For A→B→C with
 		/// C.Next null, the result is [A, B, C]. Items are removed from the old list as they are
-		/// placed.
+		/// placed. When no element or several have no Next, Elementi stays as it is.
 		/// </summary>
 		public void OrdinaElementiPerNext()
 		{
@@ -51,10 +51,9 @@ namespace velsaVex.Models
                 
                     Elementi.Remove(appoPrev);
                 };
+
+                Elementi = list;
             }
-
-
-            Elementi = list;
 		}
 
         /// <summary>
