@@ -190,6 +190,23 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void AShelfInstanceWhoseElementsAreNotChainedKeepsThemAll()
+        {
+            TestDatabase.FreshWithUserMario();
+            var scaffale = new ScaffaleIstanza { Elementi = new System.Collections.Generic.List<ScaffaleIstanzaDettaglio> { new ScaffaleIstanzaDettaglio { CodiceScaffale = "S1" }, new ScaffaleIstanzaDettaglio { CodiceScaffale = "S2" } } };
+            using (var db = new IQuoteContext())
+            {
+                db.ScaffaliIstanze.Add(scaffale);
+                db.SaveChanges();
+            }
+            using (HttpClient client = Host())
+            {
+                JObject letto = JObject.Parse(client.GetAsync($"api/ScaffaleIstanza/RetrieveScaffaleIstanzaById/{scaffale.Id}").Result.Content.ReadAsStringAsync().Result);
+                Assert.Equal(new[] { "S1", "S2" }, letto["Elementi"].Select(e => (string)e["CodiceScaffale"]).OrderBy(c => c));
+            }
+        }
+
+        [Fact]
         public void GetLastModifiedDatesAnswersEveryIdAskedFor()
         {
             Guid userId = TestDatabase.FreshWithUserMario();
