@@ -373,6 +373,8 @@ namespace velsaVex.DataExchange.ImportSPecial
                 }
                 else
                 {
+                    // The Sollelio column is the prefix itself, e.g. "Gas" reads "Gas_Height".
+                    colonnaErrori = colonna;
                     IQTipo = GetTipoFromString(colonnaErrori);
                     if ((string.IsNullOrEmpty(IQTipo)))
                     {
