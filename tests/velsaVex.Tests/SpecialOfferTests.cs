@@ -199,6 +199,37 @@ namespace velsaVex.Tests
             }
         }
 
+        [Fact]
+        public void SollelioGasConnectionIsImported()
+        {
+            TestDatabase.Fresh(true);
+            Guid brand;
+            using (var db = new IQuoteContext())
+            {
+                var b = new Brand { Descrizione = "Sollelio", LastUpdateVersion = 3 };
+                var tipo = new TipoAllacciamento { Codice = "GAS" };
+                db.ProprietaTipiAllacciamenti.Add(new ProprietaTipoAllacciamento { TipoAllacciamento = tipo, Proprieta = new Proprieta { InternalName = "HEIGHT" } });
+                db.Allacciamenti.Add(new Allacciamento { Codice = "GAS", Type = tipo });
+                db.Articoli.Add(new Articolo { Codice = "A1", Filedwg = "A1.dwg", Type = TipoArticolo.Articolo, RifBrand = b, Status = Stato.Attivo });
+                db.SaveChanges();
+                brand = b.Id;
+            }
+            // The Sollelio sheet: one column a connection, its properties under the column's name.
+            var products = new DataTable();
+            foreach (string column in new[] { "Code", "Electrical", "Gas", "Gas_Height", "Cold_Water", "Soft_Cold_Water", "Drain" })
+                products.Columns.Add(column, typeof(string));
+            products.Rows.Add("A1", null, "1", "90", null, null, null);
+
+            using (var db = new IQuoteContext())
+            {
+                var controller = new ImportSPecialBrandController { de = new DataExchange.DataExchange(DataExchange.DataExchangeType.Article) };
+                Assert.Equal(0, controller.CreateConnectionList(products, null, db, db.Brands.Find(brand), null));
+                AllacciamentoArticolo gas = Assert.Single(controller.de.AllacciamentoArticolo.Lista);
+                Assert.Equal("GAS", gas.Allacciamento.Codice);
+                Assert.Equal(90, Assert.Single(gas.Proprieta).DblValue);
+            }
+        }
+
         #endregion
     }
 }
