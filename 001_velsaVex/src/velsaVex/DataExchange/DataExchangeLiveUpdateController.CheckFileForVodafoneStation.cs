@@ -72,6 +72,7 @@ namespace velsaVex.DataExchange
                     }
                 }
                
+                ThreadManagerController.CompleteThread(pGuidMonitor, rspFiles);
                 return rspFiles;
 			}
 			catch (ThreadAbortException abortEx)
