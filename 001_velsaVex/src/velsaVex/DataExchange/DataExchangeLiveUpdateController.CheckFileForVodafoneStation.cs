@@ -105,6 +105,7 @@ namespace velsaVex.DataExchange
 				if (pGuidMonitor != null)
 				{
 					ThreadManagerController.UpdateThreadStatus(pGuidMonitor, "TerminatedOnError");
+					ThreadManagerController.CompleteThread(pGuidMonitor, null);
 				}
 
 				return new FileAggiornamento();
