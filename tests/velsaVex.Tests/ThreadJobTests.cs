@@ -16,9 +16,9 @@ using Xunit;
 namespace velsaVex.Tests
 {
     /// <summary>
-    /// The threads three routes start by name: GeneraFileDati (AggiornaDB),
-    /// CreazioneRigheDaCodiciArticoloInternal (CreazioneRigheDaCodiciArticolo) and
-    /// ImportTenantInternal (ImportTenant).
+    /// The threads routes start by name: GeneraFileDati (AggiornaDB),
+    /// CreazioneRigheDaCodiciArticoloInternal (CreazioneRigheDaCodiciArticolo),
+    /// CheckFile (the update check) and ImportTenantInternal (ImportTenant).
     /// </summary>
     public class ThreadJobTests
     {
@@ -104,6 +104,18 @@ namespace velsaVex.Tests
             Assert.Null(info.Result);
             string log = File.ReadAllText(Path.Combine(DataExchangeWriteLog.AppLocalPath, DateTime.Today.ToString("yyyyMMdd") + ".txt"));
             Assert.Contains(log.Split('\n'), l => l.Contains("ID Error Number : 4946") && l.Contains(blocker));
+        }
+
+        [Fact]
+        public void UpdateCheckWithoutGroupAccountFinishesItsThread()
+        {
+            FreshDatabase();
+
+            // No group account is set, so the check ends through its error path.
+            var info = RunThread(ThreadManagerController.ThreadInfo.ThreadMethods.CheckFile, new DataExchangeLiveUpdateController(), (LoginUser)null, false);
+
+            Assert.Equal("TerminatedOnError", info.Stato);
+            Assert.Null(info.Result);
         }
 
         [Fact]
