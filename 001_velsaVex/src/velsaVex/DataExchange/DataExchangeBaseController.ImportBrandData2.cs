@@ -218,6 +218,7 @@ namespace velsaVex.DataExchange
             }
             catch (Exception ex)
             {
+                Result = Result | 2;
                 if (IDProcesso != null)
                     new DataExchangeWriteLog(IDProcesso, null, true) { ProcessName = "Errore in importazione libreria", ErrorID = 5501, ErrorMessage = ex.Message }.Write();
                 new DataExchangeWriteLog() { ProcessName = "Errore in importazione libreria", ErrorID = 5501, ErrorMessage = ex.Message }.Write();
