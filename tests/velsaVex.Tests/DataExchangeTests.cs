@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.Entity;
 using System.Data.SQLite;
 using System.Linq;
 using velsaVex.DAL;
@@ -174,6 +175,34 @@ namespace velsaVex.Tests
             // Only the two new prices of L1: A1's price in L2 is not queued as deleted.
             Assert.DoesNotContain(exchange.PrezzoListino.Lista, p => p.Id == kept.Id);
             Assert.Equal(2, exchange.PrezzoListino.Lista.Count);
+        }
+
+        #endregion
+
+        #region Brand library import (ImportBrandData2)
+
+        /// <summary>The dispatcher's state before it calls a pipeline: LibPath is the library.</summary>
+        class LibraryImporter : DataExchangeBaseController
+        {
+            internal LibraryImporter() { LibPath = IQuoteContext.LibPath; }
+        }
+
+        [Fact]
+        public void BrandLibraryImportOfAnUnreadableFileReportsTheFailure()
+        {
+            TestDatabase.Fresh(true);
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "FORNI", Label = "FORNI", LastUpdateVersion = 0 };
+            using (var db = new IQuoteContext())
+            {
+                db.Brands.Add(brand);
+                db.SaveChanges();
+                string delivered = System.IO.Path.Combine(db.PrivateAttachmentPath, "DataExchange", "FORNI");
+                System.IO.Directory.CreateDirectory(delivered);
+                System.IO.File.WriteAllText(System.IO.Path.Combine(delivered, "LibrarySqlite.dbsqlite"), "not a workbook");
+            }
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(2, new LibraryImporter().ImportBrandData2(db.Brands.Include(b => b.Parent).Single(b => b.Id == brand.Id), db, null));
         }
 
         #endregion
