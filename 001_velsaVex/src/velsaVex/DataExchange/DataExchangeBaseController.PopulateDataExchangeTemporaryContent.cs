@@ -11,8 +11,8 @@ namespace velsaVex.DataExchange
     {
         /// <summary>
         /// Fills CurrentExchange with one brand's catalogue snapshot, reporting progress to the job
-        /// tracker identified by threadId. Errors are logged rather than rethrown, and the end log
-        /// entry is written whether or not a step failed.
+        /// tracker identified by threadId. An error is logged and rethrown, so the caller does not
+        /// go on with a half-filled exchange; the end log entry is written after a full load.
         /// </summary>
         private void populateDataExchangeTemporaryContent(string NomeBrand, Guid? threadId, IQuoteContext context)
         {
@@ -100,9 +100,10 @@ namespace velsaVex.DataExchange
             }
             catch (Exception exception)
             {
-                // Only the exception message is logged; the job is not marked complete, so its
-                // progress stays at the last step reached.
+                // The exception message is logged and the error goes on to the caller, which fails
+                // the job; the progress stays at the last step reached.
                 new DataExchangeWriteLog() { ProcessName = ArticleImport.StringTable.GetParameterName(1000725), RowNumber = -1, ErrorMessage = exception.Message }.SerializeDataExchangeWriteLog();
+                throw;
             }
             new DataExchangeWriteLog() { ProcessName = ArticleImport.StringTable.GetParameterName(1000725), RowNumber = -1, ErrorMessage = "DataExchange end." }.SerializeDataExchangeWriteLog();
         }
