@@ -581,5 +581,22 @@ namespace velsaVex.Tests
                 foreach (string controller in new[] { "Proprieta", "ProprietaAnagrafica", "ProprietaArticolo", "ProprietaRevit", "ProprietaTestataOfferta", "RigaCheckout", "Ruolo", "ScaffaleIstanza", "Workgroup" })
                     Assert.True(HttpStatusCode.NotFound == client.PutAsync("api/" + controller + "/" + id, Json(new { Id = id })).Result.StatusCode, controller);
         }
+
+        [Fact]
+        public void TenantExportArchivesTheTenantsDataInTheJobsArchive()
+        {
+            TestDatabase.FreshWithUserMario();
+            using (var controller = new TenantController(new IQuoteContext()))
+            {
+                Guid thread = controller.ExportTenant("ValoreNullo");
+                Assert.NotEqual(Guid.Empty, thread);
+                for (int i = 0; i < 600 && !ThreadManagerController.FindThread(thread).Finito; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(thread + ".zip", ThreadManagerController.FindThread(thread).Result);
+            }
+            string archive = System.IO.Directory.GetFiles(System.IO.Path.Combine(IQuoteContext.LibPath, "Backup"), "*.zip").Single();
+            using (var zip = System.IO.Compression.ZipFile.OpenRead(archive))
+                Assert.NotEmpty(zip.Entries);
+        }
     }
 }

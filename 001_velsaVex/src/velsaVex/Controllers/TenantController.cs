@@ -137,8 +137,13 @@ namespace velsaVex.Controllers
                 // Only the bare file name is handed to CompleteThread, matching the name of
                 // ExportFile.
                 String ThreadStatusFileName = threadId.ToString() + ".zip";
-                // The job stops early if it is no longer running; the thrown exception reaches the
-                // catch, which completes the job with no file.
+                // The tenant's data is written first, over the first 70 of the job's progress; a
+                // failure, like a job that is no longer running, throws to the catch, which
+                // completes the job with no file.
+                if (!ExportTenantData(threadId, false, 70d))
+                {
+                    throw new Exception("Tenant data not exported");
+                }
                 if (!ThreadManagerController.IsRunning(threadId, 70d))
                 {
                     throw new Exception("Thread Aborted");
@@ -148,6 +153,10 @@ namespace velsaVex.Controllers
                 // The archive sits beside the working folder, e.g. Backup/<threadId> becomes
                 // Backup/<threadId>.zip, so deleting the folder below keeps the archive.
                 String ExportFile = ExportFolder + ".zip";
+                // The file ExportTenantData wrote is moved into the working folder the archive packs.
+                String TenantDataFile = String.Format(ResourceStrings.StringTable.GetParameterName(949112), IQuoteContext.LibPath + ResourceStrings.StringTable.GetParameterName(949056), ResourceStrings.StringTable.GetParameterName(1086073));
+                System.IO.Directory.CreateDirectory(ExportFolder);
+                System.IO.File.Move(TenantDataFile, System.IO.Path.Combine(ExportFolder, System.IO.Path.GetFileName(TenantDataFile)));
 
                 ThreadManagerController.IncrementMainProgress(threadId, 15d);
                 ZipUtils.CreateZipFromDirectories(ExportFile, password, new List<String>()
