@@ -610,6 +610,14 @@ namespace velsaVex.Tests
             Assert.Contains("&lt;b&gt;Porta&lt;/b&gt; bloccata", answer.Body);
         }
 
+        [Fact]
+        public void PricelistReplaceSavedWithoutAChosenListTellsTheUser()
+        {
+            var answer = pages.PostBackAs("DIM/PricelistReplace.aspx", null, pages.Admin(), new Dictionary<string, string> { { "ButtonSave", "ButtonSave" } });
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.Contains("alert('" + global::Resources.velsaVexResource.SaveError + "');", answer.Body);
+        }
+
         /// <summary>A brand manager with a request waiting for his answer: his id and the request's.</summary>
         static Guid[] StoreRequestWaitingForTheManager()
         {

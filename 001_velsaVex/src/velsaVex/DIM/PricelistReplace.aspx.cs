@@ -761,6 +761,7 @@ namespace velsaVex.DIM
             }
             catch(Exception)
             {
+                ClientScript.RegisterStartupScript(GetType(), "alert", "alert('" + velsaVex.Resources.velsaVexResource.SaveError + "');", true);
             }
         }
 
