@@ -589,6 +589,49 @@ namespace velsaVex.Tests
         {
             Assert.Equal(new[] { "OF-2024-8" }, pages.Call(OffersOfAnOpportunityInTwoWorkgroupsForTheReaderOfOne));
         }
+        /// <summary>An SMTP server on a free port of this machine that takes one mail: its port; mail gets the mail's text.</summary>
+        static int SmtpServerForOneMail(out System.Threading.Tasks.Task<string> mail)
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            mail = System.Threading.Tasks.Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                using (var reader = new StreamReader(client.GetStream()))
+                using (var writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\r\n" })
+                {
+                    var text = new System.Text.StringBuilder();
+                    writer.WriteLine("220 127.0.0.1");
+                    for (string line = reader.ReadLine(); line != null && !line.StartsWith("QUIT"); line = reader.ReadLine())
+                    {
+                        if (line.StartsWith("DATA"))
+                        {
+                            writer.WriteLine("354 go on");
+                            for (string data = reader.ReadLine(); data != null && data != "."; data = reader.ReadLine())
+                                text.AppendLine(data);
+                        }
+                        writer.WriteLine("250 ok");
+                    }
+                    writer.WriteLine("221 bye");
+                    listener.Stop();
+                    return text.ToString();
+                }
+            });
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        [Fact]
+        public void MailSettingsSendTheTestMailThroughTheServerEntered()
+        {
+            int port = SmtpServerForOneMail(out var mail);
+            var answer = pages.PostBackAs("Administration/MailSettings.aspx", null, pages.Admin(), new Dictionary<string, string>
+                { { "TextBoxSMTP", "127.0.0.1" }, { "TextBoxPort", port.ToString() }, { "TextBoxTestEmail", "prova@example.com" }, { "ButtonSendTestMail", "ButtonSendTestMail" } });
+            Assert.True(answer.Error == null, answer.Error);
+            Assert.True(mail.Wait(10000));
+            Assert.Contains("prova@example.com", mail.Result);
+            Assert.Contains(global::Resources.velsaVexResource.MailSentSuccessfully, answer.Body);
+        }
+
         static Guid StoreTicketWithMarkupInTheSubject()
         {
             using (var db = new IQuoteContext())

@@ -15,10 +15,11 @@ namespace ArticleImport
         /// Sends a mail with the SMTP settings saved by the mail settings page (key SMTP_SETTINGS), or with the
         /// system.net/mailSettings of the configuration when none are saved or they ask for the default mail.
         /// toHelpDesk also sends it to the help desk address (appSetting HelpDeskMail); copyToSender adds the sender as Bcc.
+        /// settings, when given (the mail settings page's test mail), are used in place of the saved ones.
         /// </summary>
-        public static bool SendMail(string body, string subject, string to, bool isHtml, bool toHelpDesk, bool copyToSender, List<string> cc, List<string> attachments)
+        public static bool SendMail(string body, string subject, string to, bool isHtml, bool toHelpDesk, bool copyToSender, List<string> cc, List<string> attachments, ImpostazioniMail settings = null)
         {
-            ImpostazioniMail settings = null;
+            if (settings == null)
             using (var db = new IQuoteContext(false, 300, null, null))
             {
                 var saved = db.PreferenzeUtenti.FirstOrDefault(p => p.Chiave == "SMTP_SETTINGS");

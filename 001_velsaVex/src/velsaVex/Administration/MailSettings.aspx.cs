@@ -576,7 +576,7 @@ namespace velsaVex.Administration
                 string Subject = Resources.velsaVexResource.TestMailSubject;
                 string Body = Resources.velsaVexResource.TestMailBody;
                 string RecipientEmail = email;
-                return ResourceStrings.CustomerLogger.SendMail(Body, Subject, RecipientEmail, true, false, false, null, null);
+                return ResourceStrings.CustomerLogger.SendMail(Body, Subject, RecipientEmail, true, false, false, null, null, ImpostazioniMailCorrenti);
             }
             catch (Exception)
             {
