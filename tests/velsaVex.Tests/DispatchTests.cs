@@ -186,6 +186,8 @@ namespace velsaVex.Tests
             using (var db = new IQuoteContext())
                 delivered = Path.Combine(db.PrivateAttachmentPath, "DataExchange", "FORNI");
             Workbook(Path.Combine(delivered, "LibrarySqlite.dbsqlite"), "F-1");
+            using (var db = new IQuoteContext())
+                Directory.CreateDirectory(Path.Combine(db.PrivateAttachmentPath, T(986181), "FORNI"));
 
             int result;
             using (var db = new IQuoteContext())
