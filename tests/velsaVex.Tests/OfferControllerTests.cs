@@ -207,6 +207,27 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void CopyingTheArticleDataAgainReplacesTheRowsConnections()
+        {
+            TestDatabase.Fresh(true);
+            var articolo = new Articolo { Codice = "F100", Type = TipoArticolo.Articolo, Allacciamenti = new System.Collections.Generic.List<AllacciamentoArticolo> { new AllacciamentoArticolo { Allacciamento = new Allacciamento { Codice = "GAS" } } } };
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(articolo);
+                db.SaveChanges();
+            }
+            OffertaRiga riga = RigaSenzaCostruttore();
+            riga.Tipo = RowType.Item;
+            riga.RifArticolo = articolo;
+            using (var controller = new OffertaRigaController(new IQuoteContext()))
+            {
+                controller.CopyArticleDataToOfferRow(riga);
+                controller.CopyArticleDataToOfferRow(riga);
+            }
+            Assert.Equal(new[] { "Interno", "Esterno" }, riga.Allacciamenti.Select(a => a.InternoEsterno.ToString()));
+        }
+
+        [Fact]
         public void GetLastModifiedDatesAnswersEveryIdAskedFor()
         {
             Guid userId = TestDatabase.FreshWithUserMario();

@@ -160,7 +160,9 @@ namespace velsaVex.Controllers
                         RigaOfferta.Proprieta = lstprop;
                     }
 
-                    // Only connections that pass IsAllacciamentoCopiabile are copied.
+                    // The row's connections are replaced by the article's, and only connections
+                    // that pass IsAllacciamentoCopiabile are copied.
+                    RigaOfferta.Allacciamenti = new List<AllacciamentoRigaOfferta>();
                     foreach (var all in ArticoloSource.Allacciamenti.Where(IsAllacciamentoCopiabile))
                     {
                         // Each article connection gets one new group id shared by its internal and
@@ -280,9 +282,8 @@ namespace velsaVex.Controllers
                                 ExternalItem.Proprieta.Add(ExtProp);
                             }
                         });
-                        // Connection records are appended to whatever the row already holds.
-                        // Running this again on the same row adds a second internal/external pair
-                        // for each connection.
+                        // Running this again on the same row gives the same internal/external pair
+                        // for each connection, not a second one.
                         if (RigaOfferta.Allacciamenti == null) RigaOfferta.Allacciamenti = new List<AllacciamentoRigaOfferta>();
                         RigaOfferta.Allacciamenti.Add(InternalItem);
                         RigaOfferta.Allacciamenti.Add(ExternalItem);
