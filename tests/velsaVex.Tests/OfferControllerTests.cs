@@ -228,6 +228,19 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void ConnectionHandlesAreCopiedPastASourceConnectionWithoutHandles()
+        {
+            TestDatabase.Fresh(true);
+            OffertaRiga origine = RigaSenzaCostruttore(), copia = RigaSenzaCostruttore();
+            origine.Allacciamenti = new System.Collections.Generic.List<AllacciamentoRigaOfferta> { new AllacciamentoRigaOfferta { InternoEsterno = InternoEsterno.Interno },
+                new AllacciamentoRigaOfferta { InternoEsterno = InternoEsterno.Esterno, CadHandles = new System.Collections.Generic.List<CadHandleAllacciamento> { new CadHandleAllacciamento { Handle = "H" } } } };
+            copia.Allacciamenti = new System.Collections.Generic.List<AllacciamentoRigaOfferta> { new AllacciamentoRigaOfferta { InternoEsterno = InternoEsterno.Interno }, new AllacciamentoRigaOfferta { InternoEsterno = InternoEsterno.Esterno } };
+            using (var controller = new OffertaRigaController(new IQuoteContext()))
+                controller.CopyCadHandlesAndConnections(copia, origine);
+            Assert.Equal(new[] { "H" }, copia.Allacciamenti.Single(a => a.InternoEsterno == InternoEsterno.Esterno).CadHandles.Select(h => h.Handle));
+        }
+
+        [Fact]
         public void GetLastModifiedDatesAnswersEveryIdAskedFor()
         {
             Guid userId = TestDatabase.FreshWithUserMario();

@@ -57,7 +57,7 @@ namespace velsaVex.Controllers
                                         rigaTarget.Allacciamenti[ix].CadHandles = new List<Models.CadHandleAllacciamento>();
                                     }
 
-                                    foreach (var c in allacciamento.CadHandles)
+                                    foreach (var c in allacciamento.CadHandles ?? new List<Models.CadHandleAllacciamento>())
                                     {
                                         Models.CadHandleAllacciamento newH = c.Clone();
                                         newH.AllacciamentoRigaOfferta = rigaTarget.Allacciamenti[ix];
