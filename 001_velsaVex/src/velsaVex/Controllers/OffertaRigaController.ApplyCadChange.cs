@@ -212,8 +212,8 @@ namespace velsaVex.Controllers
                             }
                         }
                         // Remove events in the same model are the linked parts to bring back.
-                        // Unlike the removal branch, an ambiguous match is always resolved through
-                        // FileRvtProgetto, whatever the CAD type.
+                        // As in the removal branch, an ambiguous match is resolved through
+                        // FileDwgProgetto for Inventor and FileRvtProgetto otherwise.
                         foreach (var item in model.Eventi.Cast<EventDetail>().Where(IsRemoveEvent))
                         {
                             IQueryable<CadHandleRigaOfferta> savedSubHandles = db.CadHandlesRigaOfferta
@@ -226,9 +226,18 @@ namespace velsaVex.Controllers
                                 {
                                     if (savedSubHandles.Count() > 1)
                                     {
-                                        handleRiga = savedSubHandles
-                                           .Where(x => x.HandleType == tipoCad && x.RigaOfferta.FileRvtProgetto.Equals(fileName, StringComparison.OrdinalIgnoreCase))
-                                           .FirstOrDefault();
+                                        if (tipoCad == TipoCad.Inventor)
+                                        {
+                                            handleRiga = savedSubHandles
+                                               .Where(x => x.HandleType == tipoCad && x.RigaOfferta.FileDwgProgetto.Equals(fileName, StringComparison.OrdinalIgnoreCase))
+                                               .FirstOrDefault();
+                                        }
+                                        else
+                                        {
+                                            handleRiga = savedSubHandles
+                                               .Where(x => x.HandleType == tipoCad && x.RigaOfferta.FileRvtProgetto.Equals(fileName, StringComparison.OrdinalIgnoreCase))
+                                               .FirstOrDefault();
+                                        }
                                     }
                                     else
                                     {
