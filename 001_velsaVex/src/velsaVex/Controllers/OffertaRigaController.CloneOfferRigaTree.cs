@@ -19,8 +19,8 @@ namespace velsaVex.Controllers
         /// <summary>
         /// Clones every direct child of IdDaClonare under newParent, then recurses depth-first so
         /// the whole sub-tree is copied. Each clone is appended to Clonate across all recursion
-        /// levels; the caller owns saving. Any exception is logged with code 3108 and swallowed, so
-        /// a partial tree may remain added to the context.
+        /// levels; the caller owns saving. Any exception is logged with code 3108 and rethrown, so
+        /// the caller knows the copy failed; a partial tree may remain added to the context.
         /// </summary>
         private void CloneOfferRigaTree(Guid IdDaClonare, OffertaRiga newParent, ref List<OffertaRiga> Clonate, List<TenantValuta> myValute, bool Ricalcola = false, OffertaTestata newTestata = null, bool changeCoding = false)
         {
@@ -174,6 +174,7 @@ namespace velsaVex.Controllers
                 writeLog.ErrorID = 3108;
                 writeLog.ErrorMessage = ex.Message;
                 writeLog.SaveLog();
+                throw;
             }
         }
 
