@@ -14,8 +14,8 @@ namespace velsaVex.Controllers
                                                   ref List<OffertaRiga> listaCompleta, bool filterActive = false, bool reversed = false)
         {
             // Loads matching quotation rows into listaCompleta and, when parentId and estraiArea
-            // are both set, recurses into each child. Any exception is only logged (ErrorID 3200),
-            // so a failure part-way leaves listaCompleta with whatever was added before it.
+            // are both set, recurses into each child. Any exception is logged (ErrorID 3200) and
+            // passed on to the caller, which must not use the part of listaCompleta filled before it.
             try { 
 
                 // estrazione righe di offerta
@@ -178,6 +178,7 @@ namespace velsaVex.Controllers
             catch(Exception ex) { 
                 DataExchangeWriteLog log = new DataExchangeWriteLog() { ErrorID = 3200, ErrorMessage = ex.Message };
                 log.WriteLog();
+                throw;
             }
         }
     }
