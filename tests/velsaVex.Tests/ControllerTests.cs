@@ -598,5 +598,20 @@ namespace velsaVex.Tests
             using (var zip = System.IO.Compression.ZipFile.OpenRead(archive))
                 Assert.NotEmpty(zip.Entries);
         }
+
+        /// <summary>Reaches the CRM check of OffertaTestataController.</summary>
+        class OffertaTestataCrmCheck : OffertaTestataController
+        {
+            public OffertaTestataCrmCheck(IQuoteContext db) : base(db) { }
+            public bool Validate(Guid id) => ValidateValue(id).Result;
+        }
+
+        [Fact]
+        public void AnOfferThatIsNotFoundIsNotReportedAsMatchingTheCrm()
+        {
+            TestDatabase.FreshWithUserMario();
+            using (var controller = new OffertaTestataCrmCheck(new IQuoteContext()))
+                Assert.False(controller.Validate(Guid.NewGuid()));
+        }
     }
 }

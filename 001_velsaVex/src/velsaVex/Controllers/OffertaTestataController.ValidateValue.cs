@@ -13,8 +13,8 @@ namespace velsaVex.Controllers
     public partial class OffertaTestataController : ControllerBase<OffertaTestata>
     {
         /// <summary>
-        /// Returns false only when a field differs from the CRM data; any exception, including a
-        /// missing quote or missing CRM data, falls through to true.
+        /// Returns false when a field differs from the CRM data, and also on any exception,
+        /// including a missing quote or missing CRM data, after logging it as 5422.
         /// </summary>
         protected async Task<Boolean> ValidateValue(Guid OffertaTestataId)
         {
@@ -23,7 +23,7 @@ namespace velsaVex.Controllers
                 // The includes load every navigation the comparison below reads. AsNoTracking
                 // keeps this read-only check from attaching entities to the context.
                 IQueryable<OffertaTestata> query = db.OfferteTestata.Include(m => m.DefCommerciale_Informazione).Include(m => m.AnaCliente.Indirizzi).Include(m => m.AnaClienteIndirizzo).Include(m => m.Listini.Select(l => l.Listino.Valuta)).Include(m => m.Listini.Select(l => l.ListinoCosto.Valuta)).Include(m => m.Valuta).Include(m => m.Workgroup).AsNoTracking().Where(m => m.Id == OffertaTestataId);
-                // An unknown Id throws here and ends in the catch, so the method returns true.
+                // An unknown Id throws here and ends in the catch, so the method returns false.
                 if (query.Count() == 0)
                     throw new Exception("Offerta non trovata");
                 OffertaTestata offertaTestata = query.FirstOrDefault();
@@ -83,9 +83,11 @@ namespace velsaVex.Controllers
                 }
             }
             catch (Exception ex) {
-                // The log object is built from the exception message and error code 5422, and
-                // execution then continues to return true.
+                // The exception message is logged with error code 5422, and the quote is
+                // reported as not valid.
                 DataExchangeWriteLog writeLog = new DataExchangeWriteLog() { ProcessName = "OFFERTA NON CONFORME A SALESFORCE", ErrorID = 5422, ErrorMessage = ex.Message };
+                writeLog.WriteLogEntry();
+                return false;
             }
 
             return true;
