@@ -613,5 +613,16 @@ namespace velsaVex.Tests
             using (var controller = new OffertaTestataCrmCheck(new IQuoteContext()))
                 Assert.False(controller.Validate(Guid.NewGuid()));
         }
+
+        [Fact]
+        public void AllacciamentoArticoloWhosePropertyIsNotSavedIsNotAnsweredCreated()
+        {
+            TestDatabase.FreshWithUserMario();
+            using (HttpClient client = TestDatabase.Host())
+            {
+                HttpResponseMessage post = client.PostAsync("api/AllacciamentoArticolo/" + Guid.Empty, Json(new { Proprieta = new[] { new { Proprieta = new { Id = Guid.NewGuid() }, DblValue = 1.5 } } })).Result;
+                Assert.Equal(HttpStatusCode.InternalServerError, post.StatusCode);
+            }
+        }
     }
 }

@@ -76,11 +76,13 @@ namespace velsaVex.Controllers
                     }
                 }
                 // Reloads the saved link so each new property points at the stored instance rather
-                // than the request object.
+                // than the request object. A property that is not created (its own failure is
+                // logged by its controller) ends the call with 500 and 2907 instead of 201.
                 AllacciamentoArticolo rec = db.AllacciamentoArticolo.Where(a => a.Id == record.Id).FirstOrDefault();
                 foreach(ProprietaIstanzaAllacciamentoArticolo p in NewProp) {
                     p.AllacciamentoArticolo = rec;
-                    c_Proprieta.PostProprietaIstanzaAllacciamentoArticolo(p.Id, p);
+                    if (!(c_Proprieta.PostProprietaIstanzaAllacciamentoArticolo(p.Id, p) is System.Web.Http.Results.CreatedAtRouteNegotiatedContentResult<ProprietaIstanzaAllacciamentoArticolo>))
+                        return Content(HttpStatusCode.InternalServerError, 2907);
                 }
                 // The returned body has Proprieta set to null, because it was cleared before the
                 // insert.
