@@ -624,5 +624,23 @@ namespace velsaVex.Tests
                 Assert.Equal(HttpStatusCode.InternalServerError, post.StatusCode);
             }
         }
+
+        [Fact]
+        public void ScaffaleIstanzaPutWhoseElementCannotBeSavedAnswersTheError()
+        {
+            TestDatabase.FreshWithUserMario();
+            var elemento = new ScaffaleIstanzaDettaglio { CodiceScaffale = "S1" };
+            var scaffale = new ScaffaleIstanza { Elementi = new List<ScaffaleIstanzaDettaglio> { elemento } };
+            using (var db = new IQuoteContext()) { db.ScaffaliIstanze.Add(scaffale); db.SaveChanges(); }
+            using (var controller = new ScaffaleIstanzaController(new IQuoteContext()))
+            {
+                // The shelf code is longer than its 50-character column, so the elements' save fails.
+                var modifica = new ScaffaleIstanza { Id = scaffale.Id, GraphicId = scaffale.GraphicId, Elementi = new List<ScaffaleIstanzaDettaglio> { new ScaffaleIstanzaDettaglio { Id = elemento.Id, CodiceScaffale = new string('S', 60), RifScaffaleIstanza = new ScaffaleIstanza { Id = scaffale.Id } } } };
+                var errore = Assert.IsType<NegotiatedContentResult<int>>(controller.PutScaffaleIstanza(scaffale.Id, modifica));
+                Assert.Equal(HttpStatusCode.InternalServerError, errore.StatusCode);
+            }
+            using (var db = new IQuoteContext())
+                Assert.Equal("S1", db.ScaffaliIstanzeDettagli.Single(e => e.Id == elemento.Id).CodiceScaffale);
+        }
     }
 }

@@ -289,7 +289,9 @@ namespace velsaVex.Controllers
                 }
                 catch 
                 {
-                    //La GraphicId va in errore di indici unici
+                    //Un errore qui (anche di indici unici sulla GraphicId) vuol dire che record ed elementi
+                    //non sono salvati: lo riporta il catch esterno (3491)
+                    throw;
                 }
 
                 int c = 0;
