@@ -236,6 +236,29 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void LastHolderOfTheAdminPermissionMayNotLoseIt()
+        {
+            TestDatabase.Fresh(true);
+            Guid admin, user;
+            using (var db = new IQuoteContext())
+            {
+                var amministratore = new LoginUser { LogName = "admin", Tipo = TipoUser.SuperUser, Status = Stato.Attivo };
+                var utente = new LoginUser { LogName = "mrossi", Tipo = TipoUser.Customer, Status = Stato.Attivo };
+                db.LoginUsers.Add(utente);
+                db.PermessiUtenti.Add(new PermessoUtente { Permesso = new Permesso { Codice = "AD", Descrizione = "Amministrazione" }, Utente = amministratore, AccessoConsentito = true });
+                db.SaveChanges();
+                admin = amministratore.Id;
+                user = utente.Id;
+            }
+            // Users.aspx refuses a save that leaves out the admin permission when this is false.
+            using (var controller = new LoginController(new IQuoteContext()))
+            {
+                Assert.False(controller.HasPermission(admin));
+                Assert.True(controller.HasPermission(user));
+            }
+        }
+
+        [Fact]
         public void LogViewerListsAndReadsTheLogsTheWriterWrites()
         {
             TestDatabase.Fresh(true);

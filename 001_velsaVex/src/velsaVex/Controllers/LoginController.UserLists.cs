@@ -14,9 +14,11 @@ namespace velsaVex.Controllers
             try
             {
                 // The whole LoginUsers table, with permissions, is loaded into memory before
-                // filtering by Id. The result is true only if an account with this Id exists.
+                // filtering. For an existing account the result is false only when it is the one
+                // account holding the admin permission: true when another account holds it, or
+                // when this one does not.
                 return (from c in db.LoginUsers.Include(m => m.Permessi.Select(p => p.Permesso)).ToList()
-                        where c.Id == Id
+                        where (c.Id == Id) != c.Permessi.Any(p => p.Permesso != null && p.Permesso.Codice == Administration.BKConstants.ADMIN_PERMISSION_CODE)
                         select c).Any();
             }
             catch (Exception Err)
