@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using velsaVex.Controllers;
 using velsaVex.DAL;
@@ -256,6 +259,36 @@ namespace velsaVex.Tests
                 Assert.False(controller.HasPermission(admin));
                 Assert.True(controller.HasPermission(user));
             }
+        }
+
+        /// <summary>A server that answers a POST as the application's routes do: 201 Created, at the new record's address.</summary>
+        class CreatingServer : HttpMessageHandler
+        {
+            public readonly Guid Created = Guid.NewGuid();
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                var response = new HttpResponseMessage(request.Method == HttpMethod.Post ? HttpStatusCode.Created : HttpStatusCode.OK);
+                response.Headers.Location = new Uri(request.RequestUri, "/api/Jobs/" + Created);
+                return Task.FromResult(response);
+            }
+        }
+
+        /// <summary>The jobs client of Administration/Jobs.aspx, sending to the given server.</summary>
+        class JobClientOf : velsaVex.Clients.JobClient
+        {
+            public JobClientOf(HttpMessageHandler server) : base(null, new Dictionary<string, string> { { "Work", "" }, { "Username", "" }, { "Password", "" } })
+            {
+                client = new HttpClient(server) { BaseAddress = new Uri("http://127.0.0.1/") };
+            }
+        }
+
+        [Fact]
+        public void JobPutWithAnEmptyIdGivesTheIdTheServerCreated()
+        {
+            var server = new CreatingServer();
+            using (var jobs = new JobClientOf(server))
+                Assert.Equal(server.Created, jobs.PutElement(Guid.Empty, new Job { Parameters = new List<JobParameter>() }).Result);
         }
 
         [Fact]

@@ -447,13 +447,13 @@ namespace velsaVex.Clients
                 else
                 {
                     // Both a null id and Guid.Empty are POSTed to
-                    // ".../00000000-0000-0000-0000-000000000000". Only a null id is then replaced
-                    // from the Location header, so Guid.Empty is returned unchanged.
+                    // ".../00000000-0000-0000-0000-000000000000", and both are then replaced
+                    // from the Location header.
                     resp = await client.PostAsync(string.Format(Prefix + "{0}/{1}", ApiUrl, Guid.Empty), req).ConfigureAwait(awaitConfigValue);
                 }
                 resp.EnsureSuccessStatusCode();
                 //In caso di inserimento nuovo record leggo l'id creato per ritornarlo
-                if (!id.HasValue)
+                if (!id.HasValue || id.Equals(Guid.Empty))
                 {
                     // A response without a Location header throws here, and the catch below
                     // returns null. If the last path segment is not a Guid, the same happens.
