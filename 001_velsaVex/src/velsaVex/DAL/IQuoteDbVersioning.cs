@@ -1267,8 +1267,8 @@ begin try
 end try
 begin catch
   declare @ErrorMessage  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','SYSTEM','');
+  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','');
 end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1309,8 +1309,8 @@ begin try
 end try
 begin catch
   declare @ErrorMessage  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','SYSTEM','');
+  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','');
 end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1345,8 +1345,8 @@ begin try
 end try
 begin catch
   declare @ErrorMessage  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','SYSTEM','');
+  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','');
 end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1362,8 +1362,8 @@ begin try
 end try
 begin catch
   declare @ErrorMessage1  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage1,'iQuote','SYSTEM','');
+  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage1,'iQuote','');
 end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1398,8 +1398,8 @@ begin try
 end try
 begin catch
   declare @ErrorMessage  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','SYSTEM','');
+  insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+  values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','');
 end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1433,8 +1433,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','');
         end catch;
 
         begin try
@@ -1442,8 +1442,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage1  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage1,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage1,'iQuote','');
         end catch;
 
         begin try
@@ -1451,8 +1451,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage2  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage2,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage2,'iQuote','');
         end catch;
 
         begin try
@@ -1460,8 +1460,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage3  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage3,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage3,'iQuote','');
         end catch;
 
         begin try
@@ -1469,8 +1469,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage4  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage4,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage4,'iQuote','');
         end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1502,8 +1502,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage,'iQuote','');
         end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1518,8 +1518,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage1  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage1,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage1,'iQuote','');
         end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1535,8 +1535,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage2  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage2,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage2,'iQuote','');
         end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
@@ -1551,8 +1551,8 @@ end catch;
         end try
         begin catch
           declare @ErrorMessage3  NVARCHAR(4000) = (select cast(error_number() as nvarchar(10)) + '; ' + error_message());
-          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserName,UserPassword)
-          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage3,'iQuote','SYSTEM','');
+          insert into dbo.AccessLogHistory (Username, ActionCreationDate, Action, Success, ADPass, OrgCode, iSupport, ErrorMessage,SystemCode,UserPassword)
+          values('SYSTEM',getdate(),'ApplyMigration',0,0,'iQuote',0,@ErrorMessage3,'iQuote','');
         end catch;
 ";
                 if (!RunCommand(cmdStr, CommandType.Text))
