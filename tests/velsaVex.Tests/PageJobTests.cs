@@ -661,6 +661,38 @@ namespace velsaVex.Tests
             Assert.Contains("alert('" + global::Resources.velsaVexResource.SaveError + "');", answer.Body);
         }
 
+        /// <summary>
+        /// The SubPage setting DIM/Login.aspx reads set to value, as for a site deployed under that path; the previous value.
+        /// ASP.NET keeps the settings of each page's path apart, so they are taken as the page's request takes them.
+        /// </summary>
+        static string SetSubPage(string value)
+        {
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("DIM/Login.aspx", "", TextWriter.Null));
+            var settings = System.Configuration.ConfigurationManager.AppSettings;
+            HttpContext.Current = null;
+            typeof(System.Collections.Specialized.NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
+            string previous = settings["SubPage"];
+            settings["SubPage"] = value;
+            return previous;
+        }
+
+        [Fact]
+        public void LoginSendsAForgottenPasswordToTheRequestPageUnderTheSitesPath()
+        {
+            string target = Regex.Match(pages.Get("DIM/Login.aspx", null, false).Body, "__doPostBack\\((?:'|&#39;)([^'&]*ForgotPasswordBtn)").Groups[1].Value;
+            string previous = pages.Call(SetSubPage, "/iquote/");
+            try
+            {
+                var answer = pages.PostBackAs("DIM/Login.aspx", null, null, new Dictionary<string, string> { { "txtUser", "mrossi" }, { "__EVENTTARGET", target } });
+                Assert.True(answer.Error == null, answer.Error);
+                Assert.Equal("/iquote/Account/ResetPasswordRequest.aspx?UserName=mrossi", answer.Location);
+            }
+            finally
+            {
+                pages.Call(SetSubPage, previous);
+            }
+        }
+
         /// <summary>A brand manager with a request waiting for his answer: his id and the request's.</summary>
         static Guid[] StoreRequestWaitingForTheManager()
         {

@@ -285,11 +285,11 @@ namespace velsaVex.DIM
         {
             if (!string.IsNullOrWhiteSpace(txtUser.Text))
             {
-                Response.Redirect($"{"/Account/ResetPasswordRequest.aspx"}?UserName={HttpUtility.UrlEncode(txtUser.Text)}");
+                Response.Redirect($"{ConfigurationManager.AppSettings["SubPage"]}Account/ResetPasswordRequest.aspx?UserName={HttpUtility.UrlEncode(txtUser.Text)}");
             }
             else
             {
-                Response.Redirect("/Account/ResetPasswordRequest.aspx");
+                Response.Redirect(String.Format("{0}Account/ResetPasswordRequest.aspx", ConfigurationManager.AppSettings["SubPage"]));
             }
         }
     }
