@@ -47,9 +47,9 @@ namespace velsaVex.DataExchange
                 //cancello i vecchi file
                 foreach (string f in System.IO.Directory.GetFiles(folderOriginalFile, "*.xml", System.IO.SearchOption.AllDirectories).ToList())
                 {
-                    // Empties the folder of XML so that only the library files copied next get
-                    // processed.
-                    System.IO.File.Delete(System.IO.Path.Combine(folderOriginalFile, Path.GetFileName(f)));
+                    // Empties the folder and its subfolders of XML so that only the library files
+                    // copied next get processed.
+                    System.IO.File.Delete(f);
                 }
 
                 foreach (string f in GetLibraryFiles(db, brand, "*.xml"))
