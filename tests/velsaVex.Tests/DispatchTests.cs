@@ -178,6 +178,25 @@ namespace velsaVex.Tests
         }
 
         [Fact]
+        public void JalrotroExportWithoutItsImportPathSettingReportsTheFailure()
+        {
+            string lib = FreshDatabase();
+            Brand brand = AddBrand("JALROTRO");
+            // The brand's LP_2_ csv lies in its DataExchange folder, but the server lacks the
+            // ImportPath setting the pipeline needs.
+            string folder = Path.Combine(lib, "DataExchange", "JALROTRO");
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "LP_2_JALROTRO.csv"), new[] { "COD_ARTICOLO;DESCA1", "J-1;Forno J-1" });
+
+            int result;
+            using (var db = new IQuoteContext())
+                result = new Dispatcher().ExportBrandFiles(db.Brands.Include(b => b.Parent).Single(b => b.Id == brand.Id), db, Guid.NewGuid());
+
+            Assert.Equal(2, result);
+            Assert.Empty(BrandArticles("JALROTRO"));
+        }
+
+        [Fact]
         public void BrandLibraryImportFindsTheDeliveredLibraryFile()
         {
             FreshDatabase();

@@ -21,7 +21,7 @@ namespace velsaVex.DataExchange
         /// article and navigation xml files, and archives them. Returns 2 when no catalogue csv is
         /// found. Otherwise it returns result, which step return values are OR-ed into and which
         /// grows by one for each price list that fails to register. Exceptions are logged and
-        /// swallowed, so callers only see the return value.
+        /// end the run with 2, so callers only see the return value.
         /// </summary>
         internal int ExportBrandFiles(velsaVex.Models.Brand Brand, DAL.IQuoteContext db, Guid? h)
         {
@@ -383,6 +383,7 @@ namespace velsaVex.DataExchange
                     ErrorID = 5501,
                     ErrorMessage = exMain.Message
                 }.Write();
+                return 2;
             }
 
             return result;
