@@ -160,6 +160,36 @@ namespace velsaVex.Tests
             Assert.DoesNotContain(importer.de.Articolo.Lista, a => a.Id == stored.Id && a.Status == Stato.Cancellato);
         }
 
+        [Fact]
+        public void EmergencyQuotationFileWithASecondSheetIsRead()
+        {
+            string dir = TestDatabase.Fresh(true);
+            Brand brand = AddBrand("APO HOME");
+            string folder = Path.Combine(dir, "Configuratore", "Setup", "Brand", brand.LibraryFolder);
+            Directory.CreateDirectory(folder);
+            // The quotations sheet (no rows) and a second, empty sheet.
+            using (var doc = SpreadsheetDocument.Create(Path.Combine(folder, "EmergenzaQuotazionisituazionesoap.xlsx"), SpreadsheetDocumentType.Workbook))
+            {
+                var wb = doc.AddWorkbookPart();
+                wb.Workbook = new Workbook();
+                var sheets = wb.Workbook.AppendChild(new Sheets());
+                uint n = 0;
+                foreach (string[] header in new[] { new[] { "ComboBoxValue1", "ComboBoxValue3", "ParseResultNameImageColumn" }, new string[0] })
+                {
+                    var part = wb.AddNewPart<WorksheetPart>();
+                    var row = new Row();
+                    foreach (string v in header)
+                        row.Append(new Cell { DataType = CellValues.InlineString, InlineString = new InlineString(new Text(v)) });
+                    part.Worksheet = new Worksheet(new SheetData(row));
+                    n++;
+                    sheets.Append(new Sheet { Id = wb.GetIdOfPart(part), SheetId = n, Name = "Foglio" + n });
+                }
+                wb.Workbook.Save();
+            }
+
+            Assert.Equal(0, new DataExchangeBaseController().CheckFileEmergenzaAPO());
+        }
+
         #endregion
 
         #region Database update from an exchange file (UpdateDbCore, the step of the price list import)

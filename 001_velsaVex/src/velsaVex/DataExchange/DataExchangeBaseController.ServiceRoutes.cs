@@ -80,7 +80,8 @@ namespace velsaVex.DataExchange
             {
                 foreach (DataTable dt in annex.ReadSpreadsheet(item, false).Tables)
                 {
-                    dt.TableName = Path.GetFileNameWithoutExtension(item).Replace("EmergenzaQuotazioniAccessoriEPR_", "").Replace("EmergenzaQuotazioni", "");
+                    string tableName = Path.GetFileNameWithoutExtension(item).Replace("EmergenzaQuotazioniAccessoriEPR_", "").Replace("EmergenzaQuotazioni", "");
+                    dt.TableName = boundObject.Tables.Contains(tableName) ? tableName + "_" + dt.TableName : tableName;
                     var otherUsers = dt.Clone();
                     for (var i = 0; i < dt.Rows.Count; i++)
                         otherUsers.ImportRow(dt.Rows[i]);
