@@ -192,6 +192,30 @@ namespace velsaVex.Tests
 
         #endregion
 
+        #region Exchange of a brand (BuildExchange, behind the brand export to Excel)
+
+        [Fact]
+        public void ExchangeOfABrandWithoutNavigationHoldsItsArticles()
+        {
+            TestDatabase.Fresh(true);
+            Brand brand = AddBrand("FORNI");
+            using (var db = new IQuoteContext())
+            {
+                db.Articoli.Add(new Articolo { Id = Guid.NewGuid(), Codice = "F-1", RifBrand_Id = brand.Id, Type = TipoArticolo.Articolo, Status = Stato.Attivo });
+                db.SaveChanges();
+            }
+
+            velsaVex.DataExchange.DataExchange exchange;
+            using (var db = new IQuoteContext())
+                exchange = new DataExchangeBaseController().BuildExchange("FORNI", db);
+
+            Assert.NotNull(exchange);
+            Assert.Equal("F-1", exchange.Articolo.Lista.Single().Codice);
+            Assert.Empty(exchange.Navigazione.Lista);
+        }
+
+        #endregion
+
         #region Database update from an exchange file (UpdateDbCore, the step of the price list import)
 
         [Fact]

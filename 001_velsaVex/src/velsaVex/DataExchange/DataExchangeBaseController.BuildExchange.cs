@@ -92,7 +92,7 @@ namespace velsaVex.DataExchange
                     .Include(n => n.Rami.Select(r => r.Parent))
                     .Where(n => n.Brand.Id == id)
                     .FirstOrDefault();
-                var elements = navigazione.Rami;
+                var elements = navigazione?.Rami ?? new List<Navigazione>();
 
                 CurrentExchange.Navigazione = new DataExchangeElement<Navigazione>();
                 int idx = 0;
