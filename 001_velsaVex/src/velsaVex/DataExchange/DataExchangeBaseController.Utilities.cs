@@ -229,9 +229,9 @@ namespace velsaVex.DataExchange
 
         private void WriteFileAndLog(List<string> cmds, Action<Exception> exceptionHandler)
         {
-            if (!Directory.Exists(IQuoteContext.Disk + @":\Temp"))
+            if (!Directory.Exists(IQuoteContext.Disk + @":\Temp\Backups"))
             {
-                Directory.CreateDirectory(IQuoteContext.Disk + @":\Temp");
+                Directory.CreateDirectory(IQuoteContext.Disk + @":\Temp\Backups");
             }
             // Every chunk is written to the same file, overwriting the previous one. The following
             // wait is what keeps the next chunk from replacing this one early.
