@@ -170,6 +170,7 @@ namespace velsaVex.DataExchange
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                 }
 
@@ -241,6 +242,7 @@ namespace velsaVex.DataExchange
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                     }
                 }
