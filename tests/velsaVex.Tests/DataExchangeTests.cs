@@ -122,6 +122,29 @@ namespace velsaVex.Tests
             }
         }
 
+        [Fact]
+        public void ZeroListThatIsUpToDateIsKept()
+        {
+            TestDatabase.Fresh(true);
+            var brand = new Brand { Id = Guid.NewGuid(), Descrizione = "LISTINI", Label = "LISTINI", LastUpdateVersion = 1 };
+            var zero = new Listino { Id = Guid.NewGuid(), Descrizione = "LISTINI Zero Pricelist", RifIdBrand = brand, Albero = new NavigazioneTestata { Id = Guid.NewGuid(), Brand = brand },
+                Valuta = new Valuta { Id = Guid.NewGuid(), Sigla = "EUR" }, TipoListino = TipoListino.Prezzo, Status = Stato.Attivo };
+            using (var db = new IQuoteContext())
+            {
+                var article = new Articolo { Id = Guid.NewGuid(), Codice = "A1", RifBrand = brand, Type = TipoArticolo.Articolo, Status = Stato.Attivo };
+                db.PrezziListini.Add(new PrezzoListino { Id = Guid.NewGuid(), Articolo = article, Listino = zero, Prezzo = 0, Status = Stato.Attivo });
+                db.SaveChanges();
+            }
+            System.IO.Directory.CreateDirectory(System.IO.Path.Combine(IQuoteContext.LibPath, "Db", brand.LibraryFolder));
+            var exchange = new DataExchange.DataExchange(DataExchangeType.PriceList);
+
+            using (var db = new IQuoteContext())
+                Assert.NotNull(new DataExchangeListsImport().GeneraListinoZero(db.Brands.Single(b => b.Id == brand.Id), false, exchange, db));
+
+            // A1 still has its zero price, so the list is not sent deleted.
+            Assert.DoesNotContain(exchange.Listino.Lista, l => l.Id == zero.Id && l.Status == Stato.Cancellato);
+        }
+
         #endregion
 
         #region Price list table of a brand (DataExchangeImportData.CreatePriceListTable)

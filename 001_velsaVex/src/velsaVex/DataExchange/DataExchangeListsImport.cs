@@ -611,9 +611,10 @@ namespace velsaVex.DataExchange
                 }
 
 
-                // When every queued price is a deletion, the list itself is deleted. With nothing
-                // queued both counts are zero, so this also applies.
-                if (de.PrezzoListino.Lista.Count == de.PrezzoListino.Lista.Count(a => a.Status == Stato.Cancellato))
+                // When the brand has no active article left, every price is deleted and the list
+                // itself is deleted. A list that still prices an article is kept, also when nothing
+                // or only deletions were queued.
+                if (articoli.Count == 0)
                 {
                     modificato = true;
                     lis.Status = Stato.Cancellato;
