@@ -397,6 +397,32 @@ namespace velsaVex.Tests
             Assert.Same(tops, controller.de.Navigazione.Lista.Single(n => n.Articolo.Id == top.Id).Parent);
         }
 
+        [Fact]
+        public void DiamondPriceListOfABrandWithoutOneIsWrittenOnce()
+        {
+            Brand brand = FreshBrand("DIAMOND");
+            StoredArticle(brand, "DM-1");
+            using (var db = new IQuoteContext())
+            {
+                db.NavigazioniTestate.Add(new NavigazioneTestata { Id = Guid.NewGuid(), Brand_Id = brand.Id });
+                db.Valute.Add(new Valuta { Id = Guid.NewGuid(), Sigla = "EUR" });
+                db.SaveChanges();
+            }
+            Directory.CreateDirectory(Path.Combine(IQuoteContext.LibPath, "Db", "DIAMOND"));
+            Directory.CreateDirectory(Path.Combine(IQuoteContext.LibPath, "Db", ".Export"));
+            var prices = new DataTable();
+            prices.Columns.Add("Ref Diamond", typeof(string));
+            prices.Columns.Add("Prezzo Catalogo", typeof(string));
+            prices.Rows.Add("DM-1", "100");
+            var files = new System.Collections.Generic.List<string>();
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, new DiamondDataExchangeController().CreatePriceListDataTable(prices, db, db.Brands.Single(b => b.Id == brand.Id), ref files));
+
+            // One SELL PRICE LIST, in one file.
+            Assert.Single(files);
+        }
+
         #endregion
 
         #region QuaneTo (ImportAliDataController)

@@ -787,7 +787,7 @@ namespace velsaVex.DataExchange.Diamond
         }
 
         /// <summary>
-        /// Builds the sell price list for the brand and writes it to exchange files. It returns 2
+        /// Builds the sell price list for the brand and writes it to its exchange file. It returns 2
         /// when the brand, its navigation tree or the EUR currency is missing. Otherwise it returns
         /// 0 when there are no warnings and 1 when there are any.
         /// </summary>
@@ -831,6 +831,9 @@ namespace velsaVex.DataExchange.Diamond
 
         private void ImportaListino(IQuoteContext db, Brand br, NavigazioneTestata nt, Valuta vl, DataTable data, ref int warnings, ref List<string> Listini, bool isVendita)
         {
+            // The file holds only the catalogue (sell) price, so the purchase pass has no list to
+            // build.
+            if (!isVendita) return;
             // There is one list per brand, identified by the fixed description "SELL PRICE LIST".
             Listino lis = db.Listini.AsNoTracking().Where(n => n.Descrizione == "SELL PRICE LIST" && n.RifIdBrand_Id == br.Id ).FirstOrDefault();
             bool mod = false;
