@@ -409,7 +409,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                             {
                                 foreach (var listinoOfferta in offer.Listini)
                                 {
-                                    if (listinoOfferta.Listino != null && listinoOfferta.Listino.Valuta.Id != offer.Valuta.Id)
+                                    if (listinoOfferta.Listino != null && listinoOfferta.Listino.Valuta.Id != offer.Valuta?.Id)
                                     {
                                         string testSigla = valutaFromIQuote(listinoOfferta.Listino.Valuta.Sigla);
                                         var cambioSiglaDefault = valuteListiniDt.Select(string.Format(ResourceStrings.StringTable.GetParameterName(1043284), testSigla))[0]
@@ -418,7 +418,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                                             currencyRow.Field<double>(ResourceStrings.StringTable.GetParameterName(1043325)) / cambioSiglaDefault;
                                     }
 
-                                    if (listinoOfferta.ListinoCosto != null && listinoOfferta.ListinoCosto.Valuta.Id != offer.Valuta.Id)
+                                    if (listinoOfferta.ListinoCosto != null && listinoOfferta.ListinoCosto.Valuta.Id != offer.Valuta?.Id)
                                     {
                                         string testSigla = valutaFromIQuote(listinoOfferta.ListinoCosto.Valuta.Sigla);
                                         var cambioSiglaDefault = valuteListiniDt.Select(string.Format(ResourceStrings.StringTable.GetParameterName(1043284), testSigla))[0]
