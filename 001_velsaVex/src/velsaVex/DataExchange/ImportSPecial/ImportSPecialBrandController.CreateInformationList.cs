@@ -141,9 +141,10 @@ namespace velsaVex.DataExchange.ImportSPecial
                 }
                 catch (Exception)
                 {
-                    // On the first failed save the remaining items in this list are skipped. The
-                    // next list is still processed, and nothing is rolled back.
-                    break;
+                    // The first failed save (logged by NewAggiornaDatabase) stops the import and
+                    // is passed to the caller. The later lists are not written, and nothing is
+                    // rolled back.
+                    throw;
                 }
             }
             DatiComando.Dispose();
@@ -163,7 +164,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                 }
                 catch (Exception)
                 {
-                    break;
+                    throw;
                 }
             }
             #endregion
@@ -182,7 +183,7 @@ namespace velsaVex.DataExchange.ImportSPecial
                 }
                 catch (Exception)
                 {
-                    break;
+                    throw;
                 }
             }
             DatiComando.Dispose();
