@@ -386,5 +386,23 @@ namespace velsaVex.Tests
                 Assert.Throws<SqlException>(() => sync.SyncBrandData(null, false, db));
             }
         }
+
+        [Fact]
+        public void AccessoryImportOfAFoundBrandLogsNoMissingBrand()
+        {
+            Brand brand = FreshBrand("ACCESSORI");
+            var table = new DataTable();
+            foreach (string column in new[] { "CodiceArticoloSupporto", "CodiceArticoloAccessorio", "QtaAccessorio" })
+                table.Columns.Add(column, typeof(string));
+            Guid logId = Guid.NewGuid();
+
+            using (var db = new IQuoteContext())
+                Assert.Equal(0, new ArticleImportController2 { de = new DataExchange.DataExchange(DataExchangeType.Article) { Brand = brand } }.ImportAccessories(table, db, logId));
+
+            Assert.DoesNotContain("Impossibile determinare il Brand", JobLog(logId));
+        }
+
+        /// <summary>The log of a job, read once the step has run (the log folder is fixed when the log is first used).</summary>
+        static string JobLog(Guid logId) => File.ReadAllText(Path.Combine(DataExchangeWriteLog.AppLocalPath, "Jobs", logId + ".txt"));
     }
 }

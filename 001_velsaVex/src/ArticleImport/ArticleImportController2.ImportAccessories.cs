@@ -52,21 +52,21 @@ namespace ArticleImport {
             }
             new global::velsaVex.DataExchange.DataExchangeWriteLog(logId, null, false) {
                 ProcessName = "ExportLegameAccessori",
-                ErrorMessage = "Impossibile determinare il Brand",
+                ErrorMessage = global::velsaVex.DataExchange.DataExchangeWriteLog.START_LOG,
                 parameters = CurrentExchange.Brand.Label
             }.Write();
             if (logId != null) {
                 new global::velsaVex.DataExchange.DataExchangeWriteLog(logId, null, true) {
                     ErrorID = 2000,
                     ProcessName = "ExportLegameAccessori",
-                    ErrorMessage = "Impossibile determinare il Brand",
+                    ErrorMessage = global::velsaVex.DataExchange.DataExchangeWriteLog.START_LOG,
                     parameters = CurrentExchange.Brand.Descrizione
                 }.Write();
             }
             new global::velsaVex.DataExchange.DataExchangeWriteLog {
                 ErrorID = 2000,
                 ProcessName = "ExportLegameAccessori",
-                ErrorMessage = "Impossibile determinare il Brand",
+                ErrorMessage = global::velsaVex.DataExchange.DataExchangeWriteLog.START_LOG,
                 parameters = CurrentExchange.Brand.Descrizione
             }.Write();
             try {
