@@ -20,7 +20,7 @@ namespace velsaVex.Controllers
         /// Appends the matching quote rows to inoutDatiRiga and never clears it, so the caller owns
         /// the list and may pass one that already holds rows. With a parent row and
         /// inCaricaRicorsiva set, it descends depth-first through the child rows. Any exception is
-        /// logged and swallowed, so the list may hold a partial result.
+        /// logged and passed on to the caller, which must not use the partial list.
         /// </summary>
         internal void LoadOfferRows(Guid? inIdRigaPadre, string inOfferFolder, TipoCad inCadApplication, Guid inIdOfferta, 
             bool inCaricaRicorsiva, bool inCaricaAllacciamenti, bool inCaricaCadHandles,
@@ -307,13 +307,14 @@ namespace velsaVex.Controllers
             }
             catch (Exception exc)
             {
-                // The exception is not rethrown, so a failed load looks the same to the caller as
-                // an empty one, apart from the log entry with ErrorID 3152.
+                // The exception is logged with ErrorID 3152 and rethrown, so a failed load does
+                // not look like an empty one to the caller.
                 new velsaVex.DataExchange.DataExchangeWriteLog()
                 {
                     ErrorID = 3152,
                     ErrorMessage = exc.Message
                 }.saveMsgtoLog();
+                throw;
             }
         }
     }
