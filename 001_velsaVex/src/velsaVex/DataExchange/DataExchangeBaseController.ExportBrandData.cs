@@ -55,7 +55,8 @@ namespace velsaVex.DataExchange
                 {
                     foreach (DataTable dt in excelFiles.ReadExcelFile(fileName, false).Tables)
                     {
-                        dt.TableName = Path.GetFileNameWithoutExtension(fileName).Replace("_export", "").Replace("_EXPORT", "");
+                        string tableName = Path.GetFileNameWithoutExtension(fileName).Replace("_export", "").Replace("_EXPORT", "");
+                        dt.TableName = ds.Tables.Contains(tableName) ? tableName + "_" + dt.TableName : tableName;
                         DataTable dtClone = dt.Clone();
                         for (var i = 0; i < dt.Rows.Count; i++)
                             dtClone.ImportRow(dt.Rows[i]);
