@@ -150,7 +150,7 @@ namespace velsaVex.DataExchange
                     }
                     else if (Matches(991043))
                     {
-                        ExportBrandFiles(brand, db, ThreadId);
+                        ret = ExportBrandFiles(brand, db, ThreadId);
                     }
                     else if (Matches(991021))
                     {
